@@ -1,0 +1,15 @@
+namespace VL.Core.Viewer
+{
+    public static class MouseTricks
+    {
+        /// <summary>
+        /// Alt plus a left click counts as a middle click, so middle-button actions remain
+        /// reachable without a middle button.
+        /// </summary>
+        public static bool MiddleButtonPressed(this VMouseEventArgs e)
+        {
+            return e.Button == MouseButton.Middle ||
+                (e.AltKey && e.Button == MouseButton.Left);
+        }
+    }
+}

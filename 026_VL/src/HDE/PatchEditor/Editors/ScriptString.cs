@@ -1,0 +1,30 @@
+using System.Windows.Controls;
+
+using VL.Lang.View;
+using VL.Lang;
+using VL.HDE.PatchEditor;
+using VL.HDE.PatchEditor.Editors;
+using VL.UI.Core.Views;
+using VL.UI.Core.Styling;
+using VL.Lang.PublicAPI;
+
+using VL.CoreLib;
+using VL.UI.Core.InteractionModel;
+using VL.UI.Core;
+using VL.Core.Diagnostics;
+using ICSharpCode.TextEditor.Actions;
+using VL.UI.Core.ViewModels;
+using System.Drawing.Drawing2D;
+using VL.Model;
+using VL.UI.Forms.Controls;
+using System.Reactive.Concurrency;
+using System.Windows.Forms;
+using VL.Core.CompilerServices;
+
+namespace VL.HDE.PatchEditor.Editors
+{
+    /// <summary>
+    /// Empty marker type; it has no members, so only its identity as a type can matter.
+    /// </summary>
+    class ScriptString { }
+}

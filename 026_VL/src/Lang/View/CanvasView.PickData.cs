@@ -1,0 +1,29 @@
+using System.Drawing;
+
+namespace VL.Lang.View
+{
+    public partial class CanvasView
+    {
+        public record struct PickData
+        (
+            PickyReason Reason,
+            PointF LocationW,
+            RectangleF NormalPickAreaW,
+            RectangleF DataHubPickAreaW,
+            RectangleF LinkPickAreaW,
+            float Inflated
+        )
+        {
+            /// <summary>
+            /// Works on a copy of this value. The original keeps its reason, and the copy accepts
+            /// Any.
+            /// </summary>
+            public PickData WithOutReason()
+            {
+                var v = this;
+                v.Reason = PickyReason.Any;
+                return v;
+            }
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Windows.Forms;
+using VL.Core;
+
+namespace VL.UI.Forms
+{
+    class WindowsFormsMainLoopTimer : IMainLoopTimer
+    {
+        readonly Timer timer;
+        TimeSpan FInterval;
+
+        public WindowsFormsMainLoopTimer()
+        {
+            timer = new Timer();
+            // FInterval starts at zero, so this value always differs and reaches the window timer.
+            Interval = TimeSpanUtils.FromSecondsPrecise(1.0 / 30);
+            timer.Tick += (s, e) => Tick?.Invoke(this, EventArgs.Empty);
+        }
+
+
+        public TimeSpan WaitAccuracy { get; set; } = TimeSpanUtils.FromMillisecondsPrecise(2);
+
+        public event EventHandler? Tick;
+
+        public void Start() => timer.Start();
+
+        public void Stop() => timer.Stop();
+
+        /// <summary>
+        /// Rounds up so a tick never comes sooner than asked: 1/30 s is 33.33 ms and becomes 34 ms.
+        /// </summary>
+        static int ToMilliseconds(TimeSpan interval) => (int)Math.Ceiling(interval.TotalMilliseconds);
+
+        public void Dispose()
+        {
+            timer.Dispose();
+        }
+
+        public TimeSpan Interval
+        {
+            get => FInterval;
+            set
+            {
+                // Only a changed value is passed on to the window timer.
+                if (value != FInterval)
+                {
+                    FInterval = value;
+                    timer.Interval = ToMilliseconds(value);
+                }
+            }
+        }
+
+        public bool IsRunning => timer.Enabled;
+    }
+}

@@ -1,0 +1,4 @@
+namespace VL.Stride.TextureFX
+{
+    using AssemblyProcessedAttribute = global::Stride.Core.AssemblyProcessedAttribute;
+}

@@ -1,0 +1,14 @@
+namespace VL.Lang
+{
+    /// <summary>
+    /// Ordered by rising severity; Error is what marks a plugin region as unused.
+    /// </summary>
+    public enum MessageSeverity
+    {
+        None,
+        Debug,
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,10 @@
+namespace VL.Lang.Platforms.GLSL.Ast
+{
+    class BreakStatement : Statement
+    {
+        public BreakStatement()
+            : base(StatementType.Break)
+        {
+        }
+    }
+}

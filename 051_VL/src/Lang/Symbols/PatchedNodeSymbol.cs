@@ -1,0 +1,743 @@
+using System.Collections.Immutable;
+using VL.Core;
+using VL.Core.BoundSymbols;
+using VL.Core.AdaptiveTypes;
+using VL.Lang.PublicAPI;
+using VL.Lang.Symbols.ErrorChecking;
+using VL.Model;
+using VL.Model.Internal;
+using VL.Core.Utils;
+using VL.Lang.CodeGeneration;
+using VL.Lang.DocSymbols;
+using VL.Lang.Symbols.Expressions;
+using static VL.Core.CompilerServices;
+using static VL.Lang.Symbols.PatchAndDataflowHelpers;
+using static VL.Lang.Symbols.DataflowSymbolHelpers;
+
+#nullable enable
+#pragma warning disable CS0618 // Type or member is obsolete
+
+namespace VL.Lang.Symbols
+{
+    sealed class PatchedNodeSymbol : PatchedBodyCompoundSymbol, IPatchedNodeSymbol
+    {
+        ResolveResult<INodeDefinitionSymbol> FResolveResult;
+        INodeDefinitionSymbol? FNodeDefinition;
+        bool? FHasGenericPins;
+        ImmutableArray<Message> FExternalAnalysis;
+        bool? FTypeParametersCanBeInferred;
+
+        internal PatchedCategorizableSymbol? ContainingDefinition;
+
+        /// <summary>
+        /// Inputs and outputs are numbered separately in child order. For example, children in,
+        /// out, in get indices 0, 0, 1. A sub-patch that has sub-patches of its own becomes a
+        /// master patch; otherwise it becomes an independent patch.
+        /// </summary>
+        public PatchedNodeSymbol(PatchSymbol rootPatch, PatchSymbol parent, VL.Model.INode node)
+            :base(parent, node)
+        {
+            this.RootPatch = rootPatch;
+
+            var patchedChildSymbols = GetBuilder();
+
+            var inputIndex = 0;
+            var outputIndex = 0;
+            foreach (var child in node.Children)
+            {
+                if (child is VL.Model.IPin pin)
+                {
+                    int index;
+                    if (pin.IsInput)
+                        index = inputIndex++;
+                    else
+                        index = outputIndex++;
+
+                    patchedChildSymbols.Add(new PatchedNodePinSymbol(parent, this, pin, index));
+                }
+                else if (child is VL.Model.IControlPoint controlPoint)
+                {
+                    patchedChildSymbols.Add(new PatchedBorderControlPointSymbol(this, controlPoint));
+                }
+                else if (child is VL.Model.IPatch subPatch)
+                {
+                    if (subPatch.SubPatches.Any())
+                        patchedChildSymbols.Add(new AnonymousMasterPatchSymbol(this, subPatch, rootPatch));
+                    else
+                        patchedChildSymbols.Add(new AnonymousIndyPatchymbol(this, subPatch, rootPatch));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The node's own reference is resolved with the linker options before its children are
+        /// resolved.
+        /// </summary>
+        internal override void ResolveReferences(Resolver resolver)
+        {
+            FResolveResult = resolver.ResolveNode(Element, resolveOptions: ResolveOptions.ForLinker);
+            base.ResolveReferences(resolver);
+        }
+
+        /// <summary>
+        /// The element corresponding to the symbol
+        /// </summary>
+        public new VL.Model.INode Element => (this.FElement as VL.Model.INode)!;
+
+
+        /// <summary>
+        /// A link to the parent patch
+        /// </summary>
+        public new PatchSymbol? Parent => FParent as PatchSymbol;
+
+
+        ///<summary>
+        ///The root patch containing this node
+        ///</summary>
+        internal PatchSymbol RootPatch { get; }
+
+        /// <summary>
+        /// The master patch that has assigned this symbol
+        /// </summary>
+        internal PatchSymbol? UserAssignedTo { get; set; }
+
+        /// <summary>
+        /// The name of the node, this is what is displayed in the nodes header.
+        /// </summary>
+        public override string Name => (string)Element.NodeReference.Name;
+
+        /// <summary>
+        /// The summary of the code symbol that was used to create this node.
+        /// </summary>
+        public string? Summary => GetMostRecent<INodeDefinitionSymbol>(NodeDefinition).Summary;
+
+        /// <summary>
+        /// The remarks of the code symbol that was used to create this node.
+        /// </summary>
+        public string? Remarks => GetMostRecent<INodeDefinitionSymbol>(NodeDefinition).Remarks;
+
+        /// <summary>
+        /// The tags of the code symbol that was used to create this node.
+        /// </summary>
+        public ImmutableArray<string> Tags => GetMostRecent<INodeDefinitionSymbol>(NodeDefinition).Tags;
+
+        /// <summary>
+        /// Specifies if this node is generic over all it's pins.
+        /// </summary>
+        public bool HasGenericPins
+        {
+            get
+            {
+                var result = FHasGenericPins;
+                if (result is null)
+                {
+                    FHasGenericPins = result = Pins.Any(p => !p.Definition.IsUnused && !p.IsAutoGenerated && p.Type.IsOpen());
+                }
+                return result.Value;
+            }
+        }
+
+        /// <summary>
+        /// Specifies if this node represents a process. Processes have state.
+        /// </summary>
+        public bool IsProcess => Element.Kind.HasFlagFast(ElementKind.ProcessFlag);
+
+        /// <summary>
+        /// Specifies if this node is atomic, meaning if it can be re-used elsewhere.
+        /// </summary>
+        public bool IsAtomic => NodeDefinition.IsAtomic;
+
+        /// <summary>
+        /// Additional liftings that where applied for the default backend.
+        /// </summary>
+        public ImmutableArray<INodeLifting> AppliedLiftings { get; internal set; }
+
+        /// <summary>
+        /// Specifies what border control points are supported.
+        /// </summary>
+        /// <remarks>
+        /// This might later be replaced by a more powerful mechanism to
+        /// register a node as a border control point.
+        /// </remarks>
+        public ControlPointKind SupportedBorderControlPoints { get; internal set; }
+
+        /// <summary>
+        /// The list of fragments that correspond to this node.
+        /// </summary>
+        public ImmutableArray<FragmentSymbol> Fragments { get; internal set; }
+
+        /// <summary>
+        /// The list of output fragments that correspond to this node.
+        /// </summary>
+        public ImmutableArray<FragmentSymbol> OutputFragments { get; internal set; }
+
+        /// <summary>
+        /// Computed once and cached, so pin types changed later are not reflected. Type variables
+        /// of unused pins are ignored. Inference fails if any collected type variable is unused,
+        /// that is, still unknown.
+        /// </summary>
+        public bool TypeParametersCanBeInferred
+        {
+            get
+            {
+                var result = FTypeParametersCanBeInferred;
+                if (result is null)
+                {
+                    FTypeParametersCanBeInferred = result = GetTypeParametersCanBeInferred();
+                }
+                return result.Value;
+
+                bool GetTypeParametersCanBeInferred()
+                {
+                    using var pool = Pooled.GetHashSet<ITypeParameterSymbol>();
+                    var typeVars = pool.Value;
+
+                    // Collect all type variables from pins
+                    foreach (var pin in GetSymbols())
+                        if (pin is PatchedNodePinSymbol pinSymbol && !pinSymbol.Definition.IsUnused)
+                            pinSymbol.Type.GetAllTypeVars(searchUpper: true, typeVars);
+
+                    // If some remain unknown they can't be inferred
+                    return typeVars.All(t => !t.IsUnused);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds call flags derived from the definition. NodeDefinition may not be assigned yet
+        /// during binding, so this falls back to the raw resolved definition. A non-application
+        /// operation becomes an operation call; otherwise a process definition marks a process
+        /// application.
+        /// </summary>
+        public override ElementKind Kind
+        {
+            get
+            {
+                ElementKind kind = Element.Kind;
+                var def = NodeDefinition ?? RawNodeDefinition;
+                if (def is IOperationDefinitionSymbol && !def.Kind.HasFlagFast(ElementKind.ApplicationFlag))
+                {
+                    kind |= ElementKind.OperationCallFlag;
+                }
+                else if (def.Kind.HasFlagFast(ElementKind.ProcessFlag))
+                {
+                    kind |= ElementKind.ProcessAppFlag;
+                }
+                return kind;
+            }
+        }
+
+        public bool IsRegion => Element.Kind.IsAnyRegion();
+
+        // Stateful region
+        public bool IsStatefulRegion => Element.Kind.IsAnyMasterPatchRegion();
+
+        public bool AutoConnect => Element.AutoConnect;
+        public Message? AdaptiveError { get; internal set; }
+
+        /// <summary>
+        /// A stateful region is only stateful when one of its patches actually holds stateful
+        /// nodes.
+        /// </summary>
+        internal bool IsStateful
+        {
+            get 
+            {
+                if (IsProcess)
+                    return true;
+                else if (IsStatefulRegion)
+                    return Patches.Any(p => p.ContainsStatefulNodes);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The raw node definition symbol (not the overload/projection node)
+        /// </summary>
+        public INodeDefinitionSymbol RawNodeDefinition => FResolveResult.ResolvedSymbol;
+
+        /// <summary>
+        /// Node definition symbol corresponding to the node. This can point to a NodeDefinitionSymbol (from the global imports) 
+        /// or an OverloadSymbol if there're any overload bindings.
+        /// </summary>
+        public INodeDefinitionSymbol NodeDefinition
+        {
+            get => FNodeDefinition;
+            internal set => FNodeDefinition = value;
+        }
+
+        /// <summary>
+        /// A list of all sub patches contained in this node.
+        /// </summary>
+        public ImmutableArray<PatchSymbol> Patches { get; internal set; }
+
+        /// <summary>
+        /// A list of children pins corresponding to the node.
+        /// </summary>
+        public IEnumerable<PatchedNodePinSymbol> Pins => Inputs.Concat(Outputs);
+
+        /// <summary>
+        /// A list of children input pins corresponding to the node.
+        /// </summary>
+        public ImmutableArray<PatchedNodePinSymbol> Inputs { get; internal set; }
+
+        /// <summary>
+        /// A list of children output pins corresponding to the node.
+        /// </summary>
+        public ImmutableArray<PatchedNodePinSymbol> Outputs { get; internal set; }
+
+        /// <summary>
+        /// A list of children control points corresponding to the node.
+        /// </summary>
+        public ImmutableArray<PatchedBorderControlPointSymbol> ControlPoints { get; internal set; }
+        IEnumerable<IBorderControlPointSymbol> INodeSymbol.ControlPoints => ControlPoints;
+
+        /// <summary>
+        /// A list of control points incoming links.
+        /// </summary>
+        public IEnumerable<IBorderControlPointSymbol> InputControlPoints => ControlPoints.Where(cp => cp.Alignment == Alignment.Top);
+
+        /// <summary>
+        /// Every control point that isn't top-aligned counts as an output, not only bottom-aligned
+        /// ones.
+        /// </summary>
+        public IEnumerable<IBorderControlPointSymbol> OutputControlPoints => ControlPoints.Where(cp => cp.Alignment != Alignment.Top);
+
+        IEnumerable<IPinSymbol> INodeSymbol.Pins => Pins;
+        ImmutableArray<IPinSymbol> INodeSymbol.Inputs => Inputs.CastUp<PatchedNodePinSymbol, IPinSymbol>();
+        ImmutableArray<IPinSymbol> INodeSymbol.Outputs => Outputs.CastUp<PatchedNodePinSymbol, IPinSymbol>();
+        ImmutableArray<IFragmentSymbol> INodeSymbol.Fragments => Fragments.CastUp<FragmentSymbol, IFragmentSymbol>();
+
+        /// <summary>
+        /// A list of children ingoing links.
+        /// </summary>
+        public ImmutableArray<ILinkSymbol> IngoingLinks { get; internal set; }
+        IEnumerable<ILinkSymbol> INodeSymbol.IngoingLinks => IngoingLinks;
+
+        /// <summary>
+        /// A link to the root patch.
+        /// </summary>
+        IPatchSymbol INodeSymbol.TopPatch => RootPatch;
+
+        bool INodeSymbol.Skip => false;
+
+        public ResolveResult<INodeDefinitionSymbol> ResolveResult => FResolveResult;
+
+        public sealed override T Dispatch<T>(ISymbolVisitor<T> visitor)
+            => visitor.Visit(this);
+
+        protected override ImmutableArray<IPatchSymbol> GetPatchesExplicit()
+            => Patches.CastUp<PatchSymbol, IPatchSymbol>();
+
+        /// <summary>
+        /// Builds name-to-pin lookups for inputs and outputs separately. When a name repeats, the
+        /// first pin wins. The caller owns both pooled dictionaries and must dispose them to return
+        /// them to the pool.
+        /// </summary>
+        internal (Pooled<Dictionary<string, PatchedNodePinSymbol>> inputMap, Pooled<Dictionary<string, PatchedNodePinSymbol>> outputMap) GetPinMaps()
+        {
+            var pool = DictionaryPool<string, PatchedNodePinSymbol>.Default;
+            var inputMap = pool.Get();
+            var outputMap = pool.Get();
+            foreach (var symbol in GetSymbols())
+            {
+                if (symbol is PatchedNodePinSymbol pin)
+                {
+                    var name = pin.Name;
+                    if (pin.IsInput)
+                    {
+                        if (!inputMap.ContainsKey(name))
+                            inputMap.Add(name, pin);
+                    }
+                    else
+                    {
+                        if (!outputMap.ContainsKey(name))
+                            outputMap.Add(name, pin);
+                    }
+                }
+            }
+            return (inputMap.AsPooled(pool), outputMap.AsPooled(pool));
+        }
+
+        /// <summary>
+        /// A node whose parent isn't a master patch counts as in use and as not shared.
+        /// </summary>
+        public bool IsInUse => (Parent as MasterPatchSymbol)?.UsedSymbols.Contains(this) ?? true;
+
+        public bool IsShared => (Parent as MasterPatchSymbol)?.SharedSymbols.Contains(this) ?? false;
+
+        /// <summary>
+        /// Reports messages in a fixed order. A failed resolve or an adaptive error returns at
+        /// once, because the checks below read NodeDefinition and would have nothing meaningful to
+        /// check. The obsolete and experimental warnings are only raised when no definition message
+        /// flows to the parent.
+        /// </summary>
+        internal override void CollectMessages(MessageCollectionContext context)
+        {
+            if (!FResolveResult.Success)
+            {
+                context.Report(NewMessage(Element, MessageSeverity.Error, FResolveResult.ErrorMessage, default(bool?)));
+                return;
+            }
+
+            if (AdaptiveError is not null)
+            {
+                context.Report(NewMessage(Element, MessageSeverity.Error, AdaptiveError, default(bool?)));
+                return;
+            }
+
+            CompileHelpers.ReportInstantiationErrors(NodeDefinition, UniqueId, context);
+
+            var definitionMessages = context.GetMessages(NodeDefinition);
+            if (definitionMessages.Any(m => m.FlowToParent))
+            {
+                if (MessageHelpers.MaxSeverity(definitionMessages.Where(m => m.FlowToParent)) >= MessageSeverity.Error)
+                {
+                    var what = $"{NodeDefinition} has errors.";
+                    // Two messages are sent: the error does not flow to the parent, and the
+                    // warning flows to the parent with the same text. The parent therefore sees a
+                    // warning rather than this error.
+                    context.Report(NewMessage(Element, MessageSeverity.Error, what, "", "", "", false, true));
+                    context.Report(NewMessage(Element, MessageSeverity.Warning, what, "", "", "", true, true));
+                }
+                else
+                {
+                    context.Report(NewMessage(Element, MessageSeverity.Warning, "There are errors deeper inside.", "", "", "", true, true));
+                }
+            }
+            else if (NodeDefinition.Smell.HasFlagFast(SymbolSmell.Obsolete))
+            {
+                var what = $"The node {NodeDefinition} is marked as obsolete. This means it may be removed in future versions!";
+                var obsoleteAttribute = GetObsoleteAttribute(NodeDefinition, this.DocSymbols.PlatformTypes);
+                if (obsoleteAttribute != null)
+                    context.Report(NewMessage(Element, obsoleteAttribute.IsError ? MessageSeverity.Error : MessageSeverity.Warning, obsoleteAttribute.Message ?? what, "", "", "", null, false));
+                else
+                    context.Report(NewMessage(Element, MessageSeverity.Warning, what, "", "", "", null, false));
+            }
+            else if (VL.UI.Core.SettingsManager.Settings.NodeShowWarningIfExperimental.Value && NodeDefinition.Smell.HasFlagFast(SymbolSmell.Experimental))
+            {
+                var what = $"The node {NodeDefinition} is marked as experimental. This means it may be changed, or removed in future versions!";
+                context.Report(NewMessage(Element, MessageSeverity.Warning, what, "", "", "", null, false));
+            }
+
+            foreach (var message in NodeDefinition.Messages)
+                context.Report(NewMessage(Element, message.Severity, message.What, message.Why, message.How, message.Ignore, message.FlowToParent, false));
+
+            foreach (var message in GetExternalAnalysis())
+                context.Report(message);
+
+            // Comment nodes are exempt from the short-lived-state warning. The node's category is
+            // compared by its string form.
+            if (IsStateful && !Parent!.IsStateful && NodeDefinition.DefaultCategoryForNodes.ToString() != "Control.Comment")
+            {
+                context.Report(NewMessage(Element, MessageSeverity.Warning,
+                    "The node is short lived. Its state will be re-created (and destroyed) every time this patch executes.",
+                    "The surrounding patch is stateless, it doesn't remember anything. Therefor any state needed by a node needs to be created (and destroyed) on the fly.",
+                    "In case this node shall be long living, place it inside a patch which supports that.",
+                    "There're cases where it might be perfectly fine that a node lives only for a short moment.",
+                    null, false));
+            }
+
+            // When type parameters aren't allowed in the root patch, only that message is
+            // reported. The inference message is skipped even if inference would also fail.
+            if (!RootPatch.AreTypeParametersAllowed && HasGenericPins)
+            {
+                context.Report(NewMessage(Element, MessageSeverity.Info, VL.Lang.Properties.M.TypeParametersNotAllowedNodeWhat, VL.Lang.Properties.M.TypeParametersNotAllowedNodeWhy, VL.Lang.Properties.M.TypeParametersNotAllowedNodeHow, "", null, false));
+            }
+            else if (!TypeParametersCanBeInferred)
+            {
+                context.Report(NewMessage(Element, MessageSeverity.Info, "Not all type parameters can be inferred.", "", "", "", null, false));
+            }
+
+            if (ViolatesImmutability())
+            {
+                context.Report(NewMessage(Element, MessageSeverity.Warning, VL.Lang.Properties.M.ClassBasedProcessUsedInRecordWhat, VL.Lang.Properties.M.ClassBasedProcessUsedInRecordWhy, "", "", null, false));
+            }
+
+            if (IsAtomic && !IsAutoGenerated)
+            {
+                if (!IsInUse)
+                {
+                    context.Report(NewMessage(Element, MessageSeverity.Info, VL.Lang.Properties.M.NodeNotInUseWhat, VL.Lang.Properties.M.NodeNotInUseWhy, VL.Lang.Properties.M.NodeNotInUseHow, "", null, false));
+                }
+                if (IsShared)
+                {
+                    var sharingPatches = Parent!.Patches.Where(p => p.Symbols.Contains(this)).Select(p => p.Name);
+                    context.Report(NewMessage(Element, MessageSeverity.Warning, VL.Lang.Properties.M.NodeIsSharedWhat + string.Join(", ", sharingPatches), VL.Lang.Properties.M.NodeIsSharedWhy, VL.Lang.Properties.M.NodeIsSharedHow, "", null, false));
+                }
+            }
+
+            base.CollectMessages(context);
+        }
+
+        /// <summary>
+        /// The result is cached after the first call, and the default array marks "not computed".
+        /// Later changes to the definition's messages are not picked up by this symbol.
+        /// </summary>
+        ImmutableArray<Message> GetExternalAnalysis()
+        {
+            if (!FExternalAnalysis.IsDefault)
+                return FExternalAnalysis;
+
+            var builder = Pooled.GetArrayBuilder<Message>();
+            if (RawNodeDefinition is INodeDefinitionSymbolWithMessages definitionWithMessages)
+            {
+                foreach (var message in definitionWithMessages.GetMessagesFor(this))
+                    builder.Add(message);
+            }
+            return FExternalAnalysis = builder.ToImmutableAndFree();
+        }
+
+        /// <summary>
+        /// The order mirrors CollectMessages. Any reason that produces an error message there also
+        /// marks the node unused here, so it is excluded from compilation.
+        /// </summary>
+        protected override bool GetIsUnused()
+        {
+            if (base.GetIsUnused())
+                return true;
+
+            // Generic pins are only allowed in a generic context
+            if (!RootPatch.AreTypeParametersAllowed && HasGenericPins)
+                return true;
+
+            if (AdaptiveError is not null)
+                return true;
+
+            if (NodeDefinition.IsUnused)
+                return true;
+
+            if (GetExternalAnalysis().Any(m => (int)m.Severity >= (int)MessageSeverity.Error))
+                return true;
+
+            // Passing a null context only checks for instantiation errors without reporting them.
+            // The result is true when errors exist.
+            if (CompileHelpers.ReportInstantiationErrors(NodeDefinition, default, null))
+                return true;
+
+            // Type parameters that can't be inferred are not ok
+            if (!TypeParametersCanBeInferred)
+                return true;
+
+            // Type constraints in pins not ok
+            if (Pins.Any(p => p.InvalidTypeConstraints.Any() || (p.Type.IsUnused && !p.Definition.IsUnused)))
+                return true;
+
+            // An atomic node should be used otherwise it's not useful
+            return IsAtomic && !IsInUse;
+        }
+
+        /// <summary>
+        /// Writes the node back with refreshed references and pins. It returns early, without
+        /// rewriting pins or patches, when the definition's pins aren't ready yet.
+        /// </summary>
+        internal override Model.Internal.Compound? GetUpdatedElement(BuildContext context)
+        {
+            var thiz = base.GetUpdatedElement(context) as Model.Internal.Node;
+            if (thiz is not null)
+            {
+                // Nodes created from factory backends can have messy pins if the
+                // symbol definitions have not been read out at this stage.
+                var nodeDefinition = NodeDefinition;
+                if (!nodeDefinition.PinsAreReady)
+                    return thiz;
+
+                if (context.Resolver.GetUpdatedReference(FResolveResult, Element.NodeReference) is ChoiceBasedNodeReference updatedReference)
+                    thiz = thiz.WithNodeReference(updatedReference);
+
+                // Pin-reference simplification only runs for DontCare overload strategies that
+                // name at least one pin. Category simplification runs whenever the option is on.
+                if (this.DocSymbols.Compilation.Options.SimplifyNodeReferences)
+                {
+                    var origSymbol = RawNodeDefinition;
+                    if (thiz.NodeReference.OverloadStrategy == OverloadStrategy.DontCare && thiz.NodeReference.Pins.Any())
+                    {
+                        thiz = TrySimplifyPinRefs(thiz, origSymbol, context.Resolver);
+                    }
+                    thiz = TrySimplifyCatRefs(thiz, origSymbol, context.Resolver);
+                }
+
+                // Make sure we won't instantiate by ID because the sort order changed
+                thiz = thiz.WithName(null);
+
+                // Pins are written in two passes. The first pass writes the valid pins from Inputs
+                // and Outputs. The second adds any remaining pin symbols that are user connected
+                // or carry a value, so such values are not dropped. TracingId deduplicates across
+                // both passes.
+                using (Pooled<List<Model.Internal.Pin>> updatedElement = Pooled.GetList<Model.Internal.Pin>())
+                {
+                    using (Pooled<HashSet<uint>> levels = Pooled.GetHashSet<uint>())
+                    {
+                        foreach (var p in Pins)
+                        {
+                            // HashSet.Add returns false for a TracingId already seen, so each pin
+                            // is written at most once even if it appears twice.
+                            if (p.Definition.IsValid && levels.Value.Add(p.TracingId)) // Make sure the definition is valid
+                            {
+                                if (p.GetUpdatedElement(context) is Model.Internal.Pin pin)
+                                    updatedElement.Value.Add(pin);
+                            }
+                        }
+                        
+                        foreach (var s in GetSymbols())
+                        {
+                            if (s is PatchedNodePinSymbol extraPin && (extraPin.IsUserConnected || extraPin.Element.Value != null))
+                            {
+                                if (!levels.Value.Contains(extraPin.TracingId))
+                                {
+                                    if (extraPin.GetUpdatedElement(context) is Model.Internal.Pin pin)
+                                        updatedElement.Value.Add(pin);
+                                }
+                            }
+                        }
+
+                        thiz = thiz.WithPins(updatedElement.Value);
+                    }
+                }
+
+                if (IsRegion)
+                {
+                    using (Pooled<List<Model.Internal.Patch>> greenPatches = Pooled.GetList<Model.Internal.Patch>())
+                    {
+                        using (Pooled<HashSet<uint>> levels = Pooled.GetHashSet<uint>())
+                        {
+                            foreach (var patch in Patches)
+                            {
+                                // The updated element is requested before the duplicate check, so
+                                // GetUpdatedElement still runs for a patch whose TracingId was
+                                // already taken.
+                                var greenPatch = patch.GetUpdatedElement(context);
+                                if (levels.Value.Add(patch.TracingId))
+                                {
+                                    if (greenPatch is Model.Internal.Patch p)
+                                        greenPatches.Value.Add(p);
+                                }
+                            }
+
+                            // The patch might not be among the regions patches list, e.g if it is empty
+                            foreach (var s in GetSymbols())
+                            {
+                                if (s is SubPatchSymbol subPatch && !levels.Value.Contains(subPatch.TracingId))
+                                {
+                                    if (subPatch.Symbols.Any(x => x is not PatchedPatchPinSymbol)) // Don't store empty patches unnecessarily
+                                    {
+                                        if (subPatch.GetUpdatedElement(context) is Model.Internal.Patch p)
+                                            greenPatches.Value.Add(p);
+                                    }
+                                }
+                            }
+                            // Patches are only replaced when at least one was produced. With none,
+                            // the element keeps whatever patches base.GetUpdatedElement returned.
+                            if (greenPatches.Value.Count > 0)
+                            {
+                                thiz = thiz.WithPatches(greenPatches.Value);
+                            }
+                        }
+                    }
+                }
+            }
+            return thiz;
+        }
+
+        /// <summary>
+        /// A process whose state type is mutable is reported when it is used inside an immutable
+        /// type definition.
+        /// </summary>
+        bool ViolatesImmutability()
+        {
+            // A more general rule might be if the containing type isn't a pure value type (e.g. contains object fields)
+            if (ContainingDefinition is IConcreteTypeSymbol typeSymbol && typeSymbol.IsImmutableDefinition)
+            {
+                if (NodeDefinition is IProcessDefinitionSymbol process)
+                {
+                    if (process.StateType.IsMutable())
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        internal static VL.Model.Node TrySimplifyPinRefs(VL.Model.Node that, INodeDefinitionSymbol origSymbol, Resolver resolver, bool skipDataTypesOfPins = true)
+        {
+            // Try to reduce choice based pin references to only include unbound ones
+            return that.WithGreen(TrySimplifyPinRefs(that.Green, origSymbol, resolver, skipDataTypesOfPins));
+        }
+
+        /// <summary>
+        /// Rebuilds the reference from only its non-pin choices, then adds pin references back one
+        /// at a time, re-resolving before each addition. It stops as soon as the reference resolves
+        /// to origSymbol, so the kept pins are the shortest prefix that still picks the same
+        /// definition. If no prefix matches and data types were stripped, it runs once more with
+        /// the data types kept. If that pass also fails, the node is returned unchanged.
+        /// </summary>
+        static Model.Internal.Node TrySimplifyPinRefs(Model.Internal.Node that, INodeDefinitionSymbol origSymbol, Resolver resolver, bool skipDataTypesOfPins = true)
+        {
+            // Try to reduce choice based pin references to only include unbound ones
+            var newRef = that.NodeReference.Clone() as ChoiceBasedNodeReference;
+            newRef.SetChoices(that.NodeReference.Choices.Where(c => c is not PinReference));
+
+            var found = false;
+            foreach (var pinRef in that.NodeReference.Pins)
+            {
+                // Resolution happens before the current pin is appended. The first check therefore
+                // tests the reference with no pin choices at all, and the full pin list is never
+                // tested inside the loop.
+                var resolution = resolver.ResolveNode(newRef);
+                if (origSymbol.Equals(resolution.ResolvedSymbol))
+                {
+                    found = true;
+                    break;
+                }
+
+                var candidate = pinRef;
+                if (skipDataTypesOfPins)
+                {
+                    // Change candidate in a copy without messing with originals
+                    candidate = pinRef.Clone() as PinReference;
+                    candidate!.DataTypeReference = null;
+                }
+
+                newRef.AddChoice(candidate);
+            }
+
+            if (found)
+            {
+                that = that.WithNodeReference(newRef);
+            }
+            else if (skipDataTypesOfPins)
+            {
+                // Essentially we're reducing each pin ref until we find a match or all of them have been tried
+                return TrySimplifyPinRefs(that, origSymbol, resolver, skipDataTypesOfPins: false);
+            }
+            return that;
+        }
+
+        /// <summary>
+        /// Replaces every container choice with a single category reference built from origSymbol's
+        /// parent category. The change is kept only if the new reference resolves to the same
+        /// symbol instance; otherwise the node is returned as is.
+        /// </summary>
+        static Model.Internal.Node TrySimplifyCatRefs(Model.Internal.Node that, INodeDefinitionSymbol origSymbol, Resolver resolver)
+        {
+            // Don't do it for nodes from dependencies
+            if (!that.NodeReference.Choices.OfType<AssemblyReference>().Any())
+            {
+                // Change category reference
+                var newRef = that.NodeReference.Clone() as ChoiceBasedNodeReference;
+                newRef.SetChoices(that.NodeReference.Choices.Where(c => c is not IContainerReference)
+                    .Append(new CategoryReference(origSymbol.ParentCategory.Category.Name)));
+
+                // Verify if this change produces the same symbol
+                var resolveResult = resolver.ResolveNode(newRef);
+                // This is a reference comparison, unlike the Equals call in TrySimplifyPinRefs.
+                var success = resolveResult.ResolvedSymbol == origSymbol;
+                if (success)
+                {
+                    that = that.WithNodeReference(newRef);
+                }
+            }
+            return that;
+        }
+
+    }
+}

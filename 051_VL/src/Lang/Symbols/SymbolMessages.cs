@@ -1,0 +1,3 @@
+namespace VL.Lang.Symbols
+{
+}

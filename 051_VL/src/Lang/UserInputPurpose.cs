@@ -1,0 +1,34 @@
+using System;
+using System.Composition;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using VL.Core;
+using VL.Core.Import;
+using VL.Core.Symbols.Roslyn;
+
+namespace VL.Lang
+{
+    using Syntax = Syntax<SyntaxKind>;
+
+    /// <summary>
+    /// Kind of user input expected. Each member names the form of value being entered, such as
+    /// identifiers with versions or type annotations.
+    /// </summary>
+    public enum UserInputPurpose
+    {
+        GeneralString,
+        GeneralStringSingleline,
+        Char,
+        Color,
+        Boolean,
+        Integer,
+        Float,
+        Identifier,
+        IdentifierWithVersion,
+        IdentifierWithSpaces,
+        Category,
+        Categories,
+        TypeAnnotation,
+        IdentifierWithVersionAndTypeParameters
+    }
+}

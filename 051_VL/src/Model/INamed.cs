@@ -1,0 +1,10 @@
+namespace VL.Model
+{
+    /// <summary>
+    /// Minimal naming contract shared by renameable elements.
+    /// </summary>
+    public interface INamed
+    {
+        string Name { get; }
+    }
+}

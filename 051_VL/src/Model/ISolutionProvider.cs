@@ -1,0 +1,22 @@
+using VL.Core;
+using VL.Lang.Symbols;
+
+namespace VL.Model
+{
+    /// <summary>
+    /// Gets the current solution and compilation.
+    /// </summary>
+    public interface ISolutionProvider
+    {
+        /// <summary>
+        /// Access through Current goes to the current or global service registry.
+        /// </summary>
+        Solution CurrentSolution { get; }
+
+        PreCompilation LatestCompilation { get; }
+
+        ITargetCompilation LatestTargetCompilation { get; }
+
+        public static ISolutionProvider Current => ServiceRegistry.CurrentOrGlobal.GetService<ISolutionProvider>();
+    }
+}

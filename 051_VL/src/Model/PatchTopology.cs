@@ -1,0 +1,20 @@
+namespace VL.Model
+{
+    /// <summary>
+    /// The topology of a sub-graph
+    /// 00 - independent graph
+    /// 01 - master graph
+    /// 10 - sub-graph
+    /// 11 - undefined
+    /// </summary>
+    public enum PatchTopology : ulong
+    {
+        /// <summary>
+        /// Values carry the two-bit topology code from the summary inside wider bit patterns;
+        /// persisted, so do not renumber.
+        /// </summary>
+        Independent = 0x4800,
+        Master = 0x6000,
+        Sub = 0x5000,
+    }
+}

@@ -1,0 +1,19 @@
+namespace VL.Model;
+
+public enum PinExpositionMode
+{
+    /// <summary>
+    /// Pin stays on its own patch and is neither exposed nor spread to others.
+    /// </summary>
+    Local,
+
+    /// <summary>
+    /// Local pins depolyed or restored
+    /// </summary>
+    InfectPatch,
+
+    /// <summary>
+    /// Local pin to be exposed or hidden on region
+    /// </summary>
+    Expose
+}

@@ -1,0 +1,12 @@
+namespace VL.Model
+{
+    public enum PinVisibility
+    {
+        /// <summary>
+        /// Optional pins lie between always shown and hidden.
+        /// </summary>
+        Visible,
+        Optional,
+        Hidden
+    }
+}

@@ -1,0 +1,40 @@
+namespace VL.Model
+{
+    public enum SolutionUpdateKind
+    {
+        /// <summary>
+        /// Flags even though the enum has no [Flags] attribute; the combined values below rely on
+        /// bitwise math.
+        /// </summary>
+        AffectPatchEditor = 1,
+        AffectSession = 2,
+        AddToHistory = 4,
+        AffectCompilation = 8,
+        AffectRuntime = 16,
+        AffectMenu = 32,
+        AffectSolutionBrowser = 64,
+        AffectOtherUI = 128,
+
+        UpdateUI = AffectPatchEditor | AffectSession | AffectOtherUI | AffectMenu | AffectSolutionBrowser,
+        /// <summary>
+        /// Every flag set, value 255.
+        /// </summary>
+        Default = AffectPatchEditor | AffectSession | AffectCompilation | AffectRuntime | AddToHistory | AffectMenu | AffectSolutionBrowser | AffectOtherUI,
+        /// <summary>
+        /// 255 &amp; ~8 = 247: everything except recompiling.
+        /// </summary>
+        DontCompile = Default & ~AffectCompilation,
+        /// <summary>
+        /// 255 &amp; ~4 = 251: an update that leaves no new undo step, so it adjusts the last one.
+        /// </summary>
+        TweakLast = Default & ~AddToHistory,
+
+        UpdatePatchEditorOnly = AffectPatchEditor,
+        UpdateUIOnly = AffectPatchEditor | AffectMenu | AffectSolutionBrowser | AffectOtherUI,
+        /// <summary>
+        /// 1 | 16 = 17: the editor and runtime refresh with no compile, session or history change.
+        /// </summary>
+        UpdateUIAndRuntime = AffectPatchEditor | AffectRuntime,
+        UpdateUIAndHistory = AffectPatchEditor | AffectSession | AddToHistory | AffectMenu | AffectSolutionBrowser | AffectOtherUI,
+    }
+}

@@ -1,0 +1,11 @@
+namespace VL.TypeImporter
+{
+    /// <summary>
+    /// Direction of an imported parameter.
+    /// </summary>
+    public enum TIParameterDirection
+    {
+        In,
+        Out
+    }
+}

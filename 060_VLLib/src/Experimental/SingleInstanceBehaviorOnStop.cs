@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+
+using VL.Core;
+
+namespace VL.Lib.Experimental
+{
+    public enum SingleInstanceBehaviorOnStop
+    {
+        Keep,
+        Release,
+        ReleaseAndDispose,
+    }
+}

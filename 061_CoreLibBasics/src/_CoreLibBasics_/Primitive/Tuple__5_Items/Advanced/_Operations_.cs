@@ -1,0 +1,41 @@
+using _CoreLibBasics_.Primitive.Advanced.Adaptive;
+using System;
+using VL.Core;
+using VL.Core.CompilerServices;
+
+namespace _CoreLibBasics_.Primitive.Tuple__5_Items.Advanced
+{
+	#region PrimitiveDoc
+	/* <Library description="Utility methods for advanced operations on tuples (5 items)." Remarks="You won't usually need this. This carries out more complex operations." Tags="Generic" /> */
+	#endregion PrimitiveDoc
+	[Serializable]
+	[Element(TracingId = 23860)]
+	public static class _Operations_
+	{
+		#region PrimitiveDoc
+		/// <summary>
+		/// Creates a tuple with default values. (5 items)
+		/// </summary>
+		/// <remarks>
+		/// Returns a new tuple containing the default value of each item's type.
+		/// </remarks>
+		#endregion PrimitiveDoc
+		[CreateDefault]
+		public static Tuple<T1, T2, T3, T4, T5> CreateDefault<TWitness, T1, T2, T3, T4, T5>()
+            where TWitness : struct, IAdaptiveCreateDefault<T1>, IAdaptiveCreateDefault<T2>, IAdaptiveCreateDefault<T3>, IAdaptiveCreateDefault<T4>, IAdaptiveCreateDefault<T5>
+        {
+			// The witness is a struct, so new gives a usable instance with no constructor work;
+			// each CreateDefault call picks the interface for that item's type.
+			var create = new TWitness();
+			create.CreateDefault(out T1 item1);
+			create.CreateDefault(out T2 item2);
+			create.CreateDefault(out T3 item3);
+			create.CreateDefault(out T4 item4);
+			create.CreateDefault(out T5 item5);
+			// Tuple is a class, so each call returns a fresh object even when all items are
+			// default.
+			var tuple = new Tuple<T1, T2, T3, T4, T5>(item1, item2, item3, item4, item5);
+			return tuple;
+        }
+	}
+}

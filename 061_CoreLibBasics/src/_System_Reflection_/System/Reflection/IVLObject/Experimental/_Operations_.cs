@@ -1,0 +1,46 @@
+using System;
+using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using System.Reactive.Threading.Tasks;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using VL.Core;
+using VL.Core.CompilerServices;
+using VL.Lang;
+using VL.Lib.Basics.Resources;
+using CancellationToken = System.Threading.CancellationToken;
+using Observable = System.Reactive.Linq.ObservableEx;
+using String = System.String;
+namespace _System_Reflection_.System.Reflection.IVLObject.Experimental
+{
+    [global::System.Serializable]
+    [Element(TracingId = 26643u)]
+    public static class _Operations_
+    {
+        /// <summary>
+        /// Default object, shared by every caller that asks for one.
+        /// </summary>
+        [CreateDefault()]
+        public static VL.Core.IVLObject CreateDefault()
+        {
+            return VLObjectExtensions.Default;
+        }
+        /// <summary>
+        /// Input_In must not be null, because its members are read directly.
+        /// </summary>
+        public static VL.Core.IVLTypeInfo Type(VL.Core.IVLObject Input_In)
+        {
+            return Input_In.Type;
+        }
+        public static VL.Core.NodeContext Context(VL.Core.IVLObject Input_In)
+        {
+            return Input_In.Context;
+        }
+        public static uint Identity(VL.Core.IVLObject Input_In)
+        {
+            return Input_In.Identity;
+        }
+    }
+}

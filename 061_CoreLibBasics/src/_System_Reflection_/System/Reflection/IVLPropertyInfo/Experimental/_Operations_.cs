@@ -1,0 +1,31 @@
+using System;
+using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using System.Reactive.Threading.Tasks;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using VL.Core;
+using VL.Core.CompilerServices;
+using VL.Lang;
+using VL.Lib.Basics.Resources;
+using CancellationToken = System.Threading.CancellationToken;
+using Observable = System.Reactive.Linq.ObservableEx;
+using String = System.String;
+namespace _System_Reflection_.System.Reflection.IVLPropertyInfo.Experimental
+{
+    [global::System.Serializable]
+    [Element(TracingId = 26643u)]
+    public static class _Operations_
+    {
+        /// <summary>
+        /// Default property info, shared by every caller that asks for one.
+        /// </summary>
+        [CreateDefault()]
+        public static VL.Core.IVLPropertyInfo CreateDefault()
+        {
+            return VLPropertyInfoExtensions.Default;
+        }
+    }
+}

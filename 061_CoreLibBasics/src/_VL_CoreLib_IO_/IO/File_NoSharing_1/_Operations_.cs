@@ -1,0 +1,42 @@
+using System;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Collections.Concurrent;
+using System.Collections.Immutable;
+using System.Runtime.CompilerServices;
+using VL.Core;
+using VL.Core.CompilerServices;
+using VL.Lib.Basics;
+using VL.Lib.Collections;
+using VL.Lib.IO;
+using VL.Lib.Text;
+
+namespace _VL_CoreLib_IO_.IO.File_NoSharing_1
+{
+    [Serializable]
+    [Element(TracingId = 25101u)]
+    public static class _Operations_
+    {
+        /// <summary>
+        /// Creates the no-sharing file node. It is always driven by the single static default frame
+        /// clock below.
+        /// </summary>
+        [CreateNew]
+        public static global::VL.Lib.IO.Obsolete.ObsoleteFileNoSharing __Create__(NodeContext Node_Context_In)
+        {
+            RuntimeHelpers.EnsureSufficientExecutionStack();
+
+            // Forces a mutable context. The reassignment is not used afterwards within this
+            // method.
+            Node_Context_In = Node_Context_In.WithIsImmutable(false);
+
+            var Clock0 = __Clock0;
+
+            var __Result__ = new global::VL.Lib.IO.Obsolete.ObsoleteFileNoSharing(Clock0);
+
+            return __Result__;
+        }
+
+        private static global::VL.Lib.Animation.IFrameClock __Clock0 = _CoreLibBasics_.Animation.IFrameClock.Advanced._Operations_.CreateDefault();
+    }
+}
