@@ -1,5 +1,6 @@
 #pragma warning disable 109
 using System;
+[assembly: VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(_VL_Serialization_Raw_.SerializationRawInitializer))]
 
 namespace _VL_Serialization_Raw_
 {

@@ -48,7 +48,7 @@ public static class DrawingResourceManager
     /// Returned paints are shared between all callers with the same key and must be treated as
     /// read-only.
     /// </summary>
-    public static SKPaint GetBrush(SKColor color, bool antiAlias)
+    public static SKPaint GetBrush(SKColor color, bool antiAlias = false)
     {
         return FBrushCache.EnsureValue((color, antiAlias), x => new SKPaint
         {
@@ -57,7 +57,7 @@ public static class DrawingResourceManager
         });
     }
 
-    public static SKPaint GetPen(SKColor color, float width, bool antiAlias)
+    public static SKPaint GetPen(SKColor color, float width, bool antiAlias = false)
     {
         return FPenCache.EnsureValue((color, width, antiAlias), x => new SKPaint
         {

@@ -22,28 +22,35 @@ namespace VL.Core.Viewer
         IStyle WithFill(SKPaint value);
         IStyle WithStroke(SKPaint value);
         IStyle WithFont(SKFont value);
+    }
 
-        /// <summary>
-        /// A null Fill gives the default Color4, all components zero, rather than throwing.
-        /// </summary>
-        Color4 FillColor
+    // FillColor and StrokeColor are extension members: net48 has no default interface members.
+    public static class IStyleExtensions
+    {
+        extension(IStyle style)
         {
-            get
+            /// <summary>
+            /// A null Fill gives the default Color4, all components zero, rather than throwing.
+            /// </summary>
+            public Color4 FillColor
             {
-                var skPaint = Fill;
-                return skPaint == null ? new Color4() : skPaint.Color.ToStrideColor();
+                get
+                {
+                    var skPaint = style.Fill;
+                    return skPaint == null ? new Color4() : skPaint.Color.ToStrideColor();
+                }
             }
-        }
 
-        /// <summary>
-        /// Same rule as FillColor: a null Stroke gives the all-zero default color.
-        /// </summary>
-        Color4 StrokeColor
-        {
-            get
+            /// <summary>
+            /// Same rule as FillColor: a null Stroke gives the all-zero default color.
+            /// </summary>
+            public Color4 StrokeColor
             {
-                var skPaint = Stroke;
-                return skPaint == null ? new Color4() : skPaint.Color.ToStrideColor();
+                get
+                {
+                    var skPaint = style.Stroke;
+                    return skPaint == null ? new Color4() : skPaint.Color.ToStrideColor();
+                }
             }
         }
     }

@@ -8,8 +8,8 @@ namespace VL.Core.Viewer
         /// </summary>
         public static bool MiddleButtonPressed(this VMouseEventArgs e)
         {
-            return e.Button == MouseButton.Middle ||
-                (e.AltKey && e.Button == MouseButton.Left);
+            return e.Button == VL.Lib.IO.MouseButtons.Middle ||
+                (e.AltKey && e.Button == VL.Lib.IO.MouseButtons.Left);
         }
     }
 }

@@ -309,7 +309,7 @@ namespace VL.Core.Viewer
         {
             get
             {
-                return "When pressing "+  Core.Shortcuts.Help.ToString() + " on this node in any other patch, this document will open. Press Ctrl+H on this node to toggle the priority with which this document will be choosen as help for this node. Current priority: ";
+                return "When pressing "+  Shortcuts.Help.ToString() + " on this node in any other patch, this document will open. Press Ctrl+H on this node to toggle the priority with which this document will be choosen as help for this node. Current priority: ";
             }
         }
 

@@ -38,7 +38,7 @@ namespace _VL_IO_TUIO_ {
     /// through the overloads here. Removing an overload, or an interface for a type used as a tuple
     /// element, breaks those instantiations at compile time.
     /// </summary>
-    public struct __AdaptiveImplementations__Tuio : global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<float>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<float>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<string>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, int, global::Stride.Core.Mathematics.Vector2, global::Stride.Core.Mathematics.Vector2, float>>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<float>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<string>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::Stride.Core.Mathematics.Vector2>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveDataToArgs<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveDataToArgs<string>, global::_CoreLibBasics_.Math.IAdaptiveOperatorPlus<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, int>>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, string>>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Math.IAdaptiveLength<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Math.IAdaptiveOperatorDivide_Scale<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<double>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<double>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<global::Stride.Core.Mathematics.Vector3>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, int, global::Stride.Core.Mathematics.Vector3, global::Stride.Core.Mathematics.Vector3, float>>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::Stride.Core.Mathematics.Vector3>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<global::Stride.Core.Mathematics.Vector3>, global::_CoreLibBasics_.Math.IAdaptiveLength<global::Stride.Core.Mathematics.Vector3>, global::_CoreLibBasics_.Math.IAdaptiveOperatorDivide_Scale<global::Stride.Core.Mathematics.Vector3> {
+    public struct __AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW : global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<float>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<float>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<string>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, int, global::Stride.Core.Mathematics.Vector2, global::Stride.Core.Mathematics.Vector2, float>>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<float>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<string>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::Stride.Core.Mathematics.Vector2>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveDataToArgs<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveDataToArgs<string>, global::_CoreLibBasics_.Math.IAdaptiveOperatorPlus<int>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, int>>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, string>>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Math.IAdaptiveLength<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Math.IAdaptiveOperatorDivide_Scale<global::Stride.Core.Mathematics.Vector2>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<double>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<double>, global::_CoreLibBasics_.Primitive.IAdaptiveCreateDefault<global::Stride.Core.Mathematics.Vector3>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::System.Tuple<string, int, global::Stride.Core.Mathematics.Vector3, global::Stride.Core.Mathematics.Vector3, float>>, global::_VL_IO_OSC_.IO.OSC.IAdaptiveArgsToData<global::Stride.Core.Mathematics.Vector3>, global::_CoreLibBasics_.Math.IAdaptiveOperatorMinus<global::Stride.Core.Mathematics.Vector3>, global::_CoreLibBasics_.Math.IAdaptiveLength<global::Stride.Core.Mathematics.Vector3>, global::_CoreLibBasics_.Math.IAdaptiveOperatorDivide_Scale<global::Stride.Core.Mathematics.Vector3> {
         
         // Default float, taken from the generic CoreLib default for float.
         public static void CreateDefault(out float Output_Out) {
@@ -86,7 +86,7 @@ namespace _VL_IO_TUIO_ {
             global::_VL_IO_OSC_.IO.OSC.SerializationContext_C _CoSegCollect_0;
             // The generic parameter order matches the tuple's element order. Changing one without
             // the other causes a type mismatch.
-            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, int, global::Stride.Core.Mathematics.Vector2, global::Stride.Core.Mathematics.Vector2, float, __AdaptiveImplementations__Tuio>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
+            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, int, global::Stride.Core.Mathematics.Vector2, global::Stride.Core.Mathematics.Vector2, float, __AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
             Context_Out = _CoSegCollect_0;
         }
         
@@ -183,7 +183,7 @@ namespace _VL_IO_TUIO_ {
             global::_VL_IO_OSC_.IO.OSC.SerializationContext_C _CoSegCollect_1 = Context_In;
             global::System.Tuple<string, int> _CoSegCollect_2 = Args_In;
             global::_VL_IO_OSC_.IO.OSC.SerializationContext_C _CoSegCollect_0;
-            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, int, __AdaptiveImplementations__Tuio>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
+            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, int, __AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
             Context_Out = _CoSegCollect_0;
         }
         
@@ -192,7 +192,7 @@ namespace _VL_IO_TUIO_ {
             global::_VL_IO_OSC_.IO.OSC.SerializationContext_C _CoSegCollect_1 = Context_In;
             global::System.Tuple<string, string> _CoSegCollect_2 = Args_In;
             global::_VL_IO_OSC_.IO.OSC.SerializationContext_C _CoSegCollect_0;
-            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, string, __AdaptiveImplementations__Tuio>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
+            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, string, __AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
             Context_Out = _CoSegCollect_0;
         }
         
@@ -252,7 +252,7 @@ namespace _VL_IO_TUIO_ {
             global::_VL_IO_OSC_.IO.OSC.SerializationContext_C _CoSegCollect_1 = Context_In;
             global::System.Tuple<string, int, global::Stride.Core.Mathematics.Vector3, global::Stride.Core.Mathematics.Vector3, float> _CoSegCollect_2 = Args_In;
             global::_VL_IO_OSC_.IO.OSC.SerializationContext_C _CoSegCollect_0;
-            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, int, global::Stride.Core.Mathematics.Vector3, global::Stride.Core.Mathematics.Vector3, float, __AdaptiveImplementations__Tuio>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
+            global::_VL_IO_OSC_.IO.OSC._Operations_.ArgsToData<string, int, global::Stride.Core.Mathematics.Vector3, global::Stride.Core.Mathematics.Vector3, float, __AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(_CoSegCollect_1, _CoSegCollect_2, out _CoSegCollect_0);
             Context_Out = _CoSegCollect_0;
         }
         
@@ -298,7 +298,7 @@ namespace _VL_IO_TUIO_ {
     /// their defaults. Each record type gets its own DataToArgs overload, selected by the type of
     /// the out parameter.
     /// </summary>
-    public static class __AdaptiveNodeLookup__Tuio {
+    public static class __AdaptiveNodeLookup__AZ908mWZ2z6L9D48TsQ9JW {
         
         /// <summary>
         /// Decodes a cursor record from the type tags and bytes, starting at the given indices. It

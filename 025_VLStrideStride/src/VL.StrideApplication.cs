@@ -5,6 +5,9 @@ using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
 using VL.Model;
+using NameAttribute = VL.Core.CompilerServices.NameAttribute;
+using SmellAttribute = VL.Core.Import.SmellAttribute;
+using PinAttribute = VL.Core.Import.PinAttribute;
 
 namespace _VL_Stride_.Stride
 {

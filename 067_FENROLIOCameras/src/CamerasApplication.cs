@@ -31,6 +31,9 @@ using _CoreLibBasics_.IO.Keyboard;
 using _CoreLibBasics_.IO.Mouse;
 using _VL_Cameras_.Editors._3D.Advanced.Experimental;
 using _VL_Cameras_.Editors._2D.Advanced;
+
+[assembly: VL.Core.CompilerServices.AssemblyInitializer(typeof(_FENROLIO_Cameras_.T8MC1UqlraROvwGFbgPIQKInitializer))]
+
 namespace _FENROLIO_Cameras_
 {
     /// <summary>

@@ -1,6 +1,8 @@
 using VL.Core;
 using VL.Core.CompilerServices;
 
+[assembly: VL.Core.CompilerServices.AssemblyInitializer(typeof(_FENROLIO_Raw_.UC6FhmsbA3TQY3n6cI5jwYInitializer))]
+
 namespace _FENROLIO_Raw_
 {
     public sealed class UC6FhmsbA3TQY3n6cI5jwYInitializer : AssemblyInitializer<UC6FhmsbA3TQY3n6cI5jwYInitializer>

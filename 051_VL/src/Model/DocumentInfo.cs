@@ -5,6 +5,7 @@ using VL.Serialization;
 
 namespace VL.Model
 {
+    using ImmutableObjectGraph;
     /// <summary>
     /// Immutable document metadata; every change returns a new instance, or this one when nothing
     /// differs.

@@ -1,5 +1,4 @@
 using System;
-using VL.Lang.Model;
 
 namespace VL.Model
 {

@@ -8,6 +8,7 @@ using VL.Lang.IO;
 
 namespace VL.Model
 {
+    using ImmutableObjectGraph;
     public static class WeakReferenceExtensions
     {
         public static T GetTarget<T>(this WeakReference<T> reference) where T : class

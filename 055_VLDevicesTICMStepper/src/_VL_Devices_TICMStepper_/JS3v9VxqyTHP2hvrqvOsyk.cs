@@ -1,3 +1,5 @@
+[assembly: global::VL.Core.CompilerServices.AssemblyInitializer(typeof(global::_VL_Devices_TICMStepper_.JS3v9VxqyTHP2hvrqvOsykInitializer))]
+
 namespace _VL_Devices_TICMStepper_ {
 	public sealed class JS3v9VxqyTHP2hvrqvOsykInitializer : global::VL.Core.CompilerServices.AssemblyInitializer<JS3v9VxqyTHP2hvrqvOsykInitializer> {
 		protected sealed override void RegisterServices(global::VL.Core.IVLFactory factory) {

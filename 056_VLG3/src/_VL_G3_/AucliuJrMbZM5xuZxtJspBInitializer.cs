@@ -6,6 +6,9 @@ using System.Runtime.CompilerServices;
 using VL.Core;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Collections;
+
+[assembly: VL.Core.CompilerServices.AssemblyInitializer(typeof(_VL_G3_.AucliuJrMbZM5xuZxtJspBInitializer))]
+
 namespace _VL_G3_
 {
     /// <summary>

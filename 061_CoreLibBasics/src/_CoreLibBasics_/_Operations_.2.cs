@@ -12,7 +12,7 @@ namespace _CoreLibBasics_ {
             namespace Advanced {
 
 
-                [System.Serializable]
+                [global::System.Serializable]
                 [VL.Core.ElementAttribute(TracingId = 23860)]
                 public static partial class _Operations_ {
 

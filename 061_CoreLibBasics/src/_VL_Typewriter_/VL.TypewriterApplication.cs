@@ -2,10 +2,7 @@ using System;
 
 using VL.Core;
 using VL.Lib.Basics.Resources;
-using VL.Lang;
 using VL.Core.CompilerServices;
-using VL.Lang.PublicAPI;
-using VL.CoreLib;
 
 namespace _VL_Typewriter_
 {
@@ -14,10 +11,7 @@ namespace _VL_Typewriter_
 
     using VL.Core;
     using VL.Lib.Basics.Resources;
-    using VL.Lang;
     using VL.Core.CompilerServices;
-    using VL.Lang.PublicAPI;
-    using VL.CoreLib;
     #endregion uset
 
     namespace  Text

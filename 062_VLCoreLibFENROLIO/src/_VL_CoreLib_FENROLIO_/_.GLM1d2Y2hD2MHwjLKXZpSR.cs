@@ -1,8 +1,10 @@
 using VL.Core;
 
+[assembly: VL.Core.CompilerServices.AssemblyInitializer(typeof(_VL_CoreLib_FENROLIO_.GLM1d2Y2hD2MHwjLKXZpSRInitializer))]
+
 namespace _VL_CoreLib_FENROLIO_
 {
-    public sealed class CoreLibInitializer : VL.Core.CompilerServices.AssemblyInitializer<CoreLibInitializer>
+    public sealed class GLM1d2Y2hD2MHwjLKXZpSRInitializer : VL.Core.CompilerServices.AssemblyInitializer<GLM1d2Y2hD2MHwjLKXZpSRInitializer>
     {
         protected sealed override void RegisterServices(global::VL.Core.IVLFactory factory)
         {

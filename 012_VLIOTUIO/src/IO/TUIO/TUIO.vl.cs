@@ -91,7 +91,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
             float pointSpeed;
             // Motion state advances on every call, before the cache check, so speed and motion
             // come from the previous call's mapped position even when the cached record is reused.
-            motionArgs = motionArgs.Update<global::_VL_IO_TUIO_.IO.TUIO.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(tuioPosition, out pointMotion, out pointSpeed);
+            motionArgs = motionArgs.Update<global::_VL_IO_TUIO_.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(tuioPosition, out pointMotion, out pointSpeed);
             float angleIn = Angle_In;
             var angularMotionArgs = this.AngularMotionArgs;
             float angleChange;
@@ -166,7 +166,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
             var nodeContext = Node_Context;
             var motionArgs = MotionArgs;
             // Each tracker gets its own sub-context, keyed by the id of its field.
-            motionArgs = _VL_IO_TUIO_.IO.TUIO.MotionArgs_P<global::Stride.Core.Mathematics.Vector2>.Create<global::_VL_IO_TUIO_.IO.TUIO.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(nodeContext.CreateSubContext(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "DA3L4I71ZJoQE9tiRP3SP5"));
+            motionArgs = _VL_IO_TUIO_.IO.TUIO.MotionArgs_P<global::Stride.Core.Mathematics.Vector2>.Create<global::_VL_IO_TUIO_.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(nodeContext.CreateSubContext(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "DA3L4I71ZJoQE9tiRP3SP5"));
             var angularMotionArgs = AngularMotionArgs;
             angularMotionArgs = _VL_IO_TUIO_.IO.TUIO.AngularMotionArgs_P.Create(nodeContext.CreateSubContext(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "V2sDC7qn03fPxV9QuCb65i"));
             var @__instance__ = (this);
@@ -182,7 +182,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
         public TUIOObject_O5YH8B1wvN3OonJwTW7NfD __CreateDefault__()
         {
             var @__instance__ = (this);
-            MotionArgs = global::_VL_IO_TUIO_.IO.TUIO.MotionArgs_P<global::Stride.Core.Mathematics.Vector2>.CreateDefault<global::_VL_IO_TUIO_.IO.TUIO.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>();
+            MotionArgs = global::_VL_IO_TUIO_.IO.TUIO.MotionArgs_P<global::Stride.Core.Mathematics.Vector2>.CreateDefault<global::_VL_IO_TUIO_.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>();
             AngularMotionArgs = global::_VL_IO_TUIO_.IO.TUIO.AngularMotionArgs_P.CreateDefault();
             __cache_B7P0aXVqLCAN1aNjMYgZNS = null;
             return @__instance__;

@@ -117,7 +117,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
         [global::VL.AppServices.CompilerServices.ElementAttribute(PersistentId = "RRfMWmsvrz8PeRa2P6kMvE", DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", Name = "Update")]
         [return: global::VL.Core.Import.PinAttribute(IsState = true)]
         [global::VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-        public BindToOSCQuery_P Update([global::VL.Core.Import.PinAttribute(Name = "Input")]   global::OSCQueryServer_C Input_In, [global::VL.Core.Import.PinAttribute(Name = "Channel")]   global::VL.Lib.Reactive.IChannel Channel_In, [global::VL.Core.Import.PinAttribute(Name = "Address")]   global::VL.Core.Optional<global::System.String> Address_In, [global::VL.Core.Import.PinAttribute(Name = "Description")]   global::VL.Core.Optional<global::System.String> Description_In, [global::VL.Core.Import.PinAttribute(Name = "Access")]   global::VL.Core.Optional<global::VRC.OSCQuery.Attributes.AccessValues> Access_In, [global::VL.Core.Import.PinAttribute(Name = "Range")]   global::VL.Core.Optional<global::System.Collections.Generic.IReadOnlyList<VRC.OSCQuery.Range>> Range_In)
+        public BindToOSCQuery_P Update([global::VL.Core.Import.PinAttribute(Name = "Input")]   global::_VL_IO_OSCQuery_.IO.OSCQuery.OSCQueryServer_C Input_In, [global::VL.Core.Import.PinAttribute(Name = "Channel")]   global::VL.Lib.Reactive.IChannel Channel_In, [global::VL.Core.Import.PinAttribute(Name = "Address")]   global::VL.Core.Optional<global::System.String> Address_In, [global::VL.Core.Import.PinAttribute(Name = "Description")]   global::VL.Core.Optional<global::System.String> Description_In, [global::VL.Core.Import.PinAttribute(Name = "Access")]   global::VL.Core.Optional<global::VRC.OSCQuery.Attributes.AccessValues> Access_In, [global::VL.Core.Import.PinAttribute(Name = "Range")]   global::VL.Core.Optional<global::System.Collections.Generic.IReadOnlyList<VRC.OSCQuery.Range>> Range_In)
         {
             var closure = new PatchClosure();
             closure.owner = this;
@@ -177,7 +177,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
             var newPatchDisposer = new VL.AppServices.CompilerServices.CustomRegion.RegionPatchDisposer(closure.PatchDispose);
             var newPatchCreater = new VL.AppServices.CompilerServices.CustomRegion.RegionPatchCreator(closure.PatchCreate);
             newCustomRegion.BeginChanges();
-            newCustomRegion.AddIncomingLink(typeof(global::OSCQueryServer_C), 0);
+            newCustomRegion.AddIncomingLink(typeof(global::_VL_IO_OSCQuery_.IO.OSCQuery.OSCQueryServer_C), 0);
             newCustomRegion.AddIncomingLink(typeof(global::VL.Lib.Reactive.IChannel), 1);
             newCustomRegion.AddIncomingLink(typeof(@ResolvedBindingModel_R), 2);
             // The region takes no plain inputs. Everything reaches the inner patch through the

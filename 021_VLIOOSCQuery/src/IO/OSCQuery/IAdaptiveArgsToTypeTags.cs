@@ -14,7 +14,9 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
 	[VL.AppServices.CompilerServices.AdaptiveInterface]
 	public interface IAdaptiveArgsToTypeTags<T>
 	{
-		[VL.AppServices.CompilerServices.Element(DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", PersistentId = "KZbZqimSNvjNZBl8hW2FkG", Name ="ArgsToTypeTags"), VL.Core.CompilerServices.Name("ArgsToTypeTags"), VL.Core.Import.Category("IO.OSCQuery"), VL.Core.Import.Smell(VL.Core.SymbolSmell.Primary | VL.Core.SymbolSmell.Hidden)]
-		static abstract void ArgsToTypeTags ([VL.Core.Import.Pin(Name = "Args")] T Args_In, [VL.Core.Import.Pin(Name = "TypeTag")] out System.String TypeTag_Out);
+		// net48 has no static abstract interface members: the implementing struct holds this member
+		// as a static method, found by VL.OSCQuery.Adaptive.
+		// [VL.AppServices.CompilerServices.Element(DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", PersistentId = "KZbZqimSNvjNZBl8hW2FkG", Name ="ArgsToTypeTags"), VL.Core.CompilerServices.Name("ArgsToTypeTags"), VL.Core.Import.Category("IO.OSCQuery"), VL.Core.Import.Smell(VL.Core.SymbolSmell.Primary | VL.Core.SymbolSmell.Hidden)]
+		// static abstract void ArgsToTypeTags ([VL.Core.Import.Pin(Name = "Args")] T Args_In, [VL.Core.Import.Pin(Name = "TypeTag")] out System.String TypeTag_Out);
 	}
 }

@@ -18,7 +18,9 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
 		/// Count is passed in alongside the channel, so an implementation can size the returned
 		/// range array from it instead of inspecting the channel.
 		/// </summary>
-		[VL.AppServices.CompilerServices.Element(DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", PersistentId = "RLLaf8YOi7nM2YEQP5npOA", Name ="ToRanges"), VL.Core.CompilerServices.Name("ToRanges"), VL.Core.Import.Category("IO.OSCQuery"), VL.Core.Import.Smell(VL.Core.SymbolSmell.Primary | VL.Core.SymbolSmell.Hidden)] 
-		static abstract void ToRanges ([VL.Core.Import.Pin(Name = "Count")] int Count_In, [VL.Core.Import.Pin(Name = "Channel")] T Channel_In, [VL.Core.Import.Pin(Name = "Ranges")] out VRC.OSCQuery.Range[] Ranges_Out);
+		// net48 has no static abstract interface members: the implementing struct holds this member
+		// as a static method, found by VL.OSCQuery.Adaptive.
+		// [VL.AppServices.CompilerServices.Element(DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", PersistentId = "RLLaf8YOi7nM2YEQP5npOA", Name ="ToRanges"), VL.Core.CompilerServices.Name("ToRanges"), VL.Core.Import.Category("IO.OSCQuery"), VL.Core.Import.Smell(VL.Core.SymbolSmell.Primary | VL.Core.SymbolSmell.Hidden)]
+		// static abstract void ToRanges ([VL.Core.Import.Pin(Name = "Count")] int Count_In, [VL.Core.Import.Pin(Name = "Channel")] T Channel_In, [VL.Core.Import.Pin(Name = "Ranges")] out VRC.OSCQuery.Range[] Ranges_Out);
 	}
 }

@@ -41,7 +41,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
         public bool Got_Created_Via_Node;
 
         [VL.AppServices.CompilerServices.Element(DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", PersistentId = "Ptu0qzWFcrbOpfTqfxSBqI", Name = "Model")]
-        public global::_VL_IO_OSC_.IO.OSC.BindingModel_R Model;
+        public global::_VL_IO_OSCQuery_.IO.OSCQuery.BindingModel_R Model;
 
         [VL.AppServices.CompilerServices.Element(DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", PersistentId = "IpyfInoGoTaMvdFLVY6Ydz", Name = "Channel")]
         public global::VL.Lib.Reactive.IChannel Channel;
@@ -68,7 +68,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
 [Pin(Name = "Range")] global::System.Collections.Generic.IReadOnlyList<global::VRC.OSCQuery.Range> Range_In,
 [Pin(Name = "Channel Found")] bool Channel_Found_In,
 [Pin(Name = "Got Created Via Node")] bool Got_Created_Via_Node_In,
-[Pin(Name = "Model")] global::_VL_IO_OSC_.IO.OSC.BindingModel_R Model_In,
+[Pin(Name = "Model")] global::_VL_IO_OSCQuery_.IO.OSCQuery.BindingModel_R Model_In,
 [Pin(Name = "IsDefault")] bool IsDefault_In
             )
         {
@@ -142,7 +142,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
             string Description, 
             string Address, 
             bool Got_Created_Via_Node, 
-            global::_VL_IO_OSC_.IO.OSC.BindingModel_R Model, 
+            global::_VL_IO_OSCQuery_.IO.OSCQuery.BindingModel_R Model, 
             global::VL.Lib.Reactive.IChannel Channel, 
             bool Channel_Found, 
             bool IsDefault, 
@@ -227,7 +227,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
 			[Pin(Name = "Range")] out global::System.Collections.Generic.IReadOnlyList<global::VRC.OSCQuery.Range> Range_Out,
 			[Pin(Name = "Channel")] out global::VL.Lib.Reactive.IChannel Channel_Out,
 			[Pin(Name = "Got Created Via Node")] out bool Got_Created_Via_Node_Out,
-			[Pin(Name = "Model")] out global::_VL_IO_OSC_.IO.OSC.BindingModel_R Model_Out)
+			[Pin(Name = "Model")] out global::_VL_IO_OSCQuery_.IO.OSCQuery.BindingModel_R Model_Out)
 		{
             var Address = this.Address;
 			var Description = this.Description;
@@ -254,7 +254,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
         [VL.AppServices.CompilerServices.Element(DocumentId = "FWNP4Bg2ZE9K9Y46KxjftG", PersistentId = "MkQqWszqQt6PU2WgKfgdUk", Name = "Model")]
         [ShowCategory(true), Name("Model")]
         [return: Pin(Visibility = PinVisibility.Optional, IsState = true)]
-        public ResolvedBindingModel_R Model_([Pin(Name = "Model")] out global::_VL_IO_OSC_.IO.OSC.BindingModel_R Model_Out)
+        public ResolvedBindingModel_R Model_([Pin(Name = "Model")] out global::_VL_IO_OSCQuery_.IO.OSCQuery.BindingModel_R Model_Out)
         {
             var Model = this.Model;
 			
@@ -303,7 +303,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
 [VL.Core.Import.Pin(Name = "Range")] global::System.Collections.Generic.IReadOnlyList<global::VRC.OSCQuery.Range> Range_In,
 [VL.Core.Import.Pin(Name = "Channel Found")] bool Channel_Found_In,
 [VL.Core.Import.Pin(Name = "Got Created Via Node")] bool Got_Created_Via_Node_In,
-[VL.Core.Import.Pin(Name = "Model")] global::_VL_IO_OSC_.IO.OSC.BindingModel_R Model_In,
+[VL.Core.Import.Pin(Name = "Model")] global::_VL_IO_OSCQuery_.IO.OSCQuery.BindingModel_R Model_In,
 [VL.Core.Import.Pin(Name = "IsDefault")] bool IsDefault_In)
         {
             // Throws InsufficientExecutionStackException on deep nesting instead of overflowing
@@ -358,7 +358,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
             this.Description = "";
             this.Address = "";
             this.Got_Created_Via_Node = default;
-            this.Model = global::_VL_IO_OSC_.IO.OSC.BindingModel_R.CreateDefault();
+            this.Model = global::_VL_IO_OSCQuery_.IO.OSCQuery.BindingModel_R.CreateDefault();
             // Each default instance gets the channel that this CreateDefault returns; whether that
             // object is shared depends on that call.
             this.Channel = global::_VL_Reactive_.Reactive.Channel_Ungeneric._Operations_.CreateDefault();

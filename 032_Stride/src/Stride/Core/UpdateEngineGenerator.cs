@@ -38,6 +38,7 @@ namespace Stride.Core.DataSerializers
         // Runs when the module loads, so these serializers are registered before any of the enums
         // below goes through Stride serialization.
         [Stride.Core.ModuleInitializer]
+        [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Initialize()
         {
             // Serializers are collected for this assembly, and the module holding

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reactive.Subjects;
 using Microsoft.Extensions.Logging;
 using VL.Core;
-using VL.Core.Model;
 using VL.Core.Services;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;

@@ -3,8 +3,6 @@ using System.Collections.Immutable;
 using VL.Core;
 using VL.Lang.Symbols;
 using VL.Model;
-using Microsoft.Cci;
-using Microsoft.Cci.MutableCodeModel;
 
 namespace VL.Lang.Symbols
 {
@@ -68,7 +66,7 @@ namespace VL.Lang.Symbols
     }
 }
 
-namespace VL.Model
+namespace VL.Core
 {
     public interface IInfo
     {
@@ -80,7 +78,10 @@ namespace VL.Model
     {
         ImmutableArray<string> Tags { get; }
     }
+}
 
+namespace VL.Model
+{
     public interface IPatchOrCanvas : ICompound, IElement
     {
         IEnumerable<INodeDefinition> Definitions { get; }

@@ -1,4 +1,5 @@
 using VL.Lang.Symbols;
+using VL.Model;
 
 namespace VL.Lang.Symbols
 {

@@ -10,6 +10,7 @@ using VL.Core;
 
 namespace VL.Model.Internal
 {
+    using ImmutableObjectGraph;
 	/// <summary>
 	/// Immutable named argument of an attribute: value, its type, and an enabled flag. Changes
 	/// return new instances.

@@ -17,6 +17,7 @@ using VL.Lang.Symbols;
 
 namespace VL.Model.Internal
 {
+    using ImmutableObjectGraph;
     internal partial class ControlPoint : DataHub, IControlPoint, IDataHub, IElement, IHasBounds
     {
         public Rectangle2 Bounds

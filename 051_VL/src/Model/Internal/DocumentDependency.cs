@@ -15,7 +15,7 @@ namespace VL.Model.Internal {
 		/// their default values.
 		/// </summary>
 		private static void CreateDefaultTemplate(ref Template template) {
-			template.Attributes = System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>.Empty;
+			template.Attributes = System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>.Empty;
 		}
 		
 		public DocumentDependency(VL.Model.Serialization.ObjectReader reader) : base(reader) { }
@@ -42,7 +42,7 @@ namespace VL.Model.Internal {
 		
 		private struct Template
 		{
-			internal System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> Attributes;
+			internal System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> Attributes;
 			internal VL.Model.Rectangle2 Bounds;
 			internal System.Boolean IsForward;
 			internal System.Boolean IsFriend;
@@ -68,7 +68,7 @@ namespace VL.Model.Internal {
 		/// serialized id is checked just as it is for instances made by Create.
 		/// </summary>
 		[Obsolete("This constructor for use with deserializers only. Use the static Create factory method instead.")]
-		public DocumentDependency(string SerializedId, uint MergeId, uint TouchCount, System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> Attributes, string Location, VL.Model.Rectangle2 Bounds, string OriginalLocation, bool IsForward, bool IsFriend)
+		public DocumentDependency(string SerializedId, uint MergeId, uint TouchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> Attributes, string Location, VL.Model.Rectangle2 Bounds, string OriginalLocation, bool IsForward, bool IsFriend)
 : this(identity: Element.NewIdentity(), SerializedId, MergeId, TouchCount, Attributes, Location, Bounds, OriginalLocation, IsForward, IsFriend, false) {
 		}
 		
@@ -76,7 +76,7 @@ namespace VL.Model.Internal {
 		/// The subclass validates after base construction has finished, so Validate sees fully
 		/// assigned fields.
 		/// </summary>
-		protected DocumentDependency(uint identity, string serializedId, uint mergeId, uint touchCount, System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> attributes, string location, VL.Model.Rectangle2 bounds, string originalLocation, bool isForward, bool isFriend, bool skipValidation)
+		protected DocumentDependency(uint identity, string serializedId, uint mergeId, uint touchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> attributes, string location, VL.Model.Rectangle2 bounds, string originalLocation, bool isForward, bool isFriend, bool skipValidation)
 		: base(identity, serializedId, mergeId, touchCount, attributes, location, bounds, originalLocation, isForward, isFriend, skipValidation) {
 			if (!skipValidation) {
 				Validate();
@@ -88,7 +88,7 @@ namespace VL.Model.Internal {
 		/// WithFactory compares all fields. The identity from NewIdentity differs from the seed's
 		/// 0, so this always yields a new, validated instance and never returns the shared seed.
 		/// </summary>
-		public static DocumentDependency Create(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
+		public static DocumentDependency Create(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
 Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default) {
 			var identity = Optional.For(Element.NewIdentity());
 			return DefaultInstance.WithFactory(
@@ -118,21 +118,21 @@ Optional<string> originalLocation = default, Optional<bool> isForward = default,
 		/// the cast holds because the base routes changes through WithCore, which is overridden
 		/// here to build this type.
 		/// </summary>
-		public new DocumentDependency AddAttribute(VL.Model.AttributeData value) => (DocumentDependency)base.AddAttribute(value);
-		public new DocumentDependency AddAttributes(System.Collections.Generic.IEnumerable<VL.Model.AttributeData> values) => (DocumentDependency)base.AddAttributes(values);
-		public new DocumentDependency AddAttributes(params VL.Model.AttributeData[] values) => (DocumentDependency)base.AddAttributes(values);
-		public new DocumentDependency RemoveAttribute(VL.Model.AttributeData value) => (DocumentDependency)base.RemoveAttribute(value);
+		public new DocumentDependency AddAttribute(VL.Model.Internal.AttributeData value) => (DocumentDependency)base.AddAttribute(value);
+		public new DocumentDependency AddAttributes(System.Collections.Generic.IEnumerable<VL.Model.Internal.AttributeData> values) => (DocumentDependency)base.AddAttributes(values);
+		public new DocumentDependency AddAttributes(params VL.Model.Internal.AttributeData[] values) => (DocumentDependency)base.AddAttributes(values);
+		public new DocumentDependency RemoveAttribute(VL.Model.Internal.AttributeData value) => (DocumentDependency)base.RemoveAttribute(value);
 		public new DocumentDependency RemoveAttributes() => (DocumentDependency)base.RemoveAttributes();
-		public new DocumentDependency RemoveAttributes(System.Collections.Generic.IEnumerable<VL.Model.AttributeData> values) => (DocumentDependency)base.RemoveAttributes(values);
-		public new DocumentDependency RemoveAttributes(params VL.Model.AttributeData[] values) => (DocumentDependency)base.RemoveAttributes(values);
+		public new DocumentDependency RemoveAttributes(System.Collections.Generic.IEnumerable<VL.Model.Internal.AttributeData> values) => (DocumentDependency)base.RemoveAttributes(values);
+		public new DocumentDependency RemoveAttributes(params VL.Model.Internal.AttributeData[] values) => (DocumentDependency)base.RemoveAttributes(values);
 		/// <summary>
 		/// A default Optional leaves its field unchanged, so With() without arguments returns this
 		/// same instance.
 		/// </summary>
-		public new DocumentDependency With(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default) => (DocumentDependency)WithCore(serializedId, mergeId, touchCount, attributes, location, bounds, originalLocation, isForward, isFriend);
-		public new DocumentDependency WithAttributes(System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> value) => (DocumentDependency)base.WithAttributes(value);
-		public new DocumentDependency WithAttributes(params VL.Model.AttributeData[] values) => (DocumentDependency)base.WithAttributes(values);
-		public new DocumentDependency WithAttributes(System.Collections.Generic.IEnumerable<VL.Model.AttributeData> values) => (DocumentDependency)base.WithAttributes(values);
+		public new DocumentDependency With(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default) => (DocumentDependency)WithCore(serializedId, mergeId, touchCount, attributes, location, bounds, originalLocation, isForward, isFriend);
+		public new DocumentDependency WithAttributes(System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> value) => (DocumentDependency)base.WithAttributes(value);
+		public new DocumentDependency WithAttributes(params VL.Model.Internal.AttributeData[] values) => (DocumentDependency)base.WithAttributes(values);
+		public new DocumentDependency WithAttributes(System.Collections.Generic.IEnumerable<VL.Model.Internal.AttributeData> values) => (DocumentDependency)base.WithAttributes(values);
 		public new DocumentDependency WithBounds(VL.Model.Rectangle2 value) => (DocumentDependency)base.WithBounds(value);
 		public new DocumentDependency WithIsForward(System.Boolean value) => (DocumentDependency)base.WithIsForward(value);
 		public new DocumentDependency WithIsFriend(System.Boolean value) => (DocumentDependency)base.WithIsFriend(value);
@@ -147,7 +147,7 @@ Optional<string> originalLocation = default, Optional<bool> isForward = default,
 		/// Returns the shared seed as it is; the identity settled above and the other arguments do
 		/// not reach the result.
 		/// </summary>
-		internal static DocumentDependency CreateWithIdentity(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
+		internal static DocumentDependency CreateWithIdentity(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
 Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default, Optional<uint> identity = default) {
 			if (!identity.IsDefined) {
 				identity = new Optional<uint>(Element.NewIdentity());
@@ -162,7 +162,7 @@ Optional<string> originalLocation = default, Optional<bool> isForward = default,
 		/// which compares the array reference, not the items, so equal contents in a different
 		/// array still make a new instance.
 		/// </summary>
-		private DocumentDependency WithFactory(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<string> location = default,
+		private DocumentDependency WithFactory(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<string> location = default,
 Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default, Optional<uint> identity = default)
 		{
 			if ((identity.IsDefined && identity.Value != this.Identity) || (serializedId.IsDefined && serializedId.Value != this.SerializedId) || (mergeId.IsDefined && mergeId.Value != this.MergeId) || (touchCount.IsDefined && touchCount.Value != this.TouchCount) || (attributes.IsDefined && attributes.Value != this.Attributes) || (location.IsDefined && location.Value != this.Location) || (bounds.IsDefined && bounds.Value != this.Bounds) || (originalLocation.IsDefined && originalLocation.Value != this.OriginalLocation) || (isForward.IsDefined && isForward.Value != this.IsForward) || (isFriend.IsDefined && isFriend.Value != this.IsFriend) )
@@ -184,9 +184,9 @@ Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocatio
 		/// The Element-level overload can change only the four shared fields; all other fields and
 		/// the identity stay the same.
 		/// </summary>
-		protected override Element WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default)
+		protected override Element WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default)
 		=> WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes);
-		protected override Dependency WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default)
+		protected override Dependency WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default)
 		=> WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, location: location, bounds: bounds, originalLocation: originalLocation, isForward: isForward, isFriend: isFriend);
 		#nullable restore
 	}

@@ -26,6 +26,7 @@ using System.Globalization;
 
 namespace VL.Model.Internal
 {
+    using ImmutableObjectGraph;
     #pragma warning disable CS0612
     #region Element
     /// <summary>

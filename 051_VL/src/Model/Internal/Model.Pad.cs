@@ -13,19 +13,19 @@ namespace VL.Model.Internal {
 		private readonly Rectangle2 bounds;
 		private readonly Boolean showValueBox;
 		private readonly System.Collections.Immutable.ImmutableDictionary<String, object> valueBoxSettings;
-		private readonly VL.Model.Internal.CompileTimeValue value;
+		private readonly VL.Model.CompileTimeValue value;
 		private readonly Boolean isIOBox;
 		private readonly Rectangle2? explicitBounds;
 		
 		[Obsolete("This constructor for use with deserializers only. Use the static Create factory method instead.")]
-		public Pad(String SerializedId, UInt32 MergeId, UInt32 TouchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> Attributes, VL.Model.Internal.ITypeSymbolReference TypeAnnotation, String Comment, VL.Model.Internal.SlotId SlotId, Rectangle2 Bounds, Boolean ShowValueBox, System.Collections.Immutable.ImmutableDictionary<String, object> ValueBoxSettings, VL.Model.Internal.CompileTimeValue Value, Boolean IsIOBox, Rectangle2? ExplicitBounds) : this(Element.NewIdentity(), SerializedId, MergeId, TouchCount, Attributes, TypeAnnotation, Comment, SlotId, Bounds, ShowValueBox, ValueBoxSettings, Value, IsIOBox, ExplicitBounds, false) {
+		public Pad(String SerializedId, UInt32 MergeId, UInt32 TouchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> Attributes, VL.Model.ITypeSymbolReference TypeAnnotation, String Comment, VL.Model.SlotId SlotId, Rectangle2 Bounds, Boolean ShowValueBox, System.Collections.Immutable.ImmutableDictionary<String, object> ValueBoxSettings, VL.Model.CompileTimeValue Value, Boolean IsIOBox, Rectangle2? ExplicitBounds) : this(Element.NewIdentity(), SerializedId, MergeId, TouchCount, Attributes, TypeAnnotation, Comment, SlotId, Bounds, ShowValueBox, ValueBoxSettings, Value, IsIOBox, ExplicitBounds, false) {
 		}
 		
 		/// <summary>
 		/// Validation runs after all fields are assigned, because EnsureSerializedId may depend on
 		/// the fully built state.
 		/// </summary>
-		protected Pad(UInt32 identity, String serializedId, UInt32 mergeId, UInt32 touchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> attributes, VL.Model.Internal.ITypeSymbolReference typeAnnotation, String comment, VL.Model.Internal.SlotId slotId, Rectangle2 bounds, Boolean showValueBox, System.Collections.Immutable.ImmutableDictionary<String, object> valueBoxSettings, VL.Model.Internal.CompileTimeValue value, Boolean isIOBox, Rectangle2? explicitBounds, Boolean skipValidation) : base(identity, serializedId, mergeId, touchCount, attributes, typeAnnotation, comment, skipValidation) {
+		protected Pad(UInt32 identity, String serializedId, UInt32 mergeId, UInt32 touchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> attributes, VL.Model.ITypeSymbolReference typeAnnotation, String comment, VL.Model.SlotId slotId, Rectangle2 bounds, Boolean showValueBox, System.Collections.Immutable.ImmutableDictionary<String, object> valueBoxSettings, VL.Model.CompileTimeValue value, Boolean isIOBox, Rectangle2? explicitBounds, Boolean skipValidation) : base(identity, serializedId, mergeId, touchCount, attributes, typeAnnotation, comment, skipValidation) {
 			this.slotId = slotId;
 			this.bounds = bounds;
 			this.showValueBox = showValueBox;
@@ -44,14 +44,14 @@ namespace VL.Model.Internal {
 	
 		public Boolean ShowValueBox { get {return this.showValueBox;} }
 	
-		public VL.Model.Internal.SlotId SlotId { get {return this.slotId;} }
+		public VL.Model.SlotId SlotId { get {return this.slotId;} }
 	
-		public VL.Model.Internal.CompileTimeValue Value { get {return this.value;} }
+		public VL.Model.CompileTimeValue Value { get {return this.value;} }
 	
 		public System.Collections.Immutable.ImmutableDictionary<String, object> ValueBoxSettings { get {return this.valueBoxSettings;} }
 	
 		#region Factories
-		public static Pad Create(Rectangle2 bounds, Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.Internal.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.Internal.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.Internal.SlotId> slotId = default(Optional<VL.Model.Internal.SlotId>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.Internal.CompileTimeValue> value = default(Optional<VL.Model.Internal.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>)) {
+		public static Pad Create(Rectangle2 bounds, Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.SlotId> slotId = default(Optional<VL.Model.SlotId>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.CompileTimeValue> value = default(Optional<VL.Model.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>)) {
 			// Each call draws a fresh identity, so two pads created with identical arguments are
 			// still distinct elements.
 			var identity = Optional.For(Element.NewIdentity());
@@ -133,7 +133,7 @@ namespace VL.Model.Internal {
 			return this.With(valueBoxSettings: newValueBoxSettings);
 		}
 		
-		public Pad With(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.Internal.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.Internal.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.Internal.SlotId> slotId = default(Optional<VL.Model.Internal.SlotId>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.Internal.CompileTimeValue> value = default(Optional<VL.Model.Internal.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>)) {
+		public Pad With(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.SlotId> slotId = default(Optional<VL.Model.SlotId>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.CompileTimeValue> value = default(Optional<VL.Model.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>)) {
 			return this.WithCore(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, typeAnnotation: typeAnnotation, comment: comment, slotId: slotId, bounds: bounds, showValueBox: showValueBox, valueBoxSettings: valueBoxSettings, value: value, isIOBox: isIOBox, explicitBounds: explicitBounds);
 		}
 		
@@ -190,7 +190,7 @@ namespace VL.Model.Internal {
 			var newValue = Optional.For(value);
 			return With(showValueBox: newValue);
 		}
-		public Pad WithSlotId(VL.Model.Internal.SlotId value)
+		public Pad WithSlotId(VL.Model.SlotId value)
 		{
 			if (value == this.slotId) return this;
 			var newValue = Optional.For(value);
@@ -200,11 +200,11 @@ namespace VL.Model.Internal {
 		{
 			return (Pad)base.WithTouchCount(value: value);
 		}
-		public new Pad WithTypeAnnotation(VL.Model.Internal.ITypeSymbolReference value)
+		public new Pad WithTypeAnnotation(VL.Model.ITypeSymbolReference value)
 		{
 			return (Pad)base.WithTypeAnnotation(value: value);
 		}
-		public Pad WithValue(VL.Model.Internal.CompileTimeValue value)
+		public Pad WithValue(VL.Model.CompileTimeValue value)
 		{
 			if (value == this.value) return this;
 			var newValue = Optional.For(value);
@@ -219,7 +219,7 @@ namespace VL.Model.Internal {
 			return With(valueBoxSettings: newValue);
 		}
 	
-		internal static Pad CreateWithIdentity(Rectangle2 bounds, Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.Internal.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.Internal.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.Internal.SlotId> slotId = default(Optional<VL.Model.Internal.SlotId>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.Internal.CompileTimeValue> value = default(Optional<VL.Model.Internal.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<uint> identity = default(Optional<uint>)) {
+		internal static Pad CreateWithIdentity(Rectangle2 bounds, Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.SlotId> slotId = default(Optional<VL.Model.SlotId>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.CompileTimeValue> value = default(Optional<VL.Model.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<uint> identity = default(Optional<uint>)) {
 			// A caller-supplied identity is kept as given, which lets a pad be recreated with the
 			// identity of an earlier one; without it a new identity is drawn just like in Create.
 			if (!identity.IsDefined) identity = Element.NewIdentity();
@@ -270,11 +270,11 @@ namespace VL.Model.Internal {
 			return this.WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes);
 		}
 		
-		protected override DataHub WithCore(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.Internal.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.Internal.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>)) {
+		protected override DataHub WithCore(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>)) {
 			return this.WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, typeAnnotation: typeAnnotation, comment: comment);
 		}
 		
-		protected virtual Pad WithCore(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.Internal.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.Internal.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.Internal.SlotId> slotId = default(Optional<VL.Model.Internal.SlotId>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.Internal.CompileTimeValue> value = default(Optional<VL.Model.Internal.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>)) {
+		protected virtual Pad WithCore(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.SlotId> slotId = default(Optional<VL.Model.SlotId>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.CompileTimeValue> value = default(Optional<VL.Model.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>)) {
 			// The current Identity is passed on, so copies made through With keep the identity of
 			// this pad; only the Create factories assign a new one.
 			return this.WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, typeAnnotation: typeAnnotation, comment: comment, slotId: slotId, bounds: bounds, showValueBox: showValueBox, valueBoxSettings: valueBoxSettings, value: value, isIOBox: isIOBox, explicitBounds: explicitBounds, identity: Optional.For(this.Identity));
@@ -307,7 +307,7 @@ namespace VL.Model.Internal {
 		}
 		
 		/// <summary>Returns a new !this element with altered properties. May return same instance if values are unchanged. This method is private; use the "With" property or method instead.</summary>
-		private Pad WithFactory(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.Internal.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.Internal.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.Internal.SlotId> slotId = default(Optional<VL.Model.Internal.SlotId>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.Internal.CompileTimeValue> value = default(Optional<VL.Model.Internal.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<uint> identity = default(Optional<uint>)) {
+		private Pad WithFactory(Optional<String> serializedId = default(Optional<String>), Optional<UInt32> mergeId = default(Optional<UInt32>), Optional<UInt32> touchCount = default(Optional<UInt32>), Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<VL.Model.ITypeSymbolReference> typeAnnotation = default(Optional<VL.Model.ITypeSymbolReference>), Optional<String> comment = default(Optional<String>), Optional<VL.Model.SlotId> slotId = default(Optional<VL.Model.SlotId>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<Boolean> showValueBox = default(Optional<Boolean>), Optional<System.Collections.Immutable.ImmutableDictionary<String, object>> valueBoxSettings = default(Optional<System.Collections.Immutable.ImmutableDictionary<String, object>>), Optional<VL.Model.CompileTimeValue> value = default(Optional<VL.Model.CompileTimeValue>), Optional<Boolean> isIOBox = default(Optional<Boolean>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<uint> identity = default(Optional<uint>)) {
 			// Each argument forces a new instance only when it is given and differs from the
 			// current value; when nothing differs the same instance is returned, which keeps
 			// reference comparisons in DiffProperties meaningful.
@@ -338,10 +338,10 @@ namespace VL.Model.Internal {
 			internal UInt32 MergeId;
 			internal String SerializedId;
 			internal Boolean ShowValueBox;
-			internal VL.Model.Internal.SlotId SlotId;
+			internal VL.Model.SlotId SlotId;
 			internal UInt32 TouchCount;
-			internal VL.Model.Internal.ITypeSymbolReference TypeAnnotation;
-			internal VL.Model.Internal.CompileTimeValue Value;
+			internal VL.Model.ITypeSymbolReference TypeAnnotation;
+			internal VL.Model.CompileTimeValue Value;
 			internal System.Collections.Immutable.ImmutableDictionary<String, object> ValueBoxSettings;
 		}
 	}

@@ -18,6 +18,7 @@ using VL.Serialization;
 
 namespace VL.Model.Internal
 {
+    using ImmutableObjectGraph;
     internal class Node47 : NodeOrPatch
     {
         private readonly Rectangle2 bounds;

@@ -21,6 +21,7 @@ using ImmutableObjectGraph;
 using ImmutableObjectGraph.CodeGen;
 namespace VL.Model.Internal
 {
+    using ImmutableObjectGraph;
 	using VL.Model;
 	internal abstract class NodeOrPatch : Compound, VL.Core.ITaggedInfo, VL.Core.IInfo
 	{

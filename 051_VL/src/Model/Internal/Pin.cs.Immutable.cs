@@ -60,7 +60,7 @@ namespace VL.Model.Internal
         private static void CreateDefaultTemplate(ref Template template)
         {
             // These values must run first because subsequent values may use these values as inputs.
-            template.Attributes = ImmutableArray<VL.Model.Serialization.AttributeData>.Empty;
+            template.Attributes = ImmutableArray<VL.Model.Internal.AttributeData>.Empty;
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace VL.Model.Internal
             string serializedId,
             uint mergeId,
             uint touchCount,
-            ImmutableArray<VL.Model.Serialization.AttributeData> attributes,
+            ImmutableArray<VL.Model.Internal.AttributeData> attributes,
             ITypeSymbolReference typeAnnotation,
             string comment,
             string name,
@@ -176,7 +176,7 @@ namespace VL.Model.Internal
             string SerializedId,
             uint MergeId,
             uint TouchCount,
-            ImmutableArray<VL.Model.Serialization.AttributeData> Attributes,
+            ImmutableArray<VL.Model.Internal.AttributeData> Attributes,
             ITypeSymbolReference TypeAnnotation,
             string Comment,
             string Name,
@@ -241,7 +241,7 @@ namespace VL.Model.Internal
             Optional<string> serializedId = default(Optional<string>),
             Optional<uint> mergeId = default(Optional<uint>),
             Optional<uint> touchCount = default(Optional<uint>),
-            Optional<ImmutableArray<VL.Model.Serialization.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Serialization.AttributeData>>),
+            Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>),
             Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>),
             Optional<string> comment = default(Optional<string>),
             Optional<Rectangle2> bounds = default(Optional<Rectangle2>),
@@ -300,7 +300,7 @@ namespace VL.Model.Internal
             Optional<string> serializedId = default(Optional<string>),
             Optional<uint> mergeId = default(Optional<uint>),
             Optional<uint> touchCount = default(Optional<uint>),
-            Optional<ImmutableArray<VL.Model.Serialization.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Serialization.AttributeData>>),
+            Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>),
             Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>),
             Optional<string> comment = default(Optional<string>),
             Optional<Rectangle2> bounds = default(Optional<Rectangle2>),
@@ -451,7 +451,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Added/Element"/> with the specified value added to the value of <see cref="Attributes"/>.
         /// </summary>
-        public Pin AddAttribute(VL.Model.Serialization.AttributeData value)
+        public Pin AddAttribute(VL.Model.Internal.AttributeData value)
         {
             return (Pin)base.AddAttribute(value);
         }
@@ -459,7 +459,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Added/Element"/> with the specified values added to the value of <see cref="Attributes"/>.
         /// </summary>
-        public Pin AddAttributes(params VL.Model.Serialization.AttributeData[] values)
+        public Pin AddAttributes(params VL.Model.Internal.AttributeData[] values)
         {
             return (Pin)base.AddAttributes(values);
         }
@@ -467,7 +467,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Added/Element"/> with the specified values added to the value of <see cref="Attributes"/>.
         /// </summary>
-        public Pin AddAttributes(IEnumerable<VL.Model.Serialization.AttributeData> values)
+        public Pin AddAttributes(IEnumerable<VL.Model.Internal.AttributeData> values)
         {
             return (Pin)base.AddAttributes(values);
         }
@@ -475,7 +475,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Removed/Element"/> with the specified value added to the value of <see cref="Attributes"/>.
         /// </summary>
-        public Pin RemoveAttribute(VL.Model.Serialization.AttributeData value)
+        public Pin RemoveAttribute(VL.Model.Internal.AttributeData value)
         {
             return (Pin)base.RemoveAttribute(value);
         }
@@ -483,7 +483,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Removed/Element"/> with the specified values added to the value of <see cref="Attributes"/>.
         /// </summary>
-        public Pin RemoveAttributes(params VL.Model.Serialization.AttributeData[] values)
+        public Pin RemoveAttributes(params VL.Model.Internal.AttributeData[] values)
         {
             return (Pin)base.RemoveAttributes(values);
         }
@@ -491,7 +491,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Removed/Element"/> with the specified values added to the value of <see cref="Attributes"/>.
         /// </summary>
-        public Pin RemoveAttributes(IEnumerable<VL.Model.Serialization.AttributeData> values)
+        public Pin RemoveAttributes(IEnumerable<VL.Model.Internal.AttributeData> values)
         {
             return (Pin)base.RemoveAttributes(values);
         }
@@ -507,7 +507,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="With?with=SerializedId,MergeId,TouchCount,Attributes,TypeAnnotation,Comment,Name,PinKind,Bounds,DefaultValue,Visibility,ExplicitBounds,Exposition,IsPinGroup,PinGroupName,PinGroupDefaultCount,PinGroupEditMode,NodeOrRegionChoice,SupportedBorderControlPoints,BorderControlPointConstraint,IsHidden,Summary,Remarks/Pin" /> with the specified changes.
         /// </summary>
-        public Pin With(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Serialization.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Serialization.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>), Optional<string> name = default(Optional<string>), Optional<ElementKind> pinKind = default(Optional<ElementKind>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<CompileTimeValue> defaultValue = default(Optional<CompileTimeValue>), Optional<PinVisibility> visibility = default(Optional<PinVisibility>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<PinExpositionMode?> exposition = default(Optional<PinExpositionMode?>), Optional<bool> isPinGroup = default(Optional<bool>), Optional<string> pinGroupName = default(Optional<string>), Optional<int> pinGroupDefaultCount = default(Optional<int>), Optional<PinGroupEditModes?> pinGroupEditMode = default(Optional<PinGroupEditModes?>), Optional<NodeOrRegionChoice?> nodeOrRegionChoice = default(Optional<NodeOrRegionChoice?>), Optional<SupportedBorderControlPoints?> supportedBorderControlPoints = default(Optional<SupportedBorderControlPoints?>), Optional<TypeReference> borderControlPointConstraint = default(Optional<TypeReference>), Optional<bool> isHidden = default(Optional<bool>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>))
+        public Pin With(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>), Optional<string> name = default(Optional<string>), Optional<ElementKind> pinKind = default(Optional<ElementKind>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<CompileTimeValue> defaultValue = default(Optional<CompileTimeValue>), Optional<PinVisibility> visibility = default(Optional<PinVisibility>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<PinExpositionMode?> exposition = default(Optional<PinExpositionMode?>), Optional<bool> isPinGroup = default(Optional<bool>), Optional<string> pinGroupName = default(Optional<string>), Optional<int> pinGroupDefaultCount = default(Optional<int>), Optional<PinGroupEditModes?> pinGroupEditMode = default(Optional<PinGroupEditModes?>), Optional<NodeOrRegionChoice?> nodeOrRegionChoice = default(Optional<NodeOrRegionChoice?>), Optional<SupportedBorderControlPoints?> supportedBorderControlPoints = default(Optional<SupportedBorderControlPoints?>), Optional<TypeReference> borderControlPointConstraint = default(Optional<TypeReference>), Optional<bool> isHidden = default(Optional<bool>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>))
         {
             return WithCore(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, typeAnnotation: typeAnnotation, comment: comment, name: name, pinKind: pinKind, bounds: bounds, defaultValue: defaultValue, visibility: visibility, explicitBounds: explicitBounds, exposition: exposition, isPinGroup: isPinGroup, pinGroupName: pinGroupName, pinGroupDefaultCount: pinGroupDefaultCount, pinGroupEditMode: pinGroupEditMode, nodeOrRegionChoice: nodeOrRegionChoice, supportedBorderControlPoints: supportedBorderControlPoints, borderControlPointConstraint: borderControlPointConstraint, isHidden: isHidden, summary: summary, remarks: remarks);
         }
@@ -515,7 +515,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Replaced/Element"/> with the <see cref="Attributes"/> collection replaced with the specified value.
         /// </summary>
-        public Pin WithAttributes(IEnumerable<VL.Model.Serialization.AttributeData> values)
+        public Pin WithAttributes(IEnumerable<VL.Model.Internal.AttributeData> values)
         {
             return (Pin)base.WithAttributes(values);
         }
@@ -523,7 +523,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Replaced/Element"/> with the <see cref="Attributes"/> collection replaced with the specified value.
         /// </summary>
-        public Pin WithAttributes(ImmutableArray<VL.Model.Serialization.AttributeData> value)
+        public Pin WithAttributes(ImmutableArray<VL.Model.Internal.AttributeData> value)
         {
             return (Pin)base.WithAttributes(value);
         }
@@ -531,7 +531,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="Element?with=AttributeData/Attributes~s/Replaced/Element"/> with the <see cref="Attributes"/> collection replaced with the specified value.
         /// </summary>
-        public Pin WithAttributes(params VL.Model.Serialization.AttributeData[] values)
+        public Pin WithAttributes(params VL.Model.Internal.AttributeData[] values)
         {
             return (Pin)base.WithAttributes(values);
         }
@@ -833,7 +833,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="With?with=SerializedId,MergeId,TouchCount,Attributes/Element" /> with the specified changes.
         /// </summary>
-        protected override Element WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Serialization.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Serialization.AttributeData>>))
+        protected override Element WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>))
         {
             // Base-class With calls end here, so they keep this pin's identity and its
             // pin-specific fields.
@@ -842,7 +842,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="With?with=SerializedId,MergeId,TouchCount,Attributes,TypeAnnotation,Comment/DataHub" /> with the specified changes.
         /// </summary>
-        protected override DataHub WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Serialization.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Serialization.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>))
+        protected override DataHub WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>))
         {
             // Same routing for DataHub-level calls; pin fields are untouched.
             return WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, typeAnnotation: typeAnnotation, comment: comment);
@@ -851,7 +851,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Constructs a new <see cref="With?with=SerializedId,MergeId,TouchCount,Attributes,TypeAnnotation,Comment,Name,PinKind,Bounds,DefaultValue,Visibility,ExplicitBounds,Exposition,IsPinGroup,PinGroupName,PinGroupDefaultCount,PinGroupEditMode,NodeOrRegionChoice,SupportedBorderControlPoints,BorderControlPointConstraint,IsHidden,Summary,Remarks/Pin" /> with the specified changes.
         /// </summary>
-        protected virtual Pin WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Serialization.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Serialization.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>), Optional<string> name = default(Optional<string>), Optional<ElementKind> pinKind = default(Optional<ElementKind>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<CompileTimeValue> defaultValue = default(Optional<CompileTimeValue>), Optional<PinVisibility> visibility = default(Optional<PinVisibility>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<PinExpositionMode?> exposition = default(Optional<PinExpositionMode?>), Optional<bool> isPinGroup = default(Optional<bool>), Optional<string> pinGroupName = default(Optional<string>), Optional<int> pinGroupDefaultCount = default(Optional<int>), Optional<PinGroupEditModes?> pinGroupEditMode = default(Optional<PinGroupEditModes?>), Optional<NodeOrRegionChoice?> nodeOrRegionChoice = default(Optional<NodeOrRegionChoice?>), Optional<SupportedBorderControlPoints?> supportedBorderControlPoints = default(Optional<SupportedBorderControlPoints?>), Optional<TypeReference> borderControlPointConstraint = default(Optional<TypeReference>), Optional<bool> isHidden = default(Optional<bool>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>))
+        protected virtual Pin WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>), Optional<string> name = default(Optional<string>), Optional<ElementKind> pinKind = default(Optional<ElementKind>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<CompileTimeValue> defaultValue = default(Optional<CompileTimeValue>), Optional<PinVisibility> visibility = default(Optional<PinVisibility>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<PinExpositionMode?> exposition = default(Optional<PinExpositionMode?>), Optional<bool> isPinGroup = default(Optional<bool>), Optional<string> pinGroupName = default(Optional<string>), Optional<int> pinGroupDefaultCount = default(Optional<int>), Optional<PinGroupEditModes?> pinGroupEditMode = default(Optional<PinGroupEditModes?>), Optional<NodeOrRegionChoice?> nodeOrRegionChoice = default(Optional<NodeOrRegionChoice?>), Optional<SupportedBorderControlPoints?> supportedBorderControlPoints = default(Optional<SupportedBorderControlPoints?>), Optional<TypeReference> borderControlPointConstraint = default(Optional<TypeReference>), Optional<bool> isHidden = default(Optional<bool>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>))
         {
             // The identity is kept, so a modified copy still counts as the same element while its
             // fields differ.
@@ -974,7 +974,7 @@ namespace VL.Model.Internal
         /// <returns>
         /// Either this instance, if no changed values are specified, or a newly constructed instance.
         /// </returns>
-        private Pin WithFactory(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Serialization.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Serialization.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>), Optional<string> name = default(Optional<string>), Optional<ElementKind> pinKind = default(Optional<ElementKind>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<CompileTimeValue> defaultValue = default(Optional<CompileTimeValue>), Optional<PinVisibility> visibility = default(Optional<PinVisibility>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<PinExpositionMode?> exposition = default(Optional<PinExpositionMode?>), Optional<bool> isPinGroup = default(Optional<bool>), Optional<string> pinGroupName = default(Optional<string>), Optional<int> pinGroupDefaultCount = default(Optional<int>), Optional<PinGroupEditModes?> pinGroupEditMode = default(Optional<PinGroupEditModes?>), Optional<NodeOrRegionChoice?> nodeOrRegionChoice = default(Optional<NodeOrRegionChoice?>), Optional<SupportedBorderControlPoints?> supportedBorderControlPoints = default(Optional<SupportedBorderControlPoints?>), Optional<TypeReference> borderControlPointConstraint = default(Optional<TypeReference>), Optional<bool> isHidden = default(Optional<bool>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<uint> identity = default(Optional<uint>))
+        private Pin WithFactory(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>), Optional<string> name = default(Optional<string>), Optional<ElementKind> pinKind = default(Optional<ElementKind>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<CompileTimeValue> defaultValue = default(Optional<CompileTimeValue>), Optional<PinVisibility> visibility = default(Optional<PinVisibility>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<PinExpositionMode?> exposition = default(Optional<PinExpositionMode?>), Optional<bool> isPinGroup = default(Optional<bool>), Optional<string> pinGroupName = default(Optional<string>), Optional<int> pinGroupDefaultCount = default(Optional<int>), Optional<PinGroupEditModes?> pinGroupEditMode = default(Optional<PinGroupEditModes?>), Optional<NodeOrRegionChoice?> nodeOrRegionChoice = default(Optional<NodeOrRegionChoice?>), Optional<SupportedBorderControlPoints?> supportedBorderControlPoints = default(Optional<SupportedBorderControlPoints?>), Optional<TypeReference> borderControlPointConstraint = default(Optional<TypeReference>), Optional<bool> isHidden = default(Optional<bool>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<uint> identity = default(Optional<uint>))
         {
             // Most arguments count as a change only when they differ from the current value.
             // pinKind, visibility, explicitBounds, exposition, pinGroupEditMode,

@@ -14,7 +14,7 @@ namespace VL.Model.Internal {
 		/// fields keep their default values.
 		/// </summary>
 		private static void CreateDefaultTemplate(ref Template template) {
-			template.Attributes = System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>.Empty;
+			template.Attributes = System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>.Empty;
 		}
 		
 		public ProjectDependency(VL.Model.Serialization.ObjectReader reader) : base(reader) { }
@@ -41,7 +41,7 @@ namespace VL.Model.Internal {
 		
 		private struct Template
 		{
-			internal System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> Attributes;
+			internal System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> Attributes;
 			internal VL.Model.Rectangle2 Bounds;
 			internal System.Boolean IsForward;
 			internal System.Boolean IsFriend;
@@ -67,7 +67,7 @@ namespace VL.Model.Internal {
 		/// constructor, since this class does no checks of its own.
 		/// </summary>
 		[Obsolete("This constructor for use with deserializers only. Use the static Create factory method instead.")]
-		public ProjectDependency(string SerializedId, uint MergeId, uint TouchCount, System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> Attributes, string Location, VL.Model.Rectangle2 Bounds, string OriginalLocation, bool IsForward, bool IsFriend)
+		public ProjectDependency(string SerializedId, uint MergeId, uint TouchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> Attributes, string Location, VL.Model.Rectangle2 Bounds, string OriginalLocation, bool IsForward, bool IsFriend)
 : this(identity: Element.NewIdentity(), SerializedId, MergeId, TouchCount, Attributes, Location, Bounds, OriginalLocation, IsForward, IsFriend, false) {
 		}
 		
@@ -75,7 +75,7 @@ namespace VL.Model.Internal {
 		/// Unlike DocumentDependency, this constructor does not call EnsureSerializedId here; any
 		/// checks come from the base class alone.
 		/// </summary>
-		protected ProjectDependency(uint identity, string serializedId, uint mergeId, uint touchCount, System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> attributes, string location, VL.Model.Rectangle2 bounds, string originalLocation, bool isForward, bool isFriend, bool skipValidation)
+		protected ProjectDependency(uint identity, string serializedId, uint mergeId, uint touchCount, System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> attributes, string location, VL.Model.Rectangle2 bounds, string originalLocation, bool isForward, bool isFriend, bool skipValidation)
 		: base(identity, serializedId, mergeId, touchCount, attributes, location, bounds, originalLocation, isForward, isFriend, skipValidation) {
 			
 		}
@@ -84,7 +84,7 @@ namespace VL.Model.Internal {
 		/// Every field is passed as defined, falling back to seed values, and the identity is new
 		/// and non-zero, so the result always differs from the seed and is a fresh instance.
 		/// </summary>
-		public static ProjectDependency Create(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
+		public static ProjectDependency Create(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
 Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default) {
 			var identity = Optional.For(Element.NewIdentity());
 			return DefaultInstance.WithFactory(
@@ -106,21 +106,21 @@ Optional<string> originalLocation = default, Optional<bool> isForward = default,
 		/// These overloads hide the base members and cast back to ProjectDependency; the casts hold
 		/// because the WithCore overrides below always build this type.
 		/// </summary>
-		public new ProjectDependency AddAttribute(VL.Model.AttributeData value) => (ProjectDependency)base.AddAttribute(value);
-		public new ProjectDependency AddAttributes(System.Collections.Generic.IEnumerable<VL.Model.AttributeData> values) => (ProjectDependency)base.AddAttributes(values);
-		public new ProjectDependency AddAttributes(params VL.Model.AttributeData[] values) => (ProjectDependency)base.AddAttributes(values);
-		public new ProjectDependency RemoveAttribute(VL.Model.AttributeData value) => (ProjectDependency)base.RemoveAttribute(value);
+		public new ProjectDependency AddAttribute(VL.Model.Internal.AttributeData value) => (ProjectDependency)base.AddAttribute(value);
+		public new ProjectDependency AddAttributes(System.Collections.Generic.IEnumerable<VL.Model.Internal.AttributeData> values) => (ProjectDependency)base.AddAttributes(values);
+		public new ProjectDependency AddAttributes(params VL.Model.Internal.AttributeData[] values) => (ProjectDependency)base.AddAttributes(values);
+		public new ProjectDependency RemoveAttribute(VL.Model.Internal.AttributeData value) => (ProjectDependency)base.RemoveAttribute(value);
 		public new ProjectDependency RemoveAttributes() => (ProjectDependency)base.RemoveAttributes();
-		public new ProjectDependency RemoveAttributes(System.Collections.Generic.IEnumerable<VL.Model.AttributeData> values) => (ProjectDependency)base.RemoveAttributes(values);
-		public new ProjectDependency RemoveAttributes(params VL.Model.AttributeData[] values) => (ProjectDependency)base.RemoveAttributes(values);
+		public new ProjectDependency RemoveAttributes(System.Collections.Generic.IEnumerable<VL.Model.Internal.AttributeData> values) => (ProjectDependency)base.RemoveAttributes(values);
+		public new ProjectDependency RemoveAttributes(params VL.Model.Internal.AttributeData[] values) => (ProjectDependency)base.RemoveAttributes(values);
 		/// <summary>
 		/// A default Optional means the field is left unchanged; calling it with no arguments
 		/// returns this instance.
 		/// </summary>
-		public new ProjectDependency With(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default) => (ProjectDependency)WithCore(serializedId, mergeId, touchCount, attributes, location, bounds, originalLocation, isForward, isFriend);
-		public new ProjectDependency WithAttributes(System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData> value) => (ProjectDependency)base.WithAttributes(value);
-		public new ProjectDependency WithAttributes(params VL.Model.AttributeData[] values) => (ProjectDependency)base.WithAttributes(values);
-		public new ProjectDependency WithAttributes(System.Collections.Generic.IEnumerable<VL.Model.AttributeData> values) => (ProjectDependency)base.WithAttributes(values);
+		public new ProjectDependency With(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default) => (ProjectDependency)WithCore(serializedId, mergeId, touchCount, attributes, location, bounds, originalLocation, isForward, isFriend);
+		public new ProjectDependency WithAttributes(System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData> value) => (ProjectDependency)base.WithAttributes(value);
+		public new ProjectDependency WithAttributes(params VL.Model.Internal.AttributeData[] values) => (ProjectDependency)base.WithAttributes(values);
+		public new ProjectDependency WithAttributes(System.Collections.Generic.IEnumerable<VL.Model.Internal.AttributeData> values) => (ProjectDependency)base.WithAttributes(values);
 		public new ProjectDependency WithBounds(VL.Model.Rectangle2 value) => (ProjectDependency)base.WithBounds(value);
 		public new ProjectDependency WithIsForward(System.Boolean value) => (ProjectDependency)base.WithIsForward(value);
 		public new ProjectDependency WithIsFriend(System.Boolean value) => (ProjectDependency)base.WithIsFriend(value);
@@ -135,7 +135,7 @@ Optional<string> originalLocation = default, Optional<bool> isForward = default,
 		/// Returns the shared seed; the identity computed above and the given arguments do not
 		/// reach the result.
 		/// </summary>
-		internal static ProjectDependency CreateWithIdentity(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
+		internal static ProjectDependency CreateWithIdentity(string location, Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<VL.Model.Rectangle2> bounds = default,
 Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default, Optional<uint> identity = default) {
 			if (!identity.IsDefined) {
 				identity = new Optional<uint>(Element.NewIdentity());
@@ -149,7 +149,7 @@ Optional<string> originalLocation = default, Optional<bool> isForward = default,
 		/// current value. Attributes use reference comparison of ImmutableArray, so an equal but
 		/// separate array still counts as a change.
 		/// </summary>
-		private ProjectDependency WithFactory(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<string> location = default,
+		private ProjectDependency WithFactory(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<string> location = default,
 Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default, Optional<uint> identity = default)
 		{
 			
@@ -172,9 +172,9 @@ Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocatio
 		/// Covers only the four Element-level fields; location, bounds, flags and identity carry
 		/// over unchanged.
 		/// </summary>
-		protected override Element WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default)
+		protected override Element WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default)
 		=> WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes);
-		protected override Dependency WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default)
+		protected override Dependency WithCore(Optional<string> serializedId = default, Optional<uint> mergeId = default, Optional<uint> touchCount = default, Optional<System.Collections.Immutable.ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default, Optional<string> location = default, Optional<VL.Model.Rectangle2> bounds = default, Optional<string> originalLocation = default, Optional<bool> isForward = default, Optional<bool> isFriend = default)
 		=> WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, location: location, bounds: bounds, originalLocation: originalLocation, isForward: isForward, isFriend: isFriend);
 		#nullable restore
 	}

@@ -68,7 +68,7 @@ namespace VL.Model.Internal
         /// This constructor for use with deserializers only. Use the static Create factory method instead.
         /// </summary>
         [global::System.Obsolete("This constructor for use with deserializers only. Use the static Create factory method instead.")]
-        public Slot(string SerializedId, uint MergeId, uint TouchCount, ImmutableArray<VL.Core.AttributeData> Attributes, string Name, ITypeSymbolReference TypeAnnotation, CompileTimeValue Value, string Summary, string Remarks, ImmutableArray<string> Tags)
+        public Slot(string SerializedId, uint MergeId, uint TouchCount, ImmutableArray<VL.Model.Internal.AttributeData> Attributes, string Name, ITypeSymbolReference TypeAnnotation, CompileTimeValue Value, string Summary, string Remarks, ImmutableArray<string> Tags)
             : this(Element.NewIdentity(), SerializedId, MergeId, TouchCount, Attributes, Name, TypeAnnotation, Value, Summary, Remarks, Tags, false)
         {
         }
@@ -76,7 +76,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Fields are assigned before Validate runs, so validation sees the complete state.
         /// </summary>
-        protected Slot(uint identity, string serializedId, uint mergeId, uint touchCount, ImmutableArray<VL.Core.AttributeData> attributes, string name, ITypeSymbolReference typeAnnotation, CompileTimeValue value, string summary, string remarks, ImmutableArray<string> tags, bool skipValidation)
+        protected Slot(uint identity, string serializedId, uint mergeId, uint touchCount, ImmutableArray<VL.Model.Internal.AttributeData> attributes, string name, ITypeSymbolReference typeAnnotation, CompileTimeValue value, string summary, string remarks, ImmutableArray<string> tags, bool skipValidation)
             : base(identity, serializedId, mergeId, touchCount, attributes, skipValidation)
         {
             this.name = name;
@@ -142,7 +142,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Creates a new instance of this class with the specified property values.
         /// </summary>
-        public static Slot Create(string name, Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Core.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Core.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>))
+        public static Slot Create(string name, Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>))
         {
             // Create always draws a fresh identity, so two Slots created with identical arguments
             // are still distinct elements. Use CreateWithIdentity to keep an existing identity.
@@ -152,17 +152,17 @@ namespace VL.Model.Internal
             return DefaultInstance.WithFactory(serializedId: Optional.For(serializedId.GetValueOrDefault(DefaultInstance.SerializedId)), mergeId: Optional.For(mergeId.GetValueOrDefault(DefaultInstance.MergeId)), touchCount: Optional.For(touchCount.GetValueOrDefault(DefaultInstance.TouchCount)), attributes: Optional.For(attributes.GetValueOrDefault(DefaultInstance.Attributes)), name: Optional.For(name), typeAnnotation: Optional.For(typeAnnotation.GetValueOrDefault(DefaultInstance.TypeAnnotation)), value: Optional.For(value.GetValueOrDefault(DefaultInstance.Value)), summary: Optional.For(summary.GetValueOrDefault(DefaultInstance.Summary)), remarks: Optional.For(remarks.GetValueOrDefault(DefaultInstance.Remarks)), tags: Optional.For(tags.GetValueOrDefault(DefaultInstance.Tags)), identity: identity);
         }
 
-        public Slot AddAttribute(VL.Core.AttributeData value)
+        public Slot AddAttribute(VL.Model.Internal.AttributeData value)
         {
             return (Slot)base.AddAttribute(value);
         }
 
-        public Slot AddAttributes(params VL.Core.AttributeData[] values)
+        public Slot AddAttributes(params VL.Model.Internal.AttributeData[] values)
         {
             return (Slot)base.AddAttributes(values);
         }
 
-        public Slot AddAttributes(IEnumerable<VL.Core.AttributeData> values)
+        public Slot AddAttributes(IEnumerable<VL.Model.Internal.AttributeData> values)
         {
             return (Slot)base.AddAttributes(values);
         }
@@ -191,12 +191,12 @@ namespace VL.Model.Internal
                 tags: nextTags);
         }
 
-        public Slot RemoveAttribute(VL.Core.AttributeData value)
+        public Slot RemoveAttribute(VL.Model.Internal.AttributeData value)
         {
             return (Slot)base.RemoveAttribute(value);
         }
 
-        public Slot RemoveAttributes(params VL.Core.AttributeData[] values)
+        public Slot RemoveAttributes(params VL.Model.Internal.AttributeData[] values)
         {
             return (Slot)base.RemoveAttributes(values);
         }
@@ -206,7 +206,7 @@ namespace VL.Model.Internal
             return (Slot)base.RemoveAttributes();
         }
 
-        public Slot RemoveAttributes(IEnumerable<VL.Core.AttributeData> values)
+        public Slot RemoveAttributes(IEnumerable<VL.Model.Internal.AttributeData> values)
         {
             return (Slot)base.RemoveAttributes(values);
         }
@@ -244,22 +244,22 @@ namespace VL.Model.Internal
         /// <summary>
         /// Creates a new instance of this class with the specified property values.
         /// </summary>
-        public Slot With(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Core.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Core.AttributeData>>), Optional<string> name = default(Optional<string>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>))
+        public Slot With(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<string> name = default(Optional<string>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>))
         {
             return this.WithCore(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes, name: name, typeAnnotation: typeAnnotation, value: value, summary: summary, remarks: remarks, tags: tags);
         }
 
-        public Slot WithAttributes(IEnumerable<VL.Core.AttributeData> values)
+        public Slot WithAttributes(IEnumerable<VL.Model.Internal.AttributeData> values)
         {
             return (Slot)base.WithAttributes(values);
         }
 
-        public Slot WithAttributes(params VL.Core.AttributeData[] values)
+        public Slot WithAttributes(params VL.Model.Internal.AttributeData[] values)
         {
             return (Slot)base.WithAttributes(values);
         }
 
-        public Slot WithAttributes(ImmutableArray<VL.Core.AttributeData> value)
+        public Slot WithAttributes(ImmutableArray<VL.Model.Internal.AttributeData> value)
         {
             return (Slot)base.WithAttributes(value);
         }
@@ -389,7 +389,7 @@ namespace VL.Model.Internal
         /// Creates an instance of Slot.
         /// This method for use with serializers only. Use the static Create factory method instead.
         /// </summary>
-        internal static Slot CreateWithIdentity(string name, Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Core.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Core.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>), Optional<uint> identity = default(Optional<uint>))
+        internal static Slot CreateWithIdentity(string name, Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>), Optional<uint> identity = default(Optional<uint>))
         {
             // Without a supplied identity this behaves like Create. With one, the new Slot takes
             // over that identity, as a reader reconstructing an element needs.
@@ -433,14 +433,14 @@ namespace VL.Model.Internal
             return result;
         }
 
-        protected override Element WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Core.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Core.AttributeData>>))
+        protected override Element WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>))
         {
             // Base-level edits made through Element route here, so the base With helpers, which
             // are cast to Slot above, return a Slot that keeps this Slot's own fields.
             return this.WithFactory(serializedId: serializedId, mergeId: mergeId, touchCount: touchCount, attributes: attributes);
         }
 
-        protected virtual Slot WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Core.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Core.AttributeData>>), Optional<string> name = default(Optional<string>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>))
+        protected virtual Slot WithCore(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<string> name = default(Optional<string>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>))
         {
             // Edits keep the current Identity, so a modified copy is treated as the same element
             // with new property values.
@@ -452,7 +452,7 @@ namespace VL.Model.Internal
             // A default ImmutableArray has no backing array, and Add, Remove or Clear on it would
             // throw. Starting from Empty lets AddTag and the other tag helpers work on a freshly
             // created Slot.
-            template.Attributes = ImmutableArray<VL.Core.AttributeData>.Empty;
+            template.Attributes = ImmutableArray<VL.Model.Internal.AttributeData>.Empty;
             template.Tags = ImmutableArray<string>.Empty;
         }
 
@@ -474,7 +474,7 @@ namespace VL.Model.Internal
             this.EnsureSerializedId();
         }
 
-        private Slot WithFactory(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Core.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Core.AttributeData>>), Optional<string> name = default(Optional<string>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>), Optional<uint> identity = default(Optional<uint>))
+        private Slot WithFactory(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<VL.Model.Internal.AttributeData>> attributes = default(Optional<ImmutableArray<VL.Model.Internal.AttributeData>>), Optional<string> name = default(Optional<string>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<CompileTimeValue> value = default(Optional<CompileTimeValue>), Optional<string> summary = default(Optional<string>), Optional<string> remarks = default(Optional<string>), Optional<ImmutableArray<string>> tags = default(Optional<ImmutableArray<string>>), Optional<uint> identity = default(Optional<uint>))
         {
             // A copy is made only when at least one supplied value differs from the current one,
             // so an edit that changes nothing returns this same instance. Callers can therefore
@@ -533,7 +533,7 @@ namespace VL.Model.Internal
             internal string Summary;
             internal string Remarks;
             internal ImmutableArray<string> Tags;
-            internal ImmutableArray<VL.Core.AttributeData> Attributes;
+            internal ImmutableArray<VL.Model.Internal.AttributeData> Attributes;
             internal string SerializedId;
             internal uint MergeId;
             internal uint TouchCount;

@@ -18,6 +18,7 @@ using VL.Model.Internal;
 
 namespace VL.Model.Internal
 {
+    using ImmutableObjectGraph;
 	internal partial class Solution : Node, ISolution
 	{
         public static Solution Create(ImmutableArray<Element> children)
@@ -600,11 +601,11 @@ namespace VL.Model.Internal
 		/// Instead, use the <see cref="Create"/> factory method.
 		/// </summary>
 		[Obsolete("This constructor for use with deserializers only. Use the static Create factory method instead.")]
-		public Solution(string SerializedId, uint MergeId, uint TouchCount, ImmutableArray<AttributeData> Attributes, ImmutableArray<Element> Children, string Summary, string Remarks, ImmutableArray<string> Tags, ChoiceBasedNodeReference NodeReference, Rectangle2 Bounds, Rectangle2? ExplicitBounds, bool AutoConnect, TypeReference TypeAnnotation, VL.Core.NameAndVersion? Name, Category Category, VL.Core.SymbolSmell Aspects, KnownTypeStructure StructureOfTypeDefinition, bool? ShowCategoryOfNodeDefinition, ImmutableArray<TypeReference> Interfaces, bool? ForwardAllNodesOfTypeDefinition, HelpPriority? HelpFocus, VL.Lang.LockFileResolver LockFileResolver, ImmutableHashSet<string> PackageIds, VL.Lang.Packages.PackageCompiler PackageCompiler)
-			: this(Element.NewIdentity(), (string)SerializedId, (uint)MergeId, (uint)TouchCount, (ImmutableArray<AttributeData>)Attributes, (ImmutableArray<Element>)Children, (string)Summary, (string)Remarks, (ImmutableArray<string>)Tags, (ChoiceBasedNodeReference)NodeReference, (Rectangle2)Bounds, (Rectangle2?)ExplicitBounds, (bool)AutoConnect, (TypeReference)TypeAnnotation, (VL.Core.NameAndVersion?)Name, (Category)Category, (VL.Core.SymbolSmell)Aspects, (KnownTypeStructure)StructureOfTypeDefinition, (bool?)ShowCategoryOfNodeDefinition, (ImmutableArray<TypeReference>)Interfaces, (bool?)ForwardAllNodesOfTypeDefinition, (HelpPriority?)HelpFocus, (VL.Lang.LockFileResolver)LockFileResolver, (ImmutableHashSet<string>)PackageIds, (VL.Lang.Packages.PackageCompiler)PackageCompiler, skipValidation: false, @lookupTable: Optional.For<ImmutableDictionary<uint, KeyValuePair<Element, uint>>>(null))
+		public Solution(string SerializedId, uint MergeId, uint TouchCount, ImmutableArray<AttributeData> Attributes, ImmutableArray<Element> Children, string Summary, string Remarks, ImmutableArray<string> Tags, ChoiceBasedNodeReference NodeReference, Rectangle2 Bounds, Rectangle2? ExplicitBounds, bool AutoConnect, TypeReference TypeAnnotation, VL.Model.NameAndVersion? Name, Category Category, VL.Core.SymbolSmell Aspects, KnownTypeStructure StructureOfTypeDefinition, bool? ShowCategoryOfNodeDefinition, ImmutableArray<TypeReference> Interfaces, bool? ForwardAllNodesOfTypeDefinition, HelpPriority? HelpFocus, VL.Lang.LockFileResolver LockFileResolver, ImmutableHashSet<string> PackageIds, VL.Lang.Packages.PackageCompiler PackageCompiler)
+			: this(Element.NewIdentity(), (string)SerializedId, (uint)MergeId, (uint)TouchCount, (ImmutableArray<AttributeData>)Attributes, (ImmutableArray<Element>)Children, (string)Summary, (string)Remarks, (ImmutableArray<string>)Tags, (ChoiceBasedNodeReference)NodeReference, (Rectangle2)Bounds, (Rectangle2?)ExplicitBounds, (bool)AutoConnect, (TypeReference)TypeAnnotation, (VL.Model.NameAndVersion?)Name, (Category)Category, (VL.Core.SymbolSmell)Aspects, (KnownTypeStructure)StructureOfTypeDefinition, (bool?)ShowCategoryOfNodeDefinition, (ImmutableArray<TypeReference>)Interfaces, (bool?)ForwardAllNodesOfTypeDefinition, (HelpPriority?)HelpFocus, (VL.Lang.LockFileResolver)LockFileResolver, (ImmutableHashSet<string>)PackageIds, (VL.Lang.Packages.PackageCompiler)PackageCompiler, skipValidation: false, @lookupTable: Optional.For<ImmutableDictionary<uint, KeyValuePair<Element, uint>>>(null))
 		{
 		}
-		protected Solution(uint identity, string serializedId, uint mergeId, uint touchCount, ImmutableArray<AttributeData> attributes, ImmutableArray<Element> children, string summary, string remarks, ImmutableArray<string> tags, ChoiceBasedNodeReference nodeReference, Rectangle2 bounds, Rectangle2? explicitBounds, bool autoConnect, TypeReference typeAnnotation, VL.Core.NameAndVersion? name, Category category, VL.Core.SymbolSmell aspects, KnownTypeStructure structureOfTypeDefinition, bool? showCategoryOfNodeDefinition, ImmutableArray<TypeReference> interfaces, bool? forwardAllNodesOfTypeDefinition, HelpPriority? helpFocus, VL.Lang.LockFileResolver lockFileResolver, ImmutableHashSet<string> packageIds, VL.Lang.Packages.PackageCompiler packageCompiler, bool skipValidation, Optional<ImmutableDictionary<uint, KeyValuePair<Element, uint>>> lookupTable)
+		protected Solution(uint identity, string serializedId, uint mergeId, uint touchCount, ImmutableArray<AttributeData> attributes, ImmutableArray<Element> children, string summary, string remarks, ImmutableArray<string> tags, ChoiceBasedNodeReference nodeReference, Rectangle2 bounds, Rectangle2? explicitBounds, bool autoConnect, TypeReference typeAnnotation, VL.Model.NameAndVersion? name, Category category, VL.Core.SymbolSmell aspects, KnownTypeStructure structureOfTypeDefinition, bool? showCategoryOfNodeDefinition, ImmutableArray<TypeReference> interfaces, bool? forwardAllNodesOfTypeDefinition, HelpPriority? helpFocus, VL.Lang.LockFileResolver lockFileResolver, ImmutableHashSet<string> packageIds, VL.Lang.Packages.PackageCompiler packageCompiler, bool skipValidation, Optional<ImmutableDictionary<uint, KeyValuePair<Element, uint>>> lookupTable)
 			: base(identity, serializedId, mergeId, touchCount, attributes, children, summary, remarks, tags, nodeReference, bounds, explicitBounds, autoConnect, typeAnnotation, name, category, aspects, structureOfTypeDefinition, showCategoryOfNodeDefinition, interfaces, forwardAllNodesOfTypeDefinition, helpFocus, skipValidation, lookupTable)
 		{
 			{
@@ -647,7 +648,7 @@ namespace VL.Model.Internal
 			Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>),
 			Optional<bool> autoConnect = default(Optional<bool>),
 			Optional<TypeReference> typeAnnotation = default(Optional<TypeReference>),
-			Optional<VL.Core.NameAndVersion?> name = default(Optional<VL.Core.NameAndVersion?>),
+			Optional<VL.Model.NameAndVersion?> name = default(Optional<VL.Model.NameAndVersion?>),
 			Optional<Category> category = default(Optional<Category>),
 			Optional<VL.Core.SymbolSmell> aspects = default(Optional<VL.Core.SymbolSmell>),
 			Optional<KnownTypeStructure> structureOfTypeDefinition = default(Optional<KnownTypeStructure>),
@@ -731,17 +732,17 @@ namespace VL.Model.Internal
 			// ImmutableHashSet.Add returns the same set when the value is already present.
 			// WithFactory then sees the same reference and returns this unchanged.
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.Add(value);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution AddPackageIds(params string[] values)
 		{
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.AddRange(values);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution AddPackageIds(IEnumerable<string> values)
 		{
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.AddRange(values);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution AddTag(string value)
 		{
@@ -808,24 +809,24 @@ namespace VL.Model.Internal
 			// Removing an id that is not present returns the same set, and therefore this
 			// unchanged.
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.Remove(value);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution RemovePackageIds(params string[] values)
 		{
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.RemoveRange(values);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution RemovePackageIds(IEnumerable<string> values)
 		{
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.RemoveRange(values);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution RemovePackageIds()
 		{
 			// Clear on an empty set returns an empty set. Whether a new Solution is produced
 			// depends on whether that is the same reference.
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.Clear();
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution RemoveTag(string value)
 		{
@@ -885,7 +886,7 @@ namespace VL.Model.Internal
 			Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>),
 			Optional<bool> autoConnect = default(Optional<bool>),
 			Optional<TypeReference> typeAnnotation = default(Optional<TypeReference>),
-			Optional<VL.Core.NameAndVersion?> name = default(Optional<VL.Core.NameAndVersion?>),
+			Optional<VL.Model.NameAndVersion?> name = default(Optional<VL.Model.NameAndVersion?>),
 			Optional<Category> category = default(Optional<Category>),
 			Optional<VL.Core.SymbolSmell> aspects = default(Optional<VL.Core.SymbolSmell>),
 			Optional<KnownTypeStructure> structureOfTypeDefinition = default(Optional<KnownTypeStructure>),
@@ -996,13 +997,13 @@ namespace VL.Model.Internal
 				return this;
 		
 			Optional<VL.Lang.LockFileResolver> @lockFileResolver = Optional.For(value);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), @lockFileResolver, default(Optional<ImmutableHashSet<string>>), default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), @lockFileResolver, default(Optional<ImmutableHashSet<string>>), default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution WithMergeId(uint value)
 		{
 			return (Solution)base.WithMergeId(value);
 		}
-		public Solution WithName(VL.Core.NameAndVersion? value)
+		public Solution WithName(VL.Model.NameAndVersion? value)
 		{
 			return (Solution)base.WithName(value);
 		}
@@ -1016,7 +1017,7 @@ namespace VL.Model.Internal
 				return this;
 		
 			Optional<VL.Lang.Packages.PackageCompiler> @packageCompiler = Optional.For(value);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), default(Optional<ImmutableHashSet<string>>), @packageCompiler);
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), default(Optional<ImmutableHashSet<string>>), @packageCompiler);
 		}
 		public Solution WithPackageIds(ImmutableHashSet<string> value)
 		{
@@ -1025,17 +1026,17 @@ namespace VL.Model.Internal
 				return this;
 		
 			Optional<ImmutableHashSet<string>> @packageIds = Optional.For(value);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution WithPackageIds(IEnumerable<string> values)
 		{
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.ResetContents(values);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution WithPackageIds(params string[] values)
 		{
 			Optional<ImmutableHashSet<string>> @packageIds = (Optional<ImmutableHashSet<string>>)this.packageIds.ResetContents(values);
-			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Core.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
+			return this.With(default(Optional<string>), default(Optional<uint>), default(Optional<uint>), default(Optional<ImmutableArray<AttributeData>>), default(Optional<ImmutableArray<Element>>), default(Optional<string>), default(Optional<string>), default(Optional<ImmutableArray<string>>), default(Optional<ChoiceBasedNodeReference>), default(Optional<Rectangle2>), default(Optional<Rectangle2?>), default(Optional<bool>), default(Optional<TypeReference>), default(Optional<VL.Model.NameAndVersion?>), default(Optional<Category>), default(Optional<VL.Core.SymbolSmell>), default(Optional<KnownTypeStructure>), default(Optional<bool?>), default(Optional<ImmutableArray<TypeReference>>), default(Optional<bool?>), default(Optional<HelpPriority?>), default(Optional<VL.Lang.LockFileResolver>), @packageIds, default(Optional<VL.Lang.Packages.PackageCompiler>));
 		}
 		public Solution WithRemarks(string value)
 		{
@@ -1091,7 +1092,7 @@ namespace VL.Model.Internal
 			Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>),
 			Optional<bool> autoConnect = default(Optional<bool>),
 			Optional<TypeReference> typeAnnotation = default(Optional<TypeReference>),
-			Optional<VL.Core.NameAndVersion?> name = default(Optional<VL.Core.NameAndVersion?>),
+			Optional<VL.Model.NameAndVersion?> name = default(Optional<VL.Model.NameAndVersion?>),
 			Optional<Category> category = default(Optional<Category>),
 			Optional<VL.Core.SymbolSmell> aspects = default(Optional<VL.Core.SymbolSmell>),
 			Optional<KnownTypeStructure> structureOfTypeDefinition = default(Optional<KnownTypeStructure>),
@@ -1216,7 +1217,7 @@ namespace VL.Model.Internal
 			Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>),
 			Optional<bool> autoConnect = default(Optional<bool>),
 			Optional<TypeReference> typeAnnotation = default(Optional<TypeReference>),
-			Optional<VL.Core.NameAndVersion?> name = default(Optional<VL.Core.NameAndVersion?>),
+			Optional<VL.Model.NameAndVersion?> name = default(Optional<VL.Model.NameAndVersion?>),
 			Optional<Category> category = default(Optional<Category>),
 			Optional<VL.Core.SymbolSmell> aspects = default(Optional<VL.Core.SymbolSmell>),
 			Optional<KnownTypeStructure> structureOfTypeDefinition = default(Optional<KnownTypeStructure>),
@@ -1267,7 +1268,7 @@ namespace VL.Model.Internal
 			Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>),
 			Optional<bool> autoConnect = default(Optional<bool>),
 			Optional<TypeReference> typeAnnotation = default(Optional<TypeReference>),
-			Optional<VL.Core.NameAndVersion?> name = default(Optional<VL.Core.NameAndVersion?>),
+			Optional<VL.Model.NameAndVersion?> name = default(Optional<VL.Model.NameAndVersion?>),
 			Optional<Category> category = default(Optional<Category>),
 			Optional<VL.Core.SymbolSmell> aspects = default(Optional<VL.Core.SymbolSmell>),
 			Optional<KnownTypeStructure> structureOfTypeDefinition = default(Optional<KnownTypeStructure>),
@@ -1330,7 +1331,7 @@ namespace VL.Model.Internal
 			internal ImmutableArray<TypeReference> Interfaces;
 			internal VL.Lang.LockFileResolver LockFileResolver;
 			internal uint MergeId;
-			internal VL.Core.NameAndVersion? Name;
+			internal VL.Model.NameAndVersion? Name;
 			internal ChoiceBasedNodeReference NodeReference;
 			internal VL.Lang.Packages.PackageCompiler PackageCompiler;
 			internal ImmutableHashSet<string> PackageIds;
@@ -1394,7 +1395,7 @@ namespace VL.Model.Internal
 			Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>),
 			Optional<bool> autoConnect = default(Optional<bool>),
 			Optional<TypeReference> typeAnnotation = default(Optional<TypeReference>),
-			Optional<VL.Core.NameAndVersion?> name = default(Optional<VL.Core.NameAndVersion?>),
+			Optional<VL.Model.NameAndVersion?> name = default(Optional<VL.Model.NameAndVersion?>),
 			Optional<Category> category = default(Optional<Category>),
 			Optional<VL.Core.SymbolSmell> aspects = default(Optional<VL.Core.SymbolSmell>),
 			Optional<KnownTypeStructure> structureOfTypeDefinition = default(Optional<KnownTypeStructure>),

@@ -279,7 +279,7 @@ namespace VL.Model.Internal
                     {
                         // The first canvas of a type definition's main patch is moved to the
                         // origin.
-                        compound = compound.ReplaceDescendent(pad.WithPosition(VL.Lib.Basics.Spatial.Point2.Zero));
+                        compound = compound.ReplaceDescendent(pad.WithPosition(VL.Model.Point2.Zero));
                     }
                 }
             }
@@ -291,7 +291,7 @@ namespace VL.Model.Internal
                 // Pins directly inside a patch lose their bounds; pins inside nodes keep them.
                 if (children[i] is Pin pin && compound is Patch)
                 {
-                    var np = pin.WithBounds(VL.Lib.Basics.Spatial.Rectangle2.Empty);
+                    var np = pin.WithBounds(VL.Model.Rectangle2.Empty);
                     if (np != pin)
                     {
                         children[i] = np;

@@ -7,7 +7,6 @@ namespace _CoreLibBasics_.Control
     using global::System.Threading.Tasks;
     using global::VL.Core;
     using global::VL.Core.CompilerServices;
-    using global::VL.Lang;
     using global::Xenko.Core.Mathematics;
     
     /// <summary>
@@ -141,7 +140,7 @@ namespace _CoreLibBasics_.Control
         /// <summary>
         /// The timer owns its stopwatch, so disposing the timer disposes the stopwatch too.
         /// </summary>
-        void System.IDisposable.Dispose()
+        void global::System.IDisposable.Dispose()
         {
             VL.Core.CompilationHelper.SafeDispose(this.__slot_F2D75xjdnDGPro4DO8HFXr);
         }

@@ -13,13 +13,8 @@ using _CoreLibBasics_.Primitive.Advanced.Adaptive;
 using _CoreLibBasics_.Math;
 using _CoreLibBasics_.Math.Adaptive;
 using _CoreLibBasics_.Math.Advanced;
-using _CoreLibBasics_.Color;
-using _CoreLibBasics_.Filter;
 using _CoreLibBasics_.Animation;
-using _CoreLibBasics_.Animation.Advanced;
-using _CoreLibBasics_.Animation.FrameBased.Advanced;
 using _CoreLibBasics_.Primitive.Advanced;
-using _CoreLibBasics_.Strings;
 
 namespace _CoreLibBasics_.Control
 {

@@ -7,7 +7,6 @@ namespace _CoreLibBasics_.Control
     using global::System.Threading.Tasks;
     using global::VL.Core;
     using global::VL.Core.CompilerServices;
-    using global::VL.Lang;
     
     /// <summary>
     /// Edge detector that compares each input with the value stored from the previous update.

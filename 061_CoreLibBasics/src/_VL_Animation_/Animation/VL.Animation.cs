@@ -3,7 +3,6 @@ using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
 using System.Reactive;
-using VL.Lang;
 
 namespace _VL_Animation_.Animation
 {

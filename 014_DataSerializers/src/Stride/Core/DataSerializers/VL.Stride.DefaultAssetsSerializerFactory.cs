@@ -7,6 +7,7 @@ namespace Stride.Core.DataSerializers
 {
     public static class VL_Stride_DefaultAssetsSerializerFactory
     {
+        [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Initialize()
         {
             // Data serialization

@@ -15,11 +15,16 @@ static class RichTextUils
     /// Reaches the private paragraph list of TextDocument by name; a rename of that field in the
     /// library breaks this at run time, not at compile time.
     /// </summary>
-    [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_paragraphs")]
-    extern internal static ref List<Paragraph> _paragraphs(TextDocument doc);
+    // [UnsafeAccessor] is .NET 8 only: the same private members are reached by reflection.
+    internal static List<Paragraph> _paragraphs(TextDocument doc) => (List<Paragraph>)typeof(TextDocument).GetField("_paragraphs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(doc);
 
-    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "GetParagraphForCodePointIndex")]
-    extern internal static int GetParagraphForCodePointIndexCore(TextDocument doc, CaretPosition position, out int indexInParagraph);
+    internal static int GetParagraphForCodePointIndexCore(TextDocument doc, CaretPosition position, out int indexInParagraph)
+    {
+        var args = new object[] { position, 0 };
+        var result = (int)typeof(TextDocument).GetMethod("GetParagraphForCodePointIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(doc, args);
+        indexInParagraph = (int)args[1];
+        return result;
+    }
 
     public static void ReplaceTextSafe(this TextDocument document, ITextDocumentView view, TextRange range, string text, EditSemantics semantics, IStyle? styleToUse = null)
     {

@@ -7,6 +7,7 @@ namespace Stride.Core.DataSerializers
 {
     public static class VL_Stride_HDESerializerFactory
     {
+        [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Initialize()
         {
             var serializers = new AssemblySerializers(typeof(VL_Stride_HDESerializerFactory).GetTypeInfo().Assembly);

@@ -6,16 +6,11 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using VL.Core;
 using VL.Core.CompilerServices;
-using VL.Lib.Animations;
-using VL.Lib.Basics.Channels;
 using VL.Lib.Collections;
 using VL.Lib.Control;
-using VL.Lib.Devices;
-using VL.Lib.Devices.Interaction;
 using VL.Lib.IO;
 using VL.Lib.IO.Notifications;
 using VL.Lib.Reactive;
-using VL.Lib.Viewport;
 using Device = VL.Lib.IO.Keyboard;
 
 
@@ -25,7 +20,7 @@ namespace _CoreLibBasics_.IO.Keyboard {
     /// The keyboard state node keeps the set of held keys across frames, updated from the key
     /// notifications of each frame.
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     [VL.Core.ElementAttribute(TracingId = 62388u, PersistentId = "SviFlITr1s2OCewyeeGcuS")]
     public class KeyboardState : VL.Core.VLObject, IDisposable
     {
@@ -39,18 +34,18 @@ namespace _CoreLibBasics_.IO.Keyboard {
         
         #region Element
         [VL.Core.ElementAttribute(TracingId = 62390u, PersistentId = "I8UchBkCbGSM62tZCAdmTA")]
-        public System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.Keys> Keys;
+        public global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Keys;
         #endregion
         
         #endregion
         
-        public KeyboardState(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.Keys> Keys) : base(context, identity)
+        public KeyboardState(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Keys) : base(context, identity)
         {
             this.__slot_NotificationSampler = __slot_NotificationSampler;
             this.Keys = Keys;
         }
         
-        public KeyboardState __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.Keys> Keys)
+        public KeyboardState __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Keys)
         {
             if (this.Context.IsImmutable)
             {
@@ -82,7 +77,7 @@ namespace _CoreLibBasics_.IO.Keyboard {
             return new KeyboardState(Node_Context, VL.Core.VLObject.NewIdentity(), Keyboard_State_New_Out, _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<System.Windows.Forms.Keys>());
         }
         
-        public KeyboardState Update(VL.Lib.IO.IKeyboard Keyboard_Device_In, out System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.Keys> Pressed_Keys_Out)
+        public KeyboardState Update(VL.Lib.IO.IKeyboard Keyboard_Device_In, out global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Pressed_Keys_Out)
         {
             // The returned sampler must go back into the state, or the same notifications are seen
             // again.
@@ -145,7 +140,7 @@ namespace _CoreLibBasics_.IO.Keyboard {
             return __state__;
         }
         
-        void System.IDisposable.Dispose()
+        void global::System.IDisposable.Dispose()
         {
             // Only the sampler is released here. The key set is immutable and needs no disposal.
             VL.Core.CompilationHelper.SafeDispose(__slot_NotificationSampler);

@@ -6,17 +6,11 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using VL.Core;
 using VL.Core.CompilerServices;
-using VL.Lib.Animations;
-using VL.Lib.Basics.Channels;
-using VL.Lib.Basics.Video;
 using VL.Lib.Collections;
 using VL.Lib.Control;
-using VL.Lib.Devices;
-using VL.Lib.Devices.Interaction;
 using VL.Lib.IO;
 using VL.Lib.IO.Notifications;
 using VL.Lib.Reactive;
-using VL.Lib.Viewport;
 using Xenko.Core.Mathematics;
 using Device = VL.Lib.IO.Mouse;
 
@@ -26,14 +20,14 @@ namespace _CoreLibBasics_.IO.Mouse {
     /// The mouse state node holds the notification sampler and the values from the last frame.
     /// Update folds the notifications of one frame into it.
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     [VL.Core.ElementAttribute(TracingId = 62756u, PersistentId = "H8nQUStSPY0PHLzPVNFw47")]
     public class MouseState : VL.Core.VLObject, IDisposable
     {
         #region Slots
         
         [VL.Core.ElementAttribute(TracingId = 62793u, PersistentId = "F6F3n9F603LNH8iH6IR8cu")]
-        public static System.Windows.Forms.MouseButtons __slot_MiddleButton = VL.Core.CompilationHelper.Deserialize<System.Windows.Forms.MouseButtons>("Middle");
+        public static global::System.Windows.Forms.MouseButtons __slot_MiddleButton = VL.Core.CompilationHelper.Deserialize<global::System.Windows.Forms.MouseButtons>("Middle");
         
         /// <summary>
         /// This is the delta of one wheel notch under the Windows convention, and it is the divisor
@@ -43,10 +37,10 @@ namespace _CoreLibBasics_.IO.Mouse {
         public static int __slot_WheelStep = 120;
         
         [VL.Core.ElementAttribute(TracingId = 62794u, PersistentId = "QURsiOTiNNMLvagFZen9FV")]
-        public static System.Windows.Forms.MouseButtons __slot_RightButton = VL.Core.CompilationHelper.Deserialize<System.Windows.Forms.MouseButtons>("Right");
+        public static global::System.Windows.Forms.MouseButtons __slot_RightButton = VL.Core.CompilationHelper.Deserialize<global::System.Windows.Forms.MouseButtons>("Right");
         
         [VL.Core.ElementAttribute(TracingId = 62792u, PersistentId = "BXcaZhWLpnHOR8wVraOb3s")]
-        public static System.Windows.Forms.MouseButtons __slot_LeftButton = VL.Core.CompilationHelper.Deserialize<System.Windows.Forms.MouseButtons>("Left");
+        public static global::System.Windows.Forms.MouseButtons __slot_LeftButton = VL.Core.CompilationHelper.Deserialize<global::System.Windows.Forms.MouseButtons>("Left");
         
         #region Stream
         
@@ -56,7 +50,7 @@ namespace _CoreLibBasics_.IO.Mouse {
         
         #region Element
         [VL.Core.ElementAttribute(TracingId = 62760u, PersistentId = "FLLE5qEbcF5LJAcOaLMUtQ")]
-        public System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.MouseButtons> Buttons;
+        public global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> Buttons;
         [VL.Core.ElementAttribute(TracingId = 62759u, PersistentId = "AGIHw3nSkE5LQJRtBsyfng", Name = "Client Area")]
         public Xenko.Core.Mathematics.Vector2 Client_Area;
         [VL.Core.ElementAttribute(TracingId = 62924u, PersistentId = "Prme7cbkmcQPd3vJsm5kJT", Name = "Normalized Position")]
@@ -68,14 +62,14 @@ namespace _CoreLibBasics_.IO.Mouse {
         [VL.Core.ElementAttribute(TracingId = 62929u, PersistentId = "VZLvXwbRB5JL0HlB3zgTcF", Name = "Position In World")]
         public Xenko.Core.Mathematics.Vector2 Position_In_World;
         [VL.Core.ElementAttribute(TracingId = 62917u, PersistentId = "Vg0RKMttRVFPkKICaMaxKh")]
-        public System.Object Sender;
+        public global::System.Object Sender;
         [VL.Core.ElementAttribute(TracingId = 62761u, PersistentId = "CR0frS5mNXgOmCaHqfcu8l")]
         public int Wheel;
         #endregion
         
         #endregion
         
-        public MouseState(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, System.Object Sender, int Wheel) : base(context, identity)
+        public MouseState(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, global::System.Object Sender, int Wheel) : base(context, identity)
         {
             this.__slot_NotificationSampler = __slot_NotificationSampler;
             this.Buttons = Buttons;
@@ -88,7 +82,7 @@ namespace _CoreLibBasics_.IO.Mouse {
             this.Wheel = Wheel;
         }
         
-        public MouseState __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, System.Object Sender, int Wheel)
+        public MouseState __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, global::System.Object Sender, int Wheel)
         {
             if (this.Context.IsImmutable)
             {
@@ -133,7 +127,7 @@ namespace _CoreLibBasics_.IO.Mouse {
         /// This is called once per frame. It returns the next state, which may be this same
         /// instance, and reports the held buttons after device-loss handling.
         /// </summary>
-        public MouseState Update(VL.Lib.IO.IMouse Mouse_Device_In, out Xenko.Core.Mathematics.Vector2 Position_In_World_Out, out Xenko.Core.Mathematics.Vector2 Position_In_Projection_Out, out Xenko.Core.Mathematics.Vector2 Position_Out, out System.Boolean Left_Pressed_Out, out System.Boolean Middle_Pressed_Out, out System.Boolean Right_Pressed_Out, out Xenko.Core.Mathematics.Vector2 Normalized_Position_Out, out System.Int32 WheelDelta_Out, out Xenko.Core.Mathematics.Vector2 Client_Area_Out, out System.Object Sender_Out)
+        public MouseState Update(VL.Lib.IO.IMouse Mouse_Device_In, out Xenko.Core.Mathematics.Vector2 Position_In_World_Out, out Xenko.Core.Mathematics.Vector2 Position_In_Projection_Out, out Xenko.Core.Mathematics.Vector2 Position_Out, out global::System.Boolean Left_Pressed_Out, out global::System.Boolean Middle_Pressed_Out, out global::System.Boolean Right_Pressed_Out, out Xenko.Core.Mathematics.Vector2 Normalized_Position_Out, out global::System.Int32 WheelDelta_Out, out Xenko.Core.Mathematics.Vector2 Client_Area_Out, out global::System.Object Sender_Out)
         {
             var position_In_Projection = Position_In_Projection;
             // The sampler yields the notifications gathered since the previous sample together
@@ -263,7 +257,7 @@ namespace _CoreLibBasics_.IO.Mouse {
             return __state__;
         }
         
-        void System.IDisposable.Dispose()
+        void global::System.IDisposable.Dispose()
         {
             Dispose_();
         }
@@ -272,7 +266,7 @@ namespace _CoreLibBasics_.IO.Mouse {
 
 namespace _CoreLibBasics_.IO.Mouse.MouseDevice.Advanced { 
     
-    [System.Serializable]
+    [global::System.Serializable]
     [VL.Core.ElementAttribute(TracingId = 23860u)]
     public static class _Operations_
     {

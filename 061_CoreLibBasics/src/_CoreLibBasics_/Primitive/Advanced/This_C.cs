@@ -1,5 +1,4 @@
 using VL.Core;
-using VL.Lang;
 using System.Collections.Immutable;
 using System.Reactive.Linq;
 using System.Collections.Concurrent;

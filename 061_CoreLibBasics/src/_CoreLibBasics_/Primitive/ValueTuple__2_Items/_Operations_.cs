@@ -18,7 +18,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__2_Items
 		/// TWitness must supply defaults for both T1 and T2.
 		/// </summary>
 		[CreateNew]
-		public static System.ValueTuple<T2, T1> __Create__<TWitness, T2, T1>(NodeContext Node_Context_In)
+		public static global::System.ValueTuple<T2, T1> __Create__<TWitness, T2, T1>(NodeContext Node_Context_In)
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// Throws InsufficientExecutionStackException rather than overflowing the stack.

@@ -18,7 +18,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__3_Items
 		/// TWitness must supply defaults for T1, T2 and T3.
 		/// </summary>
 		[CreateNew]
-		public static System.ValueTuple<T3, T2, T1> __Create__<TWitness, T3, T2, T1>(NodeContext Node_Context_In)
+		public static global::System.ValueTuple<T3, T2, T1> __Create__<TWitness, T3, T2, T1>(NodeContext Node_Context_In)
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// Guards against stack exhaustion in nested creation.

@@ -19,7 +19,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__4_Items
 		/// from T4 to T1.
 		/// </summary>
 		[CreateNew]
-		public static System.ValueTuple<T4, T3, T2, T1> __Create__<TWitness, T4, T3, T2, T1>(NodeContext Node_Context_In)
+		public static global::System.ValueTuple<T4, T3, T2, T1> __Create__<TWitness, T4, T3, T2, T1>(NodeContext Node_Context_In)
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>
 		{
 			// Guards against stack exhaustion in deeply nested creation by throwing instead of

@@ -18,7 +18,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__5_Items
 		/// Every item type needs an IAdaptiveCreateDefault implementation on TWitness.
 		/// </summary>
 		[CreateNew]
-		public static System.ValueTuple<T5, T4, T3, T2, T1> __Create__<TWitness, T5, T4, T3, T2, T1>(NodeContext Node_Context_In)
+		public static global::System.ValueTuple<T5, T4, T3, T2, T1> __Create__<TWitness, T5, T4, T3, T2, T1>(NodeContext Node_Context_In)
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// Throws InsufficientExecutionStackException before the stack runs out.

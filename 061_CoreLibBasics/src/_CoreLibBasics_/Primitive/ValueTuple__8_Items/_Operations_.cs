@@ -21,7 +21,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__8_Items
 		/// ValueTuple's eighth slot is the Rest field, which requires a struct type.
 		/// </summary>
 		[CreateNew]
-		public static System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> __Create__<TWitness, T8, T7, T6, T5, T4, T3, T2, T1>(NodeContext Node_Context_In)
+		public static global::System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> __Create__<TWitness, T8, T7, T6, T5, T4, T3, T2, T1>(NodeContext Node_Context_In)
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T7>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T6>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T8>
 			where T1: struct
 		{

@@ -1,8 +1,6 @@
 namespace _CoreLibBasics_._2D.Vector2
 {
-    using _CoreLibBasics_.Math.Generic.Advanced;
 
-    using _CoreLibBasics_.Math.Ranges.Generic.Advanced;
 
     /// <summary>
     /// Per-component operations on 2D vectors. Each method unpacks its inputs into scalar
@@ -633,19 +631,19 @@ namespace _CoreLibBasics_._2D.Vector2
         /// Max, Quantize and AvoidNaN methods receive it as a type argument to do their arithmetic
         /// on System.Single. Removing an interface here breaks every generic call that needs it.
         /// </summary>
-        private struct __WITNESS__ : _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorMinus<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorLess<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveIsNaN<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveNE<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveMax<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorGreater<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveMin<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveZero<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOne<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorMulitply<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveFloor_Float<System.Single>
-        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorDivide<System.Single>
+        private struct __WITNESS__ : _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorMinus<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorLess<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveIsNaN<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveNE<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveMax<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorGreater<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveMin<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveZero<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOne<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorMulitply<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveFloor_Float<global::System.Single>
+        , _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorDivide<global::System.Single>
         {
             public void CreateDefault(out global::System.Single Output)
             {
@@ -654,19 +652,19 @@ namespace _CoreLibBasics_._2D.Vector2
                 Output = c;
             }
 
-            public System.Single OperatorMinus(System.Single Input, System.Single Input_2)
+            public global::System.Single OperatorMinus(global::System.Single Input, global::System.Single Input_2)
             {
                 System.Single c = Input - Input_2;
                 return c;
             }
 
-            public System.Boolean OperatorLess(System.Single Input, System.Single Input_2)
+            public global::System.Boolean OperatorLess(global::System.Single Input, global::System.Single Input_2)
             {
                 System.Boolean c = Input < Input_2;
                 return c;
             }
 
-            public System.Boolean IsNaN(System.Single Input)
+            public global::System.Boolean IsNaN(global::System.Single Input)
             {
                 // A self-inequality test; this is true only for NaN.
                 System.Boolean c = ! (Input == Input);
@@ -676,7 +674,7 @@ namespace _CoreLibBasics_._2D.Vector2
             /// <summary>
             /// NaN never equals anything, so NE returns true for any comparison involving NaN.
             /// </summary>
-            public System.Boolean NE(System.Single Input, System.Single Input_2)
+            public global::System.Boolean NE(global::System.Single Input, global::System.Single Input_2)
             {
                 System.Boolean c = ! (Input == Input_2);
                 return c;
@@ -686,7 +684,7 @@ namespace _CoreLibBasics_._2D.Vector2
             /// Forwards to the generic Max with this same witness, so the behaviour matches the
             /// vector Max above.
             /// </summary>
-            public System.Single Max(System.Single Input, System.Single Input_2)
+            public global::System.Single Max(global::System.Single Input, global::System.Single Input_2)
             {
                 System.Single c;
                 c = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Max<
@@ -696,13 +694,13 @@ namespace _CoreLibBasics_._2D.Vector2
                 return c;
             }
 
-            public System.Boolean OperatorGreater(System.Single Input, System.Single Input_2)
+            public global::System.Boolean OperatorGreater(global::System.Single Input, global::System.Single Input_2)
             {
                 System.Boolean c = Input > Input_2;
                 return c;
             }
 
-            public System.Single Min(System.Single Input, System.Single Input_2)
+            public global::System.Single Min(global::System.Single Input, global::System.Single Input_2)
             {
                 System.Single c;
                 c = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Min<
@@ -726,19 +724,19 @@ namespace _CoreLibBasics_._2D.Vector2
                 One = c;
             }
 
-            public System.Single OperatorMulitply(System.Single Input, System.Single Input_2)
+            public global::System.Single OperatorMulitply(global::System.Single Input, global::System.Single Input_2)
             {
                 System.Single c = Input * Input_2;
                 return c;
             }
 
-            public System.Single Floor_Float(System.Single Input)
+            public global::System.Single Floor_Float(global::System.Single Input)
             {
                 System.Single c = VL.Lib.Primitive.Float32Extensions.FloorFloat(Input);
                 return c;
             }
 
-            public System.Single OperatorDivide(System.Single Input, System.Single Input_2)
+            public global::System.Single OperatorDivide(global::System.Single Input, global::System.Single Input_2)
             {
                 // This is float division, so dividing by zero gives infinity or NaN rather than
                 // throwing.

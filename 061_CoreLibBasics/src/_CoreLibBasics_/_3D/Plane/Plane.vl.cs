@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Management;
 using System.Runtime.CompilerServices;
-using VL.Lang.PublicAPI;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.Collections;

@@ -1,7 +1,6 @@
 using System;
 using VL.Lib.Collections;
 using VL.Lib.IO.Net;
-using VL.Lang;
 using VL.Core;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;

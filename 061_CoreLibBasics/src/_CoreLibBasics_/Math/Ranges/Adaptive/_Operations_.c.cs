@@ -1,13 +1,12 @@
 namespace _CoreLibBasics_.Math.Ranges.Adaptive;
 
 using System;
-using System.Linq;
+using global::System.Linq;
 
 using VL.Lib.Mathematics;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
-using VL.Lang;
 using VL.Lib.Animation;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;

@@ -18,7 +18,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__2_Items.Advanced
 		/// Type parameters are in slot order, T1 then T2, but T2 is created first.
 		/// </summary>
 		[CreateDefault]
-		public static System.ValueTuple<T1, T2> CreateDefault<TWitness, T1, T2>()
+		public static global::System.ValueTuple<T1, T2> CreateDefault<TWitness, T1, T2>()
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// GenericType: default(TWitness) @default = default(TWitness)
@@ -41,7 +41,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__2_Items.Advanced
 		/// <summary>
 		/// Returns Item1 and writes Item2 out. For example, (x, y) returns x with Item_2_Out = y.
 		/// </summary>
-		public static T2 Split<T2, T1>(System.ValueTuple<T2, T1> Input_In, out T1 Item_2_Out)
+		public static T2 Split<T2, T1>(global::System.ValueTuple<T2, T1> Input_In, out T1 Item_2_Out)
 		{
 			// Split value @value = Input_In
 			System.ValueTuple<T2, T1> @value = Input_In;

@@ -18,7 +18,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__3_Items.Advanced
 		/// Type parameters and calls both run in slot order, T1..T3.
 		/// </summary>
 		[CreateDefault]
-		public static System.ValueTuple<T1, T2, T3> CreateDefault<TWitness, T1, T2, T3>()
+		public static global::System.ValueTuple<T1, T2, T3> CreateDefault<TWitness, T1, T2, T3>()
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// GenericType: default(TWitness) @default = default(TWitness)
@@ -45,7 +45,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__3_Items.Advanced
 		/// Returns Item1 and writes Item2 and Item3 out. For example, (1, 2, 3) returns 1 with outs
 		/// 2 and 3.
 		/// </summary>
-		public static T3 Split<T3, T2, T1>(System.ValueTuple<T3, T2, T1> Input_In, out T2 Item_2_Out, out T1 Item_3_Out)
+		public static T3 Split<T3, T2, T1>(global::System.ValueTuple<T3, T2, T1> Input_In, out T2 Item_2_Out, out T1 Item_3_Out)
 		{
 			// Split value @value = Input_In
 			System.ValueTuple<T3, T2, T1> @value = Input_In;

@@ -19,7 +19,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__4_Items.Advanced
 		/// independently.
 		/// </summary>
 		[CreateDefault]
-		public static System.ValueTuple<T1, T2, T3, T4> CreateDefault<TWitness, T1, T2, T3, T4>()
+		public static global::System.ValueTuple<T1, T2, T3, T4> CreateDefault<TWitness, T1, T2, T3, T4>()
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// GenericType: default(TWitness) @default = default(TWitness)
@@ -50,7 +50,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__4_Items.Advanced
 		/// Returns Item1 and writes Items 2 to 4 to the out parameters, in order. For example, (1,
 		/// 2, 3, 4) returns 1 with outs 2, 3, 4.
 		/// </summary>
-		public static T4 Split<T4, T3, T2, T1>(System.ValueTuple<T4, T3, T2, T1> Input_In, out T3 Item_2_Out, out T2 Item_3_Out, out T1 Item_4_Out)
+		public static T4 Split<T4, T3, T2, T1>(global::System.ValueTuple<T4, T3, T2, T1> Input_In, out T3 Item_2_Out, out T2 Item_3_Out, out T1 Item_4_Out)
 		{
 			// Split value @value = Input_In
 			System.ValueTuple<T4, T3, T2, T1> @value = Input_In;

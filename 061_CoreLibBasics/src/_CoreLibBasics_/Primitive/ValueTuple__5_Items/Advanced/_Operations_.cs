@@ -18,7 +18,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__5_Items.Advanced
 		/// Type parameters are in slot order, T1..T5, but T5 is created first.
 		/// </summary>
 		[CreateDefault]
-		public static System.ValueTuple<T1, T2, T3, T4, T5> CreateDefault<TWitness, T1, T2, T3, T4, T5>()
+		public static global::System.ValueTuple<T1, T2, T3, T4, T5> CreateDefault<TWitness, T1, T2, T3, T4, T5>()
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// GenericType: default(TWitness) @default = default(TWitness)
@@ -55,7 +55,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__5_Items.Advanced
 		/// Returns Item1 and sends Items 2 to 5 out in order. For example, (a, b, c, d, e) returns
 		/// a with outs b, c, d, e.
 		/// </summary>
-		public static T5 Split<T5, T4, T3, T2, T1>(System.ValueTuple<T5, T4, T3, T2, T1> Input_In, out T4 Item_2_Out, out T3 Item_3_Out, out T2 Item_4_Out, out T1 Item_5_Out)
+		public static T5 Split<T5, T4, T3, T2, T1>(global::System.ValueTuple<T5, T4, T3, T2, T1> Input_In, out T4 Item_2_Out, out T3 Item_3_Out, out T2 Item_4_Out, out T1 Item_5_Out)
 		{
 			// Split value @value = Input_In
 			System.ValueTuple<T5, T4, T3, T2, T1> @value = Input_In;

@@ -19,7 +19,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__6_Items.Advanced
 		/// default witness.
 		/// </summary>
 		[CreateDefault]
-		public static System.ValueTuple<T1, T2, T3, T4, T5, T6> CreateDefault<TWitness, T1, T2, T3, T4, T5, T6>()
+		public static global::System.ValueTuple<T1, T2, T3, T4, T5, T6> CreateDefault<TWitness, T1, T2, T3, T4, T5, T6>()
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T6>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// GenericType: default(TWitness) @default = default(TWitness)
@@ -60,7 +60,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__6_Items.Advanced
 		/// <summary>
 		/// Returns Item1 and writes Items 2 to 6 to the out parameters in order.
 		/// </summary>
-		public static T6 Split<T6, T5, T4, T3, T2, T1>(System.ValueTuple<T6, T5, T4, T3, T2, T1> Input_In, out T5 Item_2_Out, out T4 Item_3_Out, out T3 Item_4_Out, out T2 Item_5_Out, out T1 Item_6_Out)
+		public static T6 Split<T6, T5, T4, T3, T2, T1>(global::System.ValueTuple<T6, T5, T4, T3, T2, T1> Input_In, out T5 Item_2_Out, out T4 Item_3_Out, out T3 Item_4_Out, out T2 Item_5_Out, out T1 Item_6_Out)
 		{
 			// Split value @value = Input_In
 			System.ValueTuple<T6, T5, T4, T3, T2, T1> @value = Input_In;

@@ -18,7 +18,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__7_Items.Advanced
 		/// Type parameters are in slot order, T1..T7. T2 is created before T1.
 		/// </summary>
 		[CreateDefault]
-		public static System.ValueTuple<T1, T2, T3, T4, T5, T6, T7> CreateDefault<TWitness, T1, T2, T3, T4, T5, T6, T7>()
+		public static global::System.ValueTuple<T1, T2, T3, T4, T5, T6, T7> CreateDefault<TWitness, T1, T2, T3, T4, T5, T6, T7>()
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T7>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T6>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>
 		{
 			// GenericType: default(TWitness) @default = default(TWitness)
@@ -62,7 +62,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__7_Items.Advanced
 		/// <summary>
 		/// Returns Item1 and writes Items 2 to 7 to the out parameters in order.
 		/// </summary>
-		public static T7 Split<T7, T6, T5, T4, T3, T2, T1>(System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> Input_In, out T6 Item_2_Out, out T5 Item_3_Out, out T4 Item_4_Out, out T3 Item_5_Out, out T2 Item_6_Out, out T1 Item_7_Out)
+		public static T7 Split<T7, T6, T5, T4, T3, T2, T1>(global::System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> Input_In, out T6 Item_2_Out, out T5 Item_3_Out, out T4 Item_4_Out, out T3 Item_5_Out, out T2 Item_6_Out, out T1 Item_7_Out)
 		{
 			// Split value @value = Input_In
 			System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> @value = Input_In;

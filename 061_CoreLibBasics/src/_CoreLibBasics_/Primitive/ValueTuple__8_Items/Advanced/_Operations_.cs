@@ -19,7 +19,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__8_Items.Advanced
 		/// T8 lands in Rest, so it must be a struct.
 		/// </summary>
 		[CreateDefault]
-		public static System.ValueTuple<T1, T2, T3, T4, T5, T6, T7, T8> CreateDefault<TWitness, T1, T2, T3, T4, T5, T6, T7, T8>()
+		public static global::System.ValueTuple<T1, T2, T3, T4, T5, T6, T7, T8> CreateDefault<TWitness, T1, T2, T3, T4, T5, T6, T7, T8>()
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T7>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T6>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T8>
 			where T8: struct
 		{
@@ -72,7 +72,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__8_Items.Advanced
 		/// from the Rest field and is passed out whole as Rest_Out. Item fields are read, not
 		/// copied deeply, so reference items stay shared with the input.
 		/// </summary>
-		public static T8 Split<T8, T7, T6, T5, T4, T3, T2, T1>(System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> Input_In, out T7 Item_2_Out, out T6 Item_3_Out, out T5 Item_4_Out, out T4 Item_5_Out, out T3 Item_6_Out, out T2 Item_7_Out, out T1 Rest_Out)
+		public static T8 Split<T8, T7, T6, T5, T4, T3, T2, T1>(global::System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> Input_In, out T7 Item_2_Out, out T6 Item_3_Out, out T5 Item_4_Out, out T4 Item_5_Out, out T3 Item_6_Out, out T2 Item_7_Out, out T1 Rest_Out)
 			where T1: struct
 		{
 			// Split value @value = Input_In

@@ -1,0 +1,15 @@
+namespace VL.Audio
+{
+    /// <summary>The process-wide audio engine that all audio nodes share.</summary>
+    public class GlobalEngine
+    {
+        public static readonly GlobalEngine Instance = new GlobalEngine();
+
+        private GlobalEngine()
+        {
+            Engine = new AudioEngine();
+        }
+
+        public AudioEngine Engine { get; }
+    }
+}

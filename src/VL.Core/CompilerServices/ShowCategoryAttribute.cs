@@ -1,0 +1,18 @@
+using System;
+
+namespace VL.Core.CompilerServices
+{
+    /// <summary>
+    /// Whether the node browser shows the category in front of the node's name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = false)]
+    public sealed class ShowCategoryAttribute : Attribute
+    {
+        public ShowCategoryAttribute(bool showCategory)
+        {
+            ShowCategory = showCategory;
+        }
+
+        public bool ShowCategory { get; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace VL.Core
+{
+    /// <summary>
+    /// The factory of an app host: the types libraries register (by name and category), the
+    /// services registered for a type, default values and new instances.
+    /// </summary>
+    public interface IVLFactory
+    {
+        AppHost AppHost { get; }
+
+        void RegisterType(Type type, string name, string @namespace, Type producerType);
+
+        void RegisterService(Type forType, Type serviceType, Func<Type, object> createService);
+
+        object GetService(Type forType, Type serviceType);
+
+        object GetDefaultValue(Type type);
+
+        object CreateInstance(Type type, NodeContext nodeContext);
+    }
+}

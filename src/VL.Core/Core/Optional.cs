@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+
+namespace VL.Core
+{
+    /// <summary>
+    /// A value that may be there or not (the default holds none).
+    /// </summary>
+    [Serializable]
+    public readonly struct Optional<T> : IEquatable<Optional<T>>
+    {
+        readonly T value;
+
+        public Optional(T value)
+        {
+            this.value = value;
+            HasValue = true;
+        }
+
+        public bool HasValue { get; }
+
+        public bool HasNoValue => !HasValue;
+
+        public T Value => HasValue ? value : throw new InvalidOperationException("The optional holds no value.");
+
+        public T GetValueOrDefault(T defaultValue = default) => HasValue ? value : defaultValue;
+
+        public bool TryGetValue(T defaultValue, out T result)
+        {
+            result = HasValue ? value : defaultValue;
+            return HasValue;
+        }
+
+        public static implicit operator Optional<T>(T value) => new Optional<T>(value);
+
+        public bool Equals(Optional<T> other) => HasValue == other.HasValue && EqualityComparer<T>.Default.Equals(value, other.value);
+
+        public override bool Equals(object obj) => obj is Optional<T> other && Equals(other);
+
+        public override int GetHashCode() => HasValue ? EqualityComparer<T>.Default.GetHashCode(value) : 0;
+
+        public static bool operator ==(Optional<T> a, Optional<T> b) => a.Equals(b);
+
+        public static bool operator !=(Optional<T> a, Optional<T> b) => !a.Equals(b);
+
+        public override string ToString() => HasValue ? value?.ToString() ?? "null" : "No value";
+    }
+}

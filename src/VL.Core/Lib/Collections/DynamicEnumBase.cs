@@ -1,0 +1,44 @@
+using System.Linq;
+using System;
+
+namespace VL.Lib.Collections
+{
+    /// <summary>
+    /// A value of a dynamic enum: one of the entries its definition gives (IsValid tells whether it
+    /// still is).
+    /// </summary>
+    [Serializable]
+    public abstract class DynamicEnumBase<TEnum, TDefinition> : IDynamicEnum, IEquatable<TEnum>
+        where TEnum : DynamicEnumBase<TEnum, TDefinition>
+        where TDefinition : DynamicEnumDefinitionBase<TDefinition>, new()
+    {
+        protected DynamicEnumBase(string value)
+        {
+            Value = value ?? string.Empty;
+        }
+
+        public string Value { get; }
+
+        public TDefinition Definition => DynamicEnumDefinitionBase<TDefinition>.Instance;
+
+        IDynamicEnumDefinition IDynamicEnum.Definition => Definition;
+
+        public bool IsValid => Definition.Entries.Contains(Value);
+
+        /// <summary>
+        /// The enum value of the given entry (made by the enum type's string constructor).
+        /// </summary>
+        protected static TEnum CreateDefaultBase(string defaultValue = "")
+        {
+            return (TEnum)Activator.CreateInstance(typeof(TEnum), defaultValue);
+        }
+
+        public bool Equals(TEnum other) => other is not null && Value == other.Value;
+
+        public override bool Equals(object obj) => obj is TEnum other && Equals(other);
+
+        public override int GetHashCode() => Value.GetHashCode();
+
+        public override string ToString() => Value;
+    }
+}

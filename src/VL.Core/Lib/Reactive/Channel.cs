@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Reactive.Subjects;
+
+namespace VL.Lib.Reactive
+{
+    /// <summary>
+    /// Making channels.
+    /// </summary>
+    public static class Channel
+    {
+        public static IChannel<T> Create<T>(T initialValue) => new Channel<T>(initialValue);
+
+        /// <summary>
+        /// Sets the value unless the channel holds it already.
+        /// </summary>
+        public static void EnsureValue<T>(this IChannel<T> channel, T value, string author = null)
+        {
+            if (!EqualityComparer<T>.Default.Equals(channel.Value, value))
+                channel.SetValue(value, author);
+        }
+    }
+
+    /// <summary>
+    /// A channel: holds the latest value and pushes each new one to its subscribers (a new
+    /// subscriber gets the current value first).
+    /// </summary>
+    public class Channel<T> : IChannel<T>, IInternalChannel
+    {
+        readonly BehaviorSubject<T> subject;
+
+        public Channel(T initialValue)
+        {
+            subject = new BehaviorSubject<T>(initialValue);
+        }
+
+        public Type ClrTypeOfValues => typeof(T);
+
+        public bool Enabled { get; set; } = true;
+
+        public string LatestAuthor { get; private set; }
+
+        public T Value
+        {
+            get => subject.Value;
+            set => SetValue(value, null);
+        }
+
+        public object Object
+        {
+            get => Value;
+            set => SetObject(value, null);
+        }
+
+        public void SetValue(T value, string author)
+        {
+            if (!Enabled)
+                return;
+            LatestAuthor = author;
+            subject.OnNext(value);
+        }
+
+        public void SetObject(object value, string author) => SetValue(value is T t ? t : default, author);
+
+        public void SetObjectDirectly(object value, string author) => SetObject(value, author);
+
+        IChannel<VL.Lib.Collections.Spread<Attribute>> attributesChannel;
+        public IChannel<VL.Lib.Collections.Spread<Attribute>> AttributesChannel => attributesChannel ??= new Channel<VL.Lib.Collections.Spread<Attribute>>(VL.Lib.Collections.Spread<Attribute>.Empty);
+
+        IChannel<object> channelOfObject;
+        public IChannel<object> ChannelOfObject => channelOfObject ??= new ObjectChannel<T>(this);
+
+        public IDisposable Subscribe(IObserver<T> observer) => subject.Subscribe(observer);
+
+        public void Dispose() => subject.Dispose();
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Reactive.Linq;
+
+namespace VL.Lib.Reactive
+{
+    /// <summary>
+    /// The reactive ForEach region: maps every notification of the incoming stream through the
+    /// region body, threading a state from one notification to the next. The state is created on
+    /// the first notification (and again after a reset); the latest body given to Update is used.
+    /// The returned stream stays the same object while the incoming stream does not change.
+    /// </summary>
+    public sealed class ForEach<TState, TIn, TOut> : IDisposable
+    {
+        readonly object gate = new object();
+        IObservable<TIn> source;
+        IObservable<TOut> result = Observable.Empty<TOut>();
+        Func<TState> create;
+        Func<TState, TIn, Tuple<TState, TOut>> update;
+        TState state;
+        bool hasState;
+
+        public IObservable<TOut> Update(IObservable<TIn> messages, bool reset, Func<TState> create, Func<TState, TIn, Tuple<TState, TOut>> update)
+        {
+            lock (gate)
+            {
+                this.create = create;
+                this.update = update;
+                if (reset)
+                    ResetState();
+                if (!ReferenceEquals(messages, source))
+                {
+                    source = messages;
+                    result = messages is null ? Observable.Empty<TOut>() : messages.Select(OnNext);
+                }
+                return result;
+            }
+        }
+
+        TOut OnNext(TIn input)
+        {
+            lock (gate)
+            {
+                if (!hasState)
+                {
+                    state = create();
+                    hasState = true;
+                }
+                var output = update(state, input);
+                state = output.Item1;
+                return output.Item2;
+            }
+        }
+
+        void ResetState()
+        {
+            if (hasState)
+                (state as IDisposable)?.Dispose();
+            state = default;
+            hasState = false;
+        }
+
+        public void Dispose()
+        {
+            lock (gate)
+                ResetState();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace VL.Core
+{
+    /// <summary>
+    /// The clipboard of the platform (text).
+    /// </summary>
+    public interface IClipboard
+    {
+        string GetText();
+        void SetText(string text);
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace VL.Lib.FENROLIO
+{
+    /// <summary>
+    /// Describes the data of a dynamic GPU buffer (FENROLIO.DirectX); Empty describes none.
+    /// </summary>
+    [Serializable]
+    public sealed class DynamicRawBufferDescription
+    {
+        public static readonly DynamicRawBufferDescription Empty = new DynamicRawBufferDescription();
+    }
+}

@@ -1,0 +1,7 @@
+namespace _CoreLibBasics_.Primitive.Char
+{
+    public static class _Operations_
+    {
+        public static char CreateDefault() => default;
+    }
+}

@@ -1,0 +1,14 @@
+using VL.Core.CompilerServices;
+
+[assembly: AssemblyInitializer(typeof(_VL_CoreLib_.LMFQrbYrtQvO4pn4vSywS3Initializer))]
+
+namespace _VL_CoreLib_
+{
+    /// <summary>
+    /// The initializer of the CoreLib assembly; the libraries and apps built on CoreLib run it
+    /// first (as a dependency or through Init).
+    /// </summary>
+    public sealed class LMFQrbYrtQvO4pn4vSywS3Initializer : AssemblyInitializer<LMFQrbYrtQvO4pn4vSywS3Initializer>
+    {
+    }
+}

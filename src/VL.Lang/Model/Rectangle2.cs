@@ -1,0 +1,70 @@
+using System;
+using System.Globalization;
+using VL.Model.Serialization;
+
+namespace VL.Model
+{
+    /// <summary>
+    /// Integer bounds of an element on a canvas: position and size. Stored as "X,Y,Width,Height"
+    /// (or "X,Y" where the element has no size).
+    /// </summary>
+    public readonly struct Rectangle2 : IObjectWriteable, IEquatable<Rectangle2>
+    {
+        public static readonly Rectangle2 Empty = default;
+
+        public readonly Point2 Position;
+        public readonly Size2 Size;
+
+        public Rectangle2(Point2 position, Size2 size)
+        {
+            Position = position;
+            Size = size;
+        }
+
+        public Rectangle2(int x, int y, int width, int height)
+            : this(new Point2(x, y), new Size2(width, height))
+        {
+        }
+
+        internal Rectangle2(ObjectReader reader)
+        {
+            var parts = ParseInts(reader.ReadString(), 4);
+            Position = new Point2(parts[0], parts[1]);
+            Size = new Size2(parts[2], parts[3]);
+        }
+
+        public int X => Position.X;
+        public int Y => Position.Y;
+        public int Width => Size.Width;
+        public int Height => Size.Height;
+        public int Left => Position.X;
+        public int Top => Position.Y;
+        public int Right => Position.X + Size.Width;
+        public int Bottom => Position.Y + Size.Height;
+        public bool IsEmpty => Equals(Empty);
+
+        void IObjectWriteable.WriteTo(ObjectWriter writer) => writer.Write(ToString());
+
+        public static bool operator ==(Rectangle2 a, Rectangle2 b) => a.Equals(b);
+        public static bool operator !=(Rectangle2 a, Rectangle2 b) => !a.Equals(b);
+
+        public bool Equals(Rectangle2 other) => Position.Equals(other.Position) && Size.Equals(other.Size);
+        public override bool Equals(object obj) => obj is Rectangle2 other && Equals(other);
+        public override int GetHashCode() => (Position.GetHashCode() * 397) ^ Size.GetHashCode();
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", X, Y, Width, Height);
+
+        /// <summary>
+        /// Reads up to count comma separated integers (missing ones are 0; fractions are rounded).
+        /// </summary>
+        internal static int[] ParseInts(string text, int count)
+        {
+            var result = new int[count];
+            if (string.IsNullOrEmpty(text))
+                return result;
+            var parts = text.Split(',');
+            for (int i = 0; i < count && i < parts.Length; i++)
+                result[i] = (int)Math.Round(double.Parse(parts[i].Trim(), CultureInfo.InvariantCulture));
+            return result;
+        }
+    }
+}

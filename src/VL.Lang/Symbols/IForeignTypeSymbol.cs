@@ -1,0 +1,9 @@
+namespace VL.Lang.Symbols
+{
+    /// <summary>
+    /// A type imported from a .NET assembly.
+    /// </summary>
+    public interface IForeignTypeSymbol : IConcreteTypeSymbol
+    {
+    }
+}

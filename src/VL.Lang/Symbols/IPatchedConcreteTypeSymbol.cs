@@ -1,0 +1,9 @@
+namespace VL.Lang.Symbols
+{
+    /// <summary>
+    /// A patched type.
+    /// </summary>
+    internal interface IPatchedConcreteTypeSymbol : IPatchedTopLevelDefinitionSymbol, IConcreteTypeSymbol
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace VL.Lang.Symbols
+{
+    /// <summary>
+    /// A patched node definition.
+    /// </summary>
+    internal interface IPatchedNodeDefinitionSymbol : IPatchedDefinitionSymbol, INodeDefinitionSymbol
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace VL.Lang.Symbols
+{
+    /// <summary>
+    /// A patched region operation.
+    /// </summary>
+    internal interface IPatchedRegionOperationDefinitionSymbol : IPatchedOperationDefinitionSymbol
+    {
+    }
+}

@@ -1,0 +1,17 @@
+[assembly: global::VL.Core.CompilerServices.AssemblyInitializer(typeof(global::_VL_Stride_.DZTiJFhHydJQMleZQmJvQjInitializer))]
+
+namespace _VL_Stride_
+{
+    /// <summary>
+    /// Registers VL.Stride with the VL runtime: its patched types (the application node) and the
+    /// path of the library.
+    /// </summary>
+    public sealed class DZTiJFhHydJQMleZQmJvQjInitializer : VL.Core.CompilerServices.PatchedAssemblyInitializer<DZTiJFhHydJQMleZQmJvQjInitializer>
+    {
+        public sealed override void CollectDependencies(VL.Core.CompilerServices.DependencyCollector collector)
+        {
+            collector.AddPath("", "VL.Stride");
+            base.CollectDependencies(collector);
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Microsoft.Extensions.Logging;
+using VL.Lib.Reactive;
+
+namespace VL.UI.Core
+{
+    /// <summary>
+    /// Holds the user's settings and their defaults. Load reads the settings file and from then on
+    /// writes it again whenever a setting changes.
+    /// </summary>
+    public class SettingsManager
+    {
+        static Settings FSettings;
+        static Settings FDefaultSettings;
+
+        /// <summary>
+        /// The user's settings. Before a manager exists these are the defaults.
+        /// </summary>
+        public static Settings Settings => FSettings ??= new Settings();
+
+        public static Settings DefaultSettings => FDefaultSettings ??= new Settings();
+
+        string FFile;
+        IDisposable FSubscription;
+
+        public SettingsManager(string defaultStylesheet, ILogger logger)
+        {
+            Logger = logger;
+            DefaultSettings.Stylesheet.Value = defaultStylesheet;
+            Settings.Stylesheet.Value = defaultStylesheet;
+        }
+
+        public ILogger Logger { get; set; }
+
+        /// <summary>
+        /// Reads the values stored in the file (a missing file keeps the defaults) and saves the
+        /// settings to that file on every later change.
+        /// </summary>
+        public void Load(string file)
+        {
+            FSubscription?.Dispose();
+            FFile = file;
+
+            if (File.Exists(file))
+            {
+                try
+                {
+                    var root = XElement.Load(file);
+                    foreach (var channel in Settings.Channels)
+                    {
+                        var name = SettingsHelper.GetKeyName(channel);
+                        var element = root.Elements("Setting").FirstOrDefault(e => (string)e.Attribute("Name") == name);
+                        if (element == null)
+                            continue;
+                        try
+                        {
+                            channel.Object = FromString(element.Value, channel.ClrTypeOfValues);
+                        }
+                        catch (Exception e)
+                        {
+                            Logger?.LogWarning(e, "Setting {name} could not be read", name);
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    Logger?.LogError(e, "Settings file {file} could not be read", file);
+                }
+            }
+
+            FSubscription = System.Reactive.Linq.Observable.Merge(Enumerable.Select(Settings.Channels, c => System.Reactive.Linq.Observable.Select(c.ChannelOfObject, _ => 0)))
+                .Subscribe(_ => Save());
+        }
+
+        void Save()
+        {
+            if (FFile == null)
+                return;
+            try
+            {
+                var root = new XElement("Settings",
+                    Settings.Channels.Select(c => new XElement("Setting",
+                        new XAttribute("Name", SettingsHelper.GetKeyName(c)),
+                        ToString(c.Object))));
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FFile)));
+                root.Save(FFile);
+            }
+            catch (Exception e)
+            {
+                Logger?.LogError(e, "Settings file {file} could not be written", FFile);
+            }
+        }
+
+        static string ToString(object value)
+        {
+            return value == null ? string.Empty : TypeDescriptor.GetConverter(value.GetType()).ConvertToInvariantString(value);
+        }
+
+        static object FromString(string text, Type type)
+        {
+            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
+        }
+    }
+}
