@@ -15,8 +15,7 @@ namespace VL.Core.Viewer
         #region GENERIC
 
         /// <summary>
-        /// Win32 call from user32.dll, so OneUp and KeyDataToChar work only where that library
-        /// exists.
+        /// Win32 call from user32.dll; OneUp and KeyDataToChar call it on Windows only.
         /// </summary>
         [DllImport("user32.dll")]
         private static extern uint MapVirtualKeyEx(uint uCode, MapVirtualKeyMapTypes uMapType, IntPtr dwhkl);
@@ -271,7 +270,8 @@ namespace VL.Core.Viewer
                 // physical key whatever character it prints.
                 Keys Compute()
                 {
-                    var c = MapVirtualKeyEx(41, MapVirtualKeyMapTypes.MAPVK_VSC_TO_VK, GetKeyboardLayout(0));
+                    // user32 exists on Windows only; elsewhere the fallback below applies.
+                    var c = Environment.OSVersion.Platform == PlatformID.Win32NT ? MapVirtualKeyEx(41, MapVirtualKeyMapTypes.MAPVK_VSC_TO_VK, GetKeyboardLayout(0)) : 0;
                     // MapVirtualKeyEx returns 0 when the scan code has no virtual key in this
                     // layout.
                     if (c == 0)
@@ -301,7 +301,10 @@ namespace VL.Core.Viewer
         {
             // MAPVK_VK_TO_CHAR yields 0 for keys without a character, which comes back as the '\0'
             // char.
-            var c = MapVirtualKeyEx((uint)keyData, MapVirtualKeyMapTypes.MAPVK_VK_TO_CHAR, GetKeyboardLayout(0));
+            // Without user32 (not Windows), letter and digit keys map to their own codes, as they
+            // do in every Windows layout; other keys give no character.
+            var c = Environment.OSVersion.Platform == PlatformID.Win32NT ? MapVirtualKeyEx((uint)keyData, MapVirtualKeyMapTypes.MAPVK_VK_TO_CHAR, GetKeyboardLayout(0))
+                : (keyData >= Keys.A && keyData <= Keys.Z) || (keyData >= Keys.D0 && keyData <= Keys.D9) ? (uint)keyData : 0;
             // The cast keeps the low 16 bits of the result.
             return (char)c;
         }

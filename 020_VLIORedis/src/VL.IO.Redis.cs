@@ -1,3 +1,5 @@
+[assembly: VL.Core.CompilerServices.AssemblyInitializer(typeof(_VL_IO_Redis_.Ue6cgWOSUacNlzkfJUktD5Initializer))]
+
 namespace _VL_IO_Redis_
 {
     #pragma warning disable 1591

@@ -14,6 +14,8 @@ using global::System.Reactive.Subjects;
 using global::System.IO.Pipes;
 using global::System;
 using global::System.Threading.Tasks;
+[assembly: global::VL.Core.CompilerServices.AssemblyInitializer(typeof(global::_VL_IO_Pipes_.L3EMmzJBycQLG1OUIr10yAInitializer))]
+
 namespace _VL_IO_Pipes_
 {
     public sealed class L3EMmzJBycQLG1OUIr10yAInitializer : global::VL.Core.CompilerServices.PatchedAssemblyInitializer<L3EMmzJBycQLG1OUIr10yAInitializer>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Runtime.CompilerServices;
-using VL.Lib.Basics.Video;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;
 using VL.Core;
@@ -13,6 +12,7 @@ using VL.Lib.Collections;
 using VL.Lib.IO;
 using VL.Lib.IO.Notifications;
 using VL.Model;
+[assembly: VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(_VL_Serialization_FSPickler_.FlDNYiCFGIPLJgVMSmQnyVInitializer))]
 
 namespace _VL_Serialization_FSPickler_
 {

@@ -10,6 +10,7 @@ using VL.Lib.Collections;
 using VL.Lib.IO;
 using VL.Lib.Mathematics;
 using VL.Model;
+[assembly: VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(_VL_Serialization_MessagePack_.MessagePackAssemblyInitializer))]
 
 namespace _VL_Serialization_MessagePack_
 {

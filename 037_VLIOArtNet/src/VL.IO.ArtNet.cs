@@ -8,6 +8,8 @@ using COREMATH = VL.Core.Math;
 
 #pragma warning disable CS0164
 
+[assembly: AssemblyInitializer(typeof(_VL_IO_ArtNet_.SfFuTIrHNxBQddPFnkruPSInitializer))]
+
 namespace _VL_IO_ArtNet_
 {
     // Adaptive code

@@ -10,6 +10,7 @@ using NodeContext = VL.Core.NodeContext;
 using NodeSchemaAttribute = VL.Core.CompilerServices.NodeSchemaAttribute;
 using SmellAttribute = VL.Core.Import.SmellAttribute;
 using SymbolSmell = VL.Core.SymbolSmell;
+[assembly: VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(_VL_TPL_Dataflow_.Jnvr8qU0AivOmxtvG3QaPMInitializer))]
 
 #pragma warning disable 649
 #pragma warning disable 169

@@ -30,7 +30,7 @@ namespace VL.Serialization.Raw
 
         public static T Deserialize<T>(ReadOnlyMemory<byte> input)
         {
-            var bytes = MemoryMarshal.TryGetArray(input, out var segment) ? segment : new ArraySegment<byte>(input.ToArray());
+            var bytes = MemoryMarshal.TryGetArray(input, out var segment) && segment.Array != null ? segment : new ArraySegment<byte>(input.ToArray());
             using (var reader = new BinaryReader(new MemoryStream(bytes.Array, bytes.Offset, bytes.Count, writable: false), Encoding.UTF8))
                 return (T)Read(reader, typeof(T));
         }

@@ -143,6 +143,13 @@ namespace Stride.Core.Mathematics
 
         public static explicit operator Vector3(Vector2 value) => new Vector3(value, 0.0f);
         public static explicit operator Vector4(Vector2 value) => new Vector4(value, 0.0f, 0.0f);
+#if XENKO
+
+        /// <summary>
+        /// The same vector under the current name of the math (Stride.Core.Mathematics).
+        /// </summary>
+        public static implicit operator global::Stride.Core.Mathematics.Vector2(Vector2 value) => new global::Stride.Core.Mathematics.Vector2(value.X, value.Y);
+#endif
 
         public override string ToString() => string.Format(CultureInfo.CurrentCulture, "X:{0} Y:{1}", X, Y);
         public string ToString(string format, IFormatProvider formatProvider)

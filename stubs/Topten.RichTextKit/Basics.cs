@@ -44,6 +44,15 @@ namespace Topten.RichTextKit
         public int Minimum => Math.Min(Start, End);
         public int Maximum => Math.Max(Start, End);
         public CaretPosition CaretPosition => new CaretPosition(End, AltPosition);
+
+        /// <summary>
+        /// The range with both ends moved into 0..maxCodePointIndex.
+        /// </summary>
+        public TextRange Clamp(int maxCodePointIndex)
+        {
+            var max = Math.Max(0, maxCodePointIndex);
+            return new TextRange(Math.Min(Math.Max(Start, 0), max), Math.Min(Math.Max(End, 0), max), AltPosition);
+        }
     }
 
     public struct CaretInfo
@@ -57,8 +66,7 @@ namespace Topten.RichTextKit
     {
         public int LineIndex;
         public int ClosestCodePointIndex;
-        public int OverCodePointIndex;
-        public bool AltCaretPosition;
+        internal bool AltCaretPosition;
         public CaretPosition CaretPosition => new CaretPosition(ClosestCodePointIndex, AltCaretPosition);
     }
 

@@ -8,7 +8,7 @@ using Topten.RichTextKit.Utils;
 
 namespace Topten.RichTextKit.Editor
 {
-    public enum EditSemantics { None, Backspace, ForwardDelete, Typing, Overtype, ImeComposition }
+    public enum EditSemantics { None, Backspace, ForwardDelete, Typing, Overtype }
 
     public enum SelectionKind { None, Word, Line, Paragraph, Document }
 
@@ -190,13 +190,10 @@ namespace Topten.RichTextKit.Editor
                 if (p.YCoord + lines[i].YCoord <= y)
                     li = i;
             var local = p.TextBlock.IndexAt(li, x);
-            var line = lines[li];
-            var over = x >= line.XOffset && x < line.XOffset + line.Width && y >= p.YCoord + line.YCoord && y < p.YCoord + line.YCoord + line.Height;
             return new HitTestResult()
             {
                 LineIndex = li,
                 ClosestCodePointIndex = p.CodePointIndex + local,
-                OverCodePointIndex = over ? p.CodePointIndex + Math.Min(local, line.Start + line.Length - 1) : -1,
                 AltCaretPosition = li + 1 < lines.Count && local == lines[li + 1].Start,
             };
         }

@@ -26,6 +26,7 @@ namespace Libraries.Tests
         {
             using var host = new Host();
             host.InitializeAssembly(typeof(RawApp).Assembly);
+            Assert.Contains(host.TypeRegistry.RegisteredTypes, t => t.ClrType == typeof(RawApp) && t.Name == "VL.Serialization.RawApplication" && t.Category == "Serialization.Raw");
             using var app = RawApp.Create(NodeContext.Create(host, "ElNAZaAK8PGON9DzXjEceW"));
 
             Assert.Equal(3.25f, RoundTrip(3.25f));

@@ -10,7 +10,12 @@ namespace VL.Core.Viewer.GraphicalEditor
     {
         Center,
         In,
-        Out
+        Out,
+        // The names the canvas uses for the same positions.
+        Inside = In,
+        Inset = In,
+        Outside = Out,
+        Outset = Out
     }
 
     public enum Anchor
@@ -26,7 +31,22 @@ namespace VL.Core.Viewer.GraphicalEditor
         BaseRight,
         BottomLeft,
         BottomCenter,
-        BottomRight
+        BottomRight,
+        // The names the canvas and the editor use for the same anchors.
+        Top = TopCenter,
+        CenterLeft = MiddleLeft,
+        Left = MiddleLeft,
+        Center = MiddleCenter,
+        CenterCenter = MiddleCenter,
+        CenterRight = MiddleRight,
+        Right = MiddleRight,
+        CircularLeft = BaseLeft,
+        Descriptor = BaseLeft,
+        CircularCenter = BaseCenter,
+        DescriptorTop = BaseCenter,
+        CircularRight = BaseRight,
+        DescriptorBottom = BaseRight,
+        Bottom = BottomCenter
     }
 
     public enum TextMode
@@ -36,6 +56,11 @@ namespace VL.Core.Viewer.GraphicalEditor
         EndEllipsis,
         EndClip,
         PathEllipsis,
+        // The names the canvas uses for the same modes.
+        Wrap = Wordwrap,
+        Ellipsis = EndEllipsis,
+        Clip = EndClip,
+        Path = PathEllipsis,
     }
 
     public enum TriangleDirection
@@ -50,7 +75,14 @@ namespace VL.Core.Viewer.GraphicalEditor
     {
         None,
         FitWidth,
-        FitHeight
+        FitHeight,
+        // The names the canvas's bitmaps and SVGs use for the same aspects.
+        Fixed = None,
+        Stretch = None,
+        AdjustHeight = FitWidth,
+        UniformWidth = FitWidth,
+        AdjustWidth = FitHeight,
+        UniformHeight = FitHeight
     }
 
     /// <summary>

@@ -129,7 +129,11 @@ namespace VL.Core.Viewer.GraphicalEditor
         /// </summary>
         CursorPosition,
 
-        AnchorPosition
+        AnchorPosition,
+
+        // The names the canvas's text uses for the same positions.
+        Cursor = CursorPosition,
+        Anchor = AnchorPosition
     }
 
     public enum AutoCompletionSelectionMode
@@ -138,7 +142,10 @@ namespace VL.Core.Viewer.GraphicalEditor
         /// AutoSelect is the first member, so it is the default value.
         /// </summary>
         AutoSelect,
-        ManualSelect
+        ManualSelect,
+        // The names the canvas's text uses for the same modes.
+        AlwaysSelectFirstCompletion = AutoSelect,
+        Explicit = ManualSelect
     }
 
     public interface ICanvas

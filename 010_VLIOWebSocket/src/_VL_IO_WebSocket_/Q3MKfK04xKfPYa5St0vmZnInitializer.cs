@@ -3,6 +3,8 @@ using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.Collections;
 
+[assembly: AssemblyInitializer(typeof(_VL_IO_WebSocket_.Q3MKfK04xKfPYa5St0vmZnInitializer))]
+
 namespace _VL_IO_WebSocket_
 {
     /// <summary>

@@ -125,8 +125,8 @@ namespace VL.HDE
 
         private bool CheckAeroEnabled()
         {
-            // Requires a major OS version of 6 or higher before calling dwmapi.
-            if (Environment.OSVersion.Version.Major >= 6)
+            // Requires Windows with a major OS version of 6 or higher before calling dwmapi.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
             {
                 int enabled = 0;
                 DwmIsCompositionEnabled(ref enabled);

@@ -40,7 +40,7 @@ namespace VL.AppServices.Logging
 
             var builder = _builder.Value;
             builder.AppendLine(message);
-            (AppHost.CurrentDefaultLogger ?? _logger).LogInformation(_builder.ToString());
+            (AppHost.CurrentDefaultLogger ?? _logger).LogInformation(builder.ToString());
             builder.Clear();
         }
     }

@@ -4,7 +4,6 @@ using System.Composition;
 using System.Reflection.Metadata;
 using VL.Core;
 using VL.Core.CompilerServices;
-using VL.Lang.Patching;
 using VL.Lang.Symbols;
 
 namespace VL.Lang

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VL.Lang.PatchGraph;
 using VL.Lang.Symbols;
 using VL.Utils;
 

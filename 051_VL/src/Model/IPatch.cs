@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using VL.Core;
-using VL.Lang.Patching;
 
 namespace VL.Model
 {

@@ -4,7 +4,6 @@ using System.Collections.Immutable;
 using System.Threading;
 using VL.Core;
 using VL.Model.Serialization;
-using VL.Lang.IO;
 
 namespace VL.Model
 {
@@ -139,6 +138,7 @@ namespace VL.Model
 
 namespace VL.Model
 {
+    using ImmutableObjectGraph;
     #region Info
     public abstract class Info55 : IObjectWriteable
     {

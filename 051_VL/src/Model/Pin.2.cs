@@ -1,4 +1,3 @@
-using VL.Lang.PatchNodes;
 using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Lang.Symbols;
 

@@ -7,6 +7,8 @@ namespace VL.Model
         /// </summary>
         Visible,
         Optional,
-        Hidden
+        Hidden,
+        OnlyInspector,
+        OnlyInPinEditor
     }
 }

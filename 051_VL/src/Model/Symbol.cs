@@ -11,8 +11,6 @@ using System.Reactive.Subjects;
 using System.Text.RegularExpressions;
 using VL.Core;
 using VL.Lang.Symbols;
-using VL.Model.Patching;
-using VL.Model.SyntaxTree;
 using VL.Serialization;
 using VL.Utils;
 using FENROLIO.Utils.Reflection;

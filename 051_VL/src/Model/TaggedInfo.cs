@@ -6,7 +6,6 @@ using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using ImmutableObjectGraph;
-using ImmutableObjectGraph.Serialization;
 using VL.Lang.PublicAPI;
 
 namespace VL.Model

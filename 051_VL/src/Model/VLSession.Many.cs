@@ -25,7 +25,6 @@ using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lang;
 using VL.Lang.Packages;
-using VL.Lang.Patching;
 using VL.Lang.Platforms;
 using VL.Lang.Symbols;
 using VL.Model.Internal;

@@ -19,7 +19,7 @@ namespace _VL_Cameras_
 			factory.RegisterType(typeof(_VL_Cameras_.Editors._2D.Camera_Flat_GadqeOmYZGTMzLKYmkE26a), "Camera (Flat)", "Editors.2D", default);
 			// Several names repeat ("Camera", "CameraControls", "CameraState"); only the category,
 			// Editors.2D or Editors.3D, tells them apart.
-			factory.RegisterType(typeof(global::Camera2d), "Camera", "Editors.2D", default);
+			factory.RegisterType(typeof(_VL_Cameras_.Editors._2D.Advanced.Camera2d), "Camera", "Editors.2D", default);
 			factory.RegisterType(typeof(_VL_Cameras_.Editors._2D.Advanced.CameraControls_R), "CameraControls", "Editors.2D", default);
 			factory.RegisterType(typeof(_VL_Cameras_.Editors._2D.Advanced.CameraState_R), "CameraState", "Editors.2D", default);
 			factory.RegisterType(typeof(_VL_Cameras_.Editors._2D.Advanced.FlatCameraControls_A4gAuKiKvazMyBQuk926iQ), "FlatCameraControls", "Editors.2D", default);

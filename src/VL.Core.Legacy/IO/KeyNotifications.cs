@@ -39,25 +39,25 @@ namespace VL.Lib.IO.Notifications
     /// </summary>
     public abstract class KeyCodeNotification : KeyNotification
     {
-        protected KeyCodeNotification(KeyNotificationKind kind, Keys keyCode, object sender)
+        protected KeyCodeNotification(KeyNotificationKind kind, System.Windows.Forms.Keys keyCode, object sender)
             : base(kind, sender)
         {
             KeyCode = keyCode;
         }
 
-        public Keys KeyCode { get; }
+        public System.Windows.Forms.Keys KeyCode { get; }
     }
 
     public class KeyDownNotification : KeyCodeNotification
     {
-        public KeyDownNotification(Keys keyCode, object sender = null) : base(KeyNotificationKind.KeyDown, keyCode, sender)
+        public KeyDownNotification(System.Windows.Forms.Keys keyCode, object sender = null) : base(KeyNotificationKind.KeyDown, keyCode, sender)
         {
         }
     }
 
     public class KeyUpNotification : KeyCodeNotification
     {
-        public KeyUpNotification(Keys keyCode, object sender = null) : base(KeyNotificationKind.KeyUp, keyCode, sender)
+        public KeyUpNotification(System.Windows.Forms.Keys keyCode, object sender = null) : base(KeyNotificationKind.KeyUp, keyCode, sender)
         {
         }
     }

@@ -49,18 +49,18 @@ namespace VL.Lib.IO.Notifications
 
     public abstract class MouseButtonNotification : MouseNotification
     {
-        protected MouseButtonNotification(MouseNotificationKind kind, Vector2 position, Vector2 clientArea, MouseButtons buttons, object sender)
+        protected MouseButtonNotification(MouseNotificationKind kind, Vector2 position, Vector2 clientArea, System.Windows.Forms.MouseButtons buttons, object sender)
             : base(kind, position, clientArea, sender)
         {
             Buttons = buttons;
         }
 
-        public MouseButtons Buttons { get; }
+        public System.Windows.Forms.MouseButtons Buttons { get; }
     }
 
     public class MouseDownNotification : MouseButtonNotification
     {
-        public MouseDownNotification(Vector2 position, Vector2 clientArea, MouseButtons buttons, object sender = null)
+        public MouseDownNotification(Vector2 position, Vector2 clientArea, System.Windows.Forms.MouseButtons buttons, object sender = null)
             : base(MouseNotificationKind.MouseDown, position, clientArea, buttons, sender)
         {
         }
@@ -68,7 +68,7 @@ namespace VL.Lib.IO.Notifications
 
     public class MouseUpNotification : MouseButtonNotification
     {
-        public MouseUpNotification(Vector2 position, Vector2 clientArea, MouseButtons buttons, object sender = null)
+        public MouseUpNotification(Vector2 position, Vector2 clientArea, System.Windows.Forms.MouseButtons buttons, object sender = null)
             : base(MouseNotificationKind.MouseUp, position, clientArea, buttons, sender)
         {
         }

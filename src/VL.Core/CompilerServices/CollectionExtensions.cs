@@ -12,7 +12,7 @@ namespace VL.Core.CompilerServices
     {
         public static ReadOnlySpan<T> AsSpan<T>(Spread<T> spread) => spread is null ? default : spread.AsImmutableArray().AsSpan();
 
-        public static T[] AsArray<T>(Spread<T> spread) => spread is null ? Array.Empty<T>() : spread.AsImmutableArray().ToArray();
+        public static T[] AsArray<T>(this Spread<T> spread) => spread is null ? Array.Empty<T>() : spread.AsImmutableArray().ToArray();
 
         public static Spread<object> CreateSpreadOfObjects<T>(IEnumerable<T> items) => items.Cast<object>().ToSpread();
     }

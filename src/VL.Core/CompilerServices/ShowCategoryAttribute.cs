@@ -8,6 +8,10 @@ namespace VL.Core.CompilerServices
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = false)]
     public sealed class ShowCategoryAttribute : Attribute
     {
+        public ShowCategoryAttribute() : this(true)
+        {
+        }
+
         public ShowCategoryAttribute(bool showCategory)
         {
             ShowCategory = showCategory;

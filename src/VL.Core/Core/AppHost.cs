@@ -67,6 +67,8 @@ namespace VL.Core
 
         public virtual TypeRegistry TypeRegistry { get; } = new TypeRegistry();
 
+        public SerializationService SerializationService => Services.GetOrAddService(_ => new SerializationService(this));
+
         public ILoggerFactory LoggerFactory { get; }
 
         public ILogger DefaultLogger { get; }

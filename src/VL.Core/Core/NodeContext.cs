@@ -62,6 +62,13 @@ namespace VL.Core
 
         public NodeContext CreateSubContext(string documentId, string persistentId) => CreateSubContext(new UniqueId(documentId, persistentId));
 
+        public NodeContext CreateSubContext(string documentId, string persistentId, uint tracingId) => CreateSubContext(new UniqueId(documentId, persistentId, tracingId));
+
+        /// <summary>
+        /// The older code generation names a sub context by the tracing id of the element alone.
+        /// </summary>
+        public NodeContext CreateSubContext(uint tracingId) => CreateSubContext(new UniqueId(DefinitionId.DocumentId, tracingId.ToString(), tracingId));
+
         public NodeContext WithDefinitionId(string documentId, string persistentId) => new NodeContext(appHost, Path, new UniqueId(documentId, persistentId), IsImmutable, Parent);
 
         public NodeContext WithIsImmutable(bool isImmutable) => isImmutable == IsImmutable ? this : new NodeContext(appHost, Path, DefinitionId, isImmutable, Parent);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Threading;
 
 namespace VL.Core
@@ -36,8 +37,12 @@ namespace VL.Core
             Identity = other.Identity;
         }
 
+        // The context and identity are where and which the instance runs, not its data: serializers
+        // leave them out.
+        [IgnoreDataMember]
         public NodeContext Context => context ??= NodeContext.CurrentRoot;
 
+        [IgnoreDataMember]
         public uint Identity { get; }
 
         /// <summary>
@@ -68,7 +73,6 @@ namespace VL.Core
     /// </summary>
     [Serializable]
     public abstract class PatchedObject<T> : PatchedObject
-        where T : PatchedObject<T>
     {
         protected PatchedObject()
         {
@@ -78,7 +82,7 @@ namespace VL.Core
         {
         }
 
-        protected PatchedObject(T other) : base(other)
+        protected PatchedObject(T other) : base((PatchedObject)(object)other)
         {
         }
 

@@ -18,5 +18,18 @@ namespace VL.Core
         External = 256,
         Adaptive = 512,
         Recursive = 1024,
+        Shape = 1 << 11,
+        Patched = 1 << 12,
+        PartialApply = 1 << 13,
+        Node = 1 << 14,
+        IsUntyped = 1 << 15,
+        Constructor = 1 << 16,
+        AllowMutate = 1 << 17,
+        GenericNodeType = 1 << 18,
+        Primary = 1 << 19,
+        Highlight = 1 << 20,
+        Binder = 1 << 21,
+        HighLevel = 1 << 21,
+        Pad = 1 << 22,
     }
 }

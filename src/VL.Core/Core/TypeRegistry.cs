@@ -23,6 +23,20 @@ namespace VL.Core
 
         public IEnumerable<IVLTypeInfo> RegisteredTypes => types.Values;
 
+        /// <summary>
+        /// The registered type built from the patch element with that id (by its element attribute), or null.
+        /// </summary>
+        public IVLTypeInfo GetTypeById(UniqueId id)
+        {
+            foreach (var type in types.Values)
+            {
+                var element = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<VL.AppServices.CompilerServices.ElementAttribute>(type.ClrType, false);
+                if (element != null && new UniqueId(element.DocumentId, element.PersistentId) == id)
+                    return type;
+            }
+            return null;
+        }
+
         sealed class VLTypeInfo : IVLTypeInfo
         {
             public VLTypeInfo(Type clrType, string name, string category)

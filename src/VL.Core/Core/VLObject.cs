@@ -18,6 +18,10 @@ namespace VL.Core
         {
         }
 
+        protected VLObject(VLObject other) : base(other)
+        {
+        }
+
         protected override IVLObject __With__(IReadOnlyDictionary<string, object> values) => this;
 
         public ServiceRegistry __GetServiceRegistry__() => __GetAppHost__().Services;

@@ -1,5 +1,4 @@
 using System;
-using VL.Core;
 
 namespace VL.Lang.PublicAPI
 {
@@ -11,16 +10,20 @@ namespace VL.Lang.PublicAPI
     {
         void ReportException(Exception e);
     }
+}
 
+namespace VL.Core
+{
     public static class DevSessionExtensions
     {
-        // IDevSession.Current: a static extension member, as net48 has no static interface members.
-        extension(IDevSession)
+        // IDevSession.Current: a static extension member, as net48 has no static interface members
+        // (in VL.Core, so that callers naming VL.Lang.PublicAPI.IDevSession in full find it).
+        extension(VL.Lang.PublicAPI.IDevSession)
         {
             /// <summary>
             /// The session registered with the current (or global) app host; null without one.
             /// </summary>
-            public static IDevSession Current => AppHost.CurrentOrGlobal?.Services.GetService<IDevSession>();
+            public static VL.Lang.PublicAPI.IDevSession Current => AppHost.CurrentOrGlobal?.Services.GetService<VL.Lang.PublicAPI.IDevSession>();
         }
     }
 }

@@ -22,9 +22,16 @@ namespace VL.Core.Utils
                 builder = new VL.Lib.Collections.SpreadBuilder<T>(capacity);
             }
 
+            public SpreadBuilder(Spread<T> previous)
+                : this(previous, previous?.Count ?? 0)
+            {
+            }
+
             public int Count => builder.Count;
 
             public void Add(T item) => builder.Add(item);
+
+            public void AddRange(IEnumerable<T> items) => builder.AddRange(items);
 
             public Spread<T> Commit()
             {

@@ -4,16 +4,9 @@ using VL.Lib.Collections;
 
 namespace _VL_Collections_.Collections.Spread
 {
-    // Current-generation operations (out-form), beside the older ones of 061.
+    // Current-generation operations (out-form), beside the older ones of 061 (io's part; Flatten etc. are osc's).
     public static partial class _Operations_
     {
-        public static void Flatten<TSpread, T>(Spread<TSpread> Input, out Spread<T> Output) where TSpread : IEnumerable<T>
-        {
-            Output = Input.SelectMany(x => (IEnumerable<T>)x ?? Enumerable.Empty<T>()).ToSpread();
-        }
-
-        public static void FromValue<T>(T Input, out Spread<T> Output) => Output = Spread.Create(Input);
-
-        public static void Count<T>(Spread<T> Input, out int Count) => Count = Input?.Count ?? 0;
+        public static void FromValue<T>(T Input, out Spread<T> Output) => Output = global::VL.Lib.Collections.Spread.Create(Input);
     }
 }

@@ -33,5 +33,35 @@ namespace _CoreLibBasics_.Math.Ranges.Generic.Advanced
                 return zero;
             return witness.OperatorLess(one, Input_In) ? one : Input_In;
         }
+
+        /// <summary>
+        /// Clamps the input to Minimum..Maximum.
+        /// </summary>
+        public static T Clamp<TWitness, T>(T Input_In, T Minimum_In, T Maximum_In)
+            where TWitness : struct, IAdaptiveOperatorLess<T>
+        {
+            var witness = default(TWitness);
+            if (witness.OperatorLess(Input_In, Minimum_In))
+                return Minimum_In;
+            return witness.OperatorLess(Maximum_In, Input_In) ? Maximum_In : Input_In;
+        }
+
+        /// <summary>
+        /// The smaller of the two (by the witness's OperatorLess; the witnesses' own Min calls this).
+        /// </summary>
+        public static T Min<TWitness, T>(T Input_In, T Input_2_In)
+            where TWitness : struct, IAdaptiveOperatorLess<T>
+        {
+            return default(TWitness).OperatorLess(Input_2_In, Input_In) ? Input_2_In : Input_In;
+        }
+
+        /// <summary>
+        /// The greater of the two (by the witness's OperatorGreater; the witnesses' own Max calls this).
+        /// </summary>
+        public static T Max<TWitness, T>(T Input_In, T Input_2_In)
+            where TWitness : struct, IAdaptiveOperatorGreater<T>
+        {
+            return default(TWitness).OperatorGreater(Input_2_In, Input_In) ? Input_2_In : Input_In;
+        }
     }
 }

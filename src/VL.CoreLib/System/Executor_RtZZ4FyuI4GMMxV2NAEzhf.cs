@@ -65,11 +65,16 @@ namespace _CoreLibBasics_.System
             while (current == null && queue.Count > 0)
             {
                 var process = new global::System.Diagnostics.Process() { StartInfo = queue.Dequeue(), EnableRaisingEvents = true };
-                process.OutputDataReceived += (s, e) => { if (e.Data != null) standardOutput.OnNext(e.Data); };
-                process.ErrorDataReceived += (s, e) => { if (e.Data != null) standardError.OnNext(e.Data); };
+                // The exit code is handed on after the last line of both streams (null marks their end).
+                var outputDone = new global::System.Threading.ManualResetEventSlim();
+                var errorDone = new global::System.Threading.ManualResetEventSlim();
+                process.OutputDataReceived += (s, e) => { if (e.Data != null) standardOutput.OnNext(e.Data); else outputDone.Set(); };
+                process.ErrorDataReceived += (s, e) => { if (e.Data != null) standardError.OnNext(e.Data); else errorDone.Set(); };
                 process.Exited += (s, e) =>
                 {
                     process.WaitForExit();
+                    outputDone.Wait(global::System.TimeSpan.FromSeconds(5));
+                    errorDone.Wait(global::System.TimeSpan.FromSeconds(5));
                     var code = process.ExitCode;
                     lock (gate)
                     {

@@ -60,6 +60,7 @@ namespace _VL_Xml_.System.XML
 
         static void Parse<T, TWitness>(string text, out T value, out bool success) where TWitness : struct
         {
+            value = default;
             success = text != null && _CoreLibBasics_.AdaptiveWitness<TWitness>.TryParse(text, out value);
             if (!success)
                 value = _CoreLibBasics_.AdaptiveWitness<TWitness>.CreateDefault<T>();

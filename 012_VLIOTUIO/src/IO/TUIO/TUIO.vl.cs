@@ -33,7 +33,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
         {
             // Tags the context with this definition's ids so that sub-contexts created later can
             // be traced back to it.
-            Node_Context = Node_Context.WithDefinitionId(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "O5YH8B1wvN3OonJwTW7NfD");
+            Node_Context = Node_Context.WithDefinitionId(documentId: "AZ908mWZ2z6L9D48TsQ9JW", persistentId: "O5YH8B1wvN3OonJwTW7NfD");
             var @__instance__ = new TUIOObject_O5YH8B1wvN3OonJwTW7NfD(Node_Context, VL.Core.PatchedObject.NewIdentity());
             return @__instance__.__Create__(Node_Context);
         }
@@ -54,7 +54,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
                 return VL.AppServices.CompilationHelper.ReportRecursive<TUIOObject_O5YH8B1wvN3OonJwTW7NfD>(__instanceBeingConstructed__);
             try
             {
-                return (__instanceBeingConstructed__ = new TUIOObject_O5YH8B1wvN3OonJwTW7NfD(VL.Core.NodeContext.CurrentRoot.WithDefinitionId(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "O5YH8B1wvN3OonJwTW7NfD"), VL.Core.PatchedObject.NewIdentity())).__CreateDefault__();
+                return (__instanceBeingConstructed__ = new TUIOObject_O5YH8B1wvN3OonJwTW7NfD(VL.Core.NodeContext.CurrentRoot.WithDefinitionId(documentId: "AZ908mWZ2z6L9D48TsQ9JW", persistentId: "O5YH8B1wvN3OonJwTW7NfD"), VL.Core.PatchedObject.NewIdentity())).__CreateDefault__();
             }
             finally
             {
@@ -114,7 +114,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
             {
                 if (disposeOutputs)
                     cache.DisposeOutputs();
-                outputs = System.ValueTuple.Create(TUIOObject_R.Create(nodeContext.CreateSubContext(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "JMG3m5yJbl0Mad4eLgJbOE"), sessionID, classID, tuioPosition, angle, pointMotion, angleChange, pointSpeed, angleSpeed));
+                outputs = System.ValueTuple.Create(TUIOObject_R.Create(nodeContext.CreateSubContext(documentId: "AZ908mWZ2z6L9D48TsQ9JW", persistentId: "JMG3m5yJbl0Mad4eLgJbOE"), sessionID, classID, tuioPosition, angle, pointMotion, angleChange, pointSpeed, angleSpeed));
                 // The cache passed back may be a new instance, so it is kept and written to the
                 // field or clone below.
                 cache = cache.Update(inputs, nodeContext.IsImmutable, disposeOutputs, null, outputs);
@@ -166,9 +166,9 @@ namespace _VL_IO_TUIO_.IO.TUIO
             var nodeContext = Node_Context;
             var motionArgs = MotionArgs;
             // Each tracker gets its own sub-context, keyed by the id of its field.
-            motionArgs = _VL_IO_TUIO_.IO.TUIO.MotionArgs_P<global::Stride.Core.Mathematics.Vector2>.Create<global::_VL_IO_TUIO_.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(nodeContext.CreateSubContext(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "DA3L4I71ZJoQE9tiRP3SP5"));
+            motionArgs = _VL_IO_TUIO_.IO.TUIO.MotionArgs_P<global::Stride.Core.Mathematics.Vector2>.Create<global::_VL_IO_TUIO_.__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(nodeContext.CreateSubContext(documentId: "AZ908mWZ2z6L9D48TsQ9JW", persistentId: "DA3L4I71ZJoQE9tiRP3SP5"));
             var angularMotionArgs = AngularMotionArgs;
-            angularMotionArgs = _VL_IO_TUIO_.IO.TUIO.AngularMotionArgs_P.Create(nodeContext.CreateSubContext(documentID: "AZ908mWZ2z6L9D48TsQ9JW", id: "V2sDC7qn03fPxV9QuCb65i"));
+            angularMotionArgs = _VL_IO_TUIO_.IO.TUIO.AngularMotionArgs_P.Create(nodeContext.CreateSubContext(documentId: "AZ908mWZ2z6L9D48TsQ9JW", persistentId: "V2sDC7qn03fPxV9QuCb65i"));
             var @__instance__ = (this);
             MotionArgs = motionArgs;
             AngularMotionArgs = angularMotionArgs;

@@ -15,7 +15,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
     [Serializable]
     [Element(DocumentId = "AZ908mWZ2z6L9D48TsQ9JW", PersistentId = "KFexACqzsyUAa3ggsC3zEs", Name = "TUIOCursor")]
     [Name("TUIOCursor")]
-    [Import.Smell(SymbolSmell.PartialApply)]
+    [VL.Core.Import.Smell(SymbolSmell.PartialApply)]
     public sealed class TUIOCursor_KFeeYShazrPOk3yjdF2iNc : VL.Core.PatchedObject<TUIOCursor_KFeeYShazrPOk3yjdF2iNc>, IDisposable
     {
         [ThreadStatic]
@@ -30,7 +30,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
         [CreateNew]
         [Element(DocumentId = "AZ908mWZ2z6L9D48TsQ9JW", PersistentId = "KR0aF5qMNThMKtMYjIx4Ah", Name = "Create")]
         [ShowCategory(true)]
-        [Import.Smell(SymbolSmell.PartialApply)]
+        [VL.Core.Import.Smell(SymbolSmell.PartialApply)]
         [return: Pin(IsState = true)]
         public static TUIOCursor_KFeeYShazrPOk3yjdF2iNc Create([Pin(Visibility = PinVisibility.OnlyInspector, Name = "Node Context")] NodeContext Node_Context)
         {
@@ -44,7 +44,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
         [CreateDefault]
         [Element(Name = "CreateDefault")]
         [ShowCategory(true)]
-        [Import.Smell(SymbolSmell.PartialApply)]
+        [VL.Core.Import.Smell(SymbolSmell.PartialApply)]
         [return: Pin(IsState = true)]
         public static TUIOCursor_KFeeYShazrPOk3yjdF2iNc CreateDefault()
         {
@@ -70,7 +70,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
 
         [Element(DocumentId = "AZ908mWZ2z6L9D48TsQ9JW", PersistentId = "FyezePylPUXPdvWVH8FOz1", Name = "Update")]
         [ShowCategory(true)]
-        [Import.Smell(SymbolSmell.PartialApply)]
+        [VL.Core.Import.Smell(SymbolSmell.PartialApply)]
         [return: Pin(Name = "State Output", IsState = true)]
         public TUIOCursor_KFeeYShazrPOk3yjdF2iNc Update([Pin(Name = "Session ID")] int Session_ID_In, [Pin(Name = "Position")] Stride.Core.Mathematics.Vector2 Position_In, [SerializedDefaultValue("-1, -1", false)] [Pin(Name = "Input Minimum")] Stride.Core.Mathematics.Vector2 Input_Minimum_In, [SerializedDefaultValue("1, 1", false)] [Pin(Name = "Input Maximum")] Stride.Core.Mathematics.Vector2 Input_Maximum_In, [Pin(Name = "Output")] out TUIOCursor_R Output_Out)
         {
@@ -126,7 +126,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
             return __rvalue;
         }
 
-        [Import.Smell(SymbolSmell.PartialApply)]
+        [VL.Core.Import.Smell(SymbolSmell.PartialApply)]
         [return: Pin(IsState = true)]
         public TUIOCursor_KFeeYShazrPOk3yjdF2iNc __Create__([Pin(Visibility = PinVisibility.OnlyInspector, Name = "Node Context")] NodeContext Node_Context)
         {
@@ -139,7 +139,7 @@ namespace _VL_IO_TUIO_.IO.TUIO
             return this;
         }
 
-        [Import.Smell(SymbolSmell.PartialApply)]
+        [VL.Core.Import.Smell(SymbolSmell.PartialApply)]
         [return: Pin(IsState = true)]
         public TUIOCursor_KFeeYShazrPOk3yjdF2iNc __CreateDefault__()
         {

@@ -1,6 +1,6 @@
 using VL.Core;
 using VL.Core.PublicAPI;
-using VL.Core.Utils.CollectionBuilders;
+using VL.Core.Utils;
 using VL.Lib.Collections;
 
 namespace VL.AppServices.CompilerServices.CustomRegion;
@@ -23,11 +23,11 @@ public class CustomRegion : ICustomRegion
 
     public Spread<object> IncomingLinkValues { get; internal set; } = Spread<object>.Empty;
 
-    private SpreadBuilder<BorderControlPointDescription> inputsBuilder;
-    private SpreadBuilder<IncomingLinkDescription> incomingLinksBuilder;
-    private SpreadBuilder<BorderControlPointDescription> outputsBuilder;
-    private SpreadBuilder<object> inputValuesBuilder;
-    private SpreadBuilder<object> incomingLinkValuesBuilder;
+    private CollectionBuilders.SpreadBuilder<BorderControlPointDescription> inputsBuilder;
+    private CollectionBuilders.SpreadBuilder<IncomingLinkDescription> incomingLinksBuilder;
+    private CollectionBuilders.SpreadBuilder<BorderControlPointDescription> outputsBuilder;
+    private CollectionBuilders.SpreadBuilder<object> inputValuesBuilder;
+    private CollectionBuilders.SpreadBuilder<object> incomingLinkValuesBuilder;
 
     private int PatchSymbol;
     public int newPatchSymbol { private get; set; }     // Set or PatchSymbolChanged
@@ -53,11 +53,11 @@ public class CustomRegion : ICustomRegion
     /// </summary>
     public void BeginChanges()
     {
-        inputsBuilder = new SpreadBuilder<BorderControlPointDescription>(Inputs);
-        incomingLinksBuilder = new SpreadBuilder<IncomingLinkDescription>(IncomingLinks);
-        outputsBuilder = new SpreadBuilder<BorderControlPointDescription>(Outputs);
-        inputValuesBuilder = new SpreadBuilder<object>(InputValues);
-        incomingLinkValuesBuilder = new SpreadBuilder<object>(IncomingLinkValues);
+        inputsBuilder = new CollectionBuilders.SpreadBuilder<BorderControlPointDescription>(Inputs);
+        incomingLinksBuilder = new CollectionBuilders.SpreadBuilder<IncomingLinkDescription>(IncomingLinks);
+        outputsBuilder = new CollectionBuilders.SpreadBuilder<BorderControlPointDescription>(Outputs);
+        inputValuesBuilder = new CollectionBuilders.SpreadBuilder<object>(InputValues);
+        incomingLinkValuesBuilder = new CollectionBuilders.SpreadBuilder<object>(IncomingLinkValues);
     }
 
     public void AddInput(string name, Type typeInfo, int index, bool isSplicer)

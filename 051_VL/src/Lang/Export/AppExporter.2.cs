@@ -6,7 +6,6 @@ using VL.Core.CompilerServices;
 using VL.Core.Import;
 using VL.Lang.Symbols;
 using VL.Lang.Packages;
-using VL.Lang.Module;
 using VL.Model;
 using VL.Hosting;
 using VL.Lang.Platforms.Roslyn;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Loader;
 using VL.Core;
 using VL.Lang.Symbols;
-using VL.Lang.Diagnostics;
 using VL.Model;
 using VL.Core.CompilerServices;
 using VL.Lang;

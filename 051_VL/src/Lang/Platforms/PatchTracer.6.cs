@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Subjects;
 using Microsoft.Extensions.Logging;
 using VL.Core;
-using VL.Lang.PatchFunctions.Stepper;
 using VL.Lang.Symbols;
 using VL.Model;
 

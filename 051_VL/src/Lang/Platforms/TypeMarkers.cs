@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Model;
-using VL.Model.EditorAttributes;
 using VL.Model.Graph;
 using VL.Lang.Symbols;
-using VL.Model.Symbols;
 using System.Runtime.Loader;
 using VL.Core.Import;
 

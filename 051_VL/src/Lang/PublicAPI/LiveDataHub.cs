@@ -6,7 +6,6 @@ using VL.Lib.Reactive;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.SymbolRendering;
 using static VL.Lang.Symbols.ChangeSetManagment;
-using VL.Lang.Symbols.Errors;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
 

@@ -19,7 +19,6 @@ using VL.Core.Utils;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang.Symbols;
 using VL.Model;
-using VL.Model.Nodes;
 
 namespace VL.Lang.PublicAPI
 {

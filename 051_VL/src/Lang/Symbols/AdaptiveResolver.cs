@@ -4,7 +4,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using VL.Core;
 using VL.Core.Utils;
-using VL.Lang.Diagnostics;
 using VL.Lang.Properties;
 using VL.Model;
 using VL.Lang.Symbols;

@@ -1,3 +1,4 @@
+using VL.Core;
 using System;
 using System.Collections.Immutable;
 using System.Diagnostics;

@@ -63,11 +63,3 @@ public sealed record AttributeArgument(IConcreteTypeSymbol Type, AttributeArgume
     }
 }
 
-/// <summary>
-/// A set of possible kinds that an attribute argument can take: constant or array.
-/// </summary>
-public enum AttributeArgumentKind
-{
-    Constant,
-    Array,
-}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VL.Lang.Capabilities;
 using VL.Model;
 
 namespace VL.Lang.Symbols

@@ -10,11 +10,8 @@ using VL.Core.Utils;
 using VL.Core.Misc;
 using System.Collections.Generic;
 using System;
-using VL.Lang.Collections;
-using VL.Lang.Patching;
 using VL.Lang.Properties;
 using VL.Lang.PublicAPI;
-using VL.Lang.Symbols.Patching;
 using VL.Lang.PublicAPI.Extensions;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,3 +1,4 @@
+using VL.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

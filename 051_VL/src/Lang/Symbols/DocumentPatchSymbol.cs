@@ -1,5 +1,4 @@
 using VL.Lang.Properties;
-using VL.Lang.Symbols.Errors;
 using VL.Model;
 using VL.MutableModel;
 

@@ -7,7 +7,6 @@ using System.Dynamic;
 using System.Threading.Tasks;
 using VL.Core;
 using VL.Lang.Symbols;
-using VL.Lang.Symbols.Roslyn;
 using VL.Lang.PublicAPI;
 using VL.Lang.Packages;
 using VL.Model;

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using VL.Core;
 using VL.Core.CompilerServices;
-using VL.Lang.Symbols.Roslyn;
 
 namespace VL.Lang.Symbols
 {

@@ -5,7 +5,6 @@ using System.Diagnostics.Contracts;
 using System.Linq;
 using System.Reflection;
 using VL.Core;
-using VL.Lang.PatchNodes;
 using VL.Lang.Symbols;
 using VL.Model;
 

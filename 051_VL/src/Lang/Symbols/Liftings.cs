@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using VL.Core;
 using VL.Core.Utils;
-using VL.Lang.Model;
 using VL.Model;
 
 namespace VL.Lang.Symbols

@@ -1,7 +1,6 @@
 using Microsoft.CodeAnalysis;
 using System.Linq;
 using VL.Core.Utils;
-using VL.Lang.Symbols.Errors;
 using VL.Model;
 using VL.MutableModel;
 

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using VL.Core;
-using VL.Lang.Diagnostics;
 using ElementKind = VL.Model.ElementKind;
 
 #nullable enable

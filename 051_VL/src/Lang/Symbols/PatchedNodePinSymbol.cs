@@ -11,10 +11,7 @@ using VL.Lib.Basics.Resources;
 using VL.Lib.Collections;
 using VL.Model;
 using VL.Model.Internal;
-using VL.Lang.Diagnostics;
 using VL.Lang.Properties;
-using VL.Lang.Symbols.Flood;
-using VL.Lang.Symbols.Organization;
 
 /// <summary>
 /// Symbol for a pin that sits on a node inside a patch. Its definition and type are assigned after

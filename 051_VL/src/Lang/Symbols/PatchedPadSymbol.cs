@@ -2,7 +2,6 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Core;
-using VL.Lang.Diagnostics;
 using VL.Lang.Properties;
 using ElementKind = VL.Model.ElementKind;
 

@@ -12,10 +12,7 @@ using VL.Lib.Basics.Resources;
 using VL.Lib.Collections;
 using VL.Model;
 using VL.Model.Internal;
-using VL.Lang.Diagnostics;
 using VL.Lang.Properties;
-using VL.Lang.Symbols.Flood;
-using VL.Lang.Symbols.Organization;
 
 /// <summary>
 /// Symbol for a pin on a patch's own signature. Seen from inside the patch, an input pin is a

@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Core;
-using VL.Lang.Diagnostics;
 using VL.Lang.Properties;
 using VL.Lang.Symbols;
 using VL.Core.Utils;

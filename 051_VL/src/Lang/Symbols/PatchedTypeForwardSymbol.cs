@@ -1,3 +1,5 @@
+using System.Collections.Immutable;
+using VL.Model;
 using VL.Lang.Platforms.Roslyn;
 
 namespace VL.Lang.Symbols

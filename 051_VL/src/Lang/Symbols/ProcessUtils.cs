@@ -1,3 +1,4 @@
+using VL.Core;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -5,7 +6,6 @@ using System.Linq;
 using VL.Model;
 using VL.Utils;
 using VL.Core.Utils;
-using VL.Model.SyntaxFactory;
 using VL.Core.Diagnostics;
 
 namespace VL.Lang.Symbols

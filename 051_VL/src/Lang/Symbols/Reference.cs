@@ -3,7 +3,6 @@ using System.Linq;
 
 using VL.Core;
 using VL.Model;
-using VL.Model.SyntaxFactory;
 
 namespace VL.Lang.Symbols
 {

@@ -1,3 +1,5 @@
+using System.Collections.Immutable;
+using VL.Model;
 namespace VL.Lang.Symbols
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using VL.Core.Utils;
 using System.Collections.Generic;
 using VL.Lang.Symbols.Mutable;
 using System.Linq;

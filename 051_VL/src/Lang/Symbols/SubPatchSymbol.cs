@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VL.Core.Utils;
-using VL.Lang.Symbols.Errors;
 using VL.Model;
 
 namespace VL.Lang.Symbols

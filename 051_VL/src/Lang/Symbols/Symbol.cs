@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VL.Model;
-using VL.Lang.Patching;
 
 namespace VL.Lang.Symbols
 {

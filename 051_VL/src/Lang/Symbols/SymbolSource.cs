@@ -14,12 +14,10 @@ using System.Text.Json.Serialization;
 using VL.Core;
 using VL.Core.Diagnostics;
 using VL.Core.Utils;
-using VL.Lang.Diagnostics;
 using VL.Lang.Packages;
 using VL.Lang.Platforms;
 using VL.Lib.Primitive;
 using VL.Model;
-using VL.Model.SyntaxFactories;
 
 namespace VL.Lang.Symbols
 {

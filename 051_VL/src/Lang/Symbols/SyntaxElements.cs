@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using VL.Lang.PatchFactories.VisualFactories;
 using VL.Lang.Symbols;
 using VL.Model;
 

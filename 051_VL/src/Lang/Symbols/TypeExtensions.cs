@@ -8,8 +8,6 @@ using VL.Core;
 using VL.Core.Utils;
 using VL.Lang;
 using VL.Lang.Symbols.Definitions;
-using VL.Lang.Symbols.Internal;
-using VL.Lang.Patching;
 using VL.Model;
 using System.Collections.Immutable;
 using VL.Lang.Platforms.Roslyn;

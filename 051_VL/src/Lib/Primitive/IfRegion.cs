@@ -4,7 +4,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using ImmutableObjectGraph;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
-using VL.Lang.Diagnostics;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.Mutable;
 using VL.Lang.Platforms;

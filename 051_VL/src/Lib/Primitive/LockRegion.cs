@@ -8,7 +8,6 @@ using System.Threading;
 using ImmutableObjectGraph;
 using VL.Core;
 using VL.Core.Utils;
-using VL.Lang.Diagnostics;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.Mutable;
 using VL.Lang.Platforms;

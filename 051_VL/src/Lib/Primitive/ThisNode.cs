@@ -1,3 +1,4 @@
+using VL.Lang;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,6 +1,4 @@
 using ImmutableObjectGraph;
-using ImmutableObjectGraph.Serialization;
-using ImmutableObjectGraph.Validation;
 using System;
 using System.Collections;
 using System.Collections.Generic;

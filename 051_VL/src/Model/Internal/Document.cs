@@ -18,7 +18,6 @@ using VL.Lang.PublicAPI;
 using VL.Core;
 using NuGet.ProjectModel;
 using NuGet.Common;
-using VL.Lang.Patterns;
 using VL.Model.Serialization;
 
 namespace VL.Model.Internal

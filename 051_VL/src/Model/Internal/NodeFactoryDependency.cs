@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using System.Runtime.CompilerServices;
 using VL.Model.Serialization;
 using ImmutableObjectGraph;
-using ImmutableObjectGraph.Validation;
 
 namespace VL.Model.Internal
 {

@@ -7,18 +7,15 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using ImmutableObjectGraph.Generation;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
 using VL.Core;
 using VL.Core.Utils;
 using VL.Model.Serialization;
-using VL.Model.Versioning;
 using IWriteContext = VL.Model.Serialization.ObjectWriter;
 using ReadContext = VL.Model.Serialization.ObjectReader;
 using VL.Lang.Symbols;
 using Microsoft.Extensions.Logging;
 using ImmutableObjectGraph;
-using ImmutableObjectGraph.CodeGen;
 namespace VL.Model.Internal
 {
     using ImmutableObjectGraph;

@@ -5,7 +5,6 @@ using System.Collections.Immutable;
 using System.ComponentModel;
 
 using ImmutableObjectGraph;
-using ImmutableObjectGraph.CodeGeneration;
 
 using VL.Lang.Symbols;
 using VL.Model.Serialization;
@@ -13,7 +12,6 @@ using VL.Model.Serialization;
 using static VL.Model.Serialization.ReaderExtensions;
 using static VL.Model.Serialization.WriterExtensions;
 
-using VL.Model.SDSL;
 
 namespace VL.Model.Internal
 {

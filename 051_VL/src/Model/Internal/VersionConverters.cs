@@ -13,7 +13,6 @@ namespace VL.Model.Internal
 {
     public static partial class Converters
     {
-        internal static List<ConverterBase> Converter;
 
         /// <summary>
         /// Brings a loaded document up to the current format by running every converter whose

@@ -16,6 +16,8 @@ namespace VL.Lib.Collections
 
         public static bool None<T>(IEnumerable<T> input) => input == null || !input.Any();
 
+        public static bool SequenceEqual<T>(IEnumerable<T> input, IEnumerable<T> input2) => (input ?? Enumerable.Empty<T>()).SequenceEqual(input2 ?? Enumerable.Empty<T>());
+
         public static int Count<T>(IEnumerable<T> input) => input?.Count() ?? 0;
     }
 }

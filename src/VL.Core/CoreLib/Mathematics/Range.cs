@@ -18,6 +18,12 @@ namespace VL.Lib.Mathematics
             To = to;
         }
 
+        public void Split(out T from, out T to)
+        {
+            from = From;
+            to = To;
+        }
+
         public override string ToString() => $"{From} .. {To}";
     }
 }

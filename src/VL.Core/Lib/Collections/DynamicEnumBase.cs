@@ -25,6 +25,8 @@ namespace VL.Lib.Collections
 
         public bool IsValid => Definition.Entries.Contains(Value);
 
+        public virtual object Tag => null;
+
         /// <summary>
         /// The enum value of the given entry (made by the enum type's string constructor).
         /// </summary>

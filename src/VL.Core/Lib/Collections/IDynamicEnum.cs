@@ -13,6 +13,11 @@ namespace VL.Lib.Collections
         IDynamicEnumDefinition Definition { get; }
 
         bool IsValid { get; }
+
+        /// <summary>
+        /// The value the entry stands for (e.g. a number), where the enum gives one.
+        /// </summary>
+        object Tag { get; }
     }
 
     /// <summary>

@@ -40,6 +40,8 @@ namespace VL.Lib.Collections
 
         public void RemoveAt(int index) => builder.RemoveAt(index);
 
+        public void RemoveRange(int index, int count) => builder.RemoveRange(index, count);
+
         public bool Remove(T item) => builder.Remove(item);
 
         public void Clear() => builder.Clear();

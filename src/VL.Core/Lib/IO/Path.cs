@@ -20,7 +20,13 @@ namespace VL.Lib.IO
 
         public string DirectoryName => path.Length == 0 ? "" : System.IO.Path.GetDirectoryName(path) ?? "";
 
-        public string Filename => System.IO.Path.GetFileName(path);
+        /// <summary>Splits the path into its directory, its file name without extension and its extension (with the dot).</summary>
+        public void Filename(out string Directory, out string Filename, out string Extension)
+        {
+            Directory = DirectoryName;
+            Filename = System.IO.Path.GetFileNameWithoutExtension(path);
+            Extension = System.IO.Path.GetExtension(path);
+        }
 
         public bool Exists => System.IO.File.Exists(path) || System.IO.Directory.Exists(path);
 

@@ -3,12 +3,8 @@ using System.Collections.Immutable;
 using VL.Core;
 using VL.Core.Import;
 using VL.Core.CompilerServices;
-using _VL_ = VL.Core.CompilerServices._Symbol;
 using VL.AppServices.CompilerServices;
-using _CoreLibBasics_ = VL.CoreLib.CompilerServices._Symbol;
 using _VL_IO_TUIO_;
-using ObservableListOfStrings = VL.Collections.ObservableList<string>;
-using IObservableListOfStrings = VL.Collections.IObservableList<string>;
 using _VL_IO_TUIO_.IO.TUIO;
 using VL.Lib.Collections;
 namespace _VL_IO_TUIO_.IO.TUIO.Client

@@ -5,7 +5,6 @@ using Stride.Core.Mathematics;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.Basics.Resources;
-using VL.Lib.Basics.Video;
 using VL.Lib.Collections;
 
 

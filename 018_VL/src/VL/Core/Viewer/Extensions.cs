@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using VL.Core.Viewer;
-using VL.Lib.IO;
 
 namespace VL.Core.Viewer
 {
@@ -30,7 +29,7 @@ namespace VL.Core.Viewer
                 patchPos = controlToPatch(logicalPos);
             }
 
-            return new VMouseEventArgs(e.Button, e.Clicks, logicalPos.X, logicalPos.Y, patchPos.X, patchPos.Y, isAltKeyDown, isShiftKeyDown, isControlKeyDown, e.Delta, false, string.Empty);
+            return new VMouseEventArgs((VL.Lib.IO.MouseButtons)e.Button, e.Clicks, logicalPos.X, logicalPos.Y, patchPos.X, patchPos.Y, isAltKeyDown, isShiftKeyDown, isControlKeyDown, e.Delta, false, string.Empty);
         }
 
         public static VMouseEventArgs ToVMouseEventArgs(this System.Windows.Forms.DragEventArgs e, Control sender, Func<PointF, PointF> controlToPatch = null)
@@ -60,7 +59,7 @@ namespace VL.Core.Viewer
 
         public static VKeyEventArgs ToVKeyEventArgs(this KeyEventArgs e)
         {
-            return new VKeyEventArgs(e.KeyData, e.KeyCode, e.KeyValue, e.Alt, e.Shift, e.Control, string.Empty);
+            return new VKeyEventArgs((VL.Lib.IO.Keys)e.KeyData, (VL.Lib.IO.Keys)e.KeyCode, e.KeyValue, e.Alt, e.Shift, e.Control, string.Empty);
         }
 
         public static VKeyPressEventArgs ToVKeyPressEventArgs(this KeyPressEventArgs e)

@@ -188,7 +188,7 @@ namespace VL.GraphicalEditor.Skia
                     // The high word of WParam is the signed wheel delta. The Shift and Ctrl flags
                     // come from exact equality with 0x0004 and 0x0008, so either one is false when
                     // any other key or button flag is also set.
-                    receiver(this, new VMouseEventArgs(buttons, 0, x, y, x, y, false, loWord == 0x0004 ? true : false, loWord == 0x0008 ? true : false, higher, false, string.Empty));
+                    receiver(this, new VMouseEventArgs((VL.Lib.IO.MouseButtons)buttons, 0, x, y, x, y, false, loWord == 0x0004 ? true : false, loWord == 0x0008 ? true : false, higher, false, string.Empty));
                 }
             }
         }

@@ -312,8 +312,8 @@ namespace VL.GraphicalEditor.Skia
 
                     RichTextUils.SetStyle(FTextDocument,
                         ((Topten.RichTextKit.Style)FTextDocument.DefaultStyle).Modify(textColor: FFillPaint.Color,
-                            underline: value.Underline,
-                            strikeThrough: value.StrikeThrough));
+                            underline: (Topten.RichTextKit.UnderlineStyle)value.Underline,
+                            strikeThrough: (Topten.RichTextKit.StrikeThroughStyle)value.StrikeThrough));
 
                     UpdateCaptionExtentsAndLines();
                     UpdateWrappedLines();

@@ -17,7 +17,6 @@ using System.Threading;
 using VL.Core;
 using VL.Core.Import;
 using VL.Core.Utils;
-using VL.Lang.NuGet;
 using VL.Lang.Packages;
 using VL.Lang.Symbols;
 using VL.Model;

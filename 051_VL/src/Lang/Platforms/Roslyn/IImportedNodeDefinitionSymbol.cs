@@ -13,7 +13,7 @@ namespace VL.Lang.Platforms.Roslyn
     /// Node definitions imported from compiled assemblies, whose pin types may not all resolve
     /// against the current references.
     /// </summary>
-    internal interface IImportedNodeDefinitionSymbol : INodeDefinitionSymbol
+    internal partial interface IImportedNodeDefinitionSymbol : INodeDefinitionSymbol
     {
         /// <summary>
         /// False when at least one type the definition refers to could not be resolved.

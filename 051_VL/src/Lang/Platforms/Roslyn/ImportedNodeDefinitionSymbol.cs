@@ -9,7 +9,7 @@ using VL.Model;
 
 namespace VL.Lang.Platforms.Roslyn
 {
-    internal interface IImportedNodeDefinitionSymbol : INodeDefinitionSymbol, IAdaptable
+    internal partial interface IImportedNodeDefinitionSymbol : INodeDefinitionSymbol, IAdaptable
     {
     }
 

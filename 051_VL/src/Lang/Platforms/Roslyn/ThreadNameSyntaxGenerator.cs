@@ -13,7 +13,6 @@ using VL.Core.CodeGeneration;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
 using VL.Core.Utils;
-using VL.Lang.CodeGeneration;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.Mutable;
 using VL.Lib.IO;

@@ -4,7 +4,6 @@ using System.Linq;
 using ImmutableObjectGraph;
 using VL.Model;
 using VL.Core;
-using ImmutableObjectGraph.Generation;
 using System.Collections.Generic;
 
 namespace VL.Lang.Symbols.Mutable

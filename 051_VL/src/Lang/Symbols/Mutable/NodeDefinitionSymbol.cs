@@ -6,7 +6,6 @@ using System.Linq;
 using ImmutableObjectGraph;
 using VL.Model;
 using VL.Core;
-using ImmutableObjectGraph.Generation;
 
 namespace VL.Lang.Symbols.Mutable
 {

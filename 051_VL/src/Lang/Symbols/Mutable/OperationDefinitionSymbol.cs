@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ImmutableObjectGraph;
 using VL.Model;
 using VL.Core;
-using ImmutableObjectGraph.Generation;
 using static VL.Lang.Symbols.PatchAndDataflowHelpers;
 
 namespace VL.Lang.Symbols.Mutable

@@ -22,7 +22,7 @@ namespace _CoreLibBasics_.IO.Keyboard {
     /// </summary>
     [global::System.Serializable]
     [VL.Core.ElementAttribute(TracingId = 62388u, PersistentId = "SviFlITr1s2OCewyeeGcuS")]
-    public class KeyboardState : VL.Core.VLObject, IDisposable
+    public class KeyboardState_SviFlITr1s2OCewyeeGcuS : VL.Core.VLObject, IDisposable
     {
         #region Slots
         
@@ -39,13 +39,13 @@ namespace _CoreLibBasics_.IO.Keyboard {
         
         #endregion
         
-        public KeyboardState(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Keys) : base(context, identity)
+        public KeyboardState_SviFlITr1s2OCewyeeGcuS(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Keys) : base(context, identity)
         {
             this.__slot_NotificationSampler = __slot_NotificationSampler;
             this.Keys = Keys;
         }
         
-        public KeyboardState __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Keys)
+        public KeyboardState_SviFlITr1s2OCewyeeGcuS __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.KeyNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Keys)
         {
             if (this.Context.IsImmutable)
             {
@@ -54,7 +54,7 @@ namespace _CoreLibBasics_.IO.Keyboard {
                 // instance when nothing changes, so idle frames allocate nothing.
                 if (!(object.ReferenceEquals(__slot_NotificationSampler, this.__slot_NotificationSampler) && object.ReferenceEquals(Keys, this.Keys)))
                 {
-                    return new KeyboardState(this.Context, this.Identity, __slot_NotificationSampler, Keys);
+                    return new KeyboardState_SviFlITr1s2OCewyeeGcuS(this.Context, this.Identity, __slot_NotificationSampler, Keys);
                 }
                 else
                 {
@@ -70,14 +70,14 @@ namespace _CoreLibBasics_.IO.Keyboard {
         }
         
         [CreateNewAttribute()]
-        public static KeyboardState Create(NodeContext Node_Context)
+        public static KeyboardState_SviFlITr1s2OCewyeeGcuS Create(NodeContext Node_Context)
         {
             RuntimeHelpers.EnsureSufficientExecutionStack();
             var Keyboard_State_New_Out = _VL_Reactive_.Reactive.Sampler._Operations_.CreateDefault<VL.Lib.IO.Notifications.KeyNotification>();
-            return new KeyboardState(Node_Context, VL.Core.VLObject.NewIdentity(), Keyboard_State_New_Out, _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<System.Windows.Forms.Keys>());
+            return new KeyboardState_SviFlITr1s2OCewyeeGcuS(Node_Context, VL.Core.VLObject.NewIdentity(), Keyboard_State_New_Out, _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<global::System.Windows.Forms.Keys>());
         }
         
-        public KeyboardState Update(VL.Lib.IO.IKeyboard Keyboard_Device_In, out global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Pressed_Keys_Out)
+        public KeyboardState_SviFlITr1s2OCewyeeGcuS Update(VL.Lib.IO.IKeyboard Keyboard_Device_In, out global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> Pressed_Keys_Out)
         {
             // The returned sampler must go back into the state, or the same notifications are seen
             // again.
@@ -85,13 +85,13 @@ namespace _CoreLibBasics_.IO.Keyboard {
                 var pressed_Keys = Keys;
                 // Only key-code notifications change the set. Other key notifications, such as
                 // character input, pass through without effect.
-                var all_Key_Codes_Out = VL.Lib.Collections.EnumerableNodes.OfType<VL.Lib.IO.Notifications.KeyCodeNotification>(Keyboard_Notification_List_Out as System.Collections.IEnumerable);
+                var all_Key_Codes_Out = VL.Lib.Collections.EnumerableNodes.OfType<VL.Lib.IO.Notifications.KeyCodeNotification>(Keyboard_Notification_List_Out as global::System.Collections.IEnumerable);
                 foreach (var key_Notification in all_Key_Codes_Out)
                 {
                     var is_Key_Up = key_Notification.IsKeyUp;
                     var key_Code = key_Notification.KeyCode;
                     var is_Key_Down = key_Notification.IsKeyDown;
-                    System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.Keys> set_After_Down;
+                    global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> set_After_Down;
                     // A key already held is not added twice, because the set keeps each key once.
                     // A key-up for a key that is not held leaves the set unchanged.
                     if (is_Key_Down)
@@ -102,7 +102,7 @@ namespace _CoreLibBasics_.IO.Keyboard {
                     {
                         set_After_Down = pressed_Keys;
                     }
-                    System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.Keys> set_After_Up;
+                    global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys> set_After_Up;
                     if (is_Key_Up)
                     {
                         set_After_Up = set_After_Down.Remove(key_Code);
@@ -125,17 +125,17 @@ namespace _CoreLibBasics_.IO.Keyboard {
         }
         
         [CreateDefaultAttribute()]
-        public static KeyboardState CreateDefault()
+        public static KeyboardState_SviFlITr1s2OCewyeeGcuS CreateDefault()
         {
-            return new KeyboardState(VL.Core.NodeContext.Default, VL.Core.VLObject.NewIdentity(), _VL_Reactive_.Reactive.Sampler._Operations_.CreateDefault<VL.Lib.IO.Notifications.KeyNotification>(), _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<System.Windows.Forms.Keys>());
+            return new KeyboardState_SviFlITr1s2OCewyeeGcuS(VL.Core.NodeContext.Default, VL.Core.VLObject.NewIdentity(), _VL_Reactive_.Reactive.Sampler._Operations_.CreateDefault<VL.Lib.IO.Notifications.KeyNotification>(), _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<global::System.Windows.Forms.Keys>());
         }
         
-        public static KeyboardState __RunKeyboardState(KeyboardState Input_In)
+        public static KeyboardState_SviFlITr1s2OCewyeeGcuS __RunKeyboardState(KeyboardState_SviFlITr1s2OCewyeeGcuS Input_In)
         {
             // This runs Update once against the default keyboard device, so the stored key set is
             // carried over as it is.
             var Keyboard_Device_In = _CoreLibBasics_.IO.Keyboard.KeyboardDevice.Advanced._Operations_.CreateDefault();
-            var Pressed_Keys_Out = default (System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.Keys>);
+            var Pressed_Keys_Out = default (global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.Keys>);
             var __state__ = Input_In.Update(Keyboard_Device_In, out Pressed_Keys_Out);
             return __state__;
         }

@@ -22,7 +22,7 @@ namespace _CoreLibBasics_.IO.Mouse {
     /// </summary>
     [global::System.Serializable]
     [VL.Core.ElementAttribute(TracingId = 62756u, PersistentId = "H8nQUStSPY0PHLzPVNFw47")]
-    public class MouseState : VL.Core.VLObject, IDisposable
+    public class MouseState_H8nQUStSPY0PHLzPVNFw47 : VL.Core.VLObject, IDisposable
     {
         #region Slots
         
@@ -69,7 +69,7 @@ namespace _CoreLibBasics_.IO.Mouse {
         
         #endregion
         
-        public MouseState(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, global::System.Object Sender, int Wheel) : base(context, identity)
+        public MouseState_H8nQUStSPY0PHLzPVNFw47(NodeContext context, uint identity, VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, global::System.Object Sender, int Wheel) : base(context, identity)
         {
             this.__slot_NotificationSampler = __slot_NotificationSampler;
             this.Buttons = Buttons;
@@ -82,16 +82,16 @@ namespace _CoreLibBasics_.IO.Mouse {
             this.Wheel = Wheel;
         }
         
-        public MouseState __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, global::System.Object Sender, int Wheel)
+        public MouseState_H8nQUStSPY0PHLzPVNFw47 __With__(VL.Lib.Reactive.Sampler<VL.Lib.IO.Notifications.MouseNotification> __slot_NotificationSampler, global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> Buttons, Xenko.Core.Mathematics.Vector2 Client_Area, Xenko.Core.Mathematics.Vector2 Normalized_Position, Xenko.Core.Mathematics.Vector2 Position, Xenko.Core.Mathematics.Vector2 Position_In_Projection, Xenko.Core.Mathematics.Vector2 Position_In_World, global::System.Object Sender, int Wheel)
         {
             if (this.Context.IsImmutable)
             {
                 // An immutable context returns a new instance only when some field differs. The
                 // sampler, button set and sender are compared by reference and the vectors by
                 // value, so an unchanged frame keeps the same object.
-                if (!(((object.ReferenceEquals(__slot_NotificationSampler, this.__slot_NotificationSampler) && object.ReferenceEquals(Buttons, this.Buttons)) && ((Client_Area == this.Client_Area) && ((Normalized_Position == this.Normalized_Position) && ((Position == this.Position) && ((Position_In_Projection == this.Position_In_Projection) && ((Position_In_World == this.Position_In_World) && (((System.Object)(Sender) == ((System.Object)(this.Sender)))))))))) && (Wheel == this.Wheel)))
+                if (!(((object.ReferenceEquals(__slot_NotificationSampler, this.__slot_NotificationSampler) && object.ReferenceEquals(Buttons, this.Buttons)) && ((Client_Area == this.Client_Area) && ((Normalized_Position == this.Normalized_Position) && ((Position == this.Position) && ((Position_In_Projection == this.Position_In_Projection) && ((Position_In_World == this.Position_In_World) && (((global::System.Object)(Sender) == ((global::System.Object)(this.Sender)))))))))) && (Wheel == this.Wheel)))
                 {
-                    return new MouseState(this.Context, this.Identity, __slot_NotificationSampler, Buttons, Client_Area, Normalized_Position, Position, Position_In_Projection, Position_In_World, Sender, Wheel);
+                    return new MouseState_H8nQUStSPY0PHLzPVNFw47(this.Context, this.Identity, __slot_NotificationSampler, Buttons, Client_Area, Normalized_Position, Position, Position_In_Projection, Position_In_World, Sender, Wheel);
                 }
                 else
                 {
@@ -114,27 +114,27 @@ namespace _CoreLibBasics_.IO.Mouse {
         }
         
         [CreateNewAttribute()]
-        public static MouseState Create(NodeContext Node_Context)
+        public static MouseState_H8nQUStSPY0PHLzPVNFw47 Create(NodeContext Node_Context)
         {
             // This throws InsufficientExecutionStackException instead of overflowing the stack
             // when creation recurses deeply.
             RuntimeHelpers.EnsureSufficientExecutionStack();
             var Mouse_State_New_Out = _VL_Reactive_.Reactive.Sampler._Operations_.CreateDefault<VL.Lib.IO.Notifications.MouseNotification>();
-            return new MouseState(Node_Context, VL.Core.VLObject.NewIdentity(), Mouse_State_New_Out, _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<System.Windows.Forms.MouseButtons>(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_.Primitive.Object.Advanced._Operations_.CreateDefault(), (int)(default));
+            return new MouseState_H8nQUStSPY0PHLzPVNFw47(Node_Context, VL.Core.VLObject.NewIdentity(), Mouse_State_New_Out, _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<global::System.Windows.Forms.MouseButtons>(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_.Primitive.Object.Advanced._Operations_.CreateDefault(), (int)(default));
         }
         
         /// <summary>
         /// This is called once per frame. It returns the next state, which may be this same
         /// instance, and reports the held buttons after device-loss handling.
         /// </summary>
-        public MouseState Update(VL.Lib.IO.IMouse Mouse_Device_In, out Xenko.Core.Mathematics.Vector2 Position_In_World_Out, out Xenko.Core.Mathematics.Vector2 Position_In_Projection_Out, out Xenko.Core.Mathematics.Vector2 Position_Out, out global::System.Boolean Left_Pressed_Out, out global::System.Boolean Middle_Pressed_Out, out global::System.Boolean Right_Pressed_Out, out Xenko.Core.Mathematics.Vector2 Normalized_Position_Out, out global::System.Int32 WheelDelta_Out, out Xenko.Core.Mathematics.Vector2 Client_Area_Out, out global::System.Object Sender_Out)
+        public MouseState_H8nQUStSPY0PHLzPVNFw47 Update(VL.Lib.IO.IMouse Mouse_Device_In, out Xenko.Core.Mathematics.Vector2 Position_In_World_Out, out Xenko.Core.Mathematics.Vector2 Position_In_Projection_Out, out Xenko.Core.Mathematics.Vector2 Position_Out, out global::System.Boolean Left_Pressed_Out, out global::System.Boolean Middle_Pressed_Out, out global::System.Boolean Right_Pressed_Out, out Xenko.Core.Mathematics.Vector2 Normalized_Position_Out, out global::System.Int32 WheelDelta_Out, out Xenko.Core.Mathematics.Vector2 Client_Area_Out, out global::System.Object Sender_Out)
         {
             var position_In_Projection = Position_In_Projection;
             // The sampler yields the notifications gathered since the previous sample together
             // with the sampler to keep for the next call. The returned sampler must be stored
             // through the with-method, or the next frame resamples from the old one.
             var new__Enumerable__Of_Notification_ = __slot_NotificationSampler.Sample(Mouse_Device_In.Notifications , out var Mouse_Notification_List_Out, out var Has_State_Changed);
-            var all_Mouse_Wheel_Notifications_Out = VL.Lib.Collections.EnumerableNodes.OfType<VL.Lib.IO.Notifications.MouseWheelNotification>(Mouse_Notification_List_Out as System.Collections.IEnumerable);
+            var all_Mouse_Wheel_Notifications_Out = VL.Lib.Collections.EnumerableNodes.OfType<VL.Lib.IO.Notifications.MouseWheelNotification>(Mouse_Notification_List_Out as global::System.Collections.IEnumerable);
             // The wheel total starts from the stored value and is never reset here. The output is
             // an absolute step count since creation, not a per-frame delta.
             var accumulated_Wheel = Wheel;
@@ -151,12 +151,12 @@ namespace _CoreLibBasics_.IO.Mouse {
             var position_In_World = Position_In_World;
             var sender = Sender;
             var pressed_Buttons = Buttons;
-            var all_Mouse_Button_Notifications_Out = VL.Lib.Collections.EnumerableNodes.OfType<VL.Lib.IO.Notifications.MouseButtonNotification>(Mouse_Notification_List_Out as System.Collections.IEnumerable);
+            var all_Mouse_Button_Notifications_Out = VL.Lib.Collections.EnumerableNodes.OfType<VL.Lib.IO.Notifications.MouseButtonNotification>(Mouse_Notification_List_Out as global::System.Collections.IEnumerable);
             foreach (var button_Notification in all_Mouse_Button_Notifications_Out)
             {
                 var button = button_Notification.Buttons;
                 var is_Mouse_Down = VL.Lib.IO.Notifications.NotificationHelpers.IsMouseDown(button_Notification);
-                System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.MouseButtons> set_After_Down;
+                global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> set_After_Down;
                 if (is_Mouse_Down)
                 {
                     set_After_Down = pressed_Buttons.Add(button);
@@ -166,7 +166,7 @@ namespace _CoreLibBasics_.IO.Mouse {
                     set_After_Down = pressed_Buttons;
                 }
                 var is_Mouse_Up = VL.Lib.IO.Notifications.NotificationHelpers.IsMouseUp(button_Notification);
-                System.Collections.Immutable.ImmutableHashSet<System.Windows.Forms.MouseButtons> set_After_Up;
+                global::System.Collections.Immutable.ImmutableHashSet<global::System.Windows.Forms.MouseButtons> set_After_Up;
                 if (is_Mouse_Up)
                 {
                     set_After_Up = set_After_Down.Remove(button);
@@ -222,7 +222,7 @@ namespace _CoreLibBasics_.IO.Mouse {
             return this.__With__(new__Enumerable__Of_Notification_, current_Buttons, client_Area, normalized_Position, position, position_In_Projection, position_In_World, sender, accumulated_Wheel);
         }
         
-        public MouseState Dispose_()
+        public MouseState_H8nQUStSPY0PHLzPVNFw47 Dispose_()
         {
             // Only the sampler is disposed, and the instance is returned so the node can be
             // chained.
@@ -231,28 +231,28 @@ namespace _CoreLibBasics_.IO.Mouse {
         }
         
         [CreateDefaultAttribute()]
-        public static MouseState CreateDefault()
+        public static MouseState_H8nQUStSPY0PHLzPVNFw47 CreateDefault()
         {
-            return new MouseState(VL.Core.NodeContext.Default, VL.Core.VLObject.NewIdentity(), _VL_Reactive_.Reactive.Sampler._Operations_.CreateDefault<VL.Lib.IO.Notifications.MouseNotification>(), _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<System.Windows.Forms.MouseButtons>(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_.Primitive.Object.Advanced._Operations_.CreateDefault(), (int)(default));
+            return new MouseState_H8nQUStSPY0PHLzPVNFw47(VL.Core.NodeContext.Default, VL.Core.VLObject.NewIdentity(), _VL_Reactive_.Reactive.Sampler._Operations_.CreateDefault<VL.Lib.IO.Notifications.MouseNotification>(), _VL_Collections_.Collections.HashSet._Operations_.CreateDefault<global::System.Windows.Forms.MouseButtons>(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_._2D.Vector2._Operations_.CreateDefault(), _CoreLibBasics_.Primitive.Object.Advanced._Operations_.CreateDefault(), (int)(default));
         }
         
         /// <summary>
         /// This runs Update once against an empty mouse, so no notifications are applied and the
         /// stored values carry over unchanged.
         /// </summary>
-        public static MouseState __RunMouseState(MouseState Input_In)
+        public static MouseState_H8nQUStSPY0PHLzPVNFw47 __RunMouseState(MouseState_H8nQUStSPY0PHLzPVNFw47 Input_In)
         {
             var Mouse_Device_In = _CoreLibBasics_.IO.Mouse.MouseDevice.Advanced._Operations_.CreateDefault();
             Xenko.Core.Mathematics.Vector2 Position_In_World_Out = default (Xenko.Core.Mathematics.Vector2);;
             Xenko.Core.Mathematics.Vector2 Position_In_Projection_Out = default (Xenko.Core.Mathematics.Vector2);;
             Xenko.Core.Mathematics.Vector2 Position_Out = default (Xenko.Core.Mathematics.Vector2);;
-            var Left_Pressed_Out = default (System.Boolean);
-            var Middle_Pressed_Out = default (System.Boolean);
-            var Right_Pressed_Out = default (System.Boolean);
+            var Left_Pressed_Out = default (global::System.Boolean);
+            var Middle_Pressed_Out = default (global::System.Boolean);
+            var Right_Pressed_Out = default (global::System.Boolean);
             Xenko.Core.Mathematics.Vector2 Normalized_Position_Out = default (Xenko.Core.Mathematics.Vector2);;
-            var WheelDelta_Out = default (System.Int32);
+            var WheelDelta_Out = default (global::System.Int32);
             Xenko.Core.Mathematics.Vector2 Client_Area_Out = default (Xenko.Core.Mathematics.Vector2);;
-            System.Object Sender_Out = default (System.Object);;
+            global::System.Object Sender_Out = default (global::System.Object);;
             var __state__ = Input_In.Update(Mouse_Device_In, out Position_In_World_Out, out Position_In_Projection_Out, out Position_Out, out Left_Pressed_Out, out Middle_Pressed_Out, out Right_Pressed_Out, out Normalized_Position_Out, out WheelDelta_Out, out Client_Area_Out, out Sender_Out);
             return __state__;
         }

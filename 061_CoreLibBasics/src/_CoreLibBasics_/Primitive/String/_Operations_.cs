@@ -15,7 +15,7 @@ namespace _CoreLibBasics_.Primitive.String
 	#endregion PrimitiveDoc
 	[Serializable]
 	[Element(TracingId = 23860)]
-	public static class _Operations_
+	public static partial class _Operations_
 	{
         #region PrimitiveDoc
         /// <summary>

@@ -10,7 +10,7 @@ namespace _CoreLibBasics_._2D.Vector2
     /// </summary>
     [global::System.Serializable]
     [VL.Core.ElementAttribute(TracingId = 23860)]
-    public static class _Operations_
+    public static partial class _Operations_
     {
         /// <summary>
         /// Compares the inputs component by component and encodes the outcome as a float: 1 where
@@ -155,12 +155,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float x;
             x = _CoreLibBasics_.Math.Generic.Advanced._Operations_.Abs<
             _Operations_.__WITNESS__,
-            System.Single>(c)
+            global::System.Single>(c)
             ;
             float y;
             y = _CoreLibBasics_.Math.Generic.Advanced._Operations_.Abs<
             _Operations_.__WITNESS__,
-            System.Single>(s)
+            global::System.Single>(s)
             ;
             global::Xenko.Core.Mathematics.Vector2 @as = new global::Xenko.Core.Mathematics.Vector2(x, y);
             return @as;
@@ -216,12 +216,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float @as;
             @as = _CoreLibBasics_.Math.Generic.Advanced._Operations_.AvoidNaN<
             _Operations_.__WITNESS__,
-            System.Single>(y, s)
+            global::System.Single>(y, s)
             ;
             float by;
             by = _CoreLibBasics_.Math.Generic.Advanced._Operations_.AvoidNaN<
             _Operations_.__WITNESS__,
-            System.Single>(x, c)
+            global::System.Single>(x, c)
             ;
             global::Xenko.Core.Mathematics.Vector2 @do = new global::Xenko.Core.Mathematics.Vector2(by, @as);
             return @do;
@@ -237,9 +237,9 @@ namespace _CoreLibBasics_._2D.Vector2
             float s;
 
             global::VL.Lib.Mathematics.Vector2Nodes.Vector(ref Input_In, out c, out s);
-            System.Int32 x = global::VL.Lib.Primitive.Float32Extensions.Ceil(c);
+            global::System.Int32 x = global::VL.Lib.Primitive.Float32Extensions.Ceil(c);
             float y = x;
-            System.Int32 @as = global::VL.Lib.Primitive.Float32Extensions.Ceil(s);
+            global::System.Int32 @as = global::VL.Lib.Primitive.Float32Extensions.Ceil(s);
             float by = @as;
             global::Xenko.Core.Mathematics.Vector2 @do = new global::Xenko.Core.Mathematics.Vector2(y, by);
             return @do;
@@ -267,12 +267,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float @do;
             @do = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Clamp<
             _Operations_.__WITNESS__,
-            System.Single>(c, @as, x)
+            global::System.Single>(c, @as, x)
             ;
             float @if;
             @if = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Clamp<
             _Operations_.__WITNESS__,
-            System.Single>(s, by, y)
+            global::System.Single>(s, by, y)
             ;
             global::Xenko.Core.Mathematics.Vector2 @in = new global::Xenko.Core.Mathematics.Vector2(@do, @if);
             return @in;
@@ -302,12 +302,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float @in;
             @in = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Clamp<
             _Operations_.__WITNESS__,
-            System.Single>(c, @as, @do)
+            global::System.Single>(c, @as, @do)
             ;
             float @is;
             @is = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Clamp<
             _Operations_.__WITNESS__,
-            System.Single>(s, by, @if)
+            global::System.Single>(s, by, @if)
             ;
             global::Xenko.Core.Mathematics.Vector2 nx = new global::Xenko.Core.Mathematics.Vector2(@in, @is);
             return nx;
@@ -326,12 +326,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float x;
             x = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Clamp_UnitRange<
             _Operations_.__WITNESS__,
-            System.Single>(c)
+            global::System.Single>(c)
             ;
             float y;
             y = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Clamp_UnitRange<
             _Operations_.__WITNESS__,
-            System.Single>(s)
+            global::System.Single>(s)
             ;
             global::Xenko.Core.Mathematics.Vector2 @as = new global::Xenko.Core.Mathematics.Vector2(x, y);
             return @as;
@@ -357,9 +357,9 @@ namespace _CoreLibBasics_._2D.Vector2
             float s;
 
             global::VL.Lib.Mathematics.Vector2Nodes.Vector(ref Input_In, out c, out s);
-            System.Int32 x = global::VL.Lib.Primitive.Float32Extensions.Floor(c);
+            global::System.Int32 x = global::VL.Lib.Primitive.Float32Extensions.Floor(c);
             float y = x;
-            System.Int32 @as = global::VL.Lib.Primitive.Float32Extensions.Floor(s);
+            global::System.Int32 @as = global::VL.Lib.Primitive.Float32Extensions.Floor(s);
             float by = @as;
             global::Xenko.Core.Mathematics.Vector2 @do = new global::Xenko.Core.Mathematics.Vector2(y, by);
             return @do;
@@ -486,12 +486,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float @as;
             @as = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Max<
             _Operations_.__WITNESS__,
-            System.Single>(c, x)
+            global::System.Single>(c, x)
             ;
             float by;
             by = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Max<
             _Operations_.__WITNESS__,
-            System.Single>(s, y)
+            global::System.Single>(s, y)
             ;
             global::Xenko.Core.Mathematics.Vector2 @do = new global::Xenko.Core.Mathematics.Vector2(@as, by);
             return @do;
@@ -513,12 +513,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float @as;
             @as = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Min<
             _Operations_.__WITNESS__,
-            System.Single>(c, x)
+            global::System.Single>(c, x)
             ;
             float by;
             by = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Min<
             _Operations_.__WITNESS__,
-            System.Single>(s, y)
+            global::System.Single>(s, y)
             ;
             global::Xenko.Core.Mathematics.Vector2 @do = new global::Xenko.Core.Mathematics.Vector2(@as, by);
             return @do;
@@ -537,12 +537,12 @@ namespace _CoreLibBasics_._2D.Vector2
             float @as;
             @as = _CoreLibBasics_.Math.Generic.Advanced._Operations_.Quantize<
             _Operations_.__WITNESS__,
-            System.Single>(s, y)
+            global::System.Single>(s, y)
             ;
             float by;
             by = _CoreLibBasics_.Math.Generic.Advanced._Operations_.Quantize<
             _Operations_.__WITNESS__,
-            System.Single>(c, x)
+            global::System.Single>(c, x)
             ;
             global::Xenko.Core.Mathematics.Vector2 @do = new global::Xenko.Core.Mathematics.Vector2(by, @as);
             return @do;
@@ -558,9 +558,9 @@ namespace _CoreLibBasics_._2D.Vector2
             float s;
 
             global::VL.Lib.Mathematics.Vector2Nodes.Vector(ref Input_In, out c, out s);
-            System.Int32 x = global::VL.Lib.Primitive.Float32Extensions.Round(c);
+            global::System.Int32 x = global::VL.Lib.Primitive.Float32Extensions.Round(c);
             float y = x;
-            System.Int32 @as = global::VL.Lib.Primitive.Float32Extensions.Round(s);
+            global::System.Int32 @as = global::VL.Lib.Primitive.Float32Extensions.Round(s);
             float by = @as;
             global::Xenko.Core.Mathematics.Vector2 @do = new global::Xenko.Core.Mathematics.Vector2(y, by);
             return @do;
@@ -648,26 +648,26 @@ namespace _CoreLibBasics_._2D.Vector2
             public void CreateDefault(out global::System.Single Output)
             {
                 // The default value for float is 0.
-                System.Single c = VL.Core.CompilationHelper.DEFAULT<System.Single>();
+                global::System.Single c = VL.Core.CompilationHelper.DEFAULT<global::System.Single>();
                 Output = c;
             }
 
             public global::System.Single OperatorMinus(global::System.Single Input, global::System.Single Input_2)
             {
-                System.Single c = Input - Input_2;
+                global::System.Single c = Input - Input_2;
                 return c;
             }
 
             public global::System.Boolean OperatorLess(global::System.Single Input, global::System.Single Input_2)
             {
-                System.Boolean c = Input < Input_2;
+                global::System.Boolean c = Input < Input_2;
                 return c;
             }
 
             public global::System.Boolean IsNaN(global::System.Single Input)
             {
                 // A self-inequality test; this is true only for NaN.
-                System.Boolean c = ! (Input == Input);
+                global::System.Boolean c = ! (Input == Input);
                 return c;
             }
 
@@ -676,7 +676,7 @@ namespace _CoreLibBasics_._2D.Vector2
             /// </summary>
             public global::System.Boolean NE(global::System.Single Input, global::System.Single Input_2)
             {
-                System.Boolean c = ! (Input == Input_2);
+                global::System.Boolean c = ! (Input == Input_2);
                 return c;
             }
 
@@ -686,53 +686,53 @@ namespace _CoreLibBasics_._2D.Vector2
             /// </summary>
             public global::System.Single Max(global::System.Single Input, global::System.Single Input_2)
             {
-                System.Single c;
+                global::System.Single c;
                 c = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Max<
                 _Operations_.__WITNESS__,
-                System.Single>(Input, Input_2)
+                global::System.Single>(Input, Input_2)
                 ;
                 return c;
             }
 
             public global::System.Boolean OperatorGreater(global::System.Single Input, global::System.Single Input_2)
             {
-                System.Boolean c = Input > Input_2;
+                global::System.Boolean c = Input > Input_2;
                 return c;
             }
 
             public global::System.Single Min(global::System.Single Input, global::System.Single Input_2)
             {
-                System.Single c;
+                global::System.Single c;
                 c = _CoreLibBasics_.Math.Ranges.Generic.Advanced._Operations_.Min<
                 _Operations_.__WITNESS__,
-                System.Single>(Input, Input_2)
+                global::System.Single>(Input, Input_2)
                 ;
                 return c;
             }
 
             public void Zero(out global::System.Single Zero)
             {
-                System.Single c;
+                global::System.Single c;
                 c = VL.Lib.Primitive.Float32Extensions.Zero;
                 Zero = c;
             }
 
             public void One(out global::System.Single One)
             {
-                System.Single c;
+                global::System.Single c;
                 c = VL.Lib.Primitive.Float32Extensions.One;
                 One = c;
             }
 
             public global::System.Single OperatorMulitply(global::System.Single Input, global::System.Single Input_2)
             {
-                System.Single c = Input * Input_2;
+                global::System.Single c = Input * Input_2;
                 return c;
             }
 
             public global::System.Single Floor_Float(global::System.Single Input)
             {
-                System.Single c = VL.Lib.Primitive.Float32Extensions.FloorFloat(Input);
+                global::System.Single c = VL.Lib.Primitive.Float32Extensions.FloorFloat(Input);
                 return c;
             }
 
@@ -740,7 +740,7 @@ namespace _CoreLibBasics_._2D.Vector2
             {
                 // This is float division, so dividing by zero gives infinity or NaN rather than
                 // throwing.
-                System.Single c = (float) Input / Input_2;
+                global::System.Single c = (float) Input / Input_2;
                 return c;
             }
         }

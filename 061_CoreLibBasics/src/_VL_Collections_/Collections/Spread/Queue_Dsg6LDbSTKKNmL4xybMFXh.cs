@@ -10,7 +10,7 @@ namespace  _VL_Collections_.Collections.Spread
     /// </summary>
     [System.SerializableAttribute()]
     [VL.Core.ElementAttribute(TracingId = (uint)92681, PersistentId = "Dsg6LDbSTKKNmL4xybMFXh")]
-    public class Queue_Dsg6LDbSTKKNmL4xybMFXh<T> : VL.Core.VLObject
+    public partial class Queue_Dsg6LDbSTKKNmL4xybMFXh<T> : VL.Core.VLObject
     {
         [VL.Core.ElementAttribute(TracingId = (uint)92691, PersistentId = "G5GNYT1waQRNsY5F2C5qHW")]
         public SpreadBuilder<T> Data;

@@ -13,7 +13,7 @@ namespace _VL_Collections_.Collections.Spread
     /// and commit it in a finally block.
     /// </summary>
     [System.Serializable]
-    [VL.Core.ElementAttribute(TracingId = 83089u)] public static class _Operations_
+    [VL.Core.ElementAttribute(TracingId = 83089u)] public static partial class _Operations_
     {
         public static VL.Lib.Collections.Spread<
             T

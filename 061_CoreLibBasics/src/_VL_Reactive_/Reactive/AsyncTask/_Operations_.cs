@@ -20,7 +20,7 @@ namespace _VL_Reactive_.Reactive.AsyncTask
     ///</summary>
     [System.Serializable]
     [Element(TracingId = 29011u)]
-    public static class _Operations_
+    public static partial class _Operations_
     {
         #region DefaultOperations
 

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+
+namespace VL.Core.Utils
+{
+    /// <summary>
+    /// A collection taken from a pool; disposing it clears it and gives it back.
+    /// </summary>
+    public struct Pooled<T> : IDisposable
+        where T : class
+    {
+        internal static readonly ConcurrentBag<T> Pool = new ConcurrentBag<T>();
+
+        readonly Action<T> clear;
+
+        internal Pooled(T value, Action<T> clear)
+        {
+            Value = value;
+            this.clear = clear;
+        }
+
+        public T Value { get; private set; }
+
+        public void Dispose()
+        {
+            var value = Value;
+            if (value is null)
+                return;
+            Value = null;
+            clear(value);
+            Pool.Add(value);
+        }
+    }
+
+    /// <summary>
+    /// Taking collections from pools, and the shortcuts on them.
+    /// </summary>
+    public static class Pooled
+    {
+        static Pooled<T> Get<T>(Func<T> create, Action<T> clear) where T : class
+            => new Pooled<T>(Pooled<T>.Pool.TryTake(out var value) ? value : create(), clear);
+
+        public static Pooled<List<T>> GetList<T>() => Get(() => new List<T>(), l => l.Clear());
+
+        public static Pooled<HashSet<T>> GetHashSet<T>() => Get(() => new HashSet<T>(), s => s.Clear());
+
+        public static Pooled<Stack<T>> GetStack<T>() => Get(() => new Stack<T>(), s => s.Clear());
+
+        public static Pooled<Dictionary<TKey, TValue>> GetDictionary<TKey, TValue>() => Get(() => new Dictionary<TKey, TValue>(), d => d.Clear());
+
+        public static Pooled<ImmutableArray<T>.Builder> GetArrayBuilder<T>() => Get(() => ImmutableArray.CreateBuilder<T>(), b => b.Clear());
+
+        public static Pooled<ImmutableDictionary<TKey, TValue>.Builder> GetDictionaryBuilder<TKey, TValue>()
+            => Get(() => ImmutableDictionary.CreateBuilder<TKey, TValue>(), b => { b.Clear(); b.KeyComparer = EqualityComparer<TKey>.Default; b.ValueComparer = EqualityComparer<TValue>.Default; });
+
+        public static Pooled<List<T>> ToPooledList<T>(this IEnumerable<T> items)
+        {
+            var list = GetList<T>();
+            list.Value.AddRange(items);
+            return list;
+        }
+
+        public static Pooled<ImmutableArray<T>.Builder> ToArrayBuilder<T>(IEnumerable<T> items)
+        {
+            var builder = GetArrayBuilder<T>();
+            builder.Value.AddRange(items);
+            return builder;
+        }
+
+        public static void Add<T>(this Pooled<ImmutableArray<T>.Builder> builder, T item) => builder.Value.Add(item);
+
+        public static void AddRange<T>(this Pooled<ImmutableArray<T>.Builder> builder, IEnumerable<T> items) => builder.Value.AddRange(items);
+
+        public static ImmutableArray<T> ToImmutable<T>(this Pooled<ImmutableArray<T>.Builder> builder) => builder.Value.ToImmutable();
+
+        /// <summary>
+        /// The items as an immutable array; the builder goes back to its pool.
+        /// </summary>
+        public static ImmutableArray<T> ToImmutableAndFree<T>(this Pooled<ImmutableArray<T>.Builder> builder)
+        {
+            var result = builder.Value.ToImmutable();
+            builder.Dispose();
+            return result;
+        }
+
+        public static ImmutableArray<T> ToImmutableArrayAndFree<T>(this Pooled<ImmutableArray<T>.Builder> builder) => ToImmutableAndFree(builder);
+
+        public static ImmutableDictionary<TKey, TValue> ToImmutableAndFree<TKey, TValue>(this Pooled<ImmutableDictionary<TKey, TValue>.Builder> builder)
+        {
+            var result = builder.Value.ToImmutable();
+            builder.Dispose();
+            return result;
+        }
+    }
+}

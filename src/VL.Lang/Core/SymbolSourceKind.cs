@@ -1,0 +1,25 @@
+namespace VL.Core
+{
+    /// <summary>
+    /// What a symbol source is made from.
+    /// </summary>
+    public enum SymbolSourceKind
+    {
+        None,
+        /// <summary>A .NET assembly of the platform (imported).</summary>
+        Platform,
+        /// <summary>An assembly compiled from .vl documents.</summary>
+        Assembly,
+        /// <summary>A C# project.</summary>
+        HighLevel,
+        CSharpText,
+        FSharp,
+        Game,
+        /// <summary>A node factory.</summary>
+        NodeFactory,
+        NodeFactoryForPath,
+        /// <summary>A .vl document.</summary>
+        DocumentRoot,
+        VisualLispCode,
+    }
+}

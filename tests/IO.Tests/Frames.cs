@@ -1,0 +1,38 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using VL.Core;
+
+namespace IO.Tests
+{
+    /// <summary>Runs the node libraries as the app host does: initializer first, then frames.</summary>
+    sealed class TestHost : AppHost
+    {
+    }
+
+    static class Frames
+    {
+        /// <summary>Calls the frame until the condition holds (at most the timeout; 20 ms a frame).</summary>
+        public static bool RunUntil(Func<bool> frame, int timeoutMilliseconds = 5000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
+            while (DateTime.UtcNow < end)
+            {
+                if (frame())
+                    return true;
+                Thread.Sleep(20);
+            }
+            return false;
+        }
+
+        public static int FreeTcpPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using NuGet;
+using NuGetAssemblyLoader;
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class NuGetAssemblyLoaderTests
+    {
+        [Fact]
+        public void NativeFolderOfPackageGoesOnPathOnce()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "nuget-native-" + Guid.NewGuid().ToString("N"));
+            var arch = Environment.Is64BitProcess ? "x64" : "x86";
+            var nativeDir = Path.Combine(root, "Foo.1.0.0", "lib-native", arch);
+            Directory.CreateDirectory(nativeDir);
+            File.WriteAllText(Path.Combine(nativeDir, "native.dll"), "");
+            File.WriteAllText(Path.Combine(root, "Foo.1.0.0", "Foo.1.0.0.nuspec"),
+                "<?xml version=\"1.0\"?><package><metadata><id>Foo</id><version>1.0.0</version><authors>a</authors><description>d</description></metadata></package>");
+            File.WriteAllText(Path.Combine(root, "Foo.1.0.0.nupkg"), "");
+            var package = new UnzippedPackageRepository(root).FindPackage("Foo", new SemanticVersion("1.0.0"));
+
+            EnvironmentPath.AddPackage(package);
+            var path = EnvironmentPath.GetPath;
+            EnvironmentPath.AddPackage(package);
+
+            Assert.EndsWith(Path.PathSeparator + nativeDir, path);
+            Assert.Equal(path, EnvironmentPath.GetPath);
+        }
+    }
+}
