@@ -17,7 +17,7 @@ namespace _VL_IO_TUIO_ {
             collector.AddDependency(global::VL.Core.CompilerServices.AssemblyInitializer<global::_VL_CoreLib_.LMFQrbYrtQvO4pn4vSywS3Initializer>.Default);
             // OSC must be registered, because every ArgsToData and DataToArgs here delegates to
             // its serialization operations.
-            collector.AddDependency(global::VL.Core.CompilerServices.AssemblyInitializer<global::_VL_IO_OSC_.OscAssemblyInitializer>.Default);
+            collector.AddDependency(global::VL.Core.CompilerServices.AssemblyInitializer<global::_VL_IO_OSC_.PYeC1D5pKUjQHdP2zDAMaBInitializer>.Default);
             // Adds this library's own entry to the collector under the name "VL.IO.TUIO".
             collector.AddPath("", "VL.IO.TUIO");
             // The base call runs last, so the dependencies above are already recorded when the

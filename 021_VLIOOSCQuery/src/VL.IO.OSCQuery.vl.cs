@@ -1,4 +1,5 @@
 #pragma warning disable
+[assembly: global::VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(global::_VL_IO_OSCQuery_.FWNP4Bg2ZE9K9Y46KxjftGInitializer))]
 
 namespace _VL_IO_OSCQuery_
 {

@@ -10,7 +10,6 @@ using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lib.Collections;
 using VL.Lib.IO;
-using VL.Lib.IO.Notifications;
 using VL.Model;
 [assembly: VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(_VL_Serialization_FSPickler_.FlDNYiCFGIPLJgVMSmQnyVInitializer))]
 

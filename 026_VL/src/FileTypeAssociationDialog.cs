@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using VL.Core.Dialogs;
 
 namespace VL
 {

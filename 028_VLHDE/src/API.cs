@@ -22,6 +22,7 @@ using VL.Model;
 using VL.UI.Core;
 using VL.UI.Forms;
 using RectangleF = Stride.Core.Mathematics.RectangleF;
+using Message = VL.Lang.Message;
 
 namespace VL.HDE
 {

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System;
 using System.Linq;
 using System.Reactive;
@@ -23,6 +24,7 @@ using Stride.Core.Mathematics;
 using WeifenLuo.WinFormsUI.Docking;
 using VL.UI.Core;
 using System.ComponentModel;
+using Message = System.Windows.Forms.Message;
 
 namespace VL.HDE
 {
@@ -87,8 +89,8 @@ namespace VL.HDE
 
             CommandList = VL.Core.Commands.CommandList.Combine(
                 VL.Core.Commands.CommandList.Create(
-                    new CommandBinding(VL.Lib.IO.Keys.Control | VL.Lib.IO.Keys.W, Command.Create(this.Close)),
-                    new CommandBinding(VL.Lib.IO.Keys.Control | VL.Lib.IO.Keys.T, Command.Create(this.ToggleTopMost))
+                    new CommandBinding(VL.Lib.IO.Keys.Control | VL.Lib.IO.Keys.W, VL.Core.Commands.Command.Create(this.Close)),
+                    new CommandBinding(VL.Lib.IO.Keys.Control | VL.Lib.IO.Keys.T, VL.Core.Commands.Command.Create(this.ToggleTopMost))
                 ),
                 IDevSession.Current?.Commands
             );

@@ -4,7 +4,6 @@ using VL.Lib.Basics.Resources;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.Basics.Imaging;
-using COREMATH = VL.Core.Math;
 
 #pragma warning disable CS0164
 

@@ -284,6 +284,8 @@ namespace _VL_IO_Firmata_.IO.Firmata
         
         #region Methods
         
+        protected override object __ReadProperty__(string key) => key == "Header" ? Header : key == "Lines" ? (object)Lines : null;
+
         protected override VL.Core.IVLObject @__With__(IReadOnlyDictionary<string, object> values)
         {
             // These keys must match the slot, loop and cache names the host uses when patching

@@ -308,5 +308,7 @@ namespace _VL_IO_Firmata_.IO.Firmata
             // allocation.
             return (EqualityComparer<Spread<PinInfo_R>>.Default.Equals(Pins, this.Pins) && EqualityComparer<Spread<PinInfo_R>>.Default.Equals(Default_Pins, this.Default_Pins) && EqualityComparer<Spread<PinInfo_R>>.Default.Equals(CreatedPins, this.CreatedPins)) ? instance : new DecoderPinManager_R(instance) { Pins = Pins, Default_Pins = Default_Pins, CreatedPins = CreatedPins };
         }
+
+        protected override object __ReadProperty__(string key) => key == "Pins" ? Pins : key == "Default_Pins" ? Default_Pins : key == "__cp_NyZ9DHqnFOHP8g3cTlMyKF" ? CreatedPins : null;
     }
 }

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
+using Pin = VL.Core.Import.PinAttribute;
 namespace _VL_IO_Firmata_.IO.Firmata
 {
     #pragma warning disable 1591

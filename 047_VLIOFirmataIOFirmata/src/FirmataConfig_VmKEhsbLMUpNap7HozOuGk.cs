@@ -147,6 +147,8 @@ namespace _VL_IO_Firmata_.IO.Firmata
         
         #region Methods
         
+        protected override object __ReadProperty__(string key) => key == "Firmata_Config" ? Firmata_Config : null;
+
         protected override VL.Core.IVLObject @__With__(IReadOnlyDictionary<string, object> values)
         {
             // The key must match the name used by the host when patching values. Entries that are

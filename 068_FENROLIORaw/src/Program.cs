@@ -1,5 +1,6 @@
 using System;
 using VL.App.WindowsForms;
+using _FENROLIO_Raw_.FENROLIO.Raw;
 using static _FENROLIO_Raw_.FENROLIO.Raw.FENROLIO_RawApplication_R4KJ9wDXV4uMs7axxslWVg;
 
 /// <summary>

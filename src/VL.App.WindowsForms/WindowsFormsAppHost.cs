@@ -23,6 +23,7 @@ namespace VL.App.WindowsForms
         readonly Func<NodeContext, object> create;
         readonly Func<object, object> update;
         readonly Assembly appAssembly;
+        readonly string appName;
         readonly FrameClock frameClock = Clocks.FrameClock;
         readonly FrameSynchronizationContext synchronizationContext = new FrameSynchronizationContext();
         readonly Stopwatch stopwatch = new Stopwatch();
@@ -37,11 +38,12 @@ namespace VL.App.WindowsForms
         {
         }
 
-        protected WindowsFormsAppHost(Func<NodeContext, object> create, Func<object, object> update, Assembly appAssembly)
+        protected WindowsFormsAppHost(Func<NodeContext, object> create, Func<object, object> update, Assembly appAssembly, string appName = null)
         {
             this.create = create ?? throw new ArgumentNullException(nameof(create));
             this.update = update ?? throw new ArgumentNullException(nameof(update));
             this.appAssembly = appAssembly;
+            this.appName = appName;
         }
 
         /// <summary>
@@ -115,7 +117,7 @@ namespace VL.App.WindowsForms
 
         void ShowMainForm()
         {
-            mainForm = new Form() { Text = instance?.GetType().Name ?? "App", ClientSize = new System.Drawing.Size(400, 300) };
+            mainForm = new Form() { Text = appName ?? instance?.GetType().Name ?? "App", ClientSize = new System.Drawing.Size(400, 300) };
             mainForm.Show();
         }
 

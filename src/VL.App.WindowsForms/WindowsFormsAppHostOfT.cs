@@ -9,7 +9,7 @@ namespace VL.App.WindowsForms
     public class WindowsFormsAppHost<T> : WindowsFormsAppHost
     {
         public WindowsFormsAppHost(Func<NodeContext, T> create, Func<T, T> update)
-            : base(c => create(c), s => update((T)s), create?.Method.Module.Assembly)
+            : base(c => create(c), s => update((T)s), create?.Method.Module.Assembly, typeof(T).Name)
         {
         }
     }

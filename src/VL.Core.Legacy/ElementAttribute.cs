@@ -15,7 +15,7 @@ namespace VL.Core
 
         public string Name { get; set; }
 
-        public uint TracingId { get; set; }
+        public ulong TracingId { get; set; }
 
         public bool IsManaged { get; set; }
 

@@ -26,6 +26,7 @@ namespace _VL_IO_Pipes_.IO.Pipes
         public Subject<SpreadBuilder<byte>> Data;
         public Subject<Exception> Exception;
         Task waitForConnection;
+        bool readerFailed;
         (string Pipe_Name, PipeDirection Direction, int Buffer_Size, bool Enabled) inputs;
 
         [VL.Core.CompilerServices.CreateNew]
@@ -86,8 +87,19 @@ namespace _VL_IO_Pipes_.IO.Pipes
 
             var isConnected = Server != null && waitForConnection.Status == TaskStatus.RanToCompletion && Server.IsConnected;
             // Reading starts once a client is there, when the pipe may be read from.
-            if (isConnected && PipeReader.Pipe is null && Direction_In != PipeDirection.Out)
-                PipeReader = PipeReader_C.Create(Context.CreateSubContext("L3EMmzJBycQLG1OUIr10yA", "NamedPipeServerReader"), Server, Buffer_Size_In).StartReading(Data, Exception);
+            // A reader the platform refuses (Mono has no message read mode) is reported on Exception.
+            if (isConnected && PipeReader.Pipe is null && Direction_In != PipeDirection.Out && !readerFailed)
+            {
+                try
+                {
+                    PipeReader = PipeReader_C.Create(Context.CreateSubContext("L3EMmzJBycQLG1OUIr10yA", "NamedPipeServerReader"), Server, Buffer_Size_In).StartReading(Data, Exception);
+                }
+                catch (Exception e)
+                {
+                    readerFailed = true;
+                    Exception.OnNext(e);
+                }
+            }
 
             PipeStream_Out = Server;
             Data_Out = Data;
@@ -100,6 +112,7 @@ namespace _VL_IO_Pipes_.IO.Pipes
         {
             ((IDisposable)PipeReader)?.Dispose();
             PipeReader = PipeReader_C.CreateDefault();
+            readerFailed = false;
             Server?.Dispose();
             Server = null;
         }

@@ -1,5 +1,6 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
+using System.Linq;
 using MBrace.FsPickler;
 
 namespace VL.Serialization.FSPickler
@@ -17,10 +18,10 @@ namespace VL.Serialization.FSPickler
             return serializer.Pickle(value, null, null);
         }
 
-        public static T DeserializeBinary<T>(byte[] input, bool forceLittleEndian)
+        public static T DeserializeBinary<T>(IEnumerable<byte> input, bool forceLittleEndian)
         {
             var serializer = FsPickler.CreateBinarySerializer(forceLittleEndian, null, null);
-            return serializer.UnPickle<T>(input, null, null);
+            return serializer.UnPickle<T>(input as byte[] ?? input.ToArray(), null, null);
         }
 
         public static string SerializeXml<T>(T value, bool indent)

@@ -6,7 +6,7 @@ namespace VL.Core.Viewer
     /// Combining mouse handlers: two handlers that both get every event, and a handler that hands
     /// over to a continuation once it is done (returns null).
     /// </summary>
-    public static class Handler
+    public static partial class Handler
     {
         public static IMouseEventHandler InParallelWith(this IMouseEventHandler left, IMouseEventHandler right)
         {
@@ -17,7 +17,7 @@ namespace VL.Core.Viewer
             return new ParallelMouseHandler(left, right);
         }
 
-        public static IMouseEventHandler ContinueWith(IMouseEventHandler handler, IMouseEventHandler continuation)
+        public static IMouseEventHandler ContinueWith(this IMouseEventHandler handler, IMouseEventHandler continuation)
         {
             if (handler == null)
                 return continuation;

@@ -77,6 +77,13 @@ namespace Stride.Core.Mathematics
 
         public static bool operator ==(RectangleF left, RectangleF right) => left.Equals(right);
         public static bool operator !=(RectangleF left, RectangleF right) => !left.Equals(right);
+#if XENKO
+
+        /// <summary>
+        /// The same rectangle under the current name of the math (Stride.Core.Mathematics).
+        /// </summary>
+        public static implicit operator global::Stride.Core.Mathematics.RectangleF(RectangleF value) => new global::Stride.Core.Mathematics.RectangleF(value.X, value.Y, value.Width, value.Height);
+#endif
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "X:{0} Y:{1} Width:{2} Height:{3}", X, Y, Width, Height);
         public override int GetHashCode() { unchecked { var h = X.GetHashCode(); h = (h * 397) ^ Y.GetHashCode(); h = (h * 397) ^ Width.GetHashCode(); return (h * 397) ^ Height.GetHashCode(); } }

@@ -38,7 +38,15 @@ namespace WatsonWebsocket
         {
             if (AcceptInvalidCertificates)
                 ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-            _ws.ConnectAsync(_serverUri, _cts.Token).GetAwaiter().GetResult();
+            try
+            {
+                _ws.ConnectAsync(_serverUri, _cts.Token).GetAwaiter().GetResult();
+            }
+            catch (Exception e)
+            {
+                Log("unable to connect to " + _serverUri + ": " + e.Message);
+                throw;
+            }
             Log("connected to " + _serverUri);
             ServerConnected?.Invoke(this, EventArgs.Empty);
             Task.Run(() => ReceiveLoop(_cts.Token));

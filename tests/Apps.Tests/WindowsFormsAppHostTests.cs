@@ -8,6 +8,8 @@ using VL.Lib.Animation;
 using Xunit;
 
 [assembly: AssemblyInitializer(typeof(Apps.Tests.RecordingInitializer))]
+// Each test runs a WinForms main loop; one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Apps.Tests
 {

@@ -55,6 +55,35 @@ namespace CoreLib.Tests
         }
 
         [Fact]
+        public void Toggle_FlipsAndResets()
+        {
+            var toggle = Toggle_NRtjXBFlZv8LkW1dAEOgnz.Create(Context(7));
+            toggle = toggle.Flip().GetValue(out var once);
+            toggle = toggle.Flip().GetValue(out var twice);
+            toggle = toggle.Flip().Reset().GetValue(out var reset);
+            Assert.True(once);
+            Assert.False(twice);
+            Assert.False(reset);
+        }
+
+        [Fact]
+        public void MonoFlop_StaysOnForTheTimeAfterASet()
+        {
+            var clock = new VL.Lib.Animation.FrameClock();
+            var monoFlop = MonoFlop_GeOV3KtNF5BPYMkYFPPAst.Create(Context(8), clock);
+            bool Frame(double seconds, bool set)
+            {
+                clock.SetFrameTime(System.TimeSpan.FromSeconds(seconds));
+                monoFlop = monoFlop.Update(set, 1f, false, false, out var value, out _);
+                return value;
+            }
+            Assert.True(Frame(0, true));
+            Assert.True(Frame(0.5, false));
+            Assert.True(Frame(1.1, false)); // the time is reached here, the output turns off a frame later
+            Assert.False(Frame(1.2, false));
+        }
+
+        [Fact]
         public void SampleAndHold_TakesTheValueOnlyWhenSampling()
         {
             var hold = SPH_RESwCzqU3iTMc4Ig82Av03<string>.Create(Context(5), "");

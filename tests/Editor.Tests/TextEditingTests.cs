@@ -88,6 +88,29 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ShiftEnterStartsANewLineInWrappingText()
+        {
+            var (editor, text) = NewText("first");
+            text.TextMode = TextMode.Wrap;
+            text.Size = new SizeF(200, 60);
+
+            text.Edit = true;
+            editor.Press(Keys.Control | Keys.End);
+            editor.Press(Keys.Shift | Keys.Enter);
+            editor.Type("second");
+            Assert.Equal("first" + Environment.NewLine + "second", text.Caption);
+
+            // Up goes to the first line; typing there lands before "second".
+            editor.Press(Keys.Up);
+            editor.Press(Keys.End);
+            editor.Type("!");
+            editor.Press(Keys.Enter);
+
+            Assert.Equal("first!" + Environment.NewLine + "second", text.Caption);
+            editor.Dispose();
+        }
+
+        [Fact]
         public void AutoCompletionSuggestsAndEnterInsertsTheFirstSuggestion()
         {
             var (editor, text) = NewText("");

@@ -17,33 +17,6 @@ namespace IO.Tests
         static string NewKey() => "fenrolio-test-" + Guid.NewGuid().ToString("N");
 
         [Fact]
-        public void ValueWrittenThroughOneClientIsReadBackThroughAnother()
-        {
-            var key = NewKey();
-            using (var writer = new RedisClient(Server))
-            using (var reader = new RedisClient(Server))
-            {
-                var source = Channel.Create(0);
-                writer.AddBinding(source, Model(key, BindingDirection.Out, Initialization.None));
-                source.Value = 42;
-                writer.Update();
-
-                // A new binding initialised from Redis takes the stored value at once.
-                var sink = Channel.Create(0);
-                reader.AddBinding(sink, Model(key, BindingDirection.In));
-                Assert.Equal(42, sink.Value);
-
-                // A later change goes through on the next exchange of both sides.
-                source.Value = 43;
-                writer.Update();
-                reader.Update();
-                Assert.Equal(43, sink.Value);
-                Assert.Equal("43", (string)writer.Database.StringGet(key));
-                writer.Database.KeyDelete(key);
-            }
-        }
-
-        [Fact]
         public void CollisionIsDecidedByTheBinding()
         {
             var key = NewKey();

@@ -60,21 +60,24 @@ namespace IO.Tests
         }
 
         [Fact]
-        public void ClientOfAnUnreachableServerStaysUnconnected()
+        public void UnreachableServerIsReportedByTheClientsLog()
         {
-            using (var host = new TestHost())
+            var log = new LogLines();
+            using (var host = new TestHost(log))
             using (host.MakeCurrent())
             {
                 host.InitializeAssembly(typeof(WebSocketClient_C).Assembly);
                 var client = WebSocketClient_C.Create(NodeContext.Create(host, "Q3MKfK04xKfPYa5St0vmZn"));
                 var port = Frames.FreeTcpPort();
                 var connected = true;
-                // The failed connect runs in the background task; the node keeps reporting no connection.
-                Assert.False(Frames.RunUntil(() =>
+                // The failed connect runs in the background; the node stays unconnected and its
+                // logger (Enable Logging) gets the library's report.
+                Assert.True(Frames.RunUntil(() =>
                 {
-                    client = client.Update("ws://127.0.0.1:" + port, false, false, 1, Enumerable.Empty<KeyValuePair<string, string>>(), false, true, out _, out _, out connected, out _);
-                    return connected;
-                }, 1500));
+                    client = client.Update("ws://127.0.0.1:" + port, false, false, 1, Enumerable.Empty<KeyValuePair<string, string>>(), true, true, out _, out _, out connected, out _);
+                    return log.Lines.Any(l => l.Contains("unable to connect"));
+                }));
+                Assert.False(connected);
                 ((System.IDisposable)client).Dispose();
             }
         }

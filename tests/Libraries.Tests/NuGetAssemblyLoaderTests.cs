@@ -28,5 +28,23 @@ namespace Libraries.Tests
             Assert.EndsWith(Path.PathSeparator + nativeDir, path);
             Assert.Equal(path, EnvironmentPath.GetPath);
         }
+
+        [Fact]
+        public void FileIsFoundInItsPackage()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "nuget-file-" + Guid.NewGuid().ToString("N"));
+            var packageDir = Path.Combine(root, "bar", "2.1.0");
+            var file = Path.Combine(packageDir, "lib", "net48", "Bar.vl");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "");
+            var builder = new PackageBuilder { Id = "Bar", Version = new SemanticVersion("2.1.0"), Description = "d" };
+            builder.Authors.Add("a");
+            builder.Files.Add(new PhysicalPackageFile { SourcePath = file, TargetPath = "lib/net48/Bar.vl" });
+            using (var stream = File.Create(Path.Combine(packageDir, "bar.2.1.0.nupkg")))
+                builder.Save(stream);
+
+            Assert.Equal("Bar", AssemblyLoader.FindPackageWithFile(file).Id);
+            Assert.Null(AssemblyLoader.FindPackageWithFile(Path.Combine(root, "elsewhere.vl")));
+        }
     }
 }

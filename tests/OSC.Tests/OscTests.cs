@@ -18,7 +18,7 @@ namespace OSC.Tests
         static NodeContext CreateContext()
         {
             var appHost = AppHost.Global;
-            appHost.Initialize(OscAssemblyInitializer.Default);
+            appHost.Initialize(PYeC1D5pKUjQHdP2zDAMaBInitializer.Default);
             return NodeContext.Create(appHost, "OSC.Tests");
         }
 

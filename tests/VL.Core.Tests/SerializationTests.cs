@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using Stride.Core.Mathematics;
 using VL.AppServices;
@@ -44,8 +45,36 @@ namespace VL.Core.Tests
         [Fact]
         public void XmlDefaultValueOfGeneratedCode()
         {
-            var xml = new XElement("Collection", new XElement("Item", "a"), new XElement("Item", "b")).ToString();
-            Assert.Equal(Spread.Create("a", "b"), CompilationHelper.Deserialize<Spread<string>>(xml, true, "Doc", "Id"));
+            // As 002's VisualizerGUI passes it.
+            var xml = "<Value xmlns=\"property\">\n  <Item xmlns=\"\">Linear</Item>\n  <Item xmlns=\"\">Logarithmic</Item>\n</Value>";
+            Assert.Equal(Spread.Create("Linear", "Logarithmic"), CompilationHelper.Deserialize<Spread<string>>(xml, true, "RSFE1WvlyuUNvRZSB4UdJS", "DXBIxDR4YLQPmafrf1K8lx"));
+            // As 002's VolumeWidget_View and 012's TUIOTracker pass them.
+            Assert.Equal(Spread.Create(new Color4(0.5f, 0f, 0f, 1f)), CompilationHelper.Deserialize<Spread<Color4>>("<Value xmlns=\"property\">\r\n  <Item xmlns=\"\">0.5, 0, 0, 1</Item>\r\n</Value>", true, "Doc", "Id"));
+            Assert.Empty(CompilationHelper.Deserialize<Spread<string>>("<DefaultValue xmlns=\"property\" />", true, "AZ908mWZ2z6L9D48TsQ9JW", "EChVVMXlCsXQP5Wfp1EM4I"));
+        }
+
+        [Fact]
+        public void DictionaryComesBackAsSpreadOfPairs()
+        {
+            using var host = new TestHost();
+            var keys = System.Collections.Immutable.ImmutableDictionary<float, string>.Empty.Add(0.5f, "a").Add(1f, "b");
+
+            var xml = Serialization.Serialize(host.Factory, keys);
+            var pairs = Serialization.Deserialize<Spread<KeyValuePair<float, string>>>(host.Factory, xml);
+
+            Assert.Equal(keys.OrderBy(p => p.Key), pairs.OrderBy(p => p.Key));
+        }
+
+        [Fact]
+        public void TextWithControlCharactersIsEscapedForXml()
+        {
+            var text = "a\u0001b\u241Bc\td";
+            var encoded = Serialization.Encode(text);
+
+            Assert.DoesNotContain('\u0001', encoded);
+            Assert.Equal(text, Serialization.Decode(encoded));
+            Assert.Equal("plain", Serialization.Encode("plain"));
+            Assert.Equal(text, Serialization.Decode(new XElement("S", encoded).Value));
         }
     }
 }

@@ -15,7 +15,11 @@ namespace VL.Core.Viewer.GraphicalEditor
         Inside = In,
         Inset = In,
         Outside = Out,
-        Outset = Out
+        Outset = Out,
+        // The names the editor's views use.
+        Centered = Center,
+        OnBound = Center,
+        Outer = Out,
     }
 
     public enum Anchor
@@ -46,7 +50,26 @@ namespace VL.Core.Viewer.GraphicalEditor
         DescriptorTop = BaseCenter,
         CircularRight = BaseRight,
         DescriptorBottom = BaseRight,
-        Bottom = BottomCenter
+        Bottom = BottomCenter,
+        RightCenter = MiddleRight,
+        LowerLeft = BottomLeft,
+        BottomBaseline = BaseLeft,
+        BottomBaselineCenter = BaseCenter,
+        BottomBaselineRight = BaseRight,
+        // The upper-case names the editor's labels use (LabelView): the grid anchors, plus LEFT, CENTER and RIGHT,
+        // which set no vertical position.
+        TOPLEFT = TopLeft,
+        TOP = TopCenter,
+        TOPRIGHT = TopRight,
+        MIDDLELEFT = MiddleLeft,
+        MIDDLECENTER = MiddleCenter,
+        MIDDLERIGHT = MiddleRight,
+        BOTTOMLEFT = BottomLeft,
+        BOTTOM = BottomCenter,
+        BOTTOMRIGHT = BottomRight,
+        LEFT = 12,
+        CENTER = 13,
+        RIGHT = 14,
     }
 
     public enum TextMode

@@ -118,10 +118,10 @@ namespace _VL_Audio_UI_.Audio.SettingsUI
     		[VL.Core.CompilerServices.ShowCategoryAttribute(true)]
     			[return: VL.Core.Import.PinAttribute(Name="State Output", IsState = true)]
     		public Driver_P Update(			[VL.Core.Import.PinAttribute(Name = "Input")]
-    			global::_VL_Audio_.Audio.AudioSettings_R Input_In,
+    			global::_VL_Audio_UI_.Audio.SettingsUI.AudioSettings_R Input_In,
     			
     			[VL.Core.Import.PinAttribute(Name = "UI State")]
-    			VL.Lib.Reactive.IChannel<global::_VL_Audio_.Audio.AudioSettings_R> UI_State_In,
+    			VL.Lib.Reactive.IChannel<global::_VL_Audio_UI_.Audio.SettingsUI.AudioSettings_R> UI_State_In,
     			
     			[VL.Core.Import.PinAttribute(Name = "Output")]
     			out global::VL.ImGui.Context Output_Out)
@@ -337,12 +337,12 @@ namespace _VL_Audio_UI_.Audio.SettingsUI
     			// frame.
     			if (_comboChanged)
     			{
-    				global::_VL_Audio_.Audio.AudioSettings_R _LTYmErSgnHJMjecDIUQ4Gh2 = Input_In.SetDriver(_comboValue);
-    				VL.Lib.Reactive.IChannel<global::_VL_Audio_.Audio.AudioSettings_R> _snDVzEn56gzMmtEOkgEEtx0;
+    				global::_VL_Audio_UI_.Audio.SettingsUI.AudioSettings_R _LTYmErSgnHJMjecDIUQ4Gh2 = Input_In.SetDriver(_comboValue);
+    				VL.Lib.Reactive.IChannel<global::_VL_Audio_UI_.Audio.SettingsUI.AudioSettings_R> _snDVzEn56gzMmtEOkgEEtx0;
     				// The trailing true argument is passed so the write goes out even when the
     				// value is equal to the current one; the empty string is the author tag of the
     				// change.
-    				global::_VL_Reactive_.Reactive.Channel._Operations_.SetValue<VL.Lib.Reactive.IChannel<global::_VL_Audio_.Audio.AudioSettings_R>, global::_VL_Audio_.Audio.AudioSettings_R>(UI_State_In, _LTYmErSgnHJMjecDIUQ4Gh2, "", true, out _snDVzEn56gzMmtEOkgEEtx0);
+    				global::_VL_Reactive_.Reactive.Channel._Operations_.SetValue<VL.Lib.Reactive.IChannel<global::_VL_Audio_UI_.Audio.SettingsUI.AudioSettings_R>, global::_VL_Audio_UI_.Audio.SettingsUI.AudioSettings_R>(UI_State_In, _LTYmErSgnHJMjecDIUQ4Gh2, "", true, out _snDVzEn56gzMmtEOkgEEtx0);
     			}
     			Output_Out = _Cb0C39DRUGfRsX1CJoyr3y0;
     			Driver_P result = this;

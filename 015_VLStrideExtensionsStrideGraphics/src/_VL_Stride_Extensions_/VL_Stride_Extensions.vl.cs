@@ -1,5 +1,7 @@
 using System.Runtime.CompilerServices;
 
+[assembly: VL.Core.CompilerServices.AssemblyInitializer(typeof(_VL_Stride_Extensions_.RluDKLnnEijN55muv44UsZInitializer))]
+
 internal sealed class Program
 {
     /// <summary>

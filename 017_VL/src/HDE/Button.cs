@@ -14,7 +14,6 @@ using VL.UI.Core.Viewer;
 
 namespace VL.HDE
 {
-    public delegate void ButtonClickDelegate(Button sender, object state);
 
     /// <summary>
     /// A clickable rectangle drawn with Skia. Colours follow the Checked, Pressed, hover and

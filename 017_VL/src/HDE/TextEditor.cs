@@ -8,6 +8,7 @@ using SkiaSharp;
 using VL.Lib.Graphics.Drawing;
 using VL.PatchEditor.Utils;
 using VL.Skia;
+using Timer = System.Windows.Forms.Timer;
 
 namespace VL.HDE
 {

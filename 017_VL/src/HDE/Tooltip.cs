@@ -217,7 +217,7 @@ namespace VL.HDE
                 BackColor = Styles.Instance.Catalog(".patch").Fill.Color.ToDrawingColor();
                 ForeColor = (tooltipStyle1.Stroke is not null ? tooltipStyle1.Stroke.Color : tooltipStyle1.Fill.Color).ToDrawingColor();
                 Label.BorderStyle = showBorder ? BorderStyle.FixedSingle : BorderStyle.None;
-                var maxw = LogicalToDeviceUnits(maxWidth);
+                var maxw = this.LogicalToDeviceUnits(maxWidth);
                 // Wraps at maxWidth in device units and caps the height at 300. Note that a
                 // maxWidth of 0 means no limit in WinForms.
                 Label.MaximumSize = new Size(maxw, 300);

@@ -7,11 +7,8 @@ using Stride.Core.Mathematics;
 using VL.PatchEditor.Utils;
 using VL.Lib.Reactive;
 using VL.Model;
-using VL.UI.Core.MatchCommands;
-using VL.UI.Core.Commands;
 using VL.HDE.PatchEditor.Editors;
 using VL.HDE.PatchEditor;
-using VL.UI.Core.Views;
 
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
@@ -20,11 +17,9 @@ using System.Collections.Immutable;
 using System.Reactive.Linq;
 
 using VL.Lang.Symbols;
-using VL.UI.Core.Elements;
 using System.Drawing;
 using VL.Lib.Graphics.Drawing;
 using VL.UI.Core;
-using VL.UI.Core.Styling;
 using System.Reactive.Subjects;
 
 namespace VL.Lang

@@ -9,15 +9,7 @@ namespace VL.HDE
 
         IWindow Create(WindowContext context);
 
-        /// <summary>
-        /// Returns a window factory
-        /// </summary>
-        /// <param name="name">Name of the window</param>
-        /// <param name="factory">Function that will return window instances</param>
-        public static IWindowFactory FromDelegate(string name, Func<WindowContext, IWindow> factory) 
-            => new DelegatingFactory(name, context => factory(context));
-
-        private sealed class DelegatingFactory : IWindowFactory
+        internal sealed class DelegatingFactory : IWindowFactory
         {
             private string name;
             private Func<WindowContext, IWindow> factory;
@@ -31,6 +23,21 @@ namespace VL.HDE
             public string Name => name;
 
             public IWindow Create(WindowContext context) => factory(context);
+        }
+    }
+
+    // net48 has no static interface members: IWindowFactory.FromDelegate is a C# 14 static extension member.
+    public static class WindowFactoryExtensions
+    {
+        extension(IWindowFactory)
+        {
+            /// <summary>
+            /// Returns a window factory
+            /// </summary>
+            /// <param name="name">Name of the window</param>
+            /// <param name="factory">Function that will return window instances</param>
+            public static IWindowFactory FromDelegate(string name, Func<WindowContext, IWindow> factory) 
+                => new IWindowFactory.DelegatingFactory(name, context => factory(context));
         }
     }
 }

@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using VL.ExplorerTree.ViewModel;
 using VL.Lang;
 using VL.Lang.Symbols;
-using VL.Lang.VisualTree;
 using VL.Model;
 using System.IO;
 using VL.HDE.PatchEditor;

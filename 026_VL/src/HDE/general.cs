@@ -5,9 +5,7 @@ using System.Collections.ObjectModel;
 using VL.ExplorerTree.ViewModel;
 using VL.Lang;
 using VL.Lang.Symbols;
-using VL.Lang.VisualTree;
 using VL.Model;
-using VL.Model.Utils;
 using VL.HDE.PatchEditor;
 
 namespace VL.HDE

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Drawing;
 using System.Linq;
-using VL.Lang.PatchFile;
 using VL.Lang.Symbols;
 using VL.Core;
 using VL.Core.View;

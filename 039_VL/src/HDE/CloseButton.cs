@@ -1,5 +1,4 @@
 using System.Drawing;
-using VL.Core.Properties;
 using VL.Lib.Graphics.Drawing;
 using VL.PatchEditor.Utils;
 

@@ -4,7 +4,6 @@ using VL.Core;
 using Microsoft.Cci;
 using System.Text;
 using System.Xml.Linq;
-using Microsoft.Cci.MetadataHelper;
 
 namespace VL.Lang
 {

@@ -102,7 +102,7 @@ namespace VL.Lang
         /// <summary>
         /// Provides access to the current solution. Models the whole VL project. Is the centerpiece of the compiler API.
         /// </summary>
-        public abstract Solution CurrentSolution { get; }
+        public abstract VL.Model.Solution CurrentSolution { get; }
 
         /// <summary>
         /// Provides access to the global packages folder.

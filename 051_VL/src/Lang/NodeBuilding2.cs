@@ -1,5 +1,4 @@
 using Microsoft.CodeAnalysis;
-using Microsoft.VisualBasic.FileIO;
 using System.Collections.Concurrent;
 using System.Collections.Immutable;
 using System.Reactive.Linq;
@@ -7,7 +6,6 @@ using System.Security.Cryptography;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
-using VL.Core.Symbols;
 using VL.Core.Utils;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;

@@ -1,4 +1,3 @@
-using Buildalyzer.Environment;
 using Buildalyzer.Workspaces;
 using Buildalyzer;
 using Microsoft.Build.Construction;

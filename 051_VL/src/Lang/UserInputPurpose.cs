@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using VL.Core;
 using VL.Core.Import;
-using VL.Core.Symbols.Roslyn;
 
 namespace VL.Lang
 {

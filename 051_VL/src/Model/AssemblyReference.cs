@@ -7,6 +7,8 @@ namespace VL.Model
     /// </summary>
     public class AssemblyReference : IChoice, IObjectWriteable
     {
+        global::System.Collections.Immutable.ImmutableArray<string> global::VL.Model.IChoice.Tags => global::VL.Model.IChoiceDefaults.Tags(this);
+
         string AssemblyName;
 
         internal AssemblyReference(ObjectReader reader)

@@ -223,6 +223,8 @@ namespace VL.Model
     /// </summary>
     public class FullNameCategoryReference : ISymbolReference, IContainerReference, IObjectWriteable
     {
+        global::System.Collections.Immutable.ImmutableArray<string> global::VL.Model.IChoice.Tags => global::VL.Model.IChoiceDefaults.Tags(this);
+
         public readonly string ID;
 
         public ElementKind Kind

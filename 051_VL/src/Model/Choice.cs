@@ -20,7 +20,16 @@ namespace VL.Model
 
         bool Favor { get; }
         int? Weight { get; }
-        ImmutableArray<string> Tags => ImmutableArray<string>.Empty;
+        ImmutableArray<string> Tags { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of IChoice's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class IChoiceDefaults
+    {
+        public static ImmutableArray<string> Tags(IChoice self) => ImmutableArray<string>.Empty;
     }
 
     /// <summary>

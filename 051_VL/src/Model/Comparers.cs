@@ -5,7 +5,6 @@ using System.Diagnostics.Contracts;
 using System.Runtime.CompilerServices;
 using VL.Lang.Symbols;
 using VL.Model.Internal;
-using VL.Model.Utils;
 
 namespace VL.Model
 {

@@ -12,7 +12,6 @@ using NuGet.Versioning;
 using VL.Lang;
 using VL.Lang.Platforms;
 using VL.Lang.Symbols;
-using VL.Model.Utils;
 
 namespace VL.Model
 {

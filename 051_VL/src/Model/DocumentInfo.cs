@@ -1,7 +1,7 @@
 using ImmutableObjectGraph;
 using System;
 using VL.Core;
-using VL.Serialization;
+using VL.Model.Serialization;
 
 namespace VL.Model
 {

@@ -158,7 +158,7 @@ namespace VL.Model
         public int DefinitionDepth => Ancestors.Where(a => NodeKindHelper.IsAnyDefinition(a.Kind)).Count();
         public int DefinitionDepthWithSelf => GetSelfAndAncestors().Where(a => NodeKindHelper.IsAnyDefinition(a.Kind)).Count();
 
-        public ImmutableArray<AttributeData> Attributes => Green.Attributes;
+        public ImmutableArray<VL.Model.Internal.AttributeData> Attributes => Green.Attributes;
         /// <summary>
         /// Constructs a copy of that element living inside our tree hierarchy
         /// </summary>

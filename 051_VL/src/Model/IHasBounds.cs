@@ -10,8 +10,18 @@ namespace VL.Model
     {
         Rectangle2 Bounds { get; }
 
-        public Point2 Position => Bounds.Position;
+        public Point2 Position { get; }
 
-        public Size2 Size => Bounds.Size;
+        public Size2 Size { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of IHasBounds's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class IHasBoundsDefaults
+    {
+        public static Point2 Position(IHasBounds self) => self.Bounds.Position;
+        public static Size2 Size(IHasBounds self) => self.Bounds.Size;
     }
 }

@@ -16,7 +16,14 @@ namespace VL.Model
         PreCompilation LatestCompilation { get; }
 
         ITargetCompilation LatestTargetCompilation { get; }
+    }
 
-        public static ISolutionProvider Current => ServiceRegistry.CurrentOrGlobal.GetService<ISolutionProvider>();
+    public static class SolutionProviderCurrent
+    {
+        // net48 has no static interface members: an extension member of the same name.
+        extension(ISolutionProvider)
+        {
+            public static ISolutionProvider Current => ServiceRegistry.CurrentOrGlobal.GetService<ISolutionProvider>();
+        }
     }
 }

@@ -12,7 +12,7 @@ using System.Security.Permissions;
 
 namespace VL.Model
 {
-	using VL.Serialization;
+	using VL.Model.Serialization;
 	/// <summary>
 	/// Immutable documentation summary that is changed only by producing new instances through
 	/// With, which WithCore implements.
@@ -20,17 +20,17 @@ namespace VL.Model
 	public abstract class Info : IObjectWriteable
 	{
 		protected abstract Info WithCore(Optional<string> summary = default(Optional<string>));
-		public Info(VL.Serialization.ObjectReader reader)
+		public Info(VL.Model.Serialization.ObjectReader reader)
 		{
 			summary = reader.ReadProperty<string>("Summary", null);
 		}
 
-		void global::VL.Serialization.IObjectWriteable.WriteTo(global::VL.Serialization.ObjectWriter writer)
+		void global::VL.Model.Serialization.IObjectWriteable.WriteTo(global::VL.Model.Serialization.ObjectWriter writer)
 		{
 			WriteTo(writer);
 		}
 
-		protected virtual void WriteTo(VL.Serialization.ObjectWriter writer)
+		protected virtual void WriteTo(VL.Model.Serialization.ObjectWriter writer)
 		{
 			writer.WriteProperty<string>("Summary", Summary, null);
 		}

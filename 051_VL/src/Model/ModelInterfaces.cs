@@ -25,13 +25,21 @@ namespace VL.Model
         ImmutableArray<IAttributeArgument> NamedArguments { get; }
     }
 
+    public static class CanvasOffsets
+    {
+        // net48 has no static interface members: the canvas's base offsets as extension members of the same name.
+        extension(ICanvas)
+        {
+            public static int BaseOffsetX => 200;
+            public static int BaseOffsetY => 100;
+        }
+    }
+
     /// <summary>
     /// Base offsets are compile-time constants declared on the interface.
     /// </summary>
     public interface ICanvas : ICompound, IHasBounds
     {
-        public const int BaseOffsetX = 200;
-        public const int BaseOffsetY = 100;
 
         string Name { get; }
         VL.Lang.Symbols.Category ManualCategory { get; }

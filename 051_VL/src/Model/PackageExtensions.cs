@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using VL.Lang.Packages;
-using static VL.Lang.Symbols.PackageExtensions;
 
 
 namespace VL.Model

@@ -11,8 +11,7 @@ using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Model.Internal;
 
-using IPatchGreen = VL.Model.Internal.IPatch;
-using Attribute = VL.Lang.Symbols.Attribute;
+using IPatchGreen = VL.Model.IPatch;
 using Element = VL.Model.Element;
 
 #nullable enable

@@ -1,4 +1,4 @@
-using VL.Lang.PlatformExtensions;
+using VL.Lang.Symbols;
 
 namespace VL.Model
 {

@@ -59,7 +59,7 @@ namespace VL.Model
         /// Not settable. If no value is set, the edit mode depends on the type of 
         /// the specified pin group. E.g. List-Types can be will be editable in explosion-mode.
         /// </summary>
-        public PinGroupEditModes? PinGroupEditMode => null;
+        public PinGroupEditModes? PinGroupEditMode { get; }
 
         /// <summary>
         /// For region nodes it will return the type for which the node was created. For instance to  create an if node the <see cref="IfElseThen{int}"/> type was used.
@@ -69,5 +69,14 @@ namespace VL.Model
         SupportedBorderControlPoints? SupportedBorderControlPoints { get; }
 
         TypeReference BorderControlPointConstraint { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of IPin's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class IPinDefaults
+    {
+        public static PinGroupEditModes? PinGroupEditMode(IPin self) => null;
     }
 }

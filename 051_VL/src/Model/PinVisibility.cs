@@ -9,6 +9,9 @@ namespace VL.Model
         Optional,
         Hidden,
         OnlyInspector,
-        OnlyInPinEditor
+        OnlyInPinEditor,
+        OnlyInSpread,
+        /// <summary>The older generation's name of Visible.</summary>
+        Default = Visible
     }
 }

@@ -6,7 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Diagnostics;
 using VL.Lang.Symbols;
-using VL.Serialization;
+using VL.Model.Serialization;
 
 namespace VL.Model
 {
@@ -303,6 +303,8 @@ namespace VL.Model
 
     public class NugetChoice : IChoice
     {
+        global::System.Collections.Immutable.ImmutableArray<string> global::VL.Model.IChoice.Tags => global::VL.Model.IChoiceDefaults.Tags(this);
+
         public NugetChoice(NuGet.IPackage package)
         {
             this.Package = package;

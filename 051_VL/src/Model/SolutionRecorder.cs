@@ -14,7 +14,7 @@ namespace VL.Model
     /// <summary>
     /// An API for actions done via VirtualCode to be recorded and run asynchronously when the compiler is ready.
     /// </summary>
-    internal sealed class SolutionRecorder : ISolution
+    internal sealed class SolutionRecorder : VL.Lang.PublicAPI.ISolution
     {
         private readonly List<Func<Solution, Solution>> actions;
         private static Channel<Recording> s_recordings = Channel.CreateUnbounded<Recording>();
@@ -104,7 +104,7 @@ namespace VL.Model
             return new SolutionRecorder(actions);
         }
 
-        void ISolution.Confirm(SolutionUpdateKind solutionUpdateKind)
+        void VL.Lang.PublicAPI.ISolution.Confirm(SolutionUpdateKind solutionUpdateKind)
         {
             // The list is copied before clearing, so the queued recording keeps its actions while
             // this recorder starts a new batch.
@@ -112,26 +112,26 @@ namespace VL.Model
             actions.Clear();
         }
 
-        PinGroupBuilder ISolution.ModifyPinGroup(uint nodeId, string pinGroup, bool isInput)
+        PinGroupBuilder VL.Lang.PublicAPI.ISolution.ModifyPinGroup(uint nodeId, string pinGroup, bool isInput)
         {
             // The pin group edit itself is only recorded here; the builder it returns exists once
             // the actions run.
             return new PinGroupRecorder(this, s => s.ModifyPinGroup(nodeId, pinGroup, isInput));
         }
 
-        PinGroupBuilder ISolution.ModifyPinGroup(VL.Core.UniqueId nodeId, string pinGroup, bool isInput)
+        PinGroupBuilder VL.Lang.PublicAPI.ISolution.ModifyPinGroup(VL.Core.UniqueId nodeId, string pinGroup, bool isInput)
         {
             return new PinGroupRecorder(this, s => s.ModifyPinGroup(nodeId, pinGroup, isInput));
         }
 
-        ISolution ISolution.SetPinValue(uint nodeId, string pin, object value)
+        VL.Lang.PublicAPI.ISolution VL.Lang.PublicAPI.ISolution.SetPinValue(uint nodeId, string pin, object value)
         {
             if (VLSession.Instance.CurrentSolution.GetDescendent(nodeId) is Model.Node node)
                 return SetPinValue([node.GetUniqueId()], pin, value);
             return this;
         }
 
-        ISolution ISolution.SetPinValue(ImmutableStack<uint> stack, string pin, object value)
+        VL.Lang.PublicAPI.ISolution VL.Lang.PublicAPI.ISolution.SetPinValue(ImmutableStack<uint> stack, string pin, object value)
         {
             // Ids whose element is not found map to a default UniqueId, which the lookup below
             // then skips.
@@ -146,10 +146,10 @@ namespace VL.Model
             return SetPinValue(uniqueIds, pin, value);
         }
 
-        ISolution ISolution.SetPinValue(UniqueId node, string pin, object value)
+        VL.Lang.PublicAPI.ISolution VL.Lang.PublicAPI.ISolution.SetPinValue(UniqueId node, string pin, object value)
             => SetPinValue([node], pin, value);
 
-        public ISolution SetPinValue(ImmutableStack<VL.Core.UniqueId> stack, string pinName, object value)
+        public VL.Lang.PublicAPI.ISolution SetPinValue(ImmutableStack<VL.Core.UniqueId> stack, string pinName, object value)
         {
             while (!stack.IsEmpty)
             {
@@ -199,7 +199,7 @@ namespace VL.Model
             private readonly SolutionRecorder recorder;
             private PinGroupBuilder builder;
 
-            public PinGroupRecorder(SolutionRecorder recorder, Func<ISolution, PinGroupBuilder> modifyCall)
+            public PinGroupRecorder(SolutionRecorder recorder, Func<VL.Lang.PublicAPI.ISolution, PinGroupBuilder> modifyCall)
             {
                 this.recorder = recorder;
                 recorder.Record(s =>
@@ -216,7 +216,7 @@ namespace VL.Model
                 recorder.Record(() => { builder.Add(name, type); });
             }
 
-            public override ISolution Commit()
+            public override VL.Lang.PublicAPI.ISolution Commit()
             {
                 return recorder.Record(s => (Solution)builder.Commit());
             }

@@ -20,6 +20,7 @@ namespace VL.Model
         /// Every flag set, value 255.
         /// </summary>
         Default = AffectPatchEditor | AffectSession | AffectCompilation | AffectRuntime | AddToHistory | AffectMenu | AffectSolutionBrowser | AffectOtherUI,
+        All = Default,
         /// <summary>
         /// 255 &amp; ~8 = 247: everything except recompiling.
         /// </summary>

@@ -11,9 +11,7 @@ using System.Reactive.Subjects;
 using System.Text.RegularExpressions;
 using VL.Core;
 using VL.Lang.Symbols;
-using VL.Serialization;
-using VL.Utils;
-using FENROLIO.Utils.Reflection;
+using VL.Model.Serialization;
 using VL.Core.Diagnostics;
 using System.Reactive.Disposables;
 

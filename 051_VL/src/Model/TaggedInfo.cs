@@ -1,5 +1,5 @@
 using VL.Model;
-using VL.Serialization;
+using VL.Model.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

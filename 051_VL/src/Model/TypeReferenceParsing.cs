@@ -239,6 +239,8 @@ namespace VL.Model
     /// </summary>
     public sealed class TypeReference : ChoiceBasedReference, ITypeSymbolReference, IChoice, IEquatable<TypeReference>, IContainerReference
     {
+        global::System.Collections.Immutable.ImmutableArray<string> global::VL.Model.IChoice.Tags => global::VL.Model.IChoiceDefaults.Tags(this);
+
         internal readonly VL.Lang.Symbols.ITypeSymbol FixedDefinition;
 
         public ImmutableArray<ITypeSymbolReference> TypeArguments { get; set; } = ImmutableArray<ITypeSymbolReference>.Empty;
@@ -407,6 +409,8 @@ namespace VL.Model
 
         class NoTypeRef : IChoice
         {
+            global::System.Collections.Immutable.ImmutableArray<string> global::VL.Model.IChoice.Tags => global::VL.Model.IChoiceDefaults.Tags(this);
+
             ElementKind IChoice.Kind => ElementKind.None;
             TextSpanList IChoice.Label => "Generic";
             string IChoice.SortKey => "a";

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Immutable;
-using VL.Serialization;
+using VL.Model.Serialization;
 
 namespace VL.Model
 {

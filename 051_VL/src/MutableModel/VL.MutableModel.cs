@@ -174,6 +174,8 @@ namespace VL.MutableModel
 
     public class Pin : DataHub, IPin
     {
+        global::VL.Model.PinGroupEditModes? global::VL.Model.IPin.PinGroupEditMode => global::VL.Model.IPinDefaults.PinGroupEditMode(this);
+
         public Pin(ElementKind kind, ICompound parent, string? name)
             : base(kind, parent)
         {
@@ -226,6 +228,10 @@ namespace VL.MutableModel
 
     public class Pad : DataHub, IPad, IHasBounds
     {
+        global::VL.Model.Size2 global::VL.Model.IHasBounds.Size => global::VL.Model.IHasBoundsDefaults.Size(this);
+
+        global::VL.Model.Point2 global::VL.Model.IHasBounds.Position => global::VL.Model.IHasBoundsDefaults.Position(this);
+
         public Pad(ElementKind kind, IPatch parent) 
             : base(kind, parent)
         {
@@ -248,6 +254,8 @@ namespace VL.MutableModel
 
     public class ControlPoint : DataHub, IControlPoint, IHasBounds
     {
+        global::VL.Model.Size2 global::VL.Model.IHasBounds.Size => global::VL.Model.IHasBoundsDefaults.Size(this);
+
         public ControlPoint(ElementKind kind, ICompound parent, Alignment alignment = Alignment.None)
             : base(kind, parent)
         {

@@ -4,14 +4,10 @@ using System_ = global::System;
 using VL.Lib.Basics.Resources;
 using VL.Lib.Mathematics;
 using VL.Lib.Animation;
-using VL.Lib.Globalization;
-using VL.Lib.IO.Dwarf;
-using VL.Lib.Streams;
 using VL.Lib.Reactive;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.Collections;
-using VL.Lib.Raw;
 using VL.Lib.Text;
 
 #pragma warning disable CS1591

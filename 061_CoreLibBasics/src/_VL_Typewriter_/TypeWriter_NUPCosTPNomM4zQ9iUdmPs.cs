@@ -3,7 +3,10 @@ using System.IO;
 
 using VL.Core;
 using VL.Lib.Basics.Resources;
+using VL.Lang;
 using VL.Core.CompilerServices;
+using VL.Lang.PublicAPI;
+using VL.CoreLib;
 
 namespace _VL_Typewriter_
 {
@@ -13,7 +16,10 @@ namespace _VL_Typewriter_
 
     using VL.Core;
     using VL.Lib.Basics.Resources;
+    using VL.Lang;
     using VL.Core.CompilerServices;
+    using VL.Lang.PublicAPI;
+    using VL.CoreLib;
     #endregion uset
 
     #region fabric imports

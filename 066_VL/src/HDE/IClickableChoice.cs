@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using VL.Lang;
 using VL.Lang.Symbols;
-using VL.Lang.Symbols.SymbolRendering;
 using VL.Model;
 
 namespace VL.HDE

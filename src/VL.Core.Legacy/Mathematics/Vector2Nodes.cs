@@ -24,6 +24,8 @@ namespace VL.Lib.Mathematics
             output = new Vector2(input.X * input2.X, input.Y * input2.Y);
         }
 
+        public static Vector3 ToVector3(ref Vector2 input, float z) => new Vector3(input.X, input.Y, z);
+
         public static void Scale(ref Vector2 input, out Vector2 output, float scalar)
         {
             output = new Vector2(input.X * scalar, input.Y * scalar);

@@ -11,7 +11,8 @@ namespace VL.Core.CompilerServices
     {
         readonly HashSet<AssemblyInitializer> visited = new HashSet<AssemblyInitializer>();
         readonly List<AssemblyInitializer> initializers = new List<AssemblyInitializer>();
-        readonly List<(string PackageId, string Path)> paths = new List<(string, string)>();
+        readonly List<(string PackageId, string Path, System.Reflection.Assembly Assembly)> paths = new List<(string, string, System.Reflection.Assembly)>();
+        AssemblyInitializer current;
 
         public DependencyCollector(AppHost appHost)
         {
@@ -25,22 +26,26 @@ namespace VL.Core.CompilerServices
         /// </summary>
         public IReadOnlyList<AssemblyInitializer> Initializers => initializers;
 
-        public IReadOnlyList<(string PackageId, string Path)> Paths => paths;
+        public IReadOnlyList<(string PackageId, string Path, System.Reflection.Assembly Assembly)> Paths => paths;
 
         public void AddDependency(AssemblyInitializer initializer)
         {
             if (initializer is null || !visited.Add(initializer))
                 return;
+            var outer = current;
+            current = initializer;
             initializer.CollectDependencies(this);
+            current = outer;
             initializers.Add(initializer);
         }
 
         /// <summary>
-        /// Records where the files of a package are found (a path relative to the assembly).
+        /// Records where the files of a package are found (a path relative to the assembly of the
+        /// initializer naming it).
         /// </summary>
         public void AddPath(string packageId, string path)
         {
-            paths.Add((packageId, path));
+            paths.Add((packageId, path, current?.Assembly));
         }
 
         /// <summary>
@@ -49,8 +54,8 @@ namespace VL.Core.CompilerServices
         /// </summary>
         internal void ConfigureAll()
         {
-            foreach (var (packageId, path) in paths)
-                CompilationHelper.RegisterPath(AppHost.Factory, packageId, path);
+            foreach (var (packageId, path, assembly) in paths)
+                CompilationHelper.RegisterPath(packageId, path, assembly);
             foreach (var initializer in initializers)
                 if (AppHost.ConfiguredInitializers.Add(initializer))
                     initializer.Configure(AppHost);

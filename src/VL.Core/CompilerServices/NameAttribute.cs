@@ -8,11 +8,15 @@ namespace VL.Core.CompilerServices
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = false)]
     public sealed class NameAttribute : Attribute
     {
+        public NameAttribute()
+        {
+        }
+
         public NameAttribute(string name)
         {
             Name = name;
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace VL.Core
 {
@@ -14,5 +15,13 @@ namespace VL.Core
         string Category { get; }
 
         string FullName { get; }
+
+        /// <summary>
+        /// The properties of the type (its public fields and properties of its own, not the
+        /// runtime part of a patched object).
+        /// </summary>
+        IReadOnlyList<IVLPropertyInfo> Properties { get; }
+
+        IVLPropertyInfo GetProperty(string name);
     }
 }

@@ -7,7 +7,7 @@ namespace VL.Core
     /// A value that may be there or not (the default holds none).
     /// </summary>
     [Serializable]
-    public readonly struct Optional<T> : IEquatable<Optional<T>>
+    public readonly struct Optional<T> : IEquatable<Optional<T>>, IOptional
     {
         readonly T value;
 
@@ -22,6 +22,10 @@ namespace VL.Core
         public bool HasNoValue => !HasValue;
 
         public T Value => HasValue ? value : throw new InvalidOperationException("The optional holds no value.");
+
+        object IOptional.Object => HasValue ? value : null;
+
+        Type IOptional.Type => typeof(T);
 
         public T GetValueOrDefault(T defaultValue = default) => HasValue ? value : defaultValue;
 

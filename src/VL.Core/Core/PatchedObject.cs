@@ -50,6 +50,9 @@ namespace VL.Core
         /// </summary>
         public AppHost __GetAppHost__() => Context.AppHost;
 
+        /// <summary>The older generation's name: the services of the app host.</summary>
+        public ServiceRegistry __GetServiceRegistry__() => Context.AppHost.Services;
+
         /// <summary>
         /// The context this instance was made in.
         /// </summary>

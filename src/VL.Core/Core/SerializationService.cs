@@ -15,9 +15,10 @@ namespace VL.Core
     /// <summary>
     /// Turns values into what a document keeps of them and back: a value that has a text form
     /// (numbers, booleans, enums, strings, vectors and colours as their comma separated components,
-    /// types that convert from text) becomes that text; a collection becomes a Collection element
-    /// with an Item element per item; any other object an Object element with a Property element
-    /// per field. CompilationHelper.Deserialize reads the text form.
+    /// types that convert from text) becomes that text; any other value a Value element in the
+    /// "property" namespace holding an Item element per item (collections) or an element per field
+    /// (objects), with p:Type/p:Assembly where the runtime type is not the static one and p:IsNull
+    /// for null - the form the generated code and the editor's templates hold.
     /// </summary>
     public sealed class SerializationService
     {
@@ -58,12 +59,12 @@ namespace VL.Core
             }
         }
 
-        static bool HasTextForm(Type type)
+        internal static bool HasTextForm(Type type)
         {
             type = Nullable.GetUnderlyingType(type) ?? type;
             if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal))
                 return true;
-            var converter = TypeDescriptor.GetConverter(type);
+            var converter = System.ComponentModel.TypeDescriptor.GetConverter(type);
             if (converter.GetType() != typeof(TypeConverter) && converter.CanConvertFrom(typeof(string)) && converter.CanConvertTo(typeof(string)))
                 return true;
             if (type.IsValueType)
@@ -74,7 +75,7 @@ namespace VL.Core
             return type.GetConstructor(new[] { typeof(string) }) != null && type.GetMethod(nameof(ToString), Type.EmptyTypes)?.DeclaringType == type;
         }
 
-        static string ToText(object value, Type type)
+        internal static string ToText(object value, Type type)
         {
             type = Nullable.GetUnderlyingType(type) ?? type;
             if (value is null)
@@ -87,7 +88,7 @@ namespace VL.Core
                 return d.ToString("R", CultureInfo.InvariantCulture);
             if (value is IConvertible convertible && (type.IsPrimitive || type.IsEnum || type == typeof(decimal)))
                 return type.IsEnum ? value.ToString() : convertible.ToString(CultureInfo.InvariantCulture);
-            var converter = TypeDescriptor.GetConverter(type);
+            var converter = System.ComponentModel.TypeDescriptor.GetConverter(type);
             if (converter.GetType() != typeof(TypeConverter) && converter.CanConvertTo(typeof(string)))
                 return converter.ConvertToInvariantString(value);
             if (type.IsValueType)
@@ -95,35 +96,71 @@ namespace VL.Core
             return value.ToString();
         }
 
+        /// <summary>
+        /// The item type of a collection (an array, a spread, any other sequence; not a string).
+        /// </summary>
         static Type GetItemType(Type type)
         {
             if (type.IsArray)
                 return type.GetElementType();
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Spread<>))
-                return type.GetGenericArguments()[0];
-            return null;
+            if (type == typeof(string))
+                return null;
+            var enumerable = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>)
+                ? type
+                : type.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+            return enumerable?.GetGenericArguments()[0];
         }
+
+        static readonly XNamespace PropertyNamespace = "property";
+        static readonly XName TypeAttribute = PropertyNamespace + "Type";
+        static readonly XName AssemblyAttribute = PropertyNamespace + "Assembly";
+        static readonly XName IsNullAttribute = PropertyNamespace + "IsNull";
 
         object Write(object value, Type staticType, bool includeDefaults, List<string> errors)
         {
             if (value is null)
                 return null;
             var type = value.GetType();
-            if (HasTextForm(type))
+            if (HasTextForm(type) && type == (Nullable.GetUnderlyingType(staticType) ?? staticType))
                 return ToText(value, type);
+            var element = new XElement(PropertyNamespace + "Value");
+            WriteContent(element, value, staticType, includeDefaults, errors);
+            return element;
+        }
 
+        /// <summary>
+        /// Fills the element with the value: its type (when not the static one), then its text, its
+        /// items (Item elements) or its fields (elements in the property namespace).
+        /// </summary>
+        void WriteContent(XElement element, object value, Type staticType, bool includeDefaults, List<string> errors)
+        {
+            if (value is null)
+            {
+                element.SetAttributeValue(IsNullAttribute, true);
+                return;
+            }
+            var type = value.GetType();
+            if (type != (Nullable.GetUnderlyingType(staticType) ?? staticType))
+            {
+                element.SetAttributeValue(TypeAttribute, type.FullName);
+                element.SetAttributeValue(AssemblyAttribute, type.Assembly.GetName().Name);
+            }
+            if (HasTextForm(type))
+            {
+                element.Value = ToText(value, type);
+                return;
+            }
             var itemType = GetItemType(type);
             if (itemType != null)
             {
-                var collection = new XElement("Collection");
                 foreach (var item in (IEnumerable)value)
-                    collection.Add(new XElement("Item", Write(item, itemType, includeDefaults, errors)));
-                return collection;
+                {
+                    var itemElement = new XElement("Item");
+                    WriteContent(itemElement, item, itemType, includeDefaults, errors);
+                    element.Add(itemElement);
+                }
+                return;
             }
-
-            var element = new XElement("Object");
-            if (type != staticType)
-                element.SetAttributeValue("Type", type.AssemblyQualifiedName);
             foreach (var field in GetFields(type))
             {
                 var fieldValue = field.GetValue(value);
@@ -131,14 +168,15 @@ namespace VL.Core
                     continue;
                 try
                 {
-                    element.Add(new XElement("Property", new XAttribute("Name", field.Name), Write(fieldValue, field.FieldType, includeDefaults, errors)));
+                    var fieldElement = new XElement(PropertyNamespace + field.Name);
+                    WriteContent(fieldElement, fieldValue, field.FieldType, includeDefaults, errors);
+                    element.Add(fieldElement);
                 }
                 catch (Exception e)
                 {
                     errors.Add($"{type.Name}.{field.Name}: {e.Message}");
                 }
             }
-            return element;
         }
 
         object Read(object content, Type type)
@@ -147,31 +185,61 @@ namespace VL.Core
                 return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (content is string text)
                 return type == typeof(object) ? text : ReadText(text, type);
+            return ReadContent((XElement)content, type);
+        }
 
-            var element = (XElement)content;
-            if (element.Name == "Collection")
+        object ReadContent(XElement element, Type type)
+        {
+            if ((bool?)element.Attribute(IsNullAttribute) == true)
+                return null;
+            var typeName = (string)element.Attribute(TypeAttribute);
+            if (typeName != null)
+                type = FindType(typeName, (string)element.Attribute(AssemblyAttribute)) ?? type;
+
+            if (HasTextForm(type) || (type == typeof(object) && !element.HasElements))
+                return type == typeof(object) ? element.Value : ReadText(element.Value, type);
+
+            var itemType = GetItemType(type);
+            if (itemType != null)
             {
-                var itemType = GetItemType(type) ?? typeof(object);
-                var items = element.Elements("Item").Select(item => Read(ContentOf(item), itemType)).ToArray();
+                var items = element.Elements("Item").Select(item => ReadContent(item, itemType)).ToArray();
                 var array = Array.CreateInstance(itemType, items.Length);
                 Array.Copy(items, array, items.Length);
                 if (type.IsArray)
                     return array;
                 var create = typeof(Spread).GetMethods().First(m => m.Name == nameof(Spread.Create) && m.GetParameters()[0].ParameterType.IsArray);
-                return create.MakeGenericMethod(itemType).Invoke(null, new object[] { array });
+                var spread = create.MakeGenericMethod(itemType).Invoke(null, new object[] { array });
+                if (type.IsInstanceOfType(spread))
+                    return spread;
+                // Another collection type takes the items in its constructor (a list, a set).
+                return Activator.CreateInstance(type, spread);
             }
 
-            var typeName = (string)element.Attribute("Type");
-            var objectType = typeName != null ? Type.GetType(typeName, throwOnError: true) : type;
-            var value = objectType.IsValueType ? Activator.CreateInstance(objectType) : FormatterServices.GetUninitializedObject(objectType);
-            var fields = GetFields(objectType).ToDictionary(f => f.Name);
-            foreach (var property in element.Elements("Property"))
-                if (fields.TryGetValue((string)property.Attribute("Name"), out var field))
-                    field.SetValue(value, Read(ContentOf(property), field.FieldType));
+            var value = type.IsValueType ? Activator.CreateInstance(type) : FormatterServices.GetUninitializedObject(type);
+            var fields = GetFields(type).ToDictionary(f => f.Name);
+            foreach (var fieldElement in element.Elements().Where(e => e.Name.Namespace == PropertyNamespace))
+                if (fields.TryGetValue(fieldElement.Name.LocalName, out var field))
+                    field.SetValue(value, ReadContent(fieldElement, field.FieldType));
             return value;
         }
 
-        static object ContentOf(XElement element) => element.HasElements ? element.Elements().First() : element.IsEmpty ? null : element.Value;
+        /// <summary>
+        /// A type by its full name (or the short name of a System type, e.g. "Int32") and assembly.
+        /// </summary>
+        static Type FindType(string typeName, string assemblyName)
+        {
+            var type = assemblyName != null ? Type.GetType($"{typeName}, {assemblyName}") : null;
+            type ??= Type.GetType(typeName) ?? Type.GetType("System." + typeName);
+            if (type != null)
+                return type;
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                type = assembly.GetType(typeName);
+                if (type != null)
+                    return type;
+            }
+            return null;
+        }
 
         static object ReadText(string text, Type type)
         {

@@ -9,6 +9,8 @@ namespace VL.Core
     public enum SymbolSmell
     {
         Default = 0,
+        None = Default,
+        Unspecified = Default,
         Obsolete = 1,
         Experimental = 2,
         Advanced = 4,
@@ -31,5 +33,12 @@ namespace VL.Core
         Binder = 1 << 21,
         HighLevel = 1 << 21,
         Pad = 1 << 22,
+        Element = 1 << 23,
+        CanUpdateInPlaceInImmutableContext = 1 << 24,
+        ProcessNode = 1 << 25,
+        DontCache = 1 << 26,
+        Relaxed = 1 << 27,
+        Pure = 1 << 28,
+        Initialization = 1 << 29,
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace VL.Core
 {
@@ -13,12 +15,12 @@ namespace VL.Core
 
         public virtual void RegisterType(Type type, string name, string category, Type producerType)
         {
-            types[type] = new VLTypeInfo(type, name ?? type.Name, category ?? string.Empty);
+            types[type] = new VLTypeInfo(this, type, name ?? type.Name, category ?? string.Empty);
         }
 
         public virtual IVLTypeInfo GetTypeInfo(Type type)
         {
-            return types.GetOrAdd(type, t => new VLTypeInfo(t, t.Name, t.Namespace ?? string.Empty));
+            return types.GetOrAdd(type, t => new VLTypeInfo(this, t, t.Name, t.Namespace ?? string.Empty));
         }
 
         public IEnumerable<IVLTypeInfo> RegisteredTypes => types.Values;
@@ -39,8 +41,12 @@ namespace VL.Core
 
         sealed class VLTypeInfo : IVLTypeInfo
         {
-            public VLTypeInfo(Type clrType, string name, string category)
+            readonly TypeRegistry registry;
+            IReadOnlyList<IVLPropertyInfo> properties;
+
+            public VLTypeInfo(TypeRegistry registry, Type clrType, string name, string category)
             {
+                this.registry = registry;
                 ClrType = clrType;
                 Name = name;
                 Category = category;
@@ -54,7 +60,39 @@ namespace VL.Core
 
             public string FullName => string.IsNullOrEmpty(Category) ? Name : $"{Name} [{Category}]";
 
+            public IReadOnlyList<IVLPropertyInfo> Properties => properties ??= ClrType
+                .GetMembers(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => (m is FieldInfo || m is PropertyInfo p && p.GetIndexParameters().Length == 0) && !m.Name.StartsWith("__")
+                    && m.DeclaringType != typeof(PatchedObject) && m.DeclaringType != typeof(object))
+                .Select(m => (IVLPropertyInfo)new VLPropertyInfo(registry, this, m))
+                .ToList();
+
+            public IVLPropertyInfo GetProperty(string name) => Properties.FirstOrDefault(p => p.Name == name);
+
             public override string ToString() => FullName;
+        }
+
+        sealed class VLPropertyInfo : IVLPropertyInfo
+        {
+            readonly TypeRegistry registry;
+            readonly MemberInfo member;
+
+            public VLPropertyInfo(TypeRegistry registry, IVLTypeInfo declaringType, MemberInfo member)
+            {
+                this.registry = registry;
+                this.member = member;
+                DeclaringType = declaringType;
+            }
+
+            public string Name => member.Name;
+
+            public IVLTypeInfo DeclaringType { get; }
+
+            public IVLTypeInfo Type => registry.GetTypeInfo(member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType);
+
+            public IEnumerable<T> GetAttributes<T>() where T : Attribute => member.GetCustomAttributes<T>(true);
+
+            public override string ToString() => $"{DeclaringType.Name}.{Name}";
         }
     }
 }

@@ -54,6 +54,13 @@ namespace VL.Core
                     return createDefault.Invoke(null, null);
             if (type == typeof(string))
                 return string.Empty;
+            // An immutable collection's empty instance (Spread<T>.Empty, ImmutableList<T>.Empty …).
+            var empty = type.GetField("Empty", BindingFlags.Public | BindingFlags.Static);
+            if (empty != null && empty.FieldType == type)
+                return empty.GetValue(null);
+            var emptyProperty = type.GetProperty("Empty", BindingFlags.Public | BindingFlags.Static);
+            if (emptyProperty != null && emptyProperty.PropertyType == type)
+                return emptyProperty.GetValue(null);
             return type.IsValueType ? Activator.CreateInstance(type) : null;
         }
 

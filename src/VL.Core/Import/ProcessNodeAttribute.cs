@@ -16,5 +16,13 @@ namespace VL.Core.Import
         public bool HasStateOutput { get; set; }
 
         public FragmentSelection FragmentSelection { get; set; }
+
+        public bool StateOutputNotVisibleByDefault { get; set; }
+
+        public string Summary { get; set; }
+
+        public string Remarks { get; set; }
+
+        public string Tags { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace VL.Model
         None,
         Collection,
         Dictionary,
+        /// <summary>The older generation's name of None.</summary>
+        Default = None,
     }
 }

@@ -12,5 +12,10 @@ namespace VL.Core
         public static string FullVersionString => Current.ToFullString();
 
         public static bool IsPreview => Current.IsPrerelease;
+
+        /// <summary>
+        /// The language version a document states (e.g. "2025.7.0" or the older two-part "0.128").
+        /// </summary>
+        public static NuGetVersion ParseLanguageVersion(string version) => NuGetVersion.Parse(version);
     }
 }

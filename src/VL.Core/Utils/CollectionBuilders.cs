@@ -9,7 +9,7 @@ namespace VL.Core.Utils
     /// </summary>
     public static class CollectionBuilders
     {
-        public static SpreadBuilder<T> GetBuilder<T>(Spread<T> previous, int capacity) => new SpreadBuilder<T>(previous, capacity);
+        public static SpreadBuilder<T> GetBuilder<T>(Spread<T> previous, int capacity = 16) => new SpreadBuilder<T>(previous, capacity);
 
         public struct SpreadBuilder<T>
         {

@@ -1,6 +1,6 @@
 namespace _CoreLibBasics_.Primitive.Char
 {
-    public static class _Operations_
+    public static partial class _Operations_
     {
         public static char CreateDefault() => default;
     }

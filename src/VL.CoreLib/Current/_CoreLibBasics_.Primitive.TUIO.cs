@@ -39,8 +39,6 @@ namespace _CoreLibBasics_.Primitive.String
     public static partial class _Operations_
     {
         public static void OperatorEquals(string Input, string Input_2, out bool Result) => Result = string.Equals(Input, Input_2);
-
-        public static string CreateDefault() => "";
     }
 }
 

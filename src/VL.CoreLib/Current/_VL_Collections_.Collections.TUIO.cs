@@ -8,8 +8,6 @@ namespace _VL_Collections_.Collections.Spread
     // Current-generation operations (out-form), beside the older ones of 061.
     public static partial class _Operations_
     {
-        public static Spread<T> CreateDefault<T>() => Spread<T>.Empty;
-
         public static void FromSequence<T>(IEnumerable<T> Input, out Spread<T> Result) => Result = Input?.ToSpread() ?? Spread<T>.Empty;
 
         /// <summary>All elements of all inner sequences of the given collection, in order.</summary>
@@ -22,8 +20,6 @@ namespace _VL_Collections_.Collections.Sequence
 {
     public static partial class _Operations_
     {
-        public static IEnumerable<T> CreateDefault<T>() => Enumerable.Empty<T>();
-
         public static void OfType<T>(IEnumerable Input, out IEnumerable<T> Result) => Result = Input?.OfType<T>() ?? Enumerable.Empty<T>();
 
         public static void Any<T>(IEnumerable<T> Input, out bool Result) => Result = Input?.Any() ?? false;

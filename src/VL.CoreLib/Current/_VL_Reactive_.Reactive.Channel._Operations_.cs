@@ -2,7 +2,7 @@ using VL.Lib.Reactive;
 
 namespace _VL_Reactive_.Reactive.Channel
 {
-    public static class _Operations_
+    public static partial class _Operations_
     {
         public static void Value<T>(IChannel<T> Input, out IChannel<T> Output, out T Value)
         {

@@ -30,6 +30,17 @@ namespace _CoreLibBasics_.Math.Generic.Advanced
         }
 
         /// <summary>
+        /// Two: one plus one.
+        /// </summary>
+        public static T Two<TWitness, T>()
+            where TWitness : struct, IAdaptiveOne<T>, IAdaptiveOperatorPlus<T>
+        {
+            var witness = default(TWitness);
+            witness.One(out T one);
+            return witness.OperatorPlus(one, one);
+        }
+
+        /// <summary>
         /// The input on the grid of the step size: the largest multiple of the step that is not
         /// above it (the input itself for a step of zero).
         /// </summary>

@@ -14,8 +14,7 @@ namespace _VL_Reactive_.Reactive.SPH
         /// </summary>
         public static void Sample_H<T>(VL.Lib.Reactive.SampleAndHold<T> Input, global::System.IObservable<T> Observable_In, ref VL.Lib.Reactive.SampleAndHold<T> Output, ref VL.Lib.Collections.Spread<T> Values_Out, ref bool Sampled_Out)
         {
-            Input.Sample(Observable_In, out var values, out var sampled);
-            Output = Input;
+            Output = (VL.Lib.Reactive.SampleAndHold<T>)Input.Sample(Observable_In, out var values, out var sampled);
             Values_Out = values;
             Sampled_Out = sampled;
         }

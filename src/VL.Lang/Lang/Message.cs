@@ -53,5 +53,11 @@ namespace VL.Lang
         /// The symbol the message was created for, if any.
         /// </summary>
         public ISymbol Symbol { get; }
+
+        /// <summary>
+        /// The same message placed at another element.
+        /// </summary>
+        public Message WithElementId(UniqueId location)
+            => new Message(location, Severity, What, Why, How, Ignore, FlowToParent, IsFollowUp, Source, Symbol);
     }
 }

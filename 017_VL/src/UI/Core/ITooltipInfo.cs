@@ -6,7 +6,6 @@ using VL.Core;
 using VL.Lib.Graphics.Drawing;
 using VL.Core.Viewer;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
-using VL.Lib.BasicTypes;
 using VL.Lang.PublicAPI;
 using VL.Skia;
 using VL.Core.CompilerServices;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using VL.HDE.PatchEditor;
-using VL.Lang.PatchFile;
 using VL.Lang.View;
 using VL.Model;
 using System.Threading.Tasks;

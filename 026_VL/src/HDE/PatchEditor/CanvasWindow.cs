@@ -32,6 +32,8 @@ using VL.UI.Core;
 using VL.UI.Core.Viewer;
 using VL.UI.Frames;
 using WeifenLuo.WinFormsUI.Docking;
+using Message = System.Windows.Forms.Message;
+using Path = System.IO.Path;
 
 namespace VL.HDE.PatchEditor
 {
@@ -915,9 +917,9 @@ namespace VL.HDE.PatchEditor
             if (subRect != null)
             {
                 var subInView = canvasView.ToViewSpace(subRect.Value).ToRectangle();
-                subInView.X = LogicalToDeviceUnits(subInView.X);
-                subInView.Y = LogicalToDeviceUnits(subInView.Y);
-                subInView.Size = LogicalToDeviceUnits(subInView.Size);
+                subInView.X = this.LogicalToDeviceUnits(subInView.X);
+                subInView.Y = this.LogicalToDeviceUnits(subInView.Y);
+                subInView.Size = this.LogicalToDeviceUnits(subInView.Size);
                 rectInPixel = new Rectangle(
                     rectInPixel.Left + subInView.Left,
                     rectInPixel.Top + subInView.Top,

@@ -39,9 +39,9 @@ namespace VL.HDE.PatchEditor
             // Exception management is wrapped first; then, if a synchronization context is current
             // at registration, execution is marshalled onto it. Without one, the command runs on
             // the caller's thread.
-            var cmd = Command.WithExceptionManagement(command);
+            var cmd = VL.Core.Commands.Command.WithExceptionManagement(command);
             if (SynchronizationContext.Current is not null)
-                cmd = Command.ExecuteOn(cmd, SynchronizationContext.Current);
+                cmd = VL.Core.Commands.Command.ExecuteOn(cmd, SynchronizationContext.Current);
             // Registering an existing path replaces the earlier entry.
             commands[path] = new (path, cmd, keys, isVisible);
             // Disposal removes whatever entry holds the path at that moment, including a later
@@ -71,8 +71,8 @@ namespace VL.HDE.PatchEditor
             if (menuEntry != null)
             {
                 // Enabled is read on each query, not captured once.
-                var cmd = Command.Create(() => menuEntry.Click(), () => menuEntry.Enabled);
-                command = Command.ExecuteOn(cmd, NavigationMenuProvider!.Session.SynchronizationContext);
+                var cmd = VL.Core.Commands.Command.Create(() => menuEntry.Click(), () => menuEntry.Enabled);
+                command = VL.Core.Commands.Command.ExecuteOn(cmd, NavigationMenuProvider!.Session.SynchronizationContext);
                 return true;
             }
 

@@ -1,3 +1,6 @@
+using VL.Lang.View;
+using System.Drawing;
+using System.Windows.Forms;
 using Microsoft.VisualStudio.Threading;
 
 using VL.Core;
@@ -16,6 +19,7 @@ using VL.UI.Core.Viewer;
 using WeifenLuo.WinFormsUI.Docking;
 
 using Console = System.Console;
+using Message = System.Windows.Forms.Message;
 
 namespace VL.HDE.PatchEditor
 {

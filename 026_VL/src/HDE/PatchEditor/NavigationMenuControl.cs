@@ -60,11 +60,11 @@ namespace VL.HDE.PatchEditor
 
         private void ResizeControls()
         {
-            QuadButton.Size = LogicalToDeviceUnits(new Size(22, 22));
+            QuadButton.Size = this.LogicalToDeviceUnits(new Size(22, 22));
 
-            PreviousButton.Size = LogicalToDeviceUnits(new Size(32, 22));
-            NextButton.Size = LogicalToDeviceUnits(new Size(23, 22));
-            DocumentButton.Margin = new Padding(0, LogicalToDeviceUnits(1), 0, LogicalToDeviceUnits(1));
+            PreviousButton.Size = this.LogicalToDeviceUnits(new Size(32, 22));
+            NextButton.Size = this.LogicalToDeviceUnits(new Size(23, 22));
+            DocumentButton.Margin = new Padding(0, this.LogicalToDeviceUnits(1), 0, this.LogicalToDeviceUnits(1));
         }
 
         protected override void OnDpiChangedAfterParent(EventArgs e)

@@ -14,11 +14,7 @@ using System.Reactive.Subjects;
 using System.Threading;
 
 using VL.Core;
-using VL.Lib.Basics.Images;
-using VL.Lib.Basics.Runtime;
 using VL.Lib.Graphics.Drawing;
-using VL.Lib.Graphics.Drawing.Controls;
-using VL.Lib.Quantities;
 using VL.UI.Core;
 using VL.UI.Core.Viewer;
 using VL.Lang;
@@ -38,6 +34,7 @@ using static VL.HDE.NodeBrowser;
 using static VL.Skia.Extensions;
 using static VL.UI.Core.Viewer.StyleHelpers;
 using static VL.Model.NodeKindHelper;
+using Message = System.Windows.Forms.Message;
 
 
 namespace VL.HDE.SymbolBrowsers
@@ -743,8 +740,8 @@ namespace VL.HDE.SymbolBrowsers
         /// </summary>
         protected override void WndProc(ref Message m)
         {
-            var offset = LogicalToDeviceUnits(10);
-            var rMargin = LogicalToDeviceUnits(3);
+            var offset = this.LogicalToDeviceUnits(10);
+            var rMargin = this.LogicalToDeviceUnits(3);
             // Only this message is intercepted. All others, and points outside every band, fall
             // through to base.WndProc.
             if (m.Msg == 132) {
@@ -844,7 +841,7 @@ namespace VL.HDE.SymbolBrowsers
             m.KeyNotifications = this.Keyboard.Notifications;
 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-            this.MinimumSize = LogicalToDeviceUnits(new Size(260, 320));
+            this.MinimumSize = this.LogicalToDeviceUnits(new Size(260, 320));
 
 
             InitializeComponent();
@@ -895,7 +892,7 @@ namespace VL.HDE.SymbolBrowsers
             TextEdit.TextBox.BorderStyle = System.Windows.Forms.BorderStyle.None;
             TextEdit.TextBox.Dock = DockStyle.None;
             TextEdit.TextBox.Font = new System.Drawing.Font("Segoe UI", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            TextEdit.TextBox.Location = new System.Drawing.Point(LogicalToDeviceUnits(65), LogicalToDeviceUnits(19));
+            TextEdit.TextBox.Location = new System.Drawing.Point(this.LogicalToDeviceUnits(65), this.LogicalToDeviceUnits(19));
             TextEdit.TextBox.Name = "TextBox";
             TextEdit.TextBox.BackColor = BackColor;
             TextEdit.TextBox.ForeColor = styleFont.Fill.Color.ToDrawingColor();
@@ -996,7 +993,7 @@ namespace VL.HDE.SymbolBrowsers
                                 );
                             dop = ContentAlignment.MiddleRight;
 
-                            positionToScreen = PointToScreen(new Point(LogicalToDeviceUnits(positionToScreen.X), LogicalToDeviceUnits(positionToScreen.Y)));
+                            positionToScreen = PointToScreen(new Point(this.LogicalToDeviceUnits(positionToScreen.X), this.LogicalToDeviceUnits(positionToScreen.Y)));
                         }
 
                         return new InteractionArgs(positionToScreen, relevantButton, b != null, 300, dop);

@@ -55,14 +55,14 @@ namespace VL.Lang.Menu
             this.Visible = true;
         }
 
-        public MenuEntry(string name, Keys shortcutKeys, Action<MenuEntry> clickCB, Func<bool> enabledFunc = null)
+        public MenuEntry(string name, Keys shortcutKeys = Keys.None, Action<MenuEntry> action = null, Func<bool> enabled = null)
         {
             Name = name;
-            ClickCB = clickCB;
+            ClickCB = action;
             ShortcutKeys = shortcutKeys;
             this.Visible = true;
-            if (enabledFunc is not null)
-                this.enabled = new Lazy<bool>(enabledFunc);
+            if (enabled is not null)
+                this.enabled = new Lazy<bool>(enabled);
         }
 
         public MenuEntry(string name) : this(name, Keys.None) { }

@@ -10,7 +10,6 @@ using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
-using VL.HDE.PatchEditor.Commands;
 using VL.UI.Forms;
 
 namespace VL.Lang.View

@@ -7,14 +7,11 @@ using System.Windows.Forms;
 
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
-using VL.Core.Viewer.ModelView;
 using VL.HDE.PatchEditor.Editors;
 
 using VL.Model;
-using VL.Model.SDF;
 using VL.Lang;
 
-using VL.Lang.PatchNodes;
 using VL.Lang.Symbols;
 
 namespace VL.Lang.View

@@ -13,7 +13,6 @@ using VL.Lang.View;
 using VL.Lib.IO;
 using VL.UI.Core;
 using VL.UI.Forms;
-using VL.UI.PatchEditor.Utils;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
 

@@ -14,17 +14,10 @@ using VL.Core.Viewer;
 using VL.Lang.Symbols;
 using ImmutableObjectGraph;
 using Buffer = VL.Core.Buffer;
-using VL.Core.EditingEventsMixer;
-using VL.CoreLib;
 using VL.Core.CompilerServices;
-using VL.Core.Scripting.Imports;
 using VL.Core.View;
 using WeifenLuo.WinFormsUI.Docking;
-using VL.Lang.Symbols.Errors;
-using VL.Lang.PlatformTypes;
-using VL.UI.Core.ImmediateMode;
 using System.Numerics;
-using VL.Core.Factories;
 using VL.Lib.Animation;
 
 namespace VL.Lang.View

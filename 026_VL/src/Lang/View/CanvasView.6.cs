@@ -13,9 +13,7 @@ using VL.HDE.PatchEditor.Editors;
 using VL.Lang.Symbols;
 using VL.Lib.IO;
 using VL.Model;
-using VL.Model.Commands;
 using VL.UI.Core;
-using VL.UI.Core.Viewport;
 
 namespace VL.Lang.View
 {

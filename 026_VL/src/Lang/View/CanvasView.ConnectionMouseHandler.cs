@@ -5,13 +5,11 @@ using System.Linq;
 using VL.Core.View;
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor.Editors;
-using VL.Lang.PatchNodes;
 using VL.Lang.Symbols;
 using VL.Lib.IO;
 using VL.Lib.Collections;
 using VL.Model;
 using VL.UI.Core;
-using VL.UI.Core.ViewProviders;
 
 //This is currently broken in many ways, so don't bother giving it docs before a full rework was done.
 #nullable disable

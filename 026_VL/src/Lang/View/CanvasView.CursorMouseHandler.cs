@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using VL.Core.Viewer;
 using VL.Model;
 using VL.UI.Core;
+using Timer = System.Windows.Forms.Timer;
 
 namespace VL.Lang.View
 {

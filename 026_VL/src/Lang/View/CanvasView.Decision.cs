@@ -8,18 +8,15 @@ using System.Collections.Immutable;
 using VL.Core.View;
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor.Editors;
-using VL.Lib.Menu;
 using VL.Model;
-using VL.Model.Commands;
 using VL.Lang.Menu;
-using VL.Lang.Patching.Commands;
 using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.Lib.IO;
-using VL.Lib.Sxl;
 using VL.Core;
 using VL.Lang.PublicAPI;
 using VL.UI.Forms;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.Lang.View
 {

@@ -13,8 +13,6 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using VL.Core;
 using VL.Core.Viewer;
-using VL.Core.Graph;
-using VL.MiscFX.Graph;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.UI.Forms;
@@ -26,7 +24,6 @@ using VL.Model;
 using VL.Lib.Collections;
 using System.Collections.Immutable;
 using Microsoft.VisualStudio.Threading;
-using VL.Lib.Basics.Platforms;
 
 namespace VL.Lang.View
 {
@@ -318,7 +315,7 @@ namespace VL.Lang.View
         /// Shows tooltips for hovered views after the configured delay, and connection hints while
         /// the pointer moves. At most one timer is kept at a time.
         /// </summary>
-        class ToolTipMouseHandler : MouseEnterLeaveHandlerSingle, IDisposable
+        partial class ToolTipMouseHandler : MouseEnterLeaveHandlerSingle, IDisposable
         {
             System.Windows.Forms.Timer FTimer;
             bool FHoveredAsSink;

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using VL.Lang.View.MouseHandlers;
 using VL.UI.Core;
 using VL.HDE.PatchEditor.Editors;
 using VL.Lang.Symbols;
 using VL.Model;
 using VL.Core.View;
 using VL.Core.Viewer;
-using VL.Lang.Patching.Commands;
-using VL.Lib.Sxl;
 
 namespace VL.Lang.View
 {

@@ -2,8 +2,7 @@ using System.Drawing;
 
 namespace VL.Lang.View
 {
-    public partial class CanvasView
-    {
+    // Callers throughout VL.Lang.View name PickData on its own: it stands beside CanvasView, not in it.
         public record struct PickData
         (
             PickyReason Reason,
@@ -25,5 +24,4 @@ namespace VL.Lang.View
                 return v;
             }
         }
-    }
 }

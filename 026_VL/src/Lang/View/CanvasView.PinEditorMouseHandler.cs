@@ -7,19 +7,17 @@ using VL.Model;
 using System.Runtime.CompilerServices;
 using System.Drawing;
 using VL.Core.Viewer.GraphicalEditor;
-using VL.Core.Viewer.Commands;
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor.Editors;
-using VL.HDE.PatchEditor.ContextMenu;
 using VL.HDE.PatchEditor;
 using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.Lang.PublicAPI;
-using VL.UI.Core.ViewProviders;
 using static VL.Model.ElementExtensions;
 using static VL.Model.ModelExtensions;
 using static VL.Core.Viewer.Styles;
 using WeifenLuo.WinFormsUI.Docking;
+using Path = VL.Lib.IO.Path;
 
 namespace VL.Lang.View
 {

@@ -7,7 +7,6 @@ using System.Reactive;
 using Microsoft.CodeAnalysis.Collections;
 
 using VL.Core;
-using VL.Lib.Animations;
 using VL.Lib.IO;
 using VL.Lib.Collections;
 using VL.Lib.Reactive;
@@ -18,16 +17,11 @@ using VL.Core.Viewer;
 using VL.Lang;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
-using VL.Lang.Symbols.SymbolRendering;
 using VL.Model;
-using VL.Model.SymbolResolution;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
-using VL.HDE.CodeEditor;
 using VL.UI.Core;
-using VL.UI.Core.ViewInterfaces;
 using VL.UI.Forms;
-using VL.UI.PatchEditor.Utils;
 
 namespace VL.Lang.View
 {

@@ -1,10 +1,7 @@
 using VL.Core;
 using VL.Core.Viewer;
-using VL.Lib.Animations;
 using VL.Lib.IO;
 using VL.Lang.Symbols;
-using VL.Lang.Symbols.References;
-using VL.Lang.Symbols.CoverageTracking;
 using VL.Model;
 using VL.HDE.PatchEditor.Editors;
 

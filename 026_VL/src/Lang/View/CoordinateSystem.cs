@@ -1,9 +1,7 @@
 using System.Drawing;
 
-using VL.Model.SDF;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
-using VL.Core.Viewer.ModelView;
 
 namespace VL.Lang.View
 {

@@ -6,10 +6,8 @@ using System.Reactive.Disposables;
 
 using VL.Core.CompilerServices;
 using VL.IO;
-using VL.IO.Serialization;
 using VL.Core;
 using VL.Core.Viewer;
-using VL.Lib.Animations;
 using VL.Lib.IO;
 
 namespace VL.Lang.View

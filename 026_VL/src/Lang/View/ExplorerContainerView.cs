@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Drawing;
-using VL.Measure;
 
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor.Editors;

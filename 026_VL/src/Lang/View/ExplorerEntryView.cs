@@ -3,8 +3,6 @@ using System.Collections.Immutable;
 using System.Drawing;
 using System.Linq;
 
-using VL.Additive;
-using VL.Core.PropertyGrid;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.HDE.PatchEditor.Editors;

@@ -10,18 +10,14 @@ using VL.Core;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Model;
-using VL.UI.Controls;
-using VL.UI.ExtensionMethods;
 using VL.UI.Forms;
 using static VL.Core.CompilerServices;
 using VL.Core.Utils;
-using VL.Core.Viewer.MouseActions;
 using VL.HDE.PatchEditor.Editors;
 using VL.HDE.SymbolBrowsers;
 using VL.Lang.Symbols;
 using VL.Lib.Collections;
 using System.Collections.Immutable;
-using VL.Model.SymbolBrowsers;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace VL.Lang.View

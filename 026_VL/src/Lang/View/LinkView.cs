@@ -12,7 +12,7 @@ using VL.Lang.Symbols;
 using VL.Model;
 using VL.UI.Core;
 using Stride.Core.Mathematics;
-using VL.UI.Core.Logging;
+using RectangleF = System.Drawing.RectangleF;
 
 namespace VL.Lang.View
 {

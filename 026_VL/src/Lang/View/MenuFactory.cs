@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Extensions.Logging;
 using VL.Core;
-using VL.Core.Dialogs;
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;

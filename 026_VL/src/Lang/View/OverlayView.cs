@@ -12,6 +12,7 @@ using VL.Model;
 
 using static VL.HDE.PatchEditor.Editors.EditorUtils;
 using VL.Core.Viewer.GraphicalEditor;
+using Timer = System.Timers.Timer;
 
 namespace VL.Lang.View
 {

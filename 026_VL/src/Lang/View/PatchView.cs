@@ -1,13 +1,9 @@
 using System.Linq;
-using VL.Core.Editors;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.Lang.Menu;
 using VL.Lang.Symbols;
-using VL.Lang.Unstable;
-using VL.Lang.View.Groups;
-using VL.Lang.Zoom;
 using VL.Model;
 
 namespace VL.Lang.View

@@ -7,7 +7,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Core;
-using VL.Core.Editors;
 using VL.Core.View;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;

@@ -5,14 +5,12 @@ using VL.Core.Viewer.GraphicalEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
-using VL.Lang.Utility;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Drawing;
 using Msg = VL.Model.SolutionUpdateKind;
-using VL.Utils;
 
 namespace VL.Lang.View
 {

@@ -32,7 +32,6 @@ using VL.Skia;
 using WeifenLuo.WinFormsUI.Docking;
 using VL.GraphicalEditor.Skia;
 using VL.UI.Forms;
-using VL.UI.ExtensionMethods;
 using Message = VL.Lang.Symbols.Message;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;

@@ -12,7 +12,6 @@ using VL.Core;
 using VL.Core.Diagnostics;
 using VL.Core.Import;
 using VL.HDE.PatchEditor;
-using VL.IO.Redist;
 using VL.Lang.Platforms;
 using VL.Lang.Symbols;
 using VL.Model;

@@ -26,14 +26,16 @@ namespace VL.UI.Forms
         /// These accessors call the non-public setters on ThemeBase. The names must match the
         /// library's setter names exactly, or the first call throws MissingMethodException.
         /// </summary>
-        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "set_ColorPalette")]
-        static extern void SetColorPalette(ThemeBase c, DockPanelColorPalette value);
+        // [UnsafeAccessor] exists on .NET 8 only: the same non-public setters are called through reflection.
+        static void SetColorPalette(ThemeBase c, DockPanelColorPalette value) => CallSetter(c, "set_ColorPalette", value);
 
-        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "set_ImageService")]
-        static extern void SetImageService(ThemeBase c, IImageService value);
+        static void SetImageService(ThemeBase c, IImageService value) => CallSetter(c, "set_ImageService", value);
 
-        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "set_ToolStripRenderer")]
-        static extern void SetToolStripRenderer(ThemeBase c, System.Windows.Forms.ToolStripRenderer value);
+        static void SetToolStripRenderer(ThemeBase c, System.Windows.Forms.ToolStripRenderer value) => CallSetter(c, "set_ToolStripRenderer", value);
+
+        static void CallSetter(ThemeBase c, string name, object value)
+            => (typeof(ThemeBase).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                ?? throw new MissingMethodException(nameof(ThemeBase), name)).Invoke(c, new[] { value });
 
         /// <summary>
         /// Picks a dark or light base theme from the dark title bar setting. It then swaps in a

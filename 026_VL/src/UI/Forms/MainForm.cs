@@ -20,7 +20,7 @@ namespace VL.UI.Forms
     /// Main window that draws its own minimize, maximize and close buttons, and hosts the editor
     /// below a computed title bar strip.
     /// </summary>
-    class MainForm : Form, HDE.IWindow, ICancelable
+    partial class MainForm : Form, HDE.IWindow, ICancelable
     {
         /// <summary>
         /// Share of the primary screen's shorter working-area side that the window takes, e.g. 1040
@@ -70,7 +70,7 @@ namespace VL.UI.Forms
             {
                 Name = "BusyIndicator",
                 Visible = false,
-                Size = LogicalToDeviceUnits(new Size(VC.QuadHeight, 5)),
+                Size = this.LogicalToDeviceUnits(new Size(VC.QuadHeight, 5)),
                 BackColor = Color.LightSlateGray
             };
 
@@ -158,10 +158,10 @@ namespace VL.UI.Forms
             Invalidate();
         }
 
-        protected override void OnDpiChanged(DpiChangedEventArgs e)
+        // Mono's Form has no OnDpiChanged to override (its windows stay at 96 dpi); the layout follows resizes only.
+        protected void OnDpiChanged(EventArgs e)
         {
             LayoutControls();
-            base.OnDpiChanged(e);
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
@@ -197,7 +197,7 @@ namespace VL.UI.Forms
                 {
                     // Grows one scaled logical pixel per tick and wraps to zero every QuadHeight
                     // ticks, e.g. QuadHeight 20 and counter 25 give 5.
-                    busyIndicator.Width = (busyAnimationCounter % VC.QuadHeight) * LogicalToDeviceUnits(1);
+                    busyIndicator.Width = (busyAnimationCounter % VC.QuadHeight) * this.LogicalToDeviceUnits(1);
                 }
                 busyAnimationCounter++;
             }
@@ -246,7 +246,7 @@ namespace VL.UI.Forms
             var titleBarRect = win32_titlebar_rect((HWND)Handle);
             UpdateTitleBarButtonRects(titleBarRect);
 
-            navigationMenuControl.Location = new System.Drawing.Point(LogicalToDeviceUnits(6), LogicalToDeviceUnits(4));
+            navigationMenuControl.Location = new System.Drawing.Point(this.LogicalToDeviceUnits(6), this.LogicalToDeviceUnits(4));
             // The menu is capped so it never overlaps the new-version button and the caption
             // buttons.
             var menuWidth = (int)titleBarRect.Width - ButtonArea.Width;
@@ -254,8 +254,8 @@ namespace VL.UI.Forms
 
             newVersionButton.Location = this.ButtonArea.Location;
 
-            busyIndicator.Location = new Point(LogicalToDeviceUnits(6), titleBarRect.bottom);
-            busyIndicator.Size = LogicalToDeviceUnits(new Size(VC.QuadHeight, 5));
+            busyIndicator.Location = new Point(this.LogicalToDeviceUnits(6), titleBarRect.bottom);
+            busyIndicator.Size = this.LogicalToDeviceUnits(new Size(VC.QuadHeight, 5));
             // The bar sits at the title bar's bottom, which is also the editor's top, so it must
             // be in front to stay visible.
             busyIndicator.BringToFront();
@@ -268,7 +268,7 @@ namespace VL.UI.Forms
         /// Spans the new-version button plus the three caption buttons, with 20 logical px of
         /// padding. The new-version button's width is reserved even while it is hidden.
         /// </summary>
-        private Rectangle ButtonArea => new Rectangle(minimizeButtonRect.Left - newVersionButton.Width, minimizeButtonRect.Top, newVersionButton.Width + minimizeButtonRect.Width + maximizeButtonRect.Width + closeButtonRect.Width + LogicalToDeviceUnits(20), minimizeButtonRect.Height);
+        private Rectangle ButtonArea => new Rectangle(minimizeButtonRect.Left - newVersionButton.Width, minimizeButtonRect.Top, newVersionButton.Width + minimizeButtonRect.Width + maximizeButtonRect.Width + closeButtonRect.Width + this.LogicalToDeviceUnits(20), minimizeButtonRect.Height);
 
         public State IndicatorState
         {
@@ -315,7 +315,7 @@ namespace VL.UI.Forms
         {
             // Caption buttons are 47 logical px wide, laid out right to left from the title bar's
             // right edge. Their top starts one pixel down.
-            var buttonSize = LogicalToDeviceUnits(47);
+            var buttonSize = this.LogicalToDeviceUnits(47);
 
             this.closeButtonRect = new Rectangle(
                 titleBarRect.right - buttonSize,
@@ -339,7 +339,7 @@ namespace VL.UI.Forms
         void PaintTitleBarButtons(Graphics graphics)
         {
             // Glyph size in device pixels. All three glyphs are centered in their buttons.
-            var t = LogicalToDeviceUnits(10);
+            var t = this.LogicalToDeviceUnits(10);
             var commonStyles = CommonStyles.Instance;
 
             using var foreBrush = new SolidBrush(commonStyles.ControlFont.Fill.Color.ToDrawingColor());
@@ -380,7 +380,7 @@ namespace VL.UI.Forms
             // outline, giving the restore glyph.
             if (win32_window_is_maximized((HWND)Handle))
             {
-                int offset = LogicalToDeviceUnits(2);
+                int offset = this.LogicalToDeviceUnits(2);
                 graphics.DrawRectangle(foreColor, buttonRect.X + offset, buttonRect.Y - offset, buttonRect.Width, buttonRect.Height);
                 graphics.FillRectangle(hoverBrush, buttonRect);
             }
@@ -406,6 +406,9 @@ namespace VL.UI.Forms
 
         static unsafe bool win32_window_is_maximized(HWND handle)
         {
+            // user32 exists on Windows only; elsewhere the form's own state tells.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return Control.FromHandle((IntPtr)handle) is Form f && f.WindowState == FormWindowState.Maximized;
             WINDOWPLACEMENT windowplacement = new WINDOWPLACEMENT();
             // GetWindowPlacement requires length to be set first. A failed call reports "not
             // maximized".
@@ -423,11 +426,17 @@ namespace VL.UI.Forms
 
         unsafe RECT win32_titlebar_rect(HWND handle)
         {
+            // uxtheme exists on Windows only; elsewhere the caption is as high as the system's.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                var client = ClientRectangle;
+                return new RECT(client.Left, client.Top, client.Right, client.Top + SystemInformation.CaptionHeight + 2);
+            }
             using var hTheme = PInvoke.OpenThemeData(handle, @"WINDOW");
             // get the height of the caption bar
             PInvoke.GetThemePartSize(hTheme, new Windows.Win32.Graphics.Gdi.HDC(), 1, 1, null, Windows.Win32.UI.Controls.THEMESIZE.TS_TRUE, out var partSize);
             // Adjust for DPI scaling
-            int captionHeight = LogicalToDeviceUnits(partSize.cy) + 2;
+            int captionHeight = this.LogicalToDeviceUnits(partSize.cy) + 2;
             // The client width from the client top, cut to the theme caption height scaled to this
             // DPI, plus 2 px.
             RECT rect;

@@ -4,6 +4,7 @@ namespace VL.UI.Forms
     using System.Drawing;
     using System.Windows.Forms;
     using WeifenLuo.WinFormsUI.Docking;
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Where and how large a tool window opens relative to the main window. Size is in logical
     /// units, and null keeps the form's current client size.

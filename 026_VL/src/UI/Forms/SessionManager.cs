@@ -20,7 +20,6 @@ using VL.AppServices.Logging;
 using VL.Core;
 using VL.Core.Commands;
 using VL.Core.Logging;
-using VL.Core.Skia.Egl;
 using VL.HDE;
 using VL.HDE.PatchEditor;
 using VL.HDE.Forms;
@@ -37,9 +36,10 @@ using WeifenLuo.WinFormsUI.Docking;
 using VL.Lang;
 using System.Runtime.InteropServices;
 using System.IO;
-using VL.CoreLib.Windows;
 using VL.Lang.Symbols;
 using Document = VL.Model.Document;
+using Message = System.Windows.Forms.Message;
+using ICommandService = VL.Core.Commands.ICommandService;
 
 namespace VL.UI.Forms
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using VL.Core;
+using Timer = System.Windows.Forms.Timer;
 
 namespace VL.UI.Forms
 {

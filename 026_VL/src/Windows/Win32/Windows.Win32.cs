@@ -17,7 +17,7 @@ namespace Windows.Win32
     [GeneratedCode("Microsoft.Windows.CsWin32", "0.3.183+73e6125f79.RR")]
     [global::System.Diagnostics.CodeAnalysis.SuppressMessage("CsWin32", "CA5392:Use DefaultDllImportSearchPaths attribute for P/Invokes", Justification = "CsWin32 controls all the P/Invokes and overloads, and we don't DllImport anything that would need windows dll path probing.")]
     [global::System.Diagnostics.CodeAnalysis.SuppressMessage("CsWin32", "SYSLIB1054", Justification = "We require setting entrypoint in CsWin32")]
-    internal static unsafe class PInvoke
+    internal static unsafe partial class PInvoke
     {
         internal const uint WM_NCCALCSIZE = 0x83u;
 

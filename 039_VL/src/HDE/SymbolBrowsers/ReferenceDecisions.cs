@@ -15,6 +15,7 @@ namespace VL.HDE.SymbolBrowsers
         DocsAndAssemblies
     }
 
+#if false // older copy of ReferenceDecisions: 026 holds the current one
     public static class ReferenceDecisions
     {
         /// <summary>
@@ -104,4 +105,5 @@ namespace VL.HDE.SymbolBrowsers
             return categoryReferences.All(c => c.ContainsSymbol(symbol));
         }
     }
+#endif
 }

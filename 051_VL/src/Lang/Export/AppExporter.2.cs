@@ -7,7 +7,6 @@ using VL.Core.Import;
 using VL.Lang.Symbols;
 using VL.Lang.Packages;
 using VL.Model;
-using VL.Hosting;
 using VL.Lang.Platforms.Roslyn;
 
 namespace VL.Lang.Export

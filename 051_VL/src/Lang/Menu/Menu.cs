@@ -19,7 +19,7 @@ namespace VL.Lang.Menu
     {
         string Name { get; }
         string Tooltip { get; }
-        Keys ShortcutKeys { get; }
+        VL.Lib.IO.Keys ShortcutKeys { get; }
         void Click();
         bool Enabled { get; }
         bool Visible { get; }

@@ -9,7 +9,6 @@ using System.Runtime.Versioning;
 using System.Collections.Immutable;
 using VL.Core.Import;
 using VL.Core;
-using VL.Lang.Utils;
 
 namespace VL.Lang.Packages
 {

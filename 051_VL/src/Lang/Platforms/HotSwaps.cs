@@ -193,7 +193,7 @@ namespace VL.Lang.Platforms
         /// <summary>
         /// If a type fails to load, the list keeps whatever was added before the exception.
         /// </summary>
-        static Pooled<List<TypeInfo>> GetDefinedTypesSafe(Assembly assembly)
+        static Pooled<List<System.Reflection.TypeInfo>> GetDefinedTypesSafe(Assembly assembly)
         {
             var result = Pooled.GetList<TypeInfo>();
             try

@@ -17,6 +17,10 @@ namespace VL.Lang.Platforms
     /// </summary>
     abstract class IntrinsicNodeDefinition : INodeDefinitionSymbol, INodeDefinitionSymbolWithMessages, IHasConstraints
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.LookupKey => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.LookupKey(this);
+
         protected readonly ISymbolSource FSymbolSource;
         private ImmutableArray<IPinDefinitionSymbol> FInputs;
         private ImmutableArray<IPinDefinitionSymbol> FOutputs;

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Reactive.Subjects;
 using Microsoft.Extensions.Logging;
 using VL.Core;
-using VL.Core.Services;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
-using VL.Lang.Utils;
 using VL.Model;
 
 namespace VL.Lang.Platforms

@@ -11,7 +11,7 @@ using System.Reactive.Subjects;
 using System.Threading;
 using VL.Core;
 using VL.Lang.Symbols;
-using VL.Lang.Symbols.SymbolRendering;
+using static VL.Lang.Symbols.SymbolRendering;
 using VL.Model;
 
 namespace VL.Lang.Platforms

@@ -12,9 +12,16 @@ namespace VL.Lang.PublicAPI
 {
     public interface ILiveCanvas : ILiveElement
     {
-        /// <summary>
-        /// Null when the live element is not a canvas.
-        /// </summary>
-        Canvas Canvas => Element as Canvas;
+    }
+
+    public static class LiveCanvasExtensions
+    {
+        extension(ILiveCanvas liveCanvas)
+        {
+            /// <summary>
+            /// Null when the live element is not a canvas.
+            /// </summary>
+            public Canvas Canvas => liveCanvas.Element as Canvas;
+        }
     }
 }

@@ -77,10 +77,16 @@ namespace VL.Lang.PublicAPI
         Optional<string> FileFilter { get; set; }
 
         /// <summary>
-        /// Both flags default to true. Implementations that reject changes replace IsWritable.
+        /// Implementations that reject changes answer false (reading is always possible, see IsReadable).
         /// </summary>
-        public bool IsReadable => true;
+        bool IsWritable { get; }
+    }
 
-        public bool IsWritable => true;
+    public static class LivePropertyExtensions
+    {
+        extension(ILiveProperty property)
+        {
+            public bool IsReadable => true;
+        }
     }
 }

@@ -4,7 +4,7 @@ using ISymbol = VL.Lang.Symbols.ISymbol;
 using VL.Model;
 using VL.Lib.Reactive;
 using VL.Lang.Symbols;
-using VL.Lang.Symbols.SymbolRendering;
+using static VL.Lang.Symbols.SymbolRendering;
 using static VL.Lang.Symbols.ChangeSetManagment;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;

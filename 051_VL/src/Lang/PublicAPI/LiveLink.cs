@@ -1,7 +1,7 @@
 using System;
 using VL.Model;
 using VL.Lang.Symbols;
-using VL.Lang.Symbols.SymbolRendering;
+using static VL.Lang.Symbols.SymbolRendering;
 using static VL.Lang.Symbols.ChangeSetManagment;
 
 namespace VL.Lang.PublicAPI

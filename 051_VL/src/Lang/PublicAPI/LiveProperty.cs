@@ -23,19 +23,21 @@ namespace VL.Lang.PublicAPI
     /// </summary>
     class LiveProperty : ILiveProperty
     {
-        public LiveProperty(Slot slot)
+        public bool IsWritable => true;
+
+        public LiveProperty(VL.Model.Slot slot)
         {
             this.slot = slot;
         }
 
-        private Slot slot;
+        private VL.Model.Slot slot;
         /// <summary>
         /// Each read swaps the cached slot for its counterpart in the current solution, falling
         /// back to the cached one if none is found. Without this, edits made elsewhere would leave
         /// this wrapper pointing at a stale, immutable slot, and writes would be based on an old
         /// solution.
         /// </summary>
-        private Slot Slot 
+        private VL.Model.Slot Slot 
         { 
             get 
             {
@@ -542,7 +544,7 @@ namespace VL.Lang.PublicAPI
         /// Returns the first attribute on the slot's syntax whose type reference resolves to the
         /// CLR type T, or null. Attributes that do not resolve are skipped.
         /// </summary>
-        private AttributeData? FindAttribute<T>()
+        private VL.Model.Internal.AttributeData? FindAttribute<T>()
         {
             var resolver = Slot.GetDocSymbols().Resolver;
             foreach (var attr in Slot.Attributes)
@@ -555,7 +557,7 @@ namespace VL.Lang.PublicAPI
             }
             return null;
         }
-        private IEnumerable<AttributeData> FindAttributes<T>()
+        private IEnumerable<VL.Model.Internal.AttributeData> FindAttributes<T>()
         {
             var resolver = Slot.GetDocSymbols().Resolver;
             foreach (var attr in Slot.Attributes)
@@ -589,7 +591,7 @@ namespace VL.Lang.PublicAPI
         /// <summary>
         /// Ads or removes an attribute e.g. [Browsable(false)]
         /// </summary>
-        private void ToggleAttributeExistence<T>(bool value, Func<IEnumerable<AttributeArgument>> allArguments)
+        private void ToggleAttributeExistence<T>(bool value, Func<IEnumerable<VL.Model.Internal.AttributeArgument>> allArguments)
         {
             // If the attribute already exists when turning it on, it is kept as it is, and its
             // arguments are not rewritten.
@@ -635,7 +637,7 @@ namespace VL.Lang.PublicAPI
         /// Replaces rather than keeps an existing attribute of type T, so the new arguments always
         /// take effect. Remove and add happen on one slot value, so they are committed together.
         /// </summary>
-        private void ToggleAttributeExistenceAndValue<T>(bool value, Func<IEnumerable<AttributeArgument>> allArguments)
+        private void ToggleAttributeExistenceAndValue<T>(bool value, Func<IEnumerable<VL.Model.Internal.AttributeArgument>> allArguments)
         {
             var resolver = Slot.GetDocSymbols().Resolver;
             var existingInsertedBrowsable = FindAttribute<T>();
@@ -661,7 +663,7 @@ namespace VL.Lang.PublicAPI
             }
         }
 
-        private void ReplaceAllAttributesOfType<T>(IEnumerable<AttributeData> newAttributes)
+        private void ReplaceAllAttributesOfType<T>(IEnumerable<VL.Model.Internal.AttributeData> newAttributes)
         {
             var slot = Slot;
             var attributes = Slot.Attributes;
@@ -672,7 +674,7 @@ namespace VL.Lang.PublicAPI
 
         }
 
-        private void SetAttribute<T>(params AttributeArgument[] args)
+        private void SetAttribute<T>(params VL.Model.Internal.AttributeArgument[] args)
         {
             var slot = Slot;
             var resolver = Slot.GetDocSymbols().Resolver;

@@ -29,7 +29,14 @@ namespace VL.Lang.PublicAPI
             builder = ImmutableArray.CreateBuilder<Pin>();
         }
 
-        public void Add(string name, string type)
+        /// <summary>
+        /// For builders that record the calls to replay them later.
+        /// </summary>
+        protected PinGroupBuilder()
+        {
+        }
+
+        public virtual void Add(string name, string type)
         {
             // A null type leaves the pin without a type annotation.
             var pin = node?.GetOrAddPin(name, isInput)
@@ -39,7 +46,7 @@ namespace VL.Lang.PublicAPI
                 builder.Add(pin);
         }
 
-        public ISolution Commit()
+        public virtual ISolution Commit()
         {
             var node = this.node;
             // Without a node nothing changes and the current solution is returned as is.

@@ -8,7 +8,6 @@ using System.Linq;
 using VL.Core;
 using VL.Core.Utils;
 using VL.Lang.Symbols.Mutable;
-using VL.Lang.Utils;
 using VL.Model;
 
 namespace VL.Lang.Symbols

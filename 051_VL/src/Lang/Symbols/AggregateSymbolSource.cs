@@ -7,7 +7,6 @@ using System.Reactive.Linq;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Model;
-using VL.Reactive;
 
 namespace VL.Lang.Symbols
 {

@@ -13,6 +13,14 @@ namespace VL.Lang.Symbols
     /// </summary>
     abstract class BaseLifting<TLifting> : ILiftingNodeDefinition, IEquatable<TLifting> where TLifting : BaseLifting<TLifting>
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
+        global::System.Func<bool>? global::VL.Lang.Symbols.INodeDefinitionSymbol.OpenEditorAction => global::VL.Lang.Symbols.INodeDefinitionSymbolDefaults.OpenEditorAction(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.FilePath => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.FilePath(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.LookupKey => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.LookupKey(this);
+
         public BaseLifting(IPlatformTypes platformTypes)
         {
             PlatformTypes = platformTypes;
@@ -30,7 +38,7 @@ namespace VL.Lang.Symbols
         /// </summary>
         public virtual ElementKind Kind => LiftedDefinition.Kind;
         public MemberType MemberType => LiftedDefinition.MemberType;
-        public IEnumerable<ElementKind> ApplicationKinds => LiftedDefinition.ApplicationKinds;
+        public ImmutableArray<ElementKind> ApplicationKinds => LiftedDefinition.ApplicationKinds;
         public NameAndVersion Name => LiftedDefinition.Name;
         public string MetadataName => LiftedDefinition.MetadataName;
         public SymbolSmell Smell => LiftedDefinition.Smell;
@@ -62,11 +70,13 @@ namespace VL.Lang.Symbols
         public ImmutableArray<string> Tags => LiftedDefinition.Tags;
         public ImmutableArray<ITypeSymbol> TypeArguments => LiftedDefinition.TypeArguments;
         public ImmutableArray<ITypeParameterSymbol> TypeParameters => LiftedDefinition.TypeParameters;
+        public Category MetadataCategory => LiftedDefinition.MetadataCategory;
+        public NameAndVersion OriginalName => LiftedDefinition.OriginalName;
+        public CategoryAndSmell OriginalCategory => LiftedDefinition.OriginalCategory;
+        public bool HasIndirectionInTargetCode => LiftedDefinition.HasIndirectionInTargetCode;
+        public ImmutableArray<AttributeData> Attributes => LiftedDefinition.Attributes;
+        public UniqueId UniqueId => LiftedDefinition.UniqueId;
         string INamedSymbol.Name => (string)Name;
-        /// <summary>
-        /// A lifting reports no persistent id of its own.
-        /// </summary>
-        string ISymbol.PersistentId => null;
 
         public T Dispatch<T>(ISymbolVisitor<T> visitor) => visitor.Visit((INodeDefinitionSymbol)this);
 

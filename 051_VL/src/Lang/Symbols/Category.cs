@@ -4,8 +4,6 @@ using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Linq;
 using VL.Core;
-using VL.Core.Reflection;
-using VL.Core.Serialization;
 using VL.Core.Utils;
 using VL.Model;
 
@@ -14,6 +12,10 @@ namespace VL.Lang.Symbols
     [DebuggerDisplay("{ToString()}")]
     public sealed class Category : IInfo, ICategorizableSymbol
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.FilePath => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.FilePath(this);
+
         public static readonly Category Root;
         public static readonly Category Primitive;
         public static readonly Category Control;

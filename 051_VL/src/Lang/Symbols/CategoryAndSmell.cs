@@ -8,6 +8,10 @@ namespace VL.Lang.Symbols
 	/// </summary>
 	public class CategoryAndSmell : ICategorizableSymbol, INamedSymbol, IEquatable<CategoryAndSmell>
 	{
+     global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
+     string global::VL.Lang.Symbols.ICategorizableSymbol.FilePath => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.FilePath(this);
+
 		public static readonly CategoryAndSmell Root = new CategoryAndSmell(Category.Root, VL.Core.SymbolSmell.None);
 
 		public Category Category;

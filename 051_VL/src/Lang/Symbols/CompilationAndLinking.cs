@@ -2,17 +2,14 @@ using System.Collections.Immutable;
 using System.Runtime.CompilerServices;
 using VL.Core.Diagnostics;
 using VL.Model;
-using VL.Model.Utils;
 using VL.Lang.Symbols;
 
 using VL.Core;
 using VL.Core.Utils;
-using VL.Core.Misc;
 using System.Collections.Generic;
 using System;
 using VL.Lang.Properties;
 using VL.Lang.PublicAPI;
-using VL.Lang.PublicAPI.Extensions;
 using System.Diagnostics.CodeAnalysis;
 
 #nullable enable
@@ -24,19 +21,25 @@ namespace VL.Lang.Symbols
         ImmutableArray<ISymbol> Symbols { get; }
 
         ImmutableArray<IPatchSymbol> Patches { get; }
+    }
 
-        /// <summary>
-        /// Linear scan, and the first symbol with a matching tracing id wins; null when there is
-        /// none.
-        /// </summary>
-        ISymbol? GetSymbol(uint id)
+    public static class CompoundSymbolExtensions
+    {
+        extension(ICompoundSymbol compound)
         {
-            foreach (var s in Symbols)
+            /// <summary>
+            /// Linear scan, and the first symbol with a matching tracing id wins; null when there is
+            /// none.
+            /// </summary>
+            public ISymbol? GetSymbol(uint id)
             {
-                if (s.TracingId == id)
-                    return s;
+                foreach (var s in compound.Symbols)
+                {
+                    if (s.TracingId == id)
+                        return s;
+                }
+                return null;
             }
-            return null;
         }
     }
 
@@ -57,7 +60,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// Defaults to IsConnected; implementers can override it.
         /// </summary>
-        bool IsUserConnected => IsConnected;
+        bool IsUserConnected { get; }
 
         ITypeSymbol SourceType { get; }
 
@@ -76,6 +79,15 @@ namespace VL.Lang.Symbols
         IDataHub Element { get; }
     }
 
+    /// <summary>
+    /// The default bodies of IDataHubSymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class IDataHubSymbolDefaults
+    {
+        public static bool IsUserConnected(IDataHubSymbol self) => self.IsConnected;
+    }
+
     public interface IPinSymbol : IDataHubSymbol, IInfo
     {
         bool IsInput { get; }
@@ -88,11 +100,20 @@ namespace VL.Lang.Symbols
 
         ITypeSymbol Type { get; }
 
-        bool IsVisible => PatchAndDataflowHelpers.GetIsVisible(this);
+        bool IsVisible { get; }
 
         IPinDefinitionSymbol Definition { get; }
 
         PinExpositionMode Exposition { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of IPinSymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class IPinSymbolDefaults
+    {
+        public static bool IsVisible(IPinSymbol self) => PatchAndDataflowHelpers.GetIsVisible(self);
     }
 
     public interface INodeSymbol : ICompoundSymbol, INamedSymbol, ITaggedInfo
@@ -115,19 +136,7 @@ namespace VL.Lang.Symbols
         /// Links in the top patch whose sink lies inside this node and whose source lies outside
         /// it, so links internal to the node are excluded.
         /// </summary>
-        IEnumerable<ILinkSymbol> IngoingLinks
-        {
-            get
-            {
-                foreach (var symbol in TopPatch.Symbols)
-                {
-                    if (symbol is ILinkSymbol link
-                        && PatchAndDataflowHelpers.IsAncestorOf(this, link.DataSink)
-                        && !PatchAndDataflowHelpers.IsAncestorOf(this, link.DataSource))
-                        yield return link;
-                }
-            }
-        }
+        IEnumerable<ILinkSymbol> IngoingLinks { get; }
 
         ImmutableArray<IPinSymbol> Inputs { get; }
 

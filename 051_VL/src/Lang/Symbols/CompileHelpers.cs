@@ -276,7 +276,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// Returns the supported border control points
         /// </summary>
-        ControlPointKind GetSupportedBorderControlPoints(INodeDefinitionSymbol definition, IPlatformTypes platformTypes) => ControlPointKind.None;
+        ControlPointKind GetSupportedBorderControlPoints(INodeDefinitionSymbol definition, IPlatformTypes platformTypes);
     }
 
     /// <summary>
@@ -285,6 +285,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     sealed class ApplyNodeLifting : INodeLifting
     {
+        public ControlPointKind GetSupportedBorderControlPoints(INodeDefinitionSymbol definition, IPlatformTypes platformTypes) => ControlPointKind.None;
+
         /// <summary>
         /// If false, the Apply function requires an explicit set "Apply" pin to true
         /// </summary>

@@ -8,6 +8,8 @@ namespace VL.Lang.Symbols
 {
     class FragmentSymbol : IFragmentSymbol
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
         readonly PatchedNodeSymbol parent;
 
         public FragmentSymbol(PatchedNodeSymbol parent, string name, bool isDefault)
@@ -81,7 +83,7 @@ namespace VL.Lang.Symbols
 
         Core.Utils.Pooled<Dictionary<uint, ISymbol>> FSymbolMap;
         internal bool FDontUni;
-        Model.UniqueNameProvider uniqueNameProvider;
+        VL.Lang.UniqueNameProvider uniqueNameProvider;
 
         public BuildContext(PatchSymbol rootPatch)
         {
@@ -163,7 +165,7 @@ namespace VL.Lang.Symbols
         /// Created on first use, reserving the definition's metadata name so generated names never
         /// collide with it.
         /// </summary>
-        public Model.UniqueNameProvider UniqueNameProvider => 
-            uniqueNameProvider ?? (uniqueNameProvider = new Model.UniqueNameProvider(string.Empty, [Definition.MetadataName]));
+        public VL.Lang.UniqueNameProvider UniqueNameProvider => 
+            uniqueNameProvider ?? (uniqueNameProvider = new VL.Lang.UniqueNameProvider(string.Empty, [Definition.MetadataName]));
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Core;
 using VL.Core.Utils;
-using VL.Utils.Internal;
 
 namespace VL.Lang.Symbols
 {

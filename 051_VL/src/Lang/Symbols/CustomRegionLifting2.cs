@@ -7,7 +7,6 @@ using VL.Core;
 using VL.Core.Utils;
 using VL.Model;
 using VL.MutableModel;
-using VL.Utils.Internal;
 
 namespace VL.Lang.Symbols
 {

@@ -10,6 +10,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     public abstract class DataHubInstanceSymbol : NamedInstanceSymbol, IDataHubSymbol
     {
+        bool global::VL.Lang.Symbols.IDataHubSymbol.IsUserConnected => global::VL.Lang.Symbols.IDataHubSymbolDefaults.IsUserConnected(this);
+
         public DataHubInstanceSymbol(IDataHubSymbol orginalSymbol)
             : base(orginalSymbol)
         {
@@ -21,6 +23,8 @@ namespace VL.Lang.Symbols
         public sealed override PatchInstanceSymbol RootPatch => ContainingPatch.RootPatch;
 
         public abstract PatchInstanceSymbol ContainingPatch { get; }
+
+        public CompileTimeValue DefaultValue => OriginalSymbol.DefaultValue;
 
         public bool CanBeSink => OriginalSymbol.CanBeSink;
 
@@ -78,6 +82,8 @@ namespace VL.Lang.Symbols
 
     public sealed class PatchPinInstanceSymbol : DataHubInstanceSymbol, IPinSymbol
     {
+        bool global::VL.Lang.Symbols.IPinSymbol.IsVisible => global::VL.Lang.Symbols.IPinSymbolDefaults.IsVisible(this);
+
         public PatchPinInstanceSymbol(PatchInstanceSymbol containingPatch, IPinSymbol orginalSymbol)
             : base(orginalSymbol)
         {
@@ -126,6 +132,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     public sealed class NodePinInstanceSymbol : DataHubInstanceSymbol, IPinSymbol
     {
+        bool global::VL.Lang.Symbols.IPinSymbol.IsVisible => global::VL.Lang.Symbols.IPinSymbolDefaults.IsVisible(this);
+
         public NodePinInstanceSymbol(NodeInstanceSymbol containingNode, IDataHubSymbol orginalSymbol)
             : base(orginalSymbol)
         {

@@ -65,6 +65,16 @@ namespace VL.Lang.Symbols
 
         sealed class DummySymbolSource : Dummy, ISymbolSource
         {
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Message> global::VL.Lang.Symbols.ISymbolSource.Messages => global::VL.Lang.Symbols.ISymbolSourceDefaults.Messages(this);
+
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.SymbolSourceReference> global::VL.Lang.Symbols.ISymbolSource.AllReferences => global::VL.Lang.Symbols.ISymbolSourceDefaults.AllReferences(this);
+
+            global::System.Reflection.Assembly? global::VL.Lang.Symbols.ISymbolSource.InitializerAssembly => global::VL.Lang.Symbols.ISymbolSourceDefaults.InitializerAssembly(this);
+
+            global::VL.Lang.Symbols.ISymbolSource? global::VL.Lang.Symbols.ISymbolSource.Parent => global::VL.Lang.Symbols.ISymbolSourceDefaults.Parent(this);
+
+            string global::VL.Lang.Symbols.ISymbolSource.Identifier => global::VL.Lang.Symbols.ISymbolSourceDefaults.Identifier(this);
+
             public string FilePath { get; init; } = string.Empty;
 
             public string FileNameWithExtension => string.Empty;
@@ -118,6 +128,8 @@ namespace VL.Lang.Symbols
         /// </summary>
         abstract class DummySymbol : Dummy, ISymbol
         {
+            global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
             public abstract T Dispatch<T>(ISymbolVisitor<T> visitor);
 
             public Model.IElement? Element => null;
@@ -162,6 +174,10 @@ namespace VL.Lang.Symbols
 
         abstract class DummyCategorizableSymbol : DummyNamedSymbol, ICategorizableSymbol
         {
+            string global::VL.Lang.Symbols.ICategorizableSymbol.FilePath => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.FilePath(this);
+
+            string global::VL.Lang.Symbols.ICategorizableSymbol.LookupKey => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.LookupKey(this);
+
             /// <summary>
             /// The category is computed from Name on every read, and Name is virtual through
             /// NameAndVersion. Type placeholders therefore get a category based on NoType rather
@@ -218,6 +234,8 @@ namespace VL.Lang.Symbols
 
         sealed class DummyPinDefinitionSymbol : DummyNamedSymbol, IPinDefinitionSymbol
         {
+            global::VL.Model.PinGroupEditModes? global::VL.Lang.Symbols.IPinDefinitionSymbol.PinGroupEditMode => global::VL.Lang.Symbols.IPinDefinitionSymbolDefaults.PinGroupEditMode(this);
+
             /// <summary>
             /// The containing node is the operation placeholder, whatever the pin. Walking up from
             /// a placeholder pin therefore never reaches a process.
@@ -356,6 +374,8 @@ namespace VL.Lang.Symbols
 
         abstract class DummyNodeDefinitionSymbol : DummyDefinitionSymbol, INodeDefinitionSymbol
         {
+            global::System.Func<bool>? global::VL.Lang.Symbols.INodeDefinitionSymbol.OpenEditorAction => global::VL.Lang.Symbols.INodeDefinitionSymbolDefaults.OpenEditorAction(this);
+
             public abstract MemberType MemberType { get; }
 
             public System.Collections.Immutable.ImmutableArray<VL.Model.ElementKind> ApplicationKinds => System.Collections.Immutable.ImmutableArray<VL.Model.ElementKind>.Empty;
@@ -454,6 +474,8 @@ namespace VL.Lang.Symbols
 
         abstract class DummyTypeSymbol : DummyDefinitionSymbol, ITypeSymbol
         {
+            global::VL.Lang.Symbols.SpecialType global::VL.Lang.Symbols.ITypeSymbol.SpecialType => global::VL.Lang.Symbols.ITypeSymbolDefaults.SpecialType(this);
+
             /// <summary>
             /// Type placeholders are named NoType rather than the shared placeholder name. Through
             /// the sealed Name, this also changes their string name and category.
@@ -479,6 +501,18 @@ namespace VL.Lang.Symbols
 
         class DummyConcreteTypeSymbol : DummyTypeSymbol, IConcreteTypeSymbol
         {
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.ISlotSymbol> global::VL.Lang.Symbols.IConcreteTypeSymbol.Slots => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.Slots(this);
+
+            bool global::VL.Lang.Symbols.IConcreteTypeSymbol.ImplementsMonadicValueInterfaceDirectly => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.ImplementsMonadicValueInterfaceDirectly(this);
+
+            global::VL.Core.IMonadicTypeFilter? global::VL.Lang.Symbols.IConcreteTypeSymbol.MonadicTypeFilter => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.MonadicTypeFilter(this);
+
+            bool global::VL.Lang.Symbols.IConcreteTypeSymbol.IsUnmanagedType => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.IsUnmanagedType(this);
+
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.IPropertySymbol> global::VL.Lang.Symbols.IConcreteTypeSymbol.Properties => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.Properties(this);
+
+            global::VL.Lang.Symbols.IConcreteTypeSymbol global::VL.Lang.Symbols.IConcreteTypeSymbol.EnumUnderlyingType => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.EnumUnderlyingType(this);
+
             public System.Collections.Immutable.ImmutableArray<IConcreteTypeSymbol> AllSuperTypes => System.Collections.Immutable.ImmutableArray<IConcreteTypeSymbol>.Empty;
 
             public System.Collections.Immutable.ImmutableArray<ITypeSymbol> Arguments => System.Collections.Immutable.ImmutableArray<ITypeSymbol>.Empty;
@@ -546,6 +580,8 @@ namespace VL.Lang.Symbols
 
         abstract class DummyDataHub : DummyNamedSymbol, IDataHubSymbol
         {
+            bool global::VL.Lang.Symbols.IDataHubSymbol.IsUserConnected => global::VL.Lang.Symbols.IDataHubSymbolDefaults.IsUserConnected(this);
+
             public abstract bool IsSynchronous { get; }
 
             public bool CanBeSink => false;
@@ -580,6 +616,8 @@ namespace VL.Lang.Symbols
 
         sealed class DummyPinSymbol : DummyDataHub, IPinSymbol
         {
+            bool global::VL.Lang.Symbols.IPinSymbol.IsVisible => global::VL.Lang.Symbols.IPinSymbolDefaults.IsVisible(this);
+
             public IPinDefinitionSymbol Definition => PinDefinitionSymbol;
 
             public IPinDefinitionSymbol InstancedDefinition => PinDefinitionSymbol;
@@ -668,6 +706,8 @@ namespace VL.Lang.Symbols
 
         sealed class DummyPin : DummyHub, VL.Model.IPin
         {
+            global::VL.Model.PinGroupEditModes? global::VL.Model.IPin.PinGroupEditMode => global::VL.Model.IPinDefaults.PinGroupEditMode(this);
+
             public bool IsInput => false;
 
             public bool IsOutput => false;
@@ -712,6 +752,10 @@ namespace VL.Lang.Symbols
 
         sealed class DummyCanvas : DummyCompound, VL.Model.ICanvas
         {
+            global::VL.Model.Size2 global::VL.Model.IHasBounds.Size => global::VL.Model.IHasBoundsDefaults.Size(this);
+
+            global::VL.Model.Point2 global::VL.Model.IHasBounds.Position => global::VL.Model.IHasBoundsDefaults.Position(this);
+
             public string Name => "Dummy";
 
             public Category ManualCategory => Category.Root;

@@ -3,17 +3,14 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CodeActions;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.FlowAnalysis;
-using Stride.Core.Extensions;
 using System;
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using VL.Core.CompilerServices;
-using VL.Core.CompilerServices.Visitors;
 using VL.Core.Diagnostics;
 using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Model;
-using VL.Utils;
 
 namespace VL.Lang.Symbols
 {

@@ -18,6 +18,11 @@ namespace VL.Lang.Symbols
 
         public bool IsOverride => GenericDefinition.IsOverride;
 
+        /// <summary>
+        /// The patch of the generic definition (an instance has no patch of its own).
+        /// </summary>
+        public IPatchSymbol GetPatch(PreCompilation compilation) => GenericDefinition.GetPatch(compilation);
+
         public new IOperationDefinitionSymbol GenericDefinition => (IOperationDefinitionSymbol)base.GenericDefinition;
 
         /// <summary>

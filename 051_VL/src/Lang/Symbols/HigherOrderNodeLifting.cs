@@ -13,6 +13,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     sealed class HigherOrderNodeLifting : INodeLifting
     {
+        public ControlPointKind GetSupportedBorderControlPoints(INodeDefinitionSymbol definition, IPlatformTypes platformTypes) => ControlPointKind.None;
+
         public string Name => "Higher order";
 
         public bool IsApplicable(INodeDefinitionSymbol definition)

@@ -13,7 +13,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// Uses only the name part, so versioned names with the same name part share a lookup key.
         /// </summary>
-        string LookupKey => Name.NamePart;
+        string LookupKey { get; }
 
         CategoryAndSmell DefaultCategoryForNodes { get; }
 
@@ -27,6 +27,16 @@ namespace VL.Lang.Symbols
 
         CategoryAndSmell OriginalCategory { get; }
 
-        string FilePath => this.SymbolSource.FilePath;
+        string FilePath { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of ICategorizableSymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class ICategorizableSymbolDefaults
+    {
+        public static string LookupKey(ICategorizableSymbol self) => self.Name.NamePart;
+        public static string FilePath(ICategorizableSymbol self) => self.SymbolSource.FilePath;
     }
 }

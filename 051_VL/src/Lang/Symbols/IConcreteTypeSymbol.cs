@@ -50,7 +50,7 @@ namespace VL.Lang.Symbols
         /// Defaults to a dummy symbol rather than null, so callers get a non-null value even for
         /// types that are not enums.
         /// </summary>
-        IConcreteTypeSymbol EnumUnderlyingType => Dummy.TypeSymbol;
+        IConcreteTypeSymbol EnumUnderlyingType { get; }
 
         ImmutableArray<IConcreteTypeSymbol> NestedTypes { get; }
 
@@ -60,7 +60,7 @@ namespace VL.Lang.Symbols
         /// Defaults to empty, so implementers only override this when they actually expose
         /// properties.
         /// </summary>
-        ImmutableArray<IPropertySymbol> Properties => ImmutableArray<IPropertySymbol>.Empty;
+        ImmutableArray<IPropertySymbol> Properties { get; }
 
         ImmutableArray<ITypeParameterSymbol> Parameters { get; }
 
@@ -76,12 +76,26 @@ namespace VL.Lang.Symbols
         /// </remarks>
         bool TypeParametersAreExplicitIfAny { get; }
 
-        bool IsUnmanagedType => false;
+        bool IsUnmanagedType { get; }
 
-        IMonadicTypeFilter? MonadicTypeFilter => null;
+        IMonadicTypeFilter? MonadicTypeFilter { get; }
 
-        bool ImplementsMonadicValueInterfaceDirectly => false;
+        bool ImplementsMonadicValueInterfaceDirectly { get; }
 
-        ImmutableArray<ISlotSymbol> Slots => ImmutableArray<ISlotSymbol>.Empty;
+        ImmutableArray<ISlotSymbol> Slots { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of IConcreteTypeSymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class IConcreteTypeSymbolDefaults
+    {
+        public static IConcreteTypeSymbol EnumUnderlyingType(IConcreteTypeSymbol self) => Dummy.TypeSymbol;
+        public static ImmutableArray<IPropertySymbol> Properties(IConcreteTypeSymbol self) => ImmutableArray<IPropertySymbol>.Empty;
+        public static bool IsUnmanagedType(IConcreteTypeSymbol self) => false;
+        public static IMonadicTypeFilter? MonadicTypeFilter(IConcreteTypeSymbol self) => null;
+        public static bool ImplementsMonadicValueInterfaceDirectly(IConcreteTypeSymbol self) => false;
+        public static ImmutableArray<ISlotSymbol> Slots(IConcreteTypeSymbol self) => ImmutableArray<ISlotSymbol>.Empty;
     }
 }

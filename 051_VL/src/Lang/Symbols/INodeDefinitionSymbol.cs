@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using VL.Core;
 using VL.Lang.Packages;
-using VL.Lang.Utils;
 using VL.Model;
 
 namespace VL.Lang.Symbols
@@ -23,7 +22,7 @@ namespace VL.Lang.Symbols
 
         ImmutableArray<IPinDefinitionSymbol> Outputs { get; }
 
-        Func<bool>? OpenEditorAction => null;
+        Func<bool>? OpenEditorAction { get; }
 
         IConcreteTypeSymbol? ContainingType { get; }
 
@@ -50,14 +49,27 @@ namespace VL.Lang.Symbols
 
         IRegionDefinitionSymbol? Region { get; }
 
-        /// <summary>
-        /// Only primitive-category symbols with no smell at all are favoured.
-        /// </summary>
-        bool FavorInNodeBrowser => ParentCategory.Category == Category.Primitive && Smell == Core.SymbolSmell.None;
+    }
+
+    /// <summary>
+    /// The default bodies of INodeDefinitionSymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class INodeDefinitionSymbolDefaults
+    {
+        public static Func<bool>? OpenEditorAction(INodeDefinitionSymbol self) => null;
     }
 
     public static class NodeDefinitionExtensions
     {
+        extension(INodeDefinitionSymbol definition)
+        {
+            /// <summary>
+            /// Only primitive-category symbols with no smell at all are favoured.
+            /// </summary>
+            public bool FavorInNodeBrowser => definition.ParentCategory.Category == Category.Primitive && definition.Smell == Core.SymbolSmell.None;
+        }
+
         /// <summary>
         /// These checks test the concrete runtime class, so wrappers of other classes are not
         /// recognized.

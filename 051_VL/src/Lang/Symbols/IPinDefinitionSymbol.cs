@@ -26,13 +26,22 @@ namespace VL.Lang.Symbols
 
         PinGroupKind PinGroupKind { get; }
         int PinGroupDefaultCount { get; }
-        PinGroupEditModes? PinGroupEditMode => null;
+        PinGroupEditModes? PinGroupEditMode { get; }
 
         int Ordinal { get; }
 
         ParameterModifier Modifier { get; }
 
         string FragmentId { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of IPinDefinitionSymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class IPinDefinitionSymbolDefaults
+    {
+        public static PinGroupEditModes? PinGroupEditMode(IPinDefinitionSymbol self) => null;
     }
 
     public static class ImportedPinHelper

@@ -35,7 +35,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// The solution may be null, for example before any solution is loaded.
         /// </summary>
-        ISymbolSourceProvider GetSymbolSourceProvider(ISolution? solution);
+        ISymbolSourceProvider GetSymbolSourceProvider(VL.Model.ISolution? solution);
 
         /// <summary>
         /// Completes when the platform has finished initializing; await it before using the other

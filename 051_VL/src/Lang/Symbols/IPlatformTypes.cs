@@ -63,11 +63,20 @@ namespace VL.Lang.Symbols
         IConcreteTypeSymbol GetValueTupleType(int count);
 
         ITypeSymbol GetTypeSymbol(Type type);
+    }
 
-        /// <summary>
-        /// This is a static slot that must be set before use; until then it is null.
-        /// </summary>
-        static IPlatformTypes Instance { get; set; } = default!;
+    public static class PlatformTypesInstance
+    {
+        static IPlatformTypes instance = default!;
+
+        extension(IPlatformTypes)
+        {
+            /// <summary>
+            /// This is a static slot that must be set before use; until then it is null.
+            /// (net48 has no static interface members: an extension member of the same name.)
+            /// </summary>
+            public static IPlatformTypes Instance { get => instance; set => instance = value; }
+        }
     }
 
     public static class PlatformTypeExtensions

@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using System.Collections.Immutable;
 using VL.Core;
-using VL.Core.BackendServices;
 using VL.Lang.PublicAPI;
 
 namespace VL.Lang.Symbols

@@ -34,6 +34,15 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// Defaults to null, meaning the symbol is not assigned to any patch.
         /// </summary>
-        IPatchSymbol? AssignedTo => null;
+        IPatchSymbol? AssignedTo { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of ISymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class ISymbolDefaults
+    {
+        public static IPatchSymbol? AssignedTo(ISymbol self) => null;
     }
 }

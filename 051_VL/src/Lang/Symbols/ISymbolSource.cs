@@ -14,14 +14,9 @@ namespace VL.Lang.Symbols
         /// Defaults to the file name with extension, so two sources whose files share a name share
         /// an identifier unless one overrides it.
         /// </summary>
-        public string Identifier => FileNameWithExtension;
+        public string Identifier { get; }
 
-        ISymbolSource? Parent => null;
-
-        /// <summary>
-        /// Whether or not this symbol source can be referenced (used as a dependency from Import nodes).
-        /// </summary>
-        bool CanBeReferenced => true;
+        ISymbolSource? Parent { get; }
 
         /// <summary>
         /// Returns an <see cref="ISymbolSource"/> given its <paramref name="path"/> if that symbol source contains it (or itself).
@@ -43,7 +38,7 @@ namespace VL.Lang.Symbols
 
         bool IsForeign { get; }
 
-        System.Reflection.Assembly? InitializerAssembly => null;
+        System.Reflection.Assembly? InitializerAssembly { get; }
 
         /// <summary>
         /// Listen to this if you want to be notified if a symbol got invalidated within this symbol source.
@@ -61,13 +56,26 @@ namespace VL.Lang.Symbols
         /// Defaults to the direct references only; sources that gather transitive references
         /// override this.
         /// </summary>
-        ImmutableArray<SymbolSourceReference> AllReferences => References;
+        ImmutableArray<SymbolSourceReference> AllReferences { get; }
 
         void Export(ExportContext exportContext);
 
         /// <summary>
         /// Defaults to empty for sources that report no messages of their own.
         /// </summary>
-        ImmutableArray<Message> Messages => ImmutableArray<Message>.Empty;
+        ImmutableArray<Message> Messages { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of ISymbolSource's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class ISymbolSourceDefaults
+    {
+        public static string Identifier(ISymbolSource self) => self.FileNameWithExtension;
+        public static ISymbolSource? Parent(ISymbolSource self) => null;
+        public static System.Reflection.Assembly? InitializerAssembly(ISymbolSource self) => null;
+        public static ImmutableArray<SymbolSourceReference> AllReferences(ISymbolSource self) => self.References;
+        public static ImmutableArray<Message> Messages(ISymbolSource self) => ImmutableArray<Message>.Empty;
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using VL.Core;
-using VL.Lang.Utils;
 using VL.Model;
 
 namespace VL.Lang.Symbols
@@ -18,6 +17,15 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// Defaults to None for types with no special meaning.
         /// </summary>
-        SpecialType SpecialType => SpecialType.None;
+        SpecialType SpecialType { get; }
+    }
+
+    /// <summary>
+    /// The default bodies of ITypeSymbol's members (net48 has no default interface members: implementers that
+    /// had no own member forward to these).
+    /// </summary>
+    public static class ITypeSymbolDefaults
+    {
+        public static SpecialType SpecialType(ITypeSymbol self) => VL.Lang.Symbols.SpecialType.None;
     }
 }

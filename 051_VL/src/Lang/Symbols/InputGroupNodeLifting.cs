@@ -10,6 +10,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     class InputGroupNodeLifting : INodeLifting
     {
+        public VL.Model.ControlPointKind GetSupportedBorderControlPoints(INodeDefinitionSymbol definition, IPlatformTypes platformTypes) => VL.Model.ControlPointKind.None;
+
         public string Name => "Input Group";
 
         public bool IsApplicable(INodeDefinitionSymbol definition)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Model;
-using VL.Text.Roslyn.Utils;
 
 namespace VL.Lang.Symbols
 {

@@ -27,6 +27,16 @@ namespace VL.Lang.Symbols
         public PreCompilation Compilation { get; }
 
         /// <summary>
+        /// Gives the pooled message sets and their dictionary back to the pool.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (var set in messages.Value.Values)
+                set.Dispose();
+            messages.Dispose();
+        }
+
+        /// <summary>
         /// Reads the node's build-item messages and keeps only those located at the pin, not
         /// messages reported to this context.
         /// </summary>

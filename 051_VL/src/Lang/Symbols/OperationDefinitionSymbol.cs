@@ -9,7 +9,6 @@ using VL.Core;
 using VL.Core.Utils;
 using VL.Lib.Animation;
 using VL.Model;
-using VL.Utils;
 
 namespace VL.Lang.Symbols
 {
@@ -19,6 +18,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     internal abstract class OperationDefinitionSymbol : PatchedCategorizableSymbol, IPatchedOperationDefinitionSymbol, IPatchedDefinitionSymbol, IDefinitionSymbol, ICategorizableSymbol, INamedSymbol, ISymbol, ITaggedInfo, IInfo, ICompoundSymbol, IOperationDefinitionSymbol, INodeDefinitionSymbol, ISymbolWithPatch
     {
+        global::System.Func<bool>? global::VL.Lang.Symbols.INodeDefinitionSymbol.OpenEditorAction => global::VL.Lang.Symbols.INodeDefinitionSymbolDefaults.OpenEditorAction(this);
+
         public abstract PatchedConcreteTypeSymbol ContainingType { get; }
         public abstract IOperationDefinitionSymbol ImplementationOf { get; }
         public abstract bool IsAbstract { get; }

@@ -801,7 +801,7 @@ namespace VL.Lang.Symbols
 
         protected override ImmutableArray<IPatchSymbol> GetPatchesExplicit() => ImmutableArray<IPatchSymbol>.CastUp(Patches);
 
-        internal override VL.Model.Internal.Compound GetUpdatedElement(BuildContext context)
+        internal override VL.Model.Internal.Element GetUpdatedElement(BuildContext context)
         {
             var patch = base.GetUpdatedElement(context) as VL.Model.Internal.Patch;
             if (patch == null && !(PatchDescription is Dummy))

@@ -86,7 +86,7 @@ namespace VL.Lang.Symbols
             base.ResolveReferences(resolver);
         }
 
-        internal override Element? GetUpdatedElement(BuildContext context)
+        internal override VL.Model.Internal.Element? GetUpdatedElement(BuildContext context)
         {
             if (Element is Compound compound)
                 return UpdateChildrenRecursively(context, compound);
@@ -98,7 +98,7 @@ namespace VL.Lang.Symbols
         /// Canvases are walked directly; other children are replaced by their symbol's updated
         /// element when the symbol map has one, otherwise kept unchanged.
         /// </summary>
-        internal static Compound UpdateChildrenRecursively(BuildContext context, Compound compound)
+        internal static VL.Model.Internal.Compound UpdateChildrenRecursively(BuildContext context, VL.Model.Internal.Compound compound)
         {
             return compound.UpdateChildren(e =>
             {

@@ -8,7 +8,6 @@ using VL.Core;
 using VL.Core.Utils;
 using VL.Lib.Animation;
 using VL.Model;
-using VL.Utils;
 
 namespace VL.Lang.Symbols
 {
@@ -18,6 +17,10 @@ namespace VL.Lang.Symbols
     /// </summary>
     internal abstract class PatchedCategorizableSymbol : PatchedCompoundSymbol, ICategorizableSymbol, INamedSymbol, ISymbol, IDefinitionSymbol, ITaggedInfo, IInfo
     {
+        string global::VL.Lang.Symbols.ICategorizableSymbol.FilePath => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.FilePath(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.LookupKey => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.LookupKey(this);
+
         NameAndVersion FName;
         protected SymbolSmell FSmell;
         CategoryAndSmell? FParentCategory;

@@ -3,10 +3,8 @@ namespace VL.Lang.Symbols;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Stride.Core.Extensions;
 
 using VL.Core;
-using VL.Lib.Basics.Core;
 using VL.Lib.Basics.Resources;
 using VL.Lib.Collections;
 using VL.Model;
@@ -308,7 +306,7 @@ sealed class PatchedNodePinSymbol : PatchedDataHubSymbol, IPinSymbol
         return false;
     }
 
-    internal override Element GetUpdatedElement(BuildContext context)
+    internal override VL.Model.Internal.Element GetUpdatedElement(BuildContext context)
     {
         // When there is no element to update but the parent node exists, a fresh pin is created
         // that is hidden unless its definition is visible.

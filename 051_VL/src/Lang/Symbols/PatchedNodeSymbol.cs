@@ -1,13 +1,10 @@
 using System.Collections.Immutable;
 using VL.Core;
-using VL.Core.BoundSymbols;
-using VL.Core.AdaptiveTypes;
 using VL.Lang.PublicAPI;
 using VL.Model;
 using VL.Model.Internal;
 using VL.Core.Utils;
-using VL.Lang.DocSymbols;
-using static VL.Core.CompilerServices;
+using VL.Core.CompilerServices;
 using static VL.Lang.Symbols.PatchAndDataflowHelpers;
 using static VL.Lang.Symbols.DataflowSymbolHelpers;
 
@@ -528,7 +525,7 @@ namespace VL.Lang.Symbols
         /// Writes the node back with refreshed references and pins. It returns early, without
         /// rewriting pins or patches, when the definition's pins aren't ready yet.
         /// </summary>
-        internal override Model.Internal.Compound? GetUpdatedElement(BuildContext context)
+        internal override Model.Internal.Element? GetUpdatedElement(BuildContext context)
         {
             var thiz = base.GetUpdatedElement(context) as Model.Internal.Node;
             if (thiz is not null)

@@ -4,10 +4,8 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Collections.Generic;
-using Stride.Core.Extensions;
 
 using VL.Core;
-using VL.Lib.Basics.Core;
 using VL.Lib.Basics.Resources;
 using VL.Lib.Collections;
 using VL.Model;
@@ -290,7 +288,7 @@ abstract class PatchedPatchPinSymbol : PatchedDataHubSymbol, IPinSymbol
             || Element.IsPinGroup && PinGroupKind == PinGroupKind.None;
     }
 
-    internal override Element GetUpdatedElement(BuildContext context)
+    internal override VL.Model.Internal.Element GetUpdatedElement(BuildContext context)
     {
         // If pin with default value from description is still supported return the original description element
         // to ensure no artificial change is introduced.

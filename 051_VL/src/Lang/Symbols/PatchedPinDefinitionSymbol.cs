@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using Stride.Core.Mathematics;
 using VL.AppServices.CompilerServices;
 using VL.AppServices.CompilerServices.CustomRegion;
-using VL.AppServices.CompilerServices.Modifiers;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Diagnostics;
@@ -13,8 +12,6 @@ using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lang;
 using VL.Lang.PublicAPI;
-using VL.Lib.Basics.Collections;
-using VL.Utils.Collections;
 
 namespace VL.Lang.Symbols
 {

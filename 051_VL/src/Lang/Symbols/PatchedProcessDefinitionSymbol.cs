@@ -11,6 +11,8 @@ namespace VL.Lang.Symbols
 {
     internal sealed class PatchedProcessDefinitionSymbol : PatchedCategorizableSymbol, IPatchedTopLevelDefinitionSymbol, IProcessDefinitionSymbol
     {
+        global::System.Func<bool>? global::VL.Lang.Symbols.INodeDefinitionSymbol.OpenEditorAction => global::VL.Lang.Symbols.INodeDefinitionSymbolDefaults.OpenEditorAction(this);
+
         internal ImmutableArray<ITypeParameterSymbol> FTypeParameters;
         internal ImmutableArray<INodeDefinitionSymbol> FNodeParameters;
         internal ImmutableArray<IPinDefinitionSymbol> FInputs;

@@ -347,7 +347,7 @@ namespace VL.Lang.Symbols
         {
         }
 
-        internal virtual Element? GetUpdatedElement(BuildContext context)
+        internal virtual VL.Model.Internal.Element? GetUpdatedElement(BuildContext context)
         {
             return null;
         }

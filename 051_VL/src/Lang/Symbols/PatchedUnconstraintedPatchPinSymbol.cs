@@ -1,6 +1,5 @@
 namespace VL.Lang.Symbols;
 
-using VL.Lib.Basics.Core;
 using VL.Model;
 using VL.Model.Internal;
 

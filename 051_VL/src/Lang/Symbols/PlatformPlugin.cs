@@ -43,14 +43,6 @@ namespace VL.Lang.Symbols
 
 namespace VL.Lang.Symbols
 {
-    internal interface IImportedParameterPinDefinitionSymbol : IImportedPinDefinitionSymbol
-    {
-        IParameterDefinition Definition { get; }
-    }
-}
-
-namespace VL.Lang.Symbols
-{
     /// <summary>
     /// Covariant in T so a reference to a derived type symbol can be used where a base one is
     /// expected.

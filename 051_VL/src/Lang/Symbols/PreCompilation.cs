@@ -267,7 +267,7 @@ namespace VL.Lang.Symbols
         {
             Solution = solution;
             Platform = platform;
-            SymbolSourceProvider = Platform.GetSymbolSourceProvider(solution);
+            SymbolSourceProvider = (SymbolSourceProvider)Platform.GetSymbolSourceProvider(solution);
             Options = options ?? CompileOptions.Default;
             // Age orders compilations by creation. NodeFactoryRegistry uses it to register
             // factories from older compilations' documents first.

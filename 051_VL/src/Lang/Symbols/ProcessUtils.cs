@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Model;
-using VL.Utils;
 using VL.Core.Utils;
 using VL.Core.Diagnostics;
 
@@ -197,6 +196,8 @@ namespace VL.Lang.Symbols
         /// </summary>
         internal sealed class ProcessPinDefinitionSymbol : IPinDefinitionSymbol
         {
+            global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
             private readonly IPinDefinitionSymbol OriginalPin;
 
             public ProcessPinDefinitionSymbol(IProcessDefinitionSymbol parent, IPinDefinitionSymbol pin, string? fragmentId)

@@ -15,6 +15,8 @@ namespace VL.Lang.Symbols
     /// </remarks>
     internal record PropertySymbol : IPropertySymbol
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
         /// <summary>
         /// Getter and Setter are set only through init and may stay null; IsUnused allows for that.
         /// </summary>

@@ -50,8 +50,8 @@ namespace VL.Lang.Symbols
 
         public readonly PreCompilation OldCompilation;
 
-        public readonly Solution OldSolution;
-        public readonly Solution NewSolution;
+        public readonly VL.Model.Internal.Solution OldSolution;
+        public readonly VL.Model.Internal.Solution NewSolution;
 
         public readonly bool ChangesAreLocal;
 
@@ -68,7 +68,7 @@ namespace VL.Lang.Symbols
         // To not loose the original definition (and the corresponding BuildItem) when the user renames required inputs
         public readonly Dictionary<uint, IPin> ImplicitRenames = new Dictionary<uint, IPin>();
 
-        public ChangeSet(PreCompilation oldCompilation, Solution newSolution, bool changesAreLocal, CancellationToken token)
+        public ChangeSet(PreCompilation oldCompilation, VL.Model.Internal.Solution newSolution, bool changesAreLocal, CancellationToken token)
         {
             OldCompilation = oldCompilation;
             ChangesAreLocal = changesAreLocal;

@@ -29,7 +29,7 @@ namespace VL.Lang.Symbols
         /// The result is cast back to Solution because Update returns a Solution unchanged in type
         /// when given one.
         /// </summary>
-        public Solution Apply(Solution solution)
+        public VL.Model.Internal.Solution Apply(VL.Model.Internal.Solution solution)
         {
             return (Solution)Update(solution, ChangeSet.OldCompilation);
         }
@@ -44,7 +44,7 @@ namespace VL.Lang.Symbols
             return strippedName;
         }
 
-        Compound UpdateChildren(Compound compound, PatchedCompoundSymbol compoundSymbol)
+        VL.Model.Internal.Compound UpdateChildren(VL.Model.Internal.Compound compound, PatchedCompoundSymbol compoundSymbol)
         {
             return compound.UpdateChildren(Token, e => Update(e, compoundSymbol));
         }
@@ -54,7 +54,7 @@ namespace VL.Lang.Symbols
         /// updated copy; parentSymbol may be null, and every lookup through it then yields null and
         /// leaves the element as it is.
         /// </summary>
-        Element Update(Element element, PatchedCompoundSymbol parentSymbol)
+        VL.Model.Internal.Element Update(VL.Model.Internal.Element element, PatchedCompoundSymbol parentSymbol)
         {
             if (element is Solution solution)
             {

@@ -177,19 +177,6 @@ namespace VL.Lang.Symbols
         }
 
         /// <summary>
-        /// Dummy sources and sources that are already scoped are returned as they are, which keeps
-        /// a source from being wrapped twice.
-        /// </summary>
-        public static ISymbolSource Scoped(this ISymbolSource symbolSource, DocSymbols scope)
-        {
-            if (symbolSource is Dummy)
-                return symbolSource;
-            if (symbolSource is ScopedSymbolSource)
-                return symbolSource;
-            return new ScopedSymbolSource(symbolSource, scope);
-        }
-
-        /// <summary>
         /// Each Unscope removes one layer of wrapping only; symbols that are not wrappers are
         /// returned unchanged.
         /// </summary>
@@ -276,6 +263,9 @@ namespace VL.Lang.Symbols
         private IConcreteTypeSymbol FStateType;
         public IConcreteTypeSymbol StateType => FStateType ??= Unscoped.StateType.Scoped(DocSymbols, UseDocSymbolsAsSource);
 
+        private IConcreteTypeSymbol FTargetType;
+        public IConcreteTypeSymbol TargetType => FTargetType ??= Unscoped.TargetType.Scoped(DocSymbols, UseDocSymbolsAsSource);
+
         private ImmutableArray<IOperationDefinitionSymbol> FOperations;
         public ImmutableArray<IOperationDefinitionSymbol> Operations
         {
@@ -302,6 +292,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     class ScopedNodeDefinitionSymbol : ScopedDefinitionSymbol, INodeDefinitionSymbol
     {
+        global::System.Func<bool>? global::VL.Lang.Symbols.INodeDefinitionSymbol.OpenEditorAction => global::VL.Lang.Symbols.INodeDefinitionSymbolDefaults.OpenEditorAction(this);
+
         public ScopedNodeDefinitionSymbol(DocSymbols docSymbols, INodeDefinitionSymbol unscoped, bool useDocSymbolsAsSource) : base(docSymbols, unscoped, useDocSymbolsAsSource)
         {
         }
@@ -457,6 +449,8 @@ namespace VL.Lang.Symbols
     /// </summary>
     sealed class ScopedPinDefintionSymbol : ScopedNamedSymbol, IPinDefinitionSymbol
     {
+        global::VL.Model.PinGroupEditModes? global::VL.Lang.Symbols.IPinDefinitionSymbol.PinGroupEditMode => global::VL.Lang.Symbols.IPinDefinitionSymbolDefaults.PinGroupEditMode(this);
+
         string FName;
         ElementKind? FKind;
         ITypeSymbol FType;
@@ -511,6 +505,8 @@ namespace VL.Lang.Symbols
 
         public PinExpositionMode Exposition => Unscoped.Exposition;
         public PinGroupKind PinGroupKind => Unscoped.PinGroupKind;
+
+        public int PinGroupDefaultCount => Unscoped.PinGroupDefaultCount;
         public ParameterModifier Modifier => Unscoped.Modifier;
         public string FragmentId => Unscoped.FragmentId;
 

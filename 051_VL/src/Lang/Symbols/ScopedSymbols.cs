@@ -24,6 +24,8 @@ namespace VL.Lang.Symbols
     [DebuggerDisplay("{GetDebugInfo}")]
     abstract class ScopedSymbol : ISymbol
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
         public ScopedSymbol(DocSymbols docSymbols, ISymbol unscopedSymbol, bool useDocSymbolsAsSource)
         {
             if (docSymbols == null)
@@ -57,6 +59,10 @@ namespace VL.Lang.Symbols
         internal ISymbol FParent;
 
         public ISymbol Unscoped => FUnscoped;
+
+        public UniqueId UniqueId => Unscoped.UniqueId;
+
+        public ImmutableArray<AttributeData> Attributes => Unscoped.Attributes;
         protected readonly ISymbol FUnscoped;
 
         public readonly bool UseDocSymbolsAsSource;
@@ -169,6 +175,10 @@ namespace VL.Lang.Symbols
 
     abstract class ScopedDefinitionSymbol : ScopedNamedSymbol, IDefinitionSymbol
     {
+        string global::VL.Lang.Symbols.ICategorizableSymbol.FilePath => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.FilePath(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.LookupKey => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.LookupKey(this);
+
         public ScopedDefinitionSymbol(DocSymbols docSymbols, IDefinitionSymbol unscoped, bool useDocSymbolsAsSource) : base(docSymbols, unscoped, useDocSymbolsAsSource)
         {
             // Category and smell are copied at construction; ParentCategory can be replaced later
@@ -182,6 +192,14 @@ namespace VL.Lang.Symbols
         public CategoryAndSmell DefaultCategoryForNodes => Category.GetCategoryAndSmell(Name, ParentCategory);
 
         public new IDefinitionSymbol Unscoped => FUnscoped as IDefinitionSymbol;
+
+        public Category MetadataCategory => Unscoped.MetadataCategory;
+
+        public NameAndVersion OriginalName => Unscoped.OriginalName;
+
+        public CategoryAndSmell OriginalCategory => Unscoped.OriginalCategory;
+
+        public bool HasIndirectionInTargetCode => Unscoped.HasIndirectionInTargetCode;
 
         public IEnumerable<Message> GetMessages(MessageCollectionContext context) => context.GetMessages(this.Unscoped);
 
@@ -214,6 +232,8 @@ namespace VL.Lang.Symbols
 
     abstract class ScopedTypeSymbol : ScopedDefinitionSymbol, ITypeSymbol
     {
+        global::VL.Lang.Symbols.SpecialType global::VL.Lang.Symbols.ITypeSymbol.SpecialType => global::VL.Lang.Symbols.ITypeSymbolDefaults.SpecialType(this);
+
         public ScopedTypeSymbol(DocSymbols docSymbols, ITypeSymbol forwardedType, bool useDocSymbolsAsSource) : base(docSymbols, forwardedType, useDocSymbolsAsSource)
         {
         }
@@ -245,11 +265,25 @@ namespace VL.Lang.Symbols
 
     sealed class ScopedConcreteTypeSymbol : ScopedTypeSymbol, IConcreteTypeSymbol
     {
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.ISlotSymbol> global::VL.Lang.Symbols.IConcreteTypeSymbol.Slots => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.Slots(this);
+
+        bool global::VL.Lang.Symbols.IConcreteTypeSymbol.ImplementsMonadicValueInterfaceDirectly => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.ImplementsMonadicValueInterfaceDirectly(this);
+
+        global::VL.Core.IMonadicTypeFilter? global::VL.Lang.Symbols.IConcreteTypeSymbol.MonadicTypeFilter => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.MonadicTypeFilter(this);
+
+        bool global::VL.Lang.Symbols.IConcreteTypeSymbol.IsUnmanagedType => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.IsUnmanagedType(this);
+
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.IPropertySymbol> global::VL.Lang.Symbols.IConcreteTypeSymbol.Properties => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.Properties(this);
+
+        global::VL.Lang.Symbols.IConcreteTypeSymbol global::VL.Lang.Symbols.IConcreteTypeSymbol.EnumUnderlyingType => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.EnumUnderlyingType(this);
+
         public ScopedConcreteTypeSymbol(DocSymbols docSymbols, IConcreteTypeSymbol forwardedType, bool useDocSymbolsAsSource) : base(docSymbols, forwardedType, useDocSymbolsAsSource)
         {
         }
 
         public new IConcreteTypeSymbol Unscoped => FUnscoped as IConcreteTypeSymbol;
+
+        public bool IsSealed => Unscoped.IsSealed;
 
         /// <summary>
         /// Null stays null; only a non-null containing type is scoped.
@@ -353,6 +387,8 @@ namespace VL.Lang.Symbols
         public bool MustBeReferenceType => Unscoped.MustBeReferenceType;
 
         public bool MustBeValueType => Unscoped.MustBeValueType;
+
+        public bool MustBeUnmanaged => Unscoped.MustBeUnmanaged;
 
         public bool MustHaveDefaultConstructor => Unscoped.MustHaveDefaultConstructor;
 

@@ -6,7 +6,6 @@ using System.Text;
 using VL.AppServices.Hotswap;
 using VL.Core;
 using VL.Core.CompilerServices;
-using VL.Core.CompilerServices.Camomile;
 using VL.Core.Logging;
 using VL.Lib.Collections;
 using VL.Model;

@@ -183,6 +183,12 @@ namespace VL.Lang.Symbols
 
         private sealed class DeferredSymbolSource : ISymbolSource
         {
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Message> global::VL.Lang.Symbols.ISymbolSource.Messages => global::VL.Lang.Symbols.ISymbolSourceDefaults.Messages(this);
+
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.SymbolSourceReference> global::VL.Lang.Symbols.ISymbolSource.AllReferences => global::VL.Lang.Symbols.ISymbolSourceDefaults.AllReferences(this);
+
+            global::System.Reflection.Assembly? global::VL.Lang.Symbols.ISymbolSource.InitializerAssembly => global::VL.Lang.Symbols.ISymbolSourceDefaults.InitializerAssembly(this);
+
             readonly Lazy<(ILookup<string, ICategorizableSymbol> symbols, IObservable<ICategorizableSymbol> invalidated, IObservable<ISymbolSource> symbolSourceInvalidated)> _lazySource;
 
             public ImmutableArray<SymbolSourceReference> References { get; init; } = ImmutableArray<SymbolSourceReference>.Empty;
@@ -248,6 +254,16 @@ namespace VL.Lang.Symbols
         /// </summary>
         private sealed class ImmutableSymbolSource : ISymbolSource
         {
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Message> global::VL.Lang.Symbols.ISymbolSource.Messages => global::VL.Lang.Symbols.ISymbolSourceDefaults.Messages(this);
+
+            global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.SymbolSourceReference> global::VL.Lang.Symbols.ISymbolSource.AllReferences => global::VL.Lang.Symbols.ISymbolSourceDefaults.AllReferences(this);
+
+            global::System.Reflection.Assembly? global::VL.Lang.Symbols.ISymbolSource.InitializerAssembly => global::VL.Lang.Symbols.ISymbolSourceDefaults.InitializerAssembly(this);
+
+            global::VL.Lang.Symbols.ISymbolSource? global::VL.Lang.Symbols.ISymbolSource.Parent => global::VL.Lang.Symbols.ISymbolSourceDefaults.Parent(this);
+
+            string global::VL.Lang.Symbols.ISymbolSource.Identifier => global::VL.Lang.Symbols.ISymbolSourceDefaults.Identifier(this);
+
             public ILookup<string, ICategorizableSymbol> DefinedSymbols { get; internal set; }
 
             public IObservable<ICategorizableSymbol> SymbolInvalidated { get; init; } = Observable.Empty<ICategorizableSymbol>();

@@ -5,6 +5,14 @@ namespace VL.Lang.Symbols
 {
     public static class SymbolSourceExtensions
     {
+        extension(ISymbolSource source)
+        {
+            /// <summary>
+            /// Whether or not this symbol source can be referenced (used as a dependency from Import nodes).
+            /// </summary>
+            public bool CanBeReferenced => true;
+        }
+
         public static IEnumerable<CategoryAndSmell> GetCategories(this ISymbolSource symbolSource, string name, bool matchSubString = false)
         {
             // The lookup is disposed only when the caller finishes or abandons enumeration,
@@ -49,11 +57,6 @@ namespace VL.Lang.Symbols
         {
             // Nodes come first, then types; a symbol that is both appears twice.
             return symbolSource.GetAllNodes().Concat<IDefinitionSymbol>(symbolSource.GetAllTypes());
-        }
-
-        public static ISymbolSource Filtered(this ISymbolSource symbolSource, System.Func<ICategorizableSymbol, bool> filter, string description = null)
-        {
-            return new FilteredSymbolSource(symbolSource, filter, description);
         }
     }
 }

@@ -11,7 +11,6 @@ using System.IO;
 using VL.AppServices;
 using VL.AppServices.NodeFactory;
 using VL.Core;
-using VL.Core.Collections;
 using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lang.Packages;
@@ -29,6 +28,14 @@ namespace VL.Lang.Symbols
     /// </summary>
     public class DocSymbols : PatchedCompoundSymbol, ISymbolSource, ICategorizableSymbol
     {
+        global::System.Reflection.Assembly? global::VL.Lang.Symbols.ISymbolSource.InitializerAssembly => global::VL.Lang.Symbols.ISymbolSourceDefaults.InitializerAssembly(this);
+
+        global::VL.Lang.Symbols.ISymbolSource? global::VL.Lang.Symbols.ISymbolSource.Parent => global::VL.Lang.Symbols.ISymbolSourceDefaults.Parent(this);
+
+        string global::VL.Lang.Symbols.ISymbolSource.Identifier => global::VL.Lang.Symbols.ISymbolSourceDefaults.Identifier(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.LookupKey => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.LookupKey(this);
+
         /// <summary>
         /// Two DocSymbols count as equal when their documents share an identity, so a rebuilt
         /// DocSymbols for the same document matches the old one in sets and dictionaries.

@@ -7,7 +7,6 @@ using Microsoft.CodeAnalysis.Shared.Extensions;
 using VL.Core;
 using VL.Core.Utils;
 using VL.Lang;
-using VL.Lang.Symbols.Definitions;
 using VL.Model;
 using System.Collections.Immutable;
 using VL.Lang.Platforms.Roslyn;

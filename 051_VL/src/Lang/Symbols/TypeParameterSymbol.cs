@@ -2,13 +2,15 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Core;
-using VL.Core.Compiler;
 using VL.Model;
+using VL.Lang.Symbols.Mutable;
 
 namespace VL.Lang.Symbols
 {
     public class TypeParameterSymbol : DefinitionSymbol, ITypeParameterSymbol
     {
+        global::VL.Lang.Symbols.SpecialType global::VL.Lang.Symbols.ITypeSymbol.SpecialType => global::VL.Lang.Symbols.ITypeSymbolDefaults.SpecialType(this);
+
         /// <summary>
         /// Type parameters are never categorized; they always sit in Root.
         /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Core.Utils;
-using VL.Utils;
 using static VL.Lang.Symbols.ConstraintReason;
 
 namespace VL.Lang.Symbols

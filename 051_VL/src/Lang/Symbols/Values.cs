@@ -39,7 +39,7 @@ namespace VL.Lang.Symbols
                     var sourceType = value.GetType();
 
                     // Try converting source to destination with the source's converter
-                    var converter = TypeDescriptor.GetConverter(sourceType);
+                    var converter = System.ComponentModel.TypeDescriptor.GetConverter(sourceType);
                     // The source's converter is tried before the destination's, so when both could
                     // convert, the source type decides the result.
                     if (converter.CanConvertTo(destinationType))
@@ -48,7 +48,7 @@ namespace VL.Lang.Symbols
                     }
 
                     // Try converting with the destination's converter
-                    var converter2 = TypeDescriptor.GetConverter(destinationType);
+                    var converter2 = System.ComponentModel.TypeDescriptor.GetConverter(destinationType);
                     if (converter2.CanConvertFrom(sourceType))
                     {
                         return converter2.ConvertFrom(value);

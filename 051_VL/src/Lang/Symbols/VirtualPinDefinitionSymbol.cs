@@ -6,6 +6,10 @@ namespace VL.Lang.Symbols
     [DebuggerDisplay("{GetDebugInfo}")]
     abstract class VirtualPinDefinitionSymbol : IPinDefinitionSymbol
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
+        global::VL.Model.PinGroupEditModes? global::VL.Lang.Symbols.IPinDefinitionSymbol.PinGroupEditMode => global::VL.Lang.Symbols.IPinDefinitionSymbolDefaults.PinGroupEditMode(this);
+
         public abstract Model.ElementKind Kind { get; }
 
         public abstract string Name { get; }

@@ -17,6 +17,8 @@ namespace VL.Model.Internal
     /// </summary>
     internal class Canvas : Compound, ICanvas, ICompound, IElement, IHasBounds
     {
+        global::VL.Model.Size2 global::VL.Model.IHasBounds.Size => global::VL.Model.IHasBoundsDefaults.Size(this);
+
         #region fields
         private readonly string name;
         private readonly Point2 position;

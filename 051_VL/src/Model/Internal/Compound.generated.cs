@@ -450,7 +450,7 @@ namespace VL.Model.Internal
         /// this identity, serialized id, merge id, touch count, attributes and children. Options
         /// left undefined take Canvas defaults, not values from this element.
         /// </summary>
-        public virtual Model.Canvas ToCanvas(
+        public virtual Canvas ToCanvas(
             Optional<string> name = default,
             Optional<Point2> position = default,
             Optional<VL.Lang.Symbols.Category> category = default,
@@ -458,11 +458,11 @@ namespace VL.Model.Internal
             Optional<VL.Model.CanvasType> canvasType = default
         )
         {
-            var result = this as Model.Canvas;
+            var result = this as Canvas;
             // GetType is compared exactly, so a subclass of Canvas is always converted into a
             // plain Canvas.
             if (result != null
-                && result.GetType().Equals(typeof(Model.Canvas)))
+                && result.GetType().Equals(typeof(Canvas)))
             {
                 if (!name.IsDefined || name.Value == result.Name)
                 {
@@ -481,7 +481,7 @@ namespace VL.Model.Internal
                     }
                 }
             }
-            return Model.Canvas.CreateWithIdentity(
+            return Canvas.CreateWithIdentity(
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
                 touchCount: this.TouchCount,
@@ -500,7 +500,7 @@ namespace VL.Model.Internal
         /// Adds a children option. When it is undefined, the current children are passed on, so the
         /// conversion never drops them.
         /// </summary>
-        public override Model.Canvas ToCanvas(
+        public override Canvas ToCanvas(
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> name = default,
             Optional<Point2> position = default,
@@ -525,7 +525,7 @@ namespace VL.Model.Internal
         /// always take part in the check. Any other case creates a new Document that carries this
         /// identity and content.
         /// </summary>
-        public virtual Model.Document ToDocument(
+        public virtual Document ToDocument(
             string filePath,
             NuGet.Versioning.NuGetVersion version,
             Optional<bool> modifiedByConverter = default,
@@ -538,11 +538,11 @@ namespace VL.Model.Internal
             Optional<System.Uri> projectUrl = default
         )
         {
-            var result = this as Model.Document;
+            var result = this as Document;
             // The version is compared through the SemanticVersion equality operator, not through
             // NuGetVersion's own comparison.
             if (result != null
-                && result.GetType().Equals(typeof(Model.Document))
+                && result.GetType().Equals(typeof(Document))
                 && filePath == result.FilePath
                 && (NuGet.Versioning.SemanticVersion)version == (NuGet.Versioning.SemanticVersion)result.Version)
             {
@@ -573,7 +573,7 @@ namespace VL.Model.Internal
                 }
             }
             // Options left undefined fall back to Document defaults, not to this element's values.
-            return Model.Document.CreateWithIdentity(
+            return Document.CreateWithIdentity(
                 filePath: filePath,
                 version: version,
                 serializedId: this.SerializedId,
@@ -596,7 +596,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Defaults the children to the current ones, then forwards every other argument unchanged.
         /// </summary>
-        public override Model.Document ToDocument(
+        public override Document ToDocument(
             string filePath,
             NuGet.Versioning.NuGetVersion version,
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
@@ -630,7 +630,7 @@ namespace VL.Model.Internal
         /// When children are undefined, the current children are used. The conversion itself
         /// happens in the base implementation.
         /// </summary>
-        public override Model.Node ToNode(
+        public override Node ToNode(
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> summary = default,
             Optional<string> remarks = default,
@@ -678,7 +678,7 @@ namespace VL.Model.Internal
         /// and interfaces are compared with ==, which for ImmutableArray means the same underlying
         /// array, not the same contents.
         /// </summary>
-        public virtual Model.Node ToNode(
+        public virtual Node ToNode(
             Optional<string> summary = default,
             Optional<string> remarks = default,
             Optional<System.Collections.Immutable.ImmutableArray<string>> tags = default,
@@ -697,9 +697,9 @@ namespace VL.Model.Internal
             Optional<System.Nullable<VL.Model.HelpPriority>> helpFocus = default
         )
         {
-            var result = this as Model.Node;
+            var result = this as Node;
             if (result != null
-                && result.GetType().Equals(typeof(Model.Node)))
+                && result.GetType().Equals(typeof(Node)))
             {
                 if (!summary.IsDefined || summary.Value == result.Summary)
                 {
@@ -751,7 +751,7 @@ namespace VL.Model.Internal
                     }
                 }
             }
-            return Model.Node.CreateWithIdentity(
+            return Node.CreateWithIdentity(
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
                 touchCount: this.TouchCount,
@@ -781,7 +781,7 @@ namespace VL.Model.Internal
         /// nodeReference is required, so it is always compared, while the other options are
         /// compared only when defined. A new Node47 keeps this identity and content.
         /// </summary>
-        public virtual Model.Node47 ToNode47(
+        public virtual Node47 ToNode47(
             ChoiceBasedNodeReference nodeReference,
             Optional<string> summary = default,
             Optional<string> remarks = default,
@@ -790,9 +790,9 @@ namespace VL.Model.Internal
             Optional<bool> exposePins = default
         )
         {
-            var result = this as Model.Node47;
+            var result = this as Node47;
             if (result != null
-                && result.GetType().Equals(typeof(Model.Node47)))
+                && result.GetType().Equals(typeof(Node47)))
             {
                 if (!summary.IsDefined || summary.Value == result.Summary)
                 {
@@ -814,7 +814,7 @@ namespace VL.Model.Internal
                     }
                 }
             }
-            return Model.Node47.CreateWithIdentity(
+            return Node47.CreateWithIdentity(
                 nodeReference: nodeReference,
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
@@ -834,7 +834,7 @@ namespace VL.Model.Internal
         /// The children default to the current children. The other arguments pass through
         /// unchanged.
         /// </summary>
-        public override Model.Node47 ToNode47(
+        public override Node47 ToNode47(
             ChoiceBasedNodeReference nodeReference,
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> summary = default,
@@ -864,7 +864,7 @@ namespace VL.Model.Internal
         /// participatingElements is an ImmutableHashSet compared by reference, so an equal set
         /// built separately counts as a change.
         /// </summary>
-        public virtual Model.Patch ToPatch(
+        public virtual Patch ToPatch(
             Optional<string> summary = default,
             Optional<string> remarks = default,
             Optional<System.Collections.Immutable.ImmutableArray<string>> tags = default,
@@ -876,9 +876,9 @@ namespace VL.Model.Internal
             Optional<VL.Model.NameAndVersion> name = default
         )
         {
-            var result = this as Model.Patch;
+            var result = this as Patch;
             if (result != null
-                && result.GetType().Equals(typeof(Model.Patch)))
+                && result.GetType().Equals(typeof(Patch)))
             {
                 if (!summary.IsDefined || summary.Value == result.Summary)
                 {
@@ -911,7 +911,7 @@ namespace VL.Model.Internal
             }
             // A new Patch keeps the identity, so lookups by identity still find the converted
             // element.
-            return Model.Patch.CreateWithIdentity(
+            return Patch.CreateWithIdentity(
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
                 touchCount: this.TouchCount,
@@ -934,7 +934,7 @@ namespace VL.Model.Internal
         /// The children default to the current children, and all other options are forwarded as
         /// given.
         /// </summary>
-        public override Model.Patch ToPatch(
+        public override Patch ToPatch(
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> summary = default,
             Optional<string> remarks = default,
@@ -965,7 +965,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Same return-this rule as the other conversions, applied to an exact Patch38.
         /// </summary>
-        public virtual Model.Patch38 ToPatch38(
+        public virtual Patch38 ToPatch38(
             Optional<string> summary = default,
             Optional<string> remarks = default,
             Optional<System.Collections.Immutable.ImmutableArray<string>> tags = default,
@@ -979,9 +979,9 @@ namespace VL.Model.Internal
             Optional<System.Collections.Immutable.ImmutableArray<VL.Model.TypeReference>> interfaces = default
         )
         {
-            var result = this as Model.Patch38;
+            var result = this as Patch38;
             if (result != null
-                && result.GetType().Equals(typeof(Model.Patch38)))
+                && result.GetType().Equals(typeof(Patch38)))
             {
                 if (!summary.IsDefined || summary.Value == result.Summary)
                 {
@@ -1018,7 +1018,7 @@ namespace VL.Model.Internal
                     }
                 }
             }
-            return Model.Patch38.CreateWithIdentity(
+            return Patch38.CreateWithIdentity(
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
                 touchCount: this.TouchCount,
@@ -1043,7 +1043,7 @@ namespace VL.Model.Internal
         /// The children default to the current children before the arguments are handed to the
         /// base.
         /// </summary>
-        public override Model.Patch38 ToPatch38(
+        public override Patch38 ToPatch38(
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> summary = default,
             Optional<string> remarks = default,
@@ -1078,7 +1078,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// Same return-this rule, applied to an exact Patch47.
         /// </summary>
-        public virtual Model.Patch47 ToPatch47(
+        public virtual Patch47 ToPatch47(
             Optional<string> summary = default,
             Optional<string> remarks = default,
             Optional<System.Collections.Immutable.ImmutableArray<string>> tags = default,
@@ -1092,9 +1092,9 @@ namespace VL.Model.Internal
             Optional<System.Collections.Immutable.ImmutableArray<VL.Model.TypeReference>> interfaces = default
         )
         {
-            var result = this as Model.Patch47;
+            var result = this as Patch47;
             if (result != null
-                && result.GetType().Equals(typeof(Model.Patch47)))
+                && result.GetType().Equals(typeof(Patch47)))
             {
                 if (!summary.IsDefined || summary.Value == result.Summary)
                 {
@@ -1131,7 +1131,7 @@ namespace VL.Model.Internal
                     }
                 }
             }
-            return Model.Patch47.CreateWithIdentity(
+            return Patch47.CreateWithIdentity(
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
                 touchCount: this.TouchCount,
@@ -1156,7 +1156,7 @@ namespace VL.Model.Internal
         /// The children default to the current children before the arguments are handed to the
         /// base.
         /// </summary>
-        public override Model.Patch47 ToPatch47(
+        public override Patch47 ToPatch47(
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> summary = default,
             Optional<string> remarks = default,
@@ -1192,7 +1192,7 @@ namespace VL.Model.Internal
         /// Same return-this rule, applied to an exact ProcessDefinition with the Node options plus
         /// hasStateOut and isHidden.
         /// </summary>
-        public virtual Model.ProcessDefinition ToProcessDefinition(
+        public virtual ProcessDefinition ToProcessDefinition(
             Optional<string> summary = default,
             Optional<string> remarks = default,
             Optional<System.Collections.Immutable.ImmutableArray<string>> tags = default,
@@ -1213,9 +1213,9 @@ namespace VL.Model.Internal
             Optional<bool> isHidden = default
         )
         {
-            var result = this as Model.ProcessDefinition;
+            var result = this as ProcessDefinition;
             if (result != null
-                && result.GetType().Equals(typeof(Model.ProcessDefinition)))
+                && result.GetType().Equals(typeof(ProcessDefinition)))
             {
                 if (!summary.IsDefined || summary.Value == result.Summary)
                 {
@@ -1273,7 +1273,7 @@ namespace VL.Model.Internal
                     }
                 }
             }
-            return Model.ProcessDefinition.CreateWithIdentity(
+            return ProcessDefinition.CreateWithIdentity(
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
                 touchCount: this.TouchCount,
@@ -1305,7 +1305,7 @@ namespace VL.Model.Internal
         /// The children default to the current children before the arguments are handed to the
         /// base.
         /// </summary>
-        public override Model.ProcessDefinition ToProcessDefinition(
+        public override ProcessDefinition ToProcessDefinition(
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> summary = default,
             Optional<string> remarks = default,
@@ -1355,7 +1355,7 @@ namespace VL.Model.Internal
         /// The children default to the current children before the arguments are handed to the
         /// base.
         /// </summary>
-        public override Model.Solution ToSolution(
+        public override Solution ToSolution(
             Optional<System.Collections.Immutable.ImmutableArray<Element>> children = default,
             Optional<string> summary = default,
             Optional<string> remarks = default,
@@ -1407,7 +1407,7 @@ namespace VL.Model.Internal
         /// Same return-this rule, applied to an exact Solution. lockFileResolver and
         /// packageCompiler are objects compared with ==.
         /// </summary>
-        public virtual Model.Solution ToSolution(
+        public virtual Solution ToSolution(
             Optional<string> summary = default,
             Optional<string> remarks = default,
             Optional<System.Collections.Immutable.ImmutableArray<string>> tags = default,
@@ -1429,9 +1429,9 @@ namespace VL.Model.Internal
             Optional<VL.Lang.Packages.PackageCompiler> packageCompiler = default
         )
         {
-            var result = this as Model.Solution;
+            var result = this as Solution;
             if (result != null
-                && result.GetType().Equals(typeof(Model.Solution)))
+                && result.GetType().Equals(typeof(Solution)))
             {
                 if (!summary.IsDefined || summary.Value == result.Summary)
                 {
@@ -1492,7 +1492,7 @@ namespace VL.Model.Internal
                     }
                 }
             }
-            return Model.Solution.CreateWithIdentity(
+            return Solution.CreateWithIdentity(
                 serializedId: this.SerializedId,
                 mergeId: this.MergeId,
                 touchCount: this.TouchCount,

@@ -18,6 +18,10 @@ namespace VL.Model.Internal
     using ImmutableObjectGraph;
     internal partial class ControlPoint : DataHub, IControlPoint, IDataHub, IElement, IHasBounds
     {
+        global::VL.Model.Size2 global::VL.Model.IHasBounds.Size => global::VL.Model.IHasBoundsDefaults.Size(this);
+
+        global::VL.Model.Point2 global::VL.Model.IHasBounds.Position => global::VL.Model.IHasBoundsDefaults.Position(this);
+
         public Rectangle2 Bounds
         {
             get { return this.bounds; }

@@ -58,7 +58,7 @@ namespace VL.Model.Internal {
 		/// Wraps this immutable record in its public VL.Model.DocumentDependency; a previous
 		/// element of another type becomes null through the as cast.
 		/// </summary>
-		internal override Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, System.Boolean inBatchUpdate) {
+		internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, System.Boolean inBatchUpdate) {
 			return new VL.Model.DocumentDependency(parent, this, previous as VL.Model.DocumentDependency, inBatchUpdate);
 		}
 		#pragma warning restore VL0001

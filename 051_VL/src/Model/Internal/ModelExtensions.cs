@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ImmutableObjectGraph;
-using Stride.Core.Extensions;
 using VL.Core;
 using VL.Core.Utils;
 

@@ -26,6 +26,8 @@ namespace VL.Model.Internal
 
     internal class Node : NodeOrPatch, IEditableTaggedInfo<Node>, IEditableInfo<Node>, VL.Core.IInfo, VL.Core.ITaggedInfo, INode, ICompound, IElement, IHasBounds, INodeDefinition
     {
+        global::VL.Model.Size2 global::VL.Model.IHasBounds.Size => global::VL.Model.IHasBoundsDefaults.Size(this);
+
         private const string cHideCategoryAttrib = "HideCategory";
 
         private readonly ChoiceBasedNodeReference nodeReference;

@@ -8,12 +8,9 @@ using VL.Core;
 using VL.Lang;
 using VL.Lib;
 using VL.Lib.Animation;
-using VL.Lib.Basics.Directories;
 using VL.Lib.Basics.Imaging;
-using VL.Lib.Basics.Numerics;
 using VL.Lib.Basics.Resources;
 using VL.Model.Serialization;
-using VL.Serialization;
 
 
 namespace VL.Model.Internal
@@ -59,7 +56,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// This element type has no red counterpart, so any attempt to create one fails.
         /// </summary>
-        internal override Element CreateRed(VL.Model.Compound parent, Element? previous = null, bool inBatchUpdate = false)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element? previous = null, bool inBatchUpdate = false)
         {
             throw new NotSupportedException();
         }

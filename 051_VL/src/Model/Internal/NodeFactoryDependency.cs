@@ -20,7 +20,7 @@ namespace VL.Model.Internal
         /// Builds the mutable view under parent. A previous view of another type is passed as null,
         /// so none of its state is reused.
         /// </summary>
-        internal override Element CreateRed(Compound parent, Element previous, bool inBatchUpdate)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, bool inBatchUpdate)
         {
             return new VL.Model.NodeFactoryDependency(parent, this, previous as VL.Model.NodeFactoryDependency, inBatchUpdate);
         }

@@ -67,7 +67,7 @@ namespace VL.Model.Internal
             }
         }
 
-        internal override Element CreateRed(Compound parent, Element previous, bool inBatchUpdate)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, bool inBatchUpdate)
         {
             // Builds the parented view of this element, reusing the previous view when it is also
             // a NugetDependency.

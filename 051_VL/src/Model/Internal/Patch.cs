@@ -8,7 +8,6 @@ using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Core;
 using VL.Lang.Symbols;
 using VL.Model.Serialization;
-using VL.Utils;
 #pragma warning disable 1591
 
 namespace VL.Model.Internal

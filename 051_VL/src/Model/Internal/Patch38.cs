@@ -25,7 +25,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// This record has no red counterpart. Asking for one throws.
         /// </summary>
-        internal override Element CreateRed(Compound parent, Element previous = null, bool inBatchUpdate = false)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous = null, bool inBatchUpdate = false)
         {
             throw new NotSupportedException();
         }

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using ImmutableObjectGraph;
 
 using VL.Lang.Symbols;
+using Symbols = VL.Lang.Symbols;
 using VL.Model.Serialization;
 
 using static VL.Model.Serialization.ReaderExtensions;
@@ -61,7 +62,7 @@ namespace VL.Model.Internal
         /// <summary>
         /// This record has no red-tree counterpart, so asking for one always throws.
         /// </summary>
-        internal override Element CreateRed(Compound parent, Element previous = null, bool inBatchUpdate = false)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous = null, bool inBatchUpdate = false)
         {
             throw new NotSupportedException();
         }

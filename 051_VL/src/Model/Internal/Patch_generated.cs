@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using ImmutableObjectGraph;
 using VL.Lang.Symbols;
 using VL.Model.Serialization;
-using VL.Utils;
 
 namespace VL.Model.Internal
 {

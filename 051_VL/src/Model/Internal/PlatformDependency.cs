@@ -21,7 +21,7 @@ namespace VL.Model.Internal
         /// Builds the mutable view of this node under parent, handing over the previous view so its
         /// state can carry across; a previous view of another type is passed as null.
         /// </summary>
-        internal override Element CreateRed(Compound parent, Element previous, bool inBatchUpdate)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, bool inBatchUpdate)
         {
             return new VL.Model.PlatformDependency(parent, this, previous as VL.Model.PlatformDependency, inBatchUpdate);
         }

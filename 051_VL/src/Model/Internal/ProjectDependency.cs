@@ -57,7 +57,7 @@ namespace VL.Model.Internal {
 		/// Wraps this record in its public VL.Model.ProjectDependency; a previous element of
 		/// another type is passed on as null.
 		/// </summary>
-		internal override Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, System.Boolean inBatchUpdate) {
+		internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, System.Boolean inBatchUpdate) {
 			return new VL.Model.ProjectDependency(parent, this, previous as VL.Model.ProjectDependency, inBatchUpdate);
 		}
 		#pragma warning restore VL0001

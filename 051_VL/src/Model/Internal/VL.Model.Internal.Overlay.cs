@@ -105,7 +105,7 @@ namespace VL.Model.Internal
         /// Wraps this immutable data in the model-side Overlay under the given parent, passing the
         /// previous model object when it is also an Overlay, and null otherwise.
         /// </summary>
-        internal override Element CreateRed(Model.Compound parent, Element previous, bool inBatchUpdate)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, bool inBatchUpdate)
         {
             return new Model.Overlay(parent, previous as Model.Overlay, this, inBatchUpdate);
         }

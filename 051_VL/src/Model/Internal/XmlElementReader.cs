@@ -8,7 +8,6 @@ using VL.Model.Serialization;
 using NuGet.Versioning;
 using VL.Model.Internal;
 using VL.Core.Utils;
-using VL.Core.Serialization;
 #nullable enable
 #pragma warning disable VSTHRD200 // Use "Async" suffix for async methods
 

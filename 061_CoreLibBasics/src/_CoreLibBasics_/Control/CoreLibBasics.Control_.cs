@@ -7,6 +7,7 @@ namespace _CoreLibBasics_.Control
     using global::System.Threading.Tasks;
     using global::VL.Core;
     using global::VL.Core.CompilerServices;
+    using global::VL.Lang;
     using global::VL.Lib.Basics.Resources;
     using global::Xenko.Core.Mathematics;
     

@@ -5,12 +5,13 @@ namespace _CoreLibBasics_.IO;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.IO;
+using VL.Lang;
 
 
 /// <summary>
 /// Node that copies a file using a FileMover, which it holds for its whole lifetime.
 /// </summary>
-[global::System.Serializable]
+[System.Serializable]
 [VL.Core.ElementAttribute(TracingId = 61355U, PersistentId = "FNW0C0nOSpRMXPPUCLdhqw")]
 public class Copier_FNW0C0nOSpRMXPPUCLdhqw : VLObject
 {

@@ -5,12 +5,13 @@ namespace _CoreLibBasics_.IO;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.IO;
+using VL.Lang;
 
 
 /// <summary>
 /// Node that moves a file using a FileMover, which it holds for its whole lifetime.
 /// </summary>
-[global::System.Serializable]
+[System.Serializable]
 [VL.Core.ElementAttribute(TracingId = 61517U, PersistentId = "UmRMkEhKJUGNuSot9q4nGp")]
 public class Mover_UmRMkEhKJUGNuSot9q4nGp : VLObject
 {

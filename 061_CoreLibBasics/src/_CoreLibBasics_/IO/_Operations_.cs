@@ -4,14 +4,19 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;
 using System.Collections.Immutable;
+using VL.Lang;
+using VL.Lang.PublicAPI;
 using VL.Core;
 using VL.Lib.Collections;
 using VL.Lib.Basics.Resources;
+using VL.Lib.Basics.Video;
 using VL.Core.CompilerServices;
 using Buffer = System.Buffer;
+using VL.Core.Reactive;
 using VL.Lib.IO.Notifications;
 using VL.Lib.IO;
 using _CoreLibBasics_.IO.Touch;
+using _System;
 using VL.Lib.Reactive;
 
 namespace _CoreLibBasics_.IO
@@ -23,7 +28,7 @@ namespace _CoreLibBasics_.IO
             namespace Advanced
             {
                 
-                [global::System.Serializable]
+                [System.Serializable]
                 [VL.Core.ElementAttribute(TracingId = 23860u)]
                 public static class _Operations_
                 {

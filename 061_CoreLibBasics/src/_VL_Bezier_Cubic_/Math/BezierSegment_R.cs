@@ -5,7 +5,6 @@ using static VL.Core.CompilerServices.CollectionBuilders;
 using VL.Core.CompilerServices;
 using VL.Core;
 using _CoreLibBasics_.Primitive.Advanced.Adaptive;
-using _CoreLibBasics_.Primitive;
 
 namespace _VL_Bezier_Cubic_.Math
 {

@@ -271,7 +271,7 @@ namespace _VL_Reactive_.Reactive.ToObservable_Sequence {
     
     [System.Serializable()]
     [VL.Core.ElementAttribute(TracingId=29011)]
-    public static partial class _Operations_ {
+    public static class _Operations_ {
         
         [VL.Core.CompilerServices.CreateNewAttribute()]
         public static VL.Lib.Reactive.ToObservableSequence<T> Create<T>(VL.Core.NodeContext Node_Context) {
@@ -288,7 +288,7 @@ namespace _VL_Reactive_.Reactive.ToObservable {
     
     [System.Serializable()]
     [VL.Core.ElementAttribute(TracingId=29011)]
-    public static class _Operations_ {
+    public static partial class _Operations_ {
         
         [VL.Core.CompilerServices.CreateNewAttribute()]
         public static VL.Lib.Reactive.ToObservable<T> Create<T>(VL.Core.NodeContext Node_Context) {
@@ -305,7 +305,7 @@ namespace _VL_Reactive_.Reactive.Sampler {
     
     [System.Serializable()]
     [VL.Core.ElementAttribute(TracingId=29011)]
-    public static partial class _Operations_ {
+    public static class _Operations_ {
         
         [VL.Core.CompilerServices.CreateDefaultAttribute()]
         public static VL.Lib.Reactive.Sampler<T> CreateDefault<T>() {
@@ -380,7 +380,7 @@ namespace _VL_Reactive_.Reactive.ForEach_Keep {
     
     [System.Serializable()]
     [VL.Core.ElementAttribute(TracingId=29011)]
-    public static partial class _Operations_ {
+    public static class _Operations_ {
         
         [VL.Core.CompilerServices.CreateNewAttribute()]
         public static VL.Lib.Reactive.ForEachKeep<TState, T1, T2> Create<TState, T1, T2>(VL.Core.NodeContext Node_Context) 
@@ -561,7 +561,7 @@ namespace _VL_Reactive_.Reactive.EventPattern {
     
     [System.Serializable()]
     [VL.Core.ElementAttribute(TracingId=29011)]
-    public static partial class _Operations_ {
+    public static class _Operations_ {
         
         [VL.Core.CompilerServices.CreateNewAttribute()]
         public static System.Reactive.EventPattern<T2, T1> __Create__<TWitness, T2, T1>(VL.Core.NodeContext Node_Context_In) 

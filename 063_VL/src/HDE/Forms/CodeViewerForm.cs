@@ -12,7 +12,7 @@ using VL.Core.Viewer;
 
 namespace VL.HDE.Forms
 {
-    public class CodeViewerForm : HDEForm
+    internal class CodeViewerForm : HDEForm
     {
 
         EditorControl FPatchEditor;

@@ -14,9 +14,7 @@ using System.Text;
 using System.Threading;
 using System.Text.RegularExpressions;
 using VL.Core;
-using VL.Core.Dialogs;
 using VL.Lang;
-using VL.Lang.Patching;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
 using VL.Lang.Platforms.CIL;
@@ -25,13 +23,12 @@ using VL.Model;
 using VL.Model.Serialization;
 using VL.Core.Viewer;
 using VL.Lang.Menu;
-using VL.Model.Internal.Converters;
 using VL.Core.CompilerServices;
 using System.Reflection;
 
 namespace VL.HDE.PatchEditor
 {
-    public class NavigationMenuProvider : IMenuProvider, IDisposable
+    internal class NavigationMenuProvider : IMenuProvider, IDisposable
     {
         public VL.Model.Canvas ActiveCanvas { get; private set; }
 

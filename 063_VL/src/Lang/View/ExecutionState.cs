@@ -18,6 +18,8 @@ namespace VL.Lang.View
         /// <summary>
         /// Indicates an inactive entry
         /// </summary>
-        NotExecuted = 2
+        NotExecuted = 2,
+
+        CannotTell = 3
     }
 }

@@ -28,6 +28,10 @@ namespace VL.Lang.View
         /// <summary>
         /// An interface
         /// </summary>
-        Interface
+        Interface,
+
+        Type,
+
+        Group
     }
 }

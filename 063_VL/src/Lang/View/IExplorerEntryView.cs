@@ -3,7 +3,7 @@ namespace VL.Lang.View
     /// <summary>
     /// EntryModel is typed as object, so a caller must cast it before use.
     /// </summary>
-    public interface IExplorerEntryView
+    internal interface IExplorerEntryView
     {
         string Label { get; }
         void EditLabel();

@@ -5,15 +5,19 @@ namespace VL.Lang.View
     /// <summary>
     /// Order inspecable labels by reason.
     /// </summary>
+    // Flags: the current pick code combines reasons and tests them with HasFlag.
+    [Flags]
     public enum PickyReason
     {
+        None = 0,
+
         /// <summary>
         /// Don't response to cursor position. Order Labels On Index
         /// 0: Hidden
         /// 1: Hidden
         /// 2: Shown
         /// </summary>
-        Any,
+        Any = 1,
 
         /// <summary>
         /// Order Labels On Index
@@ -21,7 +25,7 @@ namespace VL.Lang.View
         /// 1: Shown
         /// 2: Shown
         /// </summary>
-        Connection,
+        Connection = 2,
 
         /// <summary>
         /// Order Labels On Index
@@ -29,11 +33,17 @@ namespace VL.Lang.View
         /// 1: Hidden
         /// 2: Hidden
         /// </summary>
-        Hover,
+        Hover = 4,
 
         /// <summary>
         /// Restricts Preview-Mouse Down-Events to canvas position. Used when Preview is resized.
         /// </summary>
-        Resize
+        Resize = 8,
+
+        Alignment = 16,
+
+        Select = 32,
+
+        DirectlyOverForcedConnection = 64
     }
 }

@@ -18,6 +18,24 @@ namespace VL.Lib.Collections
 
         public static bool SequenceEqual<T>(IEnumerable<T> input, IEnumerable<T> input2) => (input ?? Enumerable.Empty<T>()).SequenceEqual(input2 ?? Enumerable.Empty<T>());
 
+        public static IEnumerable<T> Empty<T>() => Enumerable.Empty<T>();
+
+        public static T[] ToArray<T>(IEnumerable<T> input) => input?.ToArray() ?? Array.Empty<T>();
+
+        public static IEnumerable<TResult> Project<TSource, TResult>(IEnumerable<TSource> Source_In, Func<TSource, int, IEnumerable<TResult>> Projector_In) => (Source_In ?? Enumerable.Empty<TSource>()).SelectMany(Projector_In);
+
+        /// <summary>
+        /// The last item (the default for none); returns the input.
+        /// </summary>
+        public static TSeq LastOrDefault<T, TSeq>(TSeq input, T defaultValue, out T last) where TSeq : IEnumerable<T>
+        {
+            last = defaultValue;
+            if (input != null)
+                foreach (var item in input)
+                    last = item;
+            return input;
+        }
+
         public static int Count<T>(IEnumerable<T> input) => input?.Count() ?? 0;
     }
 }

@@ -39,6 +39,16 @@ namespace VL.Lib.Primitive
         /// Whole part (towards zero) and fractional part with the sign of the input: -1.25 gives
         /// -1 and -0.25.
         /// </summary>
+        /// <summary>
+        /// Like FracFloatSawtooth, the whole part as an integer.
+        /// </summary>
+        public static void FracSawtooth(float input, out int wholePart, out float fractionalPart)
+        {
+            var whole = Math.Truncate(input);
+            wholePart = (int)whole;
+            fractionalPart = input - (float)whole;
+        }
+
         public static void FracFloatSawtooth(float input, out float wholePart, out float fractionalPart)
         {
             wholePart = (float)Math.Truncate(input);

@@ -1,3 +1,5 @@
+using System;
+
 namespace VL.Lib.Reactive
 {
     /// <summary>
@@ -6,5 +8,14 @@ namespace VL.Lib.Reactive
     /// </summary>
     public class SampleAndHold<T> : Sampler<T>
     {
+        public SampleAndHold()
+        {
+        }
+
+        SampleAndHold(IObservable<T> source) : base(source)
+        {
+        }
+
+        protected override Sampler<T> CreateFor(IObservable<T> source) => new SampleAndHold<T>(source);
     }
 }

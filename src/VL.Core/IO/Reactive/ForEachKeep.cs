@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 
 namespace VL.Lib.Reactive
 {
@@ -13,6 +14,7 @@ namespace VL.Lib.Reactive
         readonly object gate = new object();
         IObservable<TIn> source;
         IObservable<TOut> result = Observable.Empty<TOut>();
+        IDisposable subscription;
         Func<TState> create;
         Func<TState, TIn, Tuple<TState, TOut, bool>> update;
         TState state;
@@ -28,8 +30,17 @@ namespace VL.Lib.Reactive
                     ResetState();
                 if (!ReferenceEquals(messages, source))
                 {
+                    // As ForEach: the region itself subscribes the input.
+                    subscription?.Dispose();
                     source = messages;
-                    result = messages is null ? Observable.Empty<TOut>() : messages.Select(OnNext).Where(r => r.Item2).Select(r => r.Item1);
+                    var results = new Subject<TOut>();
+                    result = messages is null ? Observable.Empty<TOut>() : results;
+                    subscription = messages?.Subscribe(v =>
+                    {
+                        var r = OnNext(v);
+                        if (r.Item2)
+                            results.OnNext(r.Item1);
+                    }, results.OnError, results.OnCompleted);
                 }
                 return result;
             }
@@ -60,6 +71,7 @@ namespace VL.Lib.Reactive
 
         public void Dispose()
         {
+            subscription?.Dispose();
             lock (gate)
                 ResetState();
         }

@@ -19,7 +19,7 @@ namespace VL.Lib.IO.Socket
 
         public UdpSocket()
         {
-            Provider = ResourceProvider.New(() => { lock (gate) return socket; });
+            Provider = new SocketProvider(this);
         }
 
         public IResourceProvider<System.Net.Sockets.Socket> Provider { get; }
@@ -67,6 +67,29 @@ namespace VL.Lib.IO.Socket
         {
             lock (gate)
                 Close();
+        }
+
+        /// <summary>Lends the open socket; giving it back leaves it open (the UdpSocket owns it).</summary>
+        sealed class SocketProvider : IResourceProvider<System.Net.Sockets.Socket>
+        {
+            readonly UdpSocket owner;
+
+            public SocketProvider(UdpSocket owner) { this.owner = owner; }
+
+            public IResourceHandle<System.Net.Sockets.Socket> GetHandle()
+            {
+                lock (owner.gate)
+                    return new Handle(owner.socket);
+            }
+        }
+
+        sealed class Handle : IResourceHandle<System.Net.Sockets.Socket>
+        {
+            public Handle(System.Net.Sockets.Socket resource) { Resource = resource; }
+
+            public System.Net.Sockets.Socket Resource { get; }
+
+            public void Dispose() { }
         }
     }
 }

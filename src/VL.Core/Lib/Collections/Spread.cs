@@ -10,7 +10,7 @@ namespace VL.Lib.Collections
     /// An immutable list: every change makes a new spread and leaves the old one as it was.
     /// </summary>
     [Serializable]
-    public sealed class Spread<T> : IReadOnlyList<T>, IEquatable<Spread<T>>
+    public sealed class Spread<T> : IReadOnlyList<T>, IEquatable<Spread<T>>, ISpread
     {
         public static readonly Spread<T> Empty = new Spread<T>(ImmutableArray<T>.Empty);
 
@@ -43,6 +43,12 @@ namespace VL.Lib.Collections
             return builder;
         }
 
+        Type ISpread.ElementType => typeof(T);
+
+        object ISpread.GetItem(int index) => items[index];
+
+        ISpreadBuilder ISpread.ToBuilder() => ToBuilder();
+
         public ImmutableArray<T>.Enumerator GetEnumerator() => items.GetEnumerator();
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => ((IEnumerable<T>)items).GetEnumerator();
@@ -73,11 +79,11 @@ namespace VL.Lib.Collections
 
         public static Spread<T> Create<T>(ImmutableArray<T> items) => new Spread<T>(items);
 
-        public static Spread<T> ToSpread<T>(this IEnumerable<T> items)
+        public static Spread<T> ToSpread<T>(this IEnumerable<T> Source_In)
         {
-            if (items is Spread<T> spread)
+            if (Source_In is Spread<T> spread)
                 return spread;
-            return new Spread<T>(ImmutableArray.CreateRange(items));
+            return new Spread<T>(ImmutableArray.CreateRange(Source_In));
         }
 
         public static Spread<T> ToSpread<T>(this ImmutableArray<T> items) => new Spread<T>(items);

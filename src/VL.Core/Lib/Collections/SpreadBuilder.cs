@@ -8,7 +8,7 @@ namespace VL.Lib.Collections
     /// <summary>
     /// Builds a spread: a mutable list that makes a spread of what it holds (ToSpread).
     /// </summary>
-    public sealed class SpreadBuilder<T> : IList<T>, IReadOnlyList<T>
+    public sealed class SpreadBuilder<T> : IList<T>, IReadOnlyList<T>, ISpreadBuilder
     {
         readonly ImmutableArray<T>.Builder builder;
 
@@ -51,6 +51,10 @@ namespace VL.Lib.Collections
         public int IndexOf(T item) => builder.IndexOf(item);
 
         public void CopyTo(T[] array, int arrayIndex) => builder.CopyTo(array, arrayIndex);
+
+        void ISpreadBuilder.Add(object item) => builder.Add((T)item);
+
+        ISpread ISpreadBuilder.ToSpread() => ToSpread();
 
         public Spread<T> ToSpread() => builder.Count == 0 ? Spread<T>.Empty : new Spread<T>(builder.ToImmutable());
 

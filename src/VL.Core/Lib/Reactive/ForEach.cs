@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 
 namespace VL.Lib.Reactive
 {
@@ -7,13 +8,15 @@ namespace VL.Lib.Reactive
     /// The reactive ForEach region: maps every notification of the incoming stream through the
     /// region body, threading a state from one notification to the next. The state is created on
     /// the first notification (and again after a reset); the latest body given to Update is used.
-    /// The returned stream stays the same object while the incoming stream does not change.
+    /// The returned stream stays the same object while the incoming stream does not change; the
+    /// incoming stream is subscribed by the region itself.
     /// </summary>
     public sealed class ForEach<TState, TIn, TOut> : IDisposable
     {
         readonly object gate = new object();
         IObservable<TIn> source;
         IObservable<TOut> result = Observable.Empty<TOut>();
+        IDisposable subscription;
         Func<TState> create;
         Func<TState, TIn, Tuple<TState, TOut>> update;
         TState state;
@@ -29,8 +32,13 @@ namespace VL.Lib.Reactive
                     ResetState();
                 if (!ReferenceEquals(messages, source))
                 {
+                    // The region runs for every notification even when nobody listens to its
+                    // results (a body may only have side effects), so the input is subscribed here.
+                    subscription?.Dispose();
                     source = messages;
-                    result = messages is null ? Observable.Empty<TOut>() : messages.Select(OnNext);
+                    var results = new Subject<TOut>();
+                    result = messages is null ? Observable.Empty<TOut>() : results;
+                    subscription = messages?.Subscribe(v => results.OnNext(OnNext(v)), results.OnError, results.OnCompleted);
                 }
                 return result;
             }
@@ -61,6 +69,7 @@ namespace VL.Lib.Reactive
 
         public void Dispose()
         {
+            subscription?.Dispose();
             lock (gate)
                 ResetState();
         }

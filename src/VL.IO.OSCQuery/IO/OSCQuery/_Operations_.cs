@@ -9,6 +9,7 @@ using VL.Lib.Reactive;
 using VL.OSC;
 using VL.OSCQuery;
 using VRC.OSCQuery;
+using Range = VRC.OSCQuery.Range;
 
 namespace _VL_IO_OSCQuery_.IO.OSCQuery
 {

@@ -7,6 +7,8 @@ using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using System.Reactive.Threading.Tasks;
 using VL.Skia;
+using Timer = System.Windows.Forms.Timer;
+using View = VL.Lang.View.View;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -7,6 +7,7 @@ using VL.Core.Viewer;
 using System.Windows.Forms;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Skia;
+using View = VL.Lang.View.View;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -21,10 +21,10 @@ namespace VL.HDE.PatchEditor.Editors
         /// Copies happen only when the collection is mutable or its elements need cloning.
         /// Otherwise Clone returns the input itself.
         /// </summary>
-        public CollectionCloner(bool mutable)
+        public CollectionCloner(bool cloneableElements)
         {
             innerCloner = EditorFactory.GetCloner(typeof(TElement));
-            isActuallyCloning = mutable || innerCloner.IsActuallyCloning;
+            isActuallyCloning = cloneableElements || innerCloner.IsActuallyCloning;
         }
         public bool IsActuallyCloning => isActuallyCloning;
         public virtual object Clone(object value, NodeContext nodeContext)

@@ -9,7 +9,6 @@ using System.Reactive.Linq;
 using SkiaSharp;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
-using VL.Core.Viewer.Input;
 using VL.Lang.View;
 
 namespace VL.HDE.PatchEditor.Editors

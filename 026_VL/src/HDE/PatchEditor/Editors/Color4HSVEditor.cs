@@ -12,7 +12,6 @@ using VL.Core.Viewer;
 using VL.Lang;
 using VL.Lang.View;
 using VL.Core.Viewer.GraphicalEditor;
-using VL.Lib.ColorMath;
 using VL.Lib.Mathematics;
 
 namespace VL.HDE.PatchEditor.Editors

@@ -10,6 +10,7 @@ using VL.Lang.View;
 using VL.Lib.Collections;
 using VL.Lib.IO;
 using VL.Model;
+using Path = VL.Lib.IO.Path;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang.View;
-using VL.UI.Core.ViewerAddon;
 using VL.Core.Viewer;
 
 namespace VL.HDE.PatchEditor.Editors

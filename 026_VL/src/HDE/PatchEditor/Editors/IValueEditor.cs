@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
-using VL.Lang.ValueEditors;
 using VL.Lang.View;
 using VL.UI.Core;
 

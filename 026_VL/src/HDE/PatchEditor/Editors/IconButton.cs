@@ -4,7 +4,6 @@ using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang;
 using VL.Lang.View;
-using VL.UI.Core.ViewerAddon;
 using SkiaSharp.Extended.Svg;
 
 namespace VL.HDE.PatchEditor.Editors

@@ -1,3 +1,4 @@
+using VL.Lang.View;
 using VL.Core;
 using VL.Lang;
 using System;

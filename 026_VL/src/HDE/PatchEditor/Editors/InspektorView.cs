@@ -6,14 +6,12 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using VL.Core;
-using VL.Core.Graph;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.Lang;
 using VL.Lang.View;
 using VL.Model;
-using VL.UI.Core.ViewerAddon;
 
 namespace VL.HDE.PatchEditor.Editors
 {

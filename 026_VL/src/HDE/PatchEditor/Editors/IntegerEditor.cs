@@ -4,7 +4,6 @@ using VL.Core;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang;
 using VL.Lang.View;
-using VL.UI.Core.ViewerAddon;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -11,7 +11,6 @@ using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang;
 using VL.Lang.PublicAPI;
 using VL.Lang.View;
-using VL.ModelAssets;
 
 using VC = VL.Core.Viewer.VC;
 

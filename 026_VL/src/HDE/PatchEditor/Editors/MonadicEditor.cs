@@ -3,11 +3,9 @@ using System;
 using System.Collections.Immutable;
 using System.Drawing;
 using VL.Core;
-using VL.Core.Math;
 using VL.Lang;
 using VL.Lang.View;
 using VL.Model;
-using VL.ModelAssets;
 
 using VC = VL.Core.Viewer.VC;
 

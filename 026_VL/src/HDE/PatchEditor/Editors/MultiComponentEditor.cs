@@ -6,7 +6,6 @@ using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Core.CompilerServices;
 using VL.Lang;
-using VL.Lang.Patching;
 using VL.Lang.View;
 using VL.Lang.Symbols;
 using System.Collections.Generic;

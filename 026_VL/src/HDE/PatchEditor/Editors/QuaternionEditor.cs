@@ -1,18 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using VL.UI.Core.Styling;
 using VL.Lang.View;
 using VL.Lang;
 
 using Stride.Core.Mathematics;
-using VL.UI.Core.InteractionModel;
 
 namespace VL.HDE.PatchEditor.Editors
 {
     internal sealed class QuaternionEditor : MultiComponentEditor<Quaternion, float>
     {
-        public QuaternionEditor(CanvasView canvasView, View parentView, Quaternion value, UserInputPurpose purpose) : base(canvasView, parentView, typeof(Quaternion), typeof(float), value, purpose)
+        public QuaternionEditor(CanvasView canvasView, View parentView, Quaternion value, UserInputPurpose purpose = default) : base(canvasView, parentView, typeof(Quaternion), typeof(float), value, purpose)
         {
             // Fills the component fields from the initial value once construction is done.
             ValueUpdated();

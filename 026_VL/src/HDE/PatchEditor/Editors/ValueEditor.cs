@@ -10,7 +10,6 @@ using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Lang.View;
-using VL.Lang.Patching;
 using System.Linq;
 using VL.Core.CompilerServices;
 

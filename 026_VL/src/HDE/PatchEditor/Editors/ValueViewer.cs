@@ -11,12 +11,6 @@ using VL.Lang;
 using VL.Lang.View;
 using VL.Model;
 using VL.UI.Core;
-using VL.UI.Core.InteractionModel;
-using VL.UI.Core.Styling;
-using VL.UI.Core.Views;
-using VL.UI.Core.ViewModels;
-using VL.UI.Forms.Controls;
-using VL.UI.GraphicalEditor.Views.Layers.Styling;
 
 namespace VL.HDE.PatchEditor.Editors
 {

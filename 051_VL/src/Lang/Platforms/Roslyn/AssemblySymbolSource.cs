@@ -25,6 +25,14 @@ namespace VL.Lang.Platforms.Roslyn
 {
     public class AssemblySymbolSource : ISymbolSource
     {
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Message> global::VL.Lang.Symbols.ISymbolSource.Messages => global::VL.Lang.Symbols.ISymbolSourceDefaults.Messages(this);
+
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.SymbolSourceReference> global::VL.Lang.Symbols.ISymbolSource.AllReferences => global::VL.Lang.Symbols.ISymbolSourceDefaults.AllReferences(this);
+
+        global::VL.Lang.Symbols.ISymbolSource? global::VL.Lang.Symbols.ISymbolSource.Parent => global::VL.Lang.Symbols.ISymbolSourceDefaults.Parent(this);
+
+        string global::VL.Lang.Symbols.ISymbolSource.Identifier => global::VL.Lang.Symbols.ISymbolSourceDefaults.Identifier(this);
+
         private IAssemblySymbol assemblySymbol;
         private readonly Lazy<Assembly> assembly;
         private readonly Lazy<CompiledSymbols> compiledSymbols;

@@ -25,6 +25,14 @@ namespace VL.Lang.Platforms.Roslyn
     /// </summary>
     class CompiledSymbols : ISymbolSource
     {
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Message> global::VL.Lang.Symbols.ISymbolSource.Messages => global::VL.Lang.Symbols.ISymbolSourceDefaults.Messages(this);
+
+        global::System.Reflection.Assembly? global::VL.Lang.Symbols.ISymbolSource.InitializerAssembly => global::VL.Lang.Symbols.ISymbolSourceDefaults.InitializerAssembly(this);
+
+        global::VL.Lang.Symbols.ISymbolSource? global::VL.Lang.Symbols.ISymbolSource.Parent => global::VL.Lang.Symbols.ISymbolSourceDefaults.Parent(this);
+
+        string global::VL.Lang.Symbols.ISymbolSource.Identifier => global::VL.Lang.Symbols.ISymbolSourceDefaults.Identifier(this);
+
         private ImmutableArray<SymbolSourceReference> references;
         private ImmutableArray<SymbolSourceReference> allReferences;
 

@@ -20,6 +20,14 @@ namespace VL.Lang.Platforms.Roslyn
     /// </summary>
     sealed class DirectImportSymbolSource : ISymbolSource
     {
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Message> global::VL.Lang.Symbols.ISymbolSource.Messages => global::VL.Lang.Symbols.ISymbolSourceDefaults.Messages(this);
+
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.SymbolSourceReference> global::VL.Lang.Symbols.ISymbolSource.AllReferences => global::VL.Lang.Symbols.ISymbolSourceDefaults.AllReferences(this);
+
+        global::System.Reflection.Assembly? global::VL.Lang.Symbols.ISymbolSource.InitializerAssembly => global::VL.Lang.Symbols.ISymbolSourceDefaults.InitializerAssembly(this);
+
+        global::VL.Lang.Symbols.ISymbolSource? global::VL.Lang.Symbols.ISymbolSource.Parent => global::VL.Lang.Symbols.ISymbolSourceDefaults.Parent(this);
+
         readonly AssemblySymbolSource assemblySymbolSource;
         readonly IncludeForeignAttribute includeForeignAttribute;
         readonly ImportAsIsAttribute importAsIsAttribute;
@@ -33,7 +41,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// declared directly in the VL.Core.Import namespace are recognised; any other attribute
         /// yields null.
         /// </summary>
-        public static Attribute? ToImportAttribute(AttributeData attributeData, Func<ITypeSymbol, Type?> typeResolver)
+        public static Attribute? ToImportAttribute(Microsoft.CodeAnalysis.AttributeData attributeData, Func<Microsoft.CodeAnalysis.ITypeSymbol, Type?> typeResolver)
         {
             if (attributeData.AttributeClass is null)
                 return null;

@@ -10,6 +10,7 @@ using VL.Core.Import;
 using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.Mutable;
+using OperationDefinitionSymbol = VL.Lang.Symbols.Mutable.OperationDefinitionSymbol;
 using VL.Model;
 
 namespace VL.Lang.Platforms.Roslyn
@@ -113,7 +114,7 @@ namespace VL.Lang.Platforms.Roslyn
             return first + pinName.Substring(1);
         }
 
-        public static string GetNameFromAttribute(this ISymbol symbol, Platform platform)
+        public static string GetNameFromAttribute(this Microsoft.CodeAnalysis.ISymbol symbol, Platform platform)
         {
             var comparer = SymbolEqualityComparer.Default;
             foreach (var attributeData in symbol.GetAttributes())
@@ -131,7 +132,7 @@ namespace VL.Lang.Platforms.Roslyn
             return null;
         }
 
-        public static CategoryAndSmell GetCategoryFromAttribute(this ISymbol symbol, Platform platform)
+        public static CategoryAndSmell GetCategoryFromAttribute(this Microsoft.CodeAnalysis.ISymbol symbol, Platform platform)
         {
             // Without a string category there is no result at all, and a smell attribute alone is
             // ignored.
@@ -143,7 +144,7 @@ namespace VL.Lang.Platforms.Roslyn
             return null;
         }
 
-        public static bool? GetShowCategoryFromAttribute(this ISymbol symbol, Platform platform)
+        public static bool? GetShowCategoryFromAttribute(this Microsoft.CodeAnalysis.ISymbol symbol, Platform platform)
         {
             if (symbol.GetAttribute(platform.ShowCategoryAttribute)?.ConstructorArguments[0].Value is bool show)
             {
@@ -152,7 +153,7 @@ namespace VL.Lang.Platforms.Roslyn
             return null;
         }
 
-        public static string GetNodeName(this ISymbol member)
+        public static string GetNodeName(this Microsoft.CodeAnalysis.ISymbol member)
         {
             if (member is IMethodSymbol method)
             {
@@ -342,7 +343,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// A symbol is public only if it and every symbol containing it are public. Namespaces end
         /// the recursion.
         /// </summary>
-        public static bool IsPublic(this ISymbol symbol)
+        public static bool IsPublic(this Microsoft.CodeAnalysis.ISymbol symbol)
         {
             if (symbol is INamespaceSymbol)
                 return true;

@@ -8,6 +8,7 @@ using VL.Core;
 using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lang.Symbols.Mutable;
+using OperationDefinitionSymbol = VL.Lang.Symbols.Mutable.OperationDefinitionSymbol;
 using VL.Model;
 using VL.Lang;
 using System.Xml;
@@ -19,8 +20,12 @@ namespace VL.Lang.Platforms.Roslyn
 {
     sealed class ImportedConcreteTypeSymbol : ImportedTypeSymbol<ITypeSymbol>, IConcreteTypeSymbol, ITypeWithPreDefinedDefaultOperation
     {
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.ISlotSymbol> global::VL.Lang.Symbols.IConcreteTypeSymbol.Slots => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.Slots(this);
+
+        global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.IPropertySymbol> global::VL.Lang.Symbols.IConcreteTypeSymbol.Properties => global::VL.Lang.Symbols.IConcreteTypeSymbolDefaults.Properties(this);
+
         internal Lazy<IOperationDefinitionSymbol?> _defaultOperation;
-        internal UniqueId _lastForwarder;
+        internal VL.Core.UniqueId _lastForwarder;
 
         public ImportedConcreteTypeSymbol(ISymbolSource symbolSource, ISymbol? parent, ITypeSymbol symbol)
             : base(symbolSource, parent, symbol)
@@ -661,7 +666,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// </summary>
         /// <param name="property">The property to get operations for.</param>
         /// <returns>The property get and set operations.</returns>
-        IEnumerable<IOperationDefinitionSymbol> GetPropertyGetAndSetOperations(IPropertySymbol property)
+        IEnumerable<IOperationDefinitionSymbol> GetPropertyGetAndSetOperations(Microsoft.CodeAnalysis.IPropertySymbol property)
         {
             var getMethod = property.GetMethod;
             if (getMethod is not null && getMethod.DeclaredAccessibility == Accessibility.Public)

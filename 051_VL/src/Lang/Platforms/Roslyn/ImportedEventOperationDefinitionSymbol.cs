@@ -17,7 +17,7 @@ namespace VL.Lang.Platforms.Roslyn
     /// </summary>
     sealed class ImportedEventOperationDefinitionSymbol : ImportedNodeDefinitionSymbol<IEventSymbol>, IOperationDefinitionSymbol
     {
-        public ImportedEventOperationDefinitionSymbol(ImportedConcreteTypeSymbol containingType, IEventSymbol definition, ISymbol containingMember = null) 
+        public ImportedEventOperationDefinitionSymbol(ImportedConcreteTypeSymbol containingType, IEventSymbol definition, Microsoft.CodeAnalysis.ISymbol containingMember = null) 
             : base(containingType, definition, containingMember)
         {
             Name = ImportHelper.GetNodeName(definition);
@@ -50,7 +50,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         public override MemberType MemberType => MemberType.EventBridge;
 
-        public override ImmutableArray<ITypeParameterSymbol> TypeParameters => ContainingType.Parameters;
+        public override ImmutableArray<VL.Lang.Symbols.ITypeParameterSymbol> TypeParameters => ContainingType.Parameters;
 
         /// <summary>
         /// Resolved lazily, once, with an interlocked init, so concurrent callers end up sharing

@@ -10,7 +10,7 @@ namespace VL.Lang.Platforms.Roslyn
     /// </summary>
     internal sealed class ImportedFieldDefinitionSymbol : ImportedDefinitionSymbol<IFieldSymbol>, IFieldDefinitionSymbol
     {
-        private ITypeSymbol _type;
+        private VL.Lang.Symbols.ITypeSymbol _type;
 
         public ImportedFieldDefinitionSymbol(ImportedConcreteTypeSymbol containingType, IFieldSymbol fieldDefinition)
             : base(containingType.SymbolSource, containingType, fieldDefinition)
@@ -38,7 +38,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// Resolved lazily and cached; a null result is not cached, so resolution is retried on
         /// each read.
         /// </summary>
-        public ITypeSymbol Type => _type ?? (_type = SymbolSourceProvider.GetTypeSymbol(Symbol.Type, getResolvable: true));
+        public VL.Lang.Symbols.ITypeSymbol Type => _type ?? (_type = SymbolSourceProvider.GetTypeSymbol(Symbol.Type, getResolvable: true));
 
         public IFieldDefinitionSymbol UnspecializedVersion => null;
 

@@ -44,7 +44,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         public override MemberType MemberType => MemberType.FieldSetter;
 
-        public override ImmutableArray<ITypeParameterSymbol> TypeParameters => ImmutableArray<ITypeParameterSymbol>.Empty;
+        public override ImmutableArray<VL.Lang.Symbols.ITypeParameterSymbol> TypeParameters => ImmutableArray<VL.Lang.Symbols.ITypeParameterSymbol>.Empty;
 
         protected override bool GetTypesAreResolveable()
         {

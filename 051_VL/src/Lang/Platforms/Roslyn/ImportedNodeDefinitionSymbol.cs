@@ -18,9 +18,9 @@ namespace VL.Lang.Platforms.Roslyn
     /// and can be discarded with ResetPins.
     /// </summary>
     internal abstract class ImportedNodeDefinitionSymbol<TSymbol> : ImportedDefinitionSymbol<TSymbol>, IImportedNodeDefinitionSymbol
-        where TSymbol : class, ISymbol
+        where TSymbol : class, Microsoft.CodeAnalysis.ISymbol
     {
-        public ImportedNodeDefinitionSymbol(ImportedConcreteTypeSymbol containingType, TSymbol definition, ISymbol containingMember = null)
+        public ImportedNodeDefinitionSymbol(ImportedConcreteTypeSymbol containingType, TSymbol definition, Microsoft.CodeAnalysis.ISymbol containingMember = null)
             : base(containingType.SymbolSource, containingType, definition)
         {
             ContainingType = containingType;
@@ -29,9 +29,9 @@ namespace VL.Lang.Platforms.Roslyn
 
         public ImportedConcreteTypeSymbol ContainingType { get; }
 
-        public abstract ImmutableArray<ITypeParameterSymbol> TypeParameters { get; }
+        public abstract ImmutableArray<VL.Lang.Symbols.ITypeParameterSymbol> TypeParameters { get; }
 
-        public ISymbol ContainingMember { get; }
+        public Microsoft.CodeAnalysis.ISymbol ContainingMember { get; }
 
         public abstract MemberType MemberType { get; }
 
@@ -104,7 +104,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// Falls back to the output state pin when there is no input state pin, and is null if
         /// neither exists.
         /// </summary>
-        public ITypeSymbol StateType => StateInput?.Type ?? StateOutput?.Type;
+        public VL.Lang.Symbols.ITypeSymbol StateType => StateInput?.Type ?? StateOutput?.Type;
 
         public INodeDefinitionSymbol UnspecializedVersion => null;
 
@@ -130,7 +130,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         IConcreteTypeSymbol INodeDefinitionSymbol.ContainingType => ContainingType;
 
-        ImmutableArray<ITypeSymbol> INodeDefinitionSymbol.TypeArguments => ImmutableArray<ITypeSymbol>.Empty;
+        ImmutableArray<VL.Lang.Symbols.ITypeSymbol> INodeDefinitionSymbol.TypeArguments => ImmutableArray<VL.Lang.Symbols.ITypeSymbol>.Empty;
 
         protected ImportedThisPinDefinitionSymbol CreateThisPin(IConcreteTypeSymbol type, bool isInput, bool isOptional = false) 
             => new ImportedThisPinDefinitionSymbol(SymbolSource, this, Symbol, type.GetInstanceType(), isInput, isOptional);

@@ -219,7 +219,7 @@ namespace VL.Lang.Platforms.Roslyn
             return null;
         }
 
-        CompileTimeValue CreateCompileTimeValueFromMetadata(object value, ITypeSymbol type)
+        CompileTimeValue CreateCompileTimeValueFromMetadata(object value, Microsoft.CodeAnalysis.ITypeSymbol type)
         {
             bool isEnum = type.TypeKind == TypeKind.Enum;
             // Metadata stores enum defaults as their underlying integer, so they are boxed back
@@ -231,9 +231,9 @@ namespace VL.Lang.Platforms.Roslyn
         }
 
 
-        protected override ITypeSymbol GetPinType() => SymbolSourceProvider.GetTypeSymbol(Symbol.Type, true);
+        protected override VL.Lang.Symbols.ITypeSymbol GetPinType() => SymbolSourceProvider.GetTypeSymbol(Symbol.Type, true);
 
-        bool TryGetDefaultValueAttribute(out AttributeData attributeData)
+        bool TryGetDefaultValueAttribute(out Microsoft.CodeAnalysis.AttributeData attributeData)
         {
             // For property accessors the attribute is read from the property, even for the value
             // parameter.

@@ -10,7 +10,7 @@ namespace VL.Lang.Platforms.Roslyn
     /// Base class for pins derived from Roslyn symbols. The type is computed once, and a missing
     /// type becomes the dummy type instead of null.
     /// </summary>
-    abstract class ImportedPinDefinitionSymbol<TSymbol> : ImportedSymbol<TSymbol>, IPinDefinitionSymbol, IImportedPinDefinitionSymbol where TSymbol : class, ISymbol
+    abstract class ImportedPinDefinitionSymbol<TSymbol> : ImportedSymbol<TSymbol>, IPinDefinitionSymbol, IImportedPinDefinitionSymbol where TSymbol : class, Microsoft.CodeAnalysis.ISymbol
     {
         public ImportedPinDefinitionSymbol(ISymbolSource symbolSource, INodeDefinitionSymbol containingNode, TSymbol definition) : base(symbolSource, containingNode, definition)
         {
@@ -31,13 +31,13 @@ namespace VL.Lang.Platforms.Roslyn
 
         public bool IsValid => true;
 
-        ITypeSymbol type;
+        VL.Lang.Symbols.ITypeSymbol type;
         /// <summary>
         /// Not thread-safe: concurrent first reads may both call GetPinType, which is harmless only
         /// while it returns equal results.
         /// </summary>
-        public ITypeSymbol Type => type ?? (type = GetPinType() ?? Dummy.TypeSymbol);
-        protected abstract ITypeSymbol GetPinType();
+        public VL.Lang.Symbols.ITypeSymbol Type => type ?? (type = GetPinType() ?? Dummy.TypeSymbol);
+        protected abstract VL.Lang.Symbols.ITypeSymbol GetPinType();
 
         public IPinDefinitionSymbol UnspecializedVersion => null;
 

@@ -10,9 +10,9 @@ namespace VL.Lang.Platforms.Roslyn
     /// Output pin for a property. An import pin attribute can override the name and visibility
     /// derived from metadata.
     /// </summary>
-    sealed class ImportedPropertyPinDefinitionSymbol : ImportedPinDefinitionSymbol<IPropertySymbol>
+    sealed class ImportedPropertyPinDefinitionSymbol : ImportedPinDefinitionSymbol<Microsoft.CodeAnalysis.IPropertySymbol>
     {
-        public ImportedPropertyPinDefinitionSymbol(ImportedOperationDefinitionSymbol containingNode, IPropertySymbol propertyDefinition)
+        public ImportedPropertyPinDefinitionSymbol(ImportedOperationDefinitionSymbol containingNode, Microsoft.CodeAnalysis.IPropertySymbol propertyDefinition)
             : base(containingNode.SymbolSource, containingNode, propertyDefinition)
         {
             // MetadataName is used here, not Name. For "valueCount" the result is "Value Count".

@@ -9,11 +9,11 @@ namespace VL.Lang.Platforms.Roslyn
     /// Pin that represents the object itself: input "Input" or output "Output". Kind and visibility
     /// are fixed in the constructor, so GetKind must never be reached.
     /// </summary>
-    sealed class ImportedThisPinDefinitionSymbol : ImportedPinDefinitionSymbol<ISymbol>
+    sealed class ImportedThisPinDefinitionSymbol : ImportedPinDefinitionSymbol<Microsoft.CodeAnalysis.ISymbol>
     {
         string name;
 
-        public ImportedThisPinDefinitionSymbol(ISymbolSource symbolSource, INodeDefinitionSymbol containingNode, ISymbol symbol, ITypeSymbol type, bool isInput, bool isOptional) : base(symbolSource, containingNode, symbol)
+        public ImportedThisPinDefinitionSymbol(ISymbolSource symbolSource, INodeDefinitionSymbol containingNode, Microsoft.CodeAnalysis.ISymbol symbol, VL.Lang.Symbols.ITypeSymbol type, bool isInput, bool isOptional) : base(symbolSource, containingNode, symbol)
         {
             Kind = isInput ? ElementKind.InputPin | ElementKind.ThisPin : ElementKind.OutputPin | ElementKind.ThisPin;
             PinType = type;
@@ -33,7 +33,7 @@ namespace VL.Lang.Platforms.Roslyn
             throw new InvalidOperationException();
         }
 
-        public ITypeSymbol PinType { get; }
+        public VL.Lang.Symbols.ITypeSymbol PinType { get; }
 
         public override bool IsUnused => false;
 
@@ -45,7 +45,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// </summary>
         public override ParameterModifier Modifier => (Symbol is IMethodSymbol m && m.MethodKind == MethodKind.Constructor) ? ParameterModifier.@return : ParameterModifier.@this;
 
-        protected override ITypeSymbol GetPinType()
+        protected override VL.Lang.Symbols.ITypeSymbol GetPinType()
         {
             return PinType;
         }

@@ -10,13 +10,13 @@ namespace VL.Lang.Platforms.Roslyn
     /// <summary>
     /// Symbols for generic method and type parameters.
     /// </summary>
-    internal sealed class ImportedTypeParameterSymbol : ImportedTypeSymbol<ITypeParameterSymbol>, ITypeParameterSymbol
+    internal sealed class ImportedTypeParameterSymbol : ImportedTypeSymbol<Microsoft.CodeAnalysis.ITypeParameterSymbol>, VL.Lang.Symbols.ITypeParameterSymbol
     {
         /// <summary>
         /// Wraps a Roslyn type parameter of a method or type; constraints and variance are read
         /// from it on demand.
         /// </summary>
-        public ImportedTypeParameterSymbol(ISymbolSource symbolSource, ICategorizableSymbol parent, ITypeParameterSymbol typeParameter)
+        public ImportedTypeParameterSymbol(ISymbolSource symbolSource, ICategorizableSymbol parent, Microsoft.CodeAnalysis.ITypeParameterSymbol typeParameter)
             : base(symbolSource, parent, typeParameter)
         {
             // MetadataName keeps the name as metadata spells it, which for a type parameter is the

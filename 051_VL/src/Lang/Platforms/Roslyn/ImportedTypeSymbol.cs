@@ -10,12 +10,12 @@ using VL.Model;
 
 namespace VL.Lang.Platforms.Roslyn
 {
-    abstract class ImportedTypeSymbol<TTypeSymbol> : ImportedDefinitionSymbol<TTypeSymbol>, ITypeSymbol
+    abstract class ImportedTypeSymbol<TTypeSymbol> : ImportedDefinitionSymbol<TTypeSymbol>, VL.Lang.Symbols.ITypeSymbol
         where TTypeSymbol : class, Microsoft.CodeAnalysis.ITypeSymbol
     {
         private ImmutableArray<IConcreteTypeSymbol> directSuperTypes;
 
-        public ImportedTypeSymbol(ISymbolSource symbolSource, ISymbol parent, TTypeSymbol symbol)
+        public ImportedTypeSymbol(ISymbolSource symbolSource, VL.Lang.Symbols.ISymbol parent, TTypeSymbol symbol)
             : base(symbolSource, parent, symbol)
         {
         }
@@ -32,7 +32,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// </summary>
         public IEnumerable<IConcreteTypeSymbol> Interfaces => DirectSuperTypes.Where(t => t.IsInterface());
 
-        public SpecialType SpecialType
+        public VL.Lang.Symbols.SpecialType SpecialType
         {
             get
             {
@@ -109,7 +109,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// Equality is by reference, so two wrappers of the same Roslyn type are equal only when
         /// they are the same instance.
         /// </summary>
-        public bool Equals(ITypeSymbol other) => this == other;
+        public bool Equals(VL.Lang.Symbols.ITypeSymbol other) => this == other;
 
         ImmutableArray<IConcreteTypeSymbol> GetDirectSuperTypes()
         {

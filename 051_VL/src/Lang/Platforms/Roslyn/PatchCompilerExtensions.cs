@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reactive.Disposables;
 using VL.Core.Utils;
 using VL.Lang.Symbols;
-using VL.Lang.Utils;
 
 namespace VL.Lang.Platforms.Roslyn;
 

@@ -264,6 +264,6 @@ namespace VL.Lang.Platforms.Roslyn
         /// Goes through the symbol source provider with no metadata, not through the platform like
         /// the properties above.
         /// </summary>
-        public ITypeSymbol GetTypeSymbol(Type type) => symbolSourceProvider.GetTypeSymbol(type, metadata: null);
+        public VL.Lang.Symbols.ITypeSymbol GetTypeSymbol(Type type) => symbolSourceProvider.GetTypeSymbol(type, metadata: null);
     }
 }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Lang.Symbols;
-using VL.Utils;
 
 namespace VL.Lang.Platforms.Roslyn
 {

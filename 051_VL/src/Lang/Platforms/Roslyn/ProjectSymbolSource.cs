@@ -31,6 +31,12 @@ using VL.Model;
 /// </summary>
 class ProjectSymbolSource : ISymbolSource
 {
+    global::System.Collections.Immutable.ImmutableArray<global::VL.Lang.Symbols.SymbolSourceReference> global::VL.Lang.Symbols.ISymbolSource.AllReferences => global::VL.Lang.Symbols.ISymbolSourceDefaults.AllReferences(this);
+
+    global::VL.Lang.Symbols.ISymbolSource? global::VL.Lang.Symbols.ISymbolSource.Parent => global::VL.Lang.Symbols.ISymbolSourceDefaults.Parent(this);
+
+    string global::VL.Lang.Symbols.ISymbolSource.Identifier => global::VL.Lang.Symbols.ISymbolSourceDefaults.Identifier(this);
+
     public static ProjectSymbolSource Get(SymbolSourceProvider symbolSourceProvider, string projectFile)
     {
         // The cache is shared with the invalidation callbacks, which run on the throttling thread,

@@ -274,7 +274,7 @@ namespace VL.Lang.Platforms.Roslyn
             public IndentingStringBuilder Builder;
             public IPlatformTypes PlatformTypes;
 
-            public string? HandleType(ITypeSymbol type)
+            public string? HandleType(VL.Lang.Symbols.ITypeSymbol type)
             {
                 return NameGenerator.GetTypeExpression(type);
             }

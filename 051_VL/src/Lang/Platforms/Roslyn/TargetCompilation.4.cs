@@ -8,8 +8,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using VL.AppServices;
-using VL.AppServices.CodeGeneration;
-using VL.AppServices.Compilation;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Utils;
@@ -17,7 +15,7 @@ using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
 using VL.Model;
 using static VL.AppServices.Hotswap.AdaptiveNodeFactory;
-using static VL.Lang.PublicAPI.VLObjectFlavour;
+using static VL.Lang.Platforms.Roslyn.VLObjectFlavour;
 
 namespace VL.Lang.Platforms.Roslyn
 {

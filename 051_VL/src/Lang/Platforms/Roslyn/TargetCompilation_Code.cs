@@ -16,7 +16,6 @@ using Microsoft.CodeAnalysis.Editing;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Diagnostics;
-using VL.Core.Operations;
 using VL.Core.Utils;
 
 using VL.Lang.Symbols;

@@ -9,14 +9,13 @@ using VL.AppServices;
 using VL.AppServices.CompilerServices;
 using VL.AppServices.Hotswap;
 using VL.Core;
-using VL.Core.CodeGeneration;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.Mutable;
+using OperationDefinitionSymbol = VL.Lang.Symbols.Mutable.OperationDefinitionSymbol;
 using VL.Lib.IO;
-using VL.Lib.Serialization;
 using VL.Model;
 
 namespace VL.Lang.Platforms.Roslyn

@@ -6,6 +6,10 @@ namespace VL.Lang.Symbols.Mutable
 {
     public abstract class CategorizableSymbol : NamedSymbol, ICategorizableSymbol
     {
+        string global::VL.Lang.Symbols.ICategorizableSymbol.FilePath => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.FilePath(this);
+
+        string global::VL.Lang.Symbols.ICategorizableSymbol.LookupKey => global::VL.Lang.Symbols.ICategorizableSymbolDefaults.LookupKey(this);
+
         private CategoryAndSmell FDefaultCategoryForNodes;
         private Category FMetadataCategory;
         private NameAndVersion FNameAndVersion;

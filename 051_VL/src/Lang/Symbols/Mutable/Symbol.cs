@@ -9,6 +9,8 @@ namespace VL.Lang.Symbols.Mutable
     [DebuggerDisplay("{DebugInfo}")]
     public abstract class Symbol : ISymbol
     {
+        global::VL.Lang.Symbols.IPatchSymbol? global::VL.Lang.Symbols.ISymbol.AssignedTo => global::VL.Lang.Symbols.ISymbolDefaults.AssignedTo(this);
+
         private IElement FElement;
 
         public abstract T Dispatch<T>(ISymbolVisitor<T> visitor);

@@ -72,6 +72,24 @@ namespace VL.Lang.Symbols.Mutable
 
         public IEnumerable<IPinSymbol> Pins => Symbols.OfType<IPinSymbol>();
 
+        /// <summary>
+        /// Links in the top patch whose sink lies inside this node and whose source lies outside
+        /// it, so links internal to the node are excluded.
+        /// </summary>
+        public IEnumerable<ILinkSymbol> IngoingLinks
+        {
+            get
+            {
+                foreach (var symbol in TopPatch.Symbols)
+                {
+                    if (symbol is ILinkSymbol link
+                        && PatchAndDataflowHelpers.IsAncestorOf(this, link.DataSink)
+                        && !PatchAndDataflowHelpers.IsAncestorOf(this, link.DataSource))
+                        yield return link;
+                }
+            }
+        }
+
         public new INode Element => base.Element as INode;
         /// <summary>
         /// Each read takes a fresh immutable snapshot, so later changes to the list do not show in
@@ -198,6 +216,8 @@ namespace VL.Lang.Symbols.Mutable
 
     public abstract class DataHubSymbol : NamedSymbol, IDataHubSymbol
     {
+        bool global::VL.Lang.Symbols.IDataHubSymbol.IsUserConnected => global::VL.Lang.Symbols.IDataHubSymbolDefaults.IsUserConnected(this);
+
         public List<ILinkSymbol> Connections { get; set; } = new List<ILinkSymbol>();
 
         public DataHubSymbol(VL.Model.ElementKind kind, ISymbol parent, string name) : base(kind, parent, name)
@@ -251,6 +271,8 @@ namespace VL.Lang.Symbols.Mutable
 
     public sealed class PinSymbol : DataHubSymbol, IPinSymbol
     {
+        bool global::VL.Lang.Symbols.IPinSymbol.IsVisible => global::VL.Lang.Symbols.IPinSymbolDefaults.IsVisible(this);
+
         public PinSymbol(ISymbol parent, IPinDefinitionSymbol definition) : base(definition.Kind, parent, definition.Name)
         {
             Definition = definition;

@@ -3,7 +3,7 @@
 namespace _CoreLibBasics_.Color.RGBA
 {
     [VL.Core.ElementAttribute(TracingId = 23860)]
-    [global::System.SerializableAttribute()]
+    [System.SerializableAttribute()]
     public static class _Operations_
     {
         /// <summary>
@@ -487,8 +487,8 @@ namespace _CoreLibBasics_.Color.RGBA
         /// branch. The static values mirror constants used in the method body.
         /// </summary>
         [VL.Core.ElementAttribute(TracingId = 59165, IsImmutable = true)]
-        [global::System.SerializableAttribute()]
-        public class If_55_1 : VL.Core.VLObject, global::System.IDisposable
+        [System.SerializableAttribute()]
+        public class If_55_1 : VL.Core.VLObject, System.IDisposable
         {
             [VL.Core.ElementAttribute(TracingId = 59170, PersistentId = "L2BClk2NKSRP9fgP7psh7Z")]
             public static int __slot_L2BClk2NKSRP9fgP7psh7Z = 2;
@@ -542,7 +542,7 @@ namespace _CoreLibBasics_.Color.RGBA
             /// Disposal is passed on to the held manager. SafeDispose is used because the manager
             /// is cast to IDisposable.
             /// </summary>
-            void global::System.IDisposable.Dispose()
+            void System.IDisposable.Dispose()
             {
                 VL.Core.CompilationHelper.SafeDispose((System.IDisposable)this.__slot_SnGQDMhj2mHM7OZtZrI415);
             }
@@ -553,7 +553,7 @@ namespace _CoreLibBasics_.Color.RGBA
         /// always returns the same instance.
         /// </summary>
         [VL.Core.ElementAttribute(TracingId = 59207, IsImmutable = true)]
-        [global::System.SerializableAttribute()]
+        [System.SerializableAttribute()]
         public class If_55_2 : VL.Core.VLObject
         {
             [VL.Core.ElementAttribute(TracingId = 59212, PersistentId = "MQDrmX6CRFaPQRwsLFIFrS")]

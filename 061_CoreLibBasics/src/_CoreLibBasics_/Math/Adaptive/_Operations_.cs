@@ -10,6 +10,8 @@ namespace _CoreLibBasics_.Math.Adaptive
     using VL.Core.CompilerServices;
     using VL.Core.Diagnostics;
     using VL.Core.Reactive;
+    using VL.Lang.PublicAPI;
+    using global::VL.CoreLib;
     using global::VL.Lib.Collections;
     using global::VL.Lib.IO.Imaging;
     using global::VL.Lib.Mathematics;

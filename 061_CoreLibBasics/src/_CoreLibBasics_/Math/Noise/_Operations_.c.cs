@@ -6,6 +6,7 @@ using VL.Lib.Mathematics;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
+using VL.Lang;
 using VL.Lib.Animation;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;

@@ -1,4 +1,5 @@
 using VL.Core;
+using VL.Lang;
 using System.Collections.Immutable;
 using System.Reactive.Linq;
 using System.Collections.Concurrent;

@@ -27,7 +27,7 @@ namespace _CoreLibBasics_.Primitive.Float32
 			// rounding, so 2.5 at zero digits gives 2.
 			var value = (double)Input_In;
 			// Digits outside 0 to 15 make Math.Round throw.
-			var rounded = System.Math.Round(value, Digits_In);
+			var rounded = global::System.Math.Round(value, Digits_In);
 			// Converting back to float may not give the exact decimal, e.g. 0.1 stays a float
 			// approximation.
 			var result = IntegerConversions.ToFloat32(rounded);

@@ -82,7 +82,7 @@ namespace _CoreLibBasics_.Primitive.String
 				int pinIn_dans15_11;
 				// DivRem gives the number of full pieces and the leftover length, e.g. length 10
 				// and count 3 give 3 full pieces and 1 left over.
-				var pinOut_dans0_dans13_3 = System.Math.DivRem(pinIn_dans10_3, Count_In, out pinIn_dans15_11);
+				var pinOut_dans0_dans13_3 = global::System.Math.DivRem(pinIn_dans10_3, Count_In, out pinIn_dans15_11);
 				Spread<string> pinOut_dans1_dans13_3;
 				Spread<string> BeginSbOutput;
 				{
@@ -251,7 +251,7 @@ namespace _CoreLibBasics_.Primitive.String
 		/// <summary>
 		/// Deserialized once at type load and shared by all calls.
 		/// </summary>
-		static private StringSplitOptions RemoveEmptyEntriesSlot = VL.Core.CompilationHelper.Deserialize<System.StringSplitOptions>("RemoveEmptyEntries");
+		static private StringSplitOptions RemoveEmptyEntriesSlot = VL.Core.CompilationHelper.Deserialize<global::System.StringSplitOptions>("RemoveEmptyEntries");
 		[Serializable]
 		[VL.Core.ElementAttribute(TracingId = 71426u, IsImmutable = true)]
 		public class If_43_1 : VL.Core.VLObject

@@ -22,7 +22,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__2_Items
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// Throws InsufficientExecutionStackException rather than overflowing the stack.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context_In = Node_Context_In.WithIsImmutable(false);
 			// GenericType: default(TWitness) @default = default(TWitness)
 			TWitness @default = default(TWitness);
@@ -36,7 +36,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__2_Items
 			@default.CreateDefault(out @out2);
 
 			// @out (T2) becomes Item1 and @out2 (T1) becomes Item2.
-			System.ValueTuple<T2, T1> @out3 = new System.ValueTuple<T2, T1>(@out, @out2);
+			global::System.ValueTuple<T2, T1> @out3 = new global::System.ValueTuple<T2, T1>(@out, @out2);
 			return @out3;
 		}
 #pragma warning restore CS1591 // Missing XML comment for publicly visible type or member

@@ -22,7 +22,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__3_Items
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// Guards against stack exhaustion in nested creation.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context_In = Node_Context_In.WithIsImmutable(false);
 			// GenericType: default(TWitness) @default = default(TWitness)
 			TWitness @default = default(TWitness);
@@ -40,7 +40,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__3_Items
 			@default.CreateDefault(out @out3);
 
 			// Call order matches the slots: @out (T3) is Item1 and @out3 (T1) is Item3.
-			System.ValueTuple<T3, T2, T1> @out4 = new System.ValueTuple<T3, T2, T1>(@out, @out2, @out3);
+			global::System.ValueTuple<T3, T2, T1> @out4 = new global::System.ValueTuple<T3, T2, T1>(@out, @out2, @out3);
 			return @out4;
 		}
 #pragma warning restore CS1591 // Missing XML comment for publicly visible type or member

@@ -24,7 +24,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__4_Items
 		{
 			// Guards against stack exhaustion in deeply nested creation by throwing instead of
 			// crashing.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context_In = Node_Context_In.WithIsImmutable(false);
 			// GenericType: default(TWitness) @default = default(TWitness)
 			TWitness @default = default(TWitness);
@@ -46,7 +46,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__4_Items
 			@default.CreateDefault(out @out4);
 
 			// Here the call order matches the slots: @out (T4) is Item1 and @out4 (T1) is Item4.
-			System.ValueTuple<T4, T3, T2, T1> @out5 = new System.ValueTuple<T4, T3, T2, T1>(@out, @out2, @out3, @out4);
+			global::System.ValueTuple<T4, T3, T2, T1> @out5 = new global::System.ValueTuple<T4, T3, T2, T1>(@out, @out2, @out3, @out4);
 			return @out5;
 		}
 #pragma warning restore CS1591 // Missing XML comment for publicly visible type or member

@@ -22,7 +22,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__5_Items
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>
 		{
 			// Throws InsufficientExecutionStackException before the stack runs out.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context_In = Node_Context_In.WithIsImmutable(false);
 			// GenericType: default(TWitness) @default = default(TWitness)
 			TWitness @default = default(TWitness);
@@ -48,7 +48,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__5_Items
 			@default.CreateDefault(out @out5);
 
 			// Call order matches the slots: @out (T5) is Item1 and @out5 (T1) is Item5.
-			System.ValueTuple<T5, T4, T3, T2, T1> @out6 = new System.ValueTuple<T5, T4, T3, T2, T1>(@out, @out2, @out3, @out4, @out5);
+			global::System.ValueTuple<T5, T4, T3, T2, T1> @out6 = new global::System.ValueTuple<T5, T4, T3, T2, T1>(@out, @out2, @out3, @out4, @out5);
 			return @out6;
 		}
 #pragma warning restore CS1591 // Missing XML comment for publicly visible type or member

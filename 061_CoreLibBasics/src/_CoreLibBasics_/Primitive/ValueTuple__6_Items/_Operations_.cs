@@ -22,7 +22,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__6_Items
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T6>
 		{
 			// Guards against stack exhaustion in nested creation.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context_In = Node_Context_In.WithIsImmutable(false);
 			// GenericType: default(TWitness) @default = default(TWitness)
 			TWitness @default = default(TWitness);
@@ -54,7 +54,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__6_Items
 
 			// Mapping by type: Item1=@out3 (T6), Item2=@out (T5), Item3=@out4 (T4), Item4=@out5
 			// (T3), Item5=@out2 (T2), Item6=@out6 (T1).
-			System.ValueTuple<T6, T5, T4, T3, T2, T1> @out7 = new System.ValueTuple<T6, T5, T4, T3, T2, T1>(@out3, @out, @out4, @out5, @out2, @out6);
+			global::System.ValueTuple<T6, T5, T4, T3, T2, T1> @out7 = new global::System.ValueTuple<T6, T5, T4, T3, T2, T1>(@out3, @out, @out4, @out5, @out2, @out6);
 			return @out7;
 		}
 #pragma warning restore CS1591 // Missing XML comment for publicly visible type or member

@@ -22,7 +22,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__7_Items
 			where TWitness: struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T2>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T6>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T5>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T4>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T3>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T7>
 		{
 			// Throws instead of overflowing the stack when creation nests too deeply.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context_In = Node_Context_In.WithIsImmutable(false);
 			// GenericType: default(TWitness) @default = default(TWitness)
 			TWitness @default = default(TWitness);
@@ -58,7 +58,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__7_Items
 
 			// Mapping by type: Item1=@out3 (T7), Item2=@out4 (T6), Item3=@out (T5), Item4=@out5
 			// (T4), Item5=@out6 (T3), Item6=@out2 (T2), Item7=@out7 (T1).
-			System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> @out8 = new System.ValueTuple<T7, T6, T5, T4, T3, T2, T1>(@out3, @out4, @out, @out5, @out6, @out2, @out7);
+			global::System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> @out8 = new global::System.ValueTuple<T7, T6, T5, T4, T3, T2, T1>(@out3, @out4, @out, @out5, @out6, @out2, @out7);
 			return @out8;
 		}
 #pragma warning restore CS1591 // Missing XML comment for publicly visible type or member

@@ -27,7 +27,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__8_Items
 		{
 			// Throws InsufficientExecutionStackException instead of overflowing the stack when
 			// creation nests too deeply.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context_In = Node_Context_In.WithIsImmutable(false);
 			// GenericType: default(TWitness) @default = default(TWitness)
 			TWitness @default = default(TWitness);
@@ -69,7 +69,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__8_Items
 			// The calls above run in a different order from the tuple slots, so the arguments must
 			// be matched by type. Item1=@out (T8), Item2=@out2 (T7), Item3=@out7 (T6), Item4=@out3
 			// (T5), Item5=@out4 (T4), Item6=@out6 (T3), Item7=@out5 (T2), Rest=@out8 (T1).
-			System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> @out9 = new System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1>(@out, @out2, @out7, @out3, @out4, @out6, @out5, @out8);
+			global::System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> @out9 = new global::System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1>(@out, @out2, @out7, @out3, @out4, @out6, @out5, @out8);
 			return @out9;
 		}
 #pragma warning restore CS1591 // Missing XML comment for publicly visible type or member

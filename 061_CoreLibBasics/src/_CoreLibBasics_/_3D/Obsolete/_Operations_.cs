@@ -2,7 +2,7 @@ using VL.Lib.Primitive;
 
 namespace _CoreLibBasics_._3D.Obsolete
 {
-	[global::System.Serializable]
+	[System.Serializable]
 	[VL.Core.Element(TracingId = 23860)]
 	public static class _Operations_
 	{

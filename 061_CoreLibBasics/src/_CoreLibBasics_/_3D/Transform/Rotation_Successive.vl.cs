@@ -5,6 +5,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Management;
 using System.Runtime.CompilerServices;
+using VL.Lang.PublicAPI;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.Collections;
@@ -16,7 +17,7 @@ using VL.Model;
 namespace _CoreLibBasics_._3D.Transform
 {
     [Element(TracingId = 36189u, PersistentId = "L0Itg9mNHy3LfX6B8bCwJo")]
-    [global::System.Serializable]
+    [System.Serializable]
     public class Rotation_Successive_L0Itg9mNHy3LfX6B8bCwJo : VLObject
     {
         [Element(TracingId = 36192u, PersistentId = "M1dGDOrJxAfOSbjInwizNP")]

@@ -16,6 +16,7 @@ namespace _VL_Audio_.System.Audio
 	using global::System.Collections.Generic;
 	using global::System.Collections.Immutable;
 	using VL.Core;
+	using VL.Lang;
 	using VL.Model;
 	using VL.Lib.Collections;
 	

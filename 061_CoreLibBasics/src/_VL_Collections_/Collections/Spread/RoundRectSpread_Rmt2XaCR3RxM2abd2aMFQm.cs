@@ -6,6 +6,7 @@ using _CoreLibBasics_.Primitive;
 using System;
 using System.Collections.Immutable;
 using VL.Core;
+using VL.Lang.PublicAPI;
 using VL.Lib.Animation;
 using VL.Lib.Basics.Video;
 using VL.Lib.Collections;

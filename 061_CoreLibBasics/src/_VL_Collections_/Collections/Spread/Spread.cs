@@ -8,6 +8,7 @@ using VL.Core;
 using VL.Lib.Basics.Resources;
 using VL.Lib.Collections;
 using _Collections_ = VL.Lib.Collections;
+using _CoreLibBasics_ = VL.CoreLib.Basics;
 using _VL_Collections_SpreadGenerators_ = VL.Lib.Collections.Spread.SpreadGenerators;
 
 #pragma warning restore IDE1006 // Naming Styles

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 using VL.Lib.Collections;
+using VL.Lang;
 
 namespace _VL_Collections_.Collections.Spread
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using VL.Lib.Collections;
 using _CoreLibBasics_.Math.Adaptive;
 using _CoreLibBasics_.Primitive.Advanced.Adaptive;
-using VL.Lib.Primitive.IfRegion;
 
 namespace _VL_Collections_.Collections.Spread
 {

@@ -1,6 +1,7 @@
 using System;
 using VL.Lib.Collections;
 using VL.Lib.IO.Net;
+using VL.Lang;
 using VL.Core;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;

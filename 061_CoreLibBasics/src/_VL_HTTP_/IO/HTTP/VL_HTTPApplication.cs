@@ -6,7 +6,6 @@ using VL.Core.CompilerServices;
 using VL.Lib.Basics.Resources;
 using VL.Lib.IO;
 using VL.Lib.Collections;
-using VL.Lib.Experimental;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using VL.Lib.IO.Net;

@@ -12,6 +12,7 @@ using VL.Lib.IO.Notifications;
 using VL.Lib.Mathematics;
 using VL.Lib.Text;
 using VL.Model;
+using VL.Lang;
 
 #pragma warning disable 1591
 

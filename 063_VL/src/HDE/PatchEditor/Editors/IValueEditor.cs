@@ -12,6 +12,7 @@ namespace VL.HDE.PatchEditor.Editors
     public enum SelectionModeEnum { DropDown, HorizontalList, VerticalList }
     public enum SliderDirectionEnum { Vertical, Horizontal }
 
+#if false // 0.94 copy of IValueEditor: 026 holds the current one
     /// <summary>
     /// Value editors are disposable, so whoever creates one must dispose it once it leaves the
     /// view.
@@ -60,4 +61,5 @@ namespace VL.HDE.PatchEditor.Editors
 
         bool Enabled { get; set; }
     }
+#endif
 }

@@ -10,7 +10,7 @@ using VL.Lib.IO;
 
 namespace VL.HDE.PatchEditor.Editors
 {
-    public class PathEditor : SingleValueEditor<Path>
+    internal class PathEditor : SingleValueEditor<Path>
     {
         [Property(Default = PathType.File)]
         public PathType PathType { get; set; }

@@ -8,14 +8,13 @@ using VL.Lang;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
 using VL.Lang.View;
-using FENROLIO.Utils.VMath;
 
 namespace VL.HDE.PatchEditor.Editors
 {
     /// <summary>
     /// Slider editor for decimal numbers held as double.
     /// </summary>
-    public class RealEditor : ScrollingValueEditor<double>
+    internal class RealEditor : ScrollingValueEditor<double>
     {
         public RealEditor(CanvasView canvasView, View parentView, Type type, object value) : 
             base(canvasView, parentView, type, value, UserInputPurpose.Float)

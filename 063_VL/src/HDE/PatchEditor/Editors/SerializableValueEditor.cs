@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using VL.Core;
-using VL.Core.PropertyEditing;
 using VL.Core.Viewer;
 using VL.Lang;
 using VL.Lang.Symbols;
@@ -9,7 +8,7 @@ using VL.Lang.View;
 
 namespace VL.HDE.PatchEditor.Editors
 {
-    public class SerializableValueEditor : SingleValueEditor<object>
+    internal class SerializableValueEditor : SingleValueEditor<object>
     {
         public SerializableValueEditor(CanvasView canvasView, View parentView, object value, Type type)
             : base(canvasView, parentView, type, value, UserInputPurpose.Default, false)

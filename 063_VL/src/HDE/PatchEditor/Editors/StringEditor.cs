@@ -7,19 +7,22 @@ using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang;
 using VL.Lang.View;
 using System.Collections.Concurrent;
+using View = VL.Lang.View.View;
 
 namespace VL.HDE.PatchEditor.Editors
 {
+#if false // 0.94 copy: 026 holds the current ScriptString
     internal class ScriptString
     {
 
     }
+#endif
     
     /// <summary>
     /// Text editor that also serves as a plain caption. Unless IsPureLabel is set, right-click with
     /// Shift opens a folder picker and with Ctrl opens a file picker.
     /// </summary>
-    public class StringEditor : SingleValueEditor<string>
+    internal class StringEditor : SingleValueEditor<string>
     {
         [PropertyAttribute(Default = StringType.String)]
         public StringType StringType { get; set; }

@@ -12,10 +12,11 @@ using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.Model;
+using View = VL.Lang.View.View;
 
 namespace VL.HDE.PatchEditor.Editors
 {
-    public class TypeReferenceEditor : SingleValueEditor<TypeReference>
+    internal class TypeReferenceEditor : SingleValueEditor<TypeReference>
     {
         public event EventHandler<EventArgs> Clicked;
 
@@ -84,7 +85,7 @@ namespace VL.HDE.PatchEditor.Editors
         }
     }
 
-    public class StringButton : StringEditor
+    internal class StringButton : StringEditor
     {
         public string Caption
         {
@@ -116,6 +117,7 @@ namespace VL.HDE.PatchEditor.Editors
         }
     }
 
+#if false // 0.94 copies of BoolEditor, EditorExtensions, ValueChangedEventArgs, ValueEditor<T>, MultiComponentEditor<T>: 026 holds the current ones
     public class BoolEditor : SingleValueEditor<bool>
     {
         [Property(Default = ButtonModeEnum.Toggle)]
@@ -905,4 +907,5 @@ namespace VL.HDE.PatchEditor.Editors
                 RemoveEditor(i);
         }
     }
+#endif
 }

@@ -7,7 +7,6 @@ using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.UI.Core;
-using VL.UI.Core.ViewModels;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -97,7 +97,7 @@ namespace VL.Lang.View.PatchEditor.Finder
         void DoSearch()
         {
             // Fixed 28 logical units, matching the designer height, scaled for the current DPI.
-            Height = LogicalToDeviceUnits(28);
+            Height = this.LogicalToDeviceUnits(28);
             var scope = SearchScope.CurrentDocument;
             var query = SearchField.Text;
             ExecuteSearch?.Invoke(scope, query.Trim());

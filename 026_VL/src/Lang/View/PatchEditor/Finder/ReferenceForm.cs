@@ -4,12 +4,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using VL.Core.Viewer;
 using VL.Skia;
-using VL.UI.Core.Essentials;
 using Extensions = VL.HDE.StyleExtensions;
 using System.Linq;
 using VL.Model;
 using VL.Core;
-using VL.Lang.CodeActions;
 
 namespace VL.Lang.View.PatchEditor.Finder
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using VL.Core.Viewer;
 using VL.Skia;
-using VL.UI.Core.Essentials;
 using System.Drawing;
 using VL.Model;
 using System.Threading.Tasks;
@@ -243,7 +242,7 @@ namespace VL.Lang.View.PatchEditor.Finder
             int itemY = e.Bounds.Y + vOffset;
             // The type badge is drawn 5 logical units in and the text 20 units in, both scaled for
             // the current DPI.
-            int itemX = e.Bounds.X + LogicalToDeviceUnits(5);
+            int itemX = e.Bounds.X + this.LogicalToDeviceUnits(5);
 
             switch (result.Type)
             {
@@ -269,10 +268,10 @@ namespace VL.Lang.View.PatchEditor.Finder
                     break;
             }
 
-            e.Graphics.DrawString(result.FirstLine, titleFont, fontsStyle.Brush(), e.Bounds.X + LogicalToDeviceUnits(20), itemY);
+            e.Graphics.DrawString(result.FirstLine, titleFont, fontsStyle.Brush(), e.Bounds.X + this.LogicalToDeviceUnits(20), itemY);
             using (var subFont = new Font(Extensions.DrawingFont(edfonts2).FontFamily, Extensions.DrawingFont(edfonts2).Size))
             {
-                e.Graphics.DrawString(result.SecondLine, subFont, edfonts2.Brush(), e.Bounds.X + LogicalToDeviceUnits(20), itemY + Extensions.DrawingFont(fontsStyle).Height + vOffset);
+                e.Graphics.DrawString(result.SecondLine, subFont, edfonts2.Brush(), e.Bounds.X + this.LogicalToDeviceUnits(20), itemY + Extensions.DrawingFont(fontsStyle).Height + vOffset);
             }
         }
         private int MinHeight => TopPanel.Height + SizePanel.Height;
@@ -282,7 +281,7 @@ namespace VL.Lang.View.PatchEditor.Finder
             // The default cap is 150 logical units, scaled for DPI. A height the user dragged to
             // is already in device pixels, so it is used as is.
             if (FManualHeight == 0)
-                Height = Math.Min(LogicalToDeviceUnits(CDefaultMaxHeight), MinHeight + ResultBox.ItemHeight * ResultBox.Items.Count);
+                Height = Math.Min(this.LogicalToDeviceUnits(CDefaultMaxHeight), MinHeight + ResultBox.ItemHeight * ResultBox.Items.Count);
             else
                 Height = Math.Min(FManualHeight, MinHeight + ResultBox.ItemHeight * ResultBox.Items.Count);
         }
@@ -312,8 +311,8 @@ namespace VL.Lang.View.PatchEditor.Finder
 
                 // Width subtracts the horizontal delta to match the NESW grip: dragging left
                 // widens the box.
-                Width = Math.Max(LogicalToDeviceUnits(CMinWidth), Width - posDelta.X);
-                Height = Math.Max(LogicalToDeviceUnits(CMinHeight), Height + posDelta.Y);
+                Width = Math.Max(this.LogicalToDeviceUnits(CMinWidth), Width - posDelta.X);
+                Height = Math.Max(this.LogicalToDeviceUnits(CMinHeight), Height + posDelta.Y);
               
                 // The parent is repainted so it does not show leftovers from the old bounds.
                 Parent.Refresh();

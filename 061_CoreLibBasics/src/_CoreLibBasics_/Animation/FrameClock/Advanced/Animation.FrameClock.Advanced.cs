@@ -8,19 +8,13 @@ using Xenko.Core.Mathematics;
 using VL.Model;
 using VL.Core;
 using VL.Core.CompilerServices;
-using VL.Lib.Basics.Directories;
 using VL.Lib.Basics.Resources;
-using VL.Lib.Basics.Video;
 using VL.Lib.Collections;
-using VL.Lib.Collections.Dictionary;
 using VL.Lib.Reactive;
 using VL.Lib.Animation;
 using VL.Lib.Control;
-using VL.Lib.Math.Vector;
 using VL.Lib.Mathematics;
-using VL.Lib.Mathematics.Packed;
 using VL.Lib.Primitive;
-using VL.Lib.Reflection;
 
 namespace _CoreLibBasics_.Animation.FrameClock.Advanced
 {

@@ -1,12 +1,13 @@
 namespace _CoreLibBasics_.Math.Ranges.Adaptive;
 
 using System;
-using global::System.Linq;
+using System.Linq;
 
 using VL.Lib.Mathematics;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
+using VL.Lang;
 using VL.Lib.Animation;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;

@@ -1,11 +1,12 @@
 namespace _CoreLibBasics_.Math.Ranges.Range;
 
-using System;
+using global::System;
 
 using VL.Lib.Mathematics;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
+using VL.Lang;
 using VL.Lib.Animation;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;

@@ -1,10 +1,10 @@
-using _CoreLibBasics_.Primitive.Advanced.Adaptive;
 using System;
 using VL.Core;
 using VL.Core.CompilerServices;
 
 namespace _CoreLibBasics_.Primitive.Tuple__2_Items.Advanced
 {
+    using _CoreLibBasics_.Primitive.Advanced.Adaptive;
 	#region PrimitiveDoc
 	/* <Library description="Utility methods for advanced operations on tuples (2 items)." Remarks="You won't usually need this. This carries out more complex operations." Tags="Generic" /> */
 	#endregion PrimitiveDoc

@@ -34,7 +34,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__2_Items.Advanced
 
 			// Arguments are swapped relative to the call order: @out2 (T1) is Item1 and @out (T2)
 			// is Item2.
-			System.ValueTuple<T1, T2> @out3 = new System.ValueTuple<T1, T2>(@out2, @out);
+			global::System.ValueTuple<T1, T2> @out3 = new global::System.ValueTuple<T1, T2>(@out2, @out);
 			return @out3;
 		}
 
@@ -44,7 +44,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__2_Items.Advanced
 		public static T2 Split<T2, T1>(global::System.ValueTuple<T2, T1> Input_In, out T1 Item_2_Out)
 		{
 			// Split value @value = Input_In
-			System.ValueTuple<T2, T1> @value = Input_In;
+			global::System.ValueTuple<T2, T1> @value = Input_In;
 
 			T2 @item1_Get = @value.Item1;
 

@@ -37,7 +37,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__3_Items.Advanced
 			@default.CreateDefault(out @out3);
 
 			// @out is Item1, @out2 is Item2 and @out3 is Item3.
-			System.ValueTuple<T1, T2, T3> @out4 = new System.ValueTuple<T1, T2, T3>(@out, @out2, @out3);
+			global::System.ValueTuple<T1, T2, T3> @out4 = new global::System.ValueTuple<T1, T2, T3>(@out, @out2, @out3);
 			return @out4;
 		}
 
@@ -48,7 +48,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__3_Items.Advanced
 		public static T3 Split<T3, T2, T1>(global::System.ValueTuple<T3, T2, T1> Input_In, out T2 Item_2_Out, out T1 Item_3_Out)
 		{
 			// Split value @value = Input_In
-			System.ValueTuple<T3, T2, T1> @value = Input_In;
+			global::System.ValueTuple<T3, T2, T1> @value = Input_In;
 
 			T3 @item1_Get = @value.Item1;
 

@@ -42,7 +42,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__4_Items.Advanced
 			@default.CreateDefault(out @out4);
 
 			// Arguments follow the call order: @out (T1) is Item1, through @out4 (T4) as Item4.
-			System.ValueTuple<T1, T2, T3, T4> @out5 = new System.ValueTuple<T1, T2, T3, T4>(@out, @out2, @out3, @out4);
+			global::System.ValueTuple<T1, T2, T3, T4> @out5 = new global::System.ValueTuple<T1, T2, T3, T4>(@out, @out2, @out3, @out4);
 			return @out5;
 		}
 
@@ -53,7 +53,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__4_Items.Advanced
 		public static T4 Split<T4, T3, T2, T1>(global::System.ValueTuple<T4, T3, T2, T1> Input_In, out T3 Item_2_Out, out T2 Item_3_Out, out T1 Item_4_Out)
 		{
 			// Split value @value = Input_In
-			System.ValueTuple<T4, T3, T2, T1> @value = Input_In;
+			global::System.ValueTuple<T4, T3, T2, T1> @value = Input_In;
 
 			T4 @item1_Get = @value.Item1;
 

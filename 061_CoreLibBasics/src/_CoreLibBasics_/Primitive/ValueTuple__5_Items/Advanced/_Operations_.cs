@@ -47,7 +47,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__5_Items.Advanced
 
 			// Arguments are placed by type: Item1=@out2 (T1), Item2=@out3, Item3=@out4,
 			// Item4=@out5, Item5=@out (T5).
-			System.ValueTuple<T1, T2, T3, T4, T5> @out6 = new System.ValueTuple<T1, T2, T3, T4, T5>(@out2, @out3, @out4, @out5, @out);
+			global::System.ValueTuple<T1, T2, T3, T4, T5> @out6 = new global::System.ValueTuple<T1, T2, T3, T4, T5>(@out2, @out3, @out4, @out5, @out);
 			return @out6;
 		}
 
@@ -58,7 +58,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__5_Items.Advanced
 		public static T5 Split<T5, T4, T3, T2, T1>(global::System.ValueTuple<T5, T4, T3, T2, T1> Input_In, out T4 Item_2_Out, out T3 Item_3_Out, out T2 Item_4_Out, out T1 Item_5_Out)
 		{
 			// Split value @value = Input_In
-			System.ValueTuple<T5, T4, T3, T2, T1> @value = Input_In;
+			global::System.ValueTuple<T5, T4, T3, T2, T1> @value = Input_In;
 
 			T5 @item1_Get = @value.Item1;
 

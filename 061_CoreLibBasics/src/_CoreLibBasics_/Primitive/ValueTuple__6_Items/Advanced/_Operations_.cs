@@ -53,7 +53,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__6_Items.Advanced
 
 			// Mapping by type: Item1=@out3 (T1), Item2=@out6 (T2), Item3=@out2 (T3), Item4=@out5
 			// (T4), Item5=@out (T5), Item6=@out4 (T6).
-			System.ValueTuple<T1, T2, T3, T4, T5, T6> @out7 = new System.ValueTuple<T1, T2, T3, T4, T5, T6>(@out3, @out6, @out2, @out5, @out, @out4);
+			global::System.ValueTuple<T1, T2, T3, T4, T5, T6> @out7 = new global::System.ValueTuple<T1, T2, T3, T4, T5, T6>(@out3, @out6, @out2, @out5, @out, @out4);
 			return @out7;
 		}
 
@@ -63,7 +63,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__6_Items.Advanced
 		public static T6 Split<T6, T5, T4, T3, T2, T1>(global::System.ValueTuple<T6, T5, T4, T3, T2, T1> Input_In, out T5 Item_2_Out, out T4 Item_3_Out, out T3 Item_4_Out, out T2 Item_5_Out, out T1 Item_6_Out)
 		{
 			// Split value @value = Input_In
-			System.ValueTuple<T6, T5, T4, T3, T2, T1> @value = Input_In;
+			global::System.ValueTuple<T6, T5, T4, T3, T2, T1> @value = Input_In;
 
 			T6 @item1_Get = @value.Item1;
 

@@ -55,7 +55,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__7_Items.Advanced
 
 			// Mapping: Item1=@out2 (T1), Item2=@out (T2), and Items 3 to 7 follow @out3..@out7 in
 			// order.
-			System.ValueTuple<T1, T2, T3, T4, T5, T6, T7> @out8 = new System.ValueTuple<T1, T2, T3, T4, T5, T6, T7>(@out2, @out, @out3, @out4, @out5, @out6, @out7);
+			global::System.ValueTuple<T1, T2, T3, T4, T5, T6, T7> @out8 = new global::System.ValueTuple<T1, T2, T3, T4, T5, T6, T7>(@out2, @out, @out3, @out4, @out5, @out6, @out7);
 			return @out8;
 		}
 
@@ -65,7 +65,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__7_Items.Advanced
 		public static T7 Split<T7, T6, T5, T4, T3, T2, T1>(global::System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> Input_In, out T6 Item_2_Out, out T5 Item_3_Out, out T4 Item_4_Out, out T3 Item_5_Out, out T2 Item_6_Out, out T1 Item_7_Out)
 		{
 			// Split value @value = Input_In
-			System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> @value = Input_In;
+			global::System.ValueTuple<T7, T6, T5, T4, T3, T2, T1> @value = Input_In;
 
 			T7 @item1_Get = @value.Item1;
 

@@ -63,7 +63,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__8_Items.Advanced
 			// The arguments are mapped by type, not by call order. Item1=@out3 (T1), Item2=@out2,
 			// Item3=@out4, Item4=@out5, Item5=@out6, Item6=@out (T6), Item7=@out7, Rest=@out8
 			// (T8).
-			System.ValueTuple<T1, T2, T3, T4, T5, T6, T7, T8> @out9 = new System.ValueTuple<T1, T2, T3, T4, T5, T6, T7, T8>(@out3, @out2, @out4, @out5, @out6, @out, @out7, @out8);
+			global::System.ValueTuple<T1, T2, T3, T4, T5, T6, T7, T8> @out9 = new global::System.ValueTuple<T1, T2, T3, T4, T5, T6, T7, T8>(@out3, @out2, @out4, @out5, @out6, @out, @out7, @out8);
 			return @out9;
 		}
 
@@ -76,7 +76,7 @@ namespace _CoreLibBasics_.Primitive.ValueTuple__8_Items.Advanced
 			where T1: struct
 		{
 			// Split value @value = Input_In
-			System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> @value = Input_In;
+			global::System.ValueTuple<T8, T7, T6, T5, T4, T3, T2, T1> @value = Input_In;
 
 			// All fields are read before any out parameter is written, so every out parameter is
 			// assigned once the method returns.

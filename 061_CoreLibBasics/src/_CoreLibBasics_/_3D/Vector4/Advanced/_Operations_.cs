@@ -18,7 +18,7 @@ namespace _CoreLibBasics_._3D.Vector4.Advanced
 	/// Range-based helpers for Vector4 that build on the per-component nodes in the non-advanced
 	/// class.
 	/// </summary>
-	[global::System.Serializable]
+	[System.Serializable]
 	[VL.Core.Element(TracingId = 23860)]
 	public static class _Operations_
 	{

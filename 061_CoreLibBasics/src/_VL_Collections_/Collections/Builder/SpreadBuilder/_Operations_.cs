@@ -6,7 +6,7 @@ namespace _VL_Collections_.Collections.Builder.SpreadBuilder
 {
 	[System.Serializable]
 	[VL.Core.Element(TracingId = 83089u)]
-	public static partial class _Operations_
+	public static class _Operations_
 	{
 		/// <summary>
 		/// TWitness is a struct that supplies the default T array the spread builder starts from.

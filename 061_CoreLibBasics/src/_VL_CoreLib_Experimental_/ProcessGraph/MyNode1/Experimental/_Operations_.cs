@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using VL.Core;
+using VL.Lang;
 using VL.Model;
 using _CoreLibBasics_.Primitive;
 using _CoreLibBasics_.Primitive.Advanced;

@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using VL.Core;
 using VL.Core.CompilerServices;
+using VL.Lang;
 using VL.Lib.Basics.Resources;
 using CancellationToken = System.Threading.CancellationToken;
 using Observable = System.Reactive.Linq.ObservableEx;

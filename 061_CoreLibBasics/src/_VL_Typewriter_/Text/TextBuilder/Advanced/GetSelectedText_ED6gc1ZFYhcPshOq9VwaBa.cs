@@ -4,6 +4,7 @@ using System.Linq;
 
 using VL.Core.CompilerServices;
 using VL.Core;
+using VL.Lang;
 using VL.Lib.Basics.Imaging;
 using VL.Lib.Basics.Resources;
 using VL.Lib.Basics.Video;
@@ -11,6 +12,7 @@ using VL.Lib.Collections;
 using VL.Lib.IO.Notifications;
 using VL.Lib.Mathematics;
 using LanguageCSVariables;
+using VL.CoreLib.Reactive;
 
 namespace _VL_Typewriter_.Text.TextBuilder.Advanced
 {

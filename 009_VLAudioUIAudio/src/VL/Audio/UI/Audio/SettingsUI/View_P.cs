@@ -6,7 +6,7 @@ using VL.Core.Import;
 using VL.ImGui;
 using VL.Lib.Reactive;
 
-namespace VL.Audio.UI.Audio.SettingsUI
+namespace _VL_Audio_UI_.Audio.SettingsUI
 {
     public sealed class View_P : IDisposable
     {

@@ -9,6 +9,7 @@ using Xenko.Core.Mathematics;
 using VL.Model;
 using VL.Core;
 using VL.Core.CompilerServices;
+using VL.Lang.PatchFile;
 using VL.Lib.Basics.Directories;
 using VL.Lib.Basics.Resources;
 using VL.Lib.Basics.Video;

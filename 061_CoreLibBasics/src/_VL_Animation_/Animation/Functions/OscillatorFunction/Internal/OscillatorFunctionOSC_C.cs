@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using VL.Lib.Basics.Resources;
 using VL.Core;
 using VL.Core.CompilerServices;
-using VL.Lib.Basics.Asyncs;
-using VL.Lib.Language;
 using VL.Lib.Collections;
 using VL.Lib.Reactive;
 using VL.Lib.Primitive;

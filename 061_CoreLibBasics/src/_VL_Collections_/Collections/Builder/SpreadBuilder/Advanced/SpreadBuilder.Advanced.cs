@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Lib.Collections;

@@ -1,10 +1,10 @@
-[assembly: global::VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(global::_VL_IO_OSC_.OscAssemblyInitializer))]
+[assembly: global::VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(global::_VL_IO_OSC_.PYeC1D5pKUjQHdP2zDAMaBInitializer))]
 namespace _VL_IO_OSC_
 {
     /// <summary>
     /// Initializer of the OSC library. TUIO and OSCQuery name it as their dependency.
     /// </summary>
-    public sealed class OscAssemblyInitializer : global::VL.Core.CompilerServices.PatchedAssemblyInitializer<OscAssemblyInitializer>
+    public sealed class PYeC1D5pKUjQHdP2zDAMaBInitializer : global::VL.Core.CompilerServices.PatchedAssemblyInitializer<PYeC1D5pKUjQHdP2zDAMaBInitializer>
     {
         public sealed override void CollectDependencies(global::VL.Core.CompilerServices.DependencyCollector collector)
         {

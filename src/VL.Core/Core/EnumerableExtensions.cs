@@ -1,0 +1,56 @@
+using System.Linq;
+
+namespace System.Collections.Generic
+{
+    /// <summary>
+    /// Small helpers on sequences and dictionaries the editor and the language use (callers name
+    /// the class in this namespace).
+    /// </summary>
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// The item as a sequence of one.
+        /// </summary>
+        public static IEnumerable<T> YieldReturn<T>(this T item)
+        {
+            yield return item;
+        }
+
+        /// <summary>
+        /// The item repeated count times.
+        /// </summary>
+        public static IEnumerable<T> YieldReturnMany<T>(T item, int count) => Enumerable.Repeat(item, count);
+
+        /// <summary>
+        /// The sequence, or an empty one for null.
+        /// </summary>
+        public static IEnumerable<T> SaveEnumerable<T>(this IEnumerable<T> source) => source ?? Enumerable.Empty<T>();
+
+        public static bool None<T>(this IEnumerable<T> source) => !source.Any();
+
+        public static bool None<T>(this IEnumerable<T> source, Func<T, bool> predicate) => !source.Any(predicate);
+
+        /// <summary>
+        /// Exactly one item.
+        /// </summary>
+        public static bool One<T>(this IEnumerable<T> source)
+        {
+            using (var e = source.GetEnumerator())
+                return e.MoveNext() && !e.MoveNext();
+        }
+
+        /// <summary>
+        /// More than one item.
+        /// </summary>
+        public static bool Many<T>(this IEnumerable<T> source)
+        {
+            using (var e = source.GetEnumerator())
+                return e.MoveNext() && e.MoveNext();
+        }
+
+        public static TValue ValueOrDefault<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default)
+        {
+            return key != null && dictionary.TryGetValue(key, out var value) ? value : defaultValue;
+        }
+    }
+}

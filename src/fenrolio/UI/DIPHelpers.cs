@@ -1,0 +1,38 @@
+using System;
+using System.Drawing;
+using Stride.Core.Mathematics;
+using RectangleF = System.Drawing.RectangleF;
+
+namespace VL.UI.Core
+{
+    /// <summary>
+    /// Converts device-independent units (1/96 inch) to pixels of the screen's dpi and back.
+    /// </summary>
+    public static class DIPHelpers
+    {
+        static readonly Lazy<float> scale = new Lazy<float>(() =>
+        {
+            try
+            {
+                using (var g = Graphics.FromHwnd(IntPtr.Zero))
+                    return g.DpiX / 96f;
+            }
+            catch (Exception)
+            {
+                return 1f;
+            }
+        });
+
+        /// <summary>Pixels per device-independent unit.</summary>
+        public static float Scale => scale.Value;
+
+        public static float DIPToPixel(float value) => value * Scale;
+        public static PointF DIPToPixel(PointF value) => new PointF(value.X * Scale, value.Y * Scale);
+        public static SizeF DIPToPixel(SizeF value) => new SizeF(value.Width * Scale, value.Height * Scale);
+        public static RectangleF DIPToPixel(RectangleF value) => new RectangleF(value.X * Scale, value.Y * Scale, value.Width * Scale, value.Height * Scale);
+        public static Vector2 DIPToPixel(Vector2 value) => value * Scale;
+
+        public static float PixelToDIP(float value) => value / Scale;
+        public static RectangleF PixelToDIP(RectangleF value) => new RectangleF(value.X / Scale, value.Y / Scale, value.Width / Scale, value.Height / Scale);
+    }
+}

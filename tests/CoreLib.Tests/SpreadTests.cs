@@ -1,0 +1,44 @@
+using System.Linq;
+using VL.Lib.Collections;
+using Xunit;
+using SpreadOps = _VL_Collections_.Collections.Spread._Operations_;
+
+namespace CoreLib.Tests
+{
+    public class SpreadTests
+    {
+        [Fact]
+        public void GroupBy_Length_CutsFullGroupsAndKeepsTheRemainder()
+        {
+            var input = Enumerable.Range(0, 10).ToSpread();
+            var groups = SpreadOps.GroupBy_Length(input, 3, out var remainder);
+            Assert.Equal(new[] { new[] { 0, 1, 2 }, new[] { 3, 4, 5 }, new[] { 6, 7, 8 } }, groups.Select(g => g.ToArray()).ToArray());
+            Assert.Equal(new[] { 9 }, remainder);
+        }
+
+        [Fact]
+        public void SetCount_WrapsAroundTheInput()
+        {
+            var result = SpreadOps.SetCount<IntWitness, int>(Spread.Create(1, 2), 5);
+            Assert.Equal(new[] { 1, 2, 1, 2, 1 }, result);
+        }
+
+        [Fact]
+        public void Integral_IsTheRunningSumAfterTheDefault()
+        {
+            var result = SpreadOps.Integral<IntWitness, Spread<int>, int>(Spread.Create(1, 2, 3));
+            Assert.Equal(new[] { 0, 1, 3, 6 }, result);
+        }
+
+        [Fact]
+        public void AvoidEmpty_HandsOnTheDefaultForAnEmptyInput()
+        {
+            var result = SpreadOps.AvoidEmpty(Spread<int>.Empty, Spread.Create(7), out var isEmpty);
+            var kept = SpreadOps.AvoidEmpty(Spread.Create(1), Spread.Create(7), out var notEmpty);
+            Assert.Equal(new[] { 7 }, result);
+            Assert.True(isEmpty);
+            Assert.Equal(new[] { 1 }, kept);
+            Assert.False(notEmpty);
+        }
+    }
+}
