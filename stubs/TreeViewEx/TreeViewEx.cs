@@ -1,5 +1,6 @@
 // Stand-in for the third-party WPF control TreeViewEx (a multi-select tree view with drag and drop): the members
 // 013's ExplorerTree.xaml(.cs) and its view models name. WPF does not run under Mono, so it is only compiled here.
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Markup;
@@ -61,10 +62,11 @@ namespace System.Windows.Controls
 namespace System.Windows.Controls.DragNDrop
 {
     /// <summary>
-    /// What a drag carries.
+    /// What a drag carries: the dragged items.
     /// </summary>
     public class DragContent
     {
+        public List<object> Items { get; } = new List<object>();
     }
 
     /// <summary>

@@ -48,7 +48,11 @@ namespace Editor.Tests
             circle.Style = Filled(SKColors.Blue);
             editor.SolidRoot.Add(circle);
 
-            var svg = editor.CreateSvg(Icons.GetSvg("Record2"));
+            // The editor's icons are blank placeholders: draw an icon file of the test's own.
+            var iconFile = Path.Combine(Path.GetTempPath(), "editor-tests-icon.svg");
+            File.WriteAllText(iconFile, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"16\" height=\"16\" viewBox=\"0 0 16 16\"><circle cx=\"8\" cy=\"8\" r=\"7\" fill=\"white\"/></svg>");
+            Icons.LoadSvg(iconFile, "TestIcon");
+            var svg = editor.CreateSvg(Icons.GetSvg("TestIcon"));
             svg.Position = new PointF(150, 80);
             svg.Size = new SizeF(32, 32);
             svg.Style = Filled(SKColors.Lime).WithStroke(null);

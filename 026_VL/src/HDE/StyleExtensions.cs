@@ -25,18 +25,14 @@ static class StyleExtensions
 
     public static Font DrawingFont(this VL.Core.Viewer.IStyle style)
     {
-        return s_fonts.GetValue(style.Font, f => new Font(f.Typeface.FamilyName, f.Size, f.Typeface.Style.ToDrawingFontStyle()));
+        return s_fonts.GetValue(style.Font, f => new Font(f.Typeface.FamilyName, f.Size, f.Typeface.FontStyle.ToDrawingFontStyle()));
     }
 
-    public static FontStyle ToDrawingFontStyle(this SKTypefaceStyle style)
+    // SkiaSharp 3 dropped SKTypefaceStyle and SKTypeface.Style: a typeface has an SKFontStyle (weight and slant).
+    public static FontStyle ToDrawingFontStyle(this SKFontStyle style)
     {
-        return style switch
-        {
-            SKTypefaceStyle.Normal => FontStyle.Regular,
-            SKTypefaceStyle.Bold => FontStyle.Bold,
-            SKTypefaceStyle.Italic => FontStyle.Italic,
-            SKTypefaceStyle.BoldItalic => FontStyle.Bold | FontStyle.Italic,
-            _ => throw new ArgumentOutOfRangeException(nameof(style), style, "Invalid SKTypefaceStyle value")
-        };
+        var bold = style.Weight >= (int)SKFontStyleWeight.Bold;
+        var italic = style.Slant != SKFontStyleSlant.Upright;
+        return (bold ? FontStyle.Bold : FontStyle.Regular) | (italic ? FontStyle.Italic : FontStyle.Regular);
     }
 }

@@ -9,8 +9,6 @@ using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
-using static VL.Core.EngineInterface;
-using static VL.Lang.Symbols.ReferenceResolution;
 
 namespace VL.Lang
 {

@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("VL.Lang")]
 [assembly: InternalsVisibleTo("VL.UI.Forms")]
 [assembly: InternalsVisibleTo("fenrolio")]
+[assembly: InternalsVisibleTo("VL.Lang.Tests")]

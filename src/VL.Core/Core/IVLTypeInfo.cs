@@ -23,5 +23,15 @@ namespace VL.Core
         IReadOnlyList<IVLPropertyInfo> Properties { get; }
 
         IVLPropertyInfo GetProperty(string name);
+
+        /// <summary>
+        /// The generic type definition closed over the given type arguments.
+        /// </summary>
+        IVLTypeInfo MakeGenericType(IReadOnlyList<IVLTypeInfo> arguments);
+
+        /// <summary>
+        /// A new instance of the type (properties, where given, are set on it).
+        /// </summary>
+        object CreateInstance(NodeContext context, IReadOnlyDictionary<string, object> properties = null);
     }
 }

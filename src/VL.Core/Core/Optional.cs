@@ -35,6 +35,16 @@ namespace VL.Core
             return HasValue;
         }
 
+        /// <summary>
+        /// The value, or the given one where the optional holds none; Has Value tells which. The
+        /// optional is handed on.
+        /// </summary>
+        public void Incorporate(T defaultValue, out T result, out bool hasValue, out Optional<T> output)
+        {
+            hasValue = TryGetValue(defaultValue, out result);
+            output = this;
+        }
+
         public static implicit operator Optional<T>(T value) => new Optional<T>(value);
 
         public bool Equals(Optional<T> other) => HasValue == other.HasValue && EqualityComparer<T>.Default.Equals(value, other.value);

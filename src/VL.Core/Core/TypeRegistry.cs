@@ -69,6 +69,12 @@ namespace VL.Core
 
             public IVLPropertyInfo GetProperty(string name) => Properties.FirstOrDefault(p => p.Name == name);
 
+            public IVLTypeInfo MakeGenericType(IReadOnlyList<IVLTypeInfo> arguments)
+                => registry.GetTypeInfo((ClrType.IsGenericTypeDefinition ? ClrType : ClrType.GetGenericTypeDefinition()).MakeGenericType(arguments.Select(a => a.ClrType).ToArray()));
+
+            public object CreateInstance(NodeContext context, IReadOnlyDictionary<string, object> properties = null)
+                => VL.Core.CompilerServices.AdaptiveInstances.Create(ClrType, context, properties);
+
             public override string ToString() => FullName;
         }
 

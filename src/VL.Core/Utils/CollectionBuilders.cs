@@ -7,7 +7,7 @@ namespace VL.Core.Utils
     /// Builders the generated code fills item by item; Commit hands back the previous spread when
     /// the items are the same, so an unchanged output stays the same instance.
     /// </summary>
-    public static class CollectionBuilders
+    public static partial class CollectionBuilders
     {
         public static SpreadBuilder<T> GetBuilder<T>(Spread<T> previous, int capacity = 16) => new SpreadBuilder<T>(previous, capacity);
 

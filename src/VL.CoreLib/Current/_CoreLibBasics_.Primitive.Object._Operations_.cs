@@ -1,6 +1,6 @@
 namespace _CoreLibBasics_.Primitive.Object
 {
-    public static class _Operations_
+    public static partial class _Operations_
     {
         public static void NULL<T>(out T Output) where T : class
         {

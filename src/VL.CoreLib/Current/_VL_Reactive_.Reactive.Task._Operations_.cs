@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 namespace _VL_Reactive_.Reactive.Task
 {
-    public static class _Operations_
+    public static partial class _Operations_
     {
         /// <summary>Runs the action with the task's result once it ran to completion; the task is handed on.</summary>
         public static void ThenDo<T>(Task<T> Input, Action<T> Action, out Task<T> Output)

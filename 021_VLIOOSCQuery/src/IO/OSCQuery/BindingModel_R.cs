@@ -166,10 +166,10 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
             var Got_Created_Via_Node = this.Got_Created_Via_Node;
             
             Input_In.Access_(out var Node122Output1);
-            // The server's access value is folded into the model's own optional Access. The third
-            // output, not the first, is what is passed on as the resolved access. The second
-            // output joins the combined flag below.
-            Access.Incorporate(Node122Output1, out var Node122Output2, out var Node122Output3, out var Node122Output4);
+            // The server's access value is folded into the model's own optional Access. The first
+            // output is what is passed on as the resolved access. The second output joins the
+            // combined flag below.
+            Access.Incorporate(Node122Output1, out var Node122Output3, out var Node122Output2, out var Node122Output4);
             var Node180Input1 = "";
             // The Address fallback is an empty string, not null. This lets the next step treat "no
             // address given" the same as "address given but empty" and derive one from the
@@ -363,7 +363,7 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
                 Channel_Path = Channel_Path,
                 Range = Range,
                 __p_Ebmx4py9AwPNykUNjROhZQ = __p_Ebmx4py9AwPNykUNjROhZQ
-            }, @this) : @this;
+            }) : @this;
         }
         
         protected override System.Object __ReadProperty__(String key)

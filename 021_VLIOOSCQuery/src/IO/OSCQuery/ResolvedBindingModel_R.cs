@@ -5,7 +5,6 @@ using VL.Core;
 using VL.Lib.Collections;
 using VL.Lib.Basics.Resources;
 using VL.Core.CompilerServices;
-using VL.Core.Reflection;
 using VL.Core.Import;
 using VL.Lib.IO;
 using VL.Model;
@@ -126,15 +125,15 @@ namespace _VL_IO_OSCQuery_.IO.OSCQuery
         protected override IVLObject __With__(IReadOnlyDictionary<string, object?> values)
         {
             return __WITH__(
-                this.__GetValueOrExisting__(values, "Access", Access), 
-                this.__GetValueOrExisting__(values, "Description", Description), 
-                this.__GetValueOrExisting__(values, "Address", Address), 
-                this.__GetValueOrExisting__(values, "Got_Created_Via_Node", Got_Created_Via_Node), 
-                this.__GetValueOrExisting__(values, "Model", Model), 
-                this.__GetValueOrExisting__(values, "Channel", Channel), 
-                this.__GetValueOrExisting__(values, "Channel_Found", Channel_Found), 
-                this.__GetValueOrExisting__(values, "IsDefault", IsDefault), 
-                this.__GetValueOrExisting__(values, "Range", Range));
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Access", ref Access), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Description", ref Description), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Address", ref Address), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Got_Created_Via_Node", ref Got_Created_Via_Node), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Model", ref Model), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Channel", ref Channel), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Channel_Found", ref Channel_Found), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "IsDefault", ref IsDefault), 
+                VL.AppServices.CompilationHelper.GetValueOrExisting(values, "Range", ref Range));
         }
         
         internal _VL_IO_OSCQuery_.IO.OSCQuery.ResolvedBindingModel_R __WITH__(

@@ -20,6 +20,7 @@ using WeifenLuo.WinFormsUI.Docking;
 
 using Console = System.Console;
 using Message = System.Windows.Forms.Message;
+using VL.Core.Viewer;
 
 namespace VL.HDE.PatchEditor
 {

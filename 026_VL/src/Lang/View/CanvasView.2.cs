@@ -16,6 +16,7 @@ using VL.Lib.Collections;
 using VL.Model;
 using VL.Skia;
 using VL.UI.Forms;
+using VL.Core;
 
 namespace VL.Lang.View
 {

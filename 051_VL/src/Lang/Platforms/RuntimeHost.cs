@@ -19,7 +19,6 @@ using VL.Core;
 using VL.Lang.Symbols;
 using VL.Model;
 using VL.UI.Core;
-using VL.UI.Core.Styling;
 
 namespace VL.Lang.Platforms
 {

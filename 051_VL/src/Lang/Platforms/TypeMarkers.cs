@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Model;
-using VL.Model.Graph;
 using VL.Lang.Symbols;
 using System.Runtime.Loader;
 using VL.Core.Import;

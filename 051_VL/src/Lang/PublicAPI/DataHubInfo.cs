@@ -1,6 +1,5 @@
 using VL.Lang.Symbols;
 using VL.Model;
-using Module = VL.Lang.Symbols.Module;
 
 namespace VL.Lang.PublicAPI
 {

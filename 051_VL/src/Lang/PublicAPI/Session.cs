@@ -17,9 +17,9 @@ namespace VL.Lang.PublicAPI
 {
     public static class Session
     {
-        private static IRuntimeHost? GetCurrentRuntime()
+        private static VL.Lang.Platforms.RuntimeHost? GetCurrentRuntime()
         {
-            return ServiceRegistry.Current.GetService<IRuntimeHost>();
+            return ServiceRegistry.Current.GetService<VL.Lang.Platforms.RuntimeHost>();
         }
         private static Spread<PackageDescription> vlPackages;
 

@@ -7,7 +7,6 @@ using VL.Core.Utils;
 using VL.Lang.Properties;
 using VL.Model;
 using VL.Lang.Symbols;
-using static VL.Lang.Symbols.SymbolAnalysis;
 
 namespace VL.Lang.Symbols
 {

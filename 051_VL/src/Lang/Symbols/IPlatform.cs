@@ -10,7 +10,6 @@ using VL.Lang.Symbols;
 using VL.Lang.PublicAPI;
 using VL.Lang.Packages;
 using VL.Model;
-using static VL.Core.INodeValue;
 using VL.Core.Import;
 using ImmutableObjectGraph;
 

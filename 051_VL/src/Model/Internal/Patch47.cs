@@ -10,8 +10,6 @@ using VL.Lang.Symbols;
 using Symbols = VL.Lang.Symbols;
 using VL.Model.Serialization;
 
-using static VL.Model.Serialization.ReaderExtensions;
-using static VL.Model.Serialization.WriterExtensions;
 
 
 namespace VL.Model.Internal

@@ -13,7 +13,7 @@ using Range = VRC.OSCQuery.Range;
 
 namespace _VL_IO_OSCQuery_.IO.OSCQuery
 {
-    public static class _Operations_
+    public static partial class _Operations_
     {
         #region ArgsToTypeTags
         public static void ArgsToTypeTags(float Args_In, out string TypeTag_Out) => TypeTag_Out = "f";

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Operations;
 using VL.Lang.Symbols;
-using static VL.Lang.Platforms.CLR.CLRBackend;
 using IOperation = Microsoft.CodeAnalysis.IOperation;
 
 namespace VL.Lang.Platforms.Roslyn;

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using VL.Lib.Collections;
+
+namespace _VL_Collections_.Collections.Interfaces.IReadOnlyList
+{
+    public static class _Operations_
+    {
+        public static IReadOnlyList<T> CreateDefault<T>() => Spread<T>.Empty;
+    }
+}

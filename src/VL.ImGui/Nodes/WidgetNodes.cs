@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Reactive;
+using ImGuiNET;
+using VL.Lib.Reactive;
+using Vector2 = Stride.Core.Mathematics.Vector2;
+
+namespace VL.ImGui.Nodes
+{
+    /// <summary>The widget nodes (category ImGui.Widgets).</summary>
+    static class WidgetNodes
+    {
+        const string Category = "ImGui.Widgets";
+
+        /// <summary>Draws with the style set (and reset afterwards); hands the context on.</summary>
+        internal static Context Styled(IStyle style, Context context, Action draw)
+        {
+            context = Context.Of(context);
+            style?.Set(context);
+            try
+            {
+                draw();
+            }
+            finally
+            {
+                style?.Reset(context);
+            }
+            return context;
+        }
+
+        public static void Register(ImGuiNodeFactory factory)
+        {
+            factory.Node("Text", Category, n =>
+            {
+                var text = n.In<string>(1) ?? "";
+                var wrapped = n.In<bool>(2);
+                n.Out(0, Styled(n.In<IStyle>(3), n.In<Context>(0), () =>
+                {
+                    if (wrapped)
+                        ImGuiNET.ImGui.TextWrapped(text);
+                    else
+                        ImGuiNET.ImGui.TextUnformatted(text);
+                }));
+            }).In<Context>("Context").In<string>("Text", "").In<bool>("Wrapped").In<IStyle>("Style").Out<Context>("Output").Add();
+
+            factory.Node("Text (Wrapped)", Category, n =>
+            {
+                var text = n.In<string>(1) ?? "";
+                n.Out(0, Styled(n.In<IStyle>(2), n.In<Context>(0), () => ImGuiNET.ImGui.TextWrapped(text)));
+            }).In<Context>("Context").In<string>("Text", "").In<IStyle>("Style").Out<Context>("Output").Add();
+
+            factory.Node("Button", Category, n =>
+            {
+                var channel = n.In<IChannel<Unit>>(1);
+                var label = n.Label(n.In<string>(2));
+                var size = n.In<Vector2>(3);
+                var pressed = false;
+                n.Out(0, Styled(n.In<IStyle>(4), n.In<Context>(0), () => pressed = ImGuiNET.ImGui.Button(label, size.ToImGui())));
+                if (pressed && channel != null)
+                    channel.Value = Unit.Default;
+                n.Out(1, pressed);
+            }).In<Context>("Context").In<IChannel<Unit>>("Channel").In<string>("Label", "").In<Vector2>("Size").In<IStyle>("Style")
+              .Out<Context>("Output").Out<bool>("Bang").Add();
+
+            factory.Node("InvisibleButton", Category, n =>
+            {
+                var channel = n.In<IChannel<Unit>>(1);
+                var id = n.Label(n.In<string>(2));
+                var size = n.In<Vector2>(3);
+                var flags = n.In<ImGuiButtonFlags>(4);
+                var pressed = false;
+                n.Out(0, Styled(null, n.In<Context>(0), () =>
+                {
+                    // ImGui asks for a size of at least one pixel.
+                    var s = new System.Numerics.Vector2(Math.Max(size.X, 1f), Math.Max(size.Y, 1f));
+                    pressed = ImGuiNET.ImGui.InvisibleButton(id, s, flags);
+                }));
+                if (pressed && channel != null)
+                    channel.Value = Unit.Default;
+                n.Out(1, pressed);
+            }).In<Context>("Context").In<IChannel<Unit>>("Channel").In<string>("Label", "").In<Vector2>("Size").In<ImGuiButtonFlags>("Flags")
+              .Out<Context>("Output").Out<bool>("Bang").Add();
+
+            // The channel holds the selected item: a click on an item writes it to the channel. Bang is true in the
+            // frame of the click; Changed whenever the value differs from the one of the last frame.
+            factory.Node("Combo (String)", Category, n =>
+            {
+                var channel = n.In<IChannel<string>>(1);
+                var label = n.Label(n.In<string>(2));
+                var items = n.In<IEnumerable<string>>(3) ?? Array.Empty<string>();
+                var preview = n.In<string>(4);
+                var flags = n.In<ImGuiComboFlags>(5);
+                var value = channel != null ? channel.Value : null;
+                var bang = false;
+                n.Out(0, Styled(n.In<IStyle>(6), n.In<Context>(0), () =>
+                {
+                    if (ImGuiNET.ImGui.BeginCombo(label, string.IsNullOrEmpty(preview) ? value ?? "" : preview, flags))
+                    {
+                        foreach (var item in items)
+                        {
+                            if (ImGuiNET.ImGui.Selectable(item ?? "", item == value))
+                            {
+                                value = item;
+                                bang = true;
+                            }
+                        }
+                        ImGuiNET.ImGui.EndCombo();
+                    }
+                }));
+                if (bang && channel != null)
+                    channel.Value = value;
+                var changed = !Equals(n.State, value);
+                n.State = value;
+                n.Out(1, bang);
+                n.Out(2, value);
+                n.Out(3, changed);
+            }).In<Context>("Context").In<IChannel<string>>("Channel").In<string>("Label", "").In<IEnumerable<string>>("Items")
+              .In<string>("Preview", "").In<ImGuiComboFlags>("Flags").In<IStyle>("Style")
+              .Out<Context>("Output").Out<bool>("Bang").Out<string>("Value").Out<bool>("Changed").Add();
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Diagnostics;
+using System.Numerics;
+using ImGuiNET;
+using VL.Core;
+using VL.Core.PublicAPI;
+using VL.Skia;
+
+namespace VL.ImGui.Skia
+{
+    /// <summary>
+    /// The layer of the ImGui node: one ImGui context; each Render is one ImGui frame over the viewport,
+    /// drawn on the caller's canvas by the SkiaRenderer.
+    /// </summary>
+    public sealed class ImGuiLayer : ILayer, IDisposable
+    {
+        readonly Context context = new Context();
+        readonly RegionRunner runner;
+        readonly SkiaRenderer renderer = new SkiaRenderer();
+        readonly Stopwatch clock = Stopwatch.StartNew();
+        double lastTime;
+
+        public ImGuiLayer(NodeContext nodeContext) => runner = new RegionRunner(nodeContext);
+
+        public ICustomRegion Region { get; set; }
+
+        public bool DockingEnabled { get; set; }
+
+        public bool FullscreenWindow { get; set; } = true;
+
+        public IStyle Style { get; set; }
+
+        public Context Context => context;
+
+        public void Render(CallerInfo caller)
+        {
+            var bounds = caller.ViewportBounds;
+            var now = clock.Elapsed.TotalSeconds;
+            var deltaTime = (float)(now - lastTime);
+            lastTime = now;
+
+            using (context.NewFrame(new Vector2(bounds.Width, bounds.Height), deltaTime))
+            {
+                var io = ImGuiNET.ImGui.GetIO();
+                if (DockingEnabled)
+                    io.ConfigFlags |= ImGuiConfigFlags.DockingEnable;
+                else
+                    io.ConfigFlags &= ~ImGuiConfigFlags.DockingEnable;
+
+                var style = Style;
+                style?.Set(context);
+                try
+                {
+                    if (FullscreenWindow)
+                    {
+                        ImGuiNET.ImGui.SetNextWindowPos(Vector2.Zero);
+                        ImGuiNET.ImGui.SetNextWindowSize(new Vector2(bounds.Width, bounds.Height));
+                        ImGuiNET.ImGui.Begin("##FullscreenWindow", ImGuiWindowFlags.NoDecoration | ImGuiWindowFlags.NoMove | ImGuiWindowFlags.NoSavedSettings
+                            | ImGuiWindowFlags.NoBringToFrontOnFocus);
+                        runner.Run(Region);
+                        ImGuiNET.ImGui.End();
+                    }
+                    else
+                    {
+                        runner.Run(Region);
+                    }
+                }
+                finally
+                {
+                    style?.Reset(context);
+                    ImGuiNET.ImGui.Render();
+                }
+                var canvas = caller.Canvas;
+                canvas.Save();
+                canvas.Translate(bounds.Left, bounds.Top);
+                renderer.Draw(canvas, ImGuiNET.ImGui.GetDrawData(), context.FontAtlas);
+                canvas.Restore();
+            }
+        }
+
+        public void Dispose()
+        {
+            runner.Dispose();
+            renderer.Dispose();
+            context.Dispose();
+        }
+    }
+}
