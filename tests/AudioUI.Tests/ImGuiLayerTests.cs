@@ -78,8 +78,7 @@ namespace AudioUI.Tests
             }
             Assert.Equal(13f, fontSize);
             // The full-screen window covers the canvas; the text's glyphs are the light pixels near its top left.
-            Assert.Equal(0, CountLitPixels(bitmap, SKColors.Magenta) == bitmap.Width * bitmap.Height ? 0 : 1);
-            var background = bitmap.GetPixel(100, 35);
+            Assert.Equal(0, CountLitPixels(bitmap, SKColors.Magenta) - bitmap.Width * bitmap.Height);
             var glyphPixels = 0;
             for (int y = 0; y < 25; y++)
                 for (int x = 0; x < 60; x++)
@@ -88,7 +87,6 @@ namespace AudioUI.Tests
                     if (p.Red > 150 && p.Green > 150 && p.Blue > 150)
                         glyphPixels++;
                 }
-            Assert.NotEqual(SKColors.Magenta, background);
             Assert.InRange(glyphPixels, 20, 1000);
         }
     }

@@ -6,6 +6,7 @@ using VL.Core.Import;
 using VL.Model;
 using VL.ImGui;
 using VL.AppServices.CompilerServices;
+using CustomRegion = VL.AppServices.CompilerServices.CustomRegion;
 using ImDrawList = ImGuiNET.ImDrawList;
 using ImGui = ImGuiNET.ImGui;
 using System;

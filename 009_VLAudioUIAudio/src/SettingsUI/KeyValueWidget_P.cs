@@ -5,7 +5,6 @@ using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
 using VL.ImGui;
-using VL.Lib.Skia;
 
 namespace _VL_Audio_UI_.Audio.SettingsUI
 {

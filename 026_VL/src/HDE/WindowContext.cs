@@ -226,7 +226,7 @@ namespace VL.HDE
                         if (placementHint != null)
                         {
                             // Position the window precisely
-                            Rectangle bounds = placementHint.GetBounds(panel, form);
+                            System.Drawing.Rectangle bounds = placementHint.GetBounds(panel, form);
                             docHost.Show(panel.EditorControl.DockPanel, bounds);
                         }
                         else
@@ -249,7 +249,7 @@ namespace VL.HDE
                 if (bounds is { } v)
                 {
                     RectangleF dipBounds = v.DIPToPixel();
-                    form.Bounds = new Rectangle((int) dipBounds.X, (int) dipBounds.Y, (int)dipBounds.Width, (int)dipBounds.Height);
+                    form.Bounds = new System.Drawing.Rectangle((int) dipBounds.X, (int) dipBounds.Y, (int)dipBounds.Width, (int)dipBounds.Height);
                 }
             });
 

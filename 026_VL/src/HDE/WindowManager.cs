@@ -146,7 +146,7 @@ namespace VL.HDE
             var root = doc.Element("DockPanel") ?? new XElement("DockPanel");
 
             // Save the panels bounds
-            var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Rectangle));
+            var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Rectangle));
             var bounds = panel.WindowState == FormWindowState.Normal ? panel.Bounds : panel.RestoreBounds;
             bounds.Size = panel.DeviceToLogicalUnits(bounds.Size);
             root.SetAttributeValue("Bounds", converter.ConvertToInvariantString(bounds));
@@ -227,11 +227,11 @@ namespace VL.HDE
                     // Restore size if passed by
                     xmlStream.Position = 0;
                     var root = XDocument.Load(xmlStream).Element("DockPanel") ?? new XElement("DockPanel");
-                    var value = (Rectangle?)System.ComponentModel.TypeDescriptor.GetConverter(typeof(Rectangle)).ConvertFromInvariantString(root.Attribute("Bounds")?.Value ?? "");
+                    var value = (System.Drawing.Rectangle?)System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Rectangle)).ConvertFromInvariantString(root.Attribute("Bounds")?.Value ?? "");
                     if (value.HasValue)
                     {
                         panel.Visible = true;
-                        panel.Bounds = new Rectangle(value.Value.Location, panel.LogicalToDeviceUnits(value.Value.Size));
+                        panel.Bounds = new System.Drawing.Rectangle(value.Value.Location, panel.LogicalToDeviceUnits(value.Value.Size));
                     }
                     var state = root.Attribute("WindowState")?.Value ?? FormWindowState.Normal.ToString();
                     var windowState = Enum.Parse<FormWindowState>(state);

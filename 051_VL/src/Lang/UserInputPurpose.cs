@@ -7,7 +7,6 @@ using VL.Core.Import;
 
 namespace VL.Lang
 {
-    using Syntax = Syntax<SyntaxKind>;
 
     /// <summary>
     /// Kind of user input expected. Each member names the form of value being entered, such as

@@ -37,5 +37,14 @@ namespace VL.Model
         /// </summary>
         UpdateUIAndRuntime = AffectPatchEditor | AffectRuntime,
         UpdateUIAndHistory = AffectPatchEditor | AffectSession | AddToHistory | AffectMenu | AffectSolutionBrowser | AffectOtherUI,
+
+        // The names the session reads the flags under
+        None = 0,
+        Settings = AffectSession,
+        Recording = AddToHistory,
+        Runtime = AffectCompilation,
+        Code = AffectCompilation,
+        Diagnostics = 256,
+        Data = 512,
     }
 }

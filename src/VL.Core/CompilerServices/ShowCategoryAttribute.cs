@@ -17,6 +17,8 @@ namespace VL.Core.CompilerServices
             ShowCategory = showCategory;
         }
 
-        public bool ShowCategory { get; }
+        public bool ShowCategory { get; private set; }
+
+        public bool Visibility { get => ShowCategory; set => ShowCategory = value; }
     }
 }

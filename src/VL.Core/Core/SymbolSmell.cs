@@ -6,7 +6,7 @@ namespace VL.Core
     /// How a symbol shows in the node browser. Flags: a symbol may carry several.
     /// </summary>
     [Flags]
-    public enum SymbolSmell
+    public enum SymbolSmell : long
     {
         Default = 0,
         None = Default,
@@ -40,5 +40,12 @@ namespace VL.Core
         Relaxed = 1 << 27,
         Pure = 1 << 28,
         Initialization = 1 << 29,
+        Pin = 1L << 30,
+        Subpatch = 1 << 5,
+        Class = 1 << 6,
+        SideEffectingAny = 1 << 7,
+        HasDocumentation = 1L << 32,
+        Command = 1L << 33,
+        Hub = 1L << 34,
     }
 }

@@ -18,5 +18,14 @@ namespace VL.Core.Import
         }
 
         public SymbolSmell Smell { get; set; }
+
+        /// <summary>The node is made by the type's Create, CreateDefault and Update methods (and constructor).</summary>
+        public bool UseCreateMethod { get; set; }
+
+        public bool UseCreateDefaultMethod { get; set; }
+
+        public bool UseUpdateMethod { get; set; }
+
+        public bool HasConstructor { get; set; }
     }
 }

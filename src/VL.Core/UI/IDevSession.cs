@@ -9,6 +9,19 @@ namespace VL.Lang.PublicAPI
     public interface IDevSession
     {
         void ReportException(Exception e);
+
+        // What the editor offers libraries besides (its SessionManager implements all of them; the members that return the
+        // model's ISolution — CurrentSolution, CloseDocumentOfNode — need a type VL.Core cannot name).
+        VL.Core.Commands.ICommandList Commands { get; }
+        VL.Lib.IO.Keys OneUp { get; }
+        void CloseDocument(VL.Lib.IO.Path filePath, bool showDialogIfChanged);
+        void OpenDocument(VL.Lib.IO.Path filePath);
+        void OpenDocuments(System.Collections.Generic.IEnumerable<VL.Lib.IO.Path> filePaths);
+        void Paste(string modelSnippet, System.Drawing.PointF location);
+        IDisposable RegisterNode(VL.Core.IVLObject node);
+        void ShowPatchOfNode(uint nodeID);
+        void ShowPatchOfNode(VL.Core.UniqueId nodeID, bool toDefinition);
+        void ShowPatchOfNode(VL.Core.NodePath nodePath, bool toDefinition);
     }
 }
 

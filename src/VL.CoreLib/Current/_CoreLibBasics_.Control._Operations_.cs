@@ -2,7 +2,7 @@ using VL.Lib.Collections;
 
 namespace _CoreLibBasics_.Control
 {
-    public static class _Operations_
+    public static partial class _Operations_
     {
         /// <summary>Picks the input at the index (wrapping around the count of inputs).</summary>
         public static void Switch<T, TAdaptive>(int Index, Spread<T> Input, out T Output)

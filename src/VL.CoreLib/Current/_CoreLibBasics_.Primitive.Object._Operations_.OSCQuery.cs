@@ -2,7 +2,8 @@ namespace _CoreLibBasics_.Primitive.Object
 {
     public static partial class _Operations_
     {
-        public static object CreateDefault() => new object();
+        /// <summary>The default of Object, as the app's factory gives it (null).</summary>
+        public static object CreateDefault() => global::VL.Core.AppHost.CurrentOrGlobal.GetDefaultValue<object>();
 
         /// <summary>The input as T; throws where it is of another type (null passes as null).</summary>
         public static void HardCast<T>(object Input, out T Output) => Output = (T)Input;

@@ -11,8 +11,8 @@ namespace _VL_Reactive_.Reactive.Channel
 {
     /// <summary>
     /// ForEach (Channel): the region's inputs are channels (or observables); whenever one of them
-    /// pushes a value, the patch inside runs once with the latest value of every input (an input
-    /// that pushed nothing yet gives its type's default). The patch is made on the first run and
+    /// pushes a value, the patch inside runs once with the latest value of every input (before its
+    /// first push, a channel gives its current value, another input its type's default). The patch is made on the first run and
     /// kept until the region's patch changes, Reset is pulsed or the node is disposed.
     /// </summary>
     public sealed class ForEach_Channel_P : IDisposable
@@ -45,7 +45,7 @@ namespace _VL_Reactive_.Reactive.Channel
             {
                 Unsubscribe();
                 subscribed = inputs;
-                latest = Region.Inputs.Select(i => i.Type.IsValueType ? Activator.CreateInstance(i.Type) : null).ToArray();
+                latest = Region.Inputs.Select((i, n) => n < inputs.Length && inputs[n] is IChannel c ? c.Object : i.Type.IsValueType ? Activator.CreateInstance(i.Type) : null).ToArray();
                 var subscriptions = new List<IDisposable>();
                 for (int i = 0; i < inputs.Length; i++)
                 {

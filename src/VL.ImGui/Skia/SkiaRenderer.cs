@@ -28,6 +28,7 @@ namespace VL.ImGui.Skia
         {
             EnsureAtlas(fontAtlas);
             using var paint = new SKPaint { IsAntialias = false, Shader = atlasShader };
+            using var flatPaint = new SKPaint { IsAntialias = false };
             var displayPos = drawData.DisplayPos;
             for (int n = 0; n < drawData.CmdListsCount; n++)
             {
@@ -51,14 +52,35 @@ namespace VL.ImGui.Skia
                     var cmd = cmdList.CmdBuffer[c];
                     if (cmd.UserCallback != IntPtr.Zero || cmd.ElemCount == 0)
                         continue;
-                    var cmdIndices = new ushort[cmd.ElemCount];
-                    for (int i = 0; i < cmdIndices.Length; i++)
-                        cmdIndices[i] = (ushort)(indices[cmd.IdxOffset + i] + cmd.VtxOffset);
+                    // Skia maps each triangle's texture triangle onto its position triangle and skips a triangle whose
+                    // texture triangle has no area; ImGui gives its fills one texture point (the atlas' white pixel) and
+                    // its anti-aliased lines texture points on one line: those triangles are drawn with their colours.
+                    var textured = new System.Collections.Generic.List<ushort>((int)cmd.ElemCount);
+                    var flat = new System.Collections.Generic.List<ushort>();
+                    for (int i = 0; i + 2 < cmd.ElemCount; i += 3)
+                    {
+                        var a = (ushort)(indices[cmd.IdxOffset + i] + cmd.VtxOffset);
+                        var b = (ushort)(indices[cmd.IdxOffset + i + 1] + cmd.VtxOffset);
+                        var d = (ushort)(indices[cmd.IdxOffset + i + 2] + cmd.VtxOffset);
+                        var area = (texs[b].X - texs[a].X) * (texs[d].Y - texs[a].Y) - (texs[d].X - texs[a].X) * (texs[b].Y - texs[a].Y);
+                        var target = Math.Abs(area) > 1e-6f ? textured : flat;
+                        target.Add(a);
+                        target.Add(b);
+                        target.Add(d);
+                    }
                     var clip = cmd.ClipRect;
                     canvas.Save();
                     canvas.ClipRect(new SKRect(clip.X - displayPos.X, clip.Y - displayPos.Y, clip.Z - displayPos.X, clip.W - displayPos.Y));
-                    using (var skVertices = SKVertices.CreateCopy(SKVertexMode.Triangles, positions, texs, colors, cmdIndices))
+                    if (flat.Count > 0)
+                    {
+                        using var skVertices = SKVertices.CreateCopy(SKVertexMode.Triangles, positions, null, colors, flat.ToArray());
+                        canvas.DrawVertices(skVertices, SKBlendMode.Modulate, flatPaint);
+                    }
+                    if (textured.Count > 0)
+                    {
+                        using var skVertices = SKVertices.CreateCopy(SKVertexMode.Triangles, positions, texs, colors, textured.ToArray());
                         canvas.DrawVertices(skVertices, SKBlendMode.Modulate, paint);
+                    }
                     canvas.Restore();
                 }
             }

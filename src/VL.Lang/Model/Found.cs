@@ -9,7 +9,6 @@ namespace VL.Model
     /// is made on first read. The default value stands for "nothing found" (IsDefault).
     /// </summary>
     public readonly struct Found<T> : IEquatable<Found<T>>
-        where T : class
     {
         private readonly Lazy<T> lazySymbol;
 
@@ -35,7 +34,6 @@ namespace VL.Model
     public static class Found
     {
         public static Found<T> Create<T>(Func<T> getSymbol, ISymbolSource foundVia)
-            where T : class
             => new Found<T>(getSymbol, foundVia);
     }
 }

@@ -1,9 +1,9 @@
 namespace VL.Lang.Symbols
 {
     /// <summary>
-    /// The symbol of a canvas (a group of definitions in a document).
+    /// The symbol of a canvas (a group of definitions in a document; it is a category for them).
     /// </summary>
-    public interface ICanvasSymbol : ICompoundSymbol
+    public interface ICanvasSymbol : ICompoundSymbol, ICategorizableSymbol
     {
     }
 }

@@ -26,13 +26,20 @@ namespace VL.UI.Core
         /// <summary>Pixels per device-independent unit.</summary>
         public static float Scale => scale.Value;
 
-        public static float DIPToPixel(float value) => value * Scale;
-        public static PointF DIPToPixel(PointF value) => new PointF(value.X * Scale, value.Y * Scale);
-        public static SizeF DIPToPixel(SizeF value) => new SizeF(value.Width * Scale, value.Height * Scale);
-        public static RectangleF DIPToPixel(RectangleF value) => new RectangleF(value.X * Scale, value.Y * Scale, value.Width * Scale, value.Height * Scale);
-        public static Vector2 DIPToPixel(Vector2 value) => value * Scale;
+        public static float DIPToPixel(this float value) => value * Scale;
+        public static PointF DIPToPixel(this PointF value) => new PointF(value.X * Scale, value.Y * Scale);
+        public static SizeF DIPToPixel(this SizeF value) => new SizeF(value.Width * Scale, value.Height * Scale);
+        public static RectangleF DIPToPixel(this RectangleF value) => new RectangleF(value.X * Scale, value.Y * Scale, value.Width * Scale, value.Height * Scale);
+        public static Vector2 DIPToPixel(this Vector2 value) => value * Scale;
+
+        public static Stride.Core.Mathematics.RectangleF DIPToPixel(this Stride.Core.Mathematics.RectangleF value)
+            => new Stride.Core.Mathematics.RectangleF(value.X * Scale, value.Y * Scale, value.Width * Scale, value.Height * Scale);
 
         public static float PixelToDIP(float value) => value / Scale;
+
+        /// <summary>Pixels to device-independent units.</summary>
+        public static Stride.Core.Mathematics.RectangleF DIP(this Stride.Core.Mathematics.RectangleF value)
+            => new Stride.Core.Mathematics.RectangleF(value.X / Scale, value.Y / Scale, value.Width / Scale, value.Height / Scale);
         public static RectangleF PixelToDIP(RectangleF value) => new RectangleF(value.X / Scale, value.Y / Scale, value.Width / Scale, value.Height / Scale);
     }
 }

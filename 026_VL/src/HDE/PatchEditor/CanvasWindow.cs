@@ -37,6 +37,7 @@ using Path = System.IO.Path;
 
 namespace VL.HDE.PatchEditor
 {
+    using Rectangle = System.Drawing.Rectangle;
     class CanvasWindow : HDEForm, IWindow, ICancelable
     {
         private readonly VLSession session;

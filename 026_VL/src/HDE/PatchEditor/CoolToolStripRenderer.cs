@@ -6,6 +6,7 @@ using VL.Lang.Menu;
 
 namespace VL.HDE.PatchEditor
 {
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Theme colours are fetched from the style catalog on every access, so style changes show on
     /// the next paint.

@@ -19,6 +19,7 @@ using VL.Core.View;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Numerics;
 using VL.Lib.Animation;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.Lang.View
 {

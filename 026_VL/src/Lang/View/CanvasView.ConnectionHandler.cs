@@ -7,6 +7,7 @@ using VL.Core.View;
 using VL.Model;
 using static VL.Core.Viewer.VC;
 using VL.UI.Core;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.Lang.View
 {

@@ -24,6 +24,7 @@ using VL.Model;
 using VL.Lib.Collections;
 using System.Collections.Immutable;
 using Microsoft.VisualStudio.Threading;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.Lang.View
 {

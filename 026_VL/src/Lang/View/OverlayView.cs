@@ -13,6 +13,7 @@ using VL.Model;
 using static VL.HDE.PatchEditor.Editors.EditorUtils;
 using VL.Core.Viewer.GraphicalEditor;
 using Timer = System.Timers.Timer;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.Lang.View
 {

@@ -128,8 +128,8 @@ namespace VL.Lang.PublicAPI
             }
         }
 
-        VLTypeInfo? parentTypeInfo;
-        public VLTypeInfo? ParentTypeInfo 
+        IVLTypeInfo? parentTypeInfo;
+        public IVLTypeInfo? ParentTypeInfo 
         { 
             get
             {

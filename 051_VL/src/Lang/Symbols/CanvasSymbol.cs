@@ -96,6 +96,10 @@ namespace VL.Lang.Symbols
 
         NameAndVersion ICategorizableSymbol.OriginalName => ((ICategorizableSymbol)this).Name;
 
+        string ICategorizableSymbol.FilePath => ICategorizableSymbolDefaults.FilePath(this);
+
+        string ICategorizableSymbol.LookupKey => ICategorizableSymbolDefaults.LookupKey(this);
+
         public override T Dispatch<T>(ISymbolVisitor<T> visitor)
         {
             return visitor.Visit((ICanvasSymbol)this);

@@ -40,7 +40,7 @@ namespace VL.Lang.Symbols
 
         #region ISymbol impl
 
-        public sealed override PatchSymbol ContainingPatch => Parent;
+        public override PatchSymbol ContainingPatch => Parent;
 
         #endregion
 

@@ -38,6 +38,15 @@ namespace VL.Lang.Symbols
 
         public new IProcessDefinitionSymbol UnspecializedVersion => (IProcessDefinitionSymbol)base.UnspecializedVersion;
 
+        // State and target type and the operations are specialized against the containing type like the fragments.
+        public IConcreteTypeSymbol StateType => (IConcreteTypeSymbol)UnspecializedVersion.StateType.CreateCloneBySubstitution(TypeMap);
+
+        public IConcreteTypeSymbol TargetType => (IConcreteTypeSymbol)UnspecializedVersion.TargetType.CreateCloneBySubstitution(TypeMap);
+
+        public ImmutableArray<IOperationDefinitionSymbol> Operations => UnspecializedVersion.Operations
+            .Select(o => (IOperationDefinitionSymbol)o.Specialize(ContainingType))
+            .ToImmutableArray();
+
         public override bool Equals(InstanceSymbol other)
         {
             return Equals(other as SpecializedProcessDefinitionSymbol);

@@ -15,6 +15,12 @@ namespace VL.AppServices.CompilerServices
             IsXml = isXml;
         }
 
+        /// <summary>The form with named arguments (skipWhenSavingEmptyProjects: the editor's saving rule).</summary>
+        public SerializedDefaultValueAttribute(string serializedDefaultValue, bool skipWhenSavingEmptyProjects, bool isXml = false)
+            : this(serializedDefaultValue, isXml)
+        {
+        }
+
         public string SerializedValue { get; }
 
         public bool IsXml { get; }

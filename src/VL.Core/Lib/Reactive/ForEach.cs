@@ -36,7 +36,9 @@ namespace VL.Lib.Reactive
                     // results (a body may only have side effects), so the input is subscribed here.
                     subscription?.Dispose();
                     source = messages;
-                    var results = new Subject<TOut>();
+                    // The latest result is kept for a subscriber that comes after it (e.g. a file read that
+                    // finished before the reader's output was subscribed).
+                    var results = new ReplaySubject<TOut>(1);
                     result = messages is null ? Observable.Empty<TOut>() : results;
                     subscription = messages?.Subscribe(v => results.OnNext(OnNext(v)), results.OnError, results.OnCompleted);
                 }

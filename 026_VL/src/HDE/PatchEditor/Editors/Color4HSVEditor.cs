@@ -13,6 +13,7 @@ using VL.Lang;
 using VL.Lang.View;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Lib.Mathematics;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -11,9 +11,11 @@ using VL.Core.Viewer.GraphicalEditor;
 using CoreHandler = VL.Core.Viewer.Handler;
 using View = VL.Lang.View.View;
 using Hef.Math;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.HDE.PatchEditor.Editors
 {
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Adds drag-to-change, an optional slider and math-expression input on top of the text editor.
     /// </summary>

@@ -9,6 +9,7 @@ using VL.Lang.View;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using View = VL.Lang.View.View;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -329,14 +329,12 @@ sealed class IndentingStringBuilder
     public ref struct AppendInterpolatedStringHandler
     {
         readonly IndentingStringBuilder _indentingStringBuilder;
-        readonly StringBuilder.AppendInterpolatedStringHandler _handler;
 
         public AppendInterpolatedStringHandler(int literalLength, int formattedCount, IndentingStringBuilder builder)
         {
             _indentingStringBuilder = builder;
-            // Writes directly into the underlying builder. Formatted non-string values skip line
-            // counting, and only literals and strings go through AppendContent.
-            _handler = new StringBuilder.AppendInterpolatedStringHandler(literalLength, formattedCount, builder._builder);
+            // Formatted non-string values are written directly into the underlying builder and skip
+            // line counting; only literals and strings go through AppendContent.
             builder.EnsureIndentation();
         }
 
@@ -350,7 +348,7 @@ sealed class IndentingStringBuilder
             if (value is string s)
                 _indentingStringBuilder.AppendContent(s);
             else
-                _handler.AppendFormatted(value);
+                _indentingStringBuilder._builder.Append(value);
         }
     }
 }

@@ -7,6 +7,7 @@ using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang;
 using VL.Lang.View;
 using VL.Lib.IO;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.HDE.PatchEditor.Editors
 {

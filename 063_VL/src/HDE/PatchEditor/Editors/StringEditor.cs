@@ -8,6 +8,7 @@ using VL.Lang;
 using VL.Lang.View;
 using System.Collections.Concurrent;
 using View = VL.Lang.View.View;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -13,6 +13,7 @@ using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.Model;
 using View = VL.Lang.View.View;
+using MouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.HDE.PatchEditor.Editors
 {
