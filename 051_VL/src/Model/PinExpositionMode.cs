@@ -15,5 +15,14 @@ public enum PinExpositionMode
     /// <summary>
     /// Local pin to be exposed or hidden on region
     /// </summary>
-    Expose
+    Expose,
+
+    IncludeInNode,
+    ExposedAndSorted,
+    AutoConnected,
+
+    /// <summary>Other names of Local that callers use.</summary>
+    None = Local,
+    NotExposed = Local,
+    Normal = Local
 }

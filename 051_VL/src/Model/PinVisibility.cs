@@ -12,6 +12,13 @@ namespace VL.Model
         OnlyInPinEditor,
         OnlyInSpread,
         /// <summary>The older generation's name of Visible.</summary>
-        Default = Visible
+        Default = Visible,
+        /// <summary>Other names of Visible that callers use.</summary>
+        Show = Visible,
+        Normal = Visible,
+        Public = Visible,
+        Observable = Visible,
+        OnlyInPatchEditor = OnlyInSpread + 1,
+        OptionalVanishing = OnlyInSpread + 2
     }
 }

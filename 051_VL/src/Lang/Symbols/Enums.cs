@@ -275,10 +275,61 @@ namespace VL.Model
 
         IsIOBox             = 1ul  << 37,
 
+        Attributes          = 1ul << 38,
+        TouchCount          = 1ul << 39,
+        Summary             = 1ul << 40,
+        Remarks             = 1ul << 41,
+        Tags                = 1ul << 42,
+        ExplicitBounds      = 1ul << 43,
+        Exposition          = 1ul << 44,
+        PinKind             = 1ul << 45,
+        Visibility          = 1ul << 46,
+
         /// <summary>
-        /// Every bit from 0 to 37 set; raise the shift when adding a flag after IsIOBox.
+        /// From bit 47 on, flags of element kinds that never meet in one element share bits
+        /// (a ulong has too few bits for one each): nodes (and the solution, a node) own 47-55,
+        /// patches, documents, canvases, fragments and dependencies reuse them.
         /// </summary>
-        All = (1ul << 38) - 1,
+        AutoConnect                     = 1ul << 47,
+        Aspects                         = 1ul << 48,
+        StructureOfTypeDefinition       = 1ul << 49,
+        ShowCategoryOfNodeDefinition    = 1ul << 50,
+        ForwardAllNodesOfTypeDefinition = 1ul << 51,
+        HelpFocus                       = 1ul << 52,
+        LockFileResolver                = 1ul << 53,
+        PackageIds                      = 1ul << 54,
+        PackageCompiler                 = 1ul << 55,
+
+        ExplicitTypeParameters = 1ul << 47,
+        IsDebug                = 1ul << 48,
+        SortPinsByX            = 1ul << 49,
+
+        ModifiedByConverter    = 1ul << 47,
+        IsPreCompiled          = 1ul << 48,
+        IsPartOfIgnoredPackage = 1ul << 49,
+        Authors                = 1ul << 50,
+        Credits                = 1ul << 51,
+        LicenseUrl             = 1ul << 52,
+        ProjectUrl             = 1ul << 53,
+
+        BordersChecked         = 1ul << 47,
+        CanvasType             = 1ul << 48,
+
+        Patch                  = 1ul << 47,
+        Enabled                = 1ul << 48,
+        IsDefault              = 1ul << 49,
+
+        OriginalLocation       = 1ul << 47,
+        IsFriend               = 1ul << 48,
+        ResolvedAssemblyFile   = 1ul << 49,
+        Package                = 1ul << 50,
+        PackageResolveError    = 1ul << 51,
+        PackageRestoreMessages = 1ul << 52,
+
+        /// <summary>
+        /// Every bit from 0 to 55 set; raise the shift when adding a flag after PackageCompiler.
+        /// </summary>
+        All = (1ul << 56) - 1,
     }
 
     /// <summary>

@@ -536,7 +536,7 @@ namespace VL.Model.Internal
                 // with the base flags.
                 if (HasStateOut != otherTyped.HasStateOut)
                 {
-                    result |= ElementChangedProperties.HasStateOut;
+                    result |= ElementChangedProperties.HasStateOutput;
                 }
                 if (IsHidden != otherTyped.IsHidden)
                 {

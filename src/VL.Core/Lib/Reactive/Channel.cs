@@ -19,6 +19,9 @@ namespace VL.Lib.Reactive
             if (!EqualityComparer<T>.Default.Equals(channel.Value, value))
                 channel.SetValue(value, author);
         }
+
+        /// <summary>Sets the value, marked with the author (who set it).</summary>
+        public static void SetValueAndAuthor<T>(this IChannel<T> channel, T value, string author) => channel.SetValue(value, author);
     }
 
     /// <summary>
