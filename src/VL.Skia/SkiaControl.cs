@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Reactive.Linq;
 using System.Windows.Forms;
 using SkiaSharp;
 
@@ -47,6 +48,33 @@ namespace VL.Skia
         /// Control.DeviceDpi and draws at 96 dpi.
         /// </summary>
         public int DeviceDpi => 96;
+
+        VL.Lib.IO.Mouse FMouse;
+        /// <summary>
+        /// The mouse notifications of this control (down, move, up and wheel), created on first access.
+        /// </summary>
+        public VL.Lib.IO.Mouse Mouse => FMouse ??= new VL.Lib.IO.Mouse(
+            Observable.Merge<VL.Lib.IO.Notifications.MouseNotification>(
+                Observable.FromEventPattern<MouseEventArgs>(this, nameof(MouseDown)).Select(p => p.EventArgs.ToMouseDownNotification(this, this)),
+                Observable.FromEventPattern<MouseEventArgs>(this, nameof(MouseMove)).Select(p => p.EventArgs.ToMouseMoveNotification(this, this)),
+                Observable.FromEventPattern<MouseEventArgs>(this, nameof(MouseUp)).Select(p => p.EventArgs.ToMouseUpNotification(this, this)),
+                Observable.FromEventPattern<MouseEventArgs>(this, nameof(MouseWheel)).Select(p => p.EventArgs.ToMouseWheelNotification(this, this))),
+            publish: true, refCount: true);
+
+        VL.Lib.IO.Keyboard FKeyboard;
+        /// <summary>
+        /// The keyboard notifications of this control (key down, up and press), created on first access.
+        /// </summary>
+        public VL.Lib.IO.Keyboard Keyboard => FKeyboard ??= new VL.Lib.IO.Keyboard(
+            Observable.Merge<VL.Lib.IO.Notifications.KeyNotification>(
+                Observable.FromEventPattern<KeyEventArgs>(this, nameof(KeyDown)).Select(p => p.EventArgs.ToKeyDownNotification(this)),
+                Observable.FromEventPattern<KeyEventArgs>(this, nameof(KeyUp)).Select(p => p.EventArgs.ToKeyUpNotification(this)),
+                Observable.FromEventPattern<KeyPressEventArgs>(this, nameof(KeyPress)).Select(p => p.EventArgs.ToKeyPressNotification(this))));
+
+        /// <summary>
+        /// Touch input. Mono's WinForms delivers no touch messages (WM_TOUCH): this device sends none.
+        /// </summary>
+        public VL.Lib.IO.TouchDevice TouchDevice { get; } = new VL.Lib.IO.TouchDevice(Observable.Never<VL.Lib.IO.Notifications.TouchNotification>());
 
         protected override bool IsInputKey(Keys keyData)
         {

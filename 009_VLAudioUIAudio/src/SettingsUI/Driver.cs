@@ -136,7 +136,7 @@ namespace _VL_Audio_UI_.Audio.SettingsUI
     			string _0XztWN99rSgPSatBnYbUDH;
     			// When the settings report no driver set, the combo shows the switch's fallback
     			// value; otherwise it shows the stored driver name.
-    			global::_Operations_.SwitchDefault(_aE0OIhFJkOQESoQMViUtV7, _y5NaxLTKw5RM4yX9adAkad0, out _0XztWN99rSgPSatBnYbUDH);
+    			global::_VL_Audio_UI_.Audio.SettingsUI._Operations_.SwitchDefault(_aE0OIhFJkOQESoQMViUtV7, _y5NaxLTKw5RM4yX9adAkad0, out _0XztWN99rSgPSatBnYbUDH);
     			// The combo is bound to this local string channel rather than to the settings
     			// channel, so picking an entry does not write settings by itself; the write
     			// happens only in the change branch below.

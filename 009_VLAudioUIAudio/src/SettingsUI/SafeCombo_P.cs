@@ -98,7 +98,6 @@ namespace _VL_Audio_UI_.Audio.SettingsUI
                 VL.AppServices.CompilationHelper.WritePin(inputs[6], ref _style_25_out);
             }
             __p_N2zvHwwXzIGNOGroPODHqf_in.Update();
-            {
                 var outputs = __p_N2zvHwwXzIGNOGroPODHqf_in.Outputs;
                 VL.AppServices.CompilationHelper.ReadPin(outputs[0], out VL.ImGui.Context _context_19_out);
                 VL.AppServices.CompilationHelper.ReadPin(outputs[1], out bool _bang_21_out);
@@ -106,7 +105,6 @@ namespace _VL_Audio_UI_.Audio.SettingsUI
                 // The changed output is read but not forwarded; Bang is the only change signal
                 // reported.
                 VL.AppServices.CompilationHelper.ReadPin(outputs[3], out bool _changed_23_out);
-            }
             var _channel_2_in_local = Channel_In;
             bool _items_3_is_empty;
             // Emptiness is tested on the raw Items_In, not on the value the first combo received,

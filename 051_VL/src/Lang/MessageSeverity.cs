@@ -6,8 +6,13 @@ namespace VL.Lang
     public enum MessageSeverity
     {
         None,
+        Hidden = None,
+        Internal,
+        HintUnnecessary,
+        Hint,
         Debug,
         Info,
+        ProbablyWrongButCouldBeDesired,
         Warning,
         Error
     }

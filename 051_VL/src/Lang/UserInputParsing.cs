@@ -293,7 +293,7 @@ namespace VL.Lang
             {
                 var cats = categoryDescription.Split('.');
                 foreach (var cat in cats)
-                    categoryReference = new Model.CategoryReference(cat, categoryReference, canBeImported: true, canBeExported: false);
+                    categoryReference = new Model.CategoryReference(cat, categoryReference, true, false);
             }
             return categoryReference;
         }
@@ -314,7 +314,7 @@ namespace VL.Lang
             categoryReference = null;
             foreach (var item in splittedDescription.SkipLast(1))
             {
-                categoryReference = new Model.CategoryReference(item, categoryReference, canBeImported: true, canBeExported: false);
+                categoryReference = new Model.CategoryReference(item, categoryReference, true, false);
             }
             typeDescription = splittedDescription.Last();
         }

@@ -220,7 +220,7 @@ namespace VL.Model
             if (sinkToSource)
             {
                 var sinkType = (link.Sink.GetSymbol() as IDataHubSymbol)?.SinkType;
-                var cnq = new ConnectableNodeQuery(node.GetDocSymbols(), sinkType, SinkToSource: false);
+                var cnq = new ConnectableNodeQuery(node.GetDocSymbols(), sinkType, false);
                 var nodeDef = (node.GetSymbol() as INodeSymbol)?.NodeDefinition;
                 if (nodeDef == null)
                     nodeDef = Dummy.OperationDefinitionSymbol;
@@ -255,7 +255,7 @@ namespace VL.Model
             else
             {
                 var sourceType = (link.Source.GetSymbol() as IDataHubSymbol)?.SourceType;
-                var cnq = new ConnectableNodeQuery(node.GetDocSymbols(), sourceType, SinkToSource: true);
+                var cnq = new ConnectableNodeQuery(node.GetDocSymbols(), sourceType, true);
                 var nodeDef = (node.GetSymbol() as INodeSymbol)?.NodeDefinition;
                 if (nodeDef == null)
                     nodeDef = Dummy.OperationDefinitionSymbol;

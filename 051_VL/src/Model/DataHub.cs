@@ -130,7 +130,7 @@ namespace VL.Model
             var pinSymbol = this.GetSymbol() as VL.Lang.Symbols.IPinSymbol;
             var type = pinSymbol?.Type?.ToClrType();
             // The CLR type comes from the pin symbol when one exists and is null for other hubs.
-            var compileTimeValue = CompileTimeValue.From(value, hasUnderlayingClrObject: true, Document.GetUniqueId(), type);
+            var compileTimeValue = CompileTimeValue.From(value, true, Document.GetUniqueId(), type);
             return _WithValue(compileTimeValue);
         }
 

@@ -52,7 +52,7 @@ namespace VL.Model
                 result = ToggleCreateFragments(result, NameAndVersion.CreateDefault, NameAndVersion.Create, enabled);
                 // The parent is synced only when Enabled actually changed, so an unchanged call
                 // never touches it.
-                result = result.Parent.Sync(updateSource: false).GetNewElement(result);
+                result = result.Parent.Sync(false).GetNewElement(result);
             }
             return result;
         }

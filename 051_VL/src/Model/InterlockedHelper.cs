@@ -14,7 +14,7 @@ namespace VL.Model
         /// https://blogs.msdn.microsoft.com/benwilli/2017/09/13/implementing-a-thread-safe-cache/#comment-110295517
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static ImmutableArray<T> Init<T>(ref ImmutableArray<T> @this, in ImmutableArray<T> value)
+        public static ImmutableArray<T> Init<T>(this ref ImmutableArray<T> @this, in ImmutableArray<T> value)
         {
             // InterlockedInitialize stores value only while the location is still default. A
             // thread that loses the race returns the array stored first, so all callers share one
@@ -30,7 +30,7 @@ namespace VL.Model
         /// https://blogs.msdn.microsoft.com/benwilli/2017/09/13/implementing-a-thread-safe-cache/#comment-110295517
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static ImmutableArray<T> Init<T>(ref ImmutableArray<T> @this, IEnumerable<T> values)
+        public static ImmutableArray<T> Init<T>(this ref ImmutableArray<T> @this, IEnumerable<T> values)
         {
             return Init(ref @this, values.ToImmutableArray());
         }

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-using Stride.Core.Mathematics;
-
 using VL.Core;
 
 namespace VL.Model;

@@ -240,13 +240,13 @@ namespace VL.Model
         {
             // Creates a red tree with updateReference set, so the update can work on it in place.
             // Only its final green node is kept.
-            var mutableElement = (T)(element.Green.CreateRed(element.Parent, element, updateReference: true));
+            var mutableElement = (T)(element.Green.CreateRed(element.Parent, element, true));
             return element.WithGreen(update(mutableElement).Green); // detaches mutableElement
         }
 
         public static async Task<T> BatchUpdateAsync<T>(this T element, Func<T, Task<T>> update) where T : Compound
         {
-            var mutableElement = (T)(element.Green.CreateRed(element.Parent, element, updateReference: true));
+            var mutableElement = (T)(element.Green.CreateRed(element.Parent, element, true));
             var updatedElement = await update(mutableElement); // detaches mutableElement
             return element.WithGreen(updatedElement.Green);
         }
@@ -1748,7 +1748,7 @@ namespace VL.Model
                         return addAndReturn(n.WithPosition(n.Position + delta));
                     },
                     (Overlay o) => addAndReturn(o.WithPosition(o.Position + delta)),
-                    (ControlPoint p) => addAndReturn(p.WithPosition(p.Position + delta, natural: true)),
+                    (ControlPoint p) => addAndReturn(p.WithPosition(p.Position + delta, true)),
                     (Pad     p) => addAndReturn(p.WithPosition(p.Position + delta)),
                     (Canvas  c) => addAndReturn(c.WithPosition(c.Position + delta)),
                     _           => element);
@@ -1757,7 +1757,7 @@ namespace VL.Model
                 {
                     movedElements.Add(element);
                     return element.TypeSwitch(
-                    (ControlPoint p) => addAndReturn(p.WithPosition(p.Position + deltaY, natural: true)),
+                    (ControlPoint p) => addAndReturn(p.WithPosition(p.Position + deltaY, true)),
                     (Element e)      => e);
                 }
                 else
@@ -1952,7 +1952,7 @@ namespace VL.Model
                     result = parent.ParentPatch.AddCanvas(
                         position: position,
                         name: name,
-                        parentCanvas: parent,
+                        parent,
                         category: default,
                         canvasType: default);
                 }

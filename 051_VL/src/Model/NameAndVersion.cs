@@ -171,7 +171,7 @@ namespace VL.Model
         /// Parses the given string in the format "NamePart (VersionPart)"
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static explicit operator NameAndVersion(string value) => VL.Lang.UserInputParsing.GetNameAndVersion(value);
+        public static implicit operator NameAndVersion(string value) => VL.Lang.UserInputParsing.GetNameAndVersion(value);
 
         /// <summary>
         /// Return the full name with the version in it.

@@ -330,7 +330,7 @@ namespace VL.Model
         /// </summary>
         internal Node _AddNode(Point2 position, ChoiceBasedNodeReference nodeReference, INodeDefinitionSymbol? nodeDef, Canvas? canvas, NameAndVersion name, Category category, INameProvider? nameProvider, bool assignToLayer)
         {
-            var resolver = this.Document.GetResolver(dependencyCallbacks: null);
+            var resolver = this.Document.GetResolver(null);
 
             var def = MasterPatch ?? this;
             if (nameProvider == null)
@@ -372,7 +372,7 @@ namespace VL.Model
 
             Rectangle2 bounds = new Rectangle2(position, Size2.Empty);
             var element = VL.Model.Internal.Pad.Create(bounds, typeAnnotation: typeAnnotation,
-                inputValue: value, showValueBox: showValueBox);
+                value, showValueBox: showValueBox);
             var newseed = SelectTargetContainer(this, canvas).AddChild(element);
             return (Pad)newseed.GetChild(element);
         }
@@ -785,7 +785,7 @@ namespace VL.Model
             var s = this.RemoveChildren(linksToRemove);
             var green = s.Green;
 
-            var element = VL.Model.Internal.Link.Create(datahubs: ImmutableArray.ToImmutableArray(datahubs.Select(p => (uint)p.Identity)), isReference: isReference, isFeedback: isFeedback);
+            var element = VL.Model.Internal.Link.Create(ImmutableArray.ToImmutableArray(datahubs.Select(p => (uint)p.Identity)), isHidden: isReference, isFeedback: isFeedback);
             green = green.AddChild(element);
 
             return (Link)s.WithGreen<Patch>(green).GetChild(element);

@@ -139,7 +139,7 @@ namespace VL.Model
                     if (!seen.Contains(op))
                     {
                         // New fragments are mandatory only for the operation named "Update".
-                        var frag = c.Fragment.Create(operationRef: op.Identity, mandatory: (string)op.Name == "Update");
+                        var frag = c.Fragment.Create(patch: op.Identity, isDefault: (string)op.Name == "Update");
                         newFrags.Add(frag);
                         seen.Add(op);
                         CollectCreateFragments(op.Name, frag, ref updateFrag, ref createFrag);

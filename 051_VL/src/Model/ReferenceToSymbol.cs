@@ -55,7 +55,7 @@ namespace VL.Model
             var uninstantiated = type.UninstantiateAndUnspecialize();
 
             // Try to find a resolved symbol for this reference - only then we're able to update the kind (e.g. NativeTypeFlag and such)
-            foreach (var t in resolver.Scope.GetSymbols<IConcreteTypeSymbol>(tref.Name.NamePart, includeBaseScopes: false, includeFactories: true))
+            foreach (var t in resolver.Scope.GetSymbols<IConcreteTypeSymbol>(tref.Name.NamePart, false, true))
             {
                 // Only a symbol found in this exact scope, not in base scopes, updates the
                 // reference's kind and how it was found. If nothing matches, the plain type flag
@@ -146,7 +146,7 @@ namespace VL.Model
             var nodRef = nodeDefSymbol.IsForeign ? ToNodeReferenceWithPinChoices(nodeDefSymbol, resolver, true, filter) : ToNodeReferenceInternal(nodeDefSymbol, resolver, filter);
             var uninstantiated = nodeDefSymbol.UninstantiateAndUnspecialize();
 
-            foreach (var (symbol, knownVia, _) in resolver.GetCandidates(nodRef, includeFactories: true))
+            foreach (var (symbol, knownVia, _) in resolver.GetCandidates(nodRef, true))
             {
                 if (Equals(symbol, uninstantiated))
                 {

@@ -178,7 +178,7 @@ namespace VL.Model
                     var clrType = (pin.GetSymbol() as IPinSymbol)?.Type?.ToClrType();
                     // The value is converted now against the pin's current type, before the action
                     // is queued.
-                    var compileTimeValue = CompileTimeValue.From(value, isDefaultValue: true, valueSource: pin.Document.GetUniqueId(), clrType);
+                    var compileTimeValue = CompileTimeValue.From(value, true, pin.Document.GetUniqueId(), clrType);
 
                     return Record(s =>
                     {

@@ -58,7 +58,7 @@ namespace VL.Model
 
         internal ValueTracker ValueTracker { get; }
 
-        internal SolutionUpdateEventArgs(CancellationToken token, IProgress<LoadMessage> progress, Solution solution, SolutionUpdateKind kind, ValueTracker valueTracker)
+        internal SolutionUpdateEventArgs(CancellationToken token, IProgress<LoadMessage> progress, Solution solution, SolutionUpdateKind kind, ValueTracker valueTracker = null)
             : base(token, progress)
         {
             Solution = solution;

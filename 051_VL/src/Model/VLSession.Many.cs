@@ -681,7 +681,7 @@ namespace VL.Model
             var docsToSave = documents.ToHashSet(Comparers.ByIdentity);
             // Saves are batched into one solution update. Documents are matched by identity, so
             // instances from older solutions still match.
-            var sln = CurrentSolution.UpdateChildrenBatched(doc => docsToSave.Contains(doc) ? Save(doc) : doc);
+            var sln = CurrentSolution.UpdateChildrenBatched((Document doc) => docsToSave.Contains(doc) ? Save(doc) : doc);
             sln.MakeCurrent(SolutionUpdateKind.Default & ~(SolutionUpdateKind.Recording | SolutionUpdateKind.Runtime | SolutionUpdateKind.Diagnostics));
         }
 
@@ -694,12 +694,7 @@ namespace VL.Model
 
         public async Task<Document> LoadDocumentAsync(string filePath, CancellationToken token = default, IProgress<LoadMessage> progress = null)
         {
-            var doc = await CurrentSolution.LoadDocumentAsync(filePath, EditorExtensionsEnabled, 
-                // always try to load as a standalone file so that plain xml files can be loaded
-                alwaysLoadStandalone: true, 
-                cache: null,
-                fixPackageName: false,
-                token, progress);
+            var doc = await CurrentSolution.LoadDocumentAsync(filePath, EditorExtensionsEnabled, token: token, progress: progress);
             return await AddRootAndLoadSymbolsAsync(doc!, token, progress);
         }
 
@@ -964,7 +959,7 @@ namespace VL.Model
             TypeTracker.MakeInvalidTypesValidAgain();
 
             // Reset the frame to the compilation's context
-            SetScope(compilation.MostRecentAssemblies.Select(a => a.LoadIntoCurrentContext()), refresh: false);
+            SetScope(compilation.MostRecentAssemblies.Select(a => a.LoadIntoCurrentContext()), false);
 
             // The frame made current here stays active for all three swap passes and is released
             // at the end of the method.
@@ -1336,7 +1331,7 @@ namespace VL.Model
             var compilation = CurrentSolution.Compilation;
 
             // First update any documents which contain an invalidated compiled type
-            var oldSolution = CurrentSolution.UpdateChildren(doc =>
+            var oldSolution = CurrentSolution.UpdateChildren((Document doc) =>
             {
                 // No need to touch pre-compiled docs
                 if (doc.IsPreCompiled)
@@ -1362,7 +1357,7 @@ namespace VL.Model
         {
             await TaskFactory.SwitchToMainThreadAsync();
 
-            var currentSolution = CurrentSolution.UpdateChildren(doc =>
+            var currentSolution = CurrentSolution.UpdateChildren((Document doc) =>
             {
                 if (doc.IsPreCompiled)
                     return doc;

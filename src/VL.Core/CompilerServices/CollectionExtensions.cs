@@ -15,5 +15,7 @@ namespace VL.Core.CompilerServices
         public static T[] AsArray<T>(this Spread<T> spread) => spread is null ? Array.Empty<T>() : spread.AsImmutableArray().ToArray();
 
         public static Spread<object> CreateSpreadOfObjects<T>(IEnumerable<T> items) => items.Cast<object>().ToSpread();
+
+        public static Spread<object> CreateSpreadOfObjects() => Spread<object>.Empty;
     }
 }

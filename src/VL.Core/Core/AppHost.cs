@@ -105,6 +105,11 @@ namespace VL.Core
         public void HandleException(Exception exception) => OnException(ExceptionDispatchInfo.Capture(exception));
 
         /// <summary>
+        /// Reports an exception the host caught itself (a session shows it; see OnException).
+        /// </summary>
+        public void ReportException(ExceptionDispatchInfo exceptionDispatchInfo) => OnException(exceptionDispatchInfo);
+
+        /// <summary>
         /// Runs the initializer, after the ones it depends on, each once per host.
         /// </summary>
         public void Initialize(AssemblyInitializer initializer)

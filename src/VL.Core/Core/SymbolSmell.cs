@@ -47,5 +47,14 @@ namespace VL.Core
         HasDocumentation = 1L << 32,
         Command = 1L << 33,
         Hub = 1L << 34,
+        /// <summary>Other names callers use.</summary>
+        LegacyFlag = Obsolete, IsObsolete = Obsolete, ExperimentalFlag = Experimental, AdvancedFlag = Advanced,
+        InternalFlag = Internal, AdaptiveFlag = Adaptive, HiddenFlag = Hidden, Foreign = External,
+        /// <summary>Generated or app symbols: hidden from the node browser (entry points are found by this).</summary>
+        AutomaticallyGenerated = Hidden, Ugly = Hidden,
+        AssemblyFlag = 1L << 35,
+        IsLocal = 1L << 36,
+        IsInvalid = 1L << 37,
+        IsPlatformSpecific = 1L << 38,
     }
 }

@@ -73,6 +73,33 @@ namespace VL.Core.Utils
 
         public static void AddRange<T>(this Pooled<ImmutableArray<T>.Builder> builder, IEnumerable<T> items) => builder.Value.AddRange(items);
 
+        public static void Add<T>(this Pooled<List<T>> list, T item) => list.Value.Add(item);
+
+        public static void Clear<T>(this Pooled<List<T>> list) => list.Value.Clear();
+
+        public static bool Add<T>(this Pooled<HashSet<T>> set, T item) => set.Value.Add(item);
+
+        public static bool Contains<T>(this Pooled<HashSet<T>> set, T item) => set.Value.Contains(item);
+
+        public static void Add<TKey, TValue>(this Pooled<Dictionary<TKey, TValue>> dictionary, TKey key, TValue value) => dictionary.Value.Add(key, value);
+
+        public static bool TryGetValue<TKey, TValue>(this Pooled<Dictionary<TKey, TValue>> dictionary, TKey key, out TValue value) => dictionary.Value.TryGetValue(key, out value);
+
+        /// <summary>
+        /// The items as an immutable array; the set goes back to its pool.
+        /// </summary>
+        public static ImmutableArray<T> ToImmutableArrayAndFree<T>(this Pooled<HashSet<T>> set)
+        {
+            var result = ImmutableArray.CreateRange(set.Value);
+            set.Dispose();
+            return result;
+        }
+
+        /// <summary>
+        /// Gives the collection back to its pool (the same as Dispose).
+        /// </summary>
+        public static void Free<T>(this Pooled<T> pooled) where T : class => pooled.Dispose();
+
         public static ImmutableArray<T> ToImmutable<T>(this Pooled<ImmutableArray<T>.Builder> builder) => builder.Value.ToImmutable();
 
         /// <summary>

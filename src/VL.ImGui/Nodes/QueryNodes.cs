@@ -16,6 +16,12 @@ namespace VL.ImGui.Nodes
                 n.Out(1, ImGuiNET.ImGui.GetFontSize());
             }).In<Context>("Context").Out<Context>("Output").Out<float>("Value").Add();
 
+            factory.Node("GetFrameHeightWithSpacing", Category, n =>
+            {
+                n.Out(0, Context.Of(n.In<Context>(0)));
+                n.Out(1, ImGuiNET.ImGui.GetFrameHeightWithSpacing());
+            }).In<Context>("Context").Out<Context>("Output").Out<float>("Value").Add();
+
             factory.Node("GetCursorPos", Category, n =>
             {
                 n.Out(0, Context.Of(n.In<Context>(0)));

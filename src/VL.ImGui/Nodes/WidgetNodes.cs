@@ -28,6 +28,9 @@ namespace VL.ImGui.Nodes
             return context;
         }
 
+        /// <summary>ImGui reads these texts as printf formats: a '%' is doubled to stand for itself.</summary>
+        static string Unformatted(string text) => text.Replace("%", "%%");
+
         public static void Register(ImGuiNodeFactory factory)
         {
             factory.Node("Text", Category, n =>
@@ -37,7 +40,7 @@ namespace VL.ImGui.Nodes
                 n.Out(0, Styled(n.In<IStyle>(3), n.In<Context>(0), () =>
                 {
                     if (wrapped)
-                        ImGuiNET.ImGui.TextWrapped(text);
+                        ImGuiNET.ImGui.TextWrapped(Unformatted(text));
                     else
                         ImGuiNET.ImGui.TextUnformatted(text);
                 }));
@@ -46,7 +49,7 @@ namespace VL.ImGui.Nodes
             factory.Node("Text (Wrapped)", Category, n =>
             {
                 var text = n.In<string>(1) ?? "";
-                n.Out(0, Styled(n.In<IStyle>(2), n.In<Context>(0), () => ImGuiNET.ImGui.TextWrapped(text)));
+                n.Out(0, Styled(n.In<IStyle>(2), n.In<Context>(0), () => ImGuiNET.ImGui.TextWrapped(Unformatted(text))));
             }).In<Context>("Context").In<string>("Text", "").In<IStyle>("Style").Out<Context>("Output").Add();
 
             factory.Node("Button", Category, n =>
@@ -80,6 +83,67 @@ namespace VL.ImGui.Nodes
                 n.Out(1, pressed);
             }).In<Context>("Context").In<IChannel<Unit>>("Channel").In<string>("Label", "").In<Vector2>("Size").In<ImGuiButtonFlags>("Flags")
               .Out<Context>("Output").Out<bool>("Bang").Add();
+
+            factory.Node("Text (Label Value)", Category, n =>
+            {
+                var label = n.In<string>(1) ?? "";
+                var value = n.In<string>(2) ?? "";
+                n.Out(0, Styled(n.In<IStyle>(3), n.In<Context>(0), () => ImGuiNET.ImGui.LabelText(label, Unformatted(value))));
+            }).In<Context>("Context").In<string>("Label", "").In<string>("Value", "").In<IStyle>("Style").Out<Context>("Output").Add();
+
+            factory.Node("Dummy", Category, n =>
+            {
+                var size = n.In<Vector2>(1);
+                n.Out(0, Styled(null, n.In<Context>(0), () => ImGuiNET.ImGui.Dummy(size.ToImGui())));
+            }).In<Context>("Context").In<Vector2>("Size").Out<Context>("Output").Add();
+
+            // The channel holds the number: an edit writes it to the channel (clamped to Min/Max where set).
+            factory.Node("Input (Int)", Category, n =>
+            {
+                var channel = n.In<IChannel<int>>(1);
+                var label = n.Label(n.In<string>(2));
+                var min = n.In<VL.Core.Optional<int>>(3);
+                var max = n.In<VL.Core.Optional<int>>(4);
+                var step = n.In<int>(5);
+                var stepFast = n.In<int>(6);
+                var flags = (ImGuiNET.ImGuiInputTextFlags)n.In<ImGuiInputTextFlags>(7);
+                var value = channel != null ? channel.Value : 0;
+                var changed = false;
+                n.Out(0, Styled(n.In<IStyle>(8), n.In<Context>(0), () => changed = ImGuiNET.ImGui.InputInt(label, ref value, step, stepFast, flags)));
+                if (changed)
+                {
+                    if (min.HasValue)
+                        value = Math.Max(value, min.Value);
+                    if (max.HasValue)
+                        value = Math.Min(value, max.Value);
+                    if (channel != null)
+                        channel.Value = value;
+                }
+                n.Out(1, changed);
+                n.Out(2, value);
+            }).In<Context>("Context").In<IChannel<int>>("Channel").In<string>("Label", "").In<VL.Core.Optional<int>>("Min").In<VL.Core.Optional<int>>("Max")
+              .In<int>("Step", 1).In<int>("Step Fast", 100).In<ImGuiInputTextFlags>("Flags").In<IStyle>("Style")
+              .Out<Context>("Output").Out<bool>("Changed").Out<int>("Value").Add();
+
+            // A click writes the button's value to the channel; it shows selected while the channel holds that value.
+            factory.Node("RadioButton", Category, n =>
+            {
+                var channel = n.In<IChannel<int>>(1);
+                var label = n.Label(n.In<string>(2));
+                var buttonValue = n.In<int>(3);
+                var value = channel != null ? channel.Value : 0;
+                var clicked = false;
+                n.Out(0, Styled(n.In<IStyle>(4), n.In<Context>(0), () => clicked = ImGuiNET.ImGui.RadioButton(label, value == buttonValue)));
+                if (clicked)
+                {
+                    value = buttonValue;
+                    if (channel != null)
+                        channel.Value = value;
+                }
+                n.Out(1, clicked);
+                n.Out(2, value);
+            }).In<Context>("Context").In<IChannel<int>>("Channel").In<string>("Label", "").In<int>("Value").In<IStyle>("Style")
+              .Out<Context>("Output").Out<bool>("Changed").Out<int>("Value").Add();
 
             // The channel holds the selected item: a click on an item writes it to the channel. Bang is true in the
             // frame of the click; Changed whenever the value differs from the one of the last frame.

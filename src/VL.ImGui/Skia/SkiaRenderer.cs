@@ -28,7 +28,8 @@ namespace VL.ImGui.Skia
         {
             EnsureAtlas(fontAtlas);
             using var paint = new SKPaint { IsAntialias = false, Shader = atlasShader };
-            using var flatPaint = new SKPaint { IsAntialias = false };
+            // Without a shader the vertex colours blend with the paint colour: white keeps them as they are.
+            using var flatPaint = new SKPaint { IsAntialias = false, Color = SKColors.White };
             var displayPos = drawData.DisplayPos;
             for (int n = 0; n < drawData.CmdListsCount; n++)
             {

@@ -35,7 +35,7 @@ namespace VL.Lang.View
         /// Order matters for anything that walks these views in sequence; the label comes first,
         /// and the editor and signature are added only when present.
         /// </summary>
-        protected override void CollectViews(ImmutableArray<VL.HDE.PatchEditor.Editors.View>.Builder views)
+        protected override void CollectViews(ImmutableArray<VL.Lang.View.View>.Builder views)
         {
             views.Add(FLabel);
             views.AddRange(FButtons.Keys);
@@ -108,7 +108,7 @@ namespace VL.Lang.View
 
         public override SizeF Size => FLabel.Size;
 
-        public VL.HDE.PatchEditor.Editors.View View => this;
+        public VL.Lang.View.View View => this;
 
         public object EntryModel
         {

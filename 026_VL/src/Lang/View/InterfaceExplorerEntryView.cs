@@ -24,7 +24,7 @@ namespace VL.Lang.View
         /// <summary>
         /// FRemoveButton is added even when it is null until AddButton has run.
         /// </summary>
-        protected override void CollectViews(ImmutableArray<VL.HDE.PatchEditor.Editors.View>.Builder views)
+        protected override void CollectViews(ImmutableArray<VL.Lang.View.View>.Builder views)
         {
             views.Add(FLabel);
             views.Add(FRemoveButton);
@@ -65,7 +65,7 @@ namespace VL.Lang.View
             base.Dispose();
         }
 
-        public VL.HDE.PatchEditor.Editors.View View => this;
+        public VL.Lang.View.View View => this;
 
         public object EntryModel
         {

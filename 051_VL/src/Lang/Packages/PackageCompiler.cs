@@ -114,11 +114,11 @@ namespace VL.Lang.Packages
             float i = 0;
 
             // Reset progress
-            progress?.Report(new LoadMessage(message: "Loading packages", progress: (i / packagesToCompile.Count)));
+            progress?.Report(new LoadMessage("Loading packages", progress: (i / packagesToCompile.Count)));
 
             foreach (var package in packagesToCompile)
             {
-                progress?.Report(new LoadMessage(message: null, details: package.ToString()));
+                progress?.Report(new LoadMessage(null, package.ToString()));
 
                 if (package.VLAssembly == null)
                 {
@@ -142,7 +142,7 @@ namespace VL.Lang.Packages
                 i += 1;
 
                 // Reset progress
-                progress?.Report(new LoadMessage(message: null, details: null, progress: (i / packagesToCompile.Count)));
+                progress?.Report(new LoadMessage(null, null, progress: (i / packagesToCompile.Count)));
             }
 
             // Don't just enumerate but also recurse into sub dependencies so that dependencies get compiled first
@@ -385,7 +385,7 @@ namespace VL.Lang.Packages
 
                 // Follow-up errors are left out, so only the errors that start a chain are
                 // reported or logged.
-                var ignored = precompilation.GetMessages(onlyCompilerMessages: false)
+                var ignored = precompilation.GetMessages(false)
                     .Where(m => m.Severity >= MessageSeverity.Error && !m.IsFollowUp)
                     .ToImmutableArray();
 
@@ -418,7 +418,7 @@ namespace VL.Lang.Packages
                     var nameGenerator = new ProjectNameSyntaxGenerator(platform, project, null, Platforms.CompilationOptions.Default with { GenerateXmlComments = true }, null);
                     // The document hash is embedded into the assembly, and IsUpToDateAsync later
                     // compares against it when checking sources.
-                    var sources = await Task.Run(() => TargetCompilation.GenerateSource(nameGenerator, project, token, flavour: VLObjectFlavour.Naked_ForExe, global_main: false, documentHash: DocumentUtils.GetHash(input)));
+                    var sources = await Task.Run(() => TargetCompilation.GenerateSource(nameGenerator, project, token, VLObjectFlavour.Naked_ForExe, false, documentHash: DocumentUtils.GetHash(input)));
                     var syntaxTrees = new Microsoft.CodeAnalysis.SyntaxTree[sources.Count];
                     // Trees are written by index so their order matches sources, even though
                     // parsing runs in parallel.

@@ -299,9 +299,9 @@ namespace VL.Lang.Packages
             var nuspecFile = Nuspec;
             if (nuspecFile is null)
                 return new VL.Lang.PublicAPI.PackageDescription(
-                    name: Id,
+                    Id,
                     version: Version.ToString(),
-                    localPath: PackagePath,
+                    PackagePath,
                     title: default,
                     description: default,
                     summary: default,
@@ -315,9 +315,9 @@ namespace VL.Lang.Packages
                     HasDocument: IsVLPackage);
 
             return new VL.Lang.PublicAPI.PackageDescription(
-                name: nuspecFile.GetId(),
+                nuspecFile.GetId(),
                 version: nuspecFile.GetVersion().ToString(),
-                localPath: PackagePath,
+                PackagePath,
                 title: nuspecFile.GetTitle(),
                 description: nuspecFile.GetDescription(),
                 summary: nuspecFile.GetSummary(),

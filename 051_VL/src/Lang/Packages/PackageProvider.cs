@@ -1044,7 +1044,7 @@ namespace VL.Lang.Packages
                             {
                                 hdePackageId = $"{hdePackageId}_";
                             }
-                            var hdePackage = new PackageInfo(this, new PackageIdentity(hdePackageId, package.Version), package.PackagePath, null, hdePackageFile, null, package.IsSourcePackage, isExtension: false, package);
+                            var hdePackage = new PackageInfo(this, new PackageIdentity(hdePackageId, package.Version), package.PackagePath, null, hdePackageFile, null, package.IsSourcePackage, false, package);
                             package.ExtensionPackage = hdePackage;
                             additionalPackages.Add(hdePackage);
                         }

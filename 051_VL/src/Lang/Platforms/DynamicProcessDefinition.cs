@@ -29,7 +29,7 @@ namespace VL.Lang.Platforms
             : base(symbolSource, platformTypes, nodeDescription.Name)
         {
             NodeDescription = nodeDescription;
-            ParentCategory = Category.GetCategoryAndSmellForFullName(nodeDescription.Category, isBuiltIn: false);
+            ParentCategory = Category.GetCategoryAndSmellForFullName(nodeDescription.Category, false);
         }
 
         public override CategoryAndSmell ParentCategory { get; }

@@ -195,7 +195,7 @@ namespace VL.Lang.Platforms
         /// </summary>
         static Pooled<List<System.Reflection.TypeInfo>> GetDefinedTypesSafe(Assembly assembly)
         {
-            var result = Pooled.GetList<TypeInfo>();
+            var result = Pooled.GetList<System.Reflection.TypeInfo>();
             try
             {
                 if (assembly != null)

@@ -419,7 +419,7 @@ namespace VL.Lang.Platforms
                 var instance = FInstances.FirstOrDefault(i => i.NodeId == entryPoint!.UniqueId);
                 if (instance is null)
                 {
-                    instance = new RuntimeInstance(Session, Services, entryPoint.UniqueId, FTimer, SetReportedException, enforceStart: !IsEditorRuntime);
+                    instance = new RuntimeInstance(Session, Services, entryPoint.UniqueId, FTimer, SetReportedException, !IsEditorRuntime);
 
                     FInstances = FInstances.Add(instance);
                 }

@@ -221,7 +221,7 @@ namespace VL.Lang.Platforms
             // The implementing assembly goes first, then the extension assemblies.
             FAssembliesToScan.Add(FImplementingAssembly);
             FAssembliesToScan.AddRange(compilation.GetExtensionAssemblies());
-            SetScope(FAssembliesToScan, isUser: true);
+            SetScope(FAssembliesToScan, true);
 
             // An instance that can't be swapped keeps running as its old type. This is only
             // logged.

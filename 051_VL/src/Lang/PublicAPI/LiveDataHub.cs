@@ -5,7 +5,7 @@ using VL.Model;
 using VL.Lib.Reactive;
 using VL.Lang.Symbols;
 using static VL.Lang.Symbols.SymbolRendering;
-using static VL.Lang.Symbols.ChangeSetManagment;
+using static VL.Core.Utils.CollectionBuilders;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
 

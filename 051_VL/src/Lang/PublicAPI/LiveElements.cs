@@ -11,7 +11,7 @@ using VL.Lib.Collections;
 using VL.Lib.Reactive;
 using VL.Model;
 using static VL.Lib.Reactive.ObservableHelpers;
-using static VL.Lang.Symbols.ChangeSetManagment;
+using static VL.Core.Utils.CollectionBuilders;
 using VL.Core.Utils;
 using static VL.Lib.Reactive.ChannelHelpers;
 using System.Collections.Generic;

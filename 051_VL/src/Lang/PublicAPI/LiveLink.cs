@@ -2,7 +2,7 @@ using System;
 using VL.Model;
 using VL.Lang.Symbols;
 using static VL.Lang.Symbols.SymbolRendering;
-using static VL.Lang.Symbols.ChangeSetManagment;
+using static VL.Core.Utils.CollectionBuilders;
 
 namespace VL.Lang.PublicAPI
 {

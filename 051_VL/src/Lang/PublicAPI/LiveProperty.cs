@@ -13,6 +13,8 @@ using System.Collections.Immutable;
 using VL.Lib.IO;
 using DescriptionAttribute = VL.Core.EditorAttributes.DescriptionAttribute;
 using ReadOnlyAttribute = VL.Core.EditorAttributes.ReadOnlyAttribute;
+using AttributeArgument = VL.Model.Internal.AttributeArgument;
+using AttributeData = VL.Model.Internal.AttributeData;
 
 namespace VL.Lang.PublicAPI
 {

@@ -77,7 +77,7 @@ namespace VL.Lang.Symbols
         public IOperationDefinitionSymbol Operation { get; internal set; }
     }
 
-    sealed class BuildContext : IBuildContext
+    sealed class BuildContext : IBuildContext, IDisposable
     {
         readonly PatchedConcreteTypeSymbol containingType;
 

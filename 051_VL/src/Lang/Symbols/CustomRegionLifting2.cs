@@ -7,6 +7,8 @@ using VL.Core;
 using VL.Core.Utils;
 using VL.Model;
 using VL.MutableModel;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
 
 namespace VL.Lang.Symbols
 {

@@ -175,6 +175,8 @@ namespace VL.Model
     public enum CanvasType
     {
         Group,
+        /// <summary>A plain group canvas (no category of its own).</summary>
+        Default = Group,
         Category,
         FullCategory
     }
@@ -386,6 +388,8 @@ namespace VL.Model
         Vector3Type = 0xD1000002,
         Vector4Type = 0xD1000004,
         ColorRGBAType = 0xD0000010,
+        Int8Type = SByteType,
+        UInt8Type = ByteType,
 
         /// <summary>
         /// Document and Solution use the region bits plus a small ordinal and do not follow the
@@ -418,6 +422,9 @@ namespace VL.Model
         EnabledPin = 0x180011,
         AccumPinGroupPin = 0x180021,
         Signature = 0x180041,
+        ThisPin = 0x180080,
+        InputPinFlag = InputPin,
+        OutputPinFlag = OutputPin,
 
         PadWithoutValueBox = 0x140001,
         PadWithValueBox = 0x140002,

@@ -5,6 +5,8 @@ using System.Linq;
 using VL.Model;
 using VL.MutableModel;
 using VL.UI.Core;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
 
 namespace VL.Lang.Symbols
 {

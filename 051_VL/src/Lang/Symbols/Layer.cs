@@ -155,16 +155,16 @@ namespace VL.Lang.Symbols
                         {
                             foreach (var s in g)
                             {
-                                if (s is T typed && s.IsVisible(checkFriends: e.IsFriend) && seen.Add(typed))
-                                    yield return ResolveResult<T>.FromSuccess(typed, e, isCompanion: false);
+                                if (s is T typed && s.IsVisible(isFriend: e.IsFriend) && seen.Add(typed))
+                                    yield return ResolveResult<T>.FromSuccess(typed, e);
                             }
                         }
                         else
                         {
                             foreach (var s in g)
                             {
-                                if (s is T typed && s.IsVisible(checkFriends: e.IsFriend) && seen.Add(typed) && matches(s, name, matcher))
-                                    yield return ResolveResult<T>.FromSuccess(typed, e, isCompanion: false);
+                                if (s is T typed && s.IsVisible(isFriend: e.IsFriend) && seen.Add(typed) && matches(s, name, matcher))
+                                    yield return ResolveResult<T>.FromSuccess(typed, e);
                             }
                         }
                     }
@@ -175,8 +175,8 @@ namespace VL.Lang.Symbols
                 {
                     if (s is T typed)
                     {
-                        if (s.IsVisible(checkFriends: e.IsFriend) && seen.Add(typed))
-                            yield return ResolveResult<T>.FromSuccess(typed, e, isCompanion: false);
+                        if (s.IsVisible(isFriend: e.IsFriend) && seen.Add(typed))
+                            yield return ResolveResult<T>.FromSuccess(typed, e);
                     }
                 }
             }

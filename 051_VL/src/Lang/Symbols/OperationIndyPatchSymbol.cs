@@ -3,6 +3,8 @@ using System.Linq;
 using VL.Core.Utils;
 using VL.Model;
 using VL.MutableModel;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
 
 namespace VL.Lang.Symbols
 {

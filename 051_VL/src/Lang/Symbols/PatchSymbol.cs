@@ -885,7 +885,7 @@ namespace VL.Lang.Symbols
                         else
                         {
                             var kind = pinSymbol.IsInput ? ElementKind.InputPinFlag : ElementKind.OutputPinFlag;
-                            pins.Value.Add(VL.Model.Internal.Pin.Create(name: pinSymbol.Name, kind: kind, pinExposition: pinExpositionMode));
+                            pins.Value.Add(VL.Model.Internal.Pin.Create(name: pinSymbol.Name, pinKind: kind, exposition: pinExpositionMode));
                         }
                     }
                     
@@ -1654,7 +1654,7 @@ namespace VL.Lang.Symbols
                         if (!userPins.TryGetValue(pinDef.Name, out var pin))
                         {
                             var kind = isInputs ? ElementKind.InputPinFlag : ElementKind.OutputPinFlag;
-                            var pinElement = VL.Model.Internal.Pin.Create(name: pinDef.Name, kind: kind, isOptional: pinDef.Visibility != VL.Model.PinVisibility.Visible);
+                            var pinElement = VL.Model.Internal.Pin.Create(name: pinDef.Name, pinKind: kind, visibility: pinDef.Visibility != VL.Model.PinVisibility.Visible ? VL.Model.PinVisibility.Optional : VL.Model.PinVisibility.Visible);
                             pin = new PatchedNodePinSymbol(node.Parent, node, pinElement, index);
                             builder.Add(pin);
                         }

@@ -4,6 +4,8 @@ using VL.Model.Internal;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System;
+using Canvas = VL.Model.Internal.Canvas;
+using Compound = VL.Model.Internal.Compound;
 
 #nullable enable
 namespace VL.Lang.Symbols

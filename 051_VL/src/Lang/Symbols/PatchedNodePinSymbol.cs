@@ -10,6 +10,8 @@ using VL.Lib.Collections;
 using VL.Model;
 using VL.Model.Internal;
 using VL.Lang.Properties;
+using Pin = VL.Model.Internal.Pin;
+using Element = VL.Model.Internal.Element;
 
 /// <summary>
 /// Symbol for a pin that sits on a node inside a patch. Its definition and type are assigned after

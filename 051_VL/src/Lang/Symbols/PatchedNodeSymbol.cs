@@ -189,7 +189,7 @@ namespace VL.Lang.Symbols
                     // Collect all type variables from pins
                     foreach (var pin in GetSymbols())
                         if (pin is PatchedNodePinSymbol pinSymbol && !pinSymbol.Definition.IsUnused)
-                            pinSymbol.Type.GetAllTypeVars(searchUpper: true, typeVars);
+                            pinSymbol.Type.GetAllTypeVars(true, typeVars);
 
                     // If some remain unknown they can't be inferred
                     return typeVars.All(t => !t.IsUnused);

@@ -11,6 +11,8 @@ using VL.Lib.Collections;
 using VL.Model;
 using VL.Model.Internal;
 using VL.Lang.Properties;
+using Pin = VL.Model.Internal.Pin;
+using Element = VL.Model.Internal.Element;
 
 /// <summary>
 /// Symbol for a pin on a patch's own signature. Seen from inside the patch, an input pin is a

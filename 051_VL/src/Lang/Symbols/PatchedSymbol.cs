@@ -243,7 +243,7 @@ namespace VL.Lang.Symbols
                     messages.Add(NewMessage(Element, MessageSeverity.Error, $"The attribute argument type must not be null."));
                     return null;
                 }
-                var r = argument.Type.Resolve(DocSymbols.Resolver, throwOnError: false);
+                var r = argument.Type.Resolve(DocSymbols.Resolver, false);
                 if (!r.Success)
                 {
                     messages.Add(NewMessage(Element, MessageSeverity.Error, r.ErrorMessage!));
@@ -278,7 +278,7 @@ namespace VL.Lang.Symbols
                     }
                     // A null typeRef, when the value is not a string, is passed on to Resolve as
                     // is.
-                    var tr = typeRef.Resolve(DocSymbols.Resolver, throwOnError: true);
+                    var tr = typeRef.Resolve(DocSymbols.Resolver, true);
                     if (!tr.Success)
                     {
                         messages.Add(NewMessage(Element, MessageSeverity.Error, tr.ErrorMessage!));

@@ -1028,7 +1028,7 @@ namespace VL.Lang.Symbols
                 var graph = BuildDocumentGraph(skipPreCompiled: true, introduceBackedges: true);
 
                 // Each strongly component will be exactly one project => merge the vertices 
-                var strongComponentsGraph = GraphHelper.Contract(GraphHelper.GetStronglyConnectedComponents(graph), checkForCycles: false);
+                var strongComponentsGraph = GraphHelper.Contract(GraphHelper.GetStronglyConnectedComponents(graph));
 
                 var projects = new Dictionary<Vertex<HashSet<DocSymbols>>, AdHocProjectSymbol>();
 
@@ -1295,7 +1295,7 @@ namespace VL.Lang.Symbols
 
                 void addNodeReferenceTo(BuildItem item, Resolver resolver, ChoiceBasedNodeReference r)
                 {
-                    foreach (var v in resolver.GetCandidates(r, forUseSite: true))
+                    foreach (var v in resolver.GetCandidates(r))
                     {
                         var definitionToUse = v.Item1;
                         // A reference to this node itself becomes a self edge, which makes the
@@ -1314,9 +1314,8 @@ namespace VL.Lang.Symbols
 
                 void addTypeReferenceTo(BuildItem item, Resolver resolver, TypeReference r, bool addDependencyToDefaultValue)
                 {
-                    // Forward definitions and type parameters are excluded from the candidates.
                     // Forwards are handled by the branch below.
-                    foreach (var v in resolver.GetCandidates(r, forUseSite: true, allowForwards: false, allowTypeParameters: false))
+                    foreach (var v in resolver.GetCandidates(r))
                     {
                         var def = v.Item1;
                         if (TryGetBuildItem(def, out var reference))
@@ -1417,7 +1416,7 @@ namespace VL.Lang.Symbols
                 }
 
                 // Find all strong components and combine them
-                return GraphHelper.Contract(GraphHelper.GetStronglyConnectedComponents(graph), checkForCycles: true);
+                return GraphHelper.Contract(GraphHelper.GetStronglyConnectedComponents(graph), keepRecursiveEdges: true);
             }
 
             // Same as above but with additional edges to the child items
@@ -1450,7 +1449,7 @@ namespace VL.Lang.Symbols
                 }
 
                 // Find all strong components and combine them
-                return GraphHelper.Contract(GraphHelper.GetStronglyConnectedComponents(graph), checkForCycles: true);
+                return GraphHelper.Contract(GraphHelper.GetStronglyConnectedComponents(graph), keepRecursiveEdges: true);
             }
 
             // Rebuilds the new definitions' signatures from the latest compile result. Reused

@@ -28,7 +28,7 @@ namespace VL.Lang.Symbols
 
             foreach (var op in rawOperations)
             {
-                var opInstanced = op.SpecializeAndInstantiateIfNecessary(parent: process) as IOperationDefinitionSymbol;
+                var opInstanced = op.SpecializeAndInstantiateIfNecessary(process) as IOperationDefinitionSymbol;
                 operationsInstanced.Add(opInstanced);
 
                 // The state input's type is used when there is one, otherwise the state output's
@@ -55,8 +55,8 @@ namespace VL.Lang.Symbols
 
             var instance = new TypeUnification(
                 constraints.Value, 
-                toogleContravariance: true, 
-                resolveConstraintVariables: true, 
+                true, 
+                true, 
                 conversions: null, 
                 forceAssignment: false, 
                 bubbleUpUnresolved: false);

@@ -97,7 +97,7 @@ namespace VL.Lang.Symbols
             {
                 // For non-local changes the graph is rebuilt and invalidation spreads from changed
                 // documents to every document that depends on them.
-                DocumentGraph = oldCompilation.BuildDocumentGraph(incoming: false, outgoing: false);
+                DocumentGraph = oldCompilation.BuildDocumentGraph(false, false);
                 InvalidateDocumentGraph(DocumentGraph);
             }
         }
@@ -179,7 +179,7 @@ namespace VL.Lang.Symbols
             {
                 // The user deleted the "State Output" pin and thus the implicit rename in the symbol is gone
                 // Create an implicit rename manually from the original symbol data to the symbol of whatever the user created a "State Output" to
-                var newPin = new Pin(oldPinSymbol.Kind, parent, newName);
+                var newPin = new VL.MutableModel.Pin(oldPinSymbol.Kind, parent, newName);
                 ImplicitRenames[oldPinSymbol.TracingId] = newPin;
                 if (processStatePin != null)
                     ImplicitRenames[processStatePin.TracingId] = newPin;
@@ -193,7 +193,7 @@ namespace VL.Lang.Symbols
             {
                 // The user renamed the "State Output" to something else and thus the implicit rename in the symbol is gone
                 // Create an implicit rename manually from the original symbol data to the symbol of "State Output"
-                var newPin = new Pin(oldPinSymbol.Kind, parent, oldName);
+                var newPin = new VL.MutableModel.Pin(oldPinSymbol.Kind, parent, oldName);
                 ImplicitRenames[oldPinSymbol.TracingId] = newPin;
                 if (processStatePin != null)
                     ImplicitRenames[processStatePin.TracingId] = newPin;

@@ -61,7 +61,7 @@ namespace VL.Lang.Symbols
         public static ITypeReferenceSymbol CreateSymbol(this ITypeSymbolReference model, IScope scope, bool definitionOnly = false, bool scoped = true, ISymbolSource symbolSource = null, bool allowStaticTypes = true)
         {
             if (model is TypeReference tref)
-                return new ChoiceBasedTypeReferenceSymbol(scope, tref, definitionOnly, scoped, symbolSource, allowEmpty: true, allowStaticTypes);
+                return new ChoiceBasedTypeReferenceSymbol(scope, tref, definitionOnly, scoped, symbolSource, true, allowStaticTypes);
             else if (model is TypeParameterReference tpref)
                 return new TypeParameterReferenceSymbol(scope, tpref, symbolSource);
 

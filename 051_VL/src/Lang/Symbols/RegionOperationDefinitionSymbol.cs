@@ -172,7 +172,7 @@ namespace VL.Lang.Symbols
             var categoryReference = new FullNameCategoryReference(ParentCategory.Category.FullName);
             var reference = new ChoiceBasedNodeReference((VL.Model.NameAndVersion)Name, ElementKind.OperationCallFlag, new IChoice[] { categoryReference });
 
-            foreach (var candidate in item.Document.ResolverToFindDuplicates.GetCandidates(reference, findHidden: false))
+            foreach (var candidate in item.Document.ResolverToFindDuplicates.GetCandidates(reference, false))
             {
                 var other = candidate.Item1;
 

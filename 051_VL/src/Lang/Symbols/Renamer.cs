@@ -6,6 +6,14 @@ using VL.Core.Utils;
 using VL.Model;
 using VL.Model.Internal;
 using static VL.Model.Internal.ModelExtensions;
+using Solution = VL.Model.Internal.Solution;
+using Document = VL.Model.Internal.Document;
+using Node = VL.Model.Internal.Node;
+using Patch = VL.Model.Internal.Patch;
+using Slot = VL.Model.Internal.Slot;
+using DataHub = VL.Model.Internal.DataHub;
+using Pin = VL.Model.Internal.Pin;
+using Compound = VL.Model.Internal.Compound;
 
 namespace VL.Lang.Symbols
 {

@@ -81,10 +81,10 @@ namespace VL.Lang.Symbols
             if (symbol is null)
             {
                 return ResolveResult<ITypeSymbol>.FromError(symbol, () =>
-                    new Message(MessageSeverity.Error, GetTypeResolveErrorMessage(canditates, invalidTypeConstraintsOnApplication)), foundVia, friendReference: isFriend);
+                    new Message(MessageSeverity.Error, GetTypeResolveErrorMessage(canditates, invalidTypeConstraintsOnApplication)), foundVia);
             }
 
-            return ResolveResult<ITypeSymbol>.FromSuccess(symbol, foundVia, friendReference: isFriend);
+            return ResolveResult<ITypeSymbol>.FromSuccess(symbol, foundVia);
 
             // allows a reference to an exact partly instantiated type definition to be valid, that is: type instances that have no type arguments that are some type parameter or asterix
             (ITypeSymbol symbol, LayerEntry foundVia, bool isFriend) PickBestCandidate(ImmutableArray<(ITypeSymbol symbol, LayerEntry foundVia, bool isFriend)> canditates, out List<TypeConstraint> invalidTypeConstraintsOnApplication)
@@ -408,7 +408,7 @@ namespace VL.Lang.Symbols
                     {
                         if (symbol is INodeDefinitionSymbol node)
                         {
-                            if (!symbol.IsVisible(isPublicButForTestingOnly: entry.IsFriend))
+                            if (!symbol.IsVisible(isFriend: entry.IsFriend))
                                 continue;
 
                             if (!visited.Add((symbol, entry.IsForeign)))
@@ -579,7 +579,7 @@ namespace VL.Lang.Symbols
             if (exactCandidates.Length == 1)
             {
                 var (symbol, foundVia, isFriend) = exactCandidates[0];
-                return ResolveResult<INodeDefinitionSymbol>.FromSuccess(symbol, foundVia, friendReference: isFriend);
+                return ResolveResult<INodeDefinitionSymbol>.FromSuccess(symbol, foundVia);
             }
 
             // The placeholder node matches the process flag of the reference, so callers still get

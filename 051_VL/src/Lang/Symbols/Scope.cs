@@ -18,15 +18,15 @@ namespace VL.Lang.Symbols
             return new ResolveResult<T>(true, resolvedSymbol, null, foundVia, foundFast, 0);
         }
 
-        public static ResolveResult<T> FromError(T resolvedSymbol, Message? errorMessage, LayerEntry? foundVia = null, bool foundFast = false, int severity = 0, AdaptiveResultTrouble trouble = AdaptiveResultTrouble.Other)
+        public static ResolveResult<T> FromError(T resolvedSymbol, Message? errorMessage, LayerEntry? foundVia = null, bool foundFast = false, int errorSeverity = 0, AdaptiveResultTrouble trouble = AdaptiveResultTrouble.Other)
         {
-            return new ResolveResult<T>(false, resolvedSymbol, errorMessage != null ? new Lazy<Message>(() => errorMessage) : null, foundVia, foundFast, severity, trouble);
+            return new ResolveResult<T>(false, resolvedSymbol, errorMessage != null ? new Lazy<Message>(() => errorMessage) : null, foundVia, foundFast, errorSeverity, trouble);
         }
 
-        public static ResolveResult<T> FromError(T resolvedSymbol, Func<Message>? errorMessage, LayerEntry? foundVia = null, bool foundFast = false, int severity = 0, AdaptiveResultTrouble trouble = AdaptiveResultTrouble.Other)
+        public static ResolveResult<T> FromError(T resolvedSymbol, Func<Message>? errorMessage, LayerEntry? foundVia = null, bool foundFast = false, int errorSeverity = 0, AdaptiveResultTrouble trouble = AdaptiveResultTrouble.Other)
         {
             // The message is built only when ErrorMessage is first read, then cached.
-            return new ResolveResult<T>(false, resolvedSymbol, errorMessage != null ? new Lazy<Message>(errorMessage) : null, foundVia, foundFast, severity, trouble);
+            return new ResolveResult<T>(false, resolvedSymbol, errorMessage != null ? new Lazy<Message>(errorMessage) : null, foundVia, foundFast, errorSeverity, trouble);
         }
 
         ResolveResult(bool success, T resolvedSymbol, Lazy<Message>? error, LayerEntry? foundVia, bool foundFast, int severity, AdaptiveResultTrouble trouble = AdaptiveResultTrouble.Other)
@@ -79,7 +79,7 @@ namespace VL.Lang.Symbols
         {
             var lockingSource = SymbolSource.New(_ => typeParameters, provider: document.SymbolSourceProvider);
             var lockingEntries = ImmutableArray.Create(
-                new LayerEntry(lockingSource, locked: true, ImmutableQueue<SymbolSourceReference>.Empty)
+                new LayerEntry(lockingSource, true, ImmutableQueue<SymbolSourceReference>.Empty)
                 );
             // The patch layer goes in at index 0, so its type parameters are searched before every
             // default layer.

@@ -58,6 +58,47 @@ namespace VL.Lang.Symbols
 
         public static readonly IEqualityComparer<DocSymbols> ByIdentityComparer = new Comparer();
 
+        /// <summary>
+        /// Builds the symbols of one document: its patch, its root canvas and a symbol for each
+        /// definition and categorized canvas (reusing what the change set allows).
+        /// </summary>
+        internal DocSymbols(PreCompilation compilation, VL.Model.Internal.Document document, ChangeSet? changeSet, CancellationToken token)
+            : base(null!, document)
+        {
+            Compilation = compilation;
+            FileNameWithExtension = Path.GetFileName(document.FilePath);
+            MetadataCategory = Category.GetCategoryForFullName($"_{GetMetadataName()}_");
+            DefinedSymbols = new ItemLookup(this);
+            SymbolInvalidated = System.Reactive.Linq.Observable.Never<ICategorizableSymbol>();
+            SymbolSourceInvalidated = System.Reactive.Linq.Observable.Never<ISymbolSource>();
+
+            var packageProvider = compilation.Solution.LockFileResolver.PackageProvider;
+            Package = packageProvider.TryGetPackageWithFile(document.FilePath, out var package) ? package : null;
+            IsReferencedByMainPackageFile = packageProvider.TryGetPackageWhoseMainDocReaches(document.FilePath, out _);
+
+            Patch = new DocumentPatchSymbol(this, document.Patch);
+            Canvas = new CanvasSymbol(this, Patch, document.Canvas);
+
+            var args = new BuildArguments { token = token, changeSet = changeSet, owner = this, document = document };
+            var state = new BuildState
+            {
+                localIds = new Dictionary<Category, Ref<int>>(),
+                definitionMap = new Dictionary<uint, BuildItem>(),
+                previousDocument = changeSet?.OldCompilation.GetDocSymbols(document),
+                canvasMap = new Dictionary<uint, CanvasSymbol>(),
+            };
+            if (document.Canvas is VL.Model.Internal.Canvas)
+                state.canvasMap.Add(document.Canvas.Identity, Canvas);
+            BuildDefinitions(document.Patch, Patch, null, ref args, ref state);
+
+            FDefinitionMap = state.definitionMap;
+            FCanvasMap = state.canvasMap;
+            DefinitionMapBySerializedId = new Dictionary<string, BuildItem>();
+            foreach (var item in FDefinitionMap.Values)
+                if (item.UserModel?.SerializedId is string serializedId)
+                    DefinitionMapBySerializedId[serializedId] = item;
+        }
+
         readonly Dictionary<uint, BuildItem> FDefinitionMap;
         internal readonly Dictionary<string, BuildItem> DefinitionMapBySerializedId;
         readonly Dictionary<uint, CanvasSymbol> FCanvasMap;

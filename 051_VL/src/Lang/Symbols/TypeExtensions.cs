@@ -469,7 +469,7 @@ namespace VL.Lang.Symbols
                 {
                     // The fresh parameter belongs to responsibleSymbol and copies variance and
                     // structural requirements. Type constraints are left for the second pass.
-                    var closedParameter = new TypeParameterSymbol(responsibleSymbol, parameter.Name, markAsIntermediate: false)
+                    var closedParameter = new TypeParameterSymbol(responsibleSymbol, parameter.Name, false)
                     {
                         IsCoVariant = parameter.IsCoVariant,
                         IsContraVariant = parameter.IsContraVariant,

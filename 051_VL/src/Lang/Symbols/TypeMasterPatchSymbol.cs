@@ -3,6 +3,8 @@ using System.Linq;
 using VL.Core.Utils;
 using VL.Model;
 using VL.MutableModel;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
 
 namespace VL.Lang.Symbols
 {
@@ -38,7 +40,7 @@ namespace VL.Lang.Symbols
 
                 foreach (var typeRef in FDefinition.Interfaces)
                 {
-                    var resolved = f.ResolveType(typeRef, forGetter: true);
+                    var resolved = f.ResolveType(typeRef, true);
                     anonymousAnnotations.Add(new TypeAnnotation(typeRef, resolved));
                 }
 

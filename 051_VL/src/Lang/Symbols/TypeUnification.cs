@@ -71,8 +71,8 @@ namespace VL.Lang.Symbols
             {
                 var constraint = new TypeConstraint(sourceType, sinkType, TypeConstraintRelation.Subtype, ImmutableHashSet<ISymbol>.Empty, ConstraintReason.UserLink);
                 buffer.Value.Add(constraint);
-                sourceType.GetAllTypeVars(preferNotUnused: true, existingTypeVars: tv.Value);
-                sinkType.GetAllTypeVars(preferNotUnused: true, existingTypeVars: tv.Value);
+                sourceType.GetAllTypeVars(true, tv.Value);
+                sinkType.GetAllTypeVars(true, tv.Value);
                 foreach (var item in tv.Value)
                     buffer.Value.AddRange(item.TypeConstraints);
 
@@ -670,7 +670,7 @@ namespace VL.Lang.Symbols
                             }
                             else
                             {
-                                using (var typeVars = concreteSink.GetAllTypeVars(preferNotUnused: false))
+                                using (var typeVars = concreteSink.GetAllTypeVars(false))
                                 {
                                     var invalidTypeVars = typeVars.Value.Where(tv => !ExplicitTypeParameters.Contains(tv)).ToArray();
                                     if (invalidTypeVars.Length > 0)
@@ -769,8 +769,8 @@ namespace VL.Lang.Symbols
             {
                 sources.Clear();
                 sinks.Clear();
-                c.SourceType.GetAllTypeVars(preferNotUnused: false, existingTypeVars: sources);
-                c.SinkType.GetAllTypeVars(preferNotUnused: false, existingTypeVars: sinks);
+                c.SourceType.GetAllTypeVars(false, sources);
+                c.SinkType.GetAllTypeVars(false, sinks);
 
                 foreach (var x in sources)
                     VertexOf(x);
@@ -918,8 +918,8 @@ namespace VL.Lang.Symbols
 
             AllConstraints.RemoveAll(c =>
             {
-                using var sourceTypeVars = c.SourceType.GetAllTypeVars(preferNotUnused: false);
-                using var sinkTypeVars = c.SinkType.GetAllTypeVars(preferNotUnused: false);
+                using var sourceTypeVars = c.SourceType.GetAllTypeVars(false);
+                using var sinkTypeVars = c.SinkType.GetAllTypeVars(false);
                 return sourceTypeVars.Value.Contains(typeParameter) ||
                        sinkTypeVars.Value.Contains(typeParameter);
             });

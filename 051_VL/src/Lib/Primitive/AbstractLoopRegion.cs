@@ -13,6 +13,8 @@ using VL.Model;
 using VL.MutableModel;
 
 using TypeConstraint = VL.Lang.Symbols.TypeConstraint;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
 
 namespace VL.Lib.Primitive
 {
@@ -245,7 +247,7 @@ namespace VL.Lib.Primitive
                     // lives.
                     var slot = state.IsOnStack
                         ? state.NewStateOnStack()
-                        : state.NewStateOnHeap(body, boxIterationDimensions: false);
+                        : state.NewStateOnHeap(body, false);
 
                     if (create != null)
                     {
@@ -253,11 +255,11 @@ namespace VL.Lib.Primitive
                         // Update.
                         using (compiler.SaveBindings())
                         {
-                            compiler.Compile(statementsCreate.Value, create, slot, outputNeeded: true);
+                            compiler.Compile(statementsCreate.Value, create, slot, true);
                         }
                     }
 
-                    compiler.Compile(statementsUpdate.Value, update, slot, outputNeeded: false);
+                    compiler.Compile(statementsUpdate.Value, update, slot, false);
 
                     string iter = null;
                     // Per-iteration state has to outlive one frame, so each iteration's instance
@@ -267,7 +269,7 @@ namespace VL.Lib.Primitive
                         var lifetimeSlot = state.GetOrCreateSlot(
                             "__loop_" + node.UniqueId.ElementId,
                             compiler.PlatformTypes.GetTypeSymbol(typeof(LifetimeManager)),
-                            requiresInitialization: true);
+                            true);
 
                         var manager = compiler.GenerateLocalName("manager");
                         var @local = compiler.IdentifierName(manager);
@@ -325,7 +327,7 @@ namespace VL.Lib.Primitive
                         {
                             var value = compiler.GetExpression(cp) ?? compiler.Default(cp.InnerType);
                             var outerType = cp.OuterType;
-                            var slotCP = state.GetOrCreateSlot("__cp_" + cp.UniqueId.ElementId, outerType, requiresInitialization: false);
+                            var slotCP = state.GetOrCreateSlot("__cp_" + cp.UniqueId.ElementId, outerType, false);
                             var oldValues = state.ReadSlot(slotCP);
                             // The builder starts from the previous frame's collection kept in the
                             // "__cp_" slot, with 16 as its initial capacity hint.
@@ -364,7 +366,7 @@ namespace VL.Lib.Primitive
                         SyntaxFactoryUtils.AppendExpressionStatement(iteration,
                             SyntaxFactoryUtils.InvocationExpression(
                                 SyntaxFactoryUtils.MemberAccessExpression(iter, nameof(LifetimePoolIterator<VL.AppServices.CompilerServices.Intrinsics.LifetimeManager.Entry>.Update)),
-                                SyntaxFactoryUtils.Argument(slot.UpdateInstance(iteration, isRef: false))));
+                                SyntaxFactoryUtils.Argument(slot.UpdateInstance(iteration, false))));
                     }
 
                     // Evaluate the keep pin:

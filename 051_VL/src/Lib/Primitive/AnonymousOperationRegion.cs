@@ -7,6 +7,8 @@ using VL.Lang.Symbols.Mutable;
 using VL.Model;
 using VL.MutableModel;
 using static VL.Lang.Platforms.Roslyn.SyntaxFactoryUtils;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
 
 namespace VL.Lib.Primitive
 {

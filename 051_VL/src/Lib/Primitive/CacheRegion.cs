@@ -10,6 +10,7 @@ using VL.Lang.Symbols.Mutable;
 using VL.Lang.Platforms;
 using VL.Lang.Platforms.Roslyn;
 using VL.AppServices.CompilerServices.Intrinsics;
+using Slot = VL.Lang.Platforms.Roslyn.Slot;
 
 namespace VL.Lib.Primitive
 {
@@ -195,7 +196,7 @@ namespace VL.Lib.Primitive
             // Call Create and Update
             var createState = currentState.IsOnStack
                 ? currentState.NewStateOnStack()
-                : currentState.NewStateOnHeap(patchSymbol, canBeRestored: false);
+                : currentState.NewStateOnHeap(patchSymbol, false);
 
             using var updateStatements = IndentingStringBuilderPool.Rent();
             using var calcStatements = IndentingStringBuilderPool.Rent();
@@ -205,8 +206,8 @@ namespace VL.Lib.Primitive
             // once per instance.
             if (createPatch != null)
                 using (compiler.SaveBindings())
-                    compiler.Compile(updateStatements.Value, createPatch, createState, copyBinsFrom: true, canReturn: false);
-            compiler.Compile(calcStatements.Value, updatePatch, createState, copyBinsFrom: false, canReturn: false);
+                    compiler.Compile(updateStatements.Value, createPatch, createState, true, false);
+            compiler.Compile(calcStatements.Value, updatePatch, createState, false, false);
 
             var createState_State = SyntaxFactoryUtils.DefaultLiteralExpression();
 
@@ -268,7 +269,7 @@ namespace VL.Lib.Primitive
             DeconstructOutputs(compiler, node, syntaxNodes, outputsRef);
 
             // Write back
-            compiler.WriteSlot(syntaxNodes, slot, assignedValue: manager);
+            compiler.WriteSlot(syntaxNodes, slot, manager);
 
             string ToTupleExpression(IEnumerable<string> arguments)
             {

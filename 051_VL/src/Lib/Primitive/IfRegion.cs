@@ -12,6 +12,9 @@ using VL.Model;
 using VL.MutableModel;
 using VL.Core;
 using VL.Core.Utils;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
+using Slot = VL.Lang.Platforms.Roslyn.Slot;
 
 namespace VL.Lib.Primitive
 {
@@ -22,7 +25,7 @@ namespace VL.Lib.Primitive
     internal class IfRegion : IntrinsicRegionDefinition
     {
         public IfRegion(ISymbolSource symbolSource, IPlatformTypes platformTypes)
-            : base(symbolSource, platformTypes, new NameAndVersion(name: "If"))
+            : base(symbolSource, platformTypes, new NameAndVersion("If"))
         {
         }
 

@@ -15,6 +15,10 @@ using VL.Lang.Platforms.Roslyn;
 using VL.Model;
 using VL.MutableModel;
 using VL.AppServices.CompilerServices.Intrinsics;
+using Patch = VL.MutableModel.Patch;
+using Pin = VL.MutableModel.Pin;
+using Slot = VL.Lang.Platforms.Roslyn.Slot;
+using CompileTimeValue = VL.MutableModel.CompileTimeValue;
 
 namespace VL.Lib.Primitive
 {
@@ -219,7 +223,7 @@ namespace VL.Lib.Primitive
     sealed class LocalLockRegion : AbstractLockRegion
     {
         public LocalLockRegion(ISymbolSource symbolSource, IPlatformTypes platformTypes)
-            : base(symbolSource, platformTypes, new NameAndVersion(name: "Lock"))
+            : base(symbolSource, platformTypes, new NameAndVersion("Lock"))
         {
         }
 
@@ -237,7 +241,7 @@ namespace VL.Lib.Primitive
     sealed class InterProcessLockRegion : AbstractLockRegion
     {
         public InterProcessLockRegion(ISymbolSource symbolSource, IPlatformTypes platformTypes)
-            : base(symbolSource, platformTypes, new NameAndVersion(name: "Lock", category: "Inter-process"))
+            : base(symbolSource, platformTypes, new NameAndVersion("Lock", "Inter-process"))
         {
         }
 

@@ -93,7 +93,7 @@ namespace VL.Lib.Primitive
                     // 0 skips the body.
                     tryStmts.AppendLine($"for (int {indexLocalName} = 0; {indexLocalName} < {repeatCount}; {indexLocalName}++)");
                     using (SyntaxFactoryUtils.BeginCodeBlock(tryStmts))
-                        tryStmts.AppendContent(loopStmts, indent: true);
+                        tryStmts.AppendContent(loopStmts, true);
                 });
         }
 
@@ -134,7 +134,7 @@ namespace VL.Lib.Primitive
                 // Promote arrays and ImmutableArray to Span
                 if (type.IsSpread() || type.IsImmutableArray())
                 {
-                    collection = SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(compiler.GetTypeExpression(typeof(CollectionExtensions)), nameof(CollectionExtensions.AsSpan)), SyntaxFactoryUtils.Argument(collection));
+                    collection = SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(compiler.GetTypeExpression(typeof(VL.Core.CompilerServices.CollectionExtensions)), nameof(VL.Core.CompilerServices.CollectionExtensions.AsSpan)), SyntaxFactoryUtils.Argument(collection));
                 }
 
                 Compile(compiler, patch, node, null, syntaxNodes,
@@ -150,7 +150,7 @@ namespace VL.Lib.Primitive
                     {
                         tryStmts.AppendLine($"foreach (var {itemLocalName} in {collection})");
                         using (SyntaxFactoryUtils.BeginCodeBlock(tryStmts))
-                            tryStmts.AppendContent(loopStmts, indent: true);
+                            tryStmts.AppendContent(loopStmts, true);
                     });
             }
             else
@@ -171,7 +171,7 @@ namespace VL.Lib.Primitive
                             // path only promotes spreads and ImmutableArray.
                             if (type.IsArray() || type.IsSpread() || type.IsImmutableArray())
                             {
-                                collection = SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(compiler.GetTypeExpression(typeof(CollectionExtensions)), nameof(CollectionExtensions.AsSpan)), SyntaxFactoryUtils.Argument(collection));
+                                collection = SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(compiler.GetTypeExpression(typeof(VL.Core.CompilerServices.CollectionExtensions)), nameof(VL.Core.CompilerServices.CollectionExtensions.AsSpan)), SyntaxFactoryUtils.Argument(collection));
                             }
 
                             // Enumerators go to syntaxNodes rather than the try statements, so
@@ -223,7 +223,7 @@ namespace VL.Lib.Primitive
 
                         tryStmts.AppendLine($"while ({loopCondition})");
                         using (SyntaxFactoryUtils.BeginCodeBlock(tryStmts))
-                            tryStmts.AppendContent(loopStmts, indent: true);
+                            tryStmts.AppendContent(loopStmts, true);
                     });
             }
         }
@@ -305,7 +305,7 @@ namespace VL.Lib.Primitive
                     // sizes. The safe indexer absorbs any mismatch.
                     tryStmts.AppendLine($"for (int {indexLocalName} = 0; {indexLocalName} < {repeatCount}; {indexLocalName}++)");
                     using (SyntaxFactoryUtils.BeginCodeBlock(tryStmts))
-                        tryStmts.AppendContent(loopStmts, indent: true);
+                        tryStmts.AppendContent(loopStmts, true);
                 });
         }
 

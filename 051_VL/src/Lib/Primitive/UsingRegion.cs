@@ -10,6 +10,7 @@ using VL.Lang.Platforms;
 using VL.Lang.Platforms.Roslyn;
 using VL.AppServices.CompilerServices;
 using VL.Core.Utils;
+using Slot = VL.Lang.Platforms.Roslyn.Slot;
 
 namespace VL.Lib.Primitive
 {

@@ -18,7 +18,7 @@ namespace VL.Lib.Runtime
 
             // The update runs on a WinForms timer, so each tick runs on the UI thread, roughly
             // every 15 ms.
-            var timer = new Timer() { Interval = 15 };
+            var timer = new System.Windows.Forms.Timer() { Interval = 15 };
             timer.Tick += (s, e) =>
             {
                 // invoke update function
@@ -45,7 +45,7 @@ namespace VL.Lib.Runtime
 
             var initialFormCount = Application.OpenForms.Count;
 
-            var timer = new Timer() { Interval = 15 };
+            var timer = new System.Windows.Forms.Timer() { Interval = 15 };
             timer.Tick += (s, e) =>
             {
                 // invoke update function

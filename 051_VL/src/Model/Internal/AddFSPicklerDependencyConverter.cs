@@ -32,7 +32,7 @@ namespace VL.Model.Internal
                     // Returns the document directly, so the base conversion is not run when the
                     // dependency is added.
                     return doc.AddChild(
-                        NugetDependency.Create(name: "VL.Serialization.FSPickler", version: VersionUtils.Current)
+                        NugetDependency.Create("VL.Serialization.FSPickler", version: VersionUtils.Current)
                         );
                 }
             }

@@ -28,7 +28,7 @@ namespace VL.Model.Internal
                     // The added dependency uses the current version; the base conversion is
                     // skipped on this path.
                     return doc.AddChild(
-                        NugetDependency.Create(name: "VL.Stride.TextureFX", version: VersionUtils.Current)
+                        NugetDependency.Create("VL.Stride.TextureFX", version: VersionUtils.Current)
                         );
                 }
             }

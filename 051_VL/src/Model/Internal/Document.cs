@@ -611,7 +611,7 @@ namespace VL.Model.Internal
                 Patch.Create(
                     ImmutableArray.Create<Element>(
                         VL.Model.Internal.Canvas.Create(
-                            type: CanvasType.FullCategory,
+                            canvasType: CanvasType.FullCategory,
                             category: defaultCategory ?? Lang.Symbols.Category.Main),
                             CreateApplicationNode())));
 

@@ -330,18 +330,18 @@ namespace VL.Model.Internal
                 if (nodeReference.Kind.HasFlagFast(ElementKind.ContainerTypeFlag))
                 {
                     var body = Canvas.Create();
-                    var master = Patch.Create(children: ImmutableArray.Create<Element>(body), hasRegion: hasRegion);
+                    var master = Patch.Create(children: ImmutableArray.Create<Element>(body));
                     master = master.EnrichMasterPatch(nodeReference);
                     children.Add(master);
                 }
                 else if (nodeReference.Kind == ElementKind.OperationDefinition)
                 {
-                    var master = Patch.Create(hasRegion: hasRegion);
+                    var master = Patch.Create();
                     children.Add(master);
                 }
                 else if (nodeReference.Kind == ElementKind.InterfaceDefinition)
                 {
-                    var master = Patch.Create(hasRegion: hasRegion);
+                    var master = Patch.Create();
                     children.Add(master);
                 }
                 else if (nodeReference.Kind != ElementKind.EnumDefinition && symbol.IsNotDummy())

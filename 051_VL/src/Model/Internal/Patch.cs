@@ -12,6 +12,7 @@ using VL.Model.Serialization;
 
 namespace VL.Model.Internal
 {
+    using ImmutableObjectGraph;
     internal partial class Patch : NodeOrPatch, IPatch
     {
         /// <summary>
@@ -123,14 +124,14 @@ namespace VL.Model.Internal
                     var remainingSpace = new Rectangle2(position, Size2.Empty);
                     var pin = Pin.Create(
                         name: pinDef.Name,
-                        kind: pinDef.Kind);
+                        pinDef.Kind);
                     if (createProxies)
                     {
                         var proxy = ControlPoint.Create(remainingSpace);
                         // Link identities run pin to proxy for inputs and proxy to pin for
                         // outputs.
                         var ids = pinDef.IsInput ? ImmutableArray.Create(pin.Identity, proxy.Identity) : ImmutableArray.Create(proxy.Identity, pin.Identity);
-                        var link = Link.Create(identities: ids, isHidden: true);
+                        var link = Link.Create(ids, isHidden: true);
                         links.Add(link);
                         proxies.Add(proxy);
                     }

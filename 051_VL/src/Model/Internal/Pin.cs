@@ -32,9 +32,9 @@ namespace VL.Model.Internal
         {
             // Interned so the many pins that share a name share one string instance; a missing
             // name stays null.
-            name = reader.ReadProperty<string>("Name", null, serializer: null)?.Intern();
-            pinKind = reader.ReadProperty("Kind", ElementKind.None, serializer: null);
-            var loadedBounds = reader.ReadProperty<Rectangle2?>("Bounds", serializer: null);
+            name = reader.ReadProperty<string>("Name", null)?.Intern();
+            pinKind = reader.ReadProperty("Kind", ElementKind.None);
+            var loadedBounds = reader.ReadProperty<Rectangle2?>("Bounds");
             // An empty stored rectangle counts as absent: bounds stays default and explicitBounds
             // stays null, so ExplicitBounds tells a pin whose position was saved from one that was
             // never placed.
@@ -47,20 +47,20 @@ namespace VL.Model.Internal
             // WriteSerializedContent in WriteTo.
             defaultValue = reader.ReadSerializedContent("DefaultValue");
 
-            visibility = reader.ReadProperty("Visibility", PinVisibility.Default, serializer: null);
+            visibility = reader.ReadProperty("Visibility", PinVisibility.Default);
             
-            isHidden = reader.ReadProperty("IsHidden", defaultValue: false, serializer: null);
+            isHidden = reader.ReadProperty("IsHidden", defaultValue: false);
             
-            exposition = reader.ReadProperty<PinExpositionMode?>("Exposition", serializer: null);
+            exposition = reader.ReadProperty<PinExpositionMode?>("Exposition");
             
-            isPinGroup = reader.ReadProperty("IsPinGroup", defaultValue: false, serializer: null);
-            pinGroupName = reader.ReadProperty<string>("PinGroupName", serializer: null);
-            pinGroupDefaultCount = reader.ReadProperty("PinGroupDefaultCount", defaultValue: 0, serializer: null);
-            pinGroupEditMode = reader.ReadProperty<PinGroupEditModes?>("PinGroupEditMode", serializer: null);
+            isPinGroup = reader.ReadProperty("IsPinGroup", defaultValue: false);
+            pinGroupName = reader.ReadProperty<string>("PinGroupName");
+            pinGroupDefaultCount = reader.ReadProperty("PinGroupDefaultCount", defaultValue: 0);
+            pinGroupEditMode = reader.ReadProperty<PinGroupEditModes?>("PinGroupEditMode");
 
-            nodeOrRegionChoice = reader.ReadProperty<NodeOrRegionChoice?>("NodeOrRegionChoice", serializer: null);
-            supportedBorderControlPoints = reader.ReadProperty<SupportedBorderControlPoints?>("SupportedBorderControlPoints", serializer: null);
-            borderControlPointConstraint = reader.ReadProperty<TypeReference>("BorderControlPointConstraint", serializer: null);
+            nodeOrRegionChoice = reader.ReadProperty<NodeOrRegionChoice?>("NodeOrRegionChoice");
+            supportedBorderControlPoints = reader.ReadProperty<SupportedBorderControlPoints?>("SupportedBorderControlPoints");
+            borderControlPointConstraint = reader.ReadProperty<TypeReference>("BorderControlPointConstraint");
 
             // Fills summary and remarks together; WriteTo writes them back through
             // InfoHelpers.WriteInfo.
@@ -82,23 +82,23 @@ namespace VL.Model.Internal
             writer.WriteSerializedContent("DefaultValue", DefaultValue);
             writer.WriteProperty("Visibility", Visibility, PinVisibility.Default);
             writer.WriteProperty("IsHidden", IsHidden, defaultValue: false);
-            writer.WriteProperty("Exposition", Exposition, serializer: null);
+            writer.WriteProperty("Exposition", Exposition);
             
             writer.WriteProperty("IsPinGroup", IsPinGroup, defaultValue: false);
-            writer.WriteProperty("PinGroupName", PinGroupName, serializer: null);
+            writer.WriteProperty("PinGroupName", PinGroupName);
             // Count and edit mode are written only for pin groups, so on reload a non-group pin
             // gets count 0 and a null edit mode, whatever it held before.
             if (IsPinGroup)
             {
                 writer.WriteProperty("PinGroupDefaultCount", PinGroupDefaultCount, defaultValue: 0);
-                writer.WriteProperty("PinGroupEditMode", PinGroupEditMode, serializer: null);
+                writer.WriteProperty("PinGroupEditMode", PinGroupEditMode);
             }
 
             // Uses the field directly; for every other property the public getter returns the same
             // field.
-            writer.WriteProperty("NodeOrRegionChoice", nodeOrRegionChoice, serializer: null);
-            writer.WriteProperty("SupportedBorderControlPoints", SupportedBorderControlPoints, serializer: null);
-            writer.WriteProperty("BorderControlPointConstraint", BorderControlPointConstraint, serializer: null);
+            writer.WriteProperty("NodeOrRegionChoice", nodeOrRegionChoice);
+            writer.WriteProperty("SupportedBorderControlPoints", SupportedBorderControlPoints);
+            writer.WriteProperty("BorderControlPointConstraint", BorderControlPointConstraint);
 
             InfoHelpers.WriteInfo(this, writer);
         }

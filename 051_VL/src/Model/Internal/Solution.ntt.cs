@@ -151,7 +151,7 @@ namespace VL.Model.Internal
 
             // The document is created empty and not read from disk, so the file does not need to
             // exist.
-            var docToAdd = Document.Create(filePath, null, isEmpty: true);
+            var docToAdd = Document.Create(filePath, null, true);
             var solution = AddChild(docToAdd);
 
             // Restores the whole solution with no extra files. This fills in the new document's

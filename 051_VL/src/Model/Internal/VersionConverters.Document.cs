@@ -54,7 +54,7 @@ namespace VL.Model.Internal
                         ProcessDefinition.Create(
                             hasStateOutput: patch38.HasStateOutput,
                             children: patch38.Children.OfType<Patch38>().Select(p =>
-                                Fragment.Create(identity: (ElementId)p.Identity, isFragment: p.IsFragment))
+                                Fragment.Create(patch: (ElementId)p.Identity, enabled: p.IsFragment))
                                 .ToImmutableArray<Element>())
                           .AttachSerializedId());
                     return r;
@@ -206,7 +206,7 @@ namespace VL.Model.Internal
                 remarks: info.Remarks,
                 tags: info.Tags,
                 bounds: node47.Bounds,
-                exposePins: node47.ExposePins,
+                node47.ExposePins,
                 herzald_bounds: node47.Bounds,
                 typeAnnotation: null,
                 name: name,

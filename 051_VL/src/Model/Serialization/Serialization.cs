@@ -16,6 +16,7 @@ using Path = VL.Lib.IO.Path;
 
 namespace VL.Model.Serialization
 {
+    using ImmutableObjectGraph;
     public abstract class Binder
     {
         protected ImmutableDictionary<Type, Action<ObjectWriter, object>> writerMap;

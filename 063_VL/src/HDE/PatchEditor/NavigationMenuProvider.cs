@@ -25,6 +25,8 @@ using VL.Core.Viewer;
 using VL.Lang.Menu;
 using VL.Core.CompilerServices;
 using System.Reflection;
+using VL.UI.Forms;
+using Keys = VL.Lib.IO.Keys;
 
 namespace VL.HDE.PatchEditor
 {
@@ -50,7 +52,7 @@ namespace VL.HDE.PatchEditor
 
         private EditorControl FPatchEditor;
 
-        private VL.HDE.Forms.FormManager FFormManager;
+        private SessionManager FSessionManager;
 
         private bool FPreventFromMenuUpdate = false;
 
@@ -76,21 +78,24 @@ namespace VL.HDE.PatchEditor
             }
         }
 
-        public NavigationMenuProvider(VLSession session, VL.HDE.Forms.FormManager formManager, Canvas selectedCanvas, EditorControl editorControl)
+        public NavigationMenuProvider(SessionManager sessionManager, WindowManager windowManager, EditorControl editorControl)
         {
-            if (session == null)
-                throw new ArgumentNullException("session");
+            if (sessionManager == null)
+                throw new ArgumentNullException("sessionManager");
 
-            if (formManager == null)
-                throw new ArgumentNullException("formManager");
+            if (windowManager == null)
+                throw new ArgumentNullException("windowManager");
 
             if (editorControl == null)
                 throw new ArgumentNullException("editorControl");
 
-            Session = session;
-            ActiveCanvas = selectedCanvas;
+            Session = sessionManager.Session;
+            ActiveCanvas = editorControl.SelectedCanvasView?.Canvas;
             FPatchEditor = editorControl;
-            FFormManager = formManager;
+            FSessionManager = sessionManager;
+            // The menus follow the canvas the editor shows; the session's shortcuts look up the menu entries here.
+            FPatchEditor.SelectedCanvasChanged += PatchEditor_SelectedCanvasChanged;
+            sessionManager.Commands.NavigationMenuProvider = this;
             // The context is captured in the constructor, so assembly cache events, which may
             // arrive on any thread, can rebuild the menus on the creating thread.
             FSyncContext = SynchronizationContext.Current;
@@ -114,8 +119,28 @@ namespace VL.HDE.PatchEditor
             }
         }
 
+        private void PatchEditor_SelectedCanvasChanged(object sender, SelectedCanvasChangedEventArgs e)
+        {
+            ActiveCanvas = e.SelectedCanvasView?.Canvas;
+            RebuildMenues();
+        }
+
+        /// <summary>
+        /// The menu of the active document (the first top-level entry), null without a document.
+        /// </summary>
+        public MenuEntry ActiveDocumentMenu => ActiveDocument != null ? FMenuEntries.FirstOrDefault() as MenuEntry : null;
+
+        public bool PerformShortCut(Keys keys) => FSessionManager.Commands.PerformShortCut(keys);
+
+        public Task DoOpenDocumentsAsync(string[] fileNames)
+        {
+            DoOpenDocuments(fileNames);
+            return Task.CompletedTask;
+        }
+
         public void Dispose()
         {
+            FPatchEditor.SelectedCanvasChanged -= PatchEditor_SelectedCanvasChanged;
             NuGetAssemblyLoader.AssemblyLoader.CacheInvalidated -= AssemblyCacheInvalidated;
             Session.SolutionUpdated -= Session_SolutionUpdated;
         }
@@ -130,7 +155,7 @@ namespace VL.HDE.PatchEditor
                 }, null);
         }
 
-        private void RebuildMenues()
+        internal void RebuildMenues()
         {
             var s = new System.Diagnostics.Stopwatch();
             s.Start();
@@ -150,7 +175,7 @@ namespace VL.HDE.PatchEditor
             if (document != null)
             {
                 var activeDocumentEntry = new MenuEntry(document.FilePath, null, () => true, AddActiveDocumentEntries) { ContainsShortcutKeys = true };
-                activeDocumentEntry.HasError = document.HasAnyMissingDependency();
+                activeDocumentEntry.MessageSeverity = (document.HasAnyMissingDependency()) ? MessageSeverity.Error : MessageSeverity.Info;
                 AddDocVersionHint(ref activeDocumentEntry, document);
                 FMenuEntries.Add(activeDocumentEntry);
 
@@ -338,12 +363,12 @@ namespace VL.HDE.PatchEditor
 
                 if (!d.Exists)
                 {
-                    docEntry.HasError = true;
+                    docEntry.MessageSeverity = MessageSeverity.Error;
                     docEntry.Tooltip = "Document not found!";
                 }
                 else if (d.HasAnyMissingDependency())
                 {
-                    docEntry.HasError = true;
+                    docEntry.MessageSeverity = MessageSeverity.Error;
                     docEntry.Tooltip = "Dependencies missing!";
                 }
                 docEntry.Checked = false;
@@ -362,12 +387,12 @@ namespace VL.HDE.PatchEditor
                 AddDocVersionHint(ref docEntry, d);
                 if (!d.Exists)
                 {
-                    docEntry.HasError = true;
+                    docEntry.MessageSeverity = MessageSeverity.Error;
                     docEntry.Tooltip = "Document not found!";
                 }
                 else if (d.HasAnyMissingDependency())
                 {
-                    docEntry.HasError = true;
+                    docEntry.MessageSeverity = MessageSeverity.Error;
                     docEntry.Tooltip = "Dependencies missing!";
                 }
                 docEntry.Checked = false;
@@ -712,7 +737,7 @@ namespace VL.HDE.PatchEditor
         {
             var dependenciesEntry = new MenuEntry("Dependencies", null, () => true, AddDependencyEntries) { ContainsShortcutKeys = true };
             dependenciesEntry.Tag = new Tuple<DocumentId, MenuEntry>(ActiveDocument.Identity, dependenciesEntry);
-            dependenciesEntry.HasError = ActiveDocument.HasAnyMissingDependency();
+            dependenciesEntry.MessageSeverity = (ActiveDocument.HasAnyMissingDependency()) ? MessageSeverity.Error : MessageSeverity.Info;
             menuEntry.AddEntry(dependenciesEntry);
 
             menuEntry.AddEntry(new MenuEntry(
@@ -778,7 +803,7 @@ namespace VL.HDE.PatchEditor
                     };
 
                     AddDocVersionHint(ref docEntry, d);
-                    docEntry.HasError = !d.Exists || d.HasAnyMissingDependency();
+                    docEntry.MessageSeverity = (!d.Exists || d.HasAnyMissingDependency()) ? MessageSeverity.Error : MessageSeverity.Info;
                     docEntry.Checked = false;
                     menuEntry.AddEntry(docEntry);
                 }
@@ -815,7 +840,7 @@ namespace VL.HDE.PatchEditor
 
                 var depEntry = new MenuEntry("Dependencies", null, () => true, AddDependencyEntries);
                 depEntry.Tag = new Tuple<DocumentId, MenuEntry>(document.Identity, depEntry);
-                depEntry.HasError = document.HasAnyMissingDependency();
+                depEntry.MessageSeverity = (document.HasAnyMissingDependency()) ? MessageSeverity.Error : MessageSeverity.Info;
                 menuEntry.AddEntry(depEntry);
 
                 if (FPatchEditor.IsStandalone)
@@ -876,7 +901,7 @@ namespace VL.HDE.PatchEditor
                     string vers = nugetDep.Version?.ToString() ?? "- no version -";
                     var missingVL = new MenuEntry(nugetDep.PackageId + "  [" + vers + "]")
                     { Tag = new NugetTag(doc.Identity, nugetDep.PackageId, nugetDep.Version) };
-                    missingVL.HasError = true;
+                    missingVL.MessageSeverity = MessageSeverity.Error;
                     missingVL.Checked = false;
                     missingVL.Tooltip = "Package missing! Rightclick for options.";
                     menuEntry.AddEntry(missingVL);
@@ -897,7 +922,7 @@ namespace VL.HDE.PatchEditor
             menuEntry.AddEntry(netEntry);
 
             var filesEntry = new MenuEntry("Files", null, () => true, AddFileDependencies) { Tag = docId, ContainsShortcutKeys = true };
-            filesEntry.HasError = doc.HasMissingFileDependency();
+            filesEntry.MessageSeverity = (doc.HasMissingFileDependency()) ? MessageSeverity.Error : MessageSeverity.Info;
             menuEntry.AddEntry(filesEntry);
 
             menuEntry.AddEntry(new MenuSeparator());
@@ -929,7 +954,7 @@ namespace VL.HDE.PatchEditor
                     AddTooltipAndErrorMarker(refd, nuget, packEntry); 
                 }
                 menuEntry.AddEntry(packEntry);
-                menuEntry.HasError |= packEntry.HasError;
+                if (packEntry.MessageSeverity == MessageSeverity.Error) menuEntry.MessageSeverity = MessageSeverity.Error;
             }
         }
 
@@ -950,7 +975,7 @@ namespace VL.HDE.PatchEditor
                     AddTooltipAndErrorMarker(refd, nuget, packEntry);
                 }
                 menuEntry.AddEntry(packEntry);
-                menuEntry.HasError |= packEntry.HasError;
+                if (packEntry.MessageSeverity == MessageSeverity.Error) menuEntry.MessageSeverity = MessageSeverity.Error;
             }
         }
 
@@ -959,7 +984,7 @@ namespace VL.HDE.PatchEditor
             // Callers only use this for packages that are referenced, so a matching dependency is
             // expected to exist.
             var currentDependency = referencedNugets.FirstOrDefault(d => d.Name == nuget.Id);
-            packEntry.HasError = currentDependency.HasErrors();
+            packEntry.MessageSeverity = (currentDependency.HasErrors()) ? MessageSeverity.Error : MessageSeverity.Info;
             packEntry.Tooltip = currentDependency.GetInfoString();
         }
 
@@ -1140,7 +1165,7 @@ namespace VL.HDE.PatchEditor
                     if (!dependency.IsUnused)
                         d.AddContextEntry(new MenuEntry("Explore", Keys.None, ShowInExplorer) { Tag = dependency.FilePath });
                 }
-                d.HasError = dependency.IsUnused || dependency.Messages.Any(m => m.Severity == MessageSeverity.Error);
+                d.MessageSeverity = (dependency.IsUnused || dependency.Messages.Any(m => m.Severity == MessageSeverity.Error)) ? MessageSeverity.Error : MessageSeverity.Info;
                 d.Tooltip = dependency.GetInfoString();
                 d.Checked = false;
                 menuEntry.AddEntry(d);
@@ -1165,7 +1190,7 @@ namespace VL.HDE.PatchEditor
 
                 if (dependency.GetSymbol() is IDependencySymbol sym)
                 {
-                    d.HasError = sym.IsUnused;
+                    d.MessageSeverity = (sym.IsUnused) ? MessageSeverity.Error : MessageSeverity.Info;
                     d.Tooltip = sym.GetInfoString();
                 }
                 menuEntry.AddEntry(d);
@@ -1581,19 +1606,19 @@ namespace VL.HDE.PatchEditor
 
         }
 
-        private void ShowHideWindow<TWindow>(MenuEntry entry)
+        private void ShowHideWindow<TWindow>(MenuEntry entry) where TWindow : Form
         {
-            FFormManager.ShowHideForm<TWindow>(entry);
+            FSessionManager.ShowForm<TWindow>();
         }
 
-        private void ShowHideWindowShift<TWindow>(MenuEntry entry)
+        private void ShowHideWindowShift<TWindow>(MenuEntry entry) where TWindow : Form
         {
-            FFormManager.ShowHideForm<TWindow>(entry, true);
+            FSessionManager.ShowForm<TWindow>();
         }
 
         private void ShowDocumentation(MenuEntry entry)
         {
-            FFormManager.ShowHideForm<VL.HDE.Forms.DocumentationForm>(entry);
+            FSessionManager.ShowForm<VL.HDE.Forms.DocumentationForm>();
         }
     }
 }

@@ -11,5 +11,7 @@ namespace VL.Lang.View
         System.Drawing.PointF Position { get; set; }
         System.Drawing.SizeF Size { get; }
         object EntryModel { get; set; }
+        bool IsActive { get; set; }
+        VL.Model.Element Model { get; }
     }
 }

@@ -32,7 +32,7 @@ namespace VL.Lib.Reactive
     {
         readonly BehaviorSubject<T> subject;
 
-        public Channel(T initialValue)
+        public Channel(T initialValue = default)
         {
             subject = new BehaviorSubject<T>(initialValue);
         }

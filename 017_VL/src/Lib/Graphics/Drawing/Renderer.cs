@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using System.Reactive.Linq;
 using System.Windows.Forms;
 using VL.Lib.IO.Notifications;
+using VL.Skia;
 
 namespace VL.Lib.Graphics.Drawing
 {
@@ -108,7 +109,7 @@ namespace VL.Lib.Graphics.Drawing
                 // cleared frame.
                 try
                 {
-                    var dpi = DeviceDpi;
+                    var dpi = this.DeviceDpi;
                     Scaling = dpi / 96f;
                     // Drawings work in 96-dpi units, and the canvas scales them to device pixels.
                     c.Scale(Scaling);

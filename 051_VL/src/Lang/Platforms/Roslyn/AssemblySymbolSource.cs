@@ -360,7 +360,7 @@ namespace VL.Lang.Platforms.Roslyn
         {
             get
             {
-                if (AssemblySymbol.GetAttribute(Platform.AssemblyInitializerAttribute) is AttributeData attributeData)
+                if (AssemblySymbol.GetAttribute(Platform.AssemblyInitializerAttribute) is Microsoft.CodeAnalysis.AttributeData attributeData)
                 {
                     // The first constructor argument is expected to be the initializer type. If
                     // that argument holds anything other than a named type symbol, the result is

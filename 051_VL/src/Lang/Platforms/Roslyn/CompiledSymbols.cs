@@ -98,7 +98,7 @@ namespace VL.Lang.Platforms.Roslyn
                 {
                     // Generic arguments are dropped so every constructed form maps to the same
                     // open definition.
-                    var categoryTypeSymbol = item.ConstructorArguments[6].Value as ITypeSymbol;
+                    var categoryTypeSymbol = item.ConstructorArguments[6].Value as Microsoft.CodeAnalysis.ITypeSymbol;
 
                     var nts = categoryTypeSymbol as INamedTypeSymbol;
                     if (nts != null)
@@ -184,7 +184,7 @@ namespace VL.Lang.Platforms.Roslyn
 
 #pragma warning disable RS1035 // Do not use APIs banned for analyzers
                     // the type the process is operating on
-                    var ttypeSym = item.ConstructorArguments[3].Value as ITypeSymbol;
+                    var ttypeSym = item.ConstructorArguments[3].Value as Microsoft.CodeAnalysis.ITypeSymbol;
                     var ntts = ttypeSym as INamedTypeSymbol;
                     if (ntts != null)
                     { // remove type parameterization
@@ -263,7 +263,7 @@ namespace VL.Lang.Platforms.Roslyn
                 {
 #pragma warning disable RS1035 // Do not use APIs banned for analyzers
                     // the type the process is operating on
-                    var ttypeSym = item.ConstructorArguments[2].Value as ITypeSymbol;
+                    var ttypeSym = item.ConstructorArguments[2].Value as Microsoft.CodeAnalysis.ITypeSymbol;
                     var ntts1 = ttypeSym as INamedTypeSymbol;
                     if (ntts1 != null)
                     { // remove type parameterization

@@ -253,7 +253,7 @@ namespace VL.Lang.Platforms.Roslyn
             {
                 // An import type attribute whose type could not be resolved to a symbol is skipped
                 // without error.
-                if (importTypeAttribute.OriginalTypeSymbol is ITypeSymbol typeSymbol)
+                if (importTypeAttribute.OriginalTypeSymbol is Microsoft.CodeAnalysis.ITypeSymbol typeSymbol)
                     AssemblySymbolSource.ImportAll(builder.Value, this, typeSymbol, null, builder.Value, importTypeAttribute);
             }
 
@@ -320,7 +320,7 @@ namespace VL.Lang.Platforms.Roslyn
             if (attribute.Category != null)
             {
                 // Category specified in the attribute
-                category = Category.GetCategoryAndSmellForFullName(attribute.Category, returnDefaultIfNotFound: false);
+                category = Category.GetCategoryAndSmellForFullName(attribute.Category, false);
             }
 
             // Only set invalid or platform specific here - IORole.Obsolete will be looked at in the CodeGen part

@@ -94,7 +94,7 @@ namespace VL.Lang.Platforms.Roslyn
 
             // Options above are preferred but only work on latest Roslyn compiler, for earlier versions go with the less reliable <Deconstruct> match below
 
-            if (typeSymbol.SpecialType != SpecialType.None) return false;
+            if (typeSymbol.SpecialType != Microsoft.CodeAnalysis.SpecialType.None) return false;
 
             // special cases
             if (typeSymbol.IsValueType)

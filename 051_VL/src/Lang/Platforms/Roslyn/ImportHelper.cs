@@ -71,7 +71,7 @@ namespace VL.Lang.Platforms.Roslyn
         public static string MethodNameToNodeName(string methodName, Microsoft.CodeAnalysis.ITypeSymbol type = null)
         {
             // Patch binary operators previously named in VL
-            if (type != null && type.SpecialType == SpecialType.System_Boolean)
+            if (type != null && type.SpecialType == Microsoft.CodeAnalysis.SpecialType.System_Boolean)
             {
                 switch (methodName)
                 {
@@ -194,7 +194,7 @@ namespace VL.Lang.Platforms.Roslyn
                 // A cref that resolves becomes the symbol's plain name. If it doesn't resolve, the
                 // href, then the langword, then the inner text is used instead.
                 if (cref != null
-                    && DocumentationCommentId.GetFirstSymbolForDeclarationId(cref.Value, compilation) is ISymbol symbol)
+                    && DocumentationCommentId.GetFirstSymbolForDeclarationId(cref.Value, compilation) is Microsoft.CodeAnalysis.ISymbol symbol)
                 {
                     string name = symbol.Name;
                     if (symbol is IParameterSymbol)
@@ -293,11 +293,11 @@ namespace VL.Lang.Platforms.Roslyn
                     && methodDefinition.Parameters.Length == 0)
             {
                 // Could be IDisposable's Dispose / public method
-                if (methodDefinition.ContainingType.SpecialType == SpecialType.System_IDisposable)
+                if (methodDefinition.ContainingType.SpecialType == Microsoft.CodeAnalysis.SpecialType.System_IDisposable)
                     return true;
 
                 // DisposableBase, sthg else
-                if (methodDefinition.ContainingType.AllInterfaces.Any(i => i.SpecialType == SpecialType.System_IDisposable))
+                if (methodDefinition.ContainingType.AllInterfaces.Any(i => i.SpecialType == Microsoft.CodeAnalysis.SpecialType.System_IDisposable))
                     return true;
             }
             return false;

@@ -71,7 +71,7 @@ namespace VL.Lang.Platforms.Roslyn
                 }
 
                 // The Optional caches a null result too, so the attribute lookup runs only once.
-                return _monadicTypeFilter.HasValue ? _monadicTypeFilter.Value : (_monadicTypeFilter = Compute()).Value;
+                return _monadicTypeFilter.HasValue ? _monadicTypeFilter.Value : (_monadicTypeFilter = new Microsoft.CodeAnalysis.Optional<IMonadicTypeFilter?>(Compute())).Value;
             }
         }
 
@@ -199,9 +199,9 @@ namespace VL.Lang.Platforms.Roslyn
             {
                 switch (Symbol.SpecialType)
                 {
-                    case SpecialType.System_Object:
-                    case SpecialType.System_ValueType:
-                    case SpecialType.System_Array:
+                    case Microsoft.CodeAnalysis.SpecialType.System_Object:
+                    case Microsoft.CodeAnalysis.SpecialType.System_ValueType:
+                    case Microsoft.CodeAnalysis.SpecialType.System_Array:
                         return false;
                 }
                 return Symbol.IsReferenceType && !Symbol.IsSealed;
@@ -260,7 +260,7 @@ namespace VL.Lang.Platforms.Roslyn
             }
         }
 
-        public uint Rank => Symbol is IArrayTypeSymbol a ? (uint)a.Rank : 0;
+        public uint Rank => Symbol is Microsoft.CodeAnalysis.IArrayTypeSymbol a ? (uint)a.Rank : 0;
 
         private ImmutableArray<ImportedConcreteTypeSymbol> _nestedTypes;
         public ImmutableArray<ImportedConcreteTypeSymbol> NestedTypes => _nestedTypes.IsDefault ? _nestedTypes.Init(CreateNestedTypes()) : _nestedTypes;
@@ -335,7 +335,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// </summary>
         protected override NameAndVersion GetNameAndVersion(bool isOriginal)
         {
-            if (Symbol is IArrayTypeSymbol a)
+            if (Symbol is Microsoft.CodeAnalysis.IArrayTypeSymbol a)
                 return new NameAndVersion(a.Rank == 1 ? "Array`1" : $"MultiDimArray{a.Rank}`1");
 
             if (!isOriginal)
@@ -397,7 +397,7 @@ namespace VL.Lang.Platforms.Roslyn
                     return c;
             }
 
-            if (Symbol is IArrayTypeSymbol)
+            if (Symbol is Microsoft.CodeAnalysis.IArrayTypeSymbol)
                 return isOriginal ? PlatformTypes.Object.OriginalCategory : PlatformTypes.Object.ParentCategory;
 
             if (IsNested)
@@ -500,7 +500,7 @@ namespace VL.Lang.Platforms.Roslyn
                 // Skip source generated ones as they have limited value and hide misuse of member access nodes
                 else if (!isSourceGenerated)
                 {
-                    if (member is IPropertySymbol p)
+                    if (member is Microsoft.CodeAnalysis.IPropertySymbol p)
                     {
                         foreach (var op in GetPropertyGetAndSetOperations(p))
                             operations.Add(op);
@@ -533,7 +533,7 @@ namespace VL.Lang.Platforms.Roslyn
             switch (locals.type.SpecialType)
             {
                 // Bool operations
-                case SpecialType.System_Boolean:
+                case Microsoft.CodeAnalysis.SpecialType.System_Boolean:
                     yield return CreateOp("NOT", "op_LogicalNot").WithInputs(this).WithOutputs(this);
                     yield return CreateOp("=", "op_Equality").WithInputs(this, this).WithOutputs(this);
                     yield return CreateOp("!=", "op_Inequality").WithInputs(this, this).WithOutputs(this);
@@ -542,18 +542,18 @@ namespace VL.Lang.Platforms.Roslyn
                     yield return CreateOp("XOR", "op_ExclusiveOr").WithInputs(this, this).WithOutputs(this);
                     break;
                 // Integral number operations
-                case SpecialType.System_Char:
-                case SpecialType.System_SByte:
-                case SpecialType.System_Byte:
-                case SpecialType.System_Int16:
-                case SpecialType.System_UInt16:
-                case SpecialType.System_Int32:
-                case SpecialType.System_UInt32:
-                case SpecialType.System_Int64:
-                case SpecialType.System_UInt64:
+                case Microsoft.CodeAnalysis.SpecialType.System_Char:
+                case Microsoft.CodeAnalysis.SpecialType.System_SByte:
+                case Microsoft.CodeAnalysis.SpecialType.System_Byte:
+                case Microsoft.CodeAnalysis.SpecialType.System_Int16:
+                case Microsoft.CodeAnalysis.SpecialType.System_UInt16:
+                case Microsoft.CodeAnalysis.SpecialType.System_Int32:
+                case Microsoft.CodeAnalysis.SpecialType.System_UInt32:
+                case Microsoft.CodeAnalysis.SpecialType.System_Int64:
+                case Microsoft.CodeAnalysis.SpecialType.System_UInt64:
                     yield return CreateOp("+ (Identity)", "op_UnaryPlus").WithInputs(this).WithOutputs(this);
                     // Every integral type except UInt64 gets the unary negation node.
-                    if (locals.type.SpecialType != SpecialType.System_UInt64)
+                    if (locals.type.SpecialType != Microsoft.CodeAnalysis.SpecialType.System_UInt64)
                         yield return CreateOp("- (Negate)", "op_UnaryNegation").WithInputs(this).WithOutputs(this);
                     yield return CreateOp("+", "op_Addition").WithInputs(this, this).WithOutputs(this);
                     yield return CreateOp("-", "op_Subtraction").WithInputs(this, this).WithOutputs(this);
@@ -574,8 +574,8 @@ namespace VL.Lang.Platforms.Roslyn
                     yield return CreateOp(">>", "op_RightShift").WithInputs(this, this).WithOutputs(this);
                     break;
                 // Floating point number operations
-                case SpecialType.System_Single:
-                case SpecialType.System_Double:
+                case Microsoft.CodeAnalysis.SpecialType.System_Single:
+                case Microsoft.CodeAnalysis.SpecialType.System_Double:
                     yield return CreateOp("+ (Identity)", "op_UnaryPlus").WithInputs(this).WithOutputs(this);
                     yield return CreateOp("- (Negate)", "op_UnaryNegation").WithInputs(this).WithOutputs(this);
                     yield return CreateOp("+", "op_Addition").WithInputs(this, this).WithOutputs(this);
@@ -683,8 +683,8 @@ namespace VL.Lang.Platforms.Roslyn
         /// </summary>
         IEnumerable<ITypeParameterSymbol> CreateParameters()
         {
-            if (Symbol is IArrayTypeSymbol)
-                yield return new TypeParameterSymbol(this, "TElement", allowsRefLikeType: true);
+            if (Symbol is Microsoft.CodeAnalysis.IArrayTypeSymbol)
+                yield return new TypeParameterSymbol(this, "TElement", true);
 
             if (Symbol is INamedTypeSymbol n)
             {
@@ -701,7 +701,7 @@ namespace VL.Lang.Platforms.Roslyn
         /// </summary>
         protected override IConcreteTypeSymbol MakeInstanceType(INamedTypeSymbol t)
         {
-            if (Symbol is IArrayTypeSymbol && t.IsGenericType)
+            if (Symbol is Microsoft.CodeAnalysis.IArrayTypeSymbol && t.IsGenericType)
                 return SymbolSourceProvider.GetTypeSymbol(t.ConstructedFrom, false).CreateInstance(Parameters);
 
             return base.MakeInstanceType(t);
@@ -766,31 +766,31 @@ namespace VL.Lang.Platforms.Roslyn
         {
             switch (locals.type.SpecialType)
             {
-                case SpecialType.System_Boolean:
+                case Microsoft.CodeAnalysis.SpecialType.System_Boolean:
                     return true;
-                case SpecialType.System_SByte:
+                case Microsoft.CodeAnalysis.SpecialType.System_SByte:
                     return (sbyte)1;
-                case SpecialType.System_Byte:
+                case Microsoft.CodeAnalysis.SpecialType.System_Byte:
                     return (byte)1;
-                case SpecialType.System_Int16:
+                case Microsoft.CodeAnalysis.SpecialType.System_Int16:
                     return (short)1;
-                case SpecialType.System_UInt16:
+                case Microsoft.CodeAnalysis.SpecialType.System_UInt16:
                     return (ushort)1;
-                case SpecialType.System_Int32:
+                case Microsoft.CodeAnalysis.SpecialType.System_Int32:
                     return 1;
-                case SpecialType.System_UInt32:
+                case Microsoft.CodeAnalysis.SpecialType.System_UInt32:
                     return 1u;
-                case SpecialType.System_Int64:
+                case Microsoft.CodeAnalysis.SpecialType.System_Int64:
                     return 1L;
-                case SpecialType.System_UInt64:
+                case Microsoft.CodeAnalysis.SpecialType.System_UInt64:
                     return 1UL;
-                case SpecialType.System_Decimal:
+                case Microsoft.CodeAnalysis.SpecialType.System_Decimal:
                     return decimal.One;
-                case SpecialType.System_Single:
+                case Microsoft.CodeAnalysis.SpecialType.System_Single:
                     return 1f;
-                case SpecialType.System_Double:
+                case Microsoft.CodeAnalysis.SpecialType.System_Double:
                     return 1d;
-                case SpecialType.System_Char:
+                case Microsoft.CodeAnalysis.SpecialType.System_Char:
                     return '\x01';
                 default:
                     throw new NotImplementedException();

@@ -110,11 +110,11 @@ namespace VL.Lang.Platforms.Roslyn
         /// </summary>
         IOperationDefinitionSymbol GetFromEventPatternOperation()
         {
-            ITypeSymbol eventHandler = SymbolSourceProvider.GetTypeSymbol(typeof(System.EventHandler));
-            ITypeSymbol eventHandlerT = SymbolSourceProvider.GetTypeSymbol(typeof(System.EventHandler<>));
+            VL.Lang.Symbols.ITypeSymbol eventHandler = SymbolSourceProvider.GetTypeSymbol(typeof(System.EventHandler));
+            VL.Lang.Symbols.ITypeSymbol eventHandlerT = SymbolSourceProvider.GetTypeSymbol(typeof(System.EventHandler<>));
             var concreteType = SymbolSourceProvider.GetTypeSymbol(Symbol.Type, false) as IConcreteTypeSymbol;
 
-            ITypeSymbol argumentType = null;
+            VL.Lang.Symbols.ITypeSymbol argumentType = null;
             // concreteType comes from an "as" cast, so a type that does not resolve to
             // IConcreteTypeSymbol is not handled here.
             if (eventHandler.Equals(concreteType) || eventHandlerT.Equals(concreteType.Definition))

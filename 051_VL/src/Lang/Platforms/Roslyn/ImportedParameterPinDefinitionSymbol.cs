@@ -182,7 +182,7 @@ namespace VL.Lang.Platforms.Roslyn
                 return CreateCompileTimeValueFromMetadata(Symbol.ExplicitDefaultValue, Symbol.Type);
             }
 
-            if (!SymbolSource.IsForeign && TryGetDefaultValueAttribute(out AttributeData attributeData))
+            if (!SymbolSource.IsForeign && TryGetDefaultValueAttribute(out Microsoft.CodeAnalysis.AttributeData attributeData))
             {
                 // The one-argument form carries the value directly; the (Type, string) form is
                 // converted through DefaultValueAttribute so the string is parsed as the given
@@ -250,7 +250,7 @@ namespace VL.Lang.Platforms.Roslyn
             attributeData = null;
             return false;
 
-            static bool IsDefaultValueAttribute(AttributeData attributeData)
+            static bool IsDefaultValueAttribute(Microsoft.CodeAnalysis.AttributeData attributeData)
             {
                 return attributeData.AttributeClass.GetFullMetadataName() == typeof(System.ComponentModel.DefaultValueAttribute).FullName;
             }

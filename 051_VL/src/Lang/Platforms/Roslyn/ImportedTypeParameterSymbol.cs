@@ -72,8 +72,8 @@ namespace VL.Lang.Platforms.Roslyn
                     continue;
 
                 binder.Value.Add(new TypeConstraint(
-                    typeParameter: this,
-                    typeSymbol: vlType,
+                    this,
+                    vlType,
                     constraintRelation: TypeConstraintRelation.Subtype,
                     containingSymbol: Parent,
                     reason: ConstraintReason.TypeParameterConstraint));

@@ -270,7 +270,7 @@ namespace VL.Lang.Platforms.Roslyn
                             null,
                             null,
                             false,
-                            host: node,
+                            node,
                             debugInfo: nonGeneric == null ? default : (nonGeneric.NodeDescription.Name, nonGeneric.NodeDescription.Category),
                             privateData: p.GetPrivateData());
                     });
@@ -323,7 +323,7 @@ namespace VL.Lang.Platforms.Roslyn
                             return NameGenerator.CreateMonadicValue(type, ctx);
                         },
                         true,
-                        host: sink);
+                        sink);
                 });
             }
 
@@ -353,7 +353,7 @@ namespace VL.Lang.Platforms.Roslyn
                     null,
                     initializer,
                     false,
-                    host: slotSymbol);
+                    slotSymbol);
             });
         }
 
@@ -387,7 +387,7 @@ namespace VL.Lang.Platforms.Roslyn
                     pin != null ? () => NameGenerator.GetInitializerForValueOrType(pin.DefaultValue, type, witnessParameter, symbol.UniqueId).Expression : null,
                     () => NameGenerator.GetInitializerForValueOrType(value, type, witnessParameter, symbol.UniqueId).Expression,
                     false,
-                    host: symbol);
+                    symbol);
             });
         }
 
@@ -432,7 +432,7 @@ namespace VL.Lang.Platforms.Roslyn
                 var @params = Pooled.GetHashSet<ITypeParameterSymbol>();
                 foreach (var s in slots.Values)
                 {
-                    s.Type.GetAllTypeVars(true, @params.Value, containingType: null);
+                    s.Type.GetAllTypeVars(true, @params.Value, null);
                 }
                 ts.Parameters = @params.ToImmutableArrayAndFree();
             }
@@ -611,7 +611,7 @@ namespace VL.Lang.Platforms.Roslyn
             // Are we at the root or is this a nested state?
             if (IsNested)
             {
-                builder.AppendContent($"new {NameGenerator.GetQualifiedTypeExpression(VLObjectType, TargetTypeKind.Class, disableSpecialization: false)}({VLObjectInstance}, ");
+                builder.AppendContent($"new {NameGenerator.GetQualifiedTypeExpression(VLObjectType, TargetTypeKind.Class, false)}({VLObjectInstance}, ");
                 AppendStateConstructor(builder, slotValues);
                 builder.AppendContent(")");
             }

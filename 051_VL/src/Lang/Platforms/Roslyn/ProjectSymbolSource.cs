@@ -112,7 +112,7 @@ class ProjectSymbolSource : ISymbolSource
         AssemblyUtils.InstallResolver(AssemblyLoadContext.Default, 
             (ctx, name) => 
             {
-                var p = _dependencyResolver?.ResolveRuntimeAssemblyToPath(name, ignoreReferenceAssembly: false);
+                var p = _dependencyResolver?.ResolveRuntimeAssemblyToPath(name, false);
                 if (p != null)
                     return ctx.LoadFromAssemblyPath(p);
                 return null;

@@ -124,7 +124,7 @@ class RuntimeMetadataReferenceResolver : MetadataReferenceResolver, IEquatable<R
         // to it; the direct folder search runs only without one.
         if (_lockFileResolver != null)
         {
-            var path = _lockFileResolver.ResolveAssemblyToPath(referenceIdentity, ignoreReferenceAssembly: false, basePath);
+            var path = _lockFileResolver.ResolveAssemblyToPath(referenceIdentity, false, basePath);
             if (path != null)
                 return _platform.LoadMetadataReference(path);
         }

@@ -318,6 +318,9 @@ namespace VL.Lang.Platforms.Roslyn
             return _.Value.ToString();
         }
 
+        public static IndentingStringBuilder AppendInvocation(this IndentingStringBuilder builder, string expression, params string[] arguments)
+            => AppendInvocation(builder, expression, (IEnumerable<string>)arguments);
+
         public static IndentingStringBuilder AppendInvocation(this IndentingStringBuilder builder, string expression, IEnumerable<string> arguments)
         {
             // The arguments are materialized before anything is written, so a throwing enumerator

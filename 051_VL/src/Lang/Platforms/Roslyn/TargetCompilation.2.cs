@@ -594,7 +594,7 @@ namespace VL.Lang.Platforms.Roslyn
 
                     using var collectBlock = SyntaxFactoryUtils.BeginCodeBlock(state.builder);
 
-                    BakeCollectDependencies(ref state, ref data);
+                    CollectDependencies(state.builder, data.nameGenerator);
                 }
 
                 // Add a configure method to initalize all non-static processes
@@ -610,10 +610,10 @@ namespace VL.Lang.Platforms.Roslyn
                     using var configureBlock = SyntaxFactoryUtils.BeginCodeBlock(state.builder);
 
                     // Now do the actual work once for each document
-                    BakeConfigure(ref state, ref data);
+                    Configure(state.builder, data.nameGenerator);
                 }
 
-                var visibleAndUsedStartup = GetUsedStartups();
+                var visibleAndUsedStartup = GetStartupPatches();
 
                 // Add a method to initialize all the global startups
                 if (visibleAndUsedStartup.Any())
@@ -627,7 +627,7 @@ namespace VL.Lang.Platforms.Roslyn
 
                     using var startupsBlock = SyntaxFactoryUtils.BeginCodeBlock(state.builder);
 
-                    BakeStartupDeclarations(visibleAndUsedStartup, ref state, ref data);
+                    GenerateStartupInvocation(visibleAndUsedStartup, ref state.builder, ref data.nameGenerator);
                 }
             }
         }

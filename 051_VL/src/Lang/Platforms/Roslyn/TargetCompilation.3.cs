@@ -1,3 +1,5 @@
+extern alias Ix;
+using static Ix::System.Linq.EnumerableEx;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -20,6 +22,8 @@ namespace VL.Lang.Platforms.Roslyn
 {
     partial class TargetCompilation : ITargetCompilation
     {
+        partial class SourceBakeContext
+        {
         void CollectDependencies(IndentingStringBuilder builder, ThreadNameSyntaxGenerator nameGenerator)
         {
             // Add all depenencies of project
@@ -124,7 +128,7 @@ namespace VL.Lang.Platforms.Roslyn
             // dropped by NotNull, and unused ones are filtered below.
             var definitions = project.Documents.SelectMany(d => d.GetStartupPatches())
                 .Select(p => p.OperationDefinitions.FirstOrDefault(o => o.IsCreateNew()))
-                .NotNull();
+                .Where(o => o is not null);
 
             foreach (var d in definitions)
             {
@@ -165,9 +169,11 @@ namespace VL.Lang.Platforms.Roslyn
             {
                 var a = new CodeGenerator()
                 {
-                    NameGenerator = nameGenerator,
-                    Builder = builder,
-                    PlatformTypes = platformTypes
+                    nameGenerator = nameGenerator,
+                    builder = builder,
+                    platformTypes = platformTypes,
+                    documentSymbol = documentSymbol,
+                    bakeContext = this
                 };
 
                 foreach (var defRequest in definitions)
@@ -179,13 +185,13 @@ namespace VL.Lang.Platforms.Roslyn
                     var definition = defRequest.Definition;
                     if (definition is IConcreteTypeSymbol concreteType && concreteType.IsPatched)
                     {
-                        SyntaxFactoryUtils.AppendAnnotation(a.Builder, definition);
+                        SyntaxFactoryUtils.AppendAnnotation(a.builder, definition);
                         var state = defRequest.Patch;
                         // Debug code is never emitted for export builds.
                         var isDebug = state.IsDebug && !vlObjectFlavour.IsExport();
                         // The instance type is only resolved when the type has node parameters;
                         // otherwise it stays null.
-                        var instanceType = concreteType.NodeParameters.Any() ? a.HandleType(GetInstanceType(concreteType)) : null;
+                        var instanceType = concreteType.NodeParameters.Any() ? a.HandleType(concreteType.GetInstanceType()) : null;
                         // Indirection is only used outside export, and only for types that ask for
                         // it.
                         var emitWithIndirection = !vlObjectFlavour.IsExport() && concreteType.HasIndirectionInTargetCode;
@@ -203,13 +209,13 @@ namespace VL.Lang.Platforms.Roslyn
                             {
                                 // Emit nested _API type
                                 if (concreteType.NodeParameters.Any())
-                                    a.EmitApiType(concreteType, state, isDebug, emitWithIndirection);
+                                    a.EmitType(concreteType, state, isDebug, emitWithIndirection);
 
                                 // Emit indirection handle
                                 if (emitWithIndirection)
                                 {
-                                    a.EmitInterface(concreteType);
-                                    a.EmitHandle(concreteType, instanceType!);
+                                    a.AppendAdaptiveInterfaceDeclaration(concreteType);
+                                    a.EmitExportType(concreteType, instanceType!);
                                 }
                             }
                         }
@@ -219,8 +225,8 @@ namespace VL.Lang.Platforms.Roslyn
                         if (!concreteType.IsInterface)
                         {
                             if (emitWithIndirection)
-                                a.EmitIndirectionType(concreteType, state, isDebug, reuseInterface: !defRequest.IsNew);
-                            else a.EmitExpandoType(concreteType, state, isDebug, instanceType);
+                                a.EmitProgram(concreteType, state, isDebug, isIncremental: !defRequest.IsNew);
+                            else a.EmitClass(concreteType, state, isDebug, instanceType);
                         }
                     }
                 }
@@ -256,42 +262,44 @@ namespace VL.Lang.Platforms.Roslyn
                         buildRequest.AdHocClasses.Add(adHoc);
                     }
 
-                    a.EmitAdHocType(adHoc);
+                    a.AppendPublicVLObjectProgramDeclaration(adHoc);
                 }
 
                 foreach (var leave in regionDefinitions.Where(o => o.IsAdaptiveLeave))
                 {
                     token.ThrowIfCancellationRequested();
 
-                    a.EmitAdaptiveLeave(leave);
+                    a.AppendAdaptiveInterfaceDeclarations(leave);
                 }
             }
         }
 
+        }
+
         private sealed partial class CodeGenerator
         {
-            public ThreadNameSyntaxGenerator NameGenerator;
-            public IndentingStringBuilder Builder;
-            public IPlatformTypes PlatformTypes;
+            public ThreadNameSyntaxGenerator nameGenerator;
+            public IndentingStringBuilder builder;
+            public IPlatformTypes platformTypes;
 
             public string? HandleType(VL.Lang.Symbols.ITypeSymbol type)
             {
-                return NameGenerator.GetTypeExpression(type);
+                return nameGenerator.GetTypeExpression(type);
             }
 
             public string? HandleType(Type type)
             {
-                return NameGenerator.GetTypeExpression(type);
+                return nameGenerator.GetTypeExpression(type);
             }
 
             public string? ApplyAttribute(Type attributeType, IEnumerable<string?>? attributeArguments = null)
             {
-                return NameGenerator.GetAttribute(attributeType, attributeArguments);
+                return nameGenerator.GetAttribute(attributeType, attributeArguments);
             }
 
             public string HandleArgument(IPinDefinitionSymbol pin)
             {
-                return SyntaxFactoryUtils.Argument(Helpers.GetRefKind(pin.Modifier!), NameGenerator.CachedIdentifierName(pin.MetadataName));
+                return SyntaxFactoryUtils.Argument(Helpers.GetRefKind(pin.Modifier!), nameGenerator.CachedIdentifierName(pin.MetadataName));
             }
 
             /// <summary>
@@ -321,7 +329,7 @@ namespace VL.Lang.Platforms.Roslyn
                     {
                         ContainingType = type,
                         IsBoundToType = true,
-                        ImplementationOf = PlatformTypes.Disposable.OperationDefinitions[0]
+                        ImplementationOf = platformTypes.Disposable.OperationDefinitions[0]
                     };
                     Pooled.Add(operations, destroy);
                 }
@@ -331,17 +339,17 @@ namespace VL.Lang.Platforms.Roslyn
 
             public void EmitInterfaceType(IConcreteTypeSymbol type)
             {
-                NameGenerator.AppendElementAttribute(Builder, type);
-                NameGenerator.AppendNamingAttributes(Builder, type, hasCategory: false);
-                NameGenerator.AppendCustomAttributes(Builder, type);
-                SyntaxFactoryUtils.AppendAnnotation(Builder, type);
-                SyntaxFactoryUtils.AppendInterfaceDeclaration(Builder, type.MetadataName,
+                nameGenerator.AppendElementAttribute(builder, type);
+                nameGenerator.AppendNamingAttributes(builder, type);
+                nameGenerator.AppendCustomAttributes(builder, type);
+                SyntaxFactoryUtils.AppendAnnotation(builder, type);
+                SyntaxFactoryUtils.AppendInterfaceDeclaration(builder, type.MetadataName,
                     typeParameters: type.Parameters.Select(p => p.MetadataName),
                     accessibility: Accessibility.Public,
-                    interfaces: NameGenerator.GetInterfaces(type).Select(i => HandleType(i)!),
-                    constraintClauses: NameGenerator.GetTypeConstraints(type.Parameters));
+                    baseTypes: nameGenerator.GetInterfaces(type).Select(i => HandleType(i)!),
+                    constraintClauses: nameGenerator.GetTypeConstraints(type.Parameters));
 
-                using (SyntaxFactoryUtils.BeginCodeBlock(Builder))
+                using (SyntaxFactoryUtils.BeginCodeBlock(builder))
                 {
                     foreach (var operation in type.OperationDefinitions)
                     {
@@ -349,8 +357,8 @@ namespace VL.Lang.Platforms.Roslyn
                         // without modifiers and without a body.
                         if (operation.IsBoundToType)
                         {
-                            NameGenerator.AppendMethodDeclaration(Builder, operation, operation.MetadataName, modifiers: default, hasMethodIndirectionCall: true);
-                            SyntaxFactoryUtils.AppendSemicolonAndNewLine(Builder);
+                            nameGenerator.AppendMethodDeclaration(builder, operation, operation.MetadataName, modifiers: default);
+                            SyntaxFactoryUtils.AppendSemicolonAndNewLine(builder);
                         }
                     }
                 }
@@ -361,14 +369,14 @@ namespace VL.Lang.Platforms.Roslyn
                 // Expand walks inherited interfaces transitively. IVLObject and unused interfaces
                 // are skipped, and Distinct keeps an interface reached through several paths from
                 // being implemented twice.
-                var interfaces = NameGenerator.GetInterfaces(type).Expand(i => i.Interfaces);
-                foreach (var i in interfaces.Where(i => !i.Equals(PlatformTypes.IVLObject) && !i.IsUnused).Distinct())
+                var interfaces = nameGenerator.GetInterfaces(type).Expand(i => i.Interfaces);
+                foreach (var i in interfaces.Where(i => !i.Equals(platformTypes.IVLObject) && !i.IsUnused).Distinct())
                 {
-                    EmitInterfaceImplementation(type, state, i, operations, emitWithIndirection);
+                    EmitInterfaceNodePropertyDefinitions(type, state, i, operations, emitWithIndirection);
                 }
 
                 // patch state
-                EmitPatchState(type, state, emitWithIndirection);
+                AppendPatchState(type.MetadataName, state, TargetTypeKind.Class, isStatic: true, emitWithIndirection);
             }
         }
         

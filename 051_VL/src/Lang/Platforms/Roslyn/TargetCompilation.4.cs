@@ -1,3 +1,5 @@
+extern alias Ix;
+using static Ix::System.Linq.EnumerableEx;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
@@ -14,33 +16,34 @@ using VL.Core.Utils;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
 using VL.Model;
-using static VL.AppServices.Hotswap.AdaptiveNodeFactory;
 using static VL.Lang.Platforms.Roslyn.VLObjectFlavour;
 
 namespace VL.Lang.Platforms.Roslyn
 {
     internal partial class TargetCompilation : ITargetCompilation
     {
-        void EmitType(IConcreteTypeSymbol type, IPatchSymbol patch, bool tracingEnabled, bool emitWithIndirection)
+        partial class CodeGenerator
+        {
+        internal void EmitType(IConcreteTypeSymbol type, IPatchSymbol patch, bool tracingEnabled, bool emitWithIndirection)
         {
             if (VLObjectFlavourHelpers.IsExport(vlObjectFlavour) && options.GenerateXmlComments)
             {
                 nameGenerator.AppendXmlComment(builder, type);
             }
             SyntaxFactoryUtils.AppendAnnotation(builder, type);
-            AppendConcreteTypeFactoryInterfaceDeclaration(type, null, nameGenerator.GetTypeExpression(type, TargetTypeKind.Class, true, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName));
+            AppendTypeAttributes(builder, nameGenerator, type, null, nameGenerator.GetTypeExpression(type, TargetTypeKind.Class, true, adaptiveInterfaceClassParameterName));
 
             builder.AppendClassDeclaration(type.MetadataName, nameGenerator.GetTypeParameters(type),
                 Microsoft.CodeAnalysis.Accessibility.Public,
                 DeclarationModifiers.Abstract,
                 nameGenerator.GetBaseTypes(type, null, emitWithIndirection, VLObjectFlavourHelpers.HasTypeTracking(vlObjectFlavour)),
-                constraints: nameGenerator.GetTypeConstraints(type.Parameters));
+                constraintClauses: nameGenerator.GetTypeConstraints(type.Parameters));
 
             using (builder.BeginCodeBlock())
             {
                 // The cached operations are pooled and returned on dispose, so they must not be
                 // used after this block ends.
-                using var operations = GetCachedPortsOrOperations(type);
+                using var operations = GetOperationsWithDestroy(type);
 
                 AppendTypeName(type.MetadataName);
                 AppendPersistName(type.MetadataName);
@@ -61,9 +64,7 @@ namespace VL.Lang.Platforms.Roslyn
                     var instanceMethodName = nameGenerator.GetInstanceMethodName(operation);
                     nameGenerator.AppendMethodDeclaration(builder, operation,
                         methodName: instanceMethodName,
-                        declarationModifier: DeclarationModifiers.Abstract,
-                        newReturnTypeName: null,
-                        explicitInterface: null);
+                        modifiers: DeclarationModifiers.Abstract);
                     builder.AppendSemicolonAndNewLine();
                 }
 
@@ -77,17 +78,17 @@ namespace VL.Lang.Platforms.Roslyn
 
                 foreach (var concreteType in extraInterfaces)
                 {
-                    AppendWithMethod(type, state, concreteType, operations.Value, emitWithIndirection);
+                    EmitInterfaceNodePropertyDefinitions(type, state, concreteType, operations.Value, emitWithIndirection);
                 }
 
-                AppendGetMemberMethod(type, state, emitWithIndirection);
+                EmitGetReadPropertyMethod(state.Slots.Values.Where(s => !s.IsStatic).ToList());
             }
         }
 
         void EmitCreateDefaultMethod(IConcreteTypeSymbol type, IOperationDefinitionSymbol operation)
         {
             // Create default
-            var returnTypeName = GetTypeName(type.GetInstanceType());
+            var returnTypeName = HandleType(type.GetInstanceType());
 
             var isCreateDefault = operation.Name.NamePart == "CreateDefault";
             if (isCreateDefault)
@@ -109,9 +110,7 @@ namespace VL.Lang.Platforms.Roslyn
 
             nameGenerator.AppendMethodDeclaration(builder, operation,
                 methodName: operation.MetadataName,
-                declarationModifier: DeclarationModifiers.Static,
-                newReturnTypeName: null,
-                explicitInterface: null);
+                modifiers: DeclarationModifiers.Static);
 
             using (builder.BeginCodeBlock())
             {
@@ -159,8 +158,8 @@ namespace VL.Lang.Platforms.Roslyn
                 // definition id and immutability are layered onto the caller's context.
                 if (!nameGenerator.TryGetNodeContextParameter(operation, out var contextParameter))
                 {
-                    contextParameter = ThreadNameSyntaxGenerator.contextParameterName;
-                    builder.AppendContent($"var {contextParameter} = {GetTypeExpression(typeof(NodeContext))}.{nameof(NodeContext.CurrentRoot)}");
+                    contextParameter = contextParameterName;
+                    builder.AppendContent($"var {contextParameter} = {HandleType(typeof(NodeContext))}.{nameof(NodeContext.CurrentRoot)}");
                 }
                 else
                 {
@@ -176,7 +175,7 @@ namespace VL.Lang.Platforms.Roslyn
                 builder.AppendSemicolonAndNewLine();
 
                 var typeExpression = nameGenerator.GetTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceMethodParameterName);
-                builder.AppendLine($"var {"instance"} = new {typeExpression}({contextParameter}, {GetTypeExpression(typeof(PatchedObject))}.{nameof(PatchedObject.NewIdentity)}());");
+                builder.AppendLine($"var {"instance"} = new {typeExpression}({contextParameter}, {HandleType(typeof(PatchedObject))}.{nameof(PatchedObject.NewIdentity)}());");
                 if (isCreateDefault)
                 {
                     builder.AppendAssignmentStatement("__instanceBeingConstructed__", "instance");
@@ -223,33 +222,33 @@ namespace VL.Lang.Platforms.Roslyn
             }
         }
 
-        void EmitProgram(IConcreteTypeSymbol type, IPatchSymbol patch, bool tracingEnabled, bool isIncremental)
+        internal void EmitProgram(IConcreteTypeSymbol type, IPatchSymbol patch, bool tracingEnabled, bool isIncremental)
         {
             var programTypeName = nameGenerator.GetTypeName(type, TargetTypeKind.ProgramClass);
             // Incremental builds refer to the abstract program class by its qualified name, since
             // it comes from an earlier compilation rather than this emitted source.
-            var baseProgramType = !isIncremental ? nameGenerator.GetTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName) 
-                : nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName);
+            var baseProgramType = !isIncremental ? nameGenerator.GetTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, adaptiveInterfaceClassParameterName) 
+                : nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, adaptiveInterfaceClassParameterName);
             SyntaxFactoryUtils.AppendAnnotation(builder, type);
-            builder.AppendClassDeclaration(programTypeName, nameGenerator.GetTypeParameters(type, useTypeParameterNames: true),
+            builder.AppendClassDeclaration(programTypeName, nameGenerator.GetTypeParameters(type, true),
                 Microsoft.CodeAnalysis.Accessibility.NotApplicable,
                 DeclarationModifiers.Sealed, 
                 new[] { baseProgramType },
-                constraints: nameGenerator.GetTypeConstraints(type));
+                constraintClauses: nameGenerator.GetTypeConstraints(type));
 
             using (builder.BeginCodeBlock())
             {
-                using var operations = GetCachedPortsOrOperations(type);
+                using var operations = GetOperationsWithDestroy(type);
 
-                var state = PatchState.NewNested(nameGenerator, type, patch, ThreadNameSyntaxGenerator.selfParameterName, ThreadNameSyntaxGenerator.stateParameterName);
+                var state = PatchState.NewNested(nameGenerator, type, patch, selfParameterName, stateParameterName);
 
-                AppendCaching(type, programTypeName,
+                AppendProgramPatch(type, programTypeName,
                     state: state,
                     patch: patch,
                     operations: operations.Value,
                     tracingEnabled: tracingEnabled,
-                    isStatic: true,
-                    isExtension: false);
+                    isOverride: true,
+                    attachAttributes: false);
 
                 AppendWithMethodForProgram(state, type);
                 AppendWithMethodForVLObject(state, type);
@@ -263,9 +262,9 @@ namespace VL.Lang.Platforms.Roslyn
                     {
                         builder.AppendAssignmentStatement(
                             SyntaxFactoryUtils.MemberAccessExpression(
-                                nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName),
-                                ThreadNameSyntaxGenerator.programFieldName),
-                            SyntaxFactoryUtils.ObjectCreationExpression(nameGenerator.GetTypeExpression(type, TargetTypeKind.ProgramClass, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName)));
+                                nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName),
+                                programFieldName),
+                            SyntaxFactoryUtils.ObjectCreationExpression(nameGenerator.GetTypeExpression(type, TargetTypeKind.ProgramClass, false, adaptiveInterfaceClassParameterName)));
                     }
                 }
             }
@@ -278,19 +277,19 @@ namespace VL.Lang.Platforms.Roslyn
             using var slotValues = Pooled.GetDictionary<Slot, string>();
             using var parameters = Pooled.GetList<string>();
 
-            parameters.Add(SyntaxFactoryUtils.Parameter(ThreadNameSyntaxGenerator.selfParameterName, nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName)));
+            parameters.Add(SyntaxFactoryUtils.Parameter(selfParameterName, nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName)));
             // Besides self, the state object is passed explicitly so that the update sees the
             // state restored by the caller.
-            parameters.Add(SyntaxFactoryUtils.Parameter(state.LocalName, nameGenerator.GetQualifiedTypeExpression(state.GetTypeSymbol(), TargetTypeKind.Class, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName)));
+            parameters.Add(SyntaxFactoryUtils.Parameter(state.LocalName, nameGenerator.GetQualifiedTypeExpression(state.GetTypeSymbol(), TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName)));
 
             foreach (var slot in state.InstanceSlots)
             {
-                parameters.Add(SyntaxFactoryUtils.Parameter(slot.Identifier, GetTypeName(slot.Type)));
+                parameters.Add(SyntaxFactoryUtils.Parameter(slot.Identifier, HandleType(slot.Type)));
                 slotValues.Value[slot] = slot.Identifier;
             }
 
             SyntaxFactoryUtils.AppendMethodDeclaration(builder, "__WITH__", parameters.Value, null,
-                nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName),
+                nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName),
                 Microsoft.CodeAnalysis.Accessibility.NotApplicable,
                 default(DeclarationModifiers),
                 null, null, null);
@@ -304,10 +303,10 @@ namespace VL.Lang.Platforms.Roslyn
         void AppendWithMethodForVLObject(PatchState state, IConcreteTypeSymbol type)
         {
             using var parameters = Pooled.GetList<string>();
-            parameters.Add(SyntaxFactoryUtils.Parameter(ThreadNameSyntaxGenerator.selfParameterName, nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName)));
+            parameters.Add(SyntaxFactoryUtils.Parameter(selfParameterName, nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName)));
             parameters.Add(SyntaxFactoryUtils.Parameter("values", nameGenerator.GetTypeExpression(typeof(IReadOnlyDictionary<string, object>))));
 
-            SyntaxFactoryUtils.AppendMethodDeclaration(builder, ThreadNameSyntaxGenerator.withMethodName, parameters.Value, null,
+            SyntaxFactoryUtils.AppendMethodDeclaration(builder, withMethodName, parameters.Value, null,
                 nameGenerator.GetTypeExpression(typeof(IVLObject)),
                 Microsoft.CodeAnalysis.Accessibility.Public,
                 DeclarationModifiers.Override,
@@ -315,13 +314,13 @@ namespace VL.Lang.Platforms.Roslyn
 
             using (builder.BeginCodeBlock())
             {
-                var self = nameGenerator.CachedIdentifierName(ThreadNameSyntaxGenerator.selfParameterName);
+                var self = nameGenerator.CachedIdentifierName(selfParameterName);
                 builder.AppendLocalDeclarationStatement(
                     state.LocalName,
-                    state.Restore(SyntaxFactoryUtils.MemberAccessExpression(self, ThreadNameSyntaxGenerator.stateFieldName), self));
+                    state.Restore(SyntaxFactoryUtils.MemberAccessExpression(self, stateFieldName), self));
 
                 using var arguments = Pooled.GetList<string>();
-                arguments.Add(SyntaxFactoryUtils.Argument(nameGenerator.CachedIdentifierName(ThreadNameSyntaxGenerator.selfParameterName)));
+                arguments.Add(SyntaxFactoryUtils.Argument(nameGenerator.CachedIdentifierName(selfParameterName)));
                 arguments.Add(SyntaxFactoryUtils.Argument(nameGenerator.CachedIdentifierName(state.LocalName)));
 
                 // Each slot argument falls back to the current slot value when the dictionary has
@@ -347,10 +346,10 @@ namespace VL.Lang.Platforms.Roslyn
         void AppendGetMemberMethodForVLObject(PatchState state, IConcreteTypeSymbol type)
         {
             using var parameters = Pooled.GetList<string>();
-            parameters.Add(SyntaxFactoryUtils.Parameter(ThreadNameSyntaxGenerator.selfParameterName, nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName)));
+            parameters.Add(SyntaxFactoryUtils.Parameter(selfParameterName, nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName)));
             parameters.Add(SyntaxFactoryUtils.Parameter("key", nameGenerator.GetTypeExpression(typeof(string))));
 
-            SyntaxFactoryUtils.AppendMethodDeclaration(builder, ThreadNameSyntaxGenerator.readPropertyMethodName, parameters.Value, null,
+            SyntaxFactoryUtils.AppendMethodDeclaration(builder, readPropertyMethodName, parameters.Value, null,
                 nameGenerator.GetTypeExpression(typeof(object)),
                 Microsoft.CodeAnalysis.Accessibility.Public,
                 DeclarationModifiers.Override,
@@ -358,10 +357,10 @@ namespace VL.Lang.Platforms.Roslyn
 
             using (builder.BeginCodeBlock())
             {
-                var self = nameGenerator.CachedIdentifierName(ThreadNameSyntaxGenerator.selfParameterName);
+                var self = nameGenerator.CachedIdentifierName(selfParameterName);
                 builder.AppendLocalDeclarationStatement(
                     state.LocalName,
-                    state.Restore(SyntaxFactoryUtils.MemberAccessExpression(self, ThreadNameSyntaxGenerator.stateFieldName), self));
+                    state.Restore(SyntaxFactoryUtils.MemberAccessExpression(self, stateFieldName), self));
 
                 // Keys are compared by exact, case-sensitive slot name; the first match wins, and
                 // an unknown key falls through to return null.
@@ -374,27 +373,27 @@ namespace VL.Lang.Platforms.Roslyn
             }
         }
 
-        void EmitExportType(IConcreteTypeSymbol type, string abstractBaseType = null)
+        internal void EmitExportType(IConcreteTypeSymbol type, string abstractBaseType = null)
         {
             var state = PatchState.New(nameGenerator, type);
 
             SyntaxFactoryUtils.AppendAnnotation(builder, type);
 
-            AppendConcreteTypeFactoryInterfaceDeclaration(type, abstractBaseType, null);
+            AppendTypeAttributes(builder, nameGenerator, type, abstractBaseType, null);
 
             // The class is sealed only when it derives from an abstract base type; a standalone
             // export type stays unsealed.
-            builder.AppendClassDeclaration(type.MetadataName, nameGenerator.GetTypeParameters(type, useTypeParameterNames: true),
+            builder.AppendClassDeclaration(type.MetadataName, nameGenerator.GetTypeParameters(type, true),
                 Microsoft.CodeAnalysis.Accessibility.Public,
                 abstractBaseType is object ? DeclarationModifiers.Sealed : DeclarationModifiers.None,
                 nameGenerator.GetBaseTypes(type, abstractBaseType, emitWithIndirection: true, VLObjectFlavourHelpers.HasTypeTracking(vlObjectFlavour)),
-                constraints: nameGenerator.GetTypeConstraints(type));
+                constraintClauses: nameGenerator.GetTypeConstraints(type));
 
             using (builder.BeginCodeBlock())
             {
                 SyntaxFactoryUtils.AppendFieldDeclaration(builder,
-                    ThreadNameSyntaxGenerator.programFieldName,
-                    nameGenerator.GetTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName),
+                    programFieldName,
+                    nameGenerator.GetTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, adaptiveInterfaceClassParameterName),
                     Microsoft.CodeAnalysis.Accessibility.Public,
                     DeclarationModifiers.Static);
 
@@ -405,14 +404,14 @@ namespace VL.Lang.Platforms.Roslyn
                 {
                     builder.AppendAssignmentStatement(
                         SyntaxFactoryUtils.MemberAccessExpression(
-                            nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName), 
-                            ThreadNameSyntaxGenerator.programFieldName),
+                            nameGenerator.GetQualifiedTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName), 
+                            programFieldName),
                         SyntaxFactoryUtils.CastExpression(
-                            nameGenerator.GetTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName),
+                            nameGenerator.GetTypeExpression(type, TargetTypeKind.AbstractProgramClass, false, adaptiveInterfaceClassParameterName),
                             SyntaxFactoryUtils.InvocationExpression(
                                 SyntaxFactoryUtils.MemberAccessExpression(nameGenerator.GetTypeExpression(typeof(VL.AppServices.Hotswap.TypeTracker)), nameof(VL.AppServices.Hotswap.TypeTracker.ConstructProgram)),
                                 "__TypeTracker",
-                                SyntaxFactoryUtils.TypeOfExpression(nameGenerator.GetTypeExpression(type, TargetTypeKind.ProgramClass, false, ThreadNameSyntaxGenerator.adaptiveInterfaceClassParameterName)))));
+                                SyntaxFactoryUtils.TypeOfExpression(nameGenerator.GetTypeExpression(type, TargetTypeKind.ProgramClass, false, adaptiveInterfaceClassParameterName)))));
                 }
 
                 SyntaxFactoryUtils.AppendPropertyDeclaration(builder, "__Program__", nameGenerator.GetTypeExpression(typeof(VL.AppServices.Hotswap.VLObjectProgram)),
@@ -422,7 +421,7 @@ namespace VL.Lang.Platforms.Roslyn
                 // swapped program without being rebuilt.
                 builder.AppendLine(" => __Program;");
 
-                using var operations = GetCachedPortsOrOperations(type);
+                using var operations = GetOperationsWithDestroy(type);
                 foreach (var operation in operations.Value)
                 {
                     if (operation.IsStatic)
@@ -447,13 +446,13 @@ namespace VL.Lang.Platforms.Roslyn
                 }
 
                 AppendWithMethod();
-                AppendGetMemberMethod();
+                AppendGetSlotMethod();
             }
         }
 
         void AppendWithMethod()
         {
-            SyntaxFactoryUtils.AppendMethodDeclaration(builder, ThreadNameSyntaxGenerator.withMethodName,
+            SyntaxFactoryUtils.AppendMethodDeclaration(builder, withMethodName,
                 new[] { SyntaxFactoryUtils.Parameter("values", nameGenerator.GetTypeExpression(typeof(IReadOnlyDictionary<string, object>))) },
                 null,
                 nameGenerator.GetTypeExpression(typeof(IVLObject)),
@@ -480,11 +479,9 @@ namespace VL.Lang.Platforms.Roslyn
             
             nameGenerator.AppendMethodDeclaration(builder, operation,
                 methodName: callExpression,
-                declarationModifier: abstractBaseType != null ? DeclarationModifiers.Override : DeclarationModifiers.None,
-                newReturnTypeName: null, 
-                explicitInterface: null);
+                modifiers: abstractBaseType != null ? DeclarationModifiers.Override : DeclarationModifiers.None);
 
-            builder.AppendContent($" => {ThreadNameSyntaxGenerator.programFieldName}.{methodName}");
+            builder.AppendContent($" => {programFieldName}.{methodName}");
 
             using (var arguments = builder.BeginArguments())
             {
@@ -508,5 +505,6 @@ namespace VL.Lang.Platforms.Roslyn
 
             SyntaxFactoryUtils.AppendSemicolonAndNewLine(builder);
         }
+    }
     }
 }

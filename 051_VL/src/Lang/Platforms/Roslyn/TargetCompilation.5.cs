@@ -22,12 +22,12 @@ namespace VL.Lang.Platforms.Roslyn
 {
     partial class TargetCompilation : ITargetCompilation
     {
-        private sealed partial class CodeEmitter
+        private sealed partial class CodeGenerator
         {
             internal void AppendGetSlotMethod()
             {
                 var parameter = Parameter("key", nameGenerator.GetTypeExpression(typeof(string)));
-                AppendMethodDeclaration(builder, readPropertyMethodName, new[] { parameter }, returnType: nameGenerator.GetTypeExpression(typeof(object)), accessibility: Accessibility.Protected,
+                builder.AppendMethodDeclaration(readPropertyMethodName, new[] { parameter }, returnType: nameGenerator.GetTypeExpression(typeof(object)), accessibility: Accessibility.Protected,
                     modifiers: DeclarationModifiers.Override);
                 // The override is expression-bodied and delegates to __Program.__ReadProperty__,
                 // passing this as the instance.
@@ -36,29 +36,28 @@ namespace VL.Lang.Platforms.Roslyn
 
             internal void AppendAdaptiveInterfaceDeclaration(IConcreteTypeSymbol type)
             {
-                var vlObjectType = ((IConcreteTypeSymbol)hzf.platformTypes.GetTypeSymbol(typeof(VLObjectProgram<>))).CreateInstance(new[] { type.GetInstanceType() });
+                var vlObjectType = ((IConcreteTypeSymbol)platformTypes.GetTypeSymbol(typeof(VLObjectProgram<>))).CreateInstance(new[] { type.GetInstanceType() });
                 
-                AppendClassDeclaration(
-                    builder, 
-                    typeName: nameGenerator.GetTypeName(type, TargetTypeKind.AbstractProgramClass), 
+                builder.AppendClassDeclaration(
+                    name: nameGenerator.GetTypeName(type, TargetTypeKind.AbstractProgramClass), 
                     typeParameters: nameGenerator.GetTypeParameters(type, true),
                     accessibility: Accessibility.Public,
                     modifiers: DeclarationModifiers.Abstract,
                     baseTypes: new[] { nameGenerator.GetTypeExpression((VL.Lang.Symbols.ITypeSymbol)vlObjectType) },
                     attributes: null,
-                    constraints: nameGenerator.GetTypeConstraints(type)
+                    constraintClauses: nameGenerator.GetTypeConstraints(type)
                 );
 
-                using (var _ = BeginCodeBlock(builder))
+                using (var _ = builder.BeginCodeBlock())
                 {
                     var interfaceType = nameGenerator.GetTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName);
 
-                    using var operations = hzf.GetOperations(type);
+                    using var operations = GetOperationsWithDestroy(type);
                     foreach (var operation in operations.Value)
                     {
                         var methodName = nameGenerator.GetInstanceMethodName(operation);
                         nameGenerator.AppendMethodDeclaration(builder, operation, methodName, DeclarationModifiers.Abstract, null, selfParameterName, interfaceType, false, false);
-                        AppendSemicolonAndNewLine(builder);
+                        builder.AppendSemicolonAndNewLine();
                     }
 
                     // Every adaptive abstract class also declares the abstract With and
@@ -74,10 +73,10 @@ namespace VL.Lang.Platforms.Roslyn
                 var selfParameter = Parameter(selfParameterName, nameGenerator.GetTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName));
                 var valuesParameter = Parameter("values", nameGenerator.GetTypeExpression(typeof(IReadOnlyDictionary<string, object>)));
 
-                AppendMethodDeclaration(builder, withMethodName, new[] { selfParameter, valuesParameter }, 
+                builder.AppendMethodDeclaration(withMethodName, new[] { selfParameter, valuesParameter }, 
                     returnType: nameGenerator.GetTypeExpression(typeof(IVLObject)), accessibility: Accessibility.Public,
                     modifiers: DeclarationModifiers.Abstract);
-                AppendSemicolonAndNewLine(builder);
+                builder.AppendSemicolonAndNewLine();
             }
 
             internal void AppendAbstractReadPropertyDeclaration(IConcreteTypeSymbol type)
@@ -85,36 +84,36 @@ namespace VL.Lang.Platforms.Roslyn
                 var selfParameter = Parameter(selfParameterName, nameGenerator.GetTypeExpression(type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName));
                 var keyParameter = Parameter("key", nameGenerator.GetTypeExpression(typeof(string)));
 
-                AppendMethodDeclaration(builder, readPropertyMethodName, new[] { selfParameter, keyParameter }, returnType: nameGenerator.GetTypeExpression(typeof(object)), accessibility: Accessibility.Public,
+                builder.AppendMethodDeclaration(readPropertyMethodName, new[] { selfParameter, keyParameter }, returnType: nameGenerator.GetTypeExpression(typeof(object)), accessibility: Accessibility.Public,
                     modifiers: DeclarationModifiers.Abstract);
-                AppendSemicolonAndNewLine(builder);
+                builder.AppendSemicolonAndNewLine();
             }
 
             internal void AppendAdaptiveInterfaceDeclarations(IOperationDefinitionSymbol operation)
             {
                 var typeParameters = operation.TypeParameters.Select(p => p.MetadataName);
-                AppendInterfaceDeclaration(builder, "IAdaptive" + operation.MetadataName, typeParameters, Accessibility.Public,
+                builder.AppendInterfaceDeclaration("IAdaptive" + operation.MetadataName, typeParameters, Accessibility.Public,
                     baseTypes: null, attributes: new[] { nameGenerator.GetAttribute(typeof(AdaptiveInterfaceAttribute), null, null) },
-                    constraints: nameGenerator.GetTypeConstraints(operation.TypeParameters));
+                    constraintClauses: nameGenerator.GetTypeConstraints(operation.TypeParameters));
 
-                using var _ = BeginCodeBlock(builder);
+                using var _ = builder.BeginCodeBlock();
 
                 // Only out-modified outputs become out parameters. The first return-modified
                 // output, if there is one, becomes the return type; without one the method is
                 // void.
                 var parameters = operation.Inputs.Concat(operation.Outputs.Where(p => p.Modifier == ParameterModifier.@out))
-                    .Select(p => Parameter(p.MetadataName, hzg(p.Type), p.IsInput ? RefKind.None : RefKind.Out,
+                    .Select(p => Parameter(p.MetadataName, HandleType(p.Type), p.IsInput ? RefKind.None : RefKind.Out,
                         attributes: new[] { nameGenerator.GetPinAttribute(p) })
                     );
-                var returnType = operation.Outputs.Where(p => p.Modifier == ParameterModifier.@return).Select(p => hzg(p.Type)).FirstOrDefault();
+                var returnType = operation.Outputs.Where(p => p.Modifier == ParameterModifier.@return).Select(p => HandleType(p.Type)).FirstOrDefault();
 
                 nameGenerator.AppendElementAttribute(builder, operation);
                 nameGenerator.AppendNamingAttributes(builder, operation, true);
 
                 // The members are static abstract, so implementing types provide them statically.
                 // The interface name is "IAdaptive" followed by the operation's metadata name.
-                AppendMethodDeclaration(builder, operation.MetadataName, parameters, returnType: returnType, accessibility: Accessibility.NotApplicable, modifiers: DeclarationModifiers.Static | DeclarationModifiers.Abstract);
-                AppendSemicolonAndNewLine(builder);
+                builder.AppendMethodDeclaration(operation.MetadataName, parameters, returnType: returnType, accessibility: Accessibility.NotApplicable, modifiers: DeclarationModifiers.Static | DeclarationModifiers.Abstract);
+                builder.AppendSemicolonAndNewLine();
             }
 
             internal void AppendPatchStateType(PatchState state)
@@ -125,18 +124,17 @@ namespace VL.Lang.Platforms.Roslyn
                 {
                     var type = state.GetTypeSymbol();
 
-                    AppendClassDeclaration(
-                        builder,
-                        typeName: nameGenerator.GetTypeName(type, TargetTypeKind.Class),
+                    builder.AppendClassDeclaration(
+                        name: nameGenerator.GetTypeName(type, TargetTypeKind.Class),
                         typeParameters: nameGenerator.GetTypeParameters(type, true),
                         accessibility: Accessibility.NotApplicable,
                         modifiers: DeclarationModifiers.Sealed,
                         baseTypes: type.Interfaces.Select(i => nameGenerator.GetTypeExpression((VL.Lang.Symbols.ITypeSymbol)i)),
-                        attributes: new[] { hzi(typeof(SerializableAttribute), null) },
-                        constraints: nameGenerator.GetTypeConstraints(type)
+                        attributes: new[] { ApplyAttribute(typeof(SerializableAttribute), null) },
+                        constraintClauses: nameGenerator.GetTypeConstraints(type)
                     );
 
-                    using var _ = BeginCodeBlock(builder);
+                    using var _ = builder.BeginCodeBlock();
 
                     foreach (var slot in state.Slots.Values)
                     {
@@ -144,14 +142,13 @@ namespace VL.Lang.Platforms.Roslyn
                     }
 
                     // Constructor
-                    AppendConstructorDeclaration(
-                        builder,
-                        name: type.MetadataName,
+                    builder.AppendConstructorDeclaration(
+                        containingTypeName: type.MetadataName,
                         parameters: null,
                         accessibility: Accessibility.Public,
                         modifiers: default,
                         attributes: null,
-                        baseUse: null);
+                        initializer: null);
                     // This emits a second constructor that copies every instance field from
                     // another instance of the same state class.
                     AppendConstructorBody(type.MetadataName, state, TargetTypeKind.Class, isVLObject: false, emitWithIndirection: false);
@@ -160,11 +157,11 @@ namespace VL.Lang.Platforms.Roslyn
                     // Dispose is emitted only when the state type directly lists Disposable as a
                     // super type. It is written as an explicit IDisposable implementation that
                     // releases the managed slots.
-                    if (type.DirectSuperTypes.Contains(hzf.platformTypes.Disposable))
+                    if (type.DirectSuperTypes.Contains(platformTypes.Disposable))
                     {
-                        AppendMethodDeclaration(builder, "Dispose", null, null, null, Accessibility.NotApplicable, default, null, null,
+                        builder.AppendMethodDeclaration("Dispose", null, null, null, Accessibility.NotApplicable, default, null, null,
                             nameGenerator.GetTypeExpression(typeof(IDisposable)));
-                        using (BeginCodeBlock(builder))
+                        using (builder.BeginCodeBlock())
                         {
                             state.DisposeManagedSlots(builder);
                         }
@@ -178,30 +175,28 @@ namespace VL.Lang.Platforms.Roslyn
 
                 var typeName = nameGenerator.GetTypeName(type, TargetTypeKind.Class);
 
-                AppendClassDeclaration(
-                    builder,
-                    typeName: typeName,
+                builder.AppendClassDeclaration(
+                    name: typeName,
                     typeParameters: nameGenerator.GetTypeParameters(type, true),
                     accessibility: Accessibility.Public,
                     modifiers: DeclarationModifiers.Static | DeclarationModifiers.Partial
                 );
 
-                using var _ = BeginCodeBlock(builder);
+                using var _ = builder.BeginCodeBlock();
 
-                using var operations = hzf.GetOperations(type);
+                using var operations = GetOperationsWithDestroy(type);
                 AppendProgramPatch(type, typeName, state, patch: null, operations.Value, tracingEnabled: false, isOverride: false, attachAttributes: true);
             }
 
             internal void AppendPublicAbstractVLObjectBindingPatch(string typeName)
             {
-                AppendConstructorDeclaration(
-                    builder,
-                    name: typeName,
+                builder.AppendConstructorDeclaration(
+                    containingTypeName: typeName,
                     parameters: null,
                     accessibility: Accessibility.Public,
                     modifiers: default,
                     attributes: null,
-                    baseUse: "base()");
+                    initializer: "base()");
             }
 
             internal void AppendProgramConstructor(string typeName)
@@ -211,20 +206,19 @@ namespace VL.Lang.Platforms.Roslyn
                 using var parameters = Pooled.GetList<string>();
                 using var arguments = Pooled.GetList<string>();
 
-                parameters.Add(Parameter(contextParameterName, hzh(typeof(NodeContext))));
+                parameters.Add(Parameter(contextParameterName, HandleType(typeof(NodeContext))));
                 arguments.Add(Argument(nameGenerator.CachedIdentifierName(contextParameterName)));
 
-                parameters.Add(Parameter(identityParameterName, hzh(typeof(uint))));
+                parameters.Add(Parameter(identityParameterName, HandleType(typeof(uint))));
                 arguments.Add(Argument(nameGenerator.CachedIdentifierName(identityParameterName)));
 
-                AppendConstructorDeclaration(
-                   builder,
-                   name: typeName,
+                builder.AppendConstructorDeclaration(
+                   containingTypeName: typeName,
                    parameters.Value,
                    accessibility: Accessibility.Public,
                    modifiers: default,
                    attributes: null,
-                   baseUse: "base(" + ArgumentList(arguments.Value) + ")");
+                   initializer: "base(" + ArgumentList(arguments.Value) + ")");
             }
 
             internal void AppendConstructorBody(string typeName, PatchState state, TargetTypeKind targetTypeKind, bool isVLObject, bool emitWithIndirection)
@@ -240,18 +234,17 @@ namespace VL.Lang.Platforms.Roslyn
                 // to the base constructor together with the source object.
                 if (isVLObject & emitWithIndirection)
                 {
-                    parameters.Add(Parameter(stateParameterName, nameGenerator.GetTypeExpression((VL.Lang.Symbols.ITypeSymbol)hzf.platformTypes.Object)));
+                    parameters.Add(Parameter(stateParameterName, nameGenerator.GetTypeExpression((VL.Lang.Symbols.ITypeSymbol)platformTypes.Object)));
                     arguments.Add(Argument(nameGenerator.CachedIdentifierName(stateParameterName)));
                 }
 
-                using var ctor = BeginConstructorDeclaration(
-                    builder,
-                    name: typeName,
+                using var ctor = builder.BeginConstructorDeclaration(
+                    containingTypeName: typeName,
                     parameters.Value,
                     accessibility: Accessibility.Public,
                     modifiers: default,
                     attributes: null,
-                    baseUse: isVLObject ? "base(" + ArgumentList(arguments.Value) + ")" : null);
+                    initializer: isVLObject ? "base(" + ArgumentList(arguments.Value) + ")" : null);
 
                 var thisExpression = ThisExpression();
                 foreach (var slot in state.Slots.Values)
@@ -266,11 +259,11 @@ namespace VL.Lang.Platforms.Roslyn
             internal void AppendProgramPatch(IConcreteTypeSymbol type, string typeName, PatchState state,
                 IPatchSymbol patch, List<IOperationDefinitionSymbol> operations, bool tracingEnabled, bool isOverride, bool attachAttributes = true)
             {
-                var context = default(aja);
-                context.tracingEnabled = tracingEnabled;
-                context.type = type;
-                context.isOverride = isOverride;
-                context.state = state;
+                var context = default(AddedClass);
+                context.TracingEnabled = tracingEnabled;
+                context.Type = type;
+                context.IsOverride = isOverride;
+                context.State = state;
 
                 // Slots of the given patch are registered up front, so that operations emitted
                 // later find them already present.
@@ -278,7 +271,7 @@ namespace VL.Lang.Platforms.Roslyn
                 {
                     foreach (var slot in patch.GetSlots())
                     {
-                        context.state.GetOrCreateSlot(slot, witness: null);
+                        context.State.GetOrCreateSlot(slot, witnessParameter: null);
                     }
                 }
 
@@ -298,7 +291,7 @@ namespace VL.Lang.Platforms.Roslyn
                 }
 
                 // We need to codegen for specific operations again if the number of instance slots changed
-                var instanceSlotCount = context.state.InstanceSlotCount;
+                var instanceSlotCount = context.State.InstanceSlotCount;
                 // The builder length and current line are taken before the creation and
                 // destruction operations are emitted, so that exactly that text can be cut if it
                 // has to be regenerated.
@@ -312,7 +305,7 @@ namespace VL.Lang.Platforms.Roslyn
 
                 // Regeneration happens only when the instance slot count grew. If it stayed the
                 // same, the first output is kept as it was.
-                if (context.state.InstanceSlotCount > instanceSlotCount)
+                if (context.State.InstanceSlotCount > instanceSlotCount)
                 {
                     // Emitting the creation and destruction operations may add instance slots, and
                     // the text already generated for them was written against the old slot count.
@@ -326,19 +319,19 @@ namespace VL.Lang.Platforms.Roslyn
                 }
 
                 // Codegen for all the nested patch states
-                if (context.state.IsNested)
+                if (context.State.IsNested)
                 {
-                    AppendPatchStateType(context.state);
+                    AppendPatchStateType(context.State);
                 }
                 else
                 {
-                    foreach (var slot in context.state.Slots)
+                    foreach (var slot in context.State.Slots)
                     {
                         slot.Value.AppendAsFieldDeclaration(builder);
                     }
                 }
 
-                foreach (var nestedState in context.state.SubStates)
+                foreach (var nestedState in context.State.SubStates)
                 {
                     // Sub-states that are not needed produce no type at all.
                     if (!nestedState.IsNeeded)
@@ -348,51 +341,51 @@ namespace VL.Lang.Platforms.Roslyn
                 }
 
                 // Codegen for inlays
-                if (context.state.PatchInlays.Count > 0)
+                if (context.State.PatchInlays.Count > 0)
                 {
-                    var generator = new PatchInlayCodeGenerator(nameGenerator, hzf.documentSymbol, context.type, hzf.fenrolioProgram.vlObjectFlavour, context.tracingEnabled);
-                    for (int i = 0; i < context.state.PatchInlays.Count; i++)
+                    var generator = new PatchInlayCodeGenerator(nameGenerator, documentSymbol, context.Type, vlObjectFlavour, context.TracingEnabled);
+                    for (int i = 0; i < context.State.PatchInlays.Count; i++)
                     {
-                        generator.Generate(builder, context.state.PatchInlays[i]);
+                        generator.Generate(builder, context.State.PatchInlays[i]);
                     }
                 }
             }
 
-            internal void AppendProgramOperation(IOperationDefinitionSymbol operation, bool attachAttributes, ref aja context)
+            internal void AppendProgramOperation(IOperationDefinitionSymbol operation, bool attachAttributes, ref AddedClass context)
             {
-                var operationPatch = operation.GetPatch(hzf.fenrolioProgram.compilation);
+                var operationPatch = operation.GetPatch(compilation);
 
                 var createSubContexts = operation is OperationDefinitionSymbol { IsAutoGenerated: false };
 
                 // Tracing is turned on for the whole type, or for a debug patch when the flavour
                 // is not an export build. Operations with no patch are traced only when the type
                 // enables tracing.
-                var debug = context.tracingEnabled || operationPatch is not null && operationPatch.IsDebug && !VLObjectFlavourHelpers.IsExport(hzf.fenrolioProgram.vlObjectFlavour);
-                AppendProgramOperation(operation, operationPatch, debug, isTraceMethod: false, GetTopLevelPatchId(context.type, operation), createSubContexts, context.isOverride, attachAttributes, ref context);
+                var debug = context.TracingEnabled || operationPatch is not null && operationPatch.IsDebug && !VLObjectFlavourHelpers.IsExport(vlObjectFlavour);
+                AppendProgramOperation(operation, operationPatch, debug, isTraceMethod: false, GetTopLevelPatchId(context.Type, operation), createSubContexts, context.IsOverride, attachAttributes, ref context);
 
                 if (debug)
                 {
                     // Debug operations get a second method, suffixed __TRACE__, that takes the
                     // tracer as a parameter. It is never an override and carries no attributes, so
                     // it never shows up as a separate node.
-                    AppendProgramOperation(operation, operationPatch, debug, isTraceMethod: true, GetTopLevelPatchId(context.type, operation), createSubContexts, isOverride: false, attachAttributes: false, context: ref context);
+                    AppendProgramOperation(operation, operationPatch, debug, isTraceMethod: true, GetTopLevelPatchId(context.Type, operation), createSubContexts, isOverride: false, attachAttributes: false, context: ref context);
                 }
             }
 
             internal void AppendProgramOperation(IOperationDefinitionSymbol operation, IPatchSymbol patch, bool methodTracingEnabled, bool isTraceMethod, uint topLevelPatchId, bool createSubContexts, 
-                bool isOverride, bool attachAttributes, ref aja context)
+                bool isOverride, bool attachAttributes, ref AddedClass context)
             {
-                var operationContext = default(ajb);
-                operationContext.operation = operation;
-                operationContext.createSubContexts = createSubContexts;
-                operationContext.patch = patch;
+                var operationContext = default(BoundOperation);
+                operationContext.Operation = operation;
+                operationContext.CreateSubContexts = createSubContexts;
+                operationContext.Patch = patch;
 
-                var methodName = nameGenerator.GetMethodName(context.type, operation);
+                var methodName = nameGenerator.GetMethodName(context.Type, operation);
 
                 var traceMethodName = methodName + "__TRACE__";
 
-                operationContext.returnType = nameGenerator.GetReturnType(operation).typeExpression;
-                var nestedContext = context.state.IsNested;
+                operationContext.ReturnType = nameGenerator.GetReturnType(operation).expression;
+                var nestedContext = context.State.IsNested;
                 var tracerIdentifier = "__tracer";
 
                 // self
@@ -403,29 +396,29 @@ namespace VL.Lang.Platforms.Roslyn
                 var modifiers = DeclarationModifiers.None;
                 // Static takes precedence over override. A static type's operations are never
                 // marked override, even when isOverride is set.
-                if (context.type.IsStatic)
+                if (context.Type.IsStatic)
                     modifiers = DeclarationModifiers.Static;
                 else if (isOverride)
                     modifiers = DeclarationModifiers.Override;
 
                 nameGenerator.AppendMethodDeclaration(builder, operation, isTraceMethod ? traceMethodName : methodName, modifiers,
-                    traceParameterName: isTraceMethod ? tracerIdentifier : null, 
+                    tracerParameterName: isTraceMethod ? tracerIdentifier : null, 
                     selfParameterName: nestedContext ? selfParameter : null, 
-                    selfParameterType: nestedContext ? nameGenerator.GetQualifiedTypeExpression(context.type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName) : null,
-                    attributes: attachAttributes, runtimeInstanceMethodAttribute: !isTraceMethod && attachAttributes && patch is not null && patch.Symbols.OfType<INodeSymbol>().Count() == 1
+                    selfType: nestedContext ? nameGenerator.GetQualifiedTypeExpression(context.Type, TargetTypeKind.Class, false, adaptiveInterfaceClassParameterName) : null,
+                    attachAttributes: attachAttributes
                 );
 
-                var blockIndentation = BeginCodeBlock(builder);
+                var blockIndentation = builder.BeginCodeBlock();
                 // The try/finally closes the code block even if emitting the body throws, so the
                 // builder's indentation stays balanced.
                 try
                 {
                     // start the session
-                    operationContext.boundExpressions = new Dictionary<INamedSymbol, string>();
+                    operationContext.BoundExpressions = new Dictionary<INamedSymbol, string>();
                     using var visibleInputs = Pooled.GetList<IPinDefinitionSymbol>();
 
                     if (patch is not null)
-                        AppendAnnotation(builder, patch);
+                        builder.AppendAnnotation(patch);
 
                     if (operation.IsBoundToType && operation.Name == NameAndVersion.Create)
                     {
@@ -444,15 +437,15 @@ namespace VL.Lang.Platforms.Roslyn
                         // bound.
                         var node = patch?.Inputs.FirstOrDefault(p => p.Name == pin.Name);
                         if (node != null)
-                            operationContext.boundExpressions.Add(node, nameGenerator.CachedIdentifierName(pin.MetadataName));
+                            operationContext.BoundExpressions.Add(node, nameGenerator.CachedIdentifierName(pin.MetadataName));
                     }
 
                     // The operation's own node parameters take precedence over the class's. When
                     // neither has any, there is no witness.
-                    var witnessFromAbstractClass = operation.NodeParameters.Any() ? adaptiveInterfaceMethodParameterName : (context.type.NodeParameters.Any() ? adaptiveInterfaceClassParameterName : null);
-                    operationContext.witness = null;
+                    var witnessFromAbstractClass = operation.NodeParameters.Any() ? adaptiveInterfaceMethodParameterName : (context.Type.NodeParameters.Any() ? adaptiveInterfaceClassParameterName : null);
+                    operationContext.Witness = null;
                     if (witnessFromAbstractClass != null)
-                        operationContext.witness = new WitnessParameter(witnessFromAbstractClass);
+                        operationContext.Witness = new WitnessParameter(witnessFromAbstractClass);
 
                     if (methodTracingEnabled)
                     {
@@ -460,7 +453,7 @@ namespace VL.Lang.Platforms.Roslyn
 
                         if (isTraceMethod)
                         {
-                            iav(context.state, traceParameterIdentifier, selfExpression, ref context, ref operationContext);
+                            CompilePatchOrNodeBody(context, operationContext, builder, nameGenerator, context.State, traceParameterIdentifier, selfExpression);
                         }
                         else
                         {
@@ -468,12 +461,12 @@ namespace VL.Lang.Platforms.Roslyn
                             // id, the whole call is forwarded to the __TRACE__ variant and the
                             // method returns straight away. Otherwise control falls through to the
                             // ordinary body emitted after this block.
-                            using (BeginIfStatement(builder, $"{nameGenerator.GetTypeExpression(typeof(PatchTracer))}.{"TryGet"}({topLevelPatchId}, out var {tracerIdentifier})"))
+                            using (builder.BeginIfStatement($"{nameGenerator.GetTypeExpression(typeof(PatchTracer))}.{"TryGet"}({topLevelPatchId}, out var {tracerIdentifier})"))
                             {
                                 // A non-void method must return the result of the trace call. A
                                 // void one gets an explicit return after the call, so the ordinary
                                 // body below is never run as well.
-                                if (operationContext.returnType is not null)
+                                if (operationContext.ReturnType is not null)
                                 {
                                     builder.AppendContent("return ", false);
                                 }
@@ -488,7 +481,7 @@ namespace VL.Lang.Platforms.Roslyn
                                     traceMethodName_GENERIC = SyntaxFactoryUtils.GenericName(traceMethodName_GENERIC, typeParameters);
                                 }
 
-                                using (var invocation = BeginInvocationExpression(builder, traceMethodName_GENERIC))
+                                using (var invocation = builder.BeginInvocationExpression(traceMethodName_GENERIC))
                                 {
                                     // The argument order matches the trace method's declaration:
                                     // self (only for nested state), then the tracer, then inputs,
@@ -510,18 +503,18 @@ namespace VL.Lang.Platforms.Roslyn
 
                                 builder.AppendLine(";", false);
 
-                                if (operationContext.returnType is null)
+                                if (operationContext.ReturnType is null)
                                 {
-                                    AppendReturnStatement(builder);
+                                    builder.AppendReturnStatement();
                                 }
                             }
 
-                            iav(context.state, null, selfExpression, ref context, ref operationContext);
+                            CompilePatchOrNodeBody(context, operationContext, builder, nameGenerator, context.State, null, selfExpression);
                         }
                     }
                     else
                     {
-                        iav(context.state, null, selfExpression, ref context, ref operationContext);
+                        CompilePatchOrNodeBody(context, operationContext, builder, nameGenerator, context.State, null, selfExpression);
                     }
                 }
                 finally

@@ -11,6 +11,8 @@ namespace VL.Lang.Platforms.Roslyn
 {
     partial class TargetCompilation : ITargetCompilation
     {
+        partial class CodeGenerator
+        {
         void CompilePatchOrNodeBody(
             AddedClass c,
             BoundOperation bo,
@@ -298,13 +300,13 @@ namespace VL.Lang.Platforms.Roslyn
         {
             nameGenerator.AppendElementAttribute(builder, type);
 
-            builder.AppendLine($"[{GetCSharpFriendlyTypeName(typeof(SerializableAttribute))}]");
+            builder.AppendLine($"[{HandleType(typeof(SerializableAttribute))}]");
 
             // A generated abstract base type is marked as a private implementation and gets
             // neither naming nor custom attributes.
             if (abstractBaseType != null)
             {
-                builder.AppendLine($"[{GetCSharpFriendlyTypeName(typeof(PrivateImplAttribute))}]");
+                builder.AppendLine($"[{HandleType(typeof(PrivateImplAttribute))}]");
             }
             else
             {
@@ -314,7 +316,7 @@ namespace VL.Lang.Platforms.Roslyn
 
             if (adaptiveType != null)
             {
-                builder.AppendLine($"[{GetCSharpFriendlyTypeName(typeof(AdaptiveTypeAttribute))}(typeof({adaptiveType}))]");
+                builder.AppendLine($"[{HandleType(typeof(AdaptiveTypeAttribute))}(typeof({adaptiveType}))]");
             }
         }
 
@@ -430,9 +432,10 @@ namespace VL.Lang.Platforms.Roslyn
                 else
                 {
                     // Use formal parameter
-                    yield return $"out {GetTypeExpressionUnsafe(output.Type)} out_{output.MetadataName}";
+                    yield return $"out {HandleType(output.Type)} out_{output.MetadataName}";
                 }
             }
         }
+    }
     }
 }

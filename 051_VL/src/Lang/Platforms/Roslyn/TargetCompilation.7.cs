@@ -29,7 +29,7 @@ namespace VL.Lang.Platforms.Roslyn
             var projectBuildRequest = ProjectBuildRequest.New(
                 Platform.Logger, 
                 project, 
-                ForceDebug: Options.ForceDebug, 
+                forceDebug: Options.ForceDebug, 
                 previousCompilation);
 
             // If the request is still incremental, it can only be because the project only changed in code and not in the structure

@@ -21,18 +21,18 @@ using VL.Core.Utils;
 using VL.Lang.Symbols;
 using VL.AppServices;
 
-using static VL.Lang.PublicAPI.PublicAPI;
 using static VL.Lang.Platforms.Roslyn.Helpers;
 using static VL.Lang.Platforms.Roslyn.SyntaxFactoryUtils;
 
 using IPropertySymbol = Microsoft.CodeAnalysis.IPropertySymbol;
 using ITypeSymbol = VL.Lang.Symbols.ITypeSymbol;
+using ParameterModifier = VL.Lang.Symbols.ParameterModifier;
 
 namespace VL.Lang.Platforms.Roslyn
 {
     partial class TargetCompilation
     {
-        private sealed partial class CodeEmitter
+        private sealed partial class CodeGenerator
         {
             /// <summary>
             /// Writes explicit interface implementations for one interface. Methods are emitted as
@@ -41,7 +41,7 @@ namespace VL.Lang.Platforms.Roslyn
             /// </summary>
             internal void EmitInterfaceNodePropertyDefinitions(IConcreteTypeSymbol type, PatchState state, IConcreteTypeSymbol interfaceType, List<IOperationDefinitionSymbol> operations, bool emitWithIndirection)
             {
-                var interfaceName = GetTypeExpression(interfaceType);
+                var interfaceName = HandleType(interfaceType);
 
                 using var properties = Pooled.GetDictionary<IPropertySymbol, (IOperationDefinitionSymbol interfGetter, IOperationDefinitionSymbol interfSetter)>();
 
@@ -70,20 +70,20 @@ namespace VL.Lang.Platforms.Roslyn
                     else if (interfOp.MemberType == MemberType.Method)
                     {
                         // Find interface output
-                        var interfReturn = interfOp.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.Return);
+                        var interfReturn = interfOp.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.@return);
 
                         // Find user operation
                         var userOper = operations.FirstOrDefault(o => o.IsBoundToType && o.Name == interfOp.Name && !o.IsUnused);
                         // With no matching user operation and an existing default implementation,
                         // nothing is emitted, so the interface's default body stays in effect.
-                        if (userOper is null && HasDefaultImplementation(hzf.fenrolioProgram.platform, type, interfOp))
+                        if (userOper is null && HasDefaultImplementation(platform, type, interfOp))
                             continue;
 
                         // Create interface method
-                        builder.AppendMethodDeclaration(interfOp.MetadataName, nameGenerator.GetParameters(interfOp, useCamelCase: false),
+                        builder.AppendMethodDeclaration(interfOp.MetadataName, nameGenerator.GetParameters(interfOp, attachAttributes: true),
                             interfOp.TypeParameters.Select(t => t.MetadataName),
                             interfReturn != null
-                                ? GetTypeExpression(interfReturn.Type)
+                                ? HandleType(interfReturn.Type)
                                 : null,
                             Accessibility.NotApplicable,
                             default,
@@ -103,9 +103,9 @@ namespace VL.Lang.Platforms.Roslyn
                     var property = kv.Key;
                     var (interfGetter, interfSetter) = kv.Value;
 
-                    IPinDefinitionSymbol GetterReturn(IOperationDefinitionSymbol op) => op?.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.Return);
+                    IPinDefinitionSymbol GetterReturn(IOperationDefinitionSymbol op) => op?.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.@return);
                     // The setter's value is its first input that is not the `this` parameter.
-                    IPinDefinitionSymbol SetterInput(IOperationDefinitionSymbol op) => op?.Inputs.FirstOrDefault(p => p.Modifier != ParameterModifier.This);
+                    IPinDefinitionSymbol SetterInput(IOperationDefinitionSymbol op) => op?.Inputs.FirstOrDefault(p => p.Modifier != ParameterModifier.@this);
 
                     var interfGetterReturn = GetterReturn(interfGetter);
                     var interfSetterInput = SetterInput(interfSetter);
@@ -116,7 +116,7 @@ namespace VL.Lang.Platforms.Roslyn
                     // A property is left out only when neither accessor has a user operation and
                     // the interface supplies a default. If either accessor has one, both interface
                     // accessors are emitted.
-                    if (userSetter is null && userGetter is null && HasDefaultImplementation(hzf.fenrolioProgram.platform, type, property))
+                    if (userSetter is null && userGetter is null && HasDefaultImplementation(platform, type, property))
                         continue;
 
                     // The getter's return type is preferred. The setter's value input only decides
@@ -124,7 +124,7 @@ namespace VL.Lang.Platforms.Roslyn
                     var propertyType = interfGetterReturn?.Type ?? interfSetterInput?.Type;
 
                     // Create interface property
-                    builder.AppendPropertyDeclaration(property.MetadataName, GetTypeExpression(propertyType),
+                    builder.AppendPropertyDeclaration(property.MetadataName, HandleType(propertyType),
                         Accessibility.NotApplicable,
                         default,
                         null,
@@ -166,13 +166,13 @@ namespace VL.Lang.Platforms.Roslyn
                     if (userOp.IsDummy() || userOp.ContainingType.IsInterface)
                         continue;
 
-                    var interfReturn = userOp.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.Return);
+                    var interfReturn = userOp.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.@return);
 
                     var modifiers = DeclarationModifiers.Override | DeclarationModifiers.Sealed;
                     builder.AppendMethodDeclaration(userOp.MetadataName,
-                        nameGenerator.GetParameters(userOp, useCamelCase: false),
+                        nameGenerator.GetParameters(userOp, attachAttributes: true),
                         userOp.TypeParameters.Select(t => t.MetadataName),
-                        interfReturn == null ? null : GetTypeExpression(interfReturn.Type),
+                        interfReturn == null ? null : HandleType(interfReturn.Type),
                         Accessibility.Public,
                         modifiers);
 
@@ -197,12 +197,12 @@ namespace VL.Lang.Platforms.Roslyn
                 // The redirect is written only for methods, and never for the Disposable
                 // interface.
                 if (emitWithIndirection && interfaceType is not null &&
-                    interfaceType != hzf.platformTypes.Disposable &&
+                    interfaceType != platformTypes.Disposable &&
                     interfOp.MemberType == MemberType.Method)
                 {
                     // TryDisguise may hand back an object other than `this`. In that case the
                     // emitted branch forwards the call to that object and leaves the member.
-                    builder.AppendLine($"var _s_e_l_f_ = {TargetAssemblyTypeExpression(typeof(CompilationHelper))}.TryDisguise<{GetTypeExpression(interfaceType)}>(this);");
+                    builder.AppendLine($"var _s_e_l_f_ = {HandleType(typeof(CompilationHelper))}.TryDisguise<{HandleType(interfaceType)}>(this);");
                     switch (interfOp.MemberType)
                     {
                         case MemberType.Operator:
@@ -220,7 +220,7 @@ namespace VL.Lang.Platforms.Roslyn
                                 var returns = interfReturnPin is not null && !interfReturnPin.IsUnused;
                                 if (returns)
                                     builder.AppendContent("return ");
-                                AppendInvocation(builder, $"_s_e_l_f_.{interfOp.MetadataName}", GetInvocationArguments(interfOp));
+                                builder.AppendInvocation($"_s_e_l_f_.{interfOp.MetadataName}", GetInterfaceOperationArgumentList(interfOp));
                                 builder.AppendLine(";");
                                 // The emitted `return <call>` already ends the branch, so no
                                 // separate return statement is needed.
@@ -239,7 +239,7 @@ namespace VL.Lang.Platforms.Roslyn
                     // Assume no user output pin is connected
                     consumedUserOutputs = new();
 
-                    userReturnPin = userOp.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.Return);
+                    userReturnPin = userOp.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.@return);
                     // The result is stored only when the return pin is used. The call itself is
                     // written in both cases, so side effects of the user operation still happen.
                     if (userReturnPin is not null && !userReturnPin.IsUnused)
@@ -249,7 +249,7 @@ namespace VL.Lang.Platforms.Roslyn
                         builder.AppendContent($"var {userReturnOutput} = ");
                     }
 
-                    AppendInvocation(builder, userOp.MetadataName, GetInvocationArguments(userOp));
+                    builder.AppendInvocation(userOp.MetadataName, GetConcreteOperationCaptureArgumentList(userOp, interfOp, consumedUserOutputs, nameGenerator, builder));
                     builder.AppendLine(";");
                 }
 
@@ -258,7 +258,7 @@ namespace VL.Lang.Platforms.Roslyn
                 // a default.
                 foreach (var interfPin in interfOp.Outputs)
                 {
-                    if (interfPin.Modifier != ParameterModifier.Out)
+                    if (interfPin.Modifier != ParameterModifier.@out)
                         continue;
 
                     var interfOutput = nameGenerator.CachedIdentifierName(interfPin.MetadataName);
@@ -271,7 +271,7 @@ namespace VL.Lang.Platforms.Roslyn
                     // A user output is used only when it has the same name, is in use and can
                     // connect to the interface pin's type. In every other case the parameter
                     // receives the default of its type.
-                    if (userPin is not null && !userPin.IsUnused && userPin.Type.CanConnectToSink(interfPin.Type, false, hzf.documentSymbol.DefaultScope))
+                    if (userPin is not null && !userPin.IsUnused && userPin.Type.CanConnectToSink(interfPin.Type, false, documentSymbol.DefaultScope))
                     {
                         // User outputs are named with an `out_` prefix, so a pin whose metadata
                         // name is Result is read from `out_Result`.
@@ -290,12 +290,9 @@ namespace VL.Lang.Platforms.Roslyn
                 {
                     var originalReturnType = interfReturnPin.Type;
 
-                    // If several outputs qualify, the last one in the list wins. Data structures
-                    // without an explicit default constructor are never chosen.
-                    var returnClassOutput = userOp?.Outputs.LastOrDefault(p => p.ConnectFirst &&
-                        p.Modifier.IsOptionalOrDynamicOrOut() &&
-                        !p.Type.IsDataStructureWithInexplicitDefaultConstructor() &&
-                        p.Type.CanConnectToSink(originalReturnType, false, hzf.documentSymbol.DefaultScope));
+                    // If several outputs qualify, the last one in the list wins. An output already
+                    // forwarded as an out argument is never chosen.
+                    var returnClassOutput = userOp?.Outputs.LastOrDefault(p => CanForwardReturn(p, consumedUserOutputs, originalReturnType));
 
                     string aggregateOutput;
                     if (returnClassOutput is not null && !returnClassOutput.IsUnused)
@@ -306,7 +303,7 @@ namespace VL.Lang.Platforms.Roslyn
                             ? userReturnOutput
                             : nameGenerator.CachedIdentifierName("out_" + returnClassOutput.MetadataName);
                     }
-                    else if (type.DirectSuperTypes.Any(t => t != hzf.platformTypes.IVLObject && t.CanConnectToSink(originalReturnType, false, hzf.documentSymbol.DefaultScope)))
+                    else if (type.DirectSuperTypes.Any(t => t != platformTypes.IVLObject && t.CanConnectToSink(originalReturnType, false, documentSymbol.DefaultScope)))
                     {
                         aggregateOutput = ThisExpression();
                     }
@@ -320,7 +317,7 @@ namespace VL.Lang.Platforms.Roslyn
                     builder.AppendReturnStatement(aggregateOutput);
                 }
 
-                string GetDefaultExpression(ITypeSymbol returnType, IndentingStringBuilder builder) => nameGenerator.GetDefaultExpression(returnType, builder: builder).Expression;
+                string GetDefaultExpression(ITypeSymbol returnType, IndentingStringBuilder builder) => nameGenerator.GetDefaultExpression(returnType, witness: null, builder: builder).Expression;
             }
 
             /// <summary>
@@ -336,23 +333,23 @@ namespace VL.Lang.Platforms.Roslyn
                 var className = nameGenerator.GetTypeName(type, TargetTypeKind.Class);
 
                 // Append attributes and test for export
-                if (hzf.fenrolioProgram.vlObjectFlavour.IsExport() && hzf.fenrolioProgram.options.GenerateXmlComments && abstractBaseType == null)
+                if (vlObjectFlavour.IsExport() && options.GenerateXmlComments && abstractBaseType == null)
                 {
                     nameGenerator.AppendXmlComment(builder, type);
                 }
-                AppendAnnotation(builder, type);
+                builder.AppendAnnotation(type);
 
-                EmitJustInTimeMemberDimensionalityAttributes(type, abstractBaseType, null);
+                AppendTypeAttributes(builder, nameGenerator, type, abstractBaseType, null);
 
                 builder.AppendClassDeclaration(className,
-                    typeParameters: nameGenerator.GetTypeParameters(type, includeVariance: true),
+                    typeParameters: nameGenerator.GetTypeParameters(type, true),
                     accessibility: (abstractBaseType == null ? Accessibility.Public : Accessibility.NotApplicable),
-                    declarationModifiers: DeclarationModifiers.Sealed,
-                    baseTypes: nameGenerator.GetBaseTypes(type, abstractBaseType, includeStrongTypeInheritance: false, printingFlavour: hzf.fenrolioProgram.vlObjectFlavour.HasTypeTracking()),
+                    modifiers: DeclarationModifiers.Sealed,
+                    baseTypes: nameGenerator.GetBaseTypes(type, abstractBaseType, emitWithIndirection: false, emitWithTypeTracking: vlObjectFlavour.HasTypeTracking()),
                     constraintClauses: nameGenerator.GetTypeConstraints(type));
                 using (builder.BeginCodeBlock())
                 {
-                    using var operations = hzf.GetOperations(type);
+                    using var operations = GetOperationsWithDestroy(type);
 
                     // Static operations are emitted only when there is no abstract base type, so
                     // they are not duplicated in the derived class.
@@ -362,15 +359,15 @@ namespace VL.Lang.Platforms.Roslyn
                         {
                             if (operation.IsStatic)
                             {
-                                EmitOperation(type, operation);
+                                EmitCreateDefaultMethod(type, operation);
                             }
                         }
                     }
 
-                    EmitSlots(type, className, state, patch,
+                    AppendProgramPatch(type, className, state, patch,
                         operations.Value,
                         tracingEnabled,
-                        hasAbstractBaseType: abstractBaseType != null,
+                        isOverride: abstractBaseType != null,
                         platformInterface);
 
                     if (abstractBaseType == null)
@@ -384,7 +381,7 @@ namespace VL.Lang.Platforms.Roslyn
                     {
                         EmitSlotGetters(className);
                         EmitSlotSetters(className);
-                        EmitConstructor(className, state, TargetTypeKind.Class, true, false);
+                        AppendConstructorBody(className, state, TargetTypeKind.Class, true, false);
                         EmitWithMethod(slotsList.Value);
                         EmitWithHelperMethod(state, slotsList.Value, ref type);
                         EmitGetReadPropertyMethod(slotsList.Value);
@@ -407,7 +404,7 @@ namespace VL.Lang.Platforms.Roslyn
                 using var args = Pooled.GetList<string>();
                 foreach (var slot in instanceSlots)
                 {
-                    args.Value.Add(SyntaxFactoryUtils.Parameter(slot.Identifier, GetTypeExpression(slot.Type)));
+                    args.Value.Add(SyntaxFactoryUtils.Parameter(slot.Identifier, HandleType(slot.Type)));
                     slotIdentifiers.Value[slot] = slot.Identifier;
                 }
 
@@ -432,7 +429,7 @@ namespace VL.Lang.Platforms.Roslyn
                     parameters: parameters.Value,
                     returnType: nameGenerator.GetTypeExpression(typeof(IVLObject)),
                     accessibility: Accessibility.Protected,
-                    declarationModifiers: DeclarationModifiers.Override);
+                    modifiers: DeclarationModifiers.Override);
                 using (builder.BeginCodeBlock())
                 {
                     using var arguments = Pooled.GetList<string>();
@@ -451,7 +448,7 @@ namespace VL.Lang.Platforms.Roslyn
                     }
 
                     // The new instance is built by `__WITH__` from the full list of slot values.
-                    AppendReturnStatement(builder,
+                    builder.AppendReturnStatement(
                         InvocationExpression(nameGenerator.CachedIdentifierName("__WITH__"), arguments.Value));
                 }
             }
@@ -469,7 +466,7 @@ namespace VL.Lang.Platforms.Roslyn
                     parameters: parameters.Value,
                     returnType: nameGenerator.GetTypeExpression(typeof(object)),
                     accessibility: Accessibility.Protected,
-                    declarationModifiers: DeclarationModifiers.Override);
+                    modifiers: DeclarationModifiers.Override);
                 using (builder.BeginCodeBlock())
                 {
                     foreach (var slot in instanceSlots)

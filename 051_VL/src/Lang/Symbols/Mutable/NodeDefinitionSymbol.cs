@@ -13,7 +13,7 @@ namespace VL.Lang.Symbols.Mutable
     /// Base for operation and process definitions. Pins are held as separate input and output
     /// lists, and Pins yields inputs before outputs.
     /// </summary>
-    public abstract class NodeDefinitionSymbol : DefinitionSymbol, INodeDefinitionSymbol
+    public abstract class NodeDefinitionSymbol : DefinitionSymbol, INodeDefinitionSymbol, ICompoundSymbol
     {
         public ImmutableArray<IPinDefinitionSymbol> Inputs { get; set; } = ImmutableArray<IPinDefinitionSymbol>.Empty;
         public ImmutableArray<IPinDefinitionSymbol> Outputs { get; set; } = ImmutableArray<IPinDefinitionSymbol>.Empty;

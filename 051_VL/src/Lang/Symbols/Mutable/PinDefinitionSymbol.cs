@@ -9,7 +9,7 @@ namespace VL.Lang.Symbols.Mutable
     /// Editable description of an input, output or state pin. It is its own definition and its own
     /// pin in the patch.
     /// </summary>
-    public sealed class PinDefinitionSymbol : DataHubSymbol, IPinDefinitionSymbol
+    public sealed class PinDefinitionSymbol : DataHubSymbol, IPinDefinitionSymbol, IPinSymbol
     {
         public PinDefinitionSymbol(IOperationDefinitionSymbol op, ElementKind kind, string name, ITypeSymbol type)
             : this((ISymbol)op, kind, name, type)

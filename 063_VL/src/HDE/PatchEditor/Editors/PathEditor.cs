@@ -8,6 +8,8 @@ using VL.Lang;
 using VL.Lang.View;
 using VL.Lib.IO;
 using MouseButtons = VL.Lib.IO.MouseButtons;
+using Path = VL.Lib.IO.Path;
+using View = VL.Lang.View.View;
 
 namespace VL.HDE.PatchEditor.Editors
 {
@@ -32,27 +34,20 @@ namespace VL.HDE.PatchEditor.Editors
 
         private IText OpenButton;
 
-        public override Path InternalValue => (Path)Value;
-
-        protected override bool SetInternalValue(object externalValue)
-        {
-            return (Path)externalValue != InternalValue;
-        }
-
         protected override void TakeValue(string x)
         {
             // Surrounding whitespace is trimmed before the path is stored.
             this.Value = new Path(x.Trim());
-            this.OnValueChanged(takeValueForEditMode: true, hasDiscarted: false);
+            this.OnValueChanged(addToHistory: true);
             base.TakeValue(x);
         }
 
-        public override bool IntersectsWith(RectangleF worldRect, PickyReason reason)
+        public override bool IntersectsWith(PickData pickData)
         {
-            if (base.IntersectsWith(worldRect, reason))
+            if (base.IntersectsWith(pickData))
                 return true;
 
-            return OpenButton?.IntersectsWith(worldRect) ?? false;
+            return OpenButton?.IntersectsWith(pickData.NormalPickAreaW) ?? false;
         }
 
         protected override void DoUpdateStyle()
@@ -103,7 +98,7 @@ namespace VL.HDE.PatchEditor.Editors
                 }
             }
 
-            if (args.Button == System.Windows.Forms.MouseButtons.Right)
+            if (args.Button == MouseButtons.Right)
             {
                 // Shift with a right click forces the folder dialog even in file mode.
                 if (PathType == PathType.Folder || args.ShiftKey)
@@ -117,7 +112,7 @@ namespace VL.HDE.PatchEditor.Editors
                     return VL.Core.Viewer.Handler.OnClick(_ => ShowFileDialog());
                 }
             }
-            else if (args.Clicks == 2 && args.Button == System.Windows.Forms.MouseButtons.Left)
+            else if (args.Clicks == 2 && args.Button == MouseButtons.Left)
             {
                 args.Handled = GoIntoEditMode();
                 return null;
@@ -139,10 +134,10 @@ namespace VL.HDE.PatchEditor.Editors
 
             // With no path set, the dialog starts at the document's location. A path that no
             // longer exists leaves the dialog's default.
-            if (InternalValue == null || InternalValue == Path.Default)
+            if (Value == null || Value == Path.Default)
                 dialog.InitialDirectory = CanvasView.Canvas.Document.FilePath;
-            else if (InternalValue.Exists)
-                dialog.InitialDirectory = InternalValue.DirectoryName;
+            else if (Value.Exists)
+                dialog.InitialDirectory = Value.DirectoryName;
 
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 TakeValue(dialog.FileName);
@@ -153,13 +148,13 @@ namespace VL.HDE.PatchEditor.Editors
 
         private IMouseEventHandler ShowDirDialog()
         {
-            Ookii.Dialogs.VistaFolderBrowserDialog dialog = new Ookii.Dialogs.VistaFolderBrowserDialog();
+            var dialog = new System.Windows.Forms.FolderBrowserDialog();
             dialog.ShowNewFolderButton = true;
 
-            if (InternalValue == null || InternalValue == Path.Default)
+            if (Value == null || Value == Path.Default)
                 dialog.SelectedPath = System.IO.Path.GetDirectoryName(CanvasView.Canvas.Document.FilePath);
-            else if (InternalValue.Exists)
-                dialog.SelectedPath = InternalValue.DirectoryName;
+            else if (Value.Exists)
+                dialog.SelectedPath = Value.DirectoryName;
 
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 TakeValue(dialog.SelectedPath);

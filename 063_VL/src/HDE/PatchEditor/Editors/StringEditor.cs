@@ -33,44 +33,51 @@ namespace VL.HDE.PatchEditor.Editors
         /// </summary>
         public bool IsPureLabel = true;
         
-        public StringEditor(CanvasView canvasView, View parentView, string value, UserInputPurpose purpose, bool allowEmptyStrings = false, bool popoupHasDynamicSize = true)
+        public StringEditor(CanvasView canvasView, View parentView, string value, UserInputPurpose purpose, bool allowEmptyStrings = false, bool popoupHasDynamicSize = true,
+            bool executeOnLooseFocus = true, bool enableConfigPopup = true, bool createStandalone = false, bool singleLine = false, bool spellcheck = true)
             : base(canvasView, parentView, typeof(string), value, purpose, allowEmptyStrings, popoupHasDynamicSize)
         {
+            // The options of the current callers; the canvas text (IText) of this build has no focus, spell check
+            // or standalone handling of its own, so only singleLine changes the editing here.
+            ExecuteOnLooseFocus = executeOnLooseFocus;
+            EnableConfigPopup = enableConfigPopup;
+            CreateStandalone = createStandalone;
+            Spellcheck = spellcheck;
+            if (singleLine)
+                TextMode = TextMode.SingleLine;
         }
 
         /// <summary>
-        /// Defaults to multi-line input with empty strings not allowed.
+        /// Defaults to multi-line input with empty strings not allowed. With capitalize the caption starts upper-case.
         /// </summary>
-        public StringEditor(CanvasView canvasView, View parentView, string value)
+        public StringEditor(CanvasView canvasView, View parentView, string value = "", bool capitalize = true)
             : base(canvasView, parentView, typeof(string), value, UserInputPurpose.MultiLineString, false, true)
         {
+            Capitalize = capitalize;
         }
 
-        public string Value
+        public bool Capitalize { get; }
+
+        public bool ExecuteOnLooseFocus { get; }
+
+        public bool EnableConfigPopup { get; }
+
+        public bool CreateStandalone { get; }
+
+        public bool Spellcheck { get; }
+
+        public bool? DoubleClickSelectsWord
         {
-            get
-            {
-                return base.Value as string;
-            }
-            set
-            {
-                base.Value = value;
-            }
+            get => FValueText.DoubleClickSelectsWord;
+            set => FValueText.DoubleClickSelectsWord = value;
         }
 
-        public override string InternalValue
+        public float GetHeightOfTextWrappedAtWidth(float width) => FValueText.GetHeightOfTextWrappedAtWidth(width);
+
+        protected override string GetCaption()
         {
-            get 
-            {
-                return Value;
-            }
-        }
-        
-        protected override bool SetInternalValue(object externalValue)
-        {
-            // Nothing is stored here; it only reports whether the incoming string differs from the
-            // current value.
-            return (string)externalValue != InternalValue;
+            var caption = base.GetCaption();
+            return Capitalize && !string.IsNullOrEmpty(caption) ? char.ToUpper(caption[0]) + caption.Substring(1) : caption;
         }
 
         #region Take Values
@@ -85,7 +92,7 @@ namespace VL.HDE.PatchEditor.Editors
             if (UserInputParsing.IsValidString(x, FInputPurpose, FAllowEmpty))
             {
                 Value = x;
-                OnValueChanged(true, false);
+                OnValueChanged(true);
             }
 
             base.TakeValue(x);
@@ -97,7 +104,7 @@ namespace VL.HDE.PatchEditor.Editors
             // flag is true.
             if (UserInputParsing.IsValidString(x, FInputPurpose, FAllowEmpty) && SetValue(x))
             {
-                OnValueChanged(false, false);
+                OnValueChanged(false);
             }
 
             base.TakeIntermediateValue(x);
@@ -141,7 +148,7 @@ namespace VL.HDE.PatchEditor.Editors
             {
                 if (args.ShiftKey)
                 {
-                    var dialog = new Ookii.Dialogs.VistaFolderBrowserDialog();
+                    var dialog = new FolderBrowserDialog();
                     dialog.ShowNewFolderButton = true;
                     // Cancelling the dialog reports a discard.
                     if (dialog.ShowDialog() == DialogResult.OK)

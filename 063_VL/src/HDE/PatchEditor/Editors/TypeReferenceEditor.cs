@@ -22,26 +22,8 @@ namespace VL.HDE.PatchEditor.Editors
         public event EventHandler<EventArgs> Clicked;
 
         public TypeReferenceEditor(CanvasView canvasView, View parentView, TypeReference value) : 
-            base(canvasView, parentView, typeof(TypeReference), value, UserInputPurpose.TypeReference, createBackgroundRectangle: false, createBodyRectangle: true)
+            base(canvasView, parentView, typeof(TypeReference), value, UserInputPurpose.TypeReference)
         {
-        }
-
-        public new TypeReference Value
-        {
-            get { return base.Value as TypeReference; }
-            set { base.Value = value; }
-        }
-
-        public override TypeReference InternalValue
-        {
-            get { return Value; }
-        }
-
-        protected override bool SetInternalValue(object externalValue)
-        {
-            // Stores nothing, because InternalValue reads Value. The result only tells SetValue
-            // whether the value differs.
-            return (TypeReference)externalValue != InternalValue;
         }
 
         public override IMouseEventHandler GetInputHandler(VMouseEventArgs args)
@@ -57,15 +39,15 @@ namespace VL.HDE.PatchEditor.Editors
                 // handled, so a double click opens nothing and goes nowhere else.
                 if (args.Clicks == 1)
                 {
-                    var choiceBrowser = new VL.HDE.SymbolBrowsers.TypeBrowser();
+                    var choiceBrowser = new VL.HDE.SymbolBrowsers.TypeBrowser(SymbolSourceFallback.Docs);
                     var pos = CanvasView.ToScreenSpace(args.Location);
                     // Placed 100 DIPs to the right of the click, in screen coordinates.
-                    choiceBrowser.Location = new Point(pos.X + Core.Properties.Settings.DIPToPixel(100), pos.Y);
+                    choiceBrowser.Location = new Point(pos.X + (int)VL.UI.Core.DIPHelpers.DIPToPixel(100f), pos.Y);
                     // The browser edits a clone, so the current value stays unchanged until the
                     // choice is confirmed. A value that is not a ChoiceBasedReference starts from
                     // a new TypeReference.
                     choiceBrowser.SymbolReference = (Value as ChoiceBasedReference)?.Clone() as TypeReference ?? new TypeReference();
-                    choiceBrowser.Scope = CanvasView.Scope;
+                    // The browser takes its scope from the document (SymbolBrowser.GetScope).
                     choiceBrowser.FDocument = CanvasView.Canvas.Document;
                     // Confirming assigns the chosen type with a history entry. Cancelling only
                     // hides the browser.
@@ -90,14 +72,14 @@ namespace VL.HDE.PatchEditor.Editors
     {
         public string Caption
         {
-            get { return InternalValue; }
+            get { return Value; }
             set { Value = value; }
         }
 
         public bool State;
 
         public StringButton(CanvasView canvasView, View parentView, string caption) :
-            base(canvasView, parentView, caption, UserInputPurpose.Button, createBackgroundRectangle: false, createBodyRectangle: true)
+            base(canvasView, parentView, caption, UserInputPurpose.Button)
         {
         }
 

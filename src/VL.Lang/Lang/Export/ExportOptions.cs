@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+
+namespace VL.Lang.Export
+{
+    /// <summary>
+    /// The settings of an app export (051's AppExporter reads and writes them in the document's
+    /// .props file; SolutionBuilder and ProjectBuilder generate and build the solution by them).
+    /// </summary>
+    public class ExportOptions
+    {
+        public AssetBehavior AssetBehavior { get; set; }
+
+        public bool CleanBuildDirectory { get; set; }
+
+        public string OutputDirectory { get; set; }
+
+        public RuntimeIdentifier RuntimeIdentifier { get; set; }
+
+        /// <summary>
+        /// Package sources written to the exported solution's NuGet.config besides the public feed.
+        /// </summary>
+        public IEnumerable<string> PackageSources { get; set; } = Array.Empty<string>();
+
+        public bool IgnoreCompileErrors { get; set; }
+
+        public bool IgnoreUnhandledExceptions { get; set; }
+
+        public string ApplicationIcon { get; set; }
+
+        public OutputType OutputType { get; set; }
+
+        public PlatformTarget PlatformTarget { get; set; }
+
+        /// <summary>
+        /// The target framework the runtime identifier builds for.
+        /// </summary>
+        public string TargetFramework => RuntimeIdentifier.TargetFramework;
+    }
+}
