@@ -25,6 +25,7 @@ using WeifenLuo.WinFormsUI.Docking;
 using VL.UI.Core;
 using System.ComponentModel;
 using Message = System.Windows.Forms.Message;
+using RectangleF = Stride.Core.Mathematics.RectangleF;
 
 namespace VL.HDE
 {

@@ -33,6 +33,17 @@ namespace VL.AppServices
         public abstract NodeFactoryCache NodeFactoryCache { get; }
 
         /// <summary>
+        /// The name of the program this host runs (its file name without extension).
+        /// </summary>
+        public string AppName => System.IO.Path.GetFileNameWithoutExtension(AppPath);
+
+        /// <summary>
+        /// Creates an instance of the given (patched or imported) type as the type registry describes it.
+        /// </summary>
+        protected object CreateInstance(Type type, NodeContext context, IReadOnlyDictionary<string, object> properties)
+            => TypeRegistry.GetTypeInfo(type).CreateInstance(context, properties);
+
+        /// <summary>
         /// Where the log messages of this host come from.
         /// </summary>
         internal virtual LogSource LogSource => LogSource.Default;

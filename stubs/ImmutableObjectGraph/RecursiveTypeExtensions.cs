@@ -10,6 +10,16 @@ namespace ImmutableObjectGraph
 {
     public static class RecursiveTypeExtensions
     {
+        /// <summary>The element itself, then all its descendents, depth first in child order.</summary>
+        public static IEnumerable<IRecursiveType> GetSelfAndDescendents(this IRecursiveType root)
+        {
+            yield return root;
+            if (root is IRecursiveParent parent)
+                foreach (var child in parent.Children)
+                    foreach (var descendent in child.GetSelfAndDescendents())
+                        yield return descendent;
+        }
+
         /// <summary>The lookup table of a parent, or null where it keeps none.</summary>
         private static ImmutableDictionary<uint, KeyValuePair<TRecursiveType, uint>> TableOf<TRecursiveType>(object parent)
             where TRecursiveType : IRecursiveType

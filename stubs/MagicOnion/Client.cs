@@ -62,7 +62,6 @@ public class ServiceClientProxy : DispatchProxy
 
     protected override object Invoke(MethodInfo method, object[] args)
     {
-        Console.Error.WriteLine("DEBUG invoke " + method.Name);
         var returnType = method.ReturnType;
         var definition = returnType.IsGenericType ? returnType.GetGenericTypeDefinition() : null;
         if (definition == typeof(UnaryResult<>))
@@ -77,9 +76,7 @@ public class ServiceClientProxy : DispatchProxy
 
     async Task<Connection> StartCallAsync(FrameKind kind, MethodInfo method, object[] args)
     {
-        Console.Error.WriteLine("DEBUG connecting");
         var connection = await Connection.ConnectAsync(channel, default).ConfigureAwait(false);
-        Console.Error.WriteLine("DEBUG connected");
         connection.Send(Frame.Create(kind, Serialization.NameOf(serviceInterface, method), 0, Serialization.SerializeArguments(method, args)));
         return connection;
     }

@@ -131,7 +131,8 @@ namespace MagicOnion.Server
         {
             this.services = services;
             options = services.GetService<MagicOnionServerOptions>() ?? new MagicOnionServerOptions();
-            foreach (var type in AppDomain.CurrentDomain.GetAssemblies().SelectMany(GetLoadableTypes))
+            // Dynamic assemblies hold the client proxies (DispatchProxy), which implement the interfaces too.
+            foreach (var type in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(GetLoadableTypes))
             {
                 if (type.IsAbstract || !type.IsClass)
                     continue;

@@ -33,7 +33,7 @@ public sealed class Frame
     [Key(2)] public int Id { get; set; }
     [Key(3)] public byte[][] Args { get; set; }
 
-    internal FrameKind FrameKind => (FrameKind)Kind;
+    [IgnoreMember] internal FrameKind FrameKind => (FrameKind)Kind;
 
     internal static Frame Create(FrameKind kind, string name = null, int id = 0, params byte[][] args) =>
         new Frame { Kind = (int)kind, Name = name, Id = id, Args = args ?? Array.Empty<byte[]>() };
@@ -196,7 +196,7 @@ internal sealed class Connection : IDisposable
         new Connection(await channel.ConnectAsync(cancellationToken).ConfigureAwait(false));
 
     /// <summary>Queues a frame; frames leave in the order they were queued.</summary>
-    public void Send(Frame frame) { Console.Error.WriteLine("DEBUG send " + frame.Kind + " " + frame.Name + " " + outgoing.Writer.TryWrite(frame)); }
+    public void Send(Frame frame) => outgoing.Writer.TryWrite(frame);
 
     async Task WriteLoopAsync()
     {
@@ -205,7 +205,6 @@ internal sealed class Connection : IDisposable
             var header = new byte[4];
             await foreach (var frame in outgoing.Reader.ReadAllAsync().ConfigureAwait(false))
             {
-                Console.Error.WriteLine("DEBUG writing " + frame.Kind);
                 var payload = MessagePackSerializer.Serialize(frame, Serialization.Options);
                 header[0] = (byte)payload.Length; header[1] = (byte)(payload.Length >> 8); header[2] = (byte)(payload.Length >> 16); header[3] = (byte)(payload.Length >> 24);
                 await stream.WriteAsync(header, 0, 4).ConfigureAwait(false);
@@ -215,8 +214,9 @@ internal sealed class Connection : IDisposable
         }
         catch (Exception e)
         {
-            Console.Error.WriteLine("DEBUG writeloop " + e);
             outgoing.Writer.TryComplete(e);
+            // A frame that cannot be sent ends the call: the reads of both ends fail.
+            client.Dispose();
         }
     }
 
@@ -230,7 +230,7 @@ internal sealed class Connection : IDisposable
         var payload = new byte[length];
         if (!await ReadExactlyAsync(payload, cancellationToken).ConfigureAwait(false))
             throw new IOException("The connection was closed in the middle of a frame");
-        var f= MessagePackSerializer.Deserialize<Frame>(payload, Serialization.Options); Console.Error.WriteLine("DEBUG read " + f.Kind); return f;
+        return MessagePackSerializer.Deserialize<Frame>(payload, Serialization.Options);
     }
 
     async Task<bool> ReadExactlyAsync(byte[] buffer, CancellationToken cancellationToken)

@@ -74,9 +74,8 @@ namespace Microsoft.AspNetCore.Builder
                         if (ConnectionHandler != null)
                             await ConnectionHandler(client, stopping.Token).ConfigureAwait(false);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        Console.Error.WriteLine("DEBUG " + e);
                         // A connection that fails ends alone.
                     }
                     finally

@@ -71,6 +71,7 @@ namespace NuGet.Commands
                 directDependencies.Select(d => d.LibraryRange.ToLockFileDependencyGroupString())));
 
             var success = true;
+            var messages = new List<IAssetsLogMessage>();
             // A document without package or project references has nothing to resolve.
             if (directDependencies.Count > 0)
             {
@@ -97,7 +98,9 @@ namespace NuGet.Commands
                     if (key.Type == LibraryType.Unresolved)
                     {
                         success = false;
-                        logger.LogError($"Unable to find package {node.Key}.");
+                        var text = $"Unable to find package {node.Key}.";
+                        logger.LogError(text);
+                        messages.Add(new AssetsLogMessage(LogLevel.Error, NuGetLogCode.NU1101, text) { LibraryId = key.Name });
                         return;
                     }
                     if (!resolved.TryGetValue(key.Name, out var existing) || existing.Key.Version < key.Version)
@@ -115,6 +118,7 @@ namespace NuGet.Commands
                             if (!await InstallAsync(item.Data.Match.Provider, new PackageIdentity(identity.Name, identity.Version), pathResolver, token).ConfigureAwait(false))
                             {
                                 success = false;
+                                messages.Add(new AssetsLogMessage(LogLevel.Error, NuGetLogCode.NU1301, $"Failed to install {identity}.") { LibraryId = identity.Name });
                                 continue;
                             }
                         }
@@ -154,7 +158,8 @@ namespace NuGet.Commands
             }
 
             var lockFilePath = metadata?.OutputPath != null ? Path.Combine(metadata.OutputPath, LockFileFormat.AssetsFileName) : null;
-            return new RestoreResult(success, lockFile, lockFilePath);
+            lockFile.LogMessages = messages;
+            return new RestoreResult(success, lockFile, lockFilePath, messages);
         }
 
         async Task<bool> InstallAsync(IRemoteDependencyProvider provider, PackageIdentity identity, VersionFolderPathResolver pathResolver, CancellationToken token)

@@ -103,12 +103,18 @@ namespace NuGet.Commands
 
     public class RestoreResult
     {
-        public RestoreResult(bool success, LockFile lockFile, string lockFilePath)
+        public RestoreResult(bool success, LockFile lockFile, string lockFilePath, IList<IAssetsLogMessage> logMessages)
         {
             Success = success;
             LockFile = lockFile;
             LockFilePath = lockFilePath;
+            LogMessages = logMessages;
         }
+
+        /// <summary>
+        /// What went wrong per library (e.g. a package that could not be found).
+        /// </summary>
+        public IList<IAssetsLogMessage> LogMessages { get; }
 
         public bool Success { get; }
 

@@ -43,13 +43,15 @@ namespace AudioUI.Tests
             return settings.FirstAsync().Timeout(TimeSpan.FromSeconds(10)).Wait();
         }
 
+        void WriteFile(int sampleRate) => File.WriteAllText(file,
+            "<Settings><Driver><Name>ASIO Fireface</Name><SampleRate>" + sampleRate + "</SampleRate>" +
+            "<InputChannels Count=\"2\" Offset=\"4\" /><OutputChannels Count=\"8\" Offset=\"0\" />" +
+            "<WASAPIInputName>Line In</WASAPIInputName></Driver></Settings>");
+
         [Fact]
         public void SettingsAreReadChangedAndWritten()
         {
-            File.WriteAllText(file,
-                "<Settings><Driver><Name>ASIO Fireface</Name><SampleRate>44100</SampleRate>" +
-                "<InputChannels Count=\"2\" Offset=\"4\" /><OutputChannels Count=\"8\" Offset=\"0\" />" +
-                "<WASAPIInputName>Line In</WASAPIInputName></Driver></Settings>");
+            WriteFile(44100);
 
             var settings = Read();
             settings.Split(out var driver, out _, out var sampleRate, out _, out _, out var inputCount, out var inputOffset, out _, out _,
@@ -69,6 +71,21 @@ namespace AudioUI.Tests
 
             Read().SampleRate_(out var readBack, out _);
             Assert.Equal(48000, readBack);
+        }
+
+        [Fact]
+        public void WatchedFileIsReadAgainWhenItChanges()
+        {
+            WriteFile(44100);
+            var reader = SettingsReader_Filewatcher_P.Create(NodeContext.Create(host), new VL.Lib.IO.Path(file));
+            reader.Update(out var settings);
+            var changed = settings.Select(s => { s.SampleRate_(out var rate, out _); return rate; }).FirstAsync(rate => rate == 96000).Replay();
+            using (changed.Connect())
+            {
+                WriteFile(96000);
+                Assert.Equal(96000, changed.Timeout(TimeSpan.FromSeconds(10)).Wait());
+            }
+            ((IDisposable)reader).Dispose();
         }
     }
 }

@@ -42,7 +42,7 @@ namespace AudioUI.Tests
                 canvas.Clear(SKColors.Magenta);
                 layer.Render(CallerInfo.InRenderer(480, 320, canvas, null));
             }
-            // The panel's window covers the layer; its labels (driver, channels, status bar) are light text on it.
+            // The panel's window covers the layer; its labels (driver, channels, status bar) are dark text on it.
             var magenta = 0;
             var text = 0;
             for (int y = 0; y < bitmap.Height; y++)
@@ -51,7 +51,7 @@ namespace AudioUI.Tests
                     var p = bitmap.GetPixel(x, y);
                     if (p == SKColors.Magenta)
                         magenta++;
-                    else if (p.Red > 150 && p.Green > 150 && p.Blue > 150)
+                    else if (p.Red < 100 && p.Green < 100 && p.Blue < 100)
                         text++;
                 }
             Assert.Equal(0, magenta);

@@ -5,6 +5,7 @@ using VL.Lib.IO.Notifications;
 using VL.Lib.Graphics.Drawing;
 using SkiaSharp;
 using VL.PatchEditor.Utils;
+using VL.Lang.View;
 
 namespace VL.HDE
 {

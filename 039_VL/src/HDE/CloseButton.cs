@@ -1,33 +1,34 @@
-using System.Drawing;
+using SkiaSharp;
 using VL.Lib.Graphics.Drawing;
 using VL.PatchEditor.Utils;
+using VL.Skia;
 
 namespace VL.HDE
 {
     public class CloseButton : Button
     {
-        public Color XColor;
+        public SKColor XColor;
 
         public CloseButton()
         {
             this.XColor = 50.ToGrey();
         }
 
-        public override void Render(Graphics drawingSession)
+        public override void Render(CallerInfo callerInfo)
         {
-            base.Render(drawingSession);
+            base.Render(callerInfo);
+            var drawingSession = callerInfo.Canvas;
 
             // Both diagonals stop 4 units inside each corner, so the X always sits inside the
             // button's rectangle.
             int inset = 4;
-            using (var pen = new Pen(XColor, Settings.DIPToPixel(1f)))
+            // The canvas already works in DIP units (the renderer scales it), so the pen is 1 unit wide.
+            using (var pen = DrawingHelpers.CreatePen(XColor, 1f))
             {
-                drawingSession.DrawLineDIP(pen,
-                    new PointF(this.InteractionRect.Left + inset, this.InteractionRect.Top + inset),
-                    new PointF(this.InteractionRect.Right - inset, this.InteractionRect.Bottom - inset));
-                drawingSession.DrawLineDIP(pen,
-                    new PointF(this.InteractionRect.Right - inset, this.InteractionRect.Top + inset),
-                    new PointF(this.InteractionRect.Left + inset, this.InteractionRect.Bottom - inset));
+                drawingSession.DrawLine(this.InteractionRect.Left + inset, this.InteractionRect.Top + inset,
+                    this.InteractionRect.Right - inset, this.InteractionRect.Bottom - inset, pen);
+                drawingSession.DrawLine(this.InteractionRect.Right - inset, this.InteractionRect.Top + inset,
+                    this.InteractionRect.Left + inset, this.InteractionRect.Bottom - inset, pen);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace VL.Lang
 {
@@ -33,6 +34,18 @@ namespace VL.Lang
         /// Follows only InnerException, so for an AggregateException only its first inner exception
         /// is followed.
         /// </summary>
+        /// <summary>
+        /// The exception chain as text: "Type: Message" and the stack trace of each exception, innermost
+        /// first (Ascending) or outermost first, at most maxCount of them.
+        /// </summary>
+        public static string ToPrettyString(this Exception e, ExceptionOrder order = ExceptionOrder.Ascending, int maxCount = int.MaxValue)
+        {
+            var chain = e.Expand();
+            if (order == ExceptionOrder.Descending)
+                chain = chain.Reverse();
+            return string.Join(Environment.NewLine, chain.Take(maxCount).Select(x => $"{x.GetType().Name}: {x.Message}{Environment.NewLine}{x.StackTrace}"));
+        }
+
         public static Exception InnermostException(this Exception e)
         {
             while (e.InnerException is not null)

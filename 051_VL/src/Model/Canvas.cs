@@ -63,13 +63,13 @@ namespace VL.Model
 
         public IEnumerable<Node> Nodes => Children.OfType<Node>();
 
-        public Canvas WithName(string value) => WithGreen(Green.WithName(value));
+        public Canvas WithName(string value) => this.WithGreen(Green.WithName(value));
 
-        public Canvas WithCategory(Category value) => WithGreen(Green.WithCategory(value));
+        public Canvas WithCategory(Category value) => this.WithGreen(Green.WithCategory(value));
 
-        public Canvas WithCanvasType(CanvasType value) => WithGreen(Green.WithCanvasType(value));
+        public Canvas WithCanvasType(CanvasType value) => this.WithGreen(Green.WithCanvasType(value));
 
-        internal Element WithBordersCheckecked() => WithGreen(Green.WithBordersChecked(true));
+        internal Element WithBordersCheckecked() => this.WithGreen(Green.WithBordersChecked(true));
 
         /// <summary>
         /// Definition canvases keep their position; moving one returns the same instance unchanged.
@@ -79,7 +79,7 @@ namespace VL.Model
             if (IsDefinitionCanvas)
                 return this;
             
-            return WithGreen(Green.WithPosition(value));
+            return this.WithGreen(Green.WithPosition(value));
         }
 
         /// <summary>

@@ -29,6 +29,10 @@ namespace VL.Model
 
         public string LastDependency;
         public string LastCategoryFullName;
+        /// <summary>
+        /// The symbol source (file) the reference was last resolved in; kept in memory only.
+        /// </summary>
+        public string LastSymbolSource;
 
         public ChoiceBasedReference()
         {
@@ -45,6 +49,7 @@ namespace VL.Model
 
             LastCategoryFullName = other.LastCategoryFullName;
             LastDependency = other.LastDependency;
+            LastSymbolSource = other.LastSymbolSource;
         }
 
         public abstract object Clone();

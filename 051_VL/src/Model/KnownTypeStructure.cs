@@ -20,4 +20,8 @@ public enum KnownTypeStructure
     Boolean = 32,
     String = 64,
     ColorRGBA = 128,
+    /// <summary>Other names callers use.</summary>
+    Root = None,
+    Color = ColorRGBA,
+    Integer32 = Integer,
 }

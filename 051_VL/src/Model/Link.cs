@@ -75,11 +75,11 @@ namespace VL.Model
 
         public Link WithDataHubs(IEnumerable<DataHub> controlPoints) => WithDataHubIds(controlPoints.Select(p => p.Identity));
         
-        public Link WithDataHubIds(IEnumerable<DataHubId> ids) => WithGreen(Green.WithIds(ids.Select(id => (uint)id)));
+        public Link WithDataHubIds(IEnumerable<DataHubId> ids) => this.WithGreen(Green.WithIds(ids.Select(id => (uint)id)));
 
-        public Link WithIsHidden(bool value) => WithGreen(Green.With(isHidden: value));
+        public Link WithIsHidden(bool value) => this.WithGreen(Green.With(isHidden: value));
 
-        public Link WithIsFeedback(bool value) => WithGreen(Green.With(isFeedback: value));
+        public Link WithIsFeedback(bool value) => this.WithGreen(Green.With(isFeedback: value));
 
         /// <summary>
         /// Any hub other than the source, including one not on this link, gets the source back.

@@ -53,9 +53,9 @@ namespace VL.Model
             return null;
         }
 
-        public NugetDependency WithPackage(PackageInfo value) => WithGreen(Green.WithPackage(value));
+        public NugetDependency WithPackage(PackageInfo value) => this.WithGreen(Green.WithPackage(value));
 
-        public NugetDependency WithPackageResolveError(string value) => WithGreen(Green.WithPackageResolveError(value));
+        public NugetDependency WithPackageResolveError(string value) => this.WithGreen(Green.WithPackageResolveError(value));
 
         /// <summary>
         /// The location path is ignored; the file path comes only from the resolved package and is

@@ -21,10 +21,10 @@ namespace VL.Model
             if (string.IsNullOrWhiteSpace(value))
                  return this;
 
-            return WithGreen(Green.WithName(value));
+            return this.WithGreen(Green.WithName(value));
         }
 
-        internal Pin WithExposition(PinExpositionMode value) => WithGreen(Green.WithExposition(value));
+        internal Pin WithExposition(PinExpositionMode value) => this.WithGreen(Green.WithExposition(value));
 
         internal Pin(Compound parent, Pin previous, Internal.Pin green, bool inBatchUpdate)
             : base(parent, previous, green, inBatchUpdate)
@@ -132,25 +132,25 @@ namespace VL.Model
 
         public override CompileTimeValue Value => Green.Value;
 
-        public Pin WithComment(string value) => WithGreen(Green.WithComment(value));
+        public Pin WithComment(string value) => this.WithGreen(Green.WithComment(value));
 
-        public Pin WithSummary(string value) => WithGreen(Green.WithSummary(value));
+        public Pin WithSummary(string value) => this.WithGreen(Green.WithSummary(value));
 
-        public Pin WithRemarks(string value) => WithGreen(Green.WithRemarks(value));
+        public Pin WithRemarks(string value) => this.WithGreen(Green.WithRemarks(value));
 
-        public Pin WithIsPinGroup(bool value) => WithGreen(Green.WithIsPinGroup(value));
+        public Pin WithIsPinGroup(bool value) => this.WithGreen(Green.WithIsPinGroup(value));
 
-        public Pin WithPinGroupName(string value) => WithGreen(Green.WithPinGroupName(value));
+        public Pin WithPinGroupName(string value) => this.WithGreen(Green.WithPinGroupName(value));
 
-        public Pin WithPinGroupDefaultCount(int value) => WithGreen(Green.WithPinGroupDefaultCount(value));
+        public Pin WithPinGroupDefaultCount(int value) => this.WithGreen(Green.WithPinGroupDefaultCount(value));
 
-        public Pin WithPinGroupEditMode(PinGroupEditModes? value) => WithGreen(Green.WithPinGroupEditMode(value));
+        public Pin WithPinGroupEditMode(PinGroupEditModes? value) => this.WithGreen(Green.WithPinGroupEditMode(value));
 
-        public Pin WithNodeOrRegionChoice(NodeOrRegionChoice value) => WithGreen(Green.WithNodeOrRegionChoice(value));
+        public Pin WithNodeOrRegionChoice(NodeOrRegionChoice value) => this.WithGreen(Green.WithNodeOrRegionChoice(value));
 
-        public Pin WithSupportedBorderControlPoints(SupportedBorderControlPoints? value) => WithGreen(Green.WithSupportedBorderControlPoints(value));
+        public Pin WithSupportedBorderControlPoints(SupportedBorderControlPoints? value) => this.WithGreen(Green.WithSupportedBorderControlPoints(value));
 
-        public Pin WithBorderControlPointConstraint(TypeReference value) => WithGreen(Green.WithBorderControlPointConstraint(value));
+        public Pin WithBorderControlPointConstraint(TypeReference value) => this.WithGreen(Green.WithBorderControlPointConstraint(value));
 
         /// <summary>
         /// Returns the same instance when the annotation is equal, which avoids a new green node
@@ -159,12 +159,12 @@ namespace VL.Model
         public Pin WithTypeAnnotation(ITypeSymbolReference typeAnnotation)
         {
             if (!Equals(typeAnnotation, TypeAnnotation))
-                return WithGreen(Green.WithTypeAnnotation(typeAnnotation));
+                return this.WithGreen(Green.WithTypeAnnotation(typeAnnotation));
             else
                 return this;
         }
 
-        public Pin WithValue(CompileTimeValue value) => WithGreen(Green.With(value: value));
+        public Pin WithValue(CompileTimeValue value) => this.WithGreen(Green.With(defaultValue: value));
 
         public Pin WithBounds(Rectangle2 value, bool @explicit)
         {
@@ -173,9 +173,9 @@ namespace VL.Model
             if (IsPinInPatch && Proxy == null)
             {
                 if (!@explicit)
-                    return WithGreen(Green.WithBounds(value));
+                    return this.WithGreen(Green.WithBounds(value));
                 else
-                    return WithGreen(Green.WithBounds(value).WithExplicitBounds(value));
+                    return this.WithGreen(Green.WithBounds(value).WithExplicitBounds(value));
             }
             else
             {
@@ -210,9 +210,9 @@ namespace VL.Model
             return (Pin)Parent.WithGreen(parent).GetChild(Identity);
         }
 
-        public Pin WithVisibility(PinVisibility value) => WithGreen(Green.WithVisibility(value));
+        public Pin WithVisibility(PinVisibility value) => this.WithGreen(Green.WithVisibility(value));
 
-        public Pin WithIsHidden(bool value) => WithGreen(Green.WithIsHidden(value));
+        public Pin WithIsHidden(bool value) => this.WithGreen(Green.WithIsHidden(value));
 
         protected override DataHub _WithTypeAnnotation(ITypeSymbolReference value) => WithTypeAnnotation(value);
 
@@ -230,7 +230,7 @@ namespace VL.Model
                 bounds = Proxies[0].Bounds;
 
             return (ControlPoint)Green.ToControlPoint(bounds, typeAnnotation: TypeAnnotation, name: Name, alignment: IsInput ? Alignment.Right : Alignment.Left)
-                .CreateRed(Parent, inBatchUpdate: InBatchUpdate);
+                .CreateRed(Parent, inBatchUpdate: inBatchUpdate);
         }
 
         /// <summary>

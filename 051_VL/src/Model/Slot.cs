@@ -21,7 +21,7 @@ namespace VL.Model
             if (string.IsNullOrWhiteSpace(value))
                 return this;
 
-            return WithGreen(Green.WithName(value));
+            return this.WithGreen(Green.WithName(value));
         }
 
         internal Slot(Compound parent, Slot previous, Internal.Slot green, bool inBatchUpdate)
@@ -51,9 +51,9 @@ namespace VL.Model
         /// </summary>
         public CompileTimeValue Value => ((ISlot)Green).Value;
 
-        public Slot WithTypeAnnotation(ITypeSymbolReference typeAnnotation) => WithGreen(Green.WithTypeAnnotation(typeAnnotation));
+        public Slot WithTypeAnnotation(ITypeSymbolReference typeAnnotation) => this.WithGreen(Green.WithTypeAnnotation(typeAnnotation));
 
-        public Slot WithValue(CompileTimeValue value) => WithGreen(Green.WithValue(value));
+        public Slot WithValue(CompileTimeValue value) => this.WithGreen(Green.WithValue(value));
 
         public override string ToString() => "Slot: " + Name;
 
@@ -63,11 +63,11 @@ namespace VL.Model
 
         public string Remarks => Green.Remarks;
 
-        public Slot WithSummary(string value) => WithGreen(Green.WithSummary(value));
+        public Slot WithSummary(string value) => this.WithGreen(Green.WithSummary(value));
 
-        public Slot WithRemarks(string value) => WithGreen(Green.WithRemarks(value));
+        public Slot WithRemarks(string value) => this.WithGreen(Green.WithRemarks(value));
 
-        public Slot WithTags(IEnumerable<string> value) => WithGreen(Green.WithTags(value));
+        public Slot WithTags(IEnumerable<string> value) => this.WithGreen(Green.WithTags(value));
 
         ITypeSymbolReference ISlot.TypeAnnotation => TypeAnnotation;
 

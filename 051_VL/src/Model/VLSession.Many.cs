@@ -52,6 +52,11 @@ namespace VL.Model
 
         ImmutableList<DocumentId> FRootDocuments = ImmutableList<DocumentId>.Empty;
 
+        /// <summary>
+        /// Whether the user opened the document (rather than it being loaded as a dependency).
+        /// </summary>
+        public bool IsRootDocument(uint documentId) => FRootDocuments.Contains(new DocumentId(documentId));
+
         readonly SessionConfiguration configuration;
         readonly DynamicEnumMonitor FDynamicEnumMonitor;
         readonly JoinableTask[] backgroundTasks;

@@ -50,7 +50,13 @@ namespace VL.AppServices
         public static void Outdated(NodeContext context, object obj, HotswapTrouble trouble)
         {
             context?.GetLogger()?.LogWarning("Outdated instance of {Type} in use ({Trouble}).", obj?.GetType().FullName, trouble);
+            OnReport?.Invoke(context, obj?.GetType().FullName, trouble);
         }
+
+        /// <summary>
+        /// Raised with each hotswap trouble (the node, what is outdated, why); the runtime host reacts to it.
+        /// </summary>
+        public static event Action<NodeContext, string, HotswapTrouble> OnReport;
 
         /// <summary>
         /// Builds a state object of the new state class from one of an old version: fields are
@@ -103,6 +109,13 @@ namespace VL.AppServices
             obj.RestoredObject = restored;
             return restored;
         }
+
+        /// <summary>
+        /// The object a call on an instance goes to (the generated interface members forward to it when it
+        /// is not the instance): what an instance of an old version was restored to, else the instance.
+        /// </summary>
+        public static T TryDisguise<T>(object self) where T : class
+            => self is ITrackedVLObject { RestoredObject: T restored } ? restored : self as T;
 
         /// <summary>
         /// Lets an object of an old version pass where its new version is expected: the object

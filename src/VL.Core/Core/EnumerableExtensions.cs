@@ -28,7 +28,37 @@ namespace System.Collections.Generic
 
         public static bool None<T>(this IEnumerable<T> source) => !source.Any();
 
+        /// <summary>
+        /// Adds all items to the set.
+        /// </summary>
+        public static void AddRange<T>(this HashSet<T> set, IEnumerable<T> items) => set.UnionWith(items);
+
+        /// <summary>
+        /// The only item; default when there is none or more than one.
+        /// </summary>
+        public static T SingleOrDefaultIfNoneOrMany<T>(this IEnumerable<T> source)
+        {
+            using var e = source.GetEnumerator();
+            if (!e.MoveNext())
+                return default;
+            var item = e.Current;
+            return e.MoveNext() ? default : item;
+        }
+
         public static bool None<T>(this IEnumerable<T> source, Func<T, bool> predicate) => !source.Any(predicate);
+
+        /// <summary>
+        /// Maps each item and keeps the results the selector accepts (the first tuple item tells whether to keep it).
+        /// </summary>
+        public static IEnumerable<TResult> SelectIf<T, TResult>(this IEnumerable<T> source, Func<T, (bool, TResult)> selector)
+        {
+            foreach (var item in source)
+            {
+                var (keep, result) = selector(item);
+                if (keep)
+                    yield return result;
+            }
+        }
 
         /// <summary>
         /// Exactly one item.

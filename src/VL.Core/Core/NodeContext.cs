@@ -73,6 +73,13 @@ namespace VL.Core
 
         public NodeContext WithIsImmutable(bool isImmutable) => isImmutable == IsImmutable ? this : new NodeContext(appHost, Path, DefinitionId, isImmutable, Parent);
 
+        /// <summary>
+        /// The data the node factory attached to the node (its process definition's private data).
+        /// </summary>
+        public string PrivateData { get; private set; }
+
+        public NodeContext WithPrivateData(string privateData) => new NodeContext(appHost, Path, DefinitionId, IsImmutable, Parent) { PrivateData = privateData };
+
         public ILogger GetLogger() => AppHost.LoggerFactory.CreateLogger(Path.ToString());
 
         public override string ToString() => Path.ToString();

@@ -18,6 +18,15 @@ namespace VL.Core
             this.parent = parent;
         }
 
+        /// <summary>
+        /// The services of a host that runs on behalf of the owner (e.g. the session's runtime).
+        /// </summary>
+        public ServiceRegistry(AppHost owner, IServiceProvider parent)
+            : this(parent)
+        {
+            Owner = owner;
+        }
+
         public static ServiceRegistry Current => AppHost.Current?.Services;
 
         /// <summary>

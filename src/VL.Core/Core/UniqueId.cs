@@ -21,6 +21,16 @@ namespace VL.Core
 
         public uint TracingId { get; }
 
+        /// <summary>
+        /// The id of the element in this session only (its tracing id): it changes from run to run.
+        /// </summary>
+        public uint VolatileId => TracingId;
+
+        /// <summary>
+        /// No id (the default value): neither a document nor an element.
+        /// </summary>
+        public bool IsDefault => DocumentId is null && ElementId is null;
+
         public bool Equals(UniqueId other) => DocumentId == other.DocumentId && ElementId == other.ElementId;
 
         public override bool Equals(object obj) => obj is UniqueId other && Equals(other);

@@ -17,5 +17,10 @@ namespace VL.Core
         /// The language version a document states (e.g. "2025.7.0" or the older two-part "0.128").
         /// </summary>
         public static NuGetVersion ParseLanguageVersion(string version) => NuGetVersion.Parse(version);
+
+        /// <summary>
+        /// The release label of a build revision: four digits, zero-padded (1.2.3.72 -> "1.2.3-0072"); none without a revision.
+        /// </summary>
+        public static string ToReleaseLabel(this int revision) => revision < 0 ? null : revision.ToString("D4");
     }
 }

@@ -14,11 +14,13 @@ namespace VL.Core.Utils
         internal static readonly ConcurrentBag<T> Pool = new ConcurrentBag<T>();
 
         readonly Action<T> clear;
+        readonly Action<T> release;
 
-        internal Pooled(T value, Action<T> clear)
+        internal Pooled(T value, Action<T> clear, Action<T> release = null)
         {
             Value = value;
             this.clear = clear;
+            this.release = release;
         }
 
         public T Value { get; private set; }
@@ -29,6 +31,12 @@ namespace VL.Core.Utils
             if (value is null)
                 return;
             Value = null;
+            // Taken from another pool (FromPool): it goes back there.
+            if (release != null)
+            {
+                release(value);
+                return;
+            }
             clear(value);
             Pool.Add(value);
         }
@@ -41,6 +49,11 @@ namespace VL.Core.Utils
     {
         static Pooled<T> Get<T>(Func<T> create, Action<T> clear) where T : class
             => new Pooled<T>(Pooled<T>.Pool.TryTake(out var value) ? value : create(), clear);
+
+        /// <summary>
+        /// Wraps an object taken from another pool; disposing hands it to returnToPool.
+        /// </summary>
+        public static Pooled<T> FromPool<T>(T value, Action<T> returnToPool) where T : class => new Pooled<T>(value, null, returnToPool);
 
         public static Pooled<List<T>> GetList<T>() => Get(() => new List<T>(), l => l.Clear());
 
@@ -80,6 +93,27 @@ namespace VL.Core.Utils
         public static bool Add<T>(this Pooled<HashSet<T>> set, T item) => set.Value.Add(item);
 
         public static bool Contains<T>(this Pooled<HashSet<T>> set, T item) => set.Value.Contains(item);
+
+        public static void Clear<T>(this Pooled<HashSet<T>> set) => set.Value.Clear();
+
+        public static bool ContainsKey<TKey, TValue>(this Pooled<Dictionary<TKey, TValue>> dictionary, TKey key) => dictionary.Value.ContainsKey(key);
+
+        public static Pooled<HashSet<T>> ToPooledHashSet<T>(this IEnumerable<T> items)
+        {
+            var set = GetHashSet<T>();
+            set.Value.UnionWith(items);
+            return set;
+        }
+
+        /// <summary>
+        /// The builder's items as a span (a copy: the builder's own array is not reachable on this platform).
+        /// </summary>
+        public static ReadOnlySpan<T> AsSpan<T>(this ImmutableArray<T>.Builder builder) => builder.ToArray();
+
+        extension<T>(Pooled<ImmutableArray<T>.Builder> builder)
+        {
+            public int Count => builder.Value.Count;
+        }
 
         public static void Add<TKey, TValue>(this Pooled<Dictionary<TKey, TValue>> dictionary, TKey key, TValue value) => dictionary.Value.Add(key, value);
 

@@ -40,6 +40,18 @@ namespace VL.ImGui.Nodes
                 n.Out(1, ImGuiNET.ImGui.GetContentRegionAvail().FromImGui());
             }).In<Context>("Context").Out<Context>("Output").Out<Vector2>("Value").Add();
 
+            factory.Node("GetMousePos", Category, n =>
+            {
+                n.Out(0, Context.Of(n.In<Context>(0)));
+                n.Out(1, ImGuiNET.ImGui.GetMousePos().FromImGui());
+            }).In<Context>("Context").Out<Context>("Output").Out<Vector2>("Value").Add();
+
+            factory.Node("IsWindowHovered", Category, n =>
+            {
+                n.Out(0, Context.Of(n.In<Context>(0)));
+                n.Out(1, ImGuiNET.ImGui.IsWindowHovered(n.In<ImGuiHoveredFlags>(1)));
+            }).In<Context>("Context").In<ImGuiHoveredFlags>("Flags").Out<Context>("Output").Out<bool>("Value").Add();
+
             factory.Node("IsItemHovered", Category, n =>
             {
                 n.Out(0, Context.Of(n.In<Context>(0)));

@@ -57,6 +57,27 @@ namespace VL.ImGui.Nodes
               .In<Optional<Vector2>>("Min Size").In<Optional<Vector2>>("Title Align").In<Optional<Vector2>>("Padding")
               .In<Optional<float>>("Rounding").In<Optional<float>>("Border Size").Out<IStyle>("Output").Add();
 
+            factory.Node("SetFrameStyle", Category, n =>
+            {
+                n.Out<IStyle>(0, new Style(n.In<IStyle>(0))
+                    .Color(ImGuiCol.FrameBg, n.In<Optional<Color4>>(1))
+                    .Color(ImGuiCol.FrameBgHovered, n.In<Optional<Color4>>(2))
+                    .Color(ImGuiCol.FrameBgActive, n.In<Optional<Color4>>(3))
+                    .Var(ImGuiStyleVar.FramePadding, n.In<Optional<Vector2>>(4))
+                    .Var(ImGuiStyleVar.FrameRounding, n.In<Optional<float>>(5))
+                    .Var(ImGuiStyleVar.FrameBorderSize, n.In<Optional<float>>(6)));
+            }).In<IStyle>("Input").In<Optional<Color4>>("Background").In<Optional<Color4>>("Background Hovered").In<Optional<Color4>>("Background Active")
+              .In<Optional<Vector2>>("Padding").In<Optional<float>>("Rounding").In<Optional<float>>("Border Size").Out<IStyle>("Output").Add();
+
+            factory.Node("SetChildWindowStyle", Category, n =>
+            {
+                n.Out<IStyle>(0, new Style(n.In<IStyle>(0))
+                    .Color(ImGuiCol.ChildBg, n.In<Optional<Color4>>(1))
+                    .Var(ImGuiStyleVar.ChildRounding, n.In<Optional<float>>(2))
+                    .Var(ImGuiStyleVar.ChildBorderSize, n.In<Optional<float>>(3)));
+            }).In<IStyle>("Input").In<Optional<Color4>>("Background").In<Optional<float>>("Rounding").In<Optional<float>>("Border Size")
+              .Out<IStyle>("Output").Add();
+
             factory.Node("SetSpacingStyle", Category, n =>
             {
                 n.Out<IStyle>(0, new Style(n.In<IStyle>(0))

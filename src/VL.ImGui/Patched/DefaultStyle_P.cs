@@ -34,29 +34,31 @@ namespace _VL_ImGui_.ImGui.Styling
         {
             theme.Split(out var clear, out var l3, out var l2, out var l1, out var d1, out var d2, out var d3, out var fixedGray, out var crimson, out var lightBlue, out var green);
             theme.Accent(out var accent, out var accent2, out var accent3, out var accent4, out var accent5, out var accent6);
+            // Light tones are the surfaces, dark tones the text: the status bar the panel lays on the third tone
+            // (GrayL2) then reads like the rest of the window.
             return new VL.ImGui.Style(null)
-                .Color(ImGuiCol.Text, l3)
-                .Color(ImGuiCol.TextDisabled, l1)
-                .Color(ImGuiCol.WindowBg, d3)
+                .Color(ImGuiCol.Text, d3)
+                .Color(ImGuiCol.TextDisabled, d1)
+                .Color(ImGuiCol.WindowBg, l3)
                 .Color(ImGuiCol.ChildBg, clear)
-                .Color(ImGuiCol.PopupBg, d2)
-                .Color(ImGuiCol.Border, d1)
+                .Color(ImGuiCol.PopupBg, l3)
+                .Color(ImGuiCol.Border, l1)
                 .Color(ImGuiCol.BorderShadow, clear)
-                .Color(ImGuiCol.FrameBg, d2)
-                .Color(ImGuiCol.FrameBgHovered, d1)
-                .Color(ImGuiCol.FrameBgActive, d1)
-                .Color(ImGuiCol.Button, d1)
+                .Color(ImGuiCol.FrameBg, l2)
+                .Color(ImGuiCol.FrameBgHovered, l1)
+                .Color(ImGuiCol.FrameBgActive, l1)
+                .Color(ImGuiCol.Button, l2)
                 .Color(ImGuiCol.ButtonHovered, l1)
                 .Color(ImGuiCol.ButtonActive, accent)
-                .Color(ImGuiCol.Header, d1)
+                .Color(ImGuiCol.Header, l2)
                 .Color(ImGuiCol.HeaderHovered, l1)
                 .Color(ImGuiCol.HeaderActive, accent)
                 .Color(ImGuiCol.CheckMark, accent)
-                .Color(ImGuiCol.SliderGrab, l1)
+                .Color(ImGuiCol.SliderGrab, d1)
                 .Color(ImGuiCol.SliderGrabActive, accent)
                 .Color(ImGuiCol.TextSelectedBg, accent5)
-                .Color(ImGuiCol.PlotLines, l2)
-                .Color(ImGuiCol.PlotHistogram, l2);
+                .Color(ImGuiCol.PlotLines, d2)
+                .Color(ImGuiCol.PlotHistogram, d2);
         }
 
         public void Dispose()

@@ -17,7 +17,7 @@ namespace _VL_Themes_.Graphics.Themes
             this.accents = accents;
         }
 
-        /// <summary>The dark theme.</summary>
+        /// <summary>The default theme: grays from light (L3) to dark (D3), saturated signal and accent colours.</summary>
         public static ColorTheme_R CreateDefault() => new ColorTheme_R(
             new[]
             {

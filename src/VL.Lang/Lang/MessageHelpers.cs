@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Microsoft.Extensions.Logging;
 
 namespace VL.Lang
 {
@@ -8,6 +9,18 @@ namespace VL.Lang
     public static class MessageHelpers
     {
         public static MessageSeverity MaxSeverity(MessageSeverity a, MessageSeverity b) => a >= b ? a : b;
+
+        /// <summary>
+        /// The log level a message is logged with (None: not logged).
+        /// </summary>
+        public static LogLevel ToLogLevel(this MessageSeverity severity) => severity switch
+        {
+            MessageSeverity.Error => LogLevel.Error,
+            MessageSeverity.Warning or MessageSeverity.ProbablyWrongButCouldBeDesired => LogLevel.Warning,
+            MessageSeverity.Info or MessageSeverity.Hint or MessageSeverity.HintUnnecessary => LogLevel.Information,
+            MessageSeverity.Debug or MessageSeverity.Internal => LogLevel.Debug,
+            _ => LogLevel.None,
+        };
 
         /// <summary>
         /// None when there is no message.

@@ -19,6 +19,9 @@ namespace VL.Lang.View
         /// <summary>Rounds to the nearest whole point.</summary>
         public static Point ToPoint(this PointF p) => Point.Round(p);
 
+        /// <summary>Rounds to the nearest whole rectangle (as ToPoint).</summary>
+        public static Rectangle ToRectangle(this RectangleF r) => Rectangle.Round(r);
+
         public static Stride.Core.Mathematics.Vector2 ToVector2(this PointF p) => new Stride.Core.Mathematics.Vector2(p.X, p.Y);
         public static Stride.Core.Mathematics.Vector2 ToVector2(this Point p) => new Stride.Core.Mathematics.Vector2(p.X, p.Y);
 

@@ -2,6 +2,8 @@ using VL.Lang.View;
 using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.Threading;
+using System.Collections.Immutable;
+using System.Reactive.Disposables;
 
 using VL.Core;
 using VL.Core.Utils;

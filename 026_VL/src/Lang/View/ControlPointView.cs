@@ -8,6 +8,7 @@ using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.Lang.Symbols;
 using VL.Model;
+using ICanvas = VL.Core.Viewer.GraphicalEditor.ICanvas;
 
 namespace VL.Lang.View
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Drawing;
-
+using VL.Lib.Collections;
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor.Editors;
 

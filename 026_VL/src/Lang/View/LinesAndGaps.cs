@@ -4,6 +4,7 @@ using VL.Core;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Model;
+using ICanvas = VL.Core.Viewer.GraphicalEditor.ICanvas;
 
 namespace VL.Lang.View
 {

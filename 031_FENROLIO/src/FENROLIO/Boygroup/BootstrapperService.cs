@@ -34,7 +34,7 @@ namespace FENROLIO.Boygroup
             return new StartupArguments(System.Windows.Forms.Application.ExecutablePath, string.Join(" ", args), isRunning, fileHash);
         }
 
-        public async UnaryResult<ServerStreamingResult<Chunk>> GetZipAsync()
+        public async Task<ServerStreamingResult<Chunk>> GetZipAsync()
         {
             var zipStream = new MemoryStream();
             try

@@ -1,6 +1,5 @@
 using MagicOnion;
 using MagicOnion.Client;
-using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
 using System.Threading.Channels;
 using System.Windows.Forms;
@@ -11,6 +10,8 @@ using VL.Model;
 using VL.Model.Internal;
 using VL.Lang.Symbols;
 using Document = VL.Model.Document;
+using Pad = VL.Model.Pad;
+using VL.UI.Forms;
 using System.Reactive.Subjects;
 using VL.Lang.Platforms;
 using System.Reactive.Disposables;
@@ -68,23 +69,23 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
 
     public void OnStart()
     {
-        session.UserRuntime?.SwitchMode(RunMode.Live);
+        session.UserRuntime?.SwitchMode(RunMode.Running);
     }
 
     public void OnPause()
     {
-        session.UserRuntime?.SwitchMode(RunMode.Standby);
+        session.UserRuntime?.SwitchMode(RunMode.Paused);
     }
 
     public void OnStep()
     {
-        session.UserRuntime.SwitchMode(RunMode.Step);
+        session.UserRuntime.SwitchMode(RunMode.Stepping);
         session.UserRuntime.ExternalStepAsync();
     }
 
     public void OnStop()
     {
-        session.UserRuntime?.SwitchMode(RunMode.Design);
+        session.UserRuntime?.SwitchMode(RunMode.Stopped);
     }
 
     public void OnShutdown()
@@ -209,7 +210,7 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
             }
             else
             {
-                var documentDiffs = oldDocument.Diff(newDocument);
+                var documentDiffs = VL.Model.Internal.ElementDiffUtils.Diff(oldDocument, newDocument);
                 var finalDocument = oldDocument.ApplyDiffs(documentDiffs);
                 newGreen = (VL.Model.Internal.Solution) newGreen.ReplaceDescendent(finalDocument);
                 restoreNeeded |= documentDiffs.Any(e => e.NewElement is VL.Model.Internal.Dependency);
@@ -246,7 +247,7 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
         // We're also only interested once the change can actually be shown in the UI
         await session.TaskFactory.SwitchToMainThreadAsync(cancellationToken);
 
-        sessionManager.EditorControl.ShowDocument(document, specialPatch: ShowSpecialPatch.Client);
+        sessionManager.EditorControl.ShowDocument(document, ShowSpecialPatch.App);
     }
 
     ElementDiff ToDiff(ElementDiffRaw rawDiff, string filePath)

@@ -82,13 +82,13 @@ namespace FENROLIO.Boygroup
             // Run modes not listed here send nothing.
             switch (e.New)
             {
-                case RunMode.NotRunning:
+                case RunMode.Stopped:
                     Group.All.OnStop();
                     break;
-                case RunMode.Pausing:
+                case RunMode.Paused:
                     Group.All.OnPause();
                     break;
-                case RunMode.Looping:
+                case RunMode.Running:
                     Group.All.OnStart();
                     break;
                 case RunMode.Stepping:

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.IO;
-using System.IO.Enumeration;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Text.RegularExpressions;

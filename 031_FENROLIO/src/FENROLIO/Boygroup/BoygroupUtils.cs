@@ -50,6 +50,11 @@ public static class BoygroupUtils
 
     public static string NormalizeWorkingDirectory(string path)
     {
+        // A UNC-style prefix (\\host\boygroup\) is absolute already; off Windows GetFullPath would root it in the
+        // current directory.
+        if (path.StartsWith(@"\\") && path.EndsWith(@"\"))
+            return path;
+
         var dir = Path.GetFullPath(path);
         // A trailing separator keeps "C:\work" from matching "C:\workspace\file" in the prefix
         // check below.

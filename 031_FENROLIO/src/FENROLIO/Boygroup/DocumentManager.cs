@@ -17,6 +17,7 @@ using System.Linq;
 using MagicOnion;
 using MagicOnion.Server;
 using MessagePack;
+using Document = VL.Model.Internal.Document;
 
 namespace FENROLIO.Boygroup
 {

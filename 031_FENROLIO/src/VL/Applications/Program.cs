@@ -25,7 +25,6 @@ using Grpc.Core;
 using Grpc.AspNetCore.Server;
 using Microsoft.AspNetCore.Server.Kestrel.Core;
 using MagicOnion.Server;
-using Microsoft.AspNetCore.Routing;
 using System.Globalization;
 
 

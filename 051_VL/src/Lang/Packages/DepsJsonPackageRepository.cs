@@ -21,6 +21,23 @@ namespace VL.Lang.Packages
         internal override DependencyResolver Resolver { get; }
 
         /// <summary>
+        /// The packages the deps file of an assembly lists, found beside the assembly (or, when allowed,
+        /// in the global packages folder).
+        /// </summary>
+        public DepsJsonPackageRepository(PackageProvider packageProvider, DependencyContext dependencyContext, string assemblyFile, bool allowToAccessGlobalPackagesFolder = true)
+            : base(packageProvider, Path.GetDirectoryName(assemblyFile))
+        {
+            DependencyContext = dependencyContext;
+            AssemblyFile = assemblyFile;
+            var compilationLibs = dependencyContext.CompilationLibraries.ToLookup(l => l.Name);
+            var builder = ImmutableDictionary.CreateBuilder<string, PackageInfo>();
+            foreach (var lib in dependencyContext.RuntimeLibraries)
+                builder[lib.Name] = CreatePackageFromLibrary(lib, allowToAccessGlobalPackagesFolder, packageProvider, this, compilationLibs);
+            Packages = builder.ToImmutable();
+            Resolver = new DependencyResolver(this, dependencyContext, assemblyFile);
+        }
+
+        /// <summary>
         /// Builds the package for one deps library, using the global packages folder copy when
         /// allowed and otherwise a package rooted at this repository's directory.
         /// </summary>

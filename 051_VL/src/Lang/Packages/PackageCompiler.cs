@@ -418,7 +418,7 @@ namespace VL.Lang.Packages
                     var nameGenerator = new ProjectNameSyntaxGenerator(platform, project, null, Platforms.CompilationOptions.Default with { GenerateXmlComments = true }, null);
                     // The document hash is embedded into the assembly, and IsUpToDateAsync later
                     // compares against it when checking sources.
-                    var sources = await Task.Run(() => TargetCompilation.GenerateSource(nameGenerator, project, token, VLObjectFlavour.Naked_ForExe, false, documentHash: DocumentUtils.GetHash(input)));
+                    var sources = await Task.Run(() => TargetCompilation.GenerateSource(nameGenerator, project, token, VLObjectFlavour.Naked_ForExe, false, hash: DocumentUtils.GetHash(input)));
                     var syntaxTrees = new Microsoft.CodeAnalysis.SyntaxTree[sources.Count];
                     // Trees are written by index so their order matches sources, even though
                     // parsing runs in parallel.

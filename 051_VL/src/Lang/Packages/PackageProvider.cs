@@ -136,7 +136,7 @@ namespace VL.Lang.Packages
             {
                 repos.Add(PackageRepository.Create(this, searchPath));
             }
-            repos.Add(new DepsJsonPackageRepository(this, dependencyContext, entry.Location, isUser: false) { IsSystem = true });
+            repos.Add(new DepsJsonPackageRepository(this, dependencyContext, entry.Location, false) { IsSystem = true });
             Repositories = repos.ToImmutable();
 
             if (watchRepos)

@@ -25,7 +25,7 @@ namespace VL.Lang.Platforms
     public sealed class RuntimeInstance : AppHostBase, IHotSwappableEntryPoint
     {
         private readonly List<Assembly> FAssembliesToScan = new();
-        private readonly AppHost FParent;
+        private readonly AppHostBase FParent;
         private readonly Action<ExceptionDispatchInfo> FExceptionHandler;
         private readonly System.Reactive.Subjects.Subject<System.Reactive.Unit> FOnSwap = new System.Reactive.Subjects.Subject<System.Reactive.Unit>();
 
@@ -228,7 +228,7 @@ namespace VL.Lang.Platforms
             if (FInstance is ISwappableVLObject swappableInstance)
             {
                 // Tell restore to enforce creation of a new instance, because we need a new state from the compiletime side to restore
-                FInstance = CompilationHelper.RestoreVLObject(swappableInstance, FType, HotswapTrouble.InterfaceChanged);
+                FInstance = (IVLObject)CompilationHelper.DoRestoreVLObject(swappableInstance, FType, HotswapTrouble.InterfaceChanged);
             }
             else if (FInstance != null)
             {

@@ -10,7 +10,6 @@ using INodeSymbol = VL.Lang.Symbols.INodeSymbol;
 using VL.Lib.Collections;
 using VL.Lib.Reactive;
 using VL.Model;
-using static VL.Lib.Reactive.ObservableHelpers;
 using static VL.Core.Utils.CollectionBuilders;
 using VL.Core.Utils;
 using static VL.Lib.Reactive.ChannelHelpers;

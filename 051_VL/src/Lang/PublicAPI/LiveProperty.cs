@@ -499,7 +499,7 @@ namespace VL.Lang.PublicAPI
         /// Compares the property's CLR type directly with the Path type, so a subclass or wrapper
         /// of it does not count as a path.
         /// </summary>
-        public bool IsPath => LatestVLPropertyInfo?.Type?.ClrType == typeof(Path);
+        public bool IsPath => LatestVLPropertyInfo?.Type?.ClrType == typeof(VL.Lib.IO.Path);
 
         public IOptional GetMin(Type type) 
         {

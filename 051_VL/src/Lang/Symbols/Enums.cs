@@ -169,7 +169,9 @@ namespace VL.Model
         Top,
         Bottom,
         Left,
-        Right
+        Right,
+        /// <summary>Not on a border (a link point): the name callers use for None.</summary>
+        Z = None
     }
 
     public enum CanvasType
@@ -178,7 +180,8 @@ namespace VL.Model
         /// <summary>A plain group canvas (no category of its own).</summary>
         Default = Group,
         Category,
-        FullCategory
+        FullCategory,
+        Folder
     }
 
     /// <summary>

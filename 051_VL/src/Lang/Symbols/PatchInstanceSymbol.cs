@@ -1,3 +1,4 @@
+using VL.Core.Utils;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -195,6 +196,12 @@ namespace VL.Lang.Symbols
 
             return instancePath;
         }
+
+        /// <summary>
+        /// The instance standing for a symbol of the original patch; null for one outside it.
+        /// </summary>
+        public T GetInstanceSymbol<T>(T originalSymbol) where T : class, ISymbol
+            => originalSymbol != null && SymbolMap.TryGetValue(originalSymbol, out var instance) ? instance as T : null;
 
         Dictionary<ISymbol, ISymbol> FSymbolMap;
         public Dictionary<ISymbol, ISymbol> SymbolMap

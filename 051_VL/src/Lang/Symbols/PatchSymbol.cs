@@ -24,6 +24,17 @@ namespace VL.Lang.Symbols
         private bool? FContainsStatefulNodes;
         internal Dictionary<INodeDefinitionSymbol, INodeDefinitionSymbol> AdaptivePairs;
 
+        /// <summary>
+        /// A patch of the given document, named like its patch element (anonymous patches set their
+        /// name later); the root patch is the one the patch belongs to.
+        /// </summary>
+        protected PatchSymbol(DocSymbols document, PatchedCompoundSymbol parent, IPatch? patch, PatchSymbol? rootPatch)
+            : base(parent, patch!)
+        {
+            DocSymbols = document;
+            FName = patch?.Name ?? default;
+        }
+
         public abstract bool IsDefault { get; }
 
         public abstract bool IsNameRequired { get; }

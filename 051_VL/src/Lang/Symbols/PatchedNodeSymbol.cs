@@ -402,7 +402,7 @@ namespace VL.Lang.Symbols
             else if (NodeDefinition.Smell.HasFlagFast(SymbolSmell.Obsolete))
             {
                 var what = $"The node {NodeDefinition} is marked as obsolete. This means it may be removed in future versions!";
-                var obsoleteAttribute = GetObsoleteAttribute(NodeDefinition, this.DocSymbols.PlatformTypes);
+                var obsoleteAttribute = NodeDefinition.GetObsoleteAttribute(this.DocSymbols.PlatformTypes);
                 if (obsoleteAttribute != null)
                     context.Report(NewMessage(Element, obsoleteAttribute.IsError ? MessageSeverity.Error : MessageSeverity.Warning, obsoleteAttribute.Message ?? what, "", "", "", null, false));
                 else

@@ -1,4 +1,5 @@
 using System;
+using VL.Core.Utils;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Model;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -15,6 +16,12 @@ namespace VL.Lang.Symbols
 {
     public static class SymbolExtensions
     {
+        /// <summary>
+        /// The first symbol with the given name; null if there is none.
+        /// </summary>
+        public static T GetByName<T>(this ImmutableArray<T> symbols, string name) where T : class, INamedSymbol
+            => symbols.FirstOrDefault(s => s.Name == name);
+
         public static DocSymbols GetDocSymbols(this Element element, PreCompilation compilation = null)
         {
             compilation ??= element.Solution.Compilation;

@@ -26,6 +26,23 @@ namespace VL.Lang.Symbols
         /// </summary>
         public required ISymbolSource ReferencedSymbolSource { get; init; }
 
+        /// <summary>
+        /// How many levels of references lie below the referenced source (0 when it references nothing); the target
+        /// compilation writes the reference attributes of higher levels first.
+        /// </summary>
+        public int Level => GetLevel(ReferencedSymbolSource, new HashSet<ISymbolSource>());
+
+        static int GetLevel(ISymbolSource source, HashSet<ISymbolSource> visiting)
+        {
+            if (source is null || !visiting.Add(source))
+                return 0;
+            var level = 0;
+            foreach (var r in source.References)
+                level = System.Math.Max(level, GetLevel(r.ReferencedSymbolSource, visiting) + 1);
+            visiting.Remove(source);
+            return level;
+        }
+
         public override string ToString()
         {
             var it = new List<string>();

@@ -290,7 +290,7 @@ namespace VL.Lib.Primitive
                         // back, so the manager slot is updated even when the loop breaks early.
                         SyntaxFactoryUtils.AppendAssignmentStatement(final, @local,
                             SyntaxFactoryUtils.InvocationExpression(
-                                SyntaxFactoryUtils.MemberAccessExpression(iter, nameof(LifetimePoolIterator<VL.AppServices.CompilerServices.Intrinsics.LifetimeManager.Entry>.Commit))));
+                                SyntaxFactoryUtils.MemberAccessExpression(iter, nameof(LifetimeManager.Iterator.Commit))));
 
                         compiler.WriteSlot(final, lifetimeSlot, @local);
 
@@ -299,7 +299,7 @@ namespace VL.Lib.Primitive
                         // one is created, registered with Add and run through Create, so Create
                         // runs once per new iteration and not on every frame.
                         using (iteration.BeginIfStatement("!" + SyntaxFactoryUtils.InvocationExpression(
-                            SyntaxFactoryUtils.MemberAccessExpression(iter, nameof(LifetimePoolIterator<VL.AppServices.CompilerServices.Intrinsics.LifetimeManager.Entry>.MoveNext)),
+                            SyntaxFactoryUtils.MemberAccessExpression(iter, nameof(LifetimeManager.Iterator.MoveNext)),
                             SyntaxFactoryUtils.Argument(RefKind.Out, slot.Instance))))
                         {
                             iteration.AppendLine($"{slot.LocalName} = {slot.CreateInstance(iteration)};");
@@ -343,7 +343,7 @@ namespace VL.Lib.Primitive
 
                             SyntaxFactoryUtils.AppendExpressionStatement(output,
                                 SyntaxFactoryUtils.InvocationExpression(
-                                    SyntaxFactoryUtils.MemberAccessExpression(builderLocalName, nameof(CollectionBuilder<int>.Add)),
+                                    SyntaxFactoryUtils.MemberAccessExpression(builderLocalName, nameof(CollectionBuilders.SpreadBuilder<int>.Add)),
                                     SyntaxFactoryUtils.Argument(value)));
 
                             var outputVariable = compiler.GenerateLocalName("output");
@@ -353,7 +353,7 @@ namespace VL.Lib.Primitive
                             // also written when the loop leaves through break or an exception.
                             SyntaxFactoryUtils.AppendAssignmentStatement(final,
                                 localOutputName,
-                                SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(builderLocalName, nameof(CollectionBuilder<int>.Commit))));
+                                SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(builderLocalName, nameof(CollectionBuilders.SpreadBuilder<int>.Commit))));
                             compiler.Bind(cp, localOutputName);
                             compiler.WriteSlot(final, slotCP, localOutputName);
                         }
@@ -365,7 +365,7 @@ namespace VL.Lib.Primitive
                     {
                         SyntaxFactoryUtils.AppendExpressionStatement(iteration,
                             SyntaxFactoryUtils.InvocationExpression(
-                                SyntaxFactoryUtils.MemberAccessExpression(iter, nameof(LifetimePoolIterator<VL.AppServices.CompilerServices.Intrinsics.LifetimeManager.Entry>.Update)),
+                                SyntaxFactoryUtils.MemberAccessExpression(iter, nameof(LifetimeManager.Iterator.Update)),
                                 SyntaxFactoryUtils.Argument(slot.UpdateInstance(iteration, false))));
                     }
 

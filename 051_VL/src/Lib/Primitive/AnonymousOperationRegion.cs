@@ -44,7 +44,7 @@ namespace VL.Lib.Primitive
             var output = node.Outputs.FirstOrDefault();
             if (output == node) yield break; // We're inside our formal node :/ 
             // A node without a PatchSymbol body adds no constraint, so its output type stays open.
-            var patch = node.Patches.FirstOrDefault() as PatchSymbol;
+            var patch = node.Patches.FirstOrDefault() as VL.Lang.Symbols.PatchSymbol;
             if (patch == null)
                 yield break;
 

@@ -18,7 +18,7 @@ using VL.AppServices.CompilerServices.Intrinsics;
 using Patch = VL.MutableModel.Patch;
 using Pin = VL.MutableModel.Pin;
 using Slot = VL.Lang.Platforms.Roslyn.Slot;
-using CompileTimeValue = VL.MutableModel.CompileTimeValue;
+using CompileTimeValue = VL.Model.CompileTimeValue;
 
 namespace VL.Lib.Primitive
 {

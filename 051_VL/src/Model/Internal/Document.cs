@@ -580,7 +580,7 @@ namespace VL.Model.Internal
 
         public Document WithDependencies(IEnumerable<Dependency> dependencies)
         {
-            return this.UpdateChildren(dependencies);
+            return this.UpdateChildren(dependencies, ensureOrdering: false);
         }
 
         internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, bool inBatchUpdate)
@@ -633,7 +633,7 @@ namespace VL.Model.Internal
         {
             // The node is placed at 100,100 and named "Application". ImplicitEntryPoint and
             // ImplicitEntryPointCanvas look it up by that exact name.
-            return Node.Create(new Point2(100, 100), Lang.Symbols.ChoiceBasedNodeReference.ContainerRegionRef, nameAndVersion: new NameAndVersion("Application"), symbol: null, textLine: out var _);
+            return Node.Create(new Point2(100, 100), VL.Model.ChoiceBasedNodeReference.ContainerRegionRef, nameAndVersion: new NameAndVersion("Application"), symbol: null, textLine: out var _);
         }
 
         public static Document DeserializeFrom(string filePath, Dictionary<string, uint> idMap = null)

@@ -201,7 +201,7 @@ namespace VL.Model.Internal
                 var version = new NuGetVersion(int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue);
                 // A fresh id generator per call gives the loaded elements new identities instead
                 // of reusing those recorded in the XML.
-                var reader = new XmlElementReader(new NewElementIdGenerator(), xml, null, version, null);
+                var reader = new XmlElementReader(new NewElementIdGenerator(null), xml, null, version, null);
                 // The XML element name picks the concrete runtime type, which may be more specific
                 // than the requested type.
                 var t = XmlElementReader.GetRuntimeType(type, xml.Name.LocalName, reader.TypeMap);

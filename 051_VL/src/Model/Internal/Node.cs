@@ -232,7 +232,7 @@ namespace VL.Model.Internal
         public Node AttachSerializedId()
         {
             var gen = new Internal.SerializedIdGenerator(this);
-            var id = gen.GetId(Identity);
+            var id = gen.GetId(Identity, false);
             return this.WithSerializedId(id);
         }
 

@@ -187,6 +187,8 @@ namespace VL.Model.Internal
 
         [ObsoleteAttribute]
         internal bool isExplicitlyHidden;
+
+        internal bool IsExplicitlyHidden => isExplicitlyHidden;
         [ObsoleteAttribute]
         internal Patch WithIsExplicitlyHidden(bool x)
         {

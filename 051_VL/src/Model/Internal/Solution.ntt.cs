@@ -993,7 +993,7 @@ namespace VL.Model.Internal
 		{
 			// Reference equality means that a resolver built from identical data still produces a
 			// new Solution.
-			if((object)value == lockFileResolver)
+			if((object)value == this.lockFileResolver)
 				return this;
 		
 			Optional<VL.Lang.LockFileResolver> @lockFileResolver = Optional.For(value);
@@ -1013,7 +1013,7 @@ namespace VL.Model.Internal
 		}
 		public Solution WithPackageCompiler(VL.Lang.Packages.PackageCompiler value)
 		{
-			if((object)value == packageCompiler)
+			if((object)value == this.packageCompiler)
 				return this;
 		
 			Optional<VL.Lang.Packages.PackageCompiler> @packageCompiler = Optional.For(value);
@@ -1022,7 +1022,7 @@ namespace VL.Model.Internal
 		public Solution WithPackageIds(ImmutableHashSet<string> value)
 		{
 			// Compared by reference. An equal but separate set still produces a new instance.
-			if((object)value == packageIds)
+			if((object)value == this.packageIds)
 				return this;
 		
 			Optional<ImmutableHashSet<string>> @packageIds = Optional.For(value);

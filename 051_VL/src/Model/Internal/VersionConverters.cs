@@ -1,5 +1,6 @@
 #nullable enable
 
+using System.Collections.Immutable;
 using NuGet.Versioning;
 using System;
 using System.Collections.Generic;

@@ -23,7 +23,7 @@ namespace VL.Model.Serialization
             this.idGenerator = idGenerator;
             this.binder = binder;
             IsLocal = isLocal;
-            DocumentPath = documentPath;
+            DocumentPath = (VL.Lib.IO.Path)documentPath;
         }
 
         public virtual void Dispose()
@@ -234,6 +234,13 @@ namespace VL.Model.Serialization
                 null);
             }
         }
+
+        /// <summary>
+        /// The forms callers use without type arguments (the item type comes from the sequence).
+        /// </summary>
+        public void WritePropertyRange<TItem>(string propertyName, IEnumerable<TItem> values) => WritePropertyRange<IEnumerable<TItem>, TItem>(propertyName, values);
+
+        public void WritePropertyRangeFlat<TItem>(string propertyName, IEnumerable<TItem> values) => WritePropertyRangeFlat<IEnumerable<TItem>, TItem>(propertyName, values);
 
         public virtual void WritePropertyRangeFlat<TEnumerable, TItem>(string propertyName, TEnumerable values)
             where TEnumerable : IEnumerable<TItem>

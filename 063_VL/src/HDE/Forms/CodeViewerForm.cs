@@ -1,10 +1,11 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using VL.Core;
 using VL.HDE.PatchEditor;
 using VL.Lang;
-using VL.Lang.Platforms.CIL;
 using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.Model;
@@ -31,13 +32,13 @@ namespace VL.HDE.Forms
                     if (FPatchEditor != null)
                     {
                         FPatchEditor.SelectedCanvasChanged -= FPatchEditor_SelectedCanvasChanged;
-                        FPatchEditor.Session.CompilationUpdated -= Session_CompilationUpdated;
+                        FPatchEditor.Session.TargetCompilationUpdated -= Session_TargetCompilationUpdated;
                     }
                     FPatchEditor = value;
                     if (FPatchEditor != null)
                     {
                         FPatchEditor.SelectedCanvasChanged += FPatchEditor_SelectedCanvasChanged;
-                        FPatchEditor.Session.CompilationUpdated += Session_CompilationUpdated;
+                        FPatchEditor.Session.TargetCompilationUpdated += Session_TargetCompilationUpdated;
                         // Follows the editor's current canvas at once instead of waiting for the
                         // next canvas change.
                         CanvasView = FPatchEditor.SelectedCanvasView;
@@ -47,6 +48,7 @@ namespace VL.HDE.Forms
         }
 
         CanvasView FCanvasView;
+        IDisposable FSelectionSubscription;
         public CanvasView CanvasView
         {
             get { return FCanvasView; }
@@ -58,16 +60,14 @@ namespace VL.HDE.Forms
                 {
                     if (FCanvasView != null)
                     {
-                        FCanvasView.SelectionChanged -= FCanvasView_SelectionChanged;
+                        FSelectionSubscription?.Dispose();
                     }
                     FCanvasView = value;
                     if (FCanvasView != null)
                     {
-                        FCanvasView.SelectionChanged += FCanvasView_SelectionChanged;
-
-                        // Refreshes at once from the canvas's current compilation so the view
-                        // matches the new canvas.
-                        UpdateCode(FCanvasView, FCanvasView.Canvas.Solution.Compilation);
+                        // The subject replays the current selection, which refreshes at once so the
+                        // view matches the new canvas.
+                        FSelectionSubscription = FCanvasView.CurrentSelection.Subscribe(FCanvasView_SelectionChanged);
                     }
                 }
             }
@@ -100,11 +100,12 @@ namespace VL.HDE.Forms
 
 
         
-        public CodeViewerForm()
+        public CodeViewerForm(WindowContext windowContext)
+            : base(windowContext)
         {
             InitializeComponent();
 
-            var highlightingStream = VL.Core.Viewer.Styles.StylesPath;
+            var highlightingStream = VL.Core.Viewer.Styles.Instance.StylesPath;
             var fileSyntaxModeProvider = new ICSharpCode.TextEditor.Document.FileSyntaxModeProvider(highlightingStream); // Create new provider with the highlighting directory.
             ICSharpCode.TextEditor.Document.HighlightingManager.Manager.AddSyntaxModeFileProvider(fileSyntaxModeProvider);
             this.FTextEditor.SetHighlighting("C#");
@@ -116,21 +117,21 @@ namespace VL.HDE.Forms
             CanvasView = e.SelectedCanvasView;
         }
 
-        private void FCanvasView_SelectionChanged(object sender, SelectionChangedEventArgs args)
+        private void FCanvasView_SelectionChanged(IReadOnlyList<object> selection)
         {
             // Fires only while a canvas is attached, because the handler is unhooked when
             // CanvasView is cleared.
-            UpdateCode(CanvasView, CanvasView.Canvas.Solution.Compilation);
+            UpdateCode(CanvasView, FPatchEditor?.Session.LatestTargetCompilation);
         }
 
-        void Session_CompilationUpdated(object sender, VLSession.CompilationUpdateEventArgs e)
+        Task Session_TargetCompilationUpdated(object sender, TargetCompilationUpdateEventArgs e)
         {
-            // Uses the compilation from the event, which may be newer than the one on the canvas's
-            // solution.
+            // Uses the compilation from the event, which may be newer than the session's latest.
             UpdateCode(CanvasView, e.Compilation);
+            return Task.CompletedTask;
         }
 
-        private void UpdateCode(CanvasView canvasView, PreCompilation compilation)
+        private void UpdateCode(CanvasView canvasView, ITargetCompilation compilation)
         {
             try
             {
@@ -144,15 +145,11 @@ namespace VL.HDE.Forms
                 if (!nodes.Any() && canvas.ParentDefinition != null)
                     nodes = nodes.StartWith(canvas.ParentDefinition);
 
-                // The compilation is restricted to the chosen definitions as entry points before
-                // source is emitted for each.
-                var cilCompilation = ((VL.Lang.Platforms.CIL.Platform)compilation.Platform).LatestCompilation.WithEntryPoints(nodes);
-                
                 string code = string.Empty;
                 foreach (var node in nodes)
                 {
                     code += $"/* {node.Name} */{Environment.NewLine}";
-                    code += cilCompilation.EmitSource(node);
+                    code += compilation.EmitSource(node);
                 }
 
                 Code = code;

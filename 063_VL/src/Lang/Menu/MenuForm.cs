@@ -68,7 +68,7 @@ namespace VL.Lang.Menu
 		        ToolStripMenuItem item = CreateMenuItem(entry);
 		        item.TextAlign = ContentAlignment.MiddleLeft;
 		        item.Tag = entry;
-		        item.ShortcutKeys = entry.ShortcutKeys;
+		        item.ShortcutKeys = entry.ShortcutKeys.ToNative();
 		        item.Click += HandleMenuItemClick;
 		        item.MouseEnter += HandleMenuItemEnter;
 		        
@@ -133,7 +133,7 @@ namespace VL.Lang.Menu
             	
                 var subItem = CreateMenuItem(entry);
                 subItem.Tag = entry;
-                subItem.ShortcutKeys = entry.ShortcutKeys;
+                subItem.ShortcutKeys = entry.ShortcutKeys.ToNative();
                 subItem.Click += HandleMenuItemClick;
 		        
 		        if (entry.Checked.HasValue)

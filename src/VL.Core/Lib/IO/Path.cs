@@ -30,6 +30,11 @@ namespace VL.Lib.IO
 
         public bool Exists => System.IO.File.Exists(path) || System.IO.Directory.Exists(path);
 
+        /// <summary>
+        /// Whether the path is absolute (starts at a root).
+        /// </summary>
+        public bool IsRooted => System.IO.Path.IsPathRooted(path);
+
         /// <summary>This path relative to the directory of the base path (unchanged if it lies elsewhere on another root).</summary>
         public Path MakeRelative(Path basePath)
         {

@@ -114,15 +114,15 @@ namespace VL.Lang.Platforms.Roslyn
             static bool IsDataflowNode(INodeSymbol node) => node.IsAtomic;
 
             /// <summary>
-            /// The state of the patch in a class the instances live in: a field per slot, the
-            /// constructor from node context and identity (EmitCreateDefaultMethod calls it) and the
-            /// copy constructor.
+            /// The state of the patch in a class the instances live in: a field per static slot (isStatic)
+            /// or per instance slot, the constructor from node context and identity (EmitCreateDefaultMethod
+            /// calls it) and the copy constructor.
             /// </summary>
             void AppendPatchState(string typeName, PatchState state, TargetTypeKind targetTypeKind, bool isStatic, bool emitWithIndirection)
             {
                 foreach (var slot in state.Slots.Values)
                 {
-                    if (isStatic || !slot.IsStatic)
+                    if (slot.IsStatic == isStatic)
                         slot.AppendAsFieldDeclaration(builder);
                 }
 

@@ -10,6 +10,7 @@ using SkiaSharp;
 using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Lang.View;
+using VMouseButtons = VL.Lib.IO.MouseButtons;
 
 namespace VL.HDE.PatchEditor.Editors
 {

@@ -12,6 +12,7 @@ using VL.Core.Viewer;
 using VL.Lang;
 using VL.Lang.View;
 using VL.Core.Viewer.GraphicalEditor;
+using VL.Lib.ColorMath;
 using VL.Lib.Mathematics;
 using MouseButtons = VL.Lib.IO.MouseButtons;
 

@@ -70,9 +70,9 @@ namespace VL.HDE.PatchEditor.Editors
         bool HasClippedCaption { get; }
 
         /// <summary>
-        /// Default returns Type; editors wrapping another editor may override it.
+        /// ValueEditor returns Type; editors wrapping another editor may override it.
         /// </summary>
-        public Type InnerType => Type;
+        Type InnerType { get; }
     }
 
     static class EditorExtensions

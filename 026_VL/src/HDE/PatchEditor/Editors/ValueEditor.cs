@@ -97,6 +97,8 @@ namespace VL.HDE.PatchEditor.Editors
         public event EventHandler<EventArgs> ValueDiscarded;
 
         public Type Type { get; }
+        // IValueEditor.InnerType (was a default interface member: not on net48).
+        public Type InnerType => Type;
         public object Tag { get; set; }
         public Scope Scope => CanvasView?.Scope ?? Scope.Empty;
 

@@ -79,7 +79,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         protected override ImmutableArray<IPinDefinitionSymbol> CreateInputs()
         {
-            using var builder = Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
+            using var builder = VL.Core.Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
 
             if (!Symbol.IsStatic)
                 builder.Value.Add(new Lang.Symbols.Mutable.PinDefinitionSymbol(this, ElementKind.StateInputPin, "Input", ContainingType.GetInstanceType()));
@@ -89,7 +89,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         protected override ImmutableArray<IPinDefinitionSymbol> CreateOutputs()
         {
-            using var builder = Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
+            using var builder = VL.Core.Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
 
             if (!Symbol.IsStatic)
                 builder.Add(new Lang.Symbols.Mutable.PinDefinitionSymbol(this, ElementKind.StateOutputPin, "State Output", ContainingType.GetInstanceType()) { Visibility = PinVisibility.Optional });

@@ -58,7 +58,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         protected override ImmutableArray<IPinDefinitionSymbol> CreateInputs()
         {
-            using var builder = Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
+            using var builder = VL.Core.Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
             if (!Symbol.IsStatic)
             {
                 builder.Value.Add(CreateThisPin(ContainingType, isInput: true, isOptional: false));
@@ -73,7 +73,7 @@ namespace VL.Lang.Platforms.Roslyn
         {
             // Only an instance field has an output, the object after assignment; a static field
             // setter ends up with no outputs.
-            using var builder = Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
+            using var builder = VL.Core.Utils.Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
             if (!Symbol.IsStatic)
             {
                 builder.Value.Add(CreateThisPin(ContainingType, isInput: false, isOptional: false));

@@ -166,7 +166,7 @@ namespace VL.Lang.Platforms.Roslyn
             get
             {
                 if (_pinAttribute is not null)
-                    return _pinAttribute.GetPinGroupEditMode();
+                    return _pinAttribute.PinGroupEditMode;
                 return base.PinGroupEditMode;
             }
         }

@@ -26,10 +26,8 @@ sealed class IndentingStringBuilder
 
     public IndentingStringBuilder(StringBuilder builder, string indentation = "    ")
     {
-        ArgumentNullException.ThrowIfNull(builder);
-        ArgumentNullException.ThrowIfNull(indentation);
-        _builder = builder;
-        _indentation = indentation;
+        _builder = builder ?? throw new ArgumentNullException(nameof(builder));
+        _indentation = indentation ?? throw new ArgumentNullException(nameof(indentation));
 
         _indentationStrings[0] = "";
         for (int i = 1, l = _indentationStrings.Length; i < l; i++)
@@ -123,10 +121,20 @@ sealed class IndentingStringBuilder
         else
         {
             AppendSingleLine(content);
-            _currentLine += content.Count('\n');
+            _currentLine += CountNewLines(content);
         }
 
         return this;
+    }
+
+    // MemoryExtensions.Count(span, char) is not in net48.
+    static int CountNewLines(ReadOnlySpan<char> content)
+    {
+        var count = 0;
+        foreach (var c in content)
+            if (c == '\n')
+                count++;
+        return count;
     }
 
     public IndentingStringBuilder AppendContent(StringBuilder stringBuilder, bool splitContent = false)
@@ -143,7 +151,7 @@ sealed class IndentingStringBuilder
             _builder.Append(stringBuilder);
             foreach (var chunk in stringBuilder.GetChunks())
             {
-                _currentLine += chunk.Span.Count('\n');
+                _currentLine += CountNewLines(chunk.Span);
             }
         }
         return this;

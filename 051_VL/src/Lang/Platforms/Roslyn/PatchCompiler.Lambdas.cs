@@ -7,6 +7,7 @@ using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Utils;
 using VL.Core.Diagnostics;
+using VL.AppServices.CompilerServices.CustomRegion;
 
 namespace VL.Lang.Platforms.Roslyn
 {
@@ -25,7 +26,7 @@ namespace VL.Lang.Platforms.Roslyn
 
             // Lambdas with a main patch keep their state on the heap; all others use a temporary
             // stack state per call.
-            var statePlaceholder = mainPatch != null ? CurrentState.NewStateOnHeap(mainPatch, manageInstanceOwnership: true) : CurrentState.NewStateOnStack();
+            var statePlaceholder = mainPatch != null ? CurrentState.NewStateOnHeap(mainPatch) : CurrentState.NewStateOnStack();
 
             string customDelegateState = null;
             using (var arguments = SyntaxFactoryUtils.BeginArguments(stmts))
@@ -106,7 +107,7 @@ namespace VL.Lang.Platforms.Roslyn
                         }
                     }
 
-                    stmts.AppendContent(tmp.Value, appendNewLine: true);
+                    stmts.AppendContent(tmp.Value, true);
 
                     foreach (var pin in op.Outputs)
                     {
@@ -185,7 +186,7 @@ namespace VL.Lang.Platforms.Roslyn
         {
             // For custom regions we take the index as the identifier
             int linkCount = 0;
-            foreach (var l in region.GetIngoingLinks(includeFeedbackLinks: true))
+            foreach (var l in region.GetIngoingLinks(crossingLinksOnly: true))
             {
                 if (!l.IsUnused)
                     SyntaxFactoryUtils.AppendExpressionStatement(stmts, SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(customRegionLocal, nameof(CustomRegion.AddIncomingLink)),
@@ -206,7 +207,7 @@ namespace VL.Lang.Platforms.Roslyn
                     {
                         // Put all input parameters to local variables and bind them for use by patch code. Memory management is explicit this case.
                         int linkCount = 0;
-                        foreach (var link in region.GetIngoingLinks(includeFeedbackLinks: true))
+                        foreach (var link in region.GetIngoingLinks(crossingLinksOnly: true))
                         {
                             if (!link.IsUnused)
                             {

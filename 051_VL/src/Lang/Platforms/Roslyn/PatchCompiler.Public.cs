@@ -26,7 +26,7 @@ namespace VL.Lang.Platforms.Roslyn
                     if (manageStateOnStack)
                         state.DeclareSlotsAsLocals(statements);
 
-                    statements.AppendContent(tmp.Value, appendNewLine: true);
+                    statements.AppendContent(tmp.Value, true);
 
                     if (manageStateOnStack)
                         state.DisposeManagedSlots(statements);

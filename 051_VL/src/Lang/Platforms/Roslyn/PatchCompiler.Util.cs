@@ -26,7 +26,7 @@ namespace VL.Lang.Platforms.Roslyn
                 var add = SyntaxFactoryUtils.MemberAccessExpression(builderVariable, "Add");
                 switch (pinGroupDefinition.PinGroupKind)
                 {
-                    case PinGroupKind.List:
+                    case PinGroupKind.Collection:
                         SyntaxFactoryUtils.AppendExpressionStatement(stmts, SyntaxFactoryUtils.InvocationExpression(add, SyntaxFactoryUtils.Argument(expression)));
                         break;
                     case PinGroupKind.Dictionary:

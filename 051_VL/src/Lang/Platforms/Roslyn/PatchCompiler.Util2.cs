@@ -79,7 +79,7 @@ namespace VL.Lang.Platforms.Roslyn
                 using (var argsBuilder = Pooled.GetList<string>())
                 {
                     Pooled.Add(argsBuilder, SyntaxFactoryUtils.Argument(this.This.NodeContext));
-                    var getTracerMember = nameGenerator.GetMemberAccessExpression(tracerLocal, nameof(Tracer.TraceInstance));
+                    var getTracerMember = nameGenerator.GetMemberAccessExpression(tracerLocal, nameof(PatchTracer.TraceInstance));
                     SyntaxFactoryUtils.AppendExpressionStatement(stmts, SyntaxFactoryUtils.InvocationExpression(getTracerMember, argsBuilder.Value));
                 }
             }
@@ -154,7 +154,7 @@ namespace VL.Lang.Platforms.Roslyn
                     Pooled.Add(args, SyntaxFactoryUtils.Argument(Microsoft.CodeAnalysis.RefKind.Ref, valueExpression));
                 }
 
-                var getTracerMember = nameGenerator.GetMemberAccessExpression(tracerLocal, nameof(Tracer.Trace));
+                var getTracerMember = nameGenerator.GetMemberAccessExpression(tracerLocal, nameof(PatchTracer.Trace));
                 SyntaxFactoryUtils.AppendExpressionStatement(stmts, SyntaxFactoryUtils.InvocationExpression(getTracerMember, args.Value));
             }
         }

@@ -11,6 +11,8 @@ using VL.Core.CompilerServices;
 using VL.Core.Utils;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.Mutable;
+using PatchSymbol = VL.Lang.Symbols.PatchSymbol;
+using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Model;
 
 namespace VL.Lang.Platforms.Roslyn
@@ -510,7 +512,7 @@ namespace VL.Lang.Platforms.Roslyn
                 {
                     // A fresh heap state per region instance, because it has to survive from one
                     // delegate call to the next.
-                    var localState = CurrentState.NewStateOnHeap(mainPatch, manageInstanceOwnership: true);
+                    var localState = CurrentState.NewStateOnHeap(mainPatch);
 
                     var stateParameter = GenerateLocalName("s");
                     using (var a = SyntaxFactoryUtils.BeginArguments(stmts))
@@ -670,7 +672,7 @@ namespace VL.Lang.Platforms.Roslyn
             };
 
             IPinSymbol stateInPin = null;
-            if (op.HasStateInput())
+            if (op.GetStateInput() is not null)
             {
                 var input = new PinSymbol(n, op.GetStateInput());
                 stateInPin = input;
@@ -680,7 +682,7 @@ namespace VL.Lang.Platforms.Roslyn
 
             // Adding state output?
             IPinSymbol stateOut = null;
-            if (op.HasStateOutput())
+            if (op.GetStateOutput() is not null)
             {
                 var pin = new PinSymbol(n, op.GetStateOutput()) { TracingId = processStateOutputPin?.TracingId ?? 0 };
                 stateOut = pin; 
@@ -698,7 +700,7 @@ namespace VL.Lang.Platforms.Roslyn
                     var slotForIsUserModified = CurrentState.GetOrCreateStaticSlotForInputValue(input, input.Type, input.Value, witness, PatchAndDataflowHelpers.ValueIsUserModified(input));
                     if (slotForIsUserModified is not null)
                     {
-                        var check2 = SyntaxFactoryUtils.MemberAccessExpression(CurrentState.GetSlotAccessor(slotForIsUserModified, false), nameof(Slot.IsUserModified));
+                        var check2 = SyntaxFactoryUtils.MemberAccessExpression(CurrentState.GetSlotAccessor(slotForIsUserModified, false), nameof(VL.AppServices.CompilerServices.InputValue.IsUserModified));
                         check = check is null ? check2 : check + " || " + check2;
                     }
                 }
@@ -913,7 +915,7 @@ namespace VL.Lang.Platforms.Roslyn
 
                         // Fill incoming links
                         SyntaxFactoryUtils.AppendExpressionStatement(stmts, SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(customRegionLocal, nameof(CustomRegion.SetIncomingLinkValues)),
-                            region.GetIngoingLinks(includeFeedbackLinks: true).Where(l => !l.IsUnused).Select(l => SyntaxFactoryUtils.Argument(SyntaxFactoryUtils.CastExpression("object", this.GetExpression(l.DataSink) ?? GetDefaultExpression(l.DataSink.SinkType)))).ToList()));
+                            region.GetIngoingLinks(crossingLinksOnly: true).Where(l => !l.IsUnused).Select(l => SyntaxFactoryUtils.Argument(SyntaxFactoryUtils.CastExpression("object", this.GetExpression(l.DataSink) ?? GetDefaultExpression(l.DataSink.SinkType)))).ToList()));
 
                         SyntaxFactoryUtils.AppendExpressionStatement(stmts, SyntaxFactoryUtils.InvocationExpression(
                             SyntaxFactoryUtils.MemberAccessExpression(customRegionLocal, nameof(CustomRegion.EndChanges))));
@@ -985,7 +987,7 @@ namespace VL.Lang.Platforms.Roslyn
             {
                 // For custom regions we take the index as the identifier
                 int linkCount = 0;
-                foreach (var l in region.GetIngoingLinks(includeFeedbackLinks: true))
+                foreach (var l in region.GetIngoingLinks(crossingLinksOnly: true))
                 {
                     if (!l.IsUnused)
                         SyntaxFactoryUtils.AppendExpressionStatement(stmts, SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(customRegionLocal, nameof(CustomRegion.AddIncomingLink)),
@@ -1006,7 +1008,7 @@ namespace VL.Lang.Platforms.Roslyn
                         {
                             // Put all input parameters to local variables and bind them for use by patch code. Memory management is explicit this case.
                             int linkCount = 0;
-                            foreach (var link in region.GetIngoingLinks(includeFeedbackLinks: true))
+                            foreach (var link in region.GetIngoingLinks(crossingLinksOnly: true))
                             {
                                 if (!link.IsUnused)
                                 {
@@ -1091,7 +1093,7 @@ namespace VL.Lang.Platforms.Roslyn
                         stmts.AppendContent($"{helper}.{"AcknowledgeInput"}({nodeExpr}, in {patchInlayTypeExpr}.cp_{cp.UniqueId.ElementId}, {expr})" + SyntaxFactoryUtils.SemicolonWithLineFeed);
                     }
                 }
-                foreach (var l in patchedNode.GetIngoingLinks(includeFeedbackLinks: true))
+                foreach (var l in patchedNode.GetIngoingLinks(crossingLinksOnly: true))
                 {
                     if (!l.IsUnused && BoundExpressions.TryGetValue(l.DataSink, out var expr))
                     {
@@ -1278,7 +1280,7 @@ namespace VL.Lang.Platforms.Roslyn
                             {
                                 // List outputs are looked up by position (0, 1, ...), dictionary
                                 // outputs by pin name.
-                                case PinGroupKind.List:
+                                case PinGroupKind.Collection:
                                     elementValue = SyntaxFactoryUtils.LiteralExpression(i++);
                                     break;
                                 case PinGroupKind.Dictionary:

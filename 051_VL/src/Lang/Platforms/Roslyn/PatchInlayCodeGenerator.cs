@@ -104,7 +104,7 @@ namespace VL.Lang.Platforms.Roslyn
                         + SyntaxFactoryUtils.SemicolonWithLineFeed);
                 }
 
-                foreach (var item in region.GetIngoingLinks(inlinedOnly: true))
+                foreach (var item in region.GetIngoingLinks(crossingLinksOnly: true))
                 {
                     var idExpr = item.UniqueId.ElementId;
                     var typeExpr = nameGenerator.GetTypeExpression(item.DataSink.SourceType);
@@ -165,7 +165,7 @@ namespace VL.Lang.Platforms.Roslyn
                         SyntaxFactoryUtils.AppendAssignmentStatement(builder, "this.self", thisExpr);
                     SyntaxFactoryUtils.AppendAssignmentStatement(builder, "this.region", "region");
 
-                    var compiler = new PatchCompiler(nameGenerator, builder, state, new Dictionary<INamedSymbol, string>(), witness, adaptiveMethod: true, (thisType, thisExpr), nodeContextExpr: nodeContextExpr)
+                    var compiler = new PatchCompiler(nameGenerator, builder, state, new Dictionary<INamedSymbol, string>(), witness, createChildContexts: true, (thisType, thisExpr), nodeContextExpr: nodeContextExpr)
                     {
                         WriteFieldsImmediately = true
                     };
@@ -203,13 +203,12 @@ namespace VL.Lang.Platforms.Roslyn
                             if (exp is null)
                             {
                                 // A managed slot of object type without an initializer stays
-                                // unassigned rather than receiving a default expression, because
-                                // default expressions are requested with allowObjectCreation
-                                // disabled.
+                                // unassigned rather than receiving a default expression, so no
+                                // resource is created that the inlay does not need.
                                 if (slot.IsManaged && slot.Type.IsObject())
                                     continue;
                                 else
-                                    exp = nameGenerator.GetDefaultExpression(slot.Type, witness, builder, allowObjectCreation: false).Expression;
+                                    exp = nameGenerator.GetDefaultExpression(slot.Type, witness, builder).Expression;
 
                             }
                             compiler.WriteSlot(slot, exp);
@@ -239,7 +238,7 @@ namespace VL.Lang.Platforms.Roslyn
 
                     if (disposeSubpatch != null)
                     {
-                        var compiler = new PatchCompiler(nameGenerator, builder, state, new Dictionary<INamedSymbol, string>(), witness, adaptiveMethod: true, (thisType, thisExpr), nodeContextExpr: nodeContextExpr)
+                        var compiler = new PatchCompiler(nameGenerator, builder, state, new Dictionary<INamedSymbol, string>(), witness, createChildContexts: true, (thisType, thisExpr), nodeContextExpr: nodeContextExpr)
                         {
                             WriteFieldsImmediately = true
                         };
@@ -261,7 +260,7 @@ namespace VL.Lang.Platforms.Roslyn
             {
                 var patch = mainPatch.Patches.FirstOrDefault(p => p.Name == op.Name);
 
-                var returnPin = op.GetReturnPin();
+                var returnPin = op.Outputs.FirstOrDefault(p => p.Modifier == ParameterModifier.@return);
                 builder.AppendContent($"public {(returnPin != null ? nameGenerator.GetTypeExpression(returnPin.Type) : "void")} {op.MetadataName}");
                 using (var args = SyntaxFactoryUtils.BeginArguments(builder))
                 {
@@ -388,7 +387,7 @@ namespace VL.Lang.Platforms.Roslyn
                         initialBindings.Add(patchPin, pin.MetadataName);
                 }
 
-                var compiler = new PatchCompiler(nameGenerator, builder, state, initialBindings, witness, adaptiveMethod: true, (thisType, thisExpr), tracerLocal, nodeContextExpr: nodeContextExpr)
+                var compiler = new PatchCompiler(nameGenerator, builder, state, initialBindings, witness, createChildContexts: true, (thisType, thisExpr), tracerLocal, nodeContextExpr: nodeContextExpr)
                 {
                     WriteFieldsImmediately = true
                 };
@@ -408,7 +407,7 @@ namespace VL.Lang.Platforms.Roslyn
                         // everything else. This keeps every out parameter assigned.
                         if (patchPin == null || !initialBindings.TryGetValue(patchPin, out var exp))
                         {
-                            exp = pin.IsState ? SyntaxFactoryUtils.ThisExpression() : nameGenerator.GetDefaultExpression(pin.Type, witness, builder, allowObjectCreation: false).Expression;
+                            exp = pin.IsState ? SyntaxFactoryUtils.ThisExpression() : nameGenerator.GetDefaultExpression(pin.Type, witness, builder).Expression;
                         }
 
                         if (pin.Modifier == ParameterModifier.@return)
@@ -453,7 +452,7 @@ namespace VL.Lang.Platforms.Roslyn
 
                 // Ingoing links are retrieved unconditionally, without any flooding check, each
                 // one through its own l_ descriptor.
-                foreach (var port in region.GetIngoingLinks(inlinedOnly: true))
+                foreach (var port in region.GetIngoingLinks(crossingLinksOnly: true))
                 {
                     var parameterName = patchCompiler.GenerateLocalName(port.DataSink);
                     builder.AppendContent($"{helper}.{nameof(CompilationHelper.RetrieveInput)}(region, in l_{port.UniqueId.ElementId}, this, out {nameGenerator.GetTypeExpression(port.DataSink.SinkType)} {parameterName});");
@@ -461,7 +460,7 @@ namespace VL.Lang.Platforms.Roslyn
                     patchBindings.Add(port.DataSink, parameterName);
                 }
 
-                patchCompiler.GeneratePatchStatements(patch, emitComments: true); // With missing separators we might have no statements emitted
+                patchCompiler.GeneratePatchStatements(patch, annotate: true); // With missing separators we might have no statements emitted
 
                 foreach (var port in region.OutputControlPoints)
                 {

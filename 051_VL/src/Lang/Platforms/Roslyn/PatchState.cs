@@ -271,8 +271,8 @@ namespace VL.Lang.Platforms.Roslyn
                             null,
                             false,
                             node,
-                            debugInfo: nonGeneric == null ? default : (nonGeneric.NodeDescription.Name, nonGeneric.NodeDescription.Category),
-                            privateData: p.GetPrivateData());
+                            nameAndCategory: nonGeneric == null ? default : (nonGeneric.NodeDescription.Name, nonGeneric.NodeDescription.Category),
+                            nodePrivateData: p.GetPrivateData());
                     });
             throw new InvalidOperationException($"{node} must be a process!");
         }
@@ -563,7 +563,7 @@ namespace VL.Lang.Platforms.Roslyn
                     // We don't really know whether this state instance can be mutated in place or if we need to copy it. 
                     // We need to emit a branch that assigns the local name the initial instance if it's mutable, or create a copy if it's not mutable.
 
-                    var getContextExpression = SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(VLObjectInstance ?? Instance, NameGenerator.CachedIdentifierName(nameof(VL.Core.Context.__GetContext__))));
+                    var getContextExpression = SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(VLObjectInstance ?? Instance, NameGenerator.CachedIdentifierName(nameof(PatchedObject.__GetContext__))));
                     using (var _ = SyntaxFactoryUtils.BeginIfStatement(statements, getContextExpression + ".IsImmutable"))
                     {
                         AppendCopyOnWrite(statements, that, slotValues);

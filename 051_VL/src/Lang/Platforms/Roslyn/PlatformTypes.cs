@@ -157,7 +157,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         public IConcreteTypeSymbol CustomRegion => customRegion ??= (IConcreteTypeSymbol)platform.GetTypeSymbol(typeof(VL.AppServices.CompilerServices.CustomRegion.CustomRegion), platform.VLAppServicesIdentity);
 
-        public IConcreteTypeSymbol IRegionT => regionT ??= (IConcreteTypeSymbol)platform.GetTypeSymbol(typeof(PublicAPI.IRegion<>), platform.VLCoreIdentity);
+        public IConcreteTypeSymbol IRegionT => regionT ??= (IConcreteTypeSymbol)platform.GetTypeSymbol(typeof(VL.Core.PublicAPI.IRegion<>), platform.VLCoreIdentity);
 
         public IConcreteTypeSymbol DynamicEnum => dynamicEnum ??= (IConcreteTypeSymbol)platform.GetTypeSymbol(typeof(IDynamicEnum), platform.VLCoreIdentity);
 

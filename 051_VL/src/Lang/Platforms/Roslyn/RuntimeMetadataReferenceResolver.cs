@@ -114,7 +114,7 @@ class RuntimeMetadataReferenceResolver : MetadataReferenceResolver, IEquatable<R
             foreach (var t in _platform.PackageProvider.LibrariesByAssemblyName[referenceIdentity.Name])
             {
                 // Got to use a path that contains the content hash
-                return _platform.LoadMetadataReference(t.resolvedPath);
+                return _platform.LoadMetadataReference(t.path);
             }
         }
 

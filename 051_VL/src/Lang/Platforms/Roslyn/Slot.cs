@@ -144,14 +144,13 @@ namespace VL.Lang.Platforms.Roslyn
             SyntaxFactoryUtils.AppendFieldDeclaration(
                 builder,
                 Identifier,
-                NameGenerator.GetTypeExpression(NameGenerator.SymbolSourceProvider
-                    .GetTypeSymbol(typeof(InputValue<>))
+                NameGenerator.GetTypeExpression(((IConcreteTypeSymbol)NameGenerator.SymbolSourceProvider
+                    .GetTypeSymbol(typeof(InputValue<>)))
                     .CreateInstance(Type)),
                 Accessibility.Public,
                 IsStatic ? DeclarationModifiers.Static : default,
                 SyntaxFactoryUtils.InvocationExpression(
-                    NameGenerator.GetTypeExpression(typeof(InputValue))
-                    .MemberAccessExpression(
+                    SyntaxFactoryUtils.MemberAccessExpression(NameGenerator.GetTypeExpression(typeof(InputValue)),
                         SyntaxFactoryUtils.GenericName(
                             "GetOrAdd",
                             NameGenerator.GetTypeExpression(Type))),
@@ -179,15 +178,14 @@ namespace VL.Lang.Platforms.Roslyn
 
             if (WrapInInputValue)
             {
-                _ = SyntaxFactoryUtils.AppendLocalDeclarationStatement(
+                SyntaxFactoryUtils.AppendLocalDeclarationStatement(
                     builder,
-                    NameGenerator.GetTypeExpression(NameGenerator.SymbolSourceProvider
-                        .GetTypeSymbol(typeof(InputValue<>))
+                    NameGenerator.GetTypeExpression(((IConcreteTypeSymbol)NameGenerator.SymbolSourceProvider
+                        .GetTypeSymbol(typeof(InputValue<>)))
                         .CreateInstance(Type)),
                     Identifier,
                     SyntaxFactoryUtils.InvocationExpression(
-                        NameGenerator.GetTypeExpression(typeof(InputValue))
-                        .MemberAccessExpression(
+                        SyntaxFactoryUtils.MemberAccessExpression(NameGenerator.GetTypeExpression(typeof(InputValue)),
                             SyntaxFactoryUtils.GenericName(
                                 "GetOrAdd",
                                 NameGenerator.GetTypeExpression(Type))),
@@ -209,7 +207,7 @@ namespace VL.Lang.Platforms.Roslyn
             // Without an initializer, a default is emitted only if the slot may be read before
             // being written; otherwise the local stays uninitialized so the C# compiler keeps
             // checking definite assignment.
-            _ = SyntaxFactoryUtils.AppendLocalDeclarationStatement(
+            SyntaxFactoryUtils.AppendLocalDeclarationStatement(
                 builder,
                 NameGenerator.GetTypeExpression(Type),
                 Identifier,

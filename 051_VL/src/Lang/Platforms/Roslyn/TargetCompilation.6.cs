@@ -47,8 +47,7 @@ namespace VL.Lang.Platforms.Roslyn
                     witness: bo.Witness,
                     createChildContexts: bo.CreateSubContexts,
                     path: (targetExpr, selfExpr),
-                    tracerLocal: tracerLocal,
-                    initialPathState: 0)
+                    tracerLocal: tracerLocal)
                 {
                     WriteFieldsImmediately = writeFieldsImmediately,
                     Operation = bo.Operation
@@ -134,7 +133,7 @@ namespace VL.Lang.Platforms.Roslyn
                 // Write the patch
                 if (bo.Patch != null)
                 {
-                    patchCompiler.GeneratePatchStatements(bo.Patch, calledFromVLRuntime: true);
+                    patchCompiler.GeneratePatchStatements(bo.Patch, annotate: true);
                 }
 
                 if (isInitializer)

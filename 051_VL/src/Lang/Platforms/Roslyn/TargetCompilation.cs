@@ -411,11 +411,12 @@ namespace VL.Lang.Platforms.Roslyn
 			IProjectSymbol project, 
 			CancellationToken token, 
 			VLObjectFlavour vlObjectFlavour,
+			bool tracingForProjectEnabled = false, 
 			string? hash = null)
 		{
 			return GenerateSource(
 				projectNameGenerator,
-				ProjectBuildRequest.New(projectNameGenerator.Platform.Logger, project),
+				ProjectBuildRequest.New(projectNameGenerator.Platform.Logger, project, forceDebug: tracingForProjectEnabled),
 				token,
 				vlObjectFlavour,
 				hash);

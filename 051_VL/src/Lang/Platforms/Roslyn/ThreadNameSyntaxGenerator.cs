@@ -15,6 +15,7 @@ using VL.Core.Utils;
 using VL.Lang.Symbols;
 using VL.Lang.Symbols.Mutable;
 using OperationDefinitionSymbol = VL.Lang.Symbols.Mutable.OperationDefinitionSymbol;
+using PatchSymbol = VL.Lang.Symbols.Mutable.PatchSymbol;
 using VL.Lib.IO;
 using VL.Model;
 
@@ -263,7 +264,7 @@ namespace VL.Lang.Platforms.Roslyn
 
         public string GetParameterExpression(IPinDefinitionSymbol pin)
         {
-            if (pin.Modifier == ParameterModifier.Input)
+            if (pin.Modifier == ParameterModifier.None)
                 return $"{GetTypeExpression(pin.Type)} {pin.MetadataName}";
             else
                 return $"{SyntaxFactoryUtils.GetModifier(pin.Modifier)}{GetTypeExpression(pin.Type)} {pin.MetadataName}";
@@ -994,8 +995,8 @@ namespace VL.Lang.Platforms.Roslyn
             // machine-specific absolute paths.
             if (Root.AssetManagement != null && t.Equals(this.SymbolSourceProvider.PlatformTypes.Path))
             {
-                var fileNameOrFolderName = CompilationHelper.Deserialize<Path>(serializedString, false, id.DocumentId, id.ElementId);
-                literal = (string)fileNameOrFolderName.MakeRelative(new Path(Root.AssetManagement.BasePath));
+                var fileNameOrFolderName = CompilationHelper.Deserialize<VL.Lib.IO.Path>(serializedString, false, id.DocumentId, id.ElementId);
+                literal = (string)fileNameOrFolderName.MakeRelative(new VL.Lib.IO.Path(Root.AssetManagement.BasePath));
                 // MakeRelative may add a trailing backslash. It is stripped unless the original
                 // path already ended with one, so "data\\file" does not turn into "data\\file\\".
                 if (!serializedString.EndsWith("\\") && literal.EndsWith("\\"))
@@ -1876,21 +1877,18 @@ namespace VL.Lang.Platforms.Roslyn
 
             using var b = IndentingStringBuilderPool.Rent();
             var compiler = new PatchCompiler(
-                root: this,
-                builder: b.Value, 
+                this,
+                b.Value, 
                 state: null, 
-                existingNames: argumentNames.Value, 
+                sharedExpressions: argumentNames.Value, 
                 witness: method.NodeParameters.Any() 
                     ? new WitnessParameter("AdM") 
                     : null, 
-                generateTraceCode: false, 
-                tracer: default, 
-                calltrace: null, 
-                calltraceSlot: 0, 
-                calltraceKey: null);
+                createChildContexts: false, 
+                path: default);
 
             // Push down all operations
-            compiler.GeneratePatchStatements(method.Body, pushToCallSite: false);
+            compiler.GeneratePatchStatements(method.Body, annotate: false);
 
             // Assign to output
             foreach (var (pin, identifier) in outputNames.Value)
@@ -2003,8 +2001,12 @@ namespace VL.Lang.Platforms.Roslyn
 
         public IndentingStringBuilder AppendXmlComment(IndentingStringBuilder sb, IConcreteTypeSymbol type)
         {
-            AppendSummaryAndRemarks(sb, type);
-            AppendTags(sb, type);
+            // Patched types carry their summary, remarks and tags (ITaggedInfo).
+            if (type is ITaggedInfo info)
+            {
+                AppendSummaryAndRemarks(sb, info);
+                AppendTags(sb, info);
+            }
             return sb;
         }
 
@@ -2016,13 +2018,16 @@ namespace VL.Lang.Platforms.Roslyn
         public IndentingStringBuilder AppendXmlComment(IndentingStringBuilder sb, IOperationDefinitionSymbol operation)
         {
             // Write meta data
-            AppendSummaryAndRemarks(sb, operation);
-            AppendTags(sb, operation);
+            if (operation is ITaggedInfo info)
+            {
+                AppendSummaryAndRemarks(sb, info);
+                AppendTags(sb, info);
+            }
 
             IPinDefinitionSymbol returnValue = null;
             foreach (var p in operation.GetPins())
             {
-                var description = p.Summary;
+                var description = (p as IInfo)?.Summary;
                 if (description != null && description != "")
                 {
                     if (p.Modifier == ParameterModifier.@return)
@@ -2038,7 +2043,7 @@ namespace VL.Lang.Platforms.Roslyn
 
             if (returnValue != null)
             {
-                Append(sb, "returns", returnValue.Summary);
+                Append(sb, "returns", (returnValue as IInfo)?.Summary);
             }
 
             return sb; 
@@ -2060,7 +2065,7 @@ namespace VL.Lang.Platforms.Roslyn
         {
             if (info.Tags.Any())
             {
-                Append(sb, "tags", string.Join(',', info.Tags));
+                Append(sb, "tags", string.Join(",", info.Tags));
             }
         }
 

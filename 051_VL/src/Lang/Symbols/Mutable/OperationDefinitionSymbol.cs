@@ -113,7 +113,7 @@ namespace VL.Lang.Symbols.Mutable
         protected override IEnumerable<ITypeParameterSymbol> GetTypeParameters()
         {
             var set = new HashSet<ITypeParameterSymbol>();
-            foreach (var pin in GetPins(this))
+            foreach (var pin in this.GetPins())
                 pin.Type.GetAllTypeVars(alsoFromGenericTypeInstance: true, set);
             return set;
         }

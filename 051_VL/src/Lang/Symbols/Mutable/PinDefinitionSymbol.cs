@@ -84,7 +84,7 @@ namespace VL.Lang.Symbols.Mutable
         bool IPinSymbol.IsVisible => Visibility == PinVisibility.Show;
 
         public override T Dispatch<T>(ISymbolVisitor<T> visitor)
-            => visitor.Visit(this);
+            => visitor.Visit((IPinDefinitionSymbol)this);
 
         public override string ToString() => GetType().Name + ": " + Name;
 

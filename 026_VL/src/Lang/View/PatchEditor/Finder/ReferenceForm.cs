@@ -8,6 +8,7 @@ using Extensions = VL.HDE.StyleExtensions;
 using System.Linq;
 using VL.Model;
 using VL.Core;
+using static VL.HDE.StyleExtensions;
 
 namespace VL.Lang.View.PatchEditor.Finder
 {

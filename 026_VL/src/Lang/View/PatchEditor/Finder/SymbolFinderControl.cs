@@ -10,6 +10,7 @@ using System.Threading;
 using Extensions = VL.HDE.StyleExtensions;
 using System.Linq;
 using VL.Core;
+using static VL.HDE.StyleExtensions;
 
 namespace VL.Lang.View.PatchEditor.Finder
 {

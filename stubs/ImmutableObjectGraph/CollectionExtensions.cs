@@ -1,0 +1,24 @@
+// Stand-in for ImmutableObjectGraph's collection helpers (package not served): the With*/Add*/Remove* members
+// of the generated immutable classes replace, extend and shrink their collection fields with these.
+using System.Collections.Generic;
+using System.Collections.Immutable;
+
+namespace ImmutableObjectGraph
+{
+    public static class CollectionExtensions
+    {
+        /// <summary>The same (empty) array with the given values, in their order.</summary>
+        public static ImmutableArray<T> ResetContents<T>(this ImmutableArray<T> array, IEnumerable<T> values)
+            => ImmutableArray.CreateRange(values);
+
+        /// <summary>The set (same comparer) holding only the given values.</summary>
+        public static ImmutableHashSet<T> ResetContents<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
+            => set.Clear().Union(values);
+
+        public static ImmutableHashSet<T> AddRange<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
+            => set.Union(values);
+
+        public static ImmutableHashSet<T> RemoveRange<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
+            => set.Except(values);
+    }
+}
