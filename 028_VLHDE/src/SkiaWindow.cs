@@ -34,8 +34,9 @@ namespace VL.HDE
     {
         readonly AppHost FAppHost;
         readonly SkiaControl FControl;
-        readonly SetSpaceUpstream2 FWithinCommonSpace;
-        readonly BehaviorSubject<RectangleF> FBoundsStream;
+        // Both were read but never created (rendering and the client-area notifications need them).
+        readonly SetSpaceUpstream2 FWithinCommonSpace = new SetSpaceUpstream2();
+        readonly BehaviorSubject<RectangleF> FBoundsStream = new BehaviorSubject<RectangleF>(RectangleF.Empty);
 
         ILayer FInput;
         Color4 FColor;

@@ -33,6 +33,11 @@ namespace VL.AppServices
         public abstract NodeFactoryCache NodeFactoryCache { get; }
 
         /// <summary>
+        /// The frame clock of the program this host runs (current on its thread while it steps).
+        /// </summary>
+        protected readonly VL.Lib.Animation.FrameClock frameClock = new VL.Lib.Animation.FrameClock();
+
+        /// <summary>
         /// The name of the program this host runs (its file name without extension).
         /// </summary>
         public string AppName => System.IO.Path.GetFileNameWithoutExtension(AppPath);

@@ -29,6 +29,11 @@ namespace VL.Lang
         {
         }
 
+        public CompileException(ImmutableArray<Message> messages)
+            : this(null, messages)
+        {
+        }
+
         public CompileException(string message, ImmutableArray<Message> messages) : base(Format(message, messages))
         {
             Messages = messages;

@@ -23,7 +23,7 @@ namespace VL.Model
         /// Serializes the clr value.
         /// </summary>
         /// <param name="wrapNull">Whether to wrap null values (e.g. for persiting a pin value)</param>
-        public static CompileTimeValue From(object clrValue, bool wrapNull, UniqueId documentId = default, System.Type staticType = null)
+        public static CompileTimeValue From(object clrValue, bool wrapNull = false, UniqueId documentId = default, System.Type staticType = null)
         {
             // A null value without wrapNull produces no CompileTimeValue at all, as opposed to one
             // whose serialized value is null.
@@ -201,7 +201,7 @@ namespace VL.Model
             // other spread becomes empty.
             if (cType.Arguments[0].IsPrimitive() || cType.Arguments[0].IsValueType())
             {
-                return spreadValue = GetClrValue(type, document.UniqueId) as ISpread;
+                return spreadValue = GetClrValue(type, document.Platform.DevEnvHost, document.UniqueId) as ISpread;
             }
 
             return spreadValue = Spread<object>.Empty;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.Caching;
 using System.Security.Cryptography;
 using System.Xml;
+using VL.Lang;
 using System.Text.Json;
 using static VL.Lang.XmlUtils;
 
@@ -75,7 +76,7 @@ namespace VL.Model
                             stream.Position = 0;
                             using (var reader = XmlReader.Create(stream))
                             {
-                                while (TryRead(reader))
+                                while (reader.TryRead())
                                 {
                                     if (reader.NodeType == XmlNodeType.Element)
                                     {

@@ -98,7 +98,7 @@ namespace VL.Model
             {
                 if (p is null)
                 {
-                    yield return new ModelError(ModelErrorKind.LinkInvalid, Root.GetDescendent((ElementId)Green.Ids[i]), $" hub {Green.Ids[i]}");
+                    yield return new ModelError(ModelErrorKind.InvalidLink, Root.GetDescendent((ElementId)Green.Ids[i]), $" hub {Green.Ids[i]}");
                     yield break;
                 }
                 i += 1;

@@ -41,9 +41,10 @@ namespace VL.Core.CompilerServices
 
         /// <summary>
         /// Records where the files of a package are found (a path relative to the assembly of the
-        /// initializer naming it).
+        /// initializer naming it; generated initializers call AddPath("", "VL.IO.ArtNet"), and a
+        /// live-compiled project names its document folders without a package id).
         /// </summary>
-        public void AddPath(string packageId, string path)
+        public void AddPath(string path, string packageId = null)
         {
             paths.Add((packageId, path, current?.Assembly));
         }

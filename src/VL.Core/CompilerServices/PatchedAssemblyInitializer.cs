@@ -27,6 +27,20 @@ namespace VL.Core.CompilerServices
             base.RegisterServices(factory);
         }
 
+        /// <summary>
+        /// Configures the host, then creates the library's startups (the emitted override lists the visible, used
+        /// patches implementing IStartup); those that are disposable are disposed when the host exits.
+        /// </summary>
+        public override void Configure(AppHost appHost)
+        {
+            base.Configure(appHost);
+            foreach (var startup in GetStartups())
+                if (startup is IDisposable disposable)
+                    disposable.DisposeBy(appHost);
+        }
+
+        protected virtual System.Collections.Generic.IEnumerable<IStartup> GetStartups() => Enumerable.Empty<IStartup>();
+
         static Type[] GetTypes(Assembly assembly)
         {
             try

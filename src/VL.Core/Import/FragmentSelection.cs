@@ -7,6 +7,6 @@ namespace VL.Core.Import
     {
         UseAllExceptHidden,
         OnlyUseThoseWithAttributes,
-        Exactly,
+        Exactly1,
     }
 }

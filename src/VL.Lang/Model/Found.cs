@@ -18,7 +18,7 @@ namespace VL.Model
             FoundVia = foundVia;
         }
 
-        public T Symbol => lazySymbol?.Value;
+        public T Symbol => lazySymbol is null ? default : lazySymbol.Value;
 
         public ISymbolSource FoundVia { get; }
 

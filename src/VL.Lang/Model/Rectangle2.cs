@@ -43,6 +43,10 @@ namespace VL.Model
         public int Bottom => Position.Y + Size.Height;
         public bool IsEmpty => Equals(Empty);
 
+        public Rectangle2 WithPosition(Point2 position) => new Rectangle2(position, Size);
+
+        public Rectangle2 WithSize(Size2 size) => new Rectangle2(Position, size);
+
         void IObjectWriteable.WriteTo(ObjectWriter writer) => writer.Write(ToString());
 
         public static bool operator ==(Rectangle2 a, Rectangle2 b) => a.Equals(b);

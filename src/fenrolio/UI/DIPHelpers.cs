@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using Stride.Core.Mathematics;
 using RectangleF = System.Drawing.RectangleF;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace VL.UI.Core
 {
@@ -41,5 +42,7 @@ namespace VL.UI.Core
         public static Stride.Core.Mathematics.RectangleF DIP(this Stride.Core.Mathematics.RectangleF value)
             => new Stride.Core.Mathematics.RectangleF(value.X / Scale, value.Y / Scale, value.Width / Scale, value.Height / Scale);
         public static RectangleF PixelToDIP(RectangleF value) => new RectangleF(value.X / Scale, value.Y / Scale, value.Width / Scale, value.Height / Scale);
+        public static RectangleF DIP(this Rectangle value) => PixelToDIP(value);
+        public static Rectangle DIPToPixel(this Rectangle value) => Rectangle.Round(DIPToPixel((RectangleF)value));
     }
 }

@@ -29,7 +29,7 @@ namespace VL.Lang.Packages
         {
             DependencyContext = dependencyContext;
             AssemblyFile = assemblyFile;
-            var compilationLibs = dependencyContext.CompilationLibraries.ToLookup(l => l.Name);
+            var compilationLibs = dependencyContext.CompileLibraries.ToLookup(l => l.Name);
             var builder = ImmutableDictionary.CreateBuilder<string, PackageInfo>();
             foreach (var lib in dependencyContext.RuntimeLibraries)
                 builder[lib.Name] = CreatePackageFromLibrary(lib, allowToAccessGlobalPackagesFolder, packageProvider, this, compilationLibs);

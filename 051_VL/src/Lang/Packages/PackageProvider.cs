@@ -603,7 +603,7 @@ namespace VL.Lang.Packages
                             .Packages
                             .Where(p => IncludeAsPackageReferenceInRestoreGraph(p.Id))
                             .Select(p => GetLibraryDependency(p.Id, p.VersionRange.MinVersion)))
-                        .ToList()
+                        .ToImmutableArray()
                 }
             };
 
@@ -687,7 +687,7 @@ namespace VL.Lang.Packages
                         Dependencies = packages
                             .Where(p => IncludeAsPackageReferenceInRestoreGraph(p.Id))
                             .Select(p => GetLibraryDependency(p.Id, p.Version))
-                            .ToList(),
+                            .ToImmutableArray(),
 
                         Warn = true
                     }

@@ -252,7 +252,7 @@ namespace VL.Lang.Platforms
 
             try
             {
-                CompilationHelper.ShieldedDisposeCatchingAllExceptions(FInstance);
+                CompilationHelper.ShieldedDisposeCatchingAllExceptions(FInstance, RootContext);
 
                 // The identity reported next is read from the already disposed instance.
                 if (FInstance != null)

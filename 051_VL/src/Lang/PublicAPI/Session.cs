@@ -190,7 +190,7 @@ namespace VL.Lang.PublicAPI
         /// <summary>
         /// Returns true if the host is a "Preview" build
         /// </summary>
-        public static bool IsPreview => VLSession.Instance?.HostIsPreview ?? false;
+        public static bool IsPreview => VLSession.Instance != null && VLSession.HostIsPreview;
 
         /// <summary>
         /// True if fenrolio was started standalone
@@ -200,42 +200,42 @@ namespace VL.Lang.PublicAPI
         /// <summary>
         /// True if the host is a debug build
         /// </summary>
-        public static bool IsDebug => VLSession.Instance?.IsDebug ?? false;
+        public static bool IsDebug => VLSession.Instance != null && VLSession.IsDebug;
 
         /// <summary>
         /// AppData vL folder
         /// </summary>
-        public static string? UserAppDataFolder => VLSession.Instance?.UserAppDataFolder;
+        public static string? UserAppDataFolder => VLSession.Instance != null ? VLSession.UserAppDataFolder : null;
 
         /// <summary>
         /// Documents vL folder
         /// </summary>
-        public static string? UserDocumentFolder => VLSession.Instance?.UserDocumentFolder;
+        public static string? UserDocumentFolder => VLSession.Instance != null ? VLSession.UserDocumentFolder : null;
 
         /// <summary>
         /// Autobackup folder - for internal use
         /// </summary>
-        public static string? AutoBackupFolder => VLSession.Instance?.AutoBackupFolder;
+        public static string? AutoBackupFolder => VLSession.Instance != null ? VLSession.AutoBackupFolder : null;
 
         /// <summary>
         /// Sketches folder
         /// </summary>
-        public static string? SketchesFolder => VLSession.Instance?.SketchesFolder;
+        public static string? SketchesFolder => VLSession.Instance != null ? VLSession.SketchesFolder : null;
 
         /// <summary>
         /// User packages folder
         /// </summary>
-        public static string? UserPackagesFolder => VLSession.Instance?.UserPackagesFolder;
+        public static string? UserPackagesFolder => VLSession.Instance?.SessionConfiguration.UserPackagesFolder;
 
         /// <summary>
         /// User themes folder
         /// </summary>
-        public static string? UserThemesFolder => VLSession.Instance?.UserThemesFolder;
+        public static string? UserThemesFolder => VLSession.Instance != null ? VLSession.UserThemesFolder : null;
 
         /// <summary>
         /// The folder that fenrolio is using to search for themes when running in debug mode
         /// </summary>
-        public static string? DebugThemesFolder => VLSession.Instance?.DebugThemesFolder;
+        public static string? DebugThemesFolder => VLSession.Instance != null ? VLSession.DebugThemesFolder : null;
 
         /// <summary>
         /// Returns the list of recent sketches

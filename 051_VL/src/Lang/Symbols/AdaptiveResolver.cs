@@ -303,7 +303,7 @@ namespace VL.Lang.Symbols
         {
             // Pins are compared on the specialized and instantiated form. The returned errors
             // still name the original definition, except for the final recursive failure.
-            INodeDefinitionSymbol implementation = possibleImplementationDef.SpecializeAndInstantiateIfNecessary(newTypeParametersAreUnused: NewTypeParametersAreUnused);
+            INodeDefinitionSymbol implementation = possibleImplementationDef.SpecializeAndInstantiateIfNecessary(null, markNewTypeParamsAsUnused: NewTypeParametersAreUnused);
 
             var aInputs = adaptiveNodeDef.Inputs;
             var iInputs = implementation.Inputs;
@@ -423,7 +423,7 @@ namespace VL.Lang.Symbols
         {
             // The adaptive side is instantiated with its new type parameters treated as used, so
             // unification can bind them.
-            adaptiveNodeDef = adaptiveNodeDef.SpecializeAndInstantiateIfNecessary(newTypeParametersAreUnused: false);
+            adaptiveNodeDef = adaptiveNodeDef.SpecializeAndInstantiateIfNecessary(null, markNewTypeParamsAsUnused: false);
             return GetInstanciationIfIsImplementationOfAdaptive(possibleImplementationDef, adaptiveNodeDef, 
                 justtry: true, mindThese: null).Item1.Success;
         }
@@ -434,8 +434,8 @@ namespace VL.Lang.Symbols
         /// </summary>
         public (INodeDefinitionSymbol, INodeDefinitionSymbol) GetAdaptiveInstantiationIfIsImplementation(INodeDefinitionSymbol adaptiveDef, INodeDefinitionSymbol implementationDef)
         {
-            adaptiveDef = adaptiveDef.SpecializeAndInstantiateIfNecessary(newTypeParametersAreUnused: false);
-            implementationDef = implementationDef.SpecializeAndInstantiateIfNecessary(newTypeParametersAreUnused: false);
+            adaptiveDef = adaptiveDef.SpecializeAndInstantiateIfNecessary(null, markNewTypeParamsAsUnused: false);
+            implementationDef = implementationDef.SpecializeAndInstantiateIfNecessary(null, markNewTypeParamsAsUnused: false);
 
             (var result, var dict) = GetInstanciationIfIsImplementationOfAdaptive(implementationDef, adaptiveDef,
                 justtry: true, mindThese: null);

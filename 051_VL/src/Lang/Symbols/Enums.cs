@@ -100,7 +100,10 @@ namespace VL.Lang.Symbols
         @ref = 4,
         @return = 8,
         @this = 16,
-        refreadonly = 32
+        refreadonly = 32,
+        /// <summary>The names callers use for @out and None.</summary>
+        Out = @out,
+        Default = None
     }
 
     public enum MemberType

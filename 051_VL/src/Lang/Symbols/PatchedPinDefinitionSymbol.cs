@@ -12,6 +12,7 @@ using VL.Core.Import;
 using VL.Core.Utils;
 using VL.Lang;
 using VL.Lang.PublicAPI;
+using static VL.Model.NodeKindHelper;
 
 namespace VL.Lang.Symbols
 {

@@ -1,3 +1,4 @@
+using VL.Core;
 using VL.Core.Utils;
 using System.Collections.Immutable;
 using VL.Model;

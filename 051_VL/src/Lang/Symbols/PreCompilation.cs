@@ -1697,6 +1697,11 @@ namespace VL.Lang.Symbols
             return null;
         }
 
+        /// <summary>
+        /// The definition with the given id (document and element), if it is one of the given kind.
+        /// </summary>
+        public T? GetDefinitionSymbol<T>(UniqueId id) where T : class, IDefinitionSymbol => GetBuildItem(id)?.Definition as T;
+
         internal BuildItem? GetBuildItem(UniqueId id)
         {
             if (FDocumentSymbolsMap!.TryGetValue(id.DocumentId, out var doc) && doc.DefinitionMapBySerializedId.TryGetValue(id.ElementId, out var item))

@@ -138,7 +138,7 @@ namespace VL.Lang.Symbols
                 }
                 else
                 {
-                    return def.SpecializeAndInstantiateIfNeccessary();
+                    return def.SpecializeAndInstantiateIfNeccessary(null);
                 }
 
                 return null;
@@ -150,15 +150,15 @@ namespace VL.Lang.Symbols
                 // position between a parameter and the resolved argument at the same index. The
                 // loop relies on the length check made above.
                 using var pooled = Pooled.GetList<TypeConstraint>();
-                var specialized = def.SpecializeAndInstantiateIfNeccessary() as IConcreteTypeSymbol;
+                var specialized = def.SpecializeAndInstantiateIfNeccessary(null) as IConcreteTypeSymbol;
                 var constraints = pooled.Value;
                 constraints.AddRange(specialized.Arguments.OfType<ITypeParameterSymbol>().SelectMany(p => p.TypeConstraints));
                 for (int i = 0; i < specialized.Arguments.Length; i++)
                 {
-                    constraints.Add(new TypeConstraint(specialized.Arguments[i], arguments[i].ResolvedSymbol, TypeConstraintRelation.Equal, null));
+                    constraints.Add(new TypeConstraint(specialized.Arguments[i], arguments[i].ResolvedSymbol, TypeConstraintRelation.Equal, (ISymbol)null, ConstraintReason.Unspecified));
                 }
 
-                var unification = new TypeUnification(constraints, scope: _scope);
+                var unification = new TypeUnification(constraints, justTrying: true, keepConstraints: false, scope: _scope);
 
                 unification.AddMessagesOnToBeRemovedSymbols();
                 invalidConstraints = unification.InvalidConstraints;
@@ -399,7 +399,7 @@ namespace VL.Lang.Symbols
             var candidates = Pooled.GetArrayBuilder<(INodeDefinitionSymbol symbol, LayerEntry foundVia, bool isFriend)>();
             // The key includes IsForeign, so one symbol reached through both a foreign and a
             // non-foreign entry is checked under each naming scheme.
-            using var visited = Pooled.GetHashSet<(VL.Core.ICategorizableSymbol definition, bool useOrigianlName)>();
+            using var visited = Pooled.GetHashSet<(ICategorizableSymbol definition, bool useOrigianlName)>();
             foreach (var (layer, isFriend) in GetSymbolSources(model))
             {
                 foreach (var entry in layer.Entries)

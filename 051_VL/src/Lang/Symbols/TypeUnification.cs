@@ -108,7 +108,7 @@ namespace VL.Lang.Symbols
 
             AddMessagesOnToBeRemovedSymbols_Actions.Add(() =>
             {
-                var message = new Model.Message(severity, getWhat(), getWhy(), getHow(), "");
+                var message = new VL.Lang.Message(severity, getWhat(), getWhy(), getHow(), "");
                 if (c.ToBeRemovedSymbols.Count > 0)
                     foreach (var sym in c.ToBeRemovedSymbols)
                         c.Messages = c.Messages.Add(message.WithElementId(sym.UniqueId));

@@ -139,7 +139,7 @@ namespace VL.Model.Internal
                             // Create new pin
                             var newPin = Pin.Create(
                                 pin.Name,
-                                pin.IsInput ? ElementKinds.InputPin : ElementKinds.OutputPin);
+                                pin.IsInput ? ElementKind.InputPin : ElementKind.OutputPin);
                             signaturePins.Add(newPin);
                         }
                     }

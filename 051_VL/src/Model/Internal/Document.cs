@@ -633,7 +633,7 @@ namespace VL.Model.Internal
         {
             // The node is placed at 100,100 and named "Application". ImplicitEntryPoint and
             // ImplicitEntryPointCanvas look it up by that exact name.
-            return Node.Create(new Point2(100, 100), VL.Model.ChoiceBasedNodeReference.ContainerRegionRef, nameAndVersion: new NameAndVersion("Application"), symbol: null, textLine: out var _);
+            return Node.Create(new Point2(100, 100), VL.Model.ChoiceBasedNodeReference.ContainerRegionRef, resolver: null, definitionNameProvider: null, nodeDef: null, links: out var _, name: new NameAndVersion("Application"));
         }
 
         public static Document DeserializeFrom(string filePath, Dictionary<string, uint> idMap = null)

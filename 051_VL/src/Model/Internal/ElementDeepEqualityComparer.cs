@@ -185,7 +185,7 @@ namespace VL.Model.Internal
 
             // Removed children produce no diff of their own; they disappear only because the
             // reorder list below leaves them out.
-            if (!oldChildren.SequenceEqual(newChildren, Comparers.ByIdentityGreen))
+            if (!oldChildren.SequenceEqual(newChildren, Element.Comparers.Identity))
             {
                 foreach (var newChild in newChildren)
                 {

@@ -24,7 +24,7 @@ namespace VL.Lib.Animation
         /// </summary>
         public static readonly IClock RealTimeClock = new StopwatchClock();
 
-        public static IClock DefaultClock => FrameClock;
+        public static IClock DefaultClock => VL.Lib.Animation.FrameClock.Current;
 
         public static double Seconds(IClock clock) => clock.Time.Seconds;
     }

@@ -35,5 +35,30 @@ namespace VL.Lib.Animation
         public event EventHandler FrameFinished;
 
         public void NotifyFrameFinished() => FrameFinished?.Invoke(this, EventArgs.Empty);
+
+        [ThreadStatic]
+        static FrameClock current;
+
+        /// <summary>
+        /// The frame clock of the program running on this thread (the global one when none runs).
+        /// </summary>
+        public static FrameClock Current => current ?? Clocks.FrameClock;
+
+        /// <summary>
+        /// Makes this the current frame clock on this thread until the result is disposed.
+        /// </summary>
+        public IDisposable SetCurrentFrameClock()
+        {
+            var previous = current;
+            current = this;
+            return System.Reactive.Disposables.Disposable.Create(() => current = previous);
+        }
+
+        /// <summary>
+        /// The main loop timer that advances this clock.
+        /// </summary>
+        public VL.Core.IMainLoopTimer MainLoopTimer { get; private set; }
+
+        public void SetCurrentMainloopTimer(VL.Core.IMainLoopTimer timer) => MainLoopTimer = timer;
     }
 }

@@ -36,6 +36,10 @@ namespace VL.Lib.Collections
 
         public IObservable<object> OnChange => onChange;
 
-        protected void Trigger() => onChange.OnNext(this);
+        protected void Trigger()
+        {
+            onChange.OnNext(this);
+            AnyDynamicEnumDefinitionChanged.OnChanged(this);
+        }
     }
 }

@@ -115,8 +115,8 @@ namespace VL.Lang.Platforms.Roslyn
 
             /// <summary>
             /// The state of the patch in a class the instances live in: a field per static slot (isStatic)
-            /// or per instance slot, the constructor from node context and identity (EmitCreateDefaultMethod
-            /// calls it) and the copy constructor.
+            /// or per instance slot and the copy constructor (the callers write the constructors from nothing and
+            /// from node context and identity before it: AppendPublicAbstractVLObjectBindingPatch, AppendProgramConstructor).
             /// </summary>
             void AppendPatchState(string typeName, PatchState state, TargetTypeKind targetTypeKind, bool isStatic, bool emitWithIndirection)
             {
@@ -126,7 +126,6 @@ namespace VL.Lang.Platforms.Roslyn
                         slot.AppendAsFieldDeclaration(builder);
                 }
 
-                AppendProgramConstructor(typeName);
                 AppendConstructorBody(typeName, state, targetTypeKind, isVLObject: true, emitWithIndirection);
             }
         }

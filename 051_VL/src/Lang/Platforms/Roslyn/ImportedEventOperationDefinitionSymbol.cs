@@ -1,3 +1,4 @@
+using VL.Core.Utils;
 using System;
 using System.Collections.Immutable;
 using System.Linq;

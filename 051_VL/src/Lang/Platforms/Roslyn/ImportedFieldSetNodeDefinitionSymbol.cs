@@ -1,3 +1,4 @@
+using VL.Core.Utils;
 using Microsoft.CodeAnalysis;
 using System;
 using System.Collections.Immutable;

@@ -64,7 +64,7 @@ namespace VL.Lang.Platforms.Roslyn
             foreach (var type in Symbol.ConstraintTypes)
             {
                 // Special constraints also reported as constraint types, but we expose this information otherwise
-                if (type.SpecialType == SpecialType.System_ValueType)
+                if (type.SpecialType == Microsoft.CodeAnalysis.SpecialType.System_ValueType)
                     continue;
 
                 var vlType = SymbolSourceProvider.GetTypeSymbol(type, getResolvable: true);

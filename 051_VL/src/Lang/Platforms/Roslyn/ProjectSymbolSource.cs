@@ -123,7 +123,7 @@ class ProjectSymbolSource : ISymbolSource
                 if (p != null)
                     return NativeLibrary.Load(p);
                 // Zero tells the loader this resolver found no native library.
-                return 0;
+                return IntPtr.Zero;
             });
     }
 
@@ -256,7 +256,7 @@ class ProjectSymbolSource : ISymbolSource
         // reads it again.
         peStream.Position = 0;
 
-        var xmlDocFile = project.OutputFilePath.GetXmlDocFile();
+        var xmlDocFile = XmlDocUtils.GetXmlDocFile(project.OutputFilePath);
         var xmlDocumentationProvider = xmlDocFile != null ? XmlDocumentationProvider.CreateFromFile(xmlDocFile) : null;
         var metadataReference = MetadataUtils.CreateMetadataReference(assemblyIdentity, peStream, xmlDocumentationProvider, FilePath);
         // Registers the new assembly with the provider before the symbol source is handed out.

@@ -364,7 +364,7 @@ namespace VL.Lang.Platforms.Roslyn
                 }
             }
 
-            public void EmitImplementedInterfaces(IConcreteTypeSymbol type, PatchState state, List<IOperationDefinitionSymbol> operations, bool emitWithIndirection)
+            public void EmitImplementedInterfaces(IConcreteTypeSymbol type, PatchState state, List<IOperationDefinitionSymbol> operations, bool emitWithIndirection, bool appendPatchState = true)
             {
                 // Expand walks inherited interfaces transitively. IVLObject and unused interfaces
                 // are skipped, and Distinct keeps an interface reached through several paths from
@@ -375,8 +375,9 @@ namespace VL.Lang.Platforms.Roslyn
                     EmitInterfaceNodePropertyDefinitions(type, state, i, operations, emitWithIndirection);
                 }
 
-                // patch state
-                AppendPatchState(type.MetadataName, state, TargetTypeKind.Class, isStatic: true, emitWithIndirection);
+                // patch state (EmitClass and EmitExportType write it themselves)
+                if (appendPatchState)
+                    AppendPatchState(type.MetadataName, state, TargetTypeKind.Class, isStatic: true, emitWithIndirection);
             }
         }
         

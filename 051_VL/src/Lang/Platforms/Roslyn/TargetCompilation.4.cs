@@ -45,8 +45,8 @@ namespace VL.Lang.Platforms.Roslyn
                 // used after this block ends.
                 using var operations = GetOperationsWithDestroy(type);
 
-                AppendTypeName(type.MetadataName);
-                AppendPersistName(type.MetadataName);
+                AppendPublicAbstractVLObjectBindingPatch(type.MetadataName);
+                AppendProgramConstructor(type.MetadataName);
 
                 var state = PatchState.New(nameGenerator, type);
                 AppendPatchState(type.MetadataName, state, TargetTypeKind.AbstractClass, isStatic: true, emitWithIndirection);
@@ -433,16 +433,16 @@ namespace VL.Lang.Platforms.Roslyn
                     EmitInstanceMethod(type, abstractBaseType, operation);
                 }
 
-                AppendTypeName(type.MetadataName);
-                AppendPersistName(type.MetadataName);
+                AppendPublicAbstractVLObjectBindingPatch(type.MetadataName);
+                AppendProgramConstructor(type.MetadataName);
 
                 // Generate IVLObject
                 AppendPatchState(type.MetadataName, state, TargetTypeKind.Class, isStatic: true, true);
 
-                // Instance slots are only emitted when there is no abstract base type.
+                // The interfaces are only implemented here when there is no abstract base type.
                 if (abstractBaseType == null)
                 {
-                    AppendGetInstanceSlots(type, state, operations.Value, isPublic: true);
+                    EmitImplementedInterfaces(type, state, operations.Value, emitWithIndirection: true, appendPatchState: false);
                 }
 
                 AppendWithMethod();

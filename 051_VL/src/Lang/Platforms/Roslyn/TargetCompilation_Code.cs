@@ -321,8 +321,8 @@ namespace VL.Lang.Platforms.Roslyn
             }
 
             /// <summary>
-            /// Emits a sealed class for the type, with its slots, hash code, slot accessors,
-            /// constructor, the copy-with-changes methods and lookup of slot values by name.
+            /// Emits a sealed class for the type, with its slots, its interface implementations,
+            /// constructors, the copy-with-changes methods and lookup of slot values by name.
             /// </summary>
             internal void EmitClass(IConcreteTypeSymbol type, IPatchSymbol patch, bool tracingEnabled, string abstractBaseType = null)
             {
@@ -371,7 +371,7 @@ namespace VL.Lang.Platforms.Roslyn
                         platformInterface);
 
                     if (abstractBaseType == null)
-                        EmitHashCode(type, state, operations.Value, false);
+                        EmitImplementedInterfaces(type, state, operations.Value, false, appendPatchState: false);
 
                     // Static slots are excluded, so the copy and lookup methods only cover
                     // instance state. The pooled list is returned in the `finally` block, even if
@@ -379,8 +379,8 @@ namespace VL.Lang.Platforms.Roslyn
                     var slotsList = state.Slots.Values.Where(s => !s.IsStatic).ToPooledList();
                     try
                     {
-                        EmitSlotGetters(className);
-                        EmitSlotSetters(className);
+                        AppendPublicAbstractVLObjectBindingPatch(className);
+                        AppendProgramConstructor(className);
                         AppendConstructorBody(className, state, TargetTypeKind.Class, true, false);
                         EmitWithMethod(slotsList.Value);
                         EmitWithHelperMethod(state, slotsList.Value, ref type);

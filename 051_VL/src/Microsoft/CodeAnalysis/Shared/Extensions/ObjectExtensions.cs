@@ -7,6 +7,143 @@ namespace Microsoft.CodeAnalysis.Shared.Extensions
 	/// </summary>
 	public static class ObjectExtensions
 	{
+		// The same dispatch for the handler counts callers use (1, 2, 3, 4, 5 and 8 handlers; 4 actions).
+
+		public static void TypeSwitch<TBaseType, TDerivedType1, TDerivedType2, TDerivedType3, TDerivedType4>(this TBaseType obj, Action<TDerivedType1> matchAction1, Action<TDerivedType2> matchAction2, Action<TDerivedType3> matchAction3, Action<TDerivedType4> matchAction4, Action<TBaseType> defaultAction = null)
+			where TDerivedType1 : TBaseType
+			where TDerivedType2 : TBaseType
+			where TDerivedType3 : TBaseType
+			where TDerivedType4 : TBaseType
+		{
+			if (obj is TDerivedType1)
+				matchAction1((TDerivedType1)(object)obj);
+			else if (obj is TDerivedType2)
+				matchAction2((TDerivedType2)(object)obj);
+			else if (obj is TDerivedType3)
+				matchAction3((TDerivedType3)(object)obj);
+			else if (obj is TDerivedType4)
+				matchAction4((TDerivedType4)(object)obj);
+			else
+				defaultAction?.Invoke(obj);
+		}
+
+		public static TResult TypeSwitch<TBaseType, TDerivedType1, TDerivedType2, TDerivedType3, TDerivedType4, TResult>(this TBaseType obj, Func<TDerivedType1, TResult> matchFunc1, Func<TDerivedType2, TResult> matchFunc2, Func<TDerivedType3, TResult> matchFunc3, Func<TDerivedType4, TResult> matchFunc4, Func<TBaseType, TResult> defaultFunc = null)
+			where TDerivedType1 : TBaseType
+			where TDerivedType2 : TBaseType
+			where TDerivedType3 : TBaseType
+			where TDerivedType4 : TBaseType
+		{
+			if (obj is TDerivedType1)
+				return matchFunc1((TDerivedType1)(object)obj);
+			else if (obj is TDerivedType2)
+				return matchFunc2((TDerivedType2)(object)obj);
+			else if (obj is TDerivedType3)
+				return matchFunc3((TDerivedType3)(object)obj);
+			else if (obj is TDerivedType4)
+				return matchFunc4((TDerivedType4)(object)obj);
+			else if (defaultFunc != null)
+				return defaultFunc(obj);
+			else
+				return default(TResult);
+		}
+
+		public static TResult TypeSwitch<TBaseType, TDerivedType1, TDerivedType2, TDerivedType3, TDerivedType4, TDerivedType5, TDerivedType6, TDerivedType7, TDerivedType8, TResult>(this TBaseType obj, Func<TDerivedType1, TResult> matchFunc1, Func<TDerivedType2, TResult> matchFunc2, Func<TDerivedType3, TResult> matchFunc3, Func<TDerivedType4, TResult> matchFunc4, Func<TDerivedType5, TResult> matchFunc5, Func<TDerivedType6, TResult> matchFunc6, Func<TDerivedType7, TResult> matchFunc7, Func<TDerivedType8, TResult> matchFunc8, Func<TBaseType, TResult> defaultFunc = null)
+			where TDerivedType1 : TBaseType
+			where TDerivedType2 : TBaseType
+			where TDerivedType3 : TBaseType
+			where TDerivedType4 : TBaseType
+			where TDerivedType5 : TBaseType
+			where TDerivedType6 : TBaseType
+			where TDerivedType7 : TBaseType
+			where TDerivedType8 : TBaseType
+		{
+			if (obj is TDerivedType1)
+				return matchFunc1((TDerivedType1)(object)obj);
+			else if (obj is TDerivedType2)
+				return matchFunc2((TDerivedType2)(object)obj);
+			else if (obj is TDerivedType3)
+				return matchFunc3((TDerivedType3)(object)obj);
+			else if (obj is TDerivedType4)
+				return matchFunc4((TDerivedType4)(object)obj);
+			else if (obj is TDerivedType5)
+				return matchFunc5((TDerivedType5)(object)obj);
+			else if (obj is TDerivedType6)
+				return matchFunc6((TDerivedType6)(object)obj);
+			else if (obj is TDerivedType7)
+				return matchFunc7((TDerivedType7)(object)obj);
+			else if (obj is TDerivedType8)
+				return matchFunc8((TDerivedType8)(object)obj);
+			else if (defaultFunc != null)
+				return defaultFunc(obj);
+			else
+				return default(TResult);
+		}
+
+		public static TResult TypeSwitch<TBaseType, TDerivedType1, TResult>(this TBaseType obj, Func<TDerivedType1, TResult> matchFunc1, Func<TBaseType, TResult> defaultFunc = null)
+			where TDerivedType1 : TBaseType
+		{
+			if (obj is TDerivedType1)
+				return matchFunc1((TDerivedType1)(object)obj);
+			else if (defaultFunc != null)
+				return defaultFunc(obj);
+			else
+				return default(TResult);
+		}
+
+		public static TResult TypeSwitch<TBaseType, TDerivedType1, TDerivedType2, TResult>(this TBaseType obj, Func<TDerivedType1, TResult> matchFunc1, Func<TDerivedType2, TResult> matchFunc2, Func<TBaseType, TResult> defaultFunc = null)
+			where TDerivedType1 : TBaseType
+			where TDerivedType2 : TBaseType
+		{
+			if (obj is TDerivedType1)
+				return matchFunc1((TDerivedType1)(object)obj);
+			else if (obj is TDerivedType2)
+				return matchFunc2((TDerivedType2)(object)obj);
+			else if (defaultFunc != null)
+				return defaultFunc(obj);
+			else
+				return default(TResult);
+		}
+
+		public static TResult TypeSwitch<TBaseType, TDerivedType1, TDerivedType2, TDerivedType3, TResult>(this TBaseType obj, Func<TDerivedType1, TResult> matchFunc1, Func<TDerivedType2, TResult> matchFunc2, Func<TDerivedType3, TResult> matchFunc3, Func<TBaseType, TResult> defaultFunc = null)
+			where TDerivedType1 : TBaseType
+			where TDerivedType2 : TBaseType
+			where TDerivedType3 : TBaseType
+		{
+			if (obj is TDerivedType1)
+				return matchFunc1((TDerivedType1)(object)obj);
+			else if (obj is TDerivedType2)
+				return matchFunc2((TDerivedType2)(object)obj);
+			else if (obj is TDerivedType3)
+				return matchFunc3((TDerivedType3)(object)obj);
+			else if (defaultFunc != null)
+				return defaultFunc(obj);
+			else
+				return default(TResult);
+		}
+
+		public static TResult TypeSwitch<TBaseType, TDerivedType1, TDerivedType2, TDerivedType3, TDerivedType4, TDerivedType5, TResult>(this TBaseType obj, Func<TDerivedType1, TResult> matchFunc1, Func<TDerivedType2, TResult> matchFunc2, Func<TDerivedType3, TResult> matchFunc3, Func<TDerivedType4, TResult> matchFunc4, Func<TDerivedType5, TResult> matchFunc5, Func<TBaseType, TResult> defaultFunc = null)
+			where TDerivedType1 : TBaseType
+			where TDerivedType2 : TBaseType
+			where TDerivedType3 : TBaseType
+			where TDerivedType4 : TBaseType
+			where TDerivedType5 : TBaseType
+		{
+			if (obj is TDerivedType1)
+				return matchFunc1((TDerivedType1)(object)obj);
+			else if (obj is TDerivedType2)
+				return matchFunc2((TDerivedType2)(object)obj);
+			else if (obj is TDerivedType3)
+				return matchFunc3((TDerivedType3)(object)obj);
+			else if (obj is TDerivedType4)
+				return matchFunc4((TDerivedType4)(object)obj);
+			else if (obj is TDerivedType5)
+				return matchFunc5((TDerivedType5)(object)obj);
+			else if (defaultFunc != null)
+				return defaultFunc(obj);
+			else
+				return default(TResult);
+		}
+
 		/// <summary>
 		/// Dispatches obj to the first handler whose type it is an instance of, testing
 		/// TDerivedType1 through TDerivedType41 in order, so a more specific type must come before

@@ -1,0 +1,52 @@
+using SkiaSharp;
+using VL.Lib.IO.Notifications;
+
+namespace VL.Skia
+{
+    /// <summary>
+    /// A layer that draws its input in one of the common spaces. Layers in these spaces work in units of 100 device
+    /// independent pixels (a 200 DIP wide area is 2 units, as the editor's value viewer reverts it); DIP puts the
+    /// origin in the middle of the viewport, DIPTopLeft at its top left corner.
+    /// </summary>
+    public class SetSpaceUpstream2 : ILayer
+    {
+        ILayer FInput;
+        CommonSpace FSpace;
+
+        public void Update(ILayer input, out ILayer output, CommonSpace space = CommonSpace.DIP)
+        {
+            FInput = input;
+            FSpace = space;
+            output = this;
+        }
+
+        public void Render(CallerInfo caller)
+        {
+            if (FInput == null)
+                return;
+
+            // ContentScale: device pixels per DIP.
+            var scale = 100f * caller.ContentScale;
+            var space = SKMatrix.CreateScale(scale, scale);
+            if (FSpace == CommonSpace.DIP)
+                space = SKMatrix.CreateTranslation(caller.ViewportBounds.MidX, caller.ViewportBounds.MidY).PreConcat(space);
+
+            var canvas = caller.Canvas;
+            canvas.Save();
+            try
+            {
+                canvas.Concat(space);
+                FInput.Render(caller.WithTransformation(caller.Transformation.PreConcat(space)));
+            }
+            finally
+            {
+                canvas.Restore();
+            }
+        }
+
+        /// <summary>
+        /// The layers of this build only draw (ILayer has Render alone), so none takes the notification: returns false.
+        /// </summary>
+        public bool Notify(INotification notification, CallerInfo caller) => false;
+    }
+}
