@@ -29,6 +29,7 @@ namespace Stride.Core.Mathematics
 
         public Vector2 Location { get => new Vector2(X, Y); set { X = value.X; Y = value.Y; } }
         public Vector2 Center => new Vector2(X + (Width / 2), Y + (Height / 2));
+        public Size2F Size { get => new Size2F(Width, Height); set { Width = value.Width; Height = value.Height; } }
         public bool IsEmpty => (Width == 0.0f) && (Height == 0.0f) && (X == 0.0f) && (Y == 0.0f);
         public Vector2 TopLeft => new Vector2(X, Y);
         public Vector2 TopRight => new Vector2(Right, Y);

@@ -84,6 +84,12 @@ namespace VL.Core.Viewer.GraphicalEditor
         Ellipsis = EndEllipsis,
         Clip = EndClip,
         Path = PathEllipsis,
+        // The names the editors use: one line as it is, wrapped lines, cut at the width.
+        SingleLine = Default,
+        Exact = Default,
+        Multiline = Wordwrap,
+        AutoWrap = Wordwrap,
+        HorizontalScrolling = EndClip,
     }
 
     public enum TriangleDirection

@@ -1,3 +1,4 @@
+extern alias Ix;
 using Irony.Parsing;
 using System;
 using System.Collections.Generic;
@@ -208,7 +209,7 @@ namespace VL.Model
 
                     // All parts except the last form the category; "A.B.T" names type T in
                     // category "A.B".
-                    var choice = x.ChildNodes.SkipLast(1).Memoize();
+                    var choice = Ix::System.Linq.EnumerableEx.Memoize(x.ChildNodes.SkipLast(1));
                     if (choice.Any())
                         newWinner.AddChoice(GetCategoryReference(choice));
 

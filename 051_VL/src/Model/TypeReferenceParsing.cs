@@ -1,3 +1,4 @@
+extern alias Ix;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -154,7 +155,7 @@ namespace VL.Model
                     var r = new TypeReference(name: (NameAndVersion)x.ChildNodes.Last().Token.ValueString, ElementKind.TypeFlag);
 
                     // Memoize stops SkipLast from being enumerated again by both Any and Count.
-                    var cats = x.ChildNodes.SkipLast(1).Memoize();
+                    var cats = Ix::System.Linq.EnumerableEx.Memoize(x.ChildNodes.SkipLast(1));
                     if (cats.Any())
                         r.AddChoice(GetCategoryReference(cats));
 

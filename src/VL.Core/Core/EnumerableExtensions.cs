@@ -19,7 +19,7 @@ namespace System.Collections.Generic
         /// <summary>
         /// The item repeated count times.
         /// </summary>
-        public static IEnumerable<T> YieldReturnMany<T>(T item, int count) => Enumerable.Repeat(item, count);
+        public static IEnumerable<T> YieldReturnMany<T>(this T item, int count) => Enumerable.Repeat(item, count);
 
         /// <summary>
         /// The sequence, or an empty one for null.
@@ -76,6 +76,21 @@ namespace System.Collections.Generic
         {
             using (var e = source.GetEnumerator())
                 return e.MoveNext() && e.MoveNext();
+        }
+
+        /// <summary>
+        /// More than one item matches.
+        /// </summary>
+        public static bool Many<T>(this IEnumerable<T> source, Func<T, bool> predicate) => source.Where(predicate).Many();
+
+        /// <summary>
+        /// Exchanges the items at the two positions.
+        /// </summary>
+        public static void Swap<T>(this IList<T> list, int index1, int index2)
+        {
+            var item = list[index1];
+            list[index1] = list[index2];
+            list[index2] = item;
         }
 
         public static TValue ValueOrDefault<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default)

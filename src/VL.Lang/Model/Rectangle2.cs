@@ -47,6 +47,30 @@ namespace VL.Model
 
         public Rectangle2 WithSize(Size2 size) => new Rectangle2(Position, size);
 
+        /// <summary>
+        /// Grows (or with negative amounts shrinks) the rectangle by dx/dy at the given edges: at Left/Top the edge
+        /// moves outwards (the position moves by -dx/-dy), at Right/Bottom the size changes; No leaves that direction.
+        /// </summary>
+        public Rectangle2 WithResize(int dx, int dy, ResizeHorizontal horizontal, ResizeVertical vertical)
+        {
+            int x = X, y = Y, width = Width, height = Height;
+            if (horizontal == ResizeHorizontal.Left) { x -= dx; width += dx; }
+            else if (horizontal == ResizeHorizontal.Right) width += dx;
+            if (vertical == ResizeVertical.Top) { y -= dy; height += dy; }
+            else if (vertical == ResizeVertical.Bottom) height += dy;
+            return new Rectangle2(x, y, width, height);
+        }
+
+        /// <summary>
+        /// A rectangle of the given size around the same center.
+        /// </summary>
+        public Rectangle2 WithCenterResize(System.Drawing.SizeF size)
+        {
+            var width = (int)Math.Round(size.Width);
+            var height = (int)Math.Round(size.Height);
+            return new Rectangle2(X + (Width - width) / 2, Y + (Height - height) / 2, width, height);
+        }
+
         void IObjectWriteable.WriteTo(ObjectWriter writer) => writer.Write(ToString());
 
         public static bool operator ==(Rectangle2 a, Rectangle2 b) => a.Equals(b);

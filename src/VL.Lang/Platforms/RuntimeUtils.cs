@@ -2,8 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Diagnostics;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
+using VL.Core;
+using VL.Lang.Platforms;
+using VL.Lang.Symbols;
 using VL.Model;
+using ElementPart = VL.Lang.Symbols.SymbolRendering.ElementPart;
 
 namespace VL.Lang
 {
@@ -40,6 +46,111 @@ namespace VL.Lang
                 .Select(_ => LatestMessages)
                 .StartWith(LatestMessages)
                 .DistinctUntilChanged(SetComparer.Instance);
+        });
+
+        /// <summary>
+        /// The value the hub had in the instance the handle points at, at most one per frame of the user runtime (the
+        /// last one of the frame), as the patch tracer reports it.
+        /// </summary>
+        public static IObservable<object> GetOneValuePerFrame(this DataHub hub, IObservable<PatchHandle> handles, ElementPart part = ElementPart.Undecided)
+        {
+            var id = (uint)hub.Identity;
+            return PerFrame(handles.Select(handle => PatchTracer.ListenTo(hub, null, part)
+                .Where(n => n.IsFinal && Matches(n, handle) && n.Values.ContainsKey(id))
+                .Select(n => n.Values[id])).Switch());
+        }
+
+        /// <summary>
+        /// The last notification of the canvas' patch per frame (whether and with which instance it ran).
+        /// </summary>
+        public static IObservable<object> GetCanvasStatePerFrame(this Canvas canvas, IObservable<PatchHandle> handles)
+        {
+            return PerFrame(handles.Select(handle => PatchTracer.ListenTo(canvas, null, ElementPart.Undecided)
+                .Where(n => n.IsFinal && Matches(n, handle))
+                .Select(n => (object)n)).Switch());
+        }
+
+        /// <summary>
+        /// The value of the node's state output per frame (nothing for nodes without one).
+        /// </summary>
+        public static IObservable<object> GetStateOutValuePerFrame(this Node node, IObservable<PatchHandle> handles)
+        {
+            if (node.Pins.FirstOrDefault(p => p.IsOutput && p.IsStatePin) is DataHub stateOutput)
+                return stateOutput.GetOneValuePerFrame(handles, ElementPart.OutgoingPart);
+            return Observable.Never<object>();
+        }
+
+        /// <summary>
+        /// How long the element (or one fragment of it) ran per frame and how often: the time between each enter
+        /// and exit notification of the patch tracer, summed up until the frame completes. With InstanceFilter.All
+        /// every instance counts, otherwise the one the handle points at.
+        /// </summary>
+        public static IObservable<TimingData> GetAllTimingsPerFrame(this Element element, IObservable<PatchHandle> handles, string fragment, InstanceFilter instanceFilter)
+        {
+            return handles.Select(handle => Observable.Create<TimingData>(observer =>
+            {
+                var gate = new object();
+                var started = new Dictionary<object, long>();
+                long ticks = 0;
+                var count = 0;
+
+                var notifications = PatchTracer.ListenTo(element, fragment, ElementPart.Undecided)
+                    .Where(n => n.IsFinal && (instanceFilter == InstanceFilter.All || Matches(n, handle)))
+                    .Subscribe(n =>
+                    {
+                        lock (gate)
+                        {
+                            var key = (object)n.Instance ?? gate;
+                            if (n.Enter)
+                                started[key] = Stopwatch.GetTimestamp();
+                            else if (started.TryGetValue(key, out var start))
+                            {
+                                started.Remove(key);
+                                ticks += Stopwatch.GetTimestamp() - start;
+                                count++;
+                            }
+                        }
+                    });
+
+                var frames = FrameEnds().Subscribe(_ =>
+                {
+                    TimingData? data = null;
+                    lock (gate)
+                    {
+                        if (count > 0)
+                        {
+                            data = new TimingData(fragment, TimeSpan.FromTicks((long)(ticks * ((double)TimeSpan.TicksPerSecond / Stopwatch.Frequency))), count);
+                            ticks = 0;
+                            count = 0;
+                        }
+                    }
+                    if (data.HasValue)
+                        observer.OnNext(data.Value);
+                });
+
+                return new CompositeDisposable(notifications, frames);
+            })).Switch();
+        }
+
+        static bool Matches(PatchNotification notification, PatchHandle handle)
+        {
+            if (handle is null)
+                return true;
+            if (handle.ObjectIdentity != 0)
+                return notification.Instance?.Identity == handle.ObjectIdentity;
+            if (handle.IsCodePathHandle)
+                return notification.Instance?.Context is NodeContext context && context.Path == handle.NodePath;
+            return true;
+        }
+
+        // The completed frames of the user runtime (none without one).
+        static IObservable<ulong> FrameEnds() => Observable.Defer(() => VLSession.Instance?.UserRuntime?.CompletedFrames ?? Observable.Never<ulong>());
+
+        // The last value of each frame of the user runtime; all values when there is no runtime.
+        static IObservable<T> PerFrame<T>(IObservable<T> source) => Observable.Defer(() =>
+        {
+            var runtime = VLSession.Instance?.UserRuntime;
+            return runtime is null ? source : source.Sample(runtime.CompletedFrames);
         });
 
         sealed class SetComparer : IEqualityComparer<ImmutableHashSet<Message>>

@@ -182,6 +182,11 @@ namespace VL.HDE.PatchEditor
 
         public DockPanel DockPanel => FDockPanel;
 
+        /// <summary>
+        /// The editor runs as its own program (fenrolio, 031's Program); no other program hosts it.
+        /// </summary>
+        public bool IsStandalone => true;
+
         void WindowManager_SavingStarted(object sender, EventArgs e)
         {
             var selectedCanvas = SelectedCanvas;

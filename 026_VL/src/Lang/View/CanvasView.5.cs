@@ -139,7 +139,7 @@ namespace VL.Lang.View
                     {
                         FinishLink(arg, FStartView, FEndView, FTargetPatch);
                     }
-                    else FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution, forceSync: true);
+                    else FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution);
                 }
                 else // From point to canvas
                 {
@@ -283,12 +283,12 @@ namespace VL.Lang.View
                         // discarded by syncing back to the unchanged solution.
                         if (pinOnNodeDataHub is null)
                         {
-                            FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution, forceSync: true);
+                            FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution);
                         }
                     }
                     else
                     {
-                        FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution, forceSync: true);
+                        FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution);
                     }
                 }
 
@@ -399,7 +399,7 @@ namespace VL.Lang.View
                         FCurrentSolution = RemovePadLinksOnSameOperation(FCurrentSolution, startHub, endHub);
                         #endregion
 
-                        FCurrentSolution = Instance.SyncViewAndModel(FCurrentSolution, forceSync: true);
+                        FCurrentSolution = Instance.SyncViewAndModel(FCurrentSolution);
                     }
                     Instance.RequestDraw();
                 }

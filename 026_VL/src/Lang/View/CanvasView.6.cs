@@ -121,7 +121,7 @@ namespace VL.Lang.View
                         // Syncing must come after all model edits; returned hubs are then
                         // re-fetched from the synced solution, since earlier instances belong to
                         // superseded solutions.
-                        FCurrentSolution = Instance.SyncViewAndModel(FCurrentSolution, attachListener: true, constructParticipatingElements: true);
+                        FCurrentSolution = Instance.SyncViewAndModel(FCurrentSolution);
                         // The hub is preferred over the created control point as the returned end.
                         outputHub = (hub ?? createdControlPoint).GetFrom(FCurrentSolution);
                         return outputHub;
@@ -145,7 +145,7 @@ namespace VL.Lang.View
                         // The temporary link end is swapped for the delegate's first output, which
                         // exists after the step above.
                         FTempLink = FTempLink.GetFrom(node.Solution).RemoveAndReplaceHubOfLink(FTempControlPointId, node.Outputs[0]);
-                        FCurrentSolution = Instance.SyncViewAndModel(FTempLink.Solution, attachListener: true, constructParticipatingElements: true);
+                        FCurrentSolution = Instance.SyncViewAndModel(FTempLink.Solution);
                         outputHub = node.GetFrom(FCurrentSolution).Outputs.FirstOrDefault();
                     }
                     else
@@ -224,7 +224,7 @@ namespace VL.Lang.View
                             }
                         }
 
-                        FCurrentSolution = Instance.SyncViewAndModel(FCurrentSolution, attachListener: true, constructParticipatingElements: true);
+                        FCurrentSolution = Instance.SyncViewAndModel(FCurrentSolution);
 
                         outputHub = pad.GetFrom(FCurrentSolution);
 
@@ -379,7 +379,7 @@ namespace VL.Lang.View
                 // keeping source and sink in order.
                 var newLink = FClickedLink.GetFrom(node).AddHubToLink(newHub, asSecondHub: FSinkToSource);
                 newLink = CheckLinkAssignment(newLink);
-                FCurrentSolution = Instance.SyncViewAndModel(newLink.Solution, attachListener: true, constructParticipatingElements: true);
+                FCurrentSolution = Instance.SyncViewAndModel(newLink.Solution);
 
                 if (kind.HasFlag(ElementKind.Pin))
                 {
@@ -472,13 +472,13 @@ namespace VL.Lang.View
                         if (newLink != null)
                         {
                             newLink = CheckLinkAssignment(newLink);
-                            FCurrentSolution = Instance.SyncViewAndModel(newLink.Solution, attachListener: true, constructParticipatingElements: true);
+                            FCurrentSolution = Instance.SyncViewAndModel(newLink.Solution);
                             FCurrentSolution.MakeCurrent();
                             return;
                         }
                     }
 
-                    FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution, attachListener: true, constructParticipatingElements: true);
+                    FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution);
                     FCurrentSolution.MakeCurrent();
                 }
             }
@@ -510,7 +510,7 @@ namespace VL.Lang.View
                 Instance.HideNodeBrowser();
                 // Cancelling restores the solution from before the drag, undoing the temporary
                 // link.
-                FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution, attachListener: true, constructParticipatingElements: true);
+                FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution);
                 FCurrentSolution.MakeCurrent();
 
                 Instance.RequestDraw();

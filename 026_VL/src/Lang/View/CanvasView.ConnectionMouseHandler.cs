@@ -178,8 +178,8 @@ namespace VL.Lang.View
                 }
 
                 var hubOfCandidate = FConnectionCandidate;
-                if (arg.Button == VL.Core.Viewer.VMouseButton.Right ||
-                    (arg.Button == VL.Core.Viewer.VMouseButton.Left && Instance.KeyEventHandler.IsPressed(Keys.Space)
+                if (arg.Button == VL.Lib.IO.MouseButtons.Right ||
+                    (arg.Button == VL.Lib.IO.MouseButtons.Left && Instance.KeyEventHandler.IsPressed(Keys.Space)
                     && SettingsManager.Settings.PressSpaceToPan.Value
                     && hubOfCandidate == null))
                 {
@@ -242,7 +242,7 @@ namespace VL.Lang.View
                     }
                 }
 
-                if (arg.Button == VL.Core.Viewer.VMouseButton.Left)
+                if (arg.Button == VL.Lib.IO.MouseButtons.Left)
                 {
                     //save this Node, if the user wants to click again somewhere else before finishing the link
                     FParentDefitionBeforeLastLeftClick = FCurrentSolution;
@@ -528,7 +528,7 @@ namespace VL.Lang.View
                 FTempControlPointBeforeLastLeftClick = FTempControlPointBeforeLastLeftClick.GetFrom(parentDefinition);
                 ConnectionStateHub = ConnectionStateHub.GetFrom(parentDefinition);
 
-                FCurrentSolution = Instance.SyncViewAndModel(parentDefinition.Solution, liveEditing: true, withLocalSymbols);
+                FCurrentSolution = Instance.SyncViewAndModel(parentDefinition.Solution, true, withLocalSymbols);
             }
 
             private void RollbackLastLeftClick()

@@ -25,6 +25,7 @@ using VL.Lib.Collections;
 using System.Collections.Immutable;
 using Microsoft.VisualStudio.Threading;
 using MouseButtons = VL.Lib.IO.MouseButtons;
+using static VL.Lib.Graphics.Drawing.StyleExt;
 
 namespace VL.Lang.View
 {

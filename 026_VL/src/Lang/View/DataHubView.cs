@@ -179,7 +179,7 @@ namespace VL.Lang.View
             
             // The renamed solution is passed through the canvas before being made current; only
             // edits flagged for history become the current solution.
-            solution = CanvasView.SyncViewAndModel(solution, sendValue: true);
+            solution = CanvasView.SyncViewAndModel(solution);
             
             if (args.AddToHistory)
                 solution.MakeCurrent();

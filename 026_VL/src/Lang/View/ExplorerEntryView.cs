@@ -231,7 +231,7 @@ namespace VL.Lang.View
             // The renamed solution is first only shown, not made current, so search-driven label
             // changes stay out of history.
             var solution = this.Model.WithName(label).Solution;
-            CanvasView.SyncViewAndModel(solution, addToHistory: false);
+            CanvasView.SyncViewAndModel(solution);
 
             // Only change if we're in edit mode (else we're responding to a search string change)
             if (args.AddToHistory)

@@ -160,7 +160,7 @@ namespace VL.Lang.View
 
             // Persists and recompiles the change. Only edits flagged for history become the
             // current solution.
-            var solution = CanvasView.SyncViewAndModel(newNode.Solution, triggerPersistenceUpdate: true, triggerRecompile: true);
+            var solution = CanvasView.SyncViewAndModel(newNode.Solution);
             if (e.AddToHistory)
                 solution.MakeCurrent();
 
@@ -170,7 +170,7 @@ namespace VL.Lang.View
         private void AutoConnect_ValueChanged(object sender, ValueChangedEventArgs e)
         {
             Node newNode = Node.WithAutoConnect((bool)e.Value);
-            var solution = CanvasView.SyncViewAndModel(newNode.Solution, triggerPersistenceUpdate: true, triggerRecompile: true);
+            var solution = CanvasView.SyncViewAndModel(newNode.Solution);
             if (e.AddToHistory)
                 solution.MakeCurrent();
 

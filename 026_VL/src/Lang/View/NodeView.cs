@@ -381,7 +381,7 @@ namespace VL.Lang.View
                                 // synced to that solution. It becomes current, with all updates,
                                 // only when the editor asks for a history entry.
                                 var newPin = pin.WithName((string)e.Value);
-                                var newView = CanvasView.SyncViewAndModel(newPin.Solution, select: true, syncParents: true);
+                                var newView = CanvasView.SyncViewAndModel(newPin.Solution);
 
                                 if (e.AddToHistory)
                                     newView.MakeCurrent(SolutionUpdateKind.All);

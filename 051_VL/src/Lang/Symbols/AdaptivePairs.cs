@@ -105,7 +105,7 @@ namespace VL.Lang.Symbols
             {
                 if (list.Count > 1)
                 {
-                    messages.Add(new Message(MessageSeverity.Warning, $"There're multiple candidates for {adaptive}: {string.Join(", ", list)}", document: document));
+                    messages.Add(new Message(document.UniqueId, MessageSeverity.Warning, $"There're multiple candidates for {adaptive}: {string.Join(", ", list)}"));
                 }
 
                 // A closed adaptive is resolved again here, and the result may be a different

@@ -333,7 +333,7 @@ namespace VL.Lang.Symbols
                         return (ResolveResult<INodeDefinitionSymbol>.FromError(possibleImplementationDef, () => new Message(MessageSeverity.Error, $"Inputs don't match for {possibleImplementationDef}: {GetDiff(aInputs, iInputs)}"), errorSeverity: 4, trouble: AdaptiveResultTrouble.Other), null);
 
                     // Contravariant inputs
-                    constraints.Add(new TypeConstraint(pin.Type, iPin.Type, TypeConstraintRelation.Subtype, default, ConstraintReason.InputOnAdaptiveNode));
+                    constraints.Add(new TypeConstraint(pin.Type, iPin.Type, TypeConstraintRelation.Subtype, (ISymbol)null, ConstraintReason.InputOnAdaptiveNode));
                 }
                 foreach (var aPin in aOutputs)
                 {
@@ -342,7 +342,7 @@ namespace VL.Lang.Symbols
                         return (ResolveResult<INodeDefinitionSymbol>.FromError(possibleImplementationDef, () => new Message(MessageSeverity.Error, $"Outputs don't match for {possibleImplementationDef}: {GetDiff(aOutputs, iOutputs)}"), errorSeverity: 5, trouble: AdaptiveResultTrouble.Other), null);
 
                     // Covariant outputs
-                    constraints.Add(new TypeConstraint(pin.Type, aPin.Type, TypeConstraintRelation.Subtype, default, ConstraintReason.OutputOnAdaptiveNode));
+                    constraints.Add(new TypeConstraint(pin.Type, aPin.Type, TypeConstraintRelation.Subtype, (ISymbol)null, ConstraintReason.OutputOnAdaptiveNode));
                 }
                 // All ouput pins which are not specified by the adaptive node have to be closed.
                 foreach (var pin in implementation.Outputs)

@@ -48,6 +48,8 @@ namespace VL.Lang.Symbols
 
         Assembly GetImplementingAssembly(ICategorizableSymbol symbol);
 
+        IEnumerable<Assembly> GetExtensionAssemblies();
+
         PreCompilation Compilation { get; }
 
         /// <summary>

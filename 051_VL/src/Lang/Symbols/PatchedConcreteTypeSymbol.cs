@@ -142,7 +142,7 @@ namespace VL.Lang.Symbols
                 var r = new TypeReference(Name, new FullNameCategoryReference(ParentCategory.Category.FullName), ElementKind.TypeFlag);
                 // This lookup includes exports, unlike the duplicate check in GetIsAlreadyDefined.
                 // A hidden type therefore also avoids names that only exported candidates use.
-                foreach (var c in item.Document.ResolverToFindDuplicates.GetCandidates(r, true, false, exports: true))
+                foreach (var c in item.Document.ResolverToFindDuplicates.GetCandidates(r, true, false, true))
                 {
                     var candidate = c.Symbol;
                     var cuid = candidate.UniqueId;
@@ -178,7 +178,7 @@ namespace VL.Lang.Symbols
             // Any candidate under the same name and category whose unique id differs from ours
             // marks this type as already defined. Exports are not considered here.
             var r = new TypeReference(Name, new FullNameCategoryReference(ParentCategory.Category.FullName), ElementKind.TypeFlag);
-            foreach (var c in item.Document.ResolverToFindDuplicates.GetCandidates(r, true, false, exports: false))
+            foreach (var c in item.Document.ResolverToFindDuplicates.GetCandidates(r, true, false, false))
             {
                 if (!Equals(c.Symbol.UniqueId, UniqueId))
                     return true;

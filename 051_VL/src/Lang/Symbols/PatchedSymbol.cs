@@ -371,6 +371,18 @@ namespace VL.Lang.Symbols
             return definition;
         }
         
+        /// <summary>
+        /// The same definition in the latest compilation of the development host, when that is newer
+        /// than this symbol's; the given one otherwise.
+        /// </summary>
+        protected T GetMostRecent<T>(T definition) where T : class, IDefinitionSymbol
+        {
+            var precompilation = DevEnvHost.Instance?.LatestCompilation;
+            if (precompilation != null && precompilation != this.DocSymbols.Compilation && !definition.UniqueId.IsDefault)
+                return precompilation.GetDefinitionSymbol<T>(definition.UniqueId) ?? definition;
+            return definition;
+        }
+
         protected IPatch GetMostRecent(IPatch patch)
         {
             var precompilation = DevEnvHost.Instance?.LatestCompilation;

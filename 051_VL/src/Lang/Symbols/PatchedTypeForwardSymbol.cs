@@ -56,7 +56,7 @@ namespace VL.Lang.Symbols
         protected override bool GetIsAlreadyDefined(BuildItem item)
         {
             var reference = new TypeReference((VL.Model.NameAndVersion)Name, new FullNameCategoryReference(ParentCategory.Category.FullName), ElementKind.TypeFlag);
-            var candidates = item.Document.ResolverToFindDuplicates.GetCandidates(reference, true, false, findHidden: false);
+            var candidates = item.Document.ResolverToFindDuplicates.GetCandidates(reference, true, false, false);
             // The forward itself is among the candidates, so more than one means a duplicate.
             return candidates.Length > 1;
         }

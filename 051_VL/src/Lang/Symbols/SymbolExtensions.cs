@@ -22,6 +22,28 @@ namespace VL.Lang.Symbols
         public static T GetByName<T>(this ImmutableArray<T> symbols, string name) where T : class, INamedSymbol
             => symbols.FirstOrDefault(s => s.Name == name);
 
+        /// <summary>
+        /// The documentation of a definition or pin, where the symbol carries one (VL.Core.IInfo / ITaggedInfo).
+        /// </summary>
+        extension(IDefinitionSymbol symbol)
+        {
+            public string? Summary => (symbol as VL.Core.IInfo)?.Summary;
+            public string? Remarks => (symbol as VL.Core.IInfo)?.Remarks;
+            public ImmutableArray<string> Tags => (symbol as VL.Core.ITaggedInfo)?.Tags ?? ImmutableArray<string>.Empty;
+        }
+
+        extension(IPinDefinitionSymbol symbol)
+        {
+            public string? Summary => (symbol as VL.Core.IInfo)?.Summary;
+            public string? Remarks => (symbol as VL.Core.IInfo)?.Remarks;
+        }
+
+        /// <summary>
+        /// The same items typed as their base type (no copy).
+        /// </summary>
+        public static ImmutableArray<TBase> CastUp<TDerived, TBase>(this ImmutableArray<TDerived> items) where TDerived : class, TBase
+            => ImmutableArray<TBase>.CastUp(items);
+
         public static DocSymbols GetDocSymbols(this Element element, PreCompilation compilation = null)
         {
             compilation ??= element.Solution.Compilation;

@@ -1,3 +1,5 @@
+extern alias Ix;
+using static Ix::System.Linq.EnumerableEx;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Immutable;

@@ -85,7 +85,7 @@ namespace VL.HDE.PatchEditor.Editors
             if (args.Handled) return null;
 
             // A left double click enters edit mode, even when the editor is disabled.
-            if (args.Button == VMouseButton.left && args.Clicks == 2)
+            if (args.Button == VL.Lib.IO.MouseButtons.Left && args.Clicks == 2)
             {
                 args.Handled = GoIntoEditMode();
                 return null;
@@ -94,7 +94,7 @@ namespace VL.HDE.PatchEditor.Editors
             if (!Enabled) return null;
 
             // A single-click handler is only returned when a Clicked subscriber exists.
-            if (args.Button == VMouseButton.left && args.Clicks == 1 && Clicked != null)
+            if (args.Button == VL.Lib.IO.MouseButtons.Left && args.Clicks == 1 && Clicked != null)
             {
                 return Handler.OnClick(click =>
                 {

@@ -139,7 +139,7 @@ namespace VL.HDE.PatchEditor.Editors
         public override IMouseEventHandler GetInputHandler(VMouseEventArgs args)
         {
             // Primary and secondary clicks both toggle.
-            if (args.Button == VMouseButtons.Primary || args.Button == VMouseButtons.Secondary)
+            if (args.Button == VL.Lib.IO.MouseButtons.Left || args.Button == VL.Lib.IO.MouseButtons.Right)
             {
                 return Handler.OnClick(click =>
                 {

@@ -353,7 +353,7 @@ namespace VL.HDE.PatchEditor.Editors
         public override IMouseEventHandler GetInputHandler(VMouseEventArgs args)
         {
             // Single left clicks are not handled here and pass through to other handlers.
-            if (args.Handled || !Enabled || args.Button == MouseButton.ViewTransform || ((args.Button == MouseButton.Left) && (args.Clicks == 1)))
+            if (args.Handled || !Enabled || args.Button == VL.Lib.IO.MouseButtons.Right || ((args.Button == VL.Lib.IO.MouseButtons.Left) && (args.Clicks == 1)))
                 return null;
 
             return Handler.OnDown(GetSliceHandlerOrFinish);

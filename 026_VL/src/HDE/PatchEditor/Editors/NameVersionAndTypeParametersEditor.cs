@@ -115,7 +115,7 @@ namespace VL.HDE.PatchEditor.Editors
             if (args.Handled)
                 return null;
 
-            if (args.Button == VMouseButtons.Button1 && args.Clicks == 2)
+            if (args.Button == VL.Lib.IO.MouseButtons.Left && args.Clicks == 2)
             {
                 args.Handled = this.GoIntoEditMode();
                 return null;

@@ -239,7 +239,7 @@ namespace VL.HDE.PatchEditor.Editors
                     FInputPurpose != UserInputPurpose.Destroy &&
                     FInputPurpose != UserInputPurpose.Create &&
                     FInputPurpose != UserInputPurpose.Pin &&
-                args.AltKey && args.Button == MouseButton.Middle)
+                args.AltKey && args.Button == VL.Lib.IO.MouseButtons.Middle)
             {
                 Value = CanvasView.Session.GetDefaultValue<TValue>();
                 // The reset goes into the undo history, unlike plain value assignments.

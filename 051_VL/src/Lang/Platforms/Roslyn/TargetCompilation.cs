@@ -252,6 +252,26 @@ namespace VL.Lang.Platforms.Roslyn
 			return null;
         }
 
+        /// <summary>
+        /// The assemblies of the editor extensions (documents and packages named *.HDE.vl) in this compilation: those
+        /// compiled here and the precompiled ones. Runtimes and the viewer host run their initializers too.
+        /// </summary>
+        public IEnumerable<System.Reflection.Assembly> GetExtensionAssemblies()
+        {
+            foreach (var project in Compilation.Projects)
+            {
+                if (project.Documents.Any(d => d.FileNameWithExtension.HasHdeFileExtension())
+                    && AssemblyStore.TryGetEntryWithDefinition(project.Initializer, out var entry))
+                    yield return entry.Assembly.LoadIntoCurrentContext();
+            }
+
+            foreach (var package in Compilation.CompiledPackages)
+            {
+                if (package.FileNameWithExtension.HasHdeFileExtension() && package.AssemblySymbolSource.Assembly is { } assembly)
+                    yield return assembly;
+            }
+        }
+
         public System.Reflection.Assembly? GetImplementingAssembly(ICategorizableSymbol symbol)
         {
 			if (symbol == null)

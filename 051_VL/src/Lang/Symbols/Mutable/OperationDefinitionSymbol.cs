@@ -114,7 +114,7 @@ namespace VL.Lang.Symbols.Mutable
         {
             var set = new HashSet<ITypeParameterSymbol>();
             foreach (var pin in this.GetPins())
-                pin.Type.GetAllTypeVars(alsoFromGenericTypeInstance: true, set);
+                pin.Type.GetAllTypeVars(true, set);
             return set;
         }
 
