@@ -11,12 +11,14 @@ namespace VL.Lang
 {
     static class RestoreViewHelpers
     {
+        // RestoreViews2 and RestoreViews(ref Spread) are plain static methods here: 017's ModelRestoreNodes (same
+        // assembly, same namespace) holds the same two as extension methods, which the callers use.
         /// <summary>
         /// Lazy, so it runs only when enumerated. A new element takes over the view whose selected
         /// model has the same Identity. Otherwise a view is created, and null results are skipped.
         /// </summary>
         public static IEnumerable<TView> RestoreViews2<TModel, TView>(
-            this IEnumerable<TView> views,
+            IEnumerable<TView> views,
             IEnumerable<TModel> newElements,
             Func<TModel, TView> creator,
             Func<TView, TModel> selector,
@@ -45,7 +47,7 @@ namespace VL.Lang
         }
 
         public static void RestoreViews<TView, TModel>(
-            this IEnumerable<TModel> newElements,
+            IEnumerable<TModel> newElements,
             ref Spread<TView> views,
             Func<TModel, TView> creator,
             Func<TView, TModel> selector,
@@ -67,21 +69,21 @@ namespace VL.Lang
         }
 
         public static void RestoreViews<TView, TModel>(
-            this IEnumerable<TModel> newElements,
+            this IEnumerable<TModel> content,
             Synchronizer<TView, TModel> sync,
-            Func<TModel, TView> creator,
-            Action<TView, TModel> modelsetter)
+            Func<TModel, TView> createOrGet,
+            Action<TView, TModel> update)
             where TView : ModelView
             where TModel : Element
         {
-            sync.Update(newElements, creator, modelsetter);
+            sync.Update(content, createOrGet, update);
         }
 
         /// <summary>
         /// Old views that are not picked are neither returned nor disposed here.
         /// </summary>
         public static IEnumerable<TView> CustomRestoreViews<TModel, TView>(
-            IEnumerable<TModel> newModels,
+            this IEnumerable<TModel> newModels,
             IEnumerable<TView> oldViews,
             Func<TModel, TView, bool> matcher,
             Func<TModel, TView> creator)

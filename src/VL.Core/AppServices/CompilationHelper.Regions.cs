@@ -15,6 +15,18 @@ namespace VL.AppServices
         }
 
         /// <summary>
+        /// The repeat count of a loop that runs over all its collections as long as the longest one (0 without any).
+        /// </summary>
+        public static int GetMaxCount(params int[] counts)
+        {
+            var max = 0;
+            foreach (var count in counts)
+                if (count > max)
+                    max = count;
+            return max;
+        }
+
+        /// <summary>
         /// The patch inlay of a custom region hands the value of one of its outputs to the region.
         /// </summary>
         public static void AcknowledgeOutput<TInlay>(IRegion<TInlay> region, in OutputDescription description, TInlay patchInstance, object innerValue)

@@ -128,7 +128,7 @@ namespace VL.Core
             base.Dispose(disposing);
         }
 
-        sealed class FrameSynchronizationContext : SynchronizationContext
+        internal sealed class FrameSynchronizationContext : SynchronizationContext
         {
             readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)> tasks = new System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)>();
 

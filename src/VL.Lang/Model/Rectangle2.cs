@@ -73,6 +73,8 @@ namespace VL.Model
 
         void IObjectWriteable.WriteTo(ObjectWriter writer) => writer.Write(ToString());
 
+        public static explicit operator System.Drawing.Rectangle(Rectangle2 r) => new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
+
         public static bool operator ==(Rectangle2 a, Rectangle2 b) => a.Equals(b);
         public static bool operator !=(Rectangle2 a, Rectangle2 b) => !a.Equals(b);
 

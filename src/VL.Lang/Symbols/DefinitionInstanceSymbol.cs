@@ -39,6 +39,8 @@ namespace VL.Lang.Symbols
 
         public INodeDefinition? Node => OriginalSymbol.Node;
 
+        public DocSymbols? DocSymbols => OriginalSymbol.DocSymbols;
+
         public bool IsPatched => OriginalSymbol.IsPatched;
 
         public bool IsForeign => OriginalSymbol.IsForeign;

@@ -855,8 +855,8 @@ namespace VL.HDE.PatchEditor
                 // Support showing tooltips for patch tabs
                 pane.TabStripControl.OnShowTooltip = (pt, tip) =>
                 {
-                    VL.HDE.Tooltip.PrepareTooltip(ParentForm, pt, delay: 0);
-                    ViewHelpers.ShowTooltip(new TabsTooltipWrapper(tip));
+                    VL.HDE.Tooltip.PrepareTooltip(ParentForm, pt);
+                    ViewHelpers.ShowTooltip(new TabsTooltipWrapper(tip), scope: null, fallbackString: tip);
                 };
                 pane.TabStripControl.OnHideTooltip = () =>
                 {

@@ -62,7 +62,7 @@ sealed class ViewerHost : VL.AppServices.AppHostBase
         : base(session.TypeRegistry, session.EditorRuntime?.Services)
     {
         this.session = session;
-        RootContext = NodeContext.Create(this, default);
+        RootContext = NodeContext.Create(this, default(UniqueId));
 
         // Not sure if this rather belongs to SkiaAppHost
         Services.RegisterService(session.GetThreadLocalRenderContextProvider());

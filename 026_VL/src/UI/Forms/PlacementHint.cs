@@ -27,7 +27,7 @@ namespace VL.UI.Forms
             // plus the border width.
             if (Size is not null)
             {
-                size = mainForm.LogicalToDeviceUnits(new(Size.Value.X, Size.Value.Y));
+                size = mainForm.LogicalToDeviceUnits(new System.Drawing.Size(Size.Value.X, Size.Value.Y));
                 if (size.Width == 0)
                     size.Width = mainForm.Width;
                 else

@@ -14,6 +14,8 @@ using VL.Core;
 using VL.Core.Diagnostics;
 using VL.Lang.Symbols;
 using VL.Lib.Animation;
+using VL.Lib.Basics.Resources;
+using Logging = VL.Core.Logging;
 using VL.AppServices.Hotswap;
 
 namespace VL.Lang.Platforms
@@ -48,8 +50,8 @@ namespace VL.Lang.Platforms
             AppPath = FParent.GetDocumentPath(nodeId);
             RootContext = NodeContext.Create(this, nodeId);
 
-            // Uses a plain SynchronizationContext when the constructing thread has none.
-            SynchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
+            // Uses a queue run at the start of each Step when the constructing thread has none.
+            SynchronizationContext = SynchronizationContext.Current ?? new MainLoopAppHost.FrameSynchronizationContext();
             IsUser = isUser;
 
             // Allow access from inside
@@ -235,6 +237,11 @@ namespace VL.Lang.Platforms
                 FParent.DefaultLogger.LogError("Failed to restore " + FType.Name);
             }
         }
+
+        /// <summary>
+        /// Runs the work posted to this host's own queue (when it has one) since the last step.
+        /// </summary>
+        void RunEnqueuedTasks() => (SynchronizationContext as MainLoopAppHost.FrameSynchronizationContext)?.RunEnqueuedTasks();
 
         public override string ToString()
         {

@@ -16,6 +16,11 @@ namespace VL.Lang.Symbols
         INodeDefinition? Node { get; }
 
         /// <summary>
+        /// The symbols of the document the definition stands in; null for definitions of no document.
+        /// </summary>
+        DocSymbols? DocSymbols { get; }
+
+        /// <summary>
         /// True - if it's defined in another (binary) than the VL runtime.
         /// </summary>
         bool IsPatched { get;  }

@@ -77,7 +77,7 @@ namespace VL.Lang.Symbols
 
         public static Scope ForPatch(DocSymbols document, IEnumerable<ITypeParameterSymbol> typeParameters)
         {
-            var lockingSource = SymbolSource.New(_ => typeParameters, provider: document.SymbolSourceProvider);
+            var lockingSource = SymbolSource.New(_ => typeParameters, "Patch", symbolSourceProvider: document.SymbolSourceProvider);
             var lockingEntries = ImmutableArray.Create(
                 new LayerEntry(lockingSource, true, ImmutableQueue<SymbolSourceReference>.Empty)
                 );

@@ -71,6 +71,8 @@ namespace VL.Lang.Platforms.Roslyn
 
         public INodeDefinition Node => null;
 
+        public DocSymbols DocSymbols => null;
+
         public bool IsPatched => false;
 
         public bool IsForeign => SymbolSource.IsForeign;

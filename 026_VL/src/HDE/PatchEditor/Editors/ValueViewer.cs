@@ -1,5 +1,4 @@
 #nullable enable
-using ICSharpCode.TextEditor.Actions;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

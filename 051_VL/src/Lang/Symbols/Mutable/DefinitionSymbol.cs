@@ -28,6 +28,8 @@ namespace VL.Lang.Symbols.Mutable
 
         INodeDefinition IDefinitionSymbol.Node => null;
 
+        DocSymbols IDefinitionSymbol.DocSymbols => null;
+
         /// <summary>
         /// Only IsPatched is copied here. IsForeign and HasIndirectionInTargetCode stay at their
         /// current values.

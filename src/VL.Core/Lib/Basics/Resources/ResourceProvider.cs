@@ -59,6 +59,18 @@ namespace VL.Lib.Basics.Resources
             return new ParallelShare<T>(provider, delayDisposalInMilliseconds);
         }
 
+        static readonly System.Collections.Concurrent.ConcurrentDictionary<(Type, object), object> systemWidePools = new System.Collections.Concurrent.ConcurrentDictionary<(Type, object), object>();
+
+        /// <summary>
+        /// The process-wide pool of the key: all handles given out at the same time share the one
+        /// resource the factory makes for the key; it is disposed when the last handle is disposed
+        /// and no new one was asked for within the delay.
+        /// </summary>
+        public static IResourceProvider<T> NewPooledSystemWide<TKey, T>(TKey key, Func<TKey, T> factory, int delayDisposalInMilliseconds = 0)
+        {
+            return (IResourceProvider<T>)systemWidePools.GetOrAdd((typeof(T), key), _ => New(() => factory(key)).ShareInParallel(delayDisposalInMilliseconds));
+        }
+
         sealed class AnonymousProvider<T> : IResourceProvider<T>
         {
             readonly Func<IResourceHandle<T>> getHandle;

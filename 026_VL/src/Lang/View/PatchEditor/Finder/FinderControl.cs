@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using VL.Core.Viewer;
+using System.Windows.Forms;
 
 namespace VL.Lang.View.PatchEditor.Finder
 {
