@@ -145,6 +145,11 @@ namespace VL.Core.Viewer
         /// </summary>
         public static Keys PackAndPlaceInCurrentCanvas { get { return Pack | Keys.Shift; } }
         public static Keys PackAsOperationAndPlaceInCurrentCanvas { get { return PackAsOperation | Keys.Shift; } }
+        /// <summary>
+        /// The names the canvas menu uses for packing into an operation (Packell) and its unpacking counterpart.
+        /// </summary>
+        public static Keys Packell => PackAsOperation;
+        public static Keys Unpackell => PackAsOperationAndPlaceInCurrentCanvas;
         public static Keys Unpack { get { return Keys.Control | Keys.Shift | Keys.G; } }
         public static Keys CutDefinition { get { return Keys.Control | Keys.Shift | Keys.X; } }
         public static Keys RenameDefinition { get { return Keys.None | Keys.F2; } }
@@ -218,6 +223,21 @@ namespace VL.Core.Viewer
         public static ImmutableArray<(Keys plus1, Keys plus2, Keys minus1, Keys minus2)> PinOutGroups = ImmutableArray.Create(
             (IncreasePin3Count, IncreasePin3Count2, DecreasePin3Count, DecreasePin3Count2),
             (IncreasePin4Count, IncreasePin4Count2, DecreasePin4Count, DecreasePin4Count2));
+
+        /// <summary>
+        /// The names the canvas menu uses: the first input group (group 1) and the first output group (group 3),
+        /// the Alt forms on the number pad.
+        /// </summary>
+        public static Keys AddInput => IncreasePin1Count;
+        public static Keys AddInputAlt => IncreasePin1Count2;
+        public static Keys RemoveInput => DecreasePin1Count;
+        public static Keys RemoveInputAlt => DecreasePin1Count2;
+        public static Keys AddOutput => IncreasePin3Count;
+        public static Keys AddOutputAlt => IncreasePin3Count2;
+        public static Keys RemoveOutput => DecreasePin3Count;
+        public static Keys RemoveOutputAlt => DecreasePin3Count2;
+        // The View menu's toggle of the coordinate system has no key.
+        public static Keys CoordinateSystem => Keys.None;
 
         #endregion TOOLS
 

@@ -133,7 +133,9 @@ namespace VL.Core.Viewer.GraphicalEditor
 
         // The names the canvas's text uses for the same positions.
         Cursor = CursorPosition,
-        Anchor = AnchorPosition
+        Anchor = AnchorPosition,
+        // The editors' name: the anchor position is below the text's first line.
+        Below = AnchorPosition
     }
 
     public enum AutoCompletionSelectionMode

@@ -56,7 +56,7 @@ namespace VL.Lang.Symbols
                 // resolves.
                 return ImmutableArray.Create(new Found<ITypeSymbol>(() =>
                 {
-                    return new TypeParameterSymbol(null, Scope.PlatformTypes, name, isGenericWriteBack: false)
+                    return new TypeParameterSymbol(null, name)
                     {
                         IsUnused = true
                     };

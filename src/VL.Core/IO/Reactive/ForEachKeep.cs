@@ -5,7 +5,7 @@ using System.Reactive.Subjects;
 namespace VL.Lib.Reactive
 {
     /// <summary>
-    /// ForEach (Keep) [Reactive]: as ForEach, the region body runs for each notification with a
+    /// ForEach (Keep) [Reactive]: the region body runs for each notification with a
     /// state kept from one to the next; a result is passed on only when the body keeps it (the third
     /// item of what the body returns).
     /// </summary>
@@ -30,10 +30,13 @@ namespace VL.Lib.Reactive
                     ResetState();
                 if (!ReferenceEquals(messages, source))
                 {
-                    // As ForEach: the region itself subscribes the input.
+                    // The region runs for every notification even when nobody listens to its
+                    // results (a body may only have side effects), so the input is subscribed here.
                     subscription?.Dispose();
                     source = messages;
-                    var results = new Subject<TOut>();
+                    // The latest result is kept for a subscriber that comes after it (e.g. a file read that
+                    // finished before the reader's output was subscribed).
+                    var results = new ReplaySubject<TOut>(1);
                     result = messages is null ? Observable.Empty<TOut>() : results;
                     subscription = messages?.Subscribe(v =>
                     {

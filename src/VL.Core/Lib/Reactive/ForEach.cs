@@ -1,6 +1,4 @@
 using System;
-using System.Reactive.Linq;
-using System.Reactive.Subjects;
 
 namespace VL.Lib.Reactive
 {
@@ -13,67 +11,18 @@ namespace VL.Lib.Reactive
     /// </summary>
     public sealed class ForEach<TState, TIn, TOut> : IDisposable
     {
-        readonly object gate = new object();
-        IObservable<TIn> source;
-        IObservable<TOut> result = Observable.Empty<TOut>();
-        IDisposable subscription;
-        Func<TState> create;
-        Func<TState, TIn, Tuple<TState, TOut>> update;
-        TState state;
-        bool hasState;
+        // ForEach (Keep) with a body that keeps every result.
+        readonly ForEachKeep<TState, TIn, TOut> keep = new ForEachKeep<TState, TIn, TOut>();
 
         public IObservable<TOut> Update(IObservable<TIn> messages, bool reset, Func<TState> create, Func<TState, TIn, Tuple<TState, TOut>> update)
         {
-            lock (gate)
+            return keep.Update(messages, reset, create, (state, input) =>
             {
-                this.create = create;
-                this.update = update;
-                if (reset)
-                    ResetState();
-                if (!ReferenceEquals(messages, source))
-                {
-                    // The region runs for every notification even when nobody listens to its
-                    // results (a body may only have side effects), so the input is subscribed here.
-                    subscription?.Dispose();
-                    source = messages;
-                    // The latest result is kept for a subscriber that comes after it (e.g. a file read that
-                    // finished before the reader's output was subscribed).
-                    var results = new ReplaySubject<TOut>(1);
-                    result = messages is null ? Observable.Empty<TOut>() : results;
-                    subscription = messages?.Subscribe(v => results.OnNext(OnNext(v)), results.OnError, results.OnCompleted);
-                }
-                return result;
-            }
-        }
-
-        TOut OnNext(TIn input)
-        {
-            lock (gate)
-            {
-                if (!hasState)
-                {
-                    state = create();
-                    hasState = true;
-                }
                 var output = update(state, input);
-                state = output.Item1;
-                return output.Item2;
-            }
+                return Tuple.Create(output.Item1, output.Item2, true);
+            });
         }
 
-        void ResetState()
-        {
-            if (hasState)
-                (state as IDisposable)?.Dispose();
-            state = default;
-            hasState = false;
-        }
-
-        public void Dispose()
-        {
-            subscription?.Dispose();
-            lock (gate)
-                ResetState();
-        }
+        public void Dispose() => keep.Dispose();
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 
 using VL.Model;
-using VL.Model.Internal;
 using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.HDE.PatchEditor;

@@ -2,7 +2,6 @@ using System;
 using VL.Core.Commands;
 using VL.Lang.Symbols;
 using VL.Model;
-using VL.Model.Internal;
 
 namespace VL.UI.Forms.PatchEditor.Commands;
 
