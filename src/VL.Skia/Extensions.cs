@@ -14,6 +14,9 @@ namespace VL.Skia
 
         public static SKColor ToSKColor(this Color color) => new SKColor(color.R, color.G, color.B, color.A);
 
+        /// <summary>The colour fully opaque (its alpha dropped).</summary>
+        public static SKColor RGBOnly(this SKColor color) => color.WithAlpha(255);
+
         public static SKColor ToSKColor(this Stride.Core.Mathematics.Color4 color) => new SKColor(ToByte(color.R), ToByte(color.G), ToByte(color.B), ToByte(color.A));
 
         static byte ToByte(float value) => (byte)Math.Round(Math.Min(Math.Max(value, 0f), 1f) * 255f);

@@ -12,6 +12,7 @@ using VL.Model;
 using System.IO;
 using VL.HDE.PatchEditor;
 using VL.Lang.Packages;
+using Microsoft.CodeAnalysis.Shared.Extensions;
 
 namespace VL.HDE
 {

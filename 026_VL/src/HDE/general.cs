@@ -7,6 +7,7 @@ using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Model;
 using VL.HDE.PatchEditor;
+using Microsoft.CodeAnalysis.Shared.Extensions;
 
 namespace VL.HDE
 {

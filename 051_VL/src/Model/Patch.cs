@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json.Serialization;
 using VL.Lang.Symbols;
+using VL.Lang;
 using Microsoft.CodeAnalysis.Shared.Extensions;
 
 using Link = VL.Model.Link;

@@ -31,7 +31,7 @@ using VL.Model.Internal;
 
 namespace VL.Model
 {
-    public abstract class VLSession : DevEnvHost, IDisposable
+    public abstract class VLSession : DevEnvHost, IDisposable, System.ComponentModel.INotifyPropertyChanged
     {
         public IEnumerable<Document> Documents => CurrentSolution.Documents;
 
@@ -249,6 +249,26 @@ namespace VL.Model
 
         public RuntimeHost EditorRuntime { get; internal set; }
 
+        /// <summary>
+        /// The services of the editor's runtime (null before it exists).
+        /// </summary>
+        public ServiceRegistry GetEditorRuntimeServices() => EditorRuntime?.Services;
+
+        /// <summary>
+        /// True if this session was started as a boygroup client.
+        /// </summary>
+        public bool IsClient => configuration.IsClient;
+
+        /// <summary>
+        /// True if fenrolio runs on its own: this session always lives in the editor's own process.
+        /// </summary>
+        public bool IsStandalone => true;
+
+        /// <summary>
+        /// Where documents are read from: the local disc, plus what a boygroup client mounts.
+        /// </summary>
+        public IFileSystem FileSystem { get; } = new VirtualFileSystem();
+
         public IObservable<TimeSpan> Ticks
         {
             get
@@ -321,7 +341,21 @@ namespace VL.Model
         /// <summary>
         /// Will be set in case the application host detected a new version. Otherwise empty.
         /// </summary>
-        public string NewVersionUrl { get; internal set; }
+        public string NewVersionUrl
+        {
+            get => newVersionUrl;
+            internal set
+            {
+                newVersionUrl = value;
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(NewVersionUrl)));
+            }
+        }
+        string newVersionUrl;
+
+        /// <summary>
+        /// Raised when NewVersionUrl changes.
+        /// </summary>
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Shortcut to check if the app is running as a preview release kind of thing.
@@ -341,6 +375,20 @@ namespace VL.Model
         /// Gets the path to the folder that holds this apps sketchpad.
         /// </summary>
         public static string SketchesFolder => Path.Combine(UserDocumentFolder, "Sketches");
+
+        /// <summary>
+        /// The documents in the sketches folder, the most recently written first.
+        /// </summary>
+        public IEnumerable<string> GetRecentSketches(int count)
+        {
+            if (!Directory.Exists(SketchesFolder))
+                return Enumerable.Empty<string>();
+            return new DirectoryInfo(SketchesFolder).EnumerateFiles("*.vl")
+                .OrderByDescending(f => f.LastWriteTimeUtc)
+                .Take(count)
+                .Select(f => f.FullName)
+                .ToList();
+        }
 
         /// <summary>
         /// Gets the path to the folder holding user themes for this app.

@@ -25,7 +25,7 @@ namespace VL.Lang
         /// <summary>
         /// None when there is no message.
         /// </summary>
-        public static MessageSeverity MaxSeverity(IEnumerable<Message> messages)
+        public static MessageSeverity MaxSeverity(this IEnumerable<Message> messages)
         {
             var result = MessageSeverity.None;
             foreach (var m in messages)

@@ -435,7 +435,7 @@ namespace VL.HDE.PatchEditor
                     {
                         // Pans to each overlay before snapping it, so the overlay is inside the
                         // visible area when Snap runs.
-                        view.PanTo(overlay.Bounds.Position, 200, 100, animationEnded: false);
+                        view.PanTo(overlay.Bounds.Position, 200, 100, animate: false);
                         var ov = view.ModelToViewMap[overlay.Identity] as OverlayView;
                         ov.Snap();
                     }

@@ -67,10 +67,9 @@ namespace VL.HDE.PatchEditor
             DocumentButton.Margin = new Padding(0, this.LogicalToDeviceUnits(1), 0, this.LogicalToDeviceUnits(1));
         }
 
-        protected override void OnDpiChangedAfterParent(EventArgs e)
+        // Mono's Control has no OnDpiChangedAfterParent to override (its windows stay at 96 dpi).
+        protected void OnDpiChangedAfterParent(EventArgs e)
         {
-            base.OnDpiChangedAfterParent(e);
-
             ResizeControls();
 
             FMaxDocumentButtonWidth = DocumentButton.Width;

@@ -60,7 +60,7 @@ namespace VL.Lang.View
                 TempLinkDirection linkDirection, 
                 TempLinkDirection currentlyIndicatedLinkDirection,
                 VL.Core.Viewer.IKeyEventHandler keyEventHandler) 
-                : base(view, click, afterClick: true)
+                : base(view, click, isDown: false)
             {
                 FStartView = startView;
                 // Registers this handler as the active one on the canvas view, so the canvas and

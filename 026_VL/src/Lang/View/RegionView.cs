@@ -1078,7 +1078,7 @@ namespace VL.Lang.View
                     {
                         if (otherCanSink && otherCanSource)
                         {
-                            float pointerY = connectionHandler.StartView.GetLinkAnchorPosition(isInput: true).Y;
+                            float pointerY = connectionHandler.StartView.GetLinkAnchorPosition(asSource: false).Y;
                             if ((inputs ? Bounds.Top : Bounds.Bottom) > pointerY)
                                 return TempLinkDirection.Down;
                             else

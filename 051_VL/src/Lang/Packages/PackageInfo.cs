@@ -311,10 +311,10 @@ namespace VL.Lang.Packages
                     authors: default,
                     owners: default,
                     projectUrl: default,
-                    repositoryUrl: default,
+                    repoUrl: default,
                     licenseUrl: default,
                     copyright: default,
-                    HasDocument: IsVLPackage);
+                    isVLPackage: IsVLPackage);
 
             return new VL.Lang.PublicAPI.PackageDescription(
                 nuspecFile.GetId(),
@@ -327,10 +327,10 @@ namespace VL.Lang.Packages
                 authors: nuspecFile.GetAuthors(),
                 owners: nuspecFile.GetOwners(),
                 projectUrl: nuspecFile.GetProjectUrl(),
-                repositoryUrl: nuspecFile.GetRepositoryMetadata().Url,
+                repoUrl: nuspecFile.GetRepositoryMetadata().Url,
                 licenseUrl: nuspecFile.GetLicenseUrl(),
                 copyright: nuspecFile.GetCopyright(),
-                HasDocument: IsVLPackage);
+                isVLPackage: IsVLPackage);
         }
 
         /// <summary>
@@ -666,7 +666,7 @@ namespace VL.Lang.Packages
                         {
                             if (reader.MoveToAttribute("Location"))
                             {
-                                var path = file.DirectoryName.GetFilePath(reader.Value);
+                                var path = DocumentUtils.GetFilePath(file.DirectoryName, reader.Value);
                                 if (path != null && File.Exists(path))
                                 {
                                     // Documents that belong to the base package are not walked
@@ -709,7 +709,7 @@ namespace VL.Lang.Packages
                         {
                             if (reader.MoveToAttribute("Location"))
                             {
-                                var assemblyPath = file.DirectoryName.GetFilePath(reader.Value);
+                                var assemblyPath = DocumentUtils.GetFilePath(file.DirectoryName, reader.Value);
                                 references.Add(new AssemblyReference(assemblyPath));
                             }
                         }
@@ -717,7 +717,7 @@ namespace VL.Lang.Packages
                         {
                             if (reader.MoveToAttribute("Location"))
                             {
-                                var projectPath = file.DirectoryName.GetFilePath(reader.Value);
+                                var projectPath = DocumentUtils.GetFilePath(file.DirectoryName, reader.Value);
                                 references.Add(new ProjectReference(projectPath));
                             }
                         }

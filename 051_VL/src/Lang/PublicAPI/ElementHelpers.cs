@@ -33,7 +33,7 @@ namespace VL.Lang.PublicAPI
         /// <summary>
         /// Returns the style of the operation the patch stands for. Update for default and master patches.
         /// </summary>
-        public static string StyleFromPatch(IPatchSymbol patch)
+        public static string StyleFromPatch(this IPatchSymbol patch)
         {
             // Counts only non-intrinsic siblings, so with siblings Create, A, Update, B the patch
             // B gets index 1. The index wraps modulo the number of operation styles, so styles

@@ -13,6 +13,7 @@ using VL.Model;
 using static VL.Core.Utils.CollectionBuilders;
 using VL.Core.Utils;
 using static VL.Lib.Reactive.ChannelHelpers;
+using static VL.Lang.Symbols.SymbolRendering;
 using System.Collections.Generic;
 using VL.Lang;
 using System.Collections.Immutable;

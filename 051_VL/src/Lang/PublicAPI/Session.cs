@@ -182,7 +182,7 @@ namespace VL.Lang.PublicAPI
         {
             // Throws if no session instance exists.
             var resolver = new HelpPatchResolver(VLSession.Instance!.PackageProvider, scope);
-            resolver.Resolve(node, out highPriority, out lowPriority, out containingNode);
+            (highPriority, lowPriority, containingNode) = VLSession.Instance.TaskFactory.Run(() => resolver.ResolveAsync(node));
         }
 
         public static string VersionString => VersionUtils.Current.ToString();

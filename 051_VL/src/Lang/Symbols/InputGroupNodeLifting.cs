@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using VL.Model;
 
 namespace VL.Lang.Symbols
 {

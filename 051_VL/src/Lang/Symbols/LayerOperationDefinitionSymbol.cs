@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using VL.Model;
+using VL.Core;
 
 namespace VL.Lang.Symbols
 {

@@ -144,7 +144,7 @@ namespace VL.Lang.Symbols
                 // A hidden type therefore also avoids names that only exported candidates use.
                 foreach (var c in item.Document.ResolverToFindDuplicates.GetCandidates(r, true, false, true))
                 {
-                    var candidate = c.Symbol;
+                    var candidate = c.symbol;
                     var cuid = candidate.UniqueId;
                     // Candidates with a default unique id are ignored here, so they never force
                     // the serialized-id suffix.
@@ -180,7 +180,7 @@ namespace VL.Lang.Symbols
             var r = new TypeReference(Name, new FullNameCategoryReference(ParentCategory.Category.FullName), ElementKind.TypeFlag);
             foreach (var c in item.Document.ResolverToFindDuplicates.GetCandidates(r, true, false, false))
             {
-                if (!Equals(c.Symbol.UniqueId, UniqueId))
+                if (!Equals(c.symbol.UniqueId, UniqueId))
                     return true;
             }
 

@@ -1,6 +1,7 @@
 using VL.Core.Utils;
 using System.Collections.Immutable;
 using VL.Model;
+using VL.Core;
 namespace VL.Lang.Symbols
 {
     /// <summary>

@@ -87,5 +87,12 @@ namespace VL.Lib.Collections
         }
 
         public static Spread<T> ToSpread<T>(this ImmutableArray<T> items) => new Spread<T>(items);
+
+        public static SpreadBuilder<T> ToSpreadBuilder<T>(this IEnumerable<T> items)
+        {
+            var builder = new SpreadBuilder<T>();
+            builder.AddRange(items);
+            return builder;
+        }
     }
 }
