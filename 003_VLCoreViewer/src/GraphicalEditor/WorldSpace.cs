@@ -212,6 +212,11 @@ namespace VL.Core.Viewer.GraphicalEditor
         IntPtr ParentHandle { get; }
 
         /// <summary>
+        /// The mouse cursor over the canvas (the canvas controls' own Cursor).
+        /// </summary>
+        System.Windows.Forms.Cursor Cursor { get; set; }
+
+        /// <summary>
         /// Whatever you pass to this is used to clear the background.
         /// Can either be of type string or SKImage
         /// </summary>

@@ -243,7 +243,7 @@ namespace VL.HDE
             {
                 return layer;
             }
-            private set
+            set
             {
                 // Set text to null to indicate it's no longer showing text
                 if (value != null)

@@ -17,7 +17,6 @@ using VL.Lib.IO.Notifications;
 using VL.Core.Viewer;
 using VL.PatchEditor.Utils;
 using VL.Lib.Graphics;
-using Setting = VL.Core.Setting;
 using VL.UI.Core;
 
 namespace VL.UI

@@ -35,6 +35,15 @@ namespace VL.UI
         }
 
         /// <summary>
+        /// The element viewer registered for the value's type with the factory of the host the services belong to,
+        /// or null.
+        /// </summary>
+        public static IElementViewer GetElementViewer(ServiceRegistry services, object value)
+        {
+            return services.Owner?.Factory.CreateServiceSafe<IElementViewer>(value);
+        }
+
+        /// <summary>
         /// Adapts a typed viewer to the untyped interface. The value is cast to T, so a value of
         /// another type throws InvalidCastException, and a null throws when T is a value type.
         /// </summary>

@@ -1,6 +1,6 @@
 namespace VL.HDE;
 using System;using System.Collections;using System.Collections.Generic;using System.Collections.ObjectModel;using System.Collections.Immutable;using System.ComponentModel;using System.Diagnostics;using System.Drawing;using System.Drawing.Design;using System.IO;using System.IO.Pipes;using System.Text;using System.Text.RegularExpressions;using System.Linq;using System.Windows;using System.Windows.Controls.DragNDrop;using System.Windows.Input;using System.Xml.Linq;using System.Windows.Data;
-using VL.ExplorerTree.ViewModel;using VL.Lang.Symbols;using VL.Lang.Symbols.Models;using VL.Model;using VL.Lang.Platforms.Roslyn;using VL.AppServices.CompilerServices.CustomRegion;using VL.Core;using VL.ExplorerTree;using VL.HDE.PatchEditor;
+using VL.ExplorerTree.ViewModel;using VL.Lang.Symbols;using VL.Model;using VL.Lang.Platforms.Roslyn;using VL.AppServices.CompilerServices.CustomRegion;using VL.Core;using VL.ExplorerTree;using VL.HDE.PatchEditor;
 using Microsoft.Extensions.Logging;
 using static VL.Lang.Symbols.NodeDefinitionExtensions;
 using Internal = VL.Model.Internal;

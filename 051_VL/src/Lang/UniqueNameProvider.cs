@@ -7,9 +7,10 @@ namespace VL.Lang
     /// <summary>
     /// Hands out names not yet given out, remembering every name it returns.
     /// </summary>
-    public class UniqueNameProvider
+    public class UniqueNameProvider : VL.Model.INameProvider
     {
         readonly HashSet<String> FNames = new HashSet<string>();
+        readonly string FSeparator = " ";
 
         public UniqueNameProvider(IEnumerable<string> reservedNames = null)
         {
@@ -18,8 +19,19 @@ namespace VL.Lang
         }
 
         /// <summary>
-        /// A free name is returned as is; a taken one gets " 1", " 2"... until free, e.g. "Foo"
-        /// taken and "Foo 1" taken gives "Foo 2". The suffix is added to the original name, never
+        /// The separator goes between the name and the number that makes it unique ("Foo 1" or "Foo1").
+        /// </summary>
+        public UniqueNameProvider(string separator, IEnumerable<string> reservedNames = null)
+            : this(reservedNames)
+        {
+            FSeparator = separator;
+        }
+
+        VL.Model.NameAndVersion VL.Model.INameProvider.GetName(VL.Model.NameAndVersion name) => GetUniqueName(name);
+
+        /// <summary>
+        /// A free name is returned as is; a taken one gets the separator and 1, 2... until free, e.g. "Foo"
+        /// taken and "Foo 1" taken gives "Foo 2" (separator " "). The suffix is added to the original name, never
         /// stacked.
         /// </summary>
         public string GetUniqueName(string name)
@@ -31,7 +43,7 @@ namespace VL.Lang
             {
                 while (FNames.Contains(UniqueName))
                 {
-                    UniqueName = String.Format("{0} {1}", name, suffix++);
+                    UniqueName = String.Format("{0}{1}{2}", name, FSeparator, suffix++);
                 }
             }
 

@@ -68,7 +68,7 @@ internal class AutoDocumentReload : IDisposable
         var observeDocumentChanges = Observable.Merge(dirs.Value.Select(dir => VL.Core.FileSystemUtils.WatchDir(dir, "*.vl")));
 
         // Coalesce events coming in close proximity into one event
-        observeDocumentChanges = observeDocumentChanges
+        var reloads = observeDocumentChanges
             .Buffer(observeDocumentChanges.Throttle(TimeSpan.FromSeconds(0.5)))
             .Where(e => e.Count > 0)
             .SelectMany(async events => // Will leave it closed, but let's make sure that the outer gets then run on the main thread - otherwise task will udpate document on another thread
@@ -116,6 +116,6 @@ internal class AutoDocumentReload : IDisposable
 
         // Replacing the disposable ends the watchers of the previous solution before the new ones
         // take over.
-        FDocumentSubscriptions.Disposable = observeDocumentChanges.Subscribe();
+        FDocumentSubscriptions.Disposable = reloads.Subscribe();
     }
 }

@@ -1,3 +1,4 @@
+extern alias Ix;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -72,7 +73,7 @@ namespace VL.Model
             return null;
         }
 
-        public Element GetElementByGuid(String guid) => GetDescendent(Green.GetSpine(guid));
+        public Element GetElementByGuid(String guid) => GetDescendent(Internal.ModelExtensions.GetSpine(Green, guid));
 
         ImmutableArray<Element> GetChildren()
         {
@@ -335,7 +336,7 @@ namespace VL.Model
             }
         }
 
-        public IEnumerable<Element> GetSelfAndDescendents() => GetDescendents().StartWith(this);
+        public IEnumerable<Element> GetSelfAndDescendents() => Ix::System.Linq.EnumerableEx.StartWith(GetDescendents(), this);
 
         public Boolean HasChild(ElementId id)
         {

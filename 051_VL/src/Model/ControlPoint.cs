@@ -308,7 +308,7 @@ namespace VL.Model
                 Alignment.Left or Alignment.Right or Alignment.Bottom => ElementKind.OutputPin,
                 _ => throw new NotSupportedException(),
             };
-            return (Pin)Green.ToPin(Name, kind, TypeAnnotation, bounds: Bounds).CreateRed(Parent, null, inBatchUpdate);
+            return (Pin)Green.ToPin(Name, kind, new ImmutableObjectGraph.Optional<ITypeSymbolReference>(TypeAnnotation), bounds: Bounds).CreateRed(Parent, null, inBatchUpdate);
         }
 
         /// <summary>

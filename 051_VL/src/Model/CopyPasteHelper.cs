@@ -18,7 +18,7 @@ namespace VL.Model
         public static string Serialize(Element element)
         {
             using var sw = new System.IO.StringWriter();
-            element.Green.SerializeTo(sw);
+            element.Green.SerializeTo(sw, null);
             return sw.ToString();
         }
 
@@ -43,14 +43,14 @@ namespace VL.Model
         /// </summary>
         private static Internal.Compound ResetAllSerializedIDs(Internal.Compound compound)
         {
-            // A fresh generator per paste; alwaysGenerateNew gives every element a new id even
-            // when its Identity was seen before.
-            var sidGernerator = new SerializedIdGenerator((string)null);
+            // A fresh generator per paste; mustBeUnique gives an element seen a second time a
+            // freshly generated id.
+            var sidGernerator = new SerializedIdGenerator((Internal.Element)null);
             if (compound == null)
                 return null;
             // Every descendant gets a new serialized id, so duplicated or corrupt ids in the
             // copied text cannot collide with existing elements.
-            return compound.UpdateDescendents((e, _) => e.WithSerializedId(sidGernerator.GetId(e.Identity, alwaysGenerateNew: true)));
+            return Internal.ModelExtensions.UpdateDescendents<Internal.Compound, Internal.Element>(compound, (e, _) => e.WithSerializedId(sidGernerator.GetId(e.Identity, mustBeUnique: true)));
         }
     }
 }

@@ -147,7 +147,7 @@ namespace VL.Model
         /// Checks in order of precedence: an unaligned point is always Simple, and a feedback link
         /// wins over splicer support.
         /// </summary>
-        public static ControlPointKind GetControlPointKind(Alignment alignment, bool hasFeedbackLink, bool supportsSplicer)
+        public static ControlPointKind GetControlPointKind(this Alignment alignment, bool hasFeedbackLink, bool supportsSplicer)
         {
             if (alignment == Alignment.None)
                 return ControlPointKind.Simple;
@@ -189,6 +189,16 @@ namespace VL.Model
         {
             var session = VLSession.Instance;
             session?.RunAndForget(() => session.UpdateAsync(solution, kind, canvas));
+        }
+
+        /// <summary>
+        /// Runs the update against the session (its current solution) and makes the solution of the
+        /// element it returns current. The element this is called on only marks the caller.
+        /// </summary>
+        public static void MakeCurrent(this Element element, Func<VLSession, Element> update)
+        {
+            var session = VLSession.Instance;
+            session?.RunAndForget(() => session.UpdateAsync(update(session).Solution));
         }
 
         public static Task MakeCurrentAsync(this Solution solution, SolutionUpdateKind kind = SolutionUpdateKind.All, Canvas canvas = null)
@@ -736,7 +746,7 @@ namespace VL.Model
 
         private static HashSet<Element> Reduce(this List<Element> elements, Element top)
         {
-            var set = elements.ToHashSet(Comparers.ByIdentity);
+            var set = elements.ToHashSet<Element>(Comparers.ByIdentity);
             foreach (var element in elements)
             {
                 foreach (var ancestor in element.Ancestors)
@@ -994,7 +1004,7 @@ namespace VL.Model
                     // collects the incoming pins, when the node is selected
                     if (includeIncomingLinksOfNodes)
                     {
-                        foreach (var dataHub in n.Inputs.Concat(n.InputControlPoints))
+                        foreach (var dataHub in Enumerable.Concat<DataHub>(n.Inputs, n.InputControlPoints))
                             CollectIncomingLinks(dataHub, markedElements);
                     }
                     continue;
@@ -1779,7 +1789,7 @@ namespace VL.Model
                     return element;
 
                 if (n.ExplicitBounds.HasValue && containersWithoutExplicitBounds.Contains(n.Identity))
-                    return n.WithoutExplicitBounds().WithBounds(n.ExplicitBounds.Value.WithCenterResize(VL.Core.Viewer.Constants.MinimumRegionSize), natural: false);
+                    return n.WithoutExplicitBounds().WithBounds(n.ExplicitBounds.Value.WithCenterResize(VL.Core.Viewer.Constants.MinimumRegionSize), @explicit: false);
 
                 return element;
             }, false));

@@ -1,5 +1,6 @@
 using System;
 using VL.Core;
+using VL.Core.Utils;
 using VL.Lang.Symbols;
 
 namespace VL.Model

@@ -504,7 +504,7 @@ namespace VL.Model
             if (ReferenceEquals(SinglePatch, patch))
                 return this;
             else
-                return this.WithGreen(Green.WithPatches(patch.Green));
+                return this.WithGreen(Green.WithPatches([patch.Green]));
         }
 
         public bool AllowsIndependantPatches => IsAnyRegion && !IsAnyMasterPatchRegion;

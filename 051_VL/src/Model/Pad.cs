@@ -150,7 +150,7 @@ namespace VL.Model
 
             var p = Green;
             // The type annotation is taken before the slot is dropped, while it can still be read.
-            yield return pad.WithGreen(p.With(isIOBox: true, showValueBox: true, slotId: SlotId.Invalid, comment: Comment ?? Name, typeAnnotation: this.Slot?.TypeAnnotation ?? TypeAnnotation));
+            yield return pad.WithGreen(p.With(isIOBox: true, showValueBox: true, slotId: SlotId.Invalid, comment: Comment ?? Name, typeAnnotation: new ImmutableObjectGraph.Optional<ITypeSymbolReference>(this.Slot?.TypeAnnotation ?? TypeAnnotation)));
         }
 
         public IEnumerable<Pad> ConvertToFieldAccessor()
@@ -164,7 +164,7 @@ namespace VL.Model
                 // Falls back to this pad when no slot could be found or added.
                 var newPad = slot?.Parent.GetNewElement<Pad>(this) ?? this;
                                             // These Optionals mean, only change that value when differing from null here.
-                yield return newPad.WithGreen(Green.With(isIOBox: false, showValueBox: false, slotId: slot?.Identity ?? SlotId.Invalid, comment: null, typeAnnotation: null, value: default(Optional<CompileTimeValue>), explicitBounds: null));
+                yield return newPad.WithGreen(Green.With(isIOBox: false, showValueBox: false, slotId: slot?.Identity ?? SlotId.Invalid, comment: null, typeAnnotation: null, value: default(ImmutableObjectGraph.Optional<CompileTimeValue>), explicitBounds: null));
             }
         }
 

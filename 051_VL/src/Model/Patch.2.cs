@@ -54,7 +54,7 @@ namespace VL.Model
         /// Destroy.
         /// </summary>
         public IEnumerable<NodeOrPatch> EligibleFragmentOperations =>
-            SubPatches.Concat(ActualNodes.Where(n => n.IsAnyOperationDefinition))
+            Enumerable.Concat<NodeOrPatch>(SubPatches, ActualNodes.Where(n => n.IsAnyOperationDefinition))
                         .Where(o => o.Name != NameAndVersion.Destroy);
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace VL.Model
 
             Rectangle2 bounds = new Rectangle2(position, Size2.Empty);
             var element = VL.Model.Internal.Pad.Create(bounds, typeAnnotation: typeAnnotation,
-                value, showValueBox: showValueBox);
+                value: value, showValueBox: showValueBox);
             var newseed = SelectTargetContainer(this, canvas).AddChild(element);
             return (Pad)newseed.GetChild(element);
         }

@@ -229,7 +229,7 @@ namespace VL.Model
             if (Proxies.Any())
                 bounds = Proxies[0].Bounds;
 
-            return (ControlPoint)Green.ToControlPoint(bounds, typeAnnotation: TypeAnnotation, name: Name, alignment: IsInput ? Alignment.Right : Alignment.Left)
+            return (ControlPoint)Green.ToControlPoint(bounds, typeAnnotation: new ImmutableObjectGraph.Optional<ITypeSymbolReference>(TypeAnnotation), name: Name, alignment: IsInput ? Alignment.Right : Alignment.Left)
                 .CreateRed(Parent, inBatchUpdate: inBatchUpdate);
         }
 

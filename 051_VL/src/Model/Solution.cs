@@ -158,6 +158,13 @@ namespace VL.Model
             return Task.Run(() => WithTempCompilation());
         }
 
+        /// <summary>
+        /// Marks a scope in which element lookups on this snapshot use its compilation as it stands; the
+        /// next compilation follows the snapshot's owner (the session). Nothing is deferred on a snapshot,
+        /// so leaving the scope has nothing to undo.
+        /// </summary>
+        public IDisposable WithSubsequentCompilation() => System.Reactive.Disposables.Disposable.Empty;
+
         protected override IEnumerable<Node> GetAllTopLevelDefinitions()
             => Documents.SelectMany(d => d.AllTopLevelDefinitions);
 

@@ -95,6 +95,8 @@ namespace VL.Model
         public static ITypeSymbolReference TranslateFromString(string x)
             => Instance.FromString(x);
 
+        public ParseTree Parse(string x) => parser.Parse(x);
+
         public ITypeSymbolReference FromString(string x)
         {
             // A failed parse yields a null root, and FromType then returns null instead of

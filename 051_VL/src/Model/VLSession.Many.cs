@@ -1,3 +1,4 @@
+extern alias Ix;
 using Microsoft.Extensions.Logging;
 using Microsoft.VisualStudio.Threading;
 using Stride.Core.Mathematics;
@@ -580,7 +581,7 @@ namespace VL.Model
                 message.AppendLine("Close ALL?");
 
                 if (CloseDocumentClosure(message.ToString()))
-                    CloseDocuments(dependingDocuments.Append(document).Distinct(x => x.Identity), true);
+                    CloseDocuments(Ix::System.Linq.EnumerableEx.Distinct(dependingDocuments.Append(document), x => x.Identity), true);
 
                 return CurrentSolution;
             }

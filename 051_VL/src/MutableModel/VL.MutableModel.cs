@@ -92,7 +92,7 @@ namespace VL.MutableModel
 
         public ImmutableHashSet<uint> ParticipatingElements { get; set; } = ImmutableHashSet<uint>.Empty;
 
-        public Patch(ElementKind kind, ICompound? parent, string? name = null)
+        public Patch(ElementKind kind, ICompound? parent = null, string? name = null)
             : base(kind, parent)
         {
             Name = name;

@@ -39,6 +39,16 @@ namespace VL.Lang.Platforms
 
         public static void EndShield() => shieldDepth--;
 
+        /// <summary>
+        /// Shields this thread until the returned disposable is disposed (the editor's viewers and tooltips run user
+        /// code this way).
+        /// </summary>
+        public static IDisposable Shield()
+        {
+            BeginShield();
+            return System.Reactive.Disposables.Disposable.Create(EndShield);
+        }
+
         public static void Reset() => thrown = false;
 
         public static void Complain(string message, RuntimeCommand runtimeCommand)

@@ -109,7 +109,7 @@ namespace VL.Lang.Symbols
         /// Two links are on the same moment if a sub patch uses both; links no sub patch claims live on the moment of
         /// their container.
         /// </summary>
-        public static bool IsOnSameMoment(ILinkSymbol a, ILinkSymbol b)
+        public static bool IsOnSameMoment(this ILinkSymbol a, ILinkSymbol b)
         {
             var container = GetSubPatchContainer(a);
             if (container == null || !ReferenceEquals(container, GetSubPatchContainer(b)))
@@ -440,6 +440,25 @@ namespace VL.Lang.Symbols
         }
 
         public static bool IsPatchPin(this IPinSymbol pin) => pin.Parent is IPatchSymbol;
+
+        /// <summary>
+        /// True if the element's symbol in the current compilation is unused (e.g. a pin nothing reads).
+        /// </summary>
+        public static bool IsCurrentlyUnused(this VL.Model.Element element) => element?.GetSymbol() is { IsUnused: true };
+
+        /// <summary>
+        /// True if the pin belongs to a fragment of its node that gets executed: the fragment and its operation
+        /// are used (unused ones are left out of the target code).
+        /// </summary>
+        public static bool ComputeIfFragmentOfPinGetsExecuted(this VL.Model.Pin pin)
+        {
+            if (pin.GetSymbol() is not IPinSymbol symbol || symbol.Parent is not INodeSymbol node)
+                return false;
+            foreach (var fragment in node.Fragments)
+                if (fragment.Inputs.Contains(symbol) || fragment.Outputs.Contains(symbol))
+                    return !fragment.IsUnused && !fragment.Operation.IsUnused;
+            return false;
+        }
 
         /// <summary>
         /// The visibility the pin's definition asks for.

@@ -1,7 +1,7 @@
 namespace VL.Lang.Symbols
 {
     /// <summary>
-    /// ISymbol.DocSymbols, read on any symbol (patches, scoped symbols' parents): the symbols of the
+    /// ISymbol.DocSymbols, read on any symbol (PatchInstanceSymbol reads it on the patch it instantiates): the symbols of the
     /// document the symbol stands in — its own where it has them, else its parent's; null for none.
     /// </summary>
     public static class SymbolDocSymbolsExtensions
@@ -12,7 +12,6 @@ namespace VL.Lang.Symbols
             {
                 IDefinitionSymbol d => d.DocSymbols,
                 PatchedSymbol p => p.DocSymbols,
-                ScopedSymbol s => s.DocSymbols,
                 _ => symbol.Parent?.DocSymbols
             };
         }

@@ -6,6 +6,7 @@ using VL.Core.Viewer;
 using VL.UI.Core;
 using Stride.Core.Mathematics;
 using RectangleF = System.Drawing.RectangleF;
+using static VL.HDE.StyleExtensions;
 
 namespace VL.PatchEditor.Utils
 {
@@ -147,43 +148,43 @@ namespace VL.PatchEditor.Utils
         public static void StyledCenteredCircleDIP(this Graphics g, IStyle style, float centerX, float centerY, float size)
         {
             // Fill Color is required
-            g.FillCenteredCircleDIP(style.Fill, centerX, centerY, size);
+            g.FillCenteredCircleDIP(style.Brush(), centerX, centerY, size);
             
             if(style.Stroke != null)
             {
-                g.DrawCenteredCircleDIP(style.Stroke, centerX, centerY, size);
+                g.DrawCenteredCircleDIP(style.Pen(), centerX, centerY, size);
             }
         }
 
         public static void StyledRectangleDIP(this Graphics g, IStyle style, float x, float y, float width, float height)
         {
             // Fill Color is required
-            g.FillRectangleDIP(style.Fill, x, y, width, height);
+            g.FillRectangleDIP(style.Brush(), x, y, width, height);
 
             if (style.Stroke != null)
             {
-                g.DrawRectangleDIP(style.Stroke, x, y, width, height);
+                g.DrawRectangleDIP(style.Pen(), x, y, width, height);
             }
         }
 
         public static void StyledClosedCurveDIP(this Graphics g, IStyle style, PointF[] points)
         {
             // Fill Color is required
-            g.FillClosedCurveDIP(style.Fill, points);
+            g.FillClosedCurveDIP(style.Brush(), points);
 
             if (style.Stroke != null)
             {
-                g.DrawClosedCurveDIP(style.Stroke, points);
+                g.DrawClosedCurveDIP(style.Pen(), points);
             }
         }
 
         public static void StyledPolygonDIP(this Graphics g, IStyle style, PointF[] points)
         {
             // Fill Color is required
-            g.FillPolygonDIP(style.Fill, points);
+            g.FillPolygonDIP(style.Brush(), points);
             if (style.Stroke != null)
             {
-                g.DrawPolygonDIP(style.Stroke, points);
+                g.DrawPolygonDIP(style.Pen(), points);
             }
         }
 
@@ -195,10 +196,10 @@ namespace VL.PatchEditor.Utils
         {
             var pts = coords.Select(p => DIPHelpers.DIPToPixel(new PointF(p.x, p.y))).ToArray();
             // Fill Color is required
-            g.FillPolygon(style.Fill, pts);
+            g.FillPolygon(style.Brush(), pts);
             if (style.Stroke != null)
             {
-                g.DrawPolygon(style.Stroke, pts);
+                g.DrawPolygon(style.Pen(), pts);
             }
         }
         #endregion

@@ -1128,7 +1128,7 @@ namespace VL.HDE.PatchEditor
 
         private void UnsubscribeFromSession()
         {
-            foreach (var runtime in Session.GetRuntimes().OfType<UserRuntime>())
+            foreach (var runtime in Session.GetRuntimes().OfType<VL.UI.Forms.UserRuntime>())
             {
                 runtime.ModeChanged -= RuntimeHost_ModeChanged;
                 runtime.OnException -= RuntimeHost_OnException;

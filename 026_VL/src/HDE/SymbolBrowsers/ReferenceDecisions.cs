@@ -5,7 +5,6 @@ using VL.Model;
 using VL.Lang.Symbols;
 using System.Collections.Immutable;
 using VL.Core;
-using static VL.Lang.Symbols.CategoryCacheExtensions;
 
 namespace VL.HDE.SymbolBrowsers
 {

@@ -24,15 +24,14 @@ using VL.Model;
 using VL.Skia;
 using VL.Core.Diagnostics;
 
-using Brush = VL.Lib.Graphics.Brush;
 using Element = VL.Model.Element;
+using IStyle = VL.Core.Viewer.IStyle;
 using Stride.Core.Mathematics;
 using Microsoft.VisualStudio.Threading;
 
-using static VL.Lib.Graphics.Drawing.DrawingExtensions;
-using static VL.HDE.NodeBrowser;
+using static VL.Core.Viewer.DrawingExtensions;
+using static VL.HDE.SymbolBrowsers.NodeBrowser;
 using static VL.Skia.Extensions;
-using static VL.UI.Core.Viewer.StyleHelpers;
 using static VL.Model.NodeKindHelper;
 using Message = System.Windows.Forms.Message;
 

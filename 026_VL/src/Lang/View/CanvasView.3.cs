@@ -508,7 +508,7 @@ namespace VL.Lang.View
             }
         }
 
-        public CompileTimeValue GetDefaultOrSpreadWithOneElement(ITypeSymbol type, bool viewOnly)
+        public CompileTimeValue GetDefaultOrSpreadWithOneElement(ITypeSymbol type, bool viewOnly = false)
         {
             // Works recursively, so a spread of spreads gets one default element at every level.
             // For example, a spread of spreads of floats becomes one spread containing one default

@@ -13,7 +13,6 @@ using VL.Model;
 using VL.Core.Viewer;
 using VL.Lang.Symbols;
 using ImmutableObjectGraph;
-using Buffer = VL.Core.Buffer;
 using VL.Core.CompilerServices;
 using VL.Core.View;
 using WeifenLuo.WinFormsUI.Docking;

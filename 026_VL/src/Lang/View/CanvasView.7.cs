@@ -24,7 +24,6 @@ using VL.Core.Utils;
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
-using VL.IO;
 using VL.Lang.Platforms;
 using VL.Lang.Symbols;
 using VL.Lib.Basics.Imaging;
@@ -35,10 +34,7 @@ using VL.Lib.Mathematics;
 using VL.Lib.Reactive;
 using VL.Model;
 using VL.UI.Core;
-using VLFactory = VL.Core.Factory;
 using WeifenLuo.WinFormsUI.Docking;
-using SketchFlowStats = VL.Lib.Basics.Performance.SketchFlowStats;
-using SketchFlowStatValue = VL.Lib.Basics.Performance.SketchFlowStatValue;
 
 
 namespace VL.Lang.View

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Numerics;
 using System.Threading;
 using Stride.Core.Mathematics;
-using SkiaSharp.Views.Desktop;
 using SkiaSharp;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;

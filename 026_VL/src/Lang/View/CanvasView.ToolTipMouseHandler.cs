@@ -22,6 +22,7 @@ using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.UI.Core;
 using VL.UI.Forms;
+using ElementPart = VL.Lang.Symbols.SymbolRendering.ElementPart;
 
 namespace VL.Lang.View
 {

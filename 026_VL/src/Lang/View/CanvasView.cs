@@ -30,7 +30,6 @@ using VL.ExplorerTree;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.Lang;
-using VL.Lang.Model;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
 using VL.Lib.Basics.Resources;

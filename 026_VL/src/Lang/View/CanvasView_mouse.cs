@@ -150,7 +150,7 @@ namespace VL.Lang.View
                         var srcHub = FClickedLinkView.SourceView.Model.GetSymbol() as Lang.Symbols.IDataHubSymbol;
                         // The filter callback creates a pad typed by the source hub's sink type,
                         // with its default value and a value box.
-                        PadCreated(sender, new VL.HDE.PadCreationEventArgs("", patch, Model.ElementKind.Pad, "", srcHub.SinkType.ToTypeReference(patch.GetResolver()) as Model.TypeReference, srcHub.SinkType.GetDefaultValue(), true, null));
+                        PadCreated(sender, new VL.HDE.PadCreationEventArgs("", patch, VL.Model.ElementKind.Pad, "", srcHub.SinkType.ToTypeReference(patch.GetResolver()) as VL.Model.TypeReference, srcHub.SinkType.GetDefaultValue(), true, null));
                     };
                     nodeBrowser.Show(false, PadCreated, ApplicationCreated, Cancelled, onFilterEvent);
                 }
@@ -165,11 +165,11 @@ namespace VL.Lang.View
                 var parent = pad.ParentDefinition;
                 // The link is resolved against the pad's parent definition so it belongs to the
                 // same solution as the newly added pad.
-                Model.Link editedLink = Model.Commands.InsertPadIntoLink(FClickedLinkView.Link.GetFrom(parent), pad, FetchPosition);
+                VL.Model.Link editedLink = VL.Model.Commands.InsertPadIntoLink(FClickedLinkView.Link.GetFrom(parent), pad, FetchPosition);
                 // The edited solution is synced into the views before it becomes current, so the
                 // view lookup for the new pad below can find it.
                 FCurrentSolution = Instance.SyncViewAndModel(editedLink.Solution, true, true);
-                FCurrentSolution.MakeCurrent(Model.SolutionUpdateKind.DiagramEvent);
+                FCurrentSolution.MakeCurrent(VL.Model.SolutionUpdateKind.DiagramEvent);
                 Instance.RequestDraw();
                 if (pad != null)
                 {
@@ -185,7 +185,7 @@ namespace VL.Lang.View
                 if (InsertControlPointIntoLink(FClickedLinkView, cp))
                 {
                     FCurrentSolution = Instance.SyncViewAndModel(FCurrentSolution, true, true);
-                    FCurrentSolution.MakeCurrent(Model.SolutionUpdateKind.DiagramEvent);
+                    FCurrentSolution.MakeCurrent(VL.Model.SolutionUpdateKind.DiagramEvent);
                     Instance.RequestDraw();
                     return cp.GetFrom(FCurrentSolution);
                 }
@@ -292,21 +292,21 @@ namespace VL.Lang.View
                     // Which link is used to sync depends on what the insertion produced. If
                     // neither link came back, the untouched solution is restored, which discards
                     // the added node.
-                    Model.Commands.InsertNodeIntoLink(FClickedLinkView.Link.GetFrom(parent), node, FetchPosition, out var addedLink, out var connectedLink);
+                    VL.Model.Commands.InsertNodeIntoLink(FClickedLinkView.Link.GetFrom(parent), node, FetchPosition, out var addedLink, out var connectedLink);
                     if (addedLink != null)
                     {
                         FCurrentSolution = Instance.SyncViewAndModel(addedLink.Solution, true, true);
-                        FCurrentSolution.MakeCurrent(Model.SolutionUpdateKind.DiagramEvent);
+                        FCurrentSolution.MakeCurrent(VL.Model.SolutionUpdateKind.DiagramEvent);
                     }
                     else if (connectedLink != null)
                     {
                         FCurrentSolution = Instance.SyncViewAndModel(connectedLink.Solution, true, true);
-                        FCurrentSolution.MakeCurrent(Model.SolutionUpdateKind.DiagramEvent);
+                        FCurrentSolution.MakeCurrent(VL.Model.SolutionUpdateKind.DiagramEvent);
                     }
                     else
                     {
                         FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution, true, true);
-                        FCurrentSolution.MakeCurrent(Model.SolutionUpdateKind.DiagramEvent);
+                        FCurrentSolution.MakeCurrent(VL.Model.SolutionUpdateKind.DiagramEvent);
                     }
                 }
             }
@@ -315,7 +315,7 @@ namespace VL.Lang.View
                 Instance.HideNodeBrowser();
                 // Cancelling always restores the solution taken when the click began.
                 FCurrentSolution = Instance.SyncViewAndModel(FUnchangedSolution, true, true);
-                FCurrentSolution.MakeCurrent(Model.SolutionUpdateKind.DiagramEvent);
+                FCurrentSolution.MakeCurrent(VL.Model.SolutionUpdateKind.DiagramEvent);
                 Instance.RequestDraw();
             }
         }
@@ -506,7 +506,7 @@ namespace VL.Lang.View
                 var deps = new HashSet<Model.Element>();
                 // Expand walks the selection, skipping canvases, and fills deps with the parents
                 // of the nodes and data hubs it reaches.
-                var selection = elements.Expand(e => e is not Model.Canvas, null, deps);
+                var selection = elements.Expand(e => e is not VL.Model.Canvas, null, deps);
 
 
                 //only snap to those other than the involved parents and the primary selection

@@ -5,7 +5,6 @@ using System.Reactive;
 using System.Reactive.Disposables; 
 
 using VL.Core.CompilerServices;
-using VL.IO;
 using VL.Core;
 using VL.Core.Viewer;
 using VL.Lib.IO;

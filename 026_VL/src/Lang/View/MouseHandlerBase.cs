@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using VL.Core;
 using VL.Core.Viewer;
-using VL.IO;
 using VL.Lang.Symbols;
 using VL.Model;
 using VL.HDE.PatchEditor.Editors;

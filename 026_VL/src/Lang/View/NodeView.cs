@@ -16,7 +16,6 @@ using static VL.Core.Viewer.VC;
 using VL.Lang;
 using VL.Lang.Symbols;
 using VL.HDE.PatchEditor;
-using static VL.Lang.SpecializationHelpers;
 using VL.Lang.PublicAPI;
 using VL.Model.Serialization;
 using System.Reactive.Linq;

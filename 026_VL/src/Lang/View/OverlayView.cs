@@ -10,7 +10,6 @@ using VL.HDE.PatchEditor.Editors;
 using System.Threading.Tasks;
 using VL.Model;
 
-using static VL.HDE.PatchEditor.Editors.EditorUtils;
 using VL.Core.Viewer.GraphicalEditor;
 using Timer = System.Timers.Timer;
 using MouseButtons = VL.Lib.IO.MouseButtons;
@@ -326,7 +325,7 @@ namespace VL.Lang.View
         {
             // The side mouse button (XButton1) opens Explorer with the last snapshot selected, if
             // one exists. Any other button takes a new snapshot.
-            if (e.Button == System.Windows.Forms.MouseButtons.XButton1 && !String.IsNullOrWhiteSpace(FLastSnapPath))
+            if (e.Button == VL.Lib.IO.MouseButtons.XButton1 && !String.IsNullOrWhiteSpace(FLastSnapPath))
                 Process.Start("explorer.exe", "/select, \"" + FLastSnapPath + "\"");
             else
                 Snap();
@@ -388,7 +387,7 @@ namespace VL.Lang.View
 
         private void FRecordButton_Clicked(object sender, VMouseEventArgs e)
         {
-            if (e.Button == System.Windows.Forms.MouseButtons.XButton1)
+            if (e.Button == VL.Lib.IO.MouseButtons.XButton1)
             {
                 if (!String.IsNullOrWhiteSpace(FLastGIFPath))
                     Process.Start("explorer.exe", "/select, \"" + FLastGIFPath + "\"");

@@ -26,7 +26,6 @@ using VL.Core.View;
 using System.Reactive.Linq;
 using System.Collections;
 using System.Numerics;
-using NodeView = VL.Core.View.NodeView;
 using PadBase = VL.Model.Pad;
 using VL.Core.Viewer.GraphicalEditor;
 using System.Reactive.Disposables;
@@ -784,7 +783,7 @@ namespace VL.Lang.View
 		{
 			var props =
 				from prop in parentEditor.GetType().GetProperties()
-				where Attribute.IsDefined(prop, typeof(Editors.PropertyAttribute))
+				where Attribute.IsDefined(prop, typeof(VL.HDE.PatchEditor.Editors.PropertyAttribute))
 				select prop;
 
             var addedTypes = FProperties.Values.Select(p => p.Name);
@@ -845,7 +844,7 @@ namespace VL.Lang.View
 					FProperties.Add(editor, prop);
 
                     // Add to inspektor window
-					var propertyAttribute = prop.GetCustomAttribute(typeof(Editors.PropertyAttribute)) as Editors.PropertyAttribute;
+					var propertyAttribute = prop.GetCustomAttribute(typeof(VL.HDE.PatchEditor.Editors.PropertyAttribute)) as VL.HDE.PatchEditor.Editors.PropertyAttribute;
 					inspektor.AddEntry(editor, propertyAttribute?.Label ?? prop.Name);
                 }
 			}

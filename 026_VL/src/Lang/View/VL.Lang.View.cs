@@ -32,7 +32,7 @@ using VL.Skia;
 using WeifenLuo.WinFormsUI.Docking;
 using VL.GraphicalEditor.Skia;
 using VL.UI.Forms;
-using Message = VL.Lang.Symbols.Message;
+using Message = VL.Lang.Message;
 using VL.HDE.PatchEditor;
 using VL.HDE.PatchEditor.Editors;
 using VL.Lang.Platforms;

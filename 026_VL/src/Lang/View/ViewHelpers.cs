@@ -27,6 +27,7 @@ using System.Collections;
 using System.Reactive.Disposables;
 using System.Drawing;
 using VL.Skia;
+using ElementPart = VL.Lang.Symbols.SymbolRendering.ElementPart;
 
 namespace VL.Lang.View
 {

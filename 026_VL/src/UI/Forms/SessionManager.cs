@@ -573,7 +573,7 @@ namespace VL.UI.Forms
             // settings.
             components.Add(logRecorder.Options.Subscribe(x => userSettings.LogSeverityThreshold.Value = x.Threshold));
 
-            var loggerFactoryImpl = LoggerFactoryImpl.Create(LogSource.Default, loggerFactory, logRecorder, ownsLoggerFactory: true);
+            var loggerFactoryImpl = LoggerFactoryImpl.Create(LogSource.Default, loggerFactory, logRecorder);
             components.Add(loggerFactoryImpl);
 
             // Do this before anything else can do anything (like Debug.WriteLine).

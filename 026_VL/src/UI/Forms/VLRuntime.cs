@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Windows.Forms;
 using VL.Core;
+using VL.AppServices.Mainloop;
 using VL.Lang.Platforms;
 using VL.Lang.Symbols;
 using VL.Model;
@@ -60,11 +61,11 @@ namespace VL.UI.Forms
                 return new VL.AppServices.Mainloop.EcoMainLoopTimer(SynchronizationContext);
         }
 
-        protected override void Step()
+        protected override void Step(TimeSpan timeSinceStart)
         {
             try
             {
-                base.Step();
+                base.Step(timeSinceStart);
                 // Pumps pending window messages between steps, so anything these throw is also
                 // caught below.
                 Application.DoEvents();

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Windows.Forms;
 using VL.Core;
 using Timer = System.Windows.Forms.Timer;
@@ -8,6 +9,8 @@ namespace VL.UI.Forms
     class WindowsFormsMainLoopTimer : IMainLoopTimer
     {
         readonly Timer timer;
+        // Time since the timer was made: what each tick hands on (RuntimeHost's frame time).
+        readonly Stopwatch stopwatch = Stopwatch.StartNew();
         TimeSpan FInterval;
 
         public WindowsFormsMainLoopTimer()
@@ -15,17 +18,22 @@ namespace VL.UI.Forms
             timer = new Timer();
             // FInterval starts at zero, so this value always differs and reaches the window timer.
             Interval = TimeSpanUtils.FromSecondsPrecise(1.0 / 30);
-            timer.Tick += (s, e) => Tick?.Invoke(this, EventArgs.Empty);
+            timer.Tick += (s, e) => Tick?.Invoke(this, stopwatch.Elapsed);
         }
 
 
         public TimeSpan WaitAccuracy { get; set; } = TimeSpanUtils.FromMillisecondsPrecise(2);
 
-        public event EventHandler? Tick;
+        public event EventHandler<TimeSpan>? Tick;
+
+        // The window timer never ticks twice to catch up (FillGaps); in Manual mode the runtime stops it and steps.
+        public TimerMode Mode { get; set; }
 
         public void Start() => timer.Start();
 
         public void Stop() => timer.Stop();
+
+        public void Step() => Tick?.Invoke(this, stopwatch.Elapsed);
 
         /// <summary>
         /// Rounds up so a tick never comes sooner than asked: 1/30 s is 33.33 ms and becomes 34 ms.

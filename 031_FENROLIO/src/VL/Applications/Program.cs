@@ -18,7 +18,6 @@ using System.Threading.Channels;
 using MagicOnion.Client;
 using Grpc.Net.Client;
 using Grpc.Net.Client.Configuration;
-using static VL.Core.Session;
 using VL.Lang;
 using Microsoft.Extensions.Logging;
 using Grpc.Core;

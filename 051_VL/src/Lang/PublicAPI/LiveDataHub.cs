@@ -157,7 +157,7 @@ namespace VL.Lang.PublicAPI
                 {
                     try
                     {
-                        channel.Value = v;
+                        channel.Object = v;
                     }
                     catch
                     {
@@ -255,7 +255,7 @@ namespace VL.Lang.PublicAPI
             if (pinSymbol.Definition.PinGroupKind == PinGroupKind.Indexed)
             {
                 int i = 0;
-                compound = compound.UpdateChildren(p =>
+                compound = compound.UpdateChildren<Compound, Pin>(p =>
                 {
                     if (p.IsInput == pinSymbol.IsInput && p.GetPinGroupName() == pinGroupName)
                     {

@@ -64,6 +64,8 @@ namespace VL.Lang.PublicAPI
 
         protected abstract Element GetElement();
 
+        protected void MakeCurrent(Func<VLSession, Element> update) => GetElement().MakeCurrent(update);
+
         protected abstract IElementInfo GetElementInfo();
     }
     

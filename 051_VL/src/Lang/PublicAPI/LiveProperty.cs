@@ -354,7 +354,7 @@ namespace VL.Lang.PublicAPI
                 var resolver = document.Resolver;
                 // Each tag becomes its own Tag attribute with a single positional string argument.
                 // All earlier Tag attributes on the slot are removed in the same commit.
-                ReplaceAllAttributesOfType<TagAttribute>(value.Select(t => AttributeData.Create(typeof(TagAttribute).ToVlType().ToTypeReference(resolver), immutableArgs: ImmutableArray.ToImmutableArray(
+                ReplaceAllAttributesOfType<TagAttribute>(value.Select(t => AttributeData.Create(typeof(TagAttribute).ToVlType().ToTypeReference(resolver) as TypeReference, arguments: ImmutableArray.ToImmutableArray(
                     new[] { AttributeArgument.Create((object)t, typeof(string), document) }))));
             }
         }
@@ -431,7 +431,7 @@ namespace VL.Lang.PublicAPI
                 // directory, with the filter as a named argument. A blank or missing filter
                 // removes the whole Path attribute, which also drops any directory flag.
                 if (value.HasValue && !string.IsNullOrWhiteSpace(value.Value))
-                    SetAttribute<PathAttribute>(AttributeArgument.Create(false, typeof(bool), slot.GetDocSymbols()), AttributeArgument.Create(value.Value, typeof(string), slot.GetDocSymbols(), "Filter", isNamed: true));
+                    SetAttribute<PathAttribute>(AttributeArgument.Create(false, typeof(bool), slot.GetDocSymbols()), AttributeArgument.Create(value.Value, typeof(string), slot.GetDocSymbols(), "Filter"));
                 else
                     RemoveAttribute<PathAttribute>();
             }
@@ -463,7 +463,7 @@ namespace VL.Lang.PublicAPI
                 var resolver = document.Resolver;
                 // Each entry becomes one CustomMetaData attribute with a key argument and a value
                 // argument, both positional strings.
-                ReplaceAllAttributesOfType<CustomMetaDataAttribute>(value.Select(t => AttributeData.Create(typeof(CustomMetaDataAttribute).ToVlType().ToTypeReference(resolver), immutableArgs: ImmutableArray.ToImmutableArray(
+                ReplaceAllAttributesOfType<CustomMetaDataAttribute>(value.Select(t => AttributeData.Create(typeof(CustomMetaDataAttribute).ToVlType().ToTypeReference(resolver) as TypeReference, arguments: ImmutableArray.ToImmutableArray(
                     new[] { AttributeArgument.Create((object)t.Key, typeof(string), document), AttributeArgument.Create((object)t.Value, typeof(string), document) }))));
             }
         }
@@ -608,7 +608,7 @@ namespace VL.Lang.PublicAPI
                     // positional list passed to AttributeData.Create.
                     var args = ImmutableArray.ToImmutableArray(all.Where(a => a.Name is not null));
                     var immutableArgs = ImmutableArray.ToImmutableArray(all.Where(a => a.Name is null));
-                    Slot.WithAttributes(Slot.Attributes.Add(AttributeData.Create(typeof(T).ToVlType().ToTypeReference(resolver), immutableArgs, args))).Solution.MakeCurrent();
+                    Slot.WithAttributes(Slot.Attributes.Add(AttributeData.Create(typeof(T).ToVlType().ToTypeReference(resolver) as TypeReference, immutableArgs, args))).Solution.MakeCurrent();
                 }
             }
             else
@@ -654,7 +654,7 @@ namespace VL.Lang.PublicAPI
                 // args holds the positional ones, and they are passed to Create in that order.
                 var immutableArgs = ImmutableArray.ToImmutableArray(all.Where(a => a.Name is not null));
                 var args = ImmutableArray.ToImmutableArray(all.Where(a => a.Name is null));
-                slot.WithAttributes(slot.Attributes.Add(AttributeData.Create(typeof(T).ToVlType().ToTypeReference(resolver), args, immutableArgs))).Solution.MakeCurrent();
+                slot.WithAttributes(slot.Attributes.Add(AttributeData.Create(typeof(T).ToVlType().ToTypeReference(resolver) as TypeReference, args, immutableArgs))).Solution.MakeCurrent();
             }
             else
             {
@@ -682,7 +682,7 @@ namespace VL.Lang.PublicAPI
             var resolver = Slot.GetDocSymbols().Resolver;
             var immutableArgs = ImmutableArray.ToImmutableArray(args.Where(a => a.Name is not null));
             var args2 = ImmutableArray.ToImmutableArray(args.Where(a => a.Name is null));
-            var attr = AttributeData.Create(typeof(T).ToVlType().ToTypeReference(resolver), args2, immutableArgs);
+            var attr = AttributeData.Create(typeof(T).ToVlType().ToTypeReference(resolver) as TypeReference, args2, immutableArgs);
 
             // When an attribute exists, it is replaced in place so its position in the list is
             // kept. Otherwise the new attribute is appended.

@@ -76,7 +76,7 @@ public sealed class PackageDescription : IEquatable<PackageDescription>
         LicenseUrl = licenseUrl;
         Copyright = copyright!;
         PackageLocation = new Path(location);
-        HelpFolderLocation = PackageLocation + "help";
+        HelpFolderLocation = new Path(System.IO.Path.Combine(location, "help"));
         IsVLPackage = isVLPackage;
 
         // Only an exact "2025.7.0" of a "VL." package is shortened, losing five characters to

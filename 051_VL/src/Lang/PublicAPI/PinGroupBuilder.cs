@@ -51,7 +51,7 @@ namespace VL.Lang.PublicAPI
             var node = this.node;
             // Without a node nothing changes and the current solution is returned as is.
             if (node is null)
-                return Session.CurrentSolution;
+                return VLSession.Instance.CurrentSolution;
 
             var originalPins = isInput ? node.Inputs : node.Outputs;
 

@@ -25,10 +25,9 @@ namespace VL.Lang.Symbols
         {
             var logger = AppHost.Global.DefaultLogger;
 
-            var adaptiveResolver = new AdaptiveResolver(document.AdaptiveResolver.Scope);
             // Unused type parameters must not be introduced while matching leaves against
             // candidates.
-            adaptiveResolver.NewTypeParametersAreUnused = false;
+            var adaptiveResolver = new AdaptiveResolver(document.AdaptiveResolver.Scope) { NewTypeParametersAreUnused = false };
 
             var current = adaptiveResolver.Scope;
             var scopeGeneric = Scope.New(current.Compilation, Layer.New(new LayerEntry(document, true, ImmutableQueue<SymbolSourceReference>.Empty)));

@@ -152,7 +152,7 @@ namespace VL.Lang.Symbols
                 var kind = Element.CanvasType == CanvasType.Group ? "group" : "category";
                 // Only messages that flow to the parent count. The summary takes their highest
                 // severity and always keeps flowing up, so enclosing canvases report it too.
-                context.Report(NewMessage(Element, messages.Where(m => m.FlowToParent).MaxSeverity(), $"The {kind} {Element.Name} contains errors.", "", Properties.M.RightClickOpen, "", true, alwaysFlowToParent: true));
+                context.Report(NewMessage(Element, messages.Where(m => m.FlowToParent).MaxSeverity(), $"The {kind} {Element.Name} contains errors.", "", Properties.M.RightClickOpen, "", true));
             }
         }
     }

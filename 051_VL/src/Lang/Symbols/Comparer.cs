@@ -59,11 +59,11 @@ namespace VL.Lang.Symbols
                 if (x is null || y is null)
                     return false;
 
-                // Pins match only when name, type (covariance allowed) and default CLR value all
-                // agree.
+                // Pins match only when name, type (covariance allowed) and default value (compared by
+                // its serialized form) all agree.
                 return x.Name == y.Name
                     &&  PatchAndDataflowHelpers.TypeEquals(x.Type, y.Type, allowCovariance: true)
-                    && object.Equals(x.DefaultValue.ClrValue, y.DefaultValue.ClrValue);
+                    && object.Equals(x.DefaultValue, y.DefaultValue);
             }
 
             /// <summary>

@@ -104,6 +104,8 @@ namespace VL.Lang.Symbols
 
         IPinDefinitionSymbol Definition { get; }
 
+        PinVisibility Visibility { get; }
+
         PinExpositionMode Exposition { get; }
     }
 

@@ -96,7 +96,7 @@ namespace VL.Lang.Symbols
             {
                 // All three patches share the Update fragment, and Update is the default one
                 // shown.
-                var patch = new MutableModel.Patch(isStateful ? Model.ElementKind.SubPatchFlag | Model.ElementKind.StatefulPatch : Model.ElementKind.SubPatchFlag, isStateful ? master : null, patchName)
+                var patch = new MutableModel.Patch(Model.ElementKind.SubPatchFlag, isStateful ? master : null, patchName)
                 {
                     IsDefault = patchName == "Update",
                     FragmentId = "Update"

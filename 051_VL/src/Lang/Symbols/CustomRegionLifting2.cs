@@ -111,7 +111,9 @@ namespace VL.Lang.Symbols
                         // operation's real inputs and outputs. Inputs are created invisible.
                         if (!inputOrOutput.IsState)
                         {
-                            var pin = new Pin(inputOrOutput.IsInput ? Model.ElementKind.InputPin | ElementKind.IsInvisible : Model.ElementKind.OutputPin, childPatchPin, inputOrOutput.Name);
+                            var pin = new Pin(inputOrOutput.IsInput ? Model.ElementKind.InputPin : Model.ElementKind.OutputPin, childPatchPin, inputOrOutput.Name);
+                            if (inputOrOutput.IsInput)
+                                pin.Visibility = PinVisibility.Hidden;
                             childPatchPin.Children.Add(pin);
                         }
                     }

@@ -431,6 +431,8 @@ namespace VL.Model
         ThisPin = 0x180080,
         InputPinFlag = InputPin,
         OutputPinFlag = OutputPin,
+        Input = InputPin,
+        Output = OutputPin,
 
         PadWithoutValueBox = 0x140001,
         PadWithValueBox = 0x140002,

@@ -66,9 +66,9 @@ namespace VL.Lang.Symbols
                 // In a stateful region every patch is a part of the shared master patch and only
                 // the master is yielded; otherwise each patch stands alone with no parent.
                 var patch = new Patch(isStateful ? 
-                    ElementKind.StatefulMasterPatchPart | ElementKind.HigherOrderPatchPart 
+                    ElementKind.SubPatchFlag
                     : 
-                    ElementKind.Patch | ElementKind.HigherOrderPatchPart, 
+                    ElementKind.IndependentPatchFlag, 
                     isStateful ? master : null, 
                     ((INamedSymbol)inputPin).Name)
                 {

@@ -151,6 +151,9 @@ namespace VL.Lang.Symbols
             return result;
         }
 
+        public static INodeDefinitionSymbol Instantiate(this INodeDefinitionSymbol unspecialized, params ITypeSymbol[] typeArguments)
+            => Instantiate(unspecialized, (IEnumerable<ITypeSymbol>)typeArguments);
+
         /// <summary>
         /// Instantiates the given node definition with the given type arguments
         /// </summary>

@@ -206,8 +206,8 @@ namespace VL.Lang.Symbols
             {
                 context.Report(NewMessage(
                     Element, MessageSeverity.Error, 
-                    message: "An interface can't have a constructor.", 
-                    longInfo: "Interfaces can only be implemented, not instantiated."));
+                    what: "An interface can't have a constructor.", 
+                    why: "Interfaces can only be implemented, not instantiated."));
             }
 
             base.CollectMessages(context);

@@ -85,6 +85,11 @@ namespace VL.Lang.Symbols
         }
 
         /// <summary>
+        /// A patched definition is both: the messages collected here, else the compilation's.
+        /// </summary>
+        public IEnumerable<Message> GetMessages(PatchedCategorizableSymbol definition) => GetMessages((PatchedSymbol)definition);
+
+        /// <summary>
         /// Returns the messages of the given symbol from the <see cref="MessageCollectionContext"/>
         /// </summary>
         public IEnumerable<Message> GetMessages(PatchedSymbol symbol)

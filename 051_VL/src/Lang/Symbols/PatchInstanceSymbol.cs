@@ -14,7 +14,7 @@ namespace VL.Lang.Symbols
     /// </summary>
     public sealed class PatchInstanceSymbol : NamedInstanceSymbol, IPatchSymbol, ICompoundInstanceSymbol
     {
-        public readonly IScope Scope;
+        public readonly DocSymbols Scope;
         public readonly bool InstantiateSlots;
 
         PatchInstanceSymbol FRootPatch;

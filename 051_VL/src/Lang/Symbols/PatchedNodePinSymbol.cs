@@ -209,6 +209,8 @@ sealed class PatchedNodePinSymbol : PatchedDataHubSymbol, IPinSymbol
     /// Computed once and cached. Later changes to Definition or Parent.AutoConnect are not picked
     /// up.
     /// </summary>
+    public PinVisibility Visibility => PatchAndDataflowHelpers.GetDictatedVisibility(this);
+
     public PinExpositionMode Exposition => FExposition ?? (FExposition = GetExposition()).Value;
 
     internal override void CollectMessages(MessageCollectionContext context)

@@ -539,12 +539,12 @@ namespace VL.Lang.Symbols
                 if (context.Resolver.GetUpdatedReference(FResolveResult, Element.NodeReference) is ChoiceBasedNodeReference updatedReference)
                     thiz = thiz.WithNodeReference(updatedReference);
 
-                // Pin-reference simplification only runs for DontCare overload strategies that
-                // name at least one pin. Category simplification runs whenever the option is on.
+                // Pin-reference simplification only runs for the don't-care overload strategy
+                // (AllPinsThatAreNotCommon: the user picked no pins) when it names at least one pin. Category simplification runs whenever the option is on.
                 if (this.DocSymbols.Compilation.Options.SimplifyNodeReferences)
                 {
                     var origSymbol = RawNodeDefinition;
-                    if (thiz.NodeReference.OverloadStrategy == OverloadStrategy.DontCare && thiz.NodeReference.Pins.Any())
+                    if (thiz.NodeReference.OverloadStrategy == OverloadStrategy.AllPinsThatAreNotCommon && thiz.NodeReference.Pins.Any())
                     {
                         thiz = TrySimplifyPinRefs(thiz, origSymbol, context.Resolver);
                     }

@@ -59,7 +59,7 @@ namespace VL.Lang.Symbols
         /// Tracing is switched off for CreateDefault operations, even when the base would enable
         /// it.
         /// </summary>
-        public override bool IsTracingEnabled => base.IsTracingEnabled && Name != nameof(PatchedConcreteTypeSymbol.CreateDefault);
+        public override bool IsTracingEnabled => base.IsTracingEnabled && Name != VL.Model.NameAndVersion.CreateDefault.NamePart;
 
         public override PatchedConcreteTypeSymbol? ContainingType => FParentItem?.Definition as PatchedConcreteTypeSymbol;
 
@@ -72,7 +72,7 @@ namespace VL.Lang.Symbols
                 if (FParentItem != null && FParentItem.DefinitionModel.Kind.IsAnyTypeDefinition())
                 {
                     // We need to check the name here because we could also be a state weaver or the Operation constructor
-                    return NameAndVersion.NamePart == nameof(PatchedConcreteTypeSymbol.CreateDefault);
+                    return NameAndVersion.NamePart == VL.Model.NameAndVersion.CreateDefault.NamePart;
                 }
 
                 return false;
@@ -252,12 +252,12 @@ namespace VL.Lang.Symbols
         {
             if (IsCreateDefault)
             {
-                // Only the first patch output becomes the state output, with adaptive out when the
-                // operation is an adaptive leave; with no output the list is empty and validation
-                // reports it.
+                // Only the first patch output becomes the state output, an out parameter (also for an
+                // adaptive leave: ParameterModifier has no adaptive kind); with no output the list is
+                // empty and validation reports it.
                 if (patch.Outputs.ElementAtOrDefault(0) is { } output)
                 {
-                    var modifier = IsAdaptiveLeave ? ParameterModifier.AdaptiveOut : ParameterModifier.Out;
+                    var modifier = ParameterModifier.Out;
                     return ImmutableArray.Create<IPinDefinitionSymbol>(new PatchedPinDefinitionSymbol(this, output, rootPatch) { IsState = true, Modifier = modifier });
                 }
                 else

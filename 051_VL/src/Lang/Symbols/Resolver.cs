@@ -660,11 +660,11 @@ namespace VL.Lang.Symbols
             return symbolSource.Identifier + " has errors" + Environment.NewLine + firstError.What;
         }
 
-        bool Matches(ITypeSymbolReference Model, ITypeSymbol typeSymbol, bool allowStaticTypes, bool useOriginalCategory)
+        bool Matches(ITypeSymbolReference Model, ITypeSymbol typeSymbol, bool allowStaticTypes, bool useOriginalName)
         {
             if (Model is TypeReference typeReference)
             {
-                return Matches(typeReference, typeSymbol, allowStaticTypes, useOriginalCategory);
+                return Matches(typeReference, typeSymbol, allowStaticTypes, useOriginalName);
             }
             else if (Model is TypeParameterReference typeParameterReference)
             {

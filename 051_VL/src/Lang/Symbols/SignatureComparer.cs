@@ -242,7 +242,7 @@ public static class SignatureComparer
             {
                 if (y is not IProcessDefinitionSymbol py)
                     return false;
-                if (!px.Operations.SequenceEqual(py.Operations, this))
+                if (!px.Operations.SequenceEqual<INodeDefinitionSymbol>(py.Operations, this))
                     return false;
             }
 
@@ -449,7 +449,7 @@ public static class SignatureComparer
                     return false;
                 if (!x.Slots.SequenceEqual(y.Slots, SlotComparer.Default))
                     return false;
-                if (!x.OperationDefinitions.SequenceEqual(y.OperationDefinitions, NodeComparer.Default))
+                if (!x.OperationDefinitions.SequenceEqual<INodeDefinitionSymbol>(y.OperationDefinitions, NodeComparer.Default))
                     return false;
                 return true;
             }

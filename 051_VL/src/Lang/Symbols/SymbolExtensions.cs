@@ -22,6 +22,9 @@ namespace VL.Lang.Symbols
         public static T GetByName<T>(this ImmutableArray<T> symbols, string name) where T : class, INamedSymbol
             => symbols.FirstOrDefault(s => s.Name == name);
 
+        public static bool TryGetByName<T>(this ImmutableArray<T> symbols, string name, out T symbol) where T : class, INamedSymbol
+            => (symbol = symbols.GetByName(name)) != null;
+
         /// <summary>
         /// The documentation of a definition or pin, where the symbol carries one (VL.Core.IInfo / ITaggedInfo).
         /// </summary>
@@ -117,7 +120,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// Will not return the smell of <paramref name="symbol"/> and in fact all other categories considering smell. 
         /// </summary>
-        public static IEnumerable<Category> GetAllCategories(this ICategorizableSymbol symbol, bool useOriginalCategory)
+        public static IEnumerable<Category> GetAllCategories(this ICategorizableSymbol symbol, bool useOriginalCategory = false)
         {
             // Yields the nearest category first and stops before the root, which is never
             // returned.

@@ -315,7 +315,7 @@ namespace VL.Lang.Symbols
             internal static void Add(List<(string, Func<ICategorizableSymbol>)> symbols, BuildItem x, HashSet<CategoryAndSmell> categories)
             {
                 var definition = x.Definition;
-                symbols.Add((definition.LookupKey, () =>
+                symbols.Add((((ICategorizableSymbol)definition).LookupKey, () =>
                 {
                     // A type forward resolves to its original type, so callers see the type it
                     // forwards to rather than the forward itself.
@@ -1118,7 +1118,7 @@ namespace VL.Lang.Symbols
             {
                 // The location is matched exactly against factory identifiers. The first match
                 // wins and no match leaves the dependency unresolvable.
-                var factory = Parent.AvailableNodeFactories.FirstOrDefault(f => f.Identifier == Element.Location);
+                var factory = Parent.AvailableNodeFactories.FirstOrDefault(f => f.Id == Element.Location);
                 if (factory != null)
                 {
                     yield return factory.ToSymbolSource(Parent.SymbolSourceProvider, Parent.Package, SymbolSourceKind.NodeFactory);

@@ -90,7 +90,7 @@ namespace VL.Lang.Symbols
                     var typeRef = pinSymbol.Type;
                     subPatchDescription.Children.Add(new Pin(pinSymbol.Kind, subPatchDescription, pinSymbol.Name!)
                     {
-                        TypeAnnotation = new(typeRef),
+                        TypeAnnotation = new TypeReference(typeRef),
                     });
                 }
                 masterPatchDescription.Children.Add(subPatchDescription);

@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using System.Diagnostics;
+using static VL.Model.NodeKindHelper;
 
 namespace VL.Lang.Symbols
 {

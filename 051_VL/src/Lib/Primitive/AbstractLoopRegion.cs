@@ -45,11 +45,8 @@ namespace VL.Lib.Primitive
         public bool SupportsPins => false;
 
         public override ControlPointKind SupportedBorderControlPoints
-            => ControlPointKind.InputAccumulator
-             | ControlPointKind.InputSplicer
-             | ControlPointKind.OutputAccumulator
-             | ControlPointKind.OutputSplicer
-             | ControlPointKind.OutputSplicerReverse;
+            => ControlPointKind.Accumulator
+             | ControlPointKind.Splicer;
 
         protected override IEnumerable<IPinDefinitionSymbol> GetOutputs()
         {

@@ -79,7 +79,7 @@ namespace VL.Lib.Primitive
             // calls must stay in this order.
             syntaxNodes.AppendContent($"{compiler.GetTypeExpression(output.Type)} {fieldName} = ");
             compiler.GenerateLambda(node, impasse);
-            AppendSemicolonAndNewLine(syntaxNodes);
+            syntaxNodes.AppendSemicolonAndNewLine();
             // Binding happens last, once the local exists, so later reads of the output use this
             // local.
             compiler.Bind(output, fieldName);

@@ -112,7 +112,7 @@ namespace VL.Lib.Primitive
                 var outputTupleType = platformTypes.GetValueTupleType(GetControlPoints(node.OutputControlPoints).Select(cp => cp.OuterType));
                 var cacheManagerInstance = cacheManagerType.CreateInstance(valueTupleType, outputTupleType);
 
-                return new Slot(compiler.NameGenerator, name, cacheManagerInstance, initializeWithThreadStatic: true, createInstance: node, initialization: _ => SyntaxFactoryUtils.NullLiteralExpression());
+                return new Slot(compiler.NameGenerator, name, cacheManagerInstance, isThreadStatic: true, symbol: node, initializer: () => SyntaxFactoryUtils.NullLiteralExpression());
             });
 
             var manager = compiler.GenerateLocalName("manager");

@@ -42,7 +42,7 @@ namespace VL.Model.Internal
             writer.WriteProperty(nameof(this.Alignment), this.Alignment, VL.Model.Alignment.None);
         }
 
-        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous, bool inBatchUpdate)
+        internal override VL.Model.Element CreateRed(VL.Model.Compound parent, VL.Model.Element previous = null, bool inBatchUpdate = false)
         {
             // The previous element is passed only if it is also a ControlPoint. Otherwise the cast
             // gives null, so the editable counterpart starts without a predecessor.

@@ -111,7 +111,7 @@ namespace VL.Model.Internal
                 var bestColorIndex = FindBestColorInPaletteForColor(colorHSV);
                 // The free colour is cleared; with an empty palette the index falls back to 0.
                 frame = frame
-                    .WithFillColor()
+                    .WithFillColor(null)
                     .WithColorIndex(bestColorIndex.GetValueOrDefault());
             }
             else

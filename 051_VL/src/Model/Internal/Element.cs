@@ -1355,6 +1355,43 @@ namespace VL.Model.Internal
         #endregion
 
         #region IRecursive
+        /// <summary>
+        /// The changes from priorVersion to this tree, matched by identity: Add for elements only here,
+        /// Remove for elements only there, Change for elements whose own properties or parent differ.
+        /// </summary>
+        public IReadOnlyList<DiffGram> ChangesSince(Element priorVersion)
+        {
+            static Dictionary<uint, (Element Element, uint Parent)> Index(Element root)
+            {
+                var map = new Dictionary<uint, (Element, uint)> { [root.Identity] = (root, 0) };
+                foreach (var e in root.GetSelfAndDescendents().OfType<Compound>())
+                    foreach (var c in e.Children)
+                        map[c.Identity] = (c, e.Identity);
+                return map;
+            }
+
+            var before = Index(priorVersion);
+            var after = Index(this);
+            var result = new List<DiffGram>();
+            foreach (var x in before)
+                if (!after.ContainsKey(x.Key))
+                    result.Add(DiffGram.Remove(x.Value.Element));
+            foreach (var x in after)
+            {
+                if (!before.TryGetValue(x.Key, out var old))
+                    result.Add(DiffGram.Add(x.Value.Element));
+                else if (!ReferenceEquals(old.Element, x.Value.Element) || old.Parent != x.Value.Parent)
+                {
+                    var changes = ReferenceEquals(old.Element, x.Value.Element) ? ElementChangedProperties.None : x.Value.Element.DiffProperties(old.Element);
+                    if (old.Parent != x.Value.Parent)
+                        changes |= ElementChangedProperties.Parent;
+                    if (changes != ElementChangedProperties.None)
+                        result.Add(DiffGram.Change(old.Element, x.Value.Element, changes));
+                }
+            }
+            return result;
+        }
+
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         uint IRecursiveType.Identity => Identity;
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

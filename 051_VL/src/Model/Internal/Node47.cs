@@ -67,11 +67,11 @@ namespace VL.Model.Internal
         /// </summary>
         [Obsolete("This constructor for use with deserializers only. Use the static Create factory method instead.")]
         public Node47(string SerializedId, uint MergeId, uint TouchCount, ImmutableArray<AttributeData> Attributes, ImmutableArray<Element> Children, string Summary, string Remarks, ImmutableArray<string> Tags, ChoiceBasedNodeReference NodeReference, Rectangle2 Bounds, bool ExposePins)
-            : this(Element.NewIdentity(), SerializedId, MergeId, TouchCount, Attributes, Children, Summary, Remarks, Tags, NodeReference, Bounds, ExposePins, false, Optional.For<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<VL.Model.Element, uint>>>(null))
+            : this(Element.NewIdentity(), SerializedId, MergeId, TouchCount, Attributes, Children, Summary, Remarks, Tags, NodeReference, Bounds, ExposePins, false, Optional.For<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<Element, uint>>>(null))
         {
         }
         
-        protected Node47(uint identity, string serializedId, uint mergeId, uint touchCount, ImmutableArray<AttributeData> attributes, ImmutableArray<Element> children, string summary, string remarks, ImmutableArray<string> tags, ChoiceBasedNodeReference nodeReference, Rectangle2 bounds, bool exposePins, bool skipValidation, Optional<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<VL.Model.Element, uint>>> lookupTable)
+        protected Node47(uint identity, string serializedId, uint mergeId, uint touchCount, ImmutableArray<AttributeData> attributes, ImmutableArray<Element> children, string summary, string remarks, ImmutableArray<string> tags, ChoiceBasedNodeReference nodeReference, Rectangle2 bounds, bool exposePins, bool skipValidation, Optional<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<Element, uint>>> lookupTable)
             : base(identity, serializedId, mergeId, touchCount, attributes, children, summary, remarks, tags, skipValidation, lookupTable)
         {
             this.nodeReference = nodeReference;
@@ -407,7 +407,7 @@ namespace VL.Model.Internal
             // The other template fields stay at their type defaults: null strings, 0 ids, empty
             // bounds and false.
             CreateDefaultTemplate(ref template);
-            return new Node47(0, template.SerializedId, template.MergeId, template.TouchCount, template.Attributes, template.Children, template.Summary, template.Remarks, template.Tags, template.NodeReference, template.Bounds, template.ExposePins, true, Optional.For<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<VL.Model.Element, uint>>>(null));
+            return new Node47(0, template.SerializedId, template.MergeId, template.TouchCount, template.Attributes, template.Children, template.Summary, template.Remarks, template.Tags, template.NodeReference, template.Bounds, template.ExposePins, true, Optional.For<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<Element, uint>>>(null));
         }
         
         /// <summary>
@@ -469,7 +469,7 @@ namespace VL.Model.Internal
                     nodeReference.GetValueOrDefault(this.NodeReference), 
                     bounds.GetValueOrDefault(this.Bounds), 
                     exposePins.GetValueOrDefault(this.ExposePins), false,
-                    children.IsDefined && children.Value != this.Children ? default(Optional<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<VL.Model.Element, uint>>>) : Optional.For(this.lookupTable));
+                    children.IsDefined && children.Value != this.Children ? default(Optional<System.Collections.Immutable.ImmutableDictionary<uint, System.Collections.Generic.KeyValuePair<Element, uint>>>) : Optional.For(this.lookupTable));
             }
         
             return this;

@@ -52,7 +52,7 @@ namespace VL.Model.Internal
                     var r = patch;
                     r = r.AddChild(
                         ProcessDefinition.Create(
-                            hasStateOutput: patch38.HasStateOutput,
+                            hasStateOut: patch38.HasStateOutput,
                             children: patch38.Children.OfType<Patch38>().Select(p =>
                                 Fragment.Create(patch: (ElementId)p.Identity, enabled: p.IsFragment))
                                 .ToImmutableArray<Element>())
@@ -206,14 +206,11 @@ namespace VL.Model.Internal
                 remarks: info.Remarks,
                 tags: info.Tags,
                 bounds: node47.Bounds,
-                node47.ExposePins,
-                herzald_bounds: node47.Bounds,
+                explicitBounds: node47.Bounds,
                 typeAnnotation: null,
                 name: name,
                 category: category,
-                transient: 0,
-                smell: default,
-                dirty: false,
+                aspects: default,
                 interfaces: mainPatch?.Interfaces ?? ImmutableArray<TypeReference>.Empty,
                 identity: node47.Identity
                 );

@@ -332,8 +332,8 @@ namespace VL.HDE.PatchEditor
             menuEntry.AddEntry(new MenuEntry(
                 "Show Backups",
                 Keys.None,
-                e => Process.Start(Session.AutoBackupFolder),
-                () => Directory.Exists(Session.AutoBackupFolder)));
+                e => Process.Start(VLSession.AutoBackupFolder),
+                () => Directory.Exists(VLSession.AutoBackupFolder)));
 
             var aboutEntry = new MenuEntry("About", Keys.None);
             aboutEntry.AddEntry(new MenuEntry("Version: " + AssemblyVersion.Version.Minor.ToString()));

@@ -22,6 +22,38 @@ namespace VL.Lib.Reactive
 
         /// <summary>Sets the value, marked with the author (who set it).</summary>
         public static void SetValueAndAuthor<T>(this IChannel<T> channel, T value, string author) => channel.SetValue(value, author);
+
+        /// <summary>
+        /// Sets the value when the channel holds another one, or always when force is set.
+        /// </summary>
+        public static void EnsureValue<T>(this IChannel<T> channel, T value, bool force, string author)
+        {
+            if (force || !EqualityComparer<T>.Default.Equals(channel.Value, value))
+                channel.SetValue(value, author);
+        }
+
+        /// <summary>
+        /// Sets the value (as object) when the channel holds another one, or always when force is set.
+        /// </summary>
+        public static void EnsureObject(this IChannel channel, object value, bool force, string author)
+        {
+            if (force || !Equals(channel.Object, value))
+                channel.SetObject(value, author);
+        }
+
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IChannel, System.Reactive.Disposables.CompositeDisposable> components = new();
+
+        /// <summary>
+        /// The component (e.g. a subscription feeding the channel) is disposed together with the channel.
+        /// </summary>
+        public static void AddComponent(this IChannel channel, IDisposable component)
+            => components.GetValue(channel, _ => new System.Reactive.Disposables.CompositeDisposable()).Add(component);
+
+        internal static void DisposeComponents(IChannel channel)
+        {
+            if (components.TryGetValue(channel, out var c))
+                c.Dispose();
+        }
     }
 
     /// <summary>
@@ -75,6 +107,10 @@ namespace VL.Lib.Reactive
 
         public IDisposable Subscribe(IObserver<T> observer) => subject.Subscribe(observer);
 
-        public void Dispose() => subject.Dispose();
+        public void Dispose()
+        {
+            Channel.DisposeComponents(this);
+            subject.Dispose();
+        }
     }
 }

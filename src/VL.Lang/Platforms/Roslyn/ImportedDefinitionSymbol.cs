@@ -46,7 +46,11 @@ namespace VL.Lang.Platforms.Roslyn
 
         protected virtual NameAndVersion GetNameAndVersion(bool isOriginal) => new NameAndVersion(Symbol.Name);
 
-        public CategoryAndSmell ParentCategory => parentCategory ??= GetCategory(isOriginal: false) ?? CategoryAndSmell.Root;
+        public CategoryAndSmell ParentCategory
+        {
+            get => parentCategory ??= GetCategory(isOriginal: false) ?? CategoryAndSmell.Root;
+            internal set => parentCategory = value;
+        }
 
         public CategoryAndSmell OriginalCategory => originalCategory ??= GetCategory(isOriginal: true) ?? CategoryAndSmell.Root;
 
@@ -60,7 +64,11 @@ namespace VL.Lang.Platforms.Roslyn
 
         public Category MetadataCategory => OriginalCategory.Category;
 
-        public SymbolSmell Smell => smell ??= GetSmell();
+        public SymbolSmell Smell
+        {
+            get => smell ??= GetSmell();
+            internal set => smell = value;
+        }
 
         protected virtual SymbolSmell GetSmell() => ParentCategory.Smell;
 

@@ -60,6 +60,7 @@ namespace VL.Lang.Platforms.Roslyn
                     SetKind(null, GetKind());
                 return kind.Value;
             }
+            internal set => SetKind(kind, value);
         }
 
         protected abstract ElementKind GetKind();
@@ -79,7 +80,18 @@ namespace VL.Lang.Platforms.Roslyn
 
         public uint TracingId => 0;
 
-        public UniqueId UniqueId => new UniqueId(Symbol.ContainingAssembly?.Identity.Name ?? SymbolSource.Identifier, Symbol.GetDocumentationCommentId() ?? Symbol.ToDisplayString());
+        UniqueId? uniqueId;
+
+        /// <summary>
+        /// The id the import gives (a type import attribute), else one made from the assembly and the .NET symbol.
+        /// </summary>
+        public UniqueId UniqueId
+        {
+            get => uniqueId ?? NewUniqueId();
+            internal set => uniqueId = value;
+        }
+
+        UniqueId NewUniqueId() => new UniqueId(Symbol.ContainingAssembly?.Identity.Name ?? SymbolSource.Identifier, Symbol.GetDocumentationCommentId() ?? Symbol.ToDisplayString());
 
         public IElement Element => null;
 
@@ -87,9 +99,22 @@ namespace VL.Lang.Platforms.Roslyn
 
         public abstract T Dispatch<T>(ISymbolVisitor<T> visitor);
 
-        public string Summary => GetSummary();
+        string summary, remarks;
 
-        public string Remarks => Clean(DocEntry?.Element("remarks"));
+        /// <summary>
+        /// The .NET documentation, unless a type forward set its own.
+        /// </summary>
+        public string Summary
+        {
+            get => summary ?? GetSummary();
+            internal set => summary = value;
+        }
+
+        public string Remarks
+        {
+            get => remarks ?? Clean(DocEntry?.Element("remarks"));
+            internal set => remarks = value;
+        }
 
         public ImmutableArray<string> Tags
         {
@@ -105,13 +130,13 @@ namespace VL.Lang.Platforms.Roslyn
         protected virtual string GetSummary() => Clean(DocEntry?.Element("summary"));
 
         /// <summary>
-        /// The text of a documentation entry, e.g. GetDocEntry("param", "x") for the parameter x.
+        /// A documentation entry, e.g. GetDocEntry("param", "x") for the parameter x or GetDocEntry("returns"); null
+        /// when the symbol has none (its parameter references are rewritten by the callers, ImportHelper.ReplaceRefs).
         /// </summary>
-        public string GetDocEntry(string tag, string name)
-        {
-            var entry = DocEntry?.Elements(tag).FirstOrDefault(e => (string)e.Attribute("name") == name);
-            return Clean(entry);
-        }
+        public XElement GetDocEntry(string tag, string name = null)
+            => name is null
+                ? DocEntry?.Element(tag)
+                : DocEntry?.Elements(tag).FirstOrDefault(e => (string)e.Attribute("name") == name);
 
         /// <summary>
         /// The XML documentation of the .NET symbol (null when it has none).

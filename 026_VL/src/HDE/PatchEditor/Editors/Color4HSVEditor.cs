@@ -227,7 +227,7 @@ namespace VL.HDE.PatchEditor.Editors
                 return null;
 
             // Go into edit mode
-            if (args.Button == global::System.Windows.Forms.MouseButtons.Left && args.Clicks == 2)
+            if (args.Button == VL.Lib.IO.MouseButtons.Left && args.Clicks == 2)
             {
                 args.Handled = GoIntoEditMode();
                 return null;

@@ -415,7 +415,7 @@ namespace VL.HDE.PatchEditor.Editors
                 ));
         }
 
-        public static bool HasEditor(Type type, bool viewOnly)
+        public static bool HasEditor(Type type, bool viewOnly = false)
         {
             if (type == null)
                 return false;

@@ -306,7 +306,7 @@ namespace VL.HDE.PatchEditor.Editors
                     }
                     break;
 
-                case VL.Core.Viewer.SelectionModeEnum.HorizontalList:
+                case SelectionModeEnum.HorizontalList:
                     ShowValue = false;
                     FDropBackground.Visible = false;
                     FArrow.Visible = false;
@@ -322,7 +322,7 @@ namespace VL.HDE.PatchEditor.Editors
                     }
                     break;
 
-                case VL.Core.Viewer.SelectionModeEnum.VerticalList:
+                case SelectionModeEnum.VerticalList:
                     ShowValue = false;
                     FDropBackground.Visible = false;
                     FArrow.Visible = false;

@@ -8,7 +8,6 @@ using VL.Lang.PublicAPI;
 
 using VL.UI.Core;
 using VL.Core.Diagnostics;
-using ICSharpCode.TextEditor.Actions;
 using System.Drawing.Drawing2D;
 using VL.Model;
 using System.Reactive.Concurrency;

@@ -49,6 +49,11 @@ namespace VL.HDE.PatchEditor.Editors
     /// </summary>
     internal class EnumerableEditor<TElement> : CollectionEditor<IEnumerable<TElement>, TElement>
     {
+        public EnumerableEditor(CanvasView canvasView, View parentView, Type type, Type elementType, IEnumerable<TElement> value)
+            : base(canvasView, parentView, type, elementType, value)
+        {
+        }
+
         public override int ComponentCount
         {
             // Count() enumerates the whole sequence on every call, so a lazy source is walked each
@@ -81,6 +86,11 @@ namespace VL.HDE.PatchEditor.Editors
     /// </summary>
     internal class ReadOnlyListEditor<TElement> : CollectionEditor<IReadOnlyList<TElement>, TElement>
     {
+        public ReadOnlyListEditor(CanvasView canvasView, View parentView, Type type, Type elementType, IReadOnlyList<TElement> value)
+            : base(canvasView, parentView, type, elementType, value)
+        {
+        }
+
         public override int ComponentCount
         {
             get { return Value?.Count ?? 0; }

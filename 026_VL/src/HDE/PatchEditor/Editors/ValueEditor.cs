@@ -250,7 +250,7 @@ namespace VL.HDE.PatchEditor.Editors
             return null;
         }
 
-        protected virtual void OnValueChanged(bool addToHistory, object originalSender = null)
+        protected virtual void OnValueChanged(bool addToHistory = false, object originalSender = null)
         {
             Invalidate();
             ValueChanged?.Invoke(this, new ValueChangedEventArgs(Value, FOriginalValue, false, addToHistory, originalSender ?? this));

@@ -468,8 +468,7 @@ namespace VL.Lang.Platforms.Roslyn
                 // Every public named type becomes the parent for the types nested inside it.
                 // Namespaces pass their incoming parent through unchanged, so top-level types get
                 // null as their parent.
-                var newType = new ImportedConcreteTypeSymbol(symbolSource, parent, t);
-                newType.ImportAttribute = importAttribute;
+                var newType = new ImportedConcreteTypeSymbol(symbolSource, parent, t) { ImportAttribute = importAttribute };
                 newParent = newType;
                 builder.Add(newType);
             }

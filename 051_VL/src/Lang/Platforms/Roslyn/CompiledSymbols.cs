@@ -202,7 +202,7 @@ namespace VL.Lang.Platforms.Roslyn
                         Smell = pt.Smell,
                         SymbolSource = this,
                         IsAtomic = false,
-                        TaggedInfo = InfoUtils.CreateInfo(() => { return (supportType ?? (IInfo)targetTypeSymbol).Summary; }, () => { return (supportType ?? (IInfo)targetTypeSymbol).Remarks; }, () => { return (supportType ?? (ITaggedInfo)targetTypeSymbol).Tags; }),
+                        TaggedInfo = InfoUtils.CreateInfo(() => { return ((supportType ?? targetTypeSymbol) as IInfo)?.Summary; }, () => { return ((supportType ?? targetTypeSymbol) as IInfo)?.Remarks; }, () => { return ((supportType ?? targetTypeSymbol) as ITaggedInfo)?.Tags ?? System.Collections.Immutable.ImmutableArray<string>.Empty; }),
                         UniqueId = targetTypeSymbol.UniqueId,
                         TargetType = targetTypeSymbol
                     };
@@ -347,7 +347,7 @@ namespace VL.Lang.Platforms.Roslyn
                                 {
                                     SymbolSourceKind.Assembly => symbolSourceProvider.GetAssemblySymbolSource(name)?.CompiledSymbols,
                                     SymbolSourceKind.Game => symbolSourceProvider.GetSymbolSource(name),
-                                    SymbolSourceKind.NodeFactory => nodeFactories.FirstOrDefault(f => f.Identifier == name)?.ToSymbolSource(symbolSourceProvider, Package, SymbolSourceKind.NodeFactory),
+                                    SymbolSourceKind.NodeFactory => nodeFactories.FirstOrDefault(f => f.Id == name)?.ToSymbolSource(symbolSourceProvider, Package, SymbolSourceKind.NodeFactory),
                                     _ => null
                                 };
 

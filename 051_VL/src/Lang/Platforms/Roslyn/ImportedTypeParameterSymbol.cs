@@ -74,8 +74,8 @@ namespace VL.Lang.Platforms.Roslyn
                 binder.Value.Add(new TypeConstraint(
                     this,
                     vlType,
-                    constraintRelation: TypeConstraintRelation.Subtype,
-                    containingSymbol: Parent,
+                    relation: TypeConstraintRelation.Subtype,
+                    symbol: Parent,
                     reason: ConstraintReason.TypeParameterConstraint));
             }
             // Returns the pooled builder; the builder must not be used after this call.

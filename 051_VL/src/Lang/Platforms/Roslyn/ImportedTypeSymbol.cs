@@ -37,13 +37,13 @@ namespace VL.Lang.Platforms.Roslyn
             get
             {
                 if (Symbol.SpecialType == Microsoft.CodeAnalysis.SpecialType.System_Nullable_T)
-                    return SpecialType.Nullable;
+                    return VL.Lang.Symbols.SpecialType.Nullable;
 
                 // This compares symbols with Roslyn's symbol equality rather than by reference.
                 if (Microsoft.CodeAnalysis.SymbolEqualityComparer.Default.Equals(Symbol, Platform.OptionalType))
-                    return SpecialType.Optional;
+                    return VL.Lang.Symbols.SpecialType.Optional;
 
-                return SpecialType.None;
+                return VL.Lang.Symbols.SpecialType.None;
             }
         }
 

@@ -309,6 +309,8 @@ namespace VL.Lang.Symbols.Mutable
 
         public ITypeSymbol Type => Definition.Type;
 
+        public PinVisibility Visibility => PatchAndDataflowHelpers.GetDictatedVisibility(this);
+
         public PinExpositionMode Exposition { get; set; }
 
         public override T Dispatch<T>(ISymbolVisitor<T> visitor) => visitor.Visit(this);
