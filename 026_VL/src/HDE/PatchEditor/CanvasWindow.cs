@@ -243,7 +243,7 @@ namespace VL.HDE.PatchEditor
                 FinderControl.Hide();
                 CanvasMouseDown?.Invoke(s, e);
             };
-            Controls.Add(canvasView.CanvasEditor);
+            Controls.Add((Control)canvasView.CanvasEditor);
 
             UpdateTabName(canvas);
             canvasView.OnActivated();

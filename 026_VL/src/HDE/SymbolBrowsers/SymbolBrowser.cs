@@ -1012,7 +1012,7 @@ namespace VL.HDE.SymbolBrowsers
                         Tooltip.PrepareTooltip(this, args.screenPoint, args.alignment, args.showBorder, args.maxWidth);
                         if (args.view != null)
                         {
-                            Tooltip.Subscription = ViewHelpers.ShowTooltip(new TooltipWrapper(args.view), GetScope(SymbolSourceFallback.DocsAndAssemblies), text: args.text);
+                            Tooltip.Subscription = ViewHelpers.ShowTooltip(new TooltipWrapper(args.view), GetScope(SymbolSourceFallback.DocsAndAssemblies), fallbackString: args.text);
                         }
                         else
                         {

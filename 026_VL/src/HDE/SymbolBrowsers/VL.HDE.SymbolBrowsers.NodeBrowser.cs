@@ -1425,7 +1425,7 @@ namespace VL.HDE.SymbolBrowsers
                     var p = nc.Package;
                     var info = PackageHelpers.GetInfoString(p);
                     HideTempNodeInfo();
-                    return ShowTooltip(interactionArgs.Point, info, interactionArgs.Alignment, true, interactionArgs.MaxWidth, detailedInfo: p.Description);
+                    return ShowTooltip(interactionArgs.Point, info, interactionArgs.Alignment, true, interactionArgs.MaxWidth, view: p.Description);
                 }
 
                 var n = choice.Kind == ElementKind.NewNode ? null : GetNodeDefinitionForChoiceAsSeenByLinker(choice);

@@ -350,7 +350,7 @@ namespace VL.Lang.Symbols
                     }
                 }
             }
-            return (inputMap.AsPooled(pool), outputMap.AsPooled(pool));
+            return (inputMap, outputMap);
         }
 
         /// <summary>

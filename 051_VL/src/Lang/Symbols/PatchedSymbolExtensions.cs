@@ -176,6 +176,12 @@ namespace VL.Lang.Symbols
         }
 
         /// <summary>
+        /// The proxies of the pin: the control points tied to it by reference links (links on the washer).
+        /// </summary>
+        static IEnumerable<IControlPointSymbol> GetProxies(this PatchedPatchPinSymbol pin)
+            => pin.GetConnections().Where(l => l.IsReference).Select(l => l.OtherEnd(pin)).OfType<IControlPointSymbol>();
+
+        /// <summary>
         /// Unused slots are left out.
         /// </summary>
         public static IEnumerable<ISlotSymbol> GetSlots(this IPatchSymbol patch) => patch.Symbols.OfType<ISlotSymbol>().Where(s => !s.IsUnused);

@@ -16,7 +16,7 @@ namespace VL.Lang.Symbols
         /// is chained to the previous one by an equality constraint and everything is unified in
         /// one pass.
         /// </summary>
-        public static ImmutableArray<IOperationDefinitionSymbol> GetInstancedOperations(IProcessDefinitionSymbol process, IEnumerable<IOperationDefinitionSymbol> rawOperations)
+        public static ImmutableArray<IOperationDefinitionSymbol> GetInstancedOperations(this IProcessDefinitionSymbol process, IEnumerable<IOperationDefinitionSymbol> rawOperations)
         {
             // This code creates for each process operation a temporary clone with typevars instanced as process typevars.
             // After that it unifies all operations according to the process state constraints:
@@ -56,10 +56,7 @@ namespace VL.Lang.Symbols
             var instance = new TypeUnification(
                 constraints.Value, 
                 true, 
-                true, 
-                conversions: null, 
-                forceAssignment: false, 
-                bubbleUpUnresolved: false);
+                true);
             for (int i = 0; i < operationsInstanced.Value.Count; i++)
             {
                 // Unification replaces each operation in place so the returned order matches the
@@ -72,7 +69,7 @@ namespace VL.Lang.Symbols
             return operationsInstanced.ToImmutableAndFree();
         }
 
-        public static ImmutableArray<ITypeParameterSymbol> GetTypeParameters(IProcessDefinitionSymbol process)
+        public static ImmutableArray<ITypeParameterSymbol> GetTypeParameters(this IProcessDefinitionSymbol process)
         {
             var typeparams = Pooled.GetHashSet<ITypeParameterSymbol>();
             foreach (var op in process.Operations)
@@ -81,7 +78,7 @@ namespace VL.Lang.Symbols
             return typeparams.ToImmutableArrayAndFree();
         }
 
-        public static ImmutableArray<INodeDefinitionSymbol> GetNodeParameters(IProcessDefinitionSymbol process)
+        public static ImmutableArray<INodeDefinitionSymbol> GetNodeParameters(this IProcessDefinitionSymbol process)
         {
             var parameters = Pooled.GetHashSet<INodeDefinitionSymbol>();
             foreach (var op in process.Operations)
@@ -89,7 +86,7 @@ namespace VL.Lang.Symbols
             return parameters.ToImmutableArrayAndFree();
         }
 
-        public static ImmutableArray<IPinDefinitionSymbol> GetInputs(IProcessDefinitionSymbol process, IPlatformTypes platformTypes)
+        public static ImmutableArray<IPinDefinitionSymbol> GetInputs(this IProcessDefinitionSymbol process, IPlatformTypes platformTypes)
         {
             var result = Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
             // Pin names are shared across operations; the first operation to use a name owns the
@@ -131,7 +128,7 @@ namespace VL.Lang.Symbols
             return result.ToImmutableAndFree();
         }
 
-        public static ImmutableArray<IPinDefinitionSymbol> GetOutputs(IProcessDefinitionSymbol process, bool hasStateOutput, bool stateOutputIsVisible)
+        public static ImmutableArray<IPinDefinitionSymbol> GetOutputs(this IProcessDefinitionSymbol process, bool hasStateOutput, bool stateOutputIsVisible)
         {
             var result = Pooled.GetArrayBuilder<IPinDefinitionSymbol>();
             using var consumedNames = Pooled.GetHashSet<string>();
@@ -182,7 +179,7 @@ namespace VL.Lang.Symbols
             return createOp?.Outputs.ElementAtOrDefault(0)?.Type as IConcreteTypeSymbol ?? Dummy.TypeSymbol;
         }
 
-        public static ImmutableArray<ElementKind> GetApplicationKinds(IProcessDefinitionSymbol process)
+        public static ImmutableArray<ElementKind> GetApplicationKinds(this IProcessDefinitionSymbol process)
             => PatchedSymbolExtensions.GetApplicationKinds(process, ElementKind.ProcessNode).ToImmutableArray();
 
         public static string GetNameOfBackingField(UniqueId uniqueId)

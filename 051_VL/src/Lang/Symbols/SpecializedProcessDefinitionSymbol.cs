@@ -19,10 +19,10 @@ namespace VL.Lang.Symbols
         {
             get
             {
-                // Each unspecialized fragment is specialized against this containing type on first
-                // access, and later reads reuse FFragments.
+                // Each unspecialized fragment (the process's operations) is specialized against this
+                // containing type on first access, and later reads reuse FFragments.
                 return CacheNoLock(ref FFragments, () => UnspecializedVersion
-                    .Fragments
+                    .Operations
                     .Select(f => f.Specialize(ContainingType)));
             }
         }

@@ -453,7 +453,7 @@ namespace VL.Lang.Symbols
             return type;
         }
 
-        public static IReadOnlyDictionary<ITypeSymbol, ITypeSymbol> CreateMappings(this IEnumerable<ITypeParameterSymbol> parameters, ISymbol responsibleSymbol, IReadOnlyDictionary<ITypeSymbol, ITypeSymbol>? preDefinedArguments = null, bool markNewTypeParamsAsUnused = true)
+        public static IReadOnlyDictionary<ITypeSymbol, ITypeSymbol> CreateMappings(this IEnumerable<ITypeParameterSymbol> parameters, ISymbol responsibleSymbol, IReadOnlyDictionary<ITypeSymbol, ITypeSymbol>? preDefinedArguments = null, bool markNewTypeParamsAsUnused = true, bool substituteUnusedWithObject = false)
         {
             // The predefined map is copied, so the caller's dictionary is never changed. The
             // result always holds the predefined entries plus one fresh parameter for each
@@ -465,7 +465,12 @@ namespace VL.Lang.Symbols
 
             Dictionary<ITypeParameterSymbol, TypeParameterSymbol>? subParameters = null;
             foreach (var parameter in parameters)
-                if (!substitution.TryGetValue(parameter, out _))
+                if (substituteUnusedWithObject && parameter.IsUnused && !substitution.ContainsKey(parameter))
+                {
+                    // Unused type variables become object (custom region border control points: not shared between points).
+                    substitution.Add(parameter, IPlatformTypes.Instance.Object);
+                }
+                else if (!substitution.TryGetValue(parameter, out _))
                 {
                     // The fresh parameter belongs to responsibleSymbol and copies variance and
                     // structural requirements. Type constraints are left for the second pass.
@@ -824,7 +829,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// All unbound type variables in the form of nominal type definitions.
         /// </summary>
-        public static Pooled<HashSet<ITypeParameterSymbol>> GetAllTypeVars(this ITypeSymbol type, bool includeConstraints)
+        public static Pooled<HashSet<ITypeParameterSymbol>> GetAllTypeVars(this ITypeSymbol type, bool includeConstraints = false)
         {
             var parameters = Pooled.GetHashSet<ITypeParameterSymbol>();
             type.GetAllTypeVars(includeConstraints, parameters.Value);

@@ -790,7 +790,7 @@ namespace VL.HDE.PatchEditor
 
             // These are documents open in tabs, not counting the active one. They are listed below
             // the actions.
-            var openedDocs = FPatchEditor.TabCanvases.Select(c => c.Document).Except(ActiveDocument.YieldReturnIfNotNull());
+            var openedDocs = FPatchEditor.OpenPatches.Select(c => c.Document).Except(ActiveDocument.YieldReturnIfNotNull());
             if (openedDocs.Any())
             {
                 menuEntry.AddEntry(new MenuSeparator());
@@ -1499,7 +1499,7 @@ namespace VL.HDE.PatchEditor
                 name = "> " + name;
             }
 
-            var canvasEntry = new MenuEntry(name, Keys.None, me => FPatchEditor.OpenCanvas(canvas, true, null, true)) { Tag = canvas };
+            var canvasEntry = new MenuEntry(name, Keys.None, me => FPatchEditor.OpenCanvas(canvas)) { Tag = canvas };
             canvasEntry.Checked = false;
             menuEntry.AddEntry(canvasEntry);
             canvasEntry.AddContextEntry(new MenuEntry("Remove", Keys.None, RemoveIDItem) { Tag = menuEntry });
@@ -1570,7 +1570,7 @@ namespace VL.HDE.PatchEditor
                 else
                 {
                     node.Solution.MakeCurrent();
-                    FPatchEditor.OpenCanvas(node.Patches.First().Canvases.Single(), true, null, true);
+                    FPatchEditor.OpenCanvas(node.Patches.First().Canvases.Single());
                 }
             }
         }
@@ -1578,7 +1578,7 @@ namespace VL.HDE.PatchEditor
         private void OpenParentCanvas(MenuEntry menuEntry)
         {
             // ActiveCanvas must be set when this entry is used.
-            FPatchEditor.OpenCanvas(ActiveCanvas.ParentCanvas, true, null, true);
+            FPatchEditor.OpenCanvas(ActiveCanvas.ParentCanvas);
         }
 
         private void NavigateToPrevious(MenuEntry menuEntry)

@@ -1,3 +1,5 @@
+extern alias Ix;
+using static Ix::System.Linq.EnumerableEx;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -117,6 +117,11 @@ namespace VL.Lang.Symbols.Mutable
 
     public sealed class PadSymbol : DataHubSymbol, IPadSymbol
     {
+        public PadSymbol(ISymbol parent, ISlotSymbol slot) : base(ElementKind.PadWithoutValueBox, parent, slot?.Name)
+        {
+            Slot = slot;
+        }
+
         public override bool CanBeSink => true;
         public override bool CanBeSource => true;
 
