@@ -51,6 +51,16 @@ namespace VL.Lang
                 }
             }
 
+            public void Render(VL.Skia.CallerInfo callerInfo)
+            {
+                if (e != null)
+                {
+                    using var font = new SKFont(SKTypeface.Default, ModelViewEx.Font.DIPSize);
+                    using var paint = new SKPaint { Color = SKColors.Purple, IsAntialias = true };
+                    callerInfo.Canvas.DrawText(e.ToString(), 10, 10 + font.Size, font, paint);
+                }
+            }
+
             public void SetModel(Element newElement)
             {
                 e = newElement;
@@ -140,7 +150,7 @@ namespace VL.Lang
         {
             foreach (var e in oldElements)
             {
-                var newElement = newSolution.TryGetNewElement(e);
+                var newElement = newSolution.GetNewElement(e);
                 if (newElement is object)
                     yield return newElement;
             }

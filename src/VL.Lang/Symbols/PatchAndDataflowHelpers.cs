@@ -378,16 +378,14 @@ namespace VL.Lang.Symbols
         }
 
         /// <summary>
-        /// The pins that become parameters of the operation's method: inputs without the state input, then the outputs
-        /// other than the first (return value) and the state output.
+        /// The pins that become parameters of the operation's method: inputs, then outputs, without the state pins, the
+        /// receiver (@this, in or out) and the return value (@return, as the method's return type is found).
         /// </summary>
         public static IEnumerable<IPinDefinitionSymbol> GetParameterPins(this IOperationDefinitionSymbol operation)
         {
-            foreach (var p in operation.Inputs)
-                if (!p.IsState)
+            foreach (var p in operation.Inputs.Concat(operation.Outputs))
+                if (!p.IsState && p.Modifier != ParameterModifier.@this && p.Modifier != ParameterModifier.@return)
                     yield return p;
-            foreach (var p in operation.Outputs.Where(p => !p.IsState).Skip(1))
-                yield return p;
         }
 
         /// <summary>

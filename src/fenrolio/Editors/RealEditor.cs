@@ -14,7 +14,7 @@ namespace VL.HDE.PatchEditor.Editors
     internal abstract class RealEditor<TValue> : ScrollingValueEditor<TValue>
     {
         public RealEditor(CanvasView canvasView, View parentView, TValue value)
-            : base(canvasView, parentView, typeof(TValue), value, UserInputPurpose.NumberInput)
+            : base(canvasView, parentView, typeof(TValue), value, UserInputPurpose.Float)
         {
         }
 

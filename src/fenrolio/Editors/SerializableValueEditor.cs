@@ -11,7 +11,7 @@ namespace VL.HDE.PatchEditor.Editors
     internal class SerializableValueEditor<T> : SingleValueEditor<T>
     {
         public SerializableValueEditor(CanvasView canvasView, View parentView, T value)
-            : base(canvasView, parentView, typeof(T), value, UserInputPurpose.Default, false)
+            : base(canvasView, parentView, typeof(T), value, UserInputPurpose.GeneralString, false)
         {
         }
 

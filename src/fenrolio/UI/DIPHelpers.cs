@@ -30,7 +30,11 @@ namespace VL.UI.Core
         public static float DIPToPixel(this float value) => value * Scale;
 
         /// <summary>Device pixels per logical unit of the control (its dpi / 96).</summary>
-        public static float LogicalToDeviceScalingFactor(this System.Windows.Forms.Control control) => control.DeviceDpi / 96f;
+        public static float LogicalToDeviceScalingFactor(this System.Windows.Forms.Control control)
+        {
+            using (var g = control.CreateGraphics())
+                return g.DpiX / 96f;
+        }
         public static PointF DIPToPixel(this PointF value) => new PointF(value.X * Scale, value.Y * Scale);
         public static SizeF DIPToPixel(this SizeF value) => new SizeF(value.Width * Scale, value.Height * Scale);
         public static RectangleF DIPToPixel(this RectangleF value) => new RectangleF(value.X * Scale, value.Y * Scale, value.Width * Scale, value.Height * Scale);

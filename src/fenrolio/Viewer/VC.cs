@@ -28,6 +28,7 @@ namespace VL.Core.Viewer
         public const int ItalicLabelHPadding = 3;
         public const float NodeLabelPadding = 4;
         public const float NodeHeight = 20;
+        public const float NodeDoubleHeight = 2 * NodeHeight;
         public const float MinLabelWidth = 20;
         public const float MinEditorWidth = 20;
         public const float DefaultEditorWidth = 60;
@@ -51,6 +52,9 @@ namespace VL.Core.Viewer
         public static readonly SizeF NodeBubbleNoseSize = new SizeF(6, 10);
         public const float ResizeArea = 6;
         public static readonly SizeF NormalPickArea = new SizeF(6, 6);
+        // View.GetPickPath's areas for pins/pads and links; the code names no other size for them (063: one general area).
+        public static readonly SizeF PickAreaForDatahubs = NormalPickArea;
+        public static readonly SizeF PickAreaForLinks = NormalPickArea;
 
         // Double click: time in milliseconds, distance in squared device pixels.
         public const int DoubleClickTime = 500;

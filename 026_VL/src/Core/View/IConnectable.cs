@@ -14,13 +14,7 @@ namespace VL.Core.View
 
         public bool HoveredAsSink(PointF worldLocation);
 
-        /// <summary>
-        /// Hovering the element as a sink starts the link upward; otherwise it starts downward.
-        /// </summary>
-        public TempLinkDirection GetStartingLinkDirection(PointF worldLocation)
-        {
-            return HoveredAsSink(worldLocation) ? TempLinkDirection.Up : TempLinkDirection.Down;
-        }
+        public TempLinkDirection GetStartingLinkDirection(PointF worldLocation);
 
         public DataHub DataHub { get; }
 

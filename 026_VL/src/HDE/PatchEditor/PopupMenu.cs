@@ -240,7 +240,7 @@ namespace VL.HDE.PatchEditor
             const int CInReachXPix = 25;
             const int CInReachYPix = 25;
             // A menu is in reach when its bounds overlap a 50×50 square centred on the mouse.
-            return FLeafs.Any(l => l.DesktopBounds.IntersectsWith(new Rectangle(mousePos.X - CInReachXPix, mousePos.Y - CInReachYPix, CInReachXPix * 2, CInReachYPix * 2)));
+            return FLeafs.Any(l => l.DesktopBounds.IntersectsWith(new System.Drawing.Rectangle(mousePos.X - CInReachXPix, mousePos.Y - CInReachYPix, CInReachXPix * 2, CInReachYPix * 2)));
         }
 
         #endregion Methods

@@ -315,7 +315,7 @@ namespace VL.Lang.View
         {
             DateTime currentDownTime = DateTime.Now;
             if (down.Button == FFirstMouseButton &&
-               (currentDownTime - FLastDownTime) < VC.DoubleClickTime &&
+               (currentDownTime - FLastDownTime).TotalMilliseconds < VC.DoubleClickTime &&
                (FFirstDownLocation.GetSquaredDistanceTo(down.Location) <= VC.DoubleClickSquaredDistancePixel))
             {
                 down.Clicks = 2;

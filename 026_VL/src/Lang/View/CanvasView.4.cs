@@ -307,7 +307,7 @@ namespace VL.Lang.View
                     worldLocation = SnapX(toBeAligned, worldLocation, showGuide, out var winner);
 
                     // Apply y magnet to the grid for the element closest to the mouse
-                    var toMoveY = toBeAligned.Where(t => t.DoVerticalAlignment).MinBy(t => MathF.Abs(t.OffsetToMouse.X) + MathF.Abs(t.OffsetToMouse.Y));
+                    var toMoveY = Polyfills.Polyfill.MinBy(toBeAligned.Where(t => t.DoVerticalAlignment), t => MathF.Abs(t.OffsetToMouse.X) + MathF.Abs(t.OffsetToMouse.Y));
                     if (toMoveY != null)
                     {
                         int gridSize = 10;   //size of rectangle to which we will snap

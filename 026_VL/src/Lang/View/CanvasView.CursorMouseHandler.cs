@@ -111,11 +111,11 @@ namespace VL.Lang.View
                             // Worked example: a border with only a vertical side gives SizeNS.
                             // Top-left or bottom-right gives SizeNWSE, and the other corners give
                             // SizeNESW.
-                            if (horiz == ResizeHorizontal.None)
+                            if (horiz == ResizeHorizontal.No)
                             {
                                 FFutureCursor = Cursors.SizeNS;
                             }
-                            else if (verti == ResizeVertical.None)
+                            else if (verti == ResizeVertical.No)
                             {
                                 FFutureCursor = Cursors.SizeWE;
                             }

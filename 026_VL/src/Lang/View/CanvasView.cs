@@ -339,12 +339,12 @@ namespace VL.Lang.View
                     FCursor.Invalidate();
             }
         }
-        public BehaviorSubject<VL.Core.PatchHandle> PatchHandleStream { get; }
+        public BehaviorSubject<VL.Lang.PatchHandle> PatchHandleStream { get; }
         /// <summary>
         /// The incoming handle is first normalized against the current canvas, and subscribers
         /// receive the normalized value.
         /// </summary>
-        public VL.Core.PatchHandle PatchHandle
+        public VL.Lang.PatchHandle PatchHandle
         {
             get => FPatchHandle;
             set
@@ -654,7 +654,7 @@ namespace VL.Lang.View
         private bool FRecording;
         private BubbleView FBubble;
         private readonly System.Reactive.Disposables.CompositeDisposable FSubscriptions = new();
-        private VL.Core.PatchHandle FPatchHandle;
+        private VL.Lang.PatchHandle FPatchHandle;
         private PointF FPanTarget;
         private PointF FCurrentPanPos;
         private System.Windows.Forms.Timer FPanTimer;

@@ -574,9 +574,9 @@ namespace VL.Lang.View
 
                 // Align dataHubs but take dataflow into account
                 if (!Instance.toBeAligned.Any())
-                    foreach (var view in elements.OfType<Model.IDataHub>().Concat(elements.OfType<Model.Node>().SelectMany(n => n.Pins)).Where(dh => !aligned.Contains(dh)).Select(dh => Instance.FetchView((Model.Element)dh)).Where(dhv => dhv != null).OrderByDescending(dhv => Math.Abs(dhv.Body.GlobalPosition.X - center.X) + Math.Abs(dhv.Body.GlobalPosition.Y - center.Y)).Take(4))
+                    foreach (var hubView in elements.OfType<Model.IDataHub>().Concat(elements.OfType<Model.Node>().SelectMany(n => n.Pins)).Where(dh => !aligned.Contains(dh)).Select(dh => Instance.FetchView((Model.Element)dh)).Where(dhv => dhv != null).OrderByDescending(dhv => Math.Abs(dhv.Body.GlobalPosition.X - center.X) + Math.Abs(dhv.Body.GlobalPosition.Y - center.Y)).Take(4))
                     {
-                        var icon = view as Core.View.IConnectable;
+                        var icon = hubView as Core.View.IConnectable;
                         Instance.AddToBeAligned(icon.Center, HorizontalAlignment.Center, false, initial.WorldLocationSnapped, icon);
                     }
             }

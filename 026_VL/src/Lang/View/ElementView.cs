@@ -379,8 +379,8 @@ namespace VL.Lang.View
         /// </summary>
         protected void GetBorders(RectangleF bounds, PointF location, out ResizeHorizontal h, out ResizeVertical v, out PointF anchorPoint)
         {
-            h = ResizeHorizontal.Off;
-            v = ResizeVertical.Off;
+            h = ResizeHorizontal.No;
+            v = ResizeVertical.No;
 
             var resizeArea = VC.ResizeArea;
 

@@ -11,7 +11,7 @@ using VL.Core.Viewer;
 using VL.Core.Viewer.GraphicalEditor;
 using VL.Model;
 using VL.UI.Forms;
-using static VL.Core.CompilerServices;
+using VL.Core.CompilerServices;
 using VL.Core.Utils;
 using VL.HDE.PatchEditor.Editors;
 using VL.HDE.SymbolBrowsers;

@@ -445,7 +445,7 @@ namespace VL.Lang.View
                     // instead, so the value box still shows runtime values.
                     if (type is null || !EditorFactory.HasEditor(type, hasIncomingLinks))
                     {
-                        Editor = new ValueViewer(CanvasView, this);
+                        Editor = new ValueViewer(CanvasView, this, null);
                     }
                     else
                     {

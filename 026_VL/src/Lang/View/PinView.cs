@@ -223,6 +223,14 @@ namespace VL.Lang.View
             return Pin.IsSink;
         }
 
+        /// <summary>
+        /// Hovering the element as a sink starts the link upward; otherwise it starts downward.
+        /// </summary>
+        public TempLinkDirection GetStartingLinkDirection(PointF worldLocation)
+        {
+            return HoveredAsSink(worldLocation) ? TempLinkDirection.Up : TempLinkDirection.Down;
+        }
+
         public override PointF GetLinkAnchorPosition(bool asSource)
         {
             // Links attach at the top centre of sinks and the bottom centre of sources, whichever

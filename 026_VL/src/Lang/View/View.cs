@@ -478,9 +478,9 @@ namespace VL.Lang.View
             {
                 foreach (var subView in Views)
                 {
-                    foreach (var t in subView.GetPickPathInternal<T>(pickdataW, pickdataV))
+                    foreach (var subPick in subView.GetPickPathInternal<T>(pickdataW, pickdataV))
                     {
-                        yield return t;
+                        yield return subPick;
                     }
                 }
             }

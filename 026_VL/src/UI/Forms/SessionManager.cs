@@ -40,6 +40,7 @@ using VL.Lang.Symbols;
 using Document = VL.Model.Document;
 using Message = System.Windows.Forms.Message;
 using ICommandService = VL.Core.Commands.ICommandService;
+using ISolution = VL.Lang.PublicAPI.ISolution;
 using VL.Core.Skia.Egl;
 
 namespace VL.UI.Forms

@@ -108,7 +108,7 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
             return;
 
         var runtime = session.GetRuntimes();
-        var handle = new BehaviorSubject<VL.Core.PatchHandle>(new VL.Core.PatchHandle(0));
+        var handle = new BehaviorSubject<VL.Lang.PatchHandle>(new VL.Lang.PatchHandle(0));
 
         if (padEvent.IsDown)
         {
@@ -233,7 +233,7 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
             if (state.IsRoot)
             {
                 var prefixedPath = fileSystemPrefix + state.FilePath;
-                if (session.CurrentSolution.DocumentMap.TryGetValue(prefixedPath, out var document) && !session.IsRootDocument(document.Identity.Value))
+                if (session.CurrentSolution.DocumentMap.TryGetValue(prefixedPath, out var document) && !session.IsRootDocument(document.Identity))
                 {
                     session.AddAsRootDocument(document);
                     await ShowInUIAsync(session.CurrentSolution.DocumentMap[prefixedPath]);

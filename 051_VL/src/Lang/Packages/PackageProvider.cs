@@ -102,7 +102,13 @@ namespace VL.Lang.Packages
             restoreCommandProvidersCache = new RestoreCommandProvidersCache();
 
             // This one takes our deps.json and generates a compilation library from it
-            var dependencyContext = DependencyContext.Load(entry);
+            // A .NET Framework host (the editor under Mono, a test host) carries no deps.json: then it provides no libraries.
+            var dependencyContext = DependencyContext.Load(entry) ?? new DependencyContext(
+                new Microsoft.Extensions.DependencyModel.TargetInfo(".NETFramework,Version=v4.8", null, null, true),
+                Microsoft.Extensions.DependencyModel.CompilationOptions.Default,
+                Enumerable.Empty<Microsoft.Extensions.DependencyModel.CompilationLibrary>(),
+                Enumerable.Empty<Microsoft.Extensions.DependencyModel.RuntimeLibrary>(),
+                Enumerable.Empty<Microsoft.Extensions.DependencyModel.RuntimeFallbacks>());
 
             compilationAssemblyResolvers = new Microsoft.Extensions.DependencyModel.Resolution.ICompilationAssemblyResolver[]{
                 new Microsoft.Extensions.DependencyModel.Resolution.AppBaseCompilationAssemblyResolver(BasePath),

@@ -316,7 +316,7 @@ namespace VL.Lang.Symbols
 
         public VL.Model.IPatch Patch => Element;
 
-        public ImmutableArray<TypeConstraint> InvalidConstraints { get; private set; }
+        public ImmutableArray<TypeConstraint> InvalidConstraints { get; private set; } = ImmutableArray<TypeConstraint>.Empty;
 
         public ExecutionGraph Graph => FGraph ?? (FGraph = GetGraph());
 

@@ -63,7 +63,7 @@ namespace VL.Lang.Symbols
         /// definition and categorized canvas (reusing what the change set allows).
         /// </summary>
         internal DocSymbols(PreCompilation compilation, VL.Model.Internal.Document document, ChangeSet? changeSet, CancellationToken token)
-            : base(null!, document)
+            : base(compilation, document)
         {
             Compilation = compilation;
             FileNameWithExtension = Path.GetFileName(document.FilePath);

@@ -1,6 +1,6 @@
 using Microsoft.Cci;
 using NuGet;
-using Ookii.Dialogs;
+using NuGet.Versioning;
 using System;
 using System.Linq;
 using System.ComponentModel;
@@ -17,7 +17,6 @@ using VL.Core;
 using VL.Lang;
 using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
-using VL.Lang.Platforms.CIL;
 using VL.Lang.View;
 using VL.Model;
 using VL.Model.Serialization;
@@ -106,7 +105,7 @@ namespace VL.HDE.PatchEditor
             Solution = Session.CurrentSolution;
         }
 
-        private void Session_SolutionUpdated(object sender, VLSession.SolutionUpdateEventArgs e)
+        private void Session_SolutionUpdated(object sender, SolutionUpdateEventArgs e)
         {
             // Only updates that change the solution structure rebuild the menus. The handler may
             // run off the UI thread, so the update is marshalled through Invoke.
@@ -979,7 +978,7 @@ namespace VL.HDE.PatchEditor
             }
         }
 
-        private static void AddTooltipAndErrorMarker(NugetDependency[] referencedNugets, IPackage nuget, MenuEntry packEntry)
+        private static void AddTooltipAndErrorMarker(NugetDependency[] referencedNugets, VL.Lang.Packages.PackageInfo nuget, MenuEntry packEntry)
         {
             // Callers only use this for packages that are referenced, so a matching dependency is
             // expected to exist.

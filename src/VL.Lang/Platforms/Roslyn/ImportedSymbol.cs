@@ -74,7 +74,8 @@ namespace VL.Lang.Platforms.Roslyn
 
         public virtual string Name => Symbol.Name;
 
-        public virtual string MetadataName => Symbol.MetadataName;
+        // The name generated code writes: a generic type's C# name, without the arity suffix ("List", not "List`1").
+        public virtual string MetadataName => Symbol is Microsoft.CodeAnalysis.INamedTypeSymbol ? Symbol.Name : Symbol.MetadataName;
 
         public virtual bool IsUnused => false;
 

@@ -248,8 +248,11 @@ namespace VL.Lang.Platforms.Roslyn
             return result ?? (getResolvable ? Dummy.TypeSymbol : null);
         }
 
-        public IConcreteTypeSymbol? GetTypeSymbol(INamedTypeSymbol type, bool forceCompilation = true)
+        public IConcreteTypeSymbol? GetTypeSymbol(INamedTypeSymbol? type, bool forceCompilation = true)
         {
+            // No type (e.g. the containing type of a type that is not nested): none.
+            if (type is null)
+                return null;
             IConcreteTypeSymbol? result = null;
             if (type.IsGenericType && !type.IsDefinition)
             {

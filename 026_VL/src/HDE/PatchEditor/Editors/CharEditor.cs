@@ -30,7 +30,7 @@ namespace VL.HDE.PatchEditor.Editors
         /// <param name="parentView">The parent view, the editor should be added as a child to</param>
         /// <param name="value">The string value, whose first character should be taken as the char.</param>
         public CharEditor(CanvasView canvasView, View parentView, string value)
-            : base(canvasView, parentView, typeof(char), String.IsNullOrEmpty(value) ? DefaultChar : value[0], UserInputPurpose.Text, false)
+            : base(canvasView, parentView, typeof(char), String.IsNullOrEmpty(value) ? DefaultChar : value[0], UserInputPurpose.Char, false)
         {
         }
 

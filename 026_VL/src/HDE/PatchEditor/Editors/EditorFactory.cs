@@ -112,7 +112,7 @@ namespace VL.HDE.PatchEditor.Editors
                     HorizontalValuePadding = hPadding,
                     LabelPosition = Anchor.TopCenter
                 });
-                RegisterEditor((CanvasView c, View p, char v) => new CharEditor(c, p, v)
+                RegisterEditor((CanvasView c, View p, char v) => new CharEditor(c, p, v, UserInputPurpose.Char)
                 {
                     VerticalValuePadding = vPadding, 
                     HorizontalValuePadding = hPadding, 

@@ -80,7 +80,7 @@ namespace VL.UI.Forms.Attributes
             {
                 var symbol = ct.Symbol;
 
-                var propertySymbols = symbol.GetMembers().OfType<IPropertySymbol>();
+                var propertySymbols = symbol.GetMembers().OfType<Microsoft.CodeAnalysis.IPropertySymbol>();
                 foreach (var propertySymbol in propertySymbols)
                 {
                     // Read-only properties cannot be set after creation, so they get no row.

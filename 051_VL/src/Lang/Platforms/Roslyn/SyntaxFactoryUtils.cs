@@ -916,8 +916,8 @@ namespace VL.Lang.Platforms.Roslyn
                     var encoding = System.Text.Encoding.UTF8;
                     // leaveOpen keeps the memory stream usable after the writer is disposed,
                     // because Position is read afterwards. Disposing the writer flushes it, so
-                    // Position counts every written byte.
-                    using (var streamWriter = new StreamWriter(memoryStream, encoding, bufferSize: -1, leaveOpen: true))
+                    // Position counts every written byte. (1024 is the writer's default size; net48 takes no -1 for it.)
+                    using (var streamWriter = new StreamWriter(memoryStream, encoding, bufferSize: 1024, leaveOpen: true))
                     {
                         streamWriter.Write(builder);
                     }

@@ -250,6 +250,12 @@ namespace VL.Lang.Platforms.Roslyn
                     isOverride: true,
                     attachAttributes: false);
 
+                // VLObjectProgram.StateType: the class holding an instance's state, emitted nested above.
+                var stateType = state.GetTypeSymbol();
+                var stateTypeParameters = nameGenerator.GetTypeParameters(stateType, true).ToList();
+                var stateTypeName = nameGenerator.GetTypeName(stateType, TargetTypeKind.Class);
+                builder.AppendLine($"public override {nameGenerator.GetTypeExpression(typeof(Type))} StateType => typeof({(stateTypeParameters.Count > 0 ? SyntaxFactoryUtils.GenericName(stateTypeName, stateTypeParameters) : stateTypeName)});");
+
                 AppendWithMethodForProgram(state, type);
                 AppendWithMethodForVLObject(state, type);
                 AppendGetMemberMethodForVLObject(state, type);

@@ -415,6 +415,8 @@ namespace VL.Lang.Platforms.Roslyn
             where TEnum : Enum
         {
             var enumType = GetTypeExpression(typeof(TEnum));
+            // A member's own name: Mono writes a [Flags] member together with the enum's zero-valued names ("None, Unspecified, X").
+            string Name(TEnum v) => Enum.GetName(typeof(TEnum), v) ?? v.ToString();
             if (flags)
             {
                 // c counts the emitted members, so the separator is placed only before the second
@@ -427,18 +429,18 @@ namespace VL.Lang.Platforms.Roslyn
                     {
                         if (c++ > 0)
                             builder.AppendContent(" | ", false);
-                        builder.AppendContent($"{enumType}.{f}");
+                        builder.AppendContent($"{enumType}.{Name(f)}");
                     }
                 }
 
                 if (c <= 0)
-                    return builder.AppendContent($"{enumType}.{value}");
+                    return builder.AppendContent($"{enumType}.{Name(value)}");
                 else
                     return builder;
             }
             else
             {
-                return builder.AppendContent($"{enumType}.{value}");
+                return builder.AppendContent($"{enumType}.{Name(value)}");
             }
         }
 
