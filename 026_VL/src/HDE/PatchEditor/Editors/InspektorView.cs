@@ -201,7 +201,7 @@ namespace VL.HDE.PatchEditor.Editors
                 // Rectangles are offset from the first editor's corner, so the backdrop path is in
                 // panel-local coordinates.
                 var topleft = FEditors.First().Bounds.Location;
-                FBackdrop.AddRects(FEditors.Select(e => new RectangleF(e.Bounds.Location.Minus(topleft), e.Bounds.Size)));
+                FBackdrop.AddRects(FEditors.Select(e => new RectangleF(GeometryExtensions.Minus(e.Bounds.Location, topleft), e.Bounds.Size)));
 
                 FBackdropNeedsUpdate = false;
             }
