@@ -13,11 +13,11 @@ namespace VL.HDE
         RectangleF? Bounds = null,
         bool IsFullscreen = false)
     {
-        static uint s_id;
+        static int s_id;
 
         /// <summary>
         /// Hack needed because docking requires the persistent string to change
         /// </summary>
-        public uint Id { get; init; } = Interlocked.Increment(ref s_id);
+        public uint Id { get; init; } = (uint)Interlocked.Increment(ref s_id);
     }
 }

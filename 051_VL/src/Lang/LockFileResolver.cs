@@ -459,6 +459,15 @@ namespace VL.Lang
                 }
             }
 
+            // A .NET Framework host carries no deps.json: the framework's own assemblies come from the running framework's folder
+            if (PackageProvider.CompilationLibraries.IsEmpty)
+            {
+                var frameworkDir = Path.GetDirectoryName(typeof(object).Assembly.Location);
+                foreach (var dir in new[] { frameworkDir, Path.Combine(frameworkDir, "Facades") })
+                    if (AssemblyUtils.TryGetAssemblyInDirectory(reference.Name, dir, out var frameworkFile))
+                        return frameworkFile;
+            }
+
             return null;
         }
 

@@ -99,7 +99,7 @@ namespace VL.UI.Core
                                 using (NoTracing(scope))
                                 using (RuntimeCommandException.Shield())
                                 {
-                                    viewerInstance.Update(obj, new ViewerContext(0, null), out var w);
+                                    viewerInstance.Update(obj, ViewerContext.New(isTooltip: true), out var w);
 
                                     prepare(w!);
                                     render();

@@ -370,7 +370,7 @@ namespace VL.HDE.PatchEditor
                     if (document is not null)
                     {
                         var solution = session.CurrentSolution;
-                        var newSolution = session.CloseDocument(document);
+                        var newSolution = session.CloseDocument(document.Identity, showDialogIfChanged: true);
                         // If the solution is returned unchanged, the user cancelled closing the
                         // document, so the tab stays open too.
                         if (newSolution == solution)

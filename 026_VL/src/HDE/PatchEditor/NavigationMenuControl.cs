@@ -50,7 +50,7 @@ namespace VL.HDE.PatchEditor
             (DocumentButton.DropDown as ToolStripDropDownMenu).ShowItemToolTips = showItemTooltips;
             (PreviousButton.DropDown as ToolStripDropDownMenu).ShowImageMargin = false;
             (PreviousButton.DropDown as ToolStripDropDownMenu).ShowItemToolTips = showItemTooltips;
-            MainToolStrip.Renderer = new CoolToolStripRenderer(MainToolStrip, ToolbarThemeColors: false);
+            MainToolStrip.Renderer = new CoolToolStripRenderer(MainToolStrip);
 
             ResizeControls();
             UpdateColors();

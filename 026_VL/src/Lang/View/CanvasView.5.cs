@@ -108,7 +108,7 @@ namespace VL.Lang.View
                     // hub, read from its sink part when linking sink to source and from its output
                     // part otherwise. It is disposed first thing on mouse up, so the value stops
                     // changing once the drop is handled.
-                    FRuntimeSubscription = RuntimeUtils.GetOneValuePerFrame(dataHub, instance.PatchHandleStream, sinkToSource ? Symbols.SymbolRendering.ElementPart.Sink : Symbols.SymbolRendering.ElementPart.Output).Do(v => FRuntimeValue = v).Subscribe();
+                    FRuntimeSubscription = RuntimeUtils.GetOneValuePerFrame(dataHub, instance.PatchHandleStream, sinkToSource ? Symbols.SymbolRendering.ElementPart.IncomingPart : Symbols.SymbolRendering.ElementPart.OutgoingPart).Do(v => FRuntimeValue = v).Subscribe();
                 }
             }
 

@@ -186,7 +186,7 @@ namespace VL.Lang.View
                     var canvas = region?.GetDefiningCanvas() ?? (elementPicks.FirstOrDefault() as CanvasLabelView)?.Canvas;
                     if (canvas != null)
                     {
-                        Instance.EditorControl.OpenCanvas(canvas, null, inTabPage: true);
+                        Instance.EditorControl.OpenCanvas(canvas, null);
                         // Break the chain of actions
                         return null;
                     }
@@ -241,7 +241,7 @@ namespace VL.Lang.View
                             var removed = elementPicks.OfType<LinkView>().Concat(Instance.SelectedLinks).Select(link => link.Link).Distinct();
                             // Links live in the parent definition when there is one, so removal
                             // starts from there.
-                            var parent = Instance.Canvas.ParentDefinition ?? Instance.Canvas;
+                            var parent = (Compound)Instance.Canvas.ParentDefinition ?? Instance.Canvas;
                             var sln = parent
                                 .RemoveDescendentsEager(removed)
                                 .Solution.WithTempCompilation();

@@ -37,7 +37,7 @@ namespace VL.Lang.View
             private void DoMouseEnter(ControlPointView view, VMouseEventArgs arg)
             {
                 var controlPoint = view.ControlPoint;
-                ElementPart part = ElementPart.Body;
+                ElementPart part = ElementPart.Undecided;
                 if (view.ControlPoint.IsBorderControlPoint)
                 {
                     // Kept in a field so later handling can tell which side of the border point
@@ -45,11 +45,11 @@ namespace VL.Lang.View
                     FHoveredAsSink = view.HoveredAsSink(arg.WorldLocation);
                     if (FHoveredAsSink)
                     {
-                        part = ElementPart.Input;
+                        part = ElementPart.IncomingPart;
                     }
                     else
                     {   
-                        part = ElementPart.Output;
+                        part = ElementPart.OutgoingPart;
                     }
                 }
                 this.PrepareToolTip(view, view.TooltipLocation, showBorder: false);
@@ -96,7 +96,7 @@ namespace VL.Lang.View
                 {
                     if (view.Model.GetSymbol() is CanvasSymbol canvasSymbol)
                     {
-                        var info = ElementHelpers.GetElementInfo(canvasSymbol, view.Model, ElementPart.Body);
+                        var info = ElementHelpers.GetElementInfo(canvasSymbol, view.Model, ElementPart.Undecided);
                         var tooltipWrapper = new TooltipWrapper(info);
                         ToolTip.Subscription = ViewHelpers.ShowTooltip(tooltipWrapper, Instance.Scope);
                     }
@@ -114,7 +114,7 @@ namespace VL.Lang.View
                 {
                     if (view.Model.GetSymbol() is ISlotSymbol slotSymbol)
                     {
-                        var info = ElementHelpers.GetElementInfo(slotSymbol, view.Model, ElementPart.Body);
+                        var info = ElementHelpers.GetElementInfo(slotSymbol, view.Model, ElementPart.Undecided);
                         var tooltipWrapper = new TooltipWrapper(info);
                         ToolTip.Subscription = ViewHelpers.ShowTooltip(tooltipWrapper, Instance.Scope);
                     }
@@ -130,7 +130,7 @@ namespace VL.Lang.View
                         var opSymbol = doc.DefinedSymbols[patch.Name.NamePart].OfType<IOperationDefinitionSymbol>().FirstOrDefault(o => o.UniqueId.ElementId == patch.SerializedId);
                         if (opSymbol is object)
                         {
-                            var info = ElementHelpers.GetElementInfo(opSymbol, view.Model, ElementPart.Body);
+                            var info = ElementHelpers.GetElementInfo(opSymbol, view.Model, ElementPart.Undecided);
                             var tooltipWrapper = new TooltipWrapper(info);
                             ToolTip.Subscription = ViewHelpers.ShowTooltip(tooltipWrapper, Instance.Scope);
                         }

@@ -122,7 +122,7 @@ namespace VL.Lang.View
         /// again.
         /// </summary>
         internal LiveElement LiveElement => 
-            FLiveElement ??= CreateLiveElement(SymbolRendering.ElementPart.None);
+            FLiveElement ??= CreateLiveElement(SymbolRendering.ElementPart.Undecided);
 
         internal LiveElement CreateLiveElement(SymbolRendering.ElementPart elementPart)
         {

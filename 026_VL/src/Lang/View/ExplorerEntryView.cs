@@ -240,7 +240,7 @@ namespace VL.Lang.View
             }
 
             this.Invalidate();
-            CanvasView.RequestUpdateSceneAndDraw(includePatch: false);
+            CanvasView.RequestUpdateSceneAndDraw();
         }
 
         public override bool IntersectsWith(PickData pickData)

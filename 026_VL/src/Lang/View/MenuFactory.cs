@@ -1409,7 +1409,7 @@ namespace VL.Lang.View
                     if (definition.PinGroupKind != PinGroupKind.None)
                     {
                         // Dynamic pin
-                        return new PinAndOrderInfo(pin, definition.Ordinal, GetPinPosition(pin), definition.PinGroupKind == PinGroupKind.Variadic ? GetPinGroupName(definition) : null);
+                        return new PinAndOrderInfo(pin, definition.Ordinal, GetPinPosition(pin), definition.PinGroupKind == PinGroupKind.Variadic ? definition.GetPinGroupName() : null);
                     }
                     else
                     {

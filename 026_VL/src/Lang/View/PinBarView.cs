@@ -115,7 +115,7 @@ namespace VL.Lang.View
             pinGroupVisualizers = tempPinGroupVisualizers;
             foreach (var pinGroup in pinGroups)
             {
-                var key = GetPinGroupName(pinGroup);
+                var key = pinGroup.GetPinGroupName();
                 if (!previousVisualizers.TryGetValue(key, out var visualizer))
                 {
                     visualizer = CanvasEditor.CreateRectangle();
@@ -208,7 +208,7 @@ namespace VL.Lang.View
             var pinGroupName =
                 pin.Pin.GetSymbol() is IPinSymbol symbol &&
                 symbol.Definition is IPinDefinitionSymbol pinDefinition
-                ? GetPinGroupName(pinDefinition)
+                ? pinDefinition.GetPinGroupName()
                 : null;
 
             if (pinGroupName != null && pinGroupVisualizers.TryGetValue(pinGroupName, out var visualizer))

@@ -111,7 +111,7 @@ namespace VL.Lang.View
             }
         }
 
-        static IObservable<Unit> GetTicks(this View view)
+        static IObservable<TimeSpan> GetTicks(this View view)
         {
             return view.CanvasView.Session.Ticks;
         }
@@ -140,7 +140,7 @@ namespace VL.Lang.View
             var ticks = GetTicks(canvasView);
             var fallbackStrategy = liveElement.DataStream
                 .Sample(ticks)
-                .Do(v => canvasView.Tooltip.Text = nodeView.Node.GetTooltip());
+                .Do(v => canvasView.Tooltip.Text = nodeView.Node.GetTooltip(ElementPart.Undecided));
             return ShowTooltip(liveElement, canvasView.Scope, fallbackStrategy);
         }
 
@@ -150,7 +150,7 @@ namespace VL.Lang.View
             var canvasView = linkView.CanvasView;
             var ticks = GetTicks(canvasView);
             var fallbackStrategy = liveElement.DataStream.Sample(ticks)
-                .Do(v => canvasView.Tooltip.Text = linkView.Link.GetTooltip());
+                .Do(v => canvasView.Tooltip.Text = linkView.Link.GetTooltip(ElementPart.Undecided));
             return ShowTooltip(liveElement, canvasView.Scope, fallbackStrategy);
         }
 

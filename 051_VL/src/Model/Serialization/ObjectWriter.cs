@@ -61,7 +61,8 @@ namespace VL.Model.Serialization
             // underlying integer and would otherwise be written as a number instead of its name.
             if (type.IsEnum)
             {
-                Write(value.ToString());
+                // The first declared name of the value: Mono names an aliased value by a later alias (InputPinFlag for InputPin).
+                Write(type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => Equals(f.GetValue(null), value))?.Name ?? value.ToString());
                 return;
             }
 

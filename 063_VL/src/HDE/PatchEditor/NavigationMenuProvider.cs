@@ -1,6 +1,6 @@
 using Microsoft.Cci;
 using NuGet;
-using NuGet.Versioning;
+using SemanticVersion = NuGet.Versioning.NuGetVersion;
 using System;
 using System.Linq;
 using System.ComponentModel;
@@ -105,17 +105,18 @@ namespace VL.HDE.PatchEditor
             Solution = Session.CurrentSolution;
         }
 
-        private void Session_SolutionUpdated(object sender, SolutionUpdateEventArgs e)
+        private System.Threading.Tasks.Task Session_SolutionUpdated(object sender, SolutionUpdateEventArgs e)
         {
             // Only updates that change the solution structure rebuild the menus. The handler may
             // run off the UI thread, so the update is marshalled through Invoke.
-            if ((e.Kind & VLSession.SolutionUpdateKind.SolutionStructure) > 0)
+            if ((e.Kind & SolutionUpdateKind.SolutionStructure) > 0)
             {
                 FPatchEditor.Invoke((Action)(() =>
                 {
                     this.Solution = e.Solution;
                 }));
             }
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         private void PatchEditor_SelectedCanvasChanged(object sender, SelectedCanvasChangedEventArgs e)
@@ -610,7 +611,7 @@ namespace VL.HDE.PatchEditor
         private void SaveDocument(MenuEntry menuEntry)
         {
             // Saving changes no code, so the new solution is made current without compiling.
-            Solution.GetDocument((DocumentId)menuEntry.Tag).Save(false).Solution.MakeCurrent(VLSession.SolutionUpdateKind.DontCompile);
+            Solution.GetDocument((DocumentId)menuEntry.Tag).Save(false).Solution.MakeCurrent(SolutionUpdateKind.DontCompile);
             OnUpdate?.Invoke();
         }
 
@@ -635,7 +636,7 @@ namespace VL.HDE.PatchEditor
                     solution = solution.GetOrAddDocument(oldDocPath, false, true)?.Solution ?? solution;
                 }
 
-                solution.MakeCurrent(VLSession.SolutionUpdateKind.DontCompile);
+                solution.MakeCurrent(SolutionUpdateKind.DontCompile);
                 OnUpdate?.Invoke();
             }
         }
@@ -1174,14 +1175,14 @@ namespace VL.HDE.PatchEditor
         private void AddDocumentDependencyEntry(MenuEntry menuEntry)
         {
             var tag = menuEntry.Tag as Tag;
-            var docDep = Solution.GetDescendent<DocumentDependency>(tag.Identity);
+            var docDep = Solution.GetDescendent(tag.Identity) as DocumentDependency;
 
             AddDocumentMenuEntries(menuEntry, docDep.ReferencedDocument, tag.ParentMenuEntry, tag.DocumentIDs, tag.AllowRemove);
         }
 
         private void AddAllDependencies(MenuEntry menuEntry)
         {
-            var forwardsGraph = (menuEntry.Tag as IEnumerable<ElementId>).Select(id => Solution.GetDescendent<Dependency>(id));
+            var forwardsGraph = (menuEntry.Tag as IEnumerable<ElementId>).Select(id => Solution.GetDescendent(id) as Dependency);
             foreach (var dependency in forwardsGraph)
             {
                 var d = new MenuEntry(dependency.Name, CheckDependency) { Tag = (ElementId)dependency.Identity };
@@ -1198,7 +1199,7 @@ namespace VL.HDE.PatchEditor
 
         private void CheckDependency(MenuEntry menuEntry)
         {
-            var dependency = Solution.GetDescendent<Dependency>((ElementId)menuEntry.Tag);
+            var dependency = Solution.GetDescendent((ElementId)menuEntry.Tag) as Dependency;
             // Toggling turns the dependency's forward flag on or off. A dependency that cannot be
             // found is ignored.
             dependency?
@@ -1392,7 +1393,7 @@ namespace VL.HDE.PatchEditor
 
         public void CloseActiveDocument(MenuEntry menuEntry)
         {
-            Session.CurrentSolution.CloseDocument(ActiveDocument);
+            Session.CloseDocument(ActiveDocument.Identity, showDialogIfChanged: true);
         }
 
         private void RemoveIDItem(MenuEntry menuEntry)

@@ -84,7 +84,7 @@ namespace VL.HDE.PatchEditor.Editors
         }
 
         public CollectionEditor(CanvasView canvasView, VL.Lang.View.View parentView, Type type, Type elementType, TCollection value)
-            : base(canvasView, parentView, type, elementType, value)
+            : base(canvasView, parentView, type, elementType, value, default)
         {
             GapBetweenEntries = true;
 

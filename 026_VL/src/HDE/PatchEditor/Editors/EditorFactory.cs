@@ -283,7 +283,7 @@ namespace VL.HDE.PatchEditor.Editors
                 // named in the nameof expression only serve to name that method.
                 return (IValueEditor)typeof(MonadicEditor<,>)
                     .MakeGenericType(t, t.GenericTypeArguments[0])
-                    .GetMethod(nameof(MonadicEditor<VL.Core.Dynamic.IDynamicMonadicValue<object?>, object?>.New), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
+                    .GetMethod(nameof(MonadicEditor<object, object>.New), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
                     .Invoke(null, [context]);
             }
         }

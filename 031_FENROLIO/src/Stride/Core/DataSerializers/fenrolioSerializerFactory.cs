@@ -14,8 +14,8 @@ public static class fenrolioSerializerFactory
     {
         var serializers = new Stride.Core.Serialization.AssemblySerializers(typeof(fenrolioSerializerFactory).GetTypeInfo().Assembly);
 
-        serializers.Modules.Add(typeof(VL_CoreSerializerFactory).GetTypeInfo().Module);
-        serializers.Modules.Add(typeof(Stride_CoreSerializerFactory).GetTypeInfo().Module);
+        serializers.Modules.Add(typeof(VL.Core.AppHost).GetTypeInfo().Module);
+        serializers.Modules.Add(typeof(Stride.Core.Serialization.AssemblySerializers).GetTypeInfo().Module);
 
         // Starts the "Default" profile empty, then makes the serializers known to the factory.
         serializers.Profiles["Default"] = new AssemblySerializersPerProfile();
