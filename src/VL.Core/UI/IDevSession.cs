@@ -11,8 +11,11 @@ namespace VL.Lang.PublicAPI
         void ReportException(Exception e);
 
         // What the editor offers libraries besides (its SessionManager implements all of them; the members that return the
-        // model's ISolution — CurrentSolution, CloseDocumentOfNode — need a type VL.Core cannot name).
+        // model's ISolution are typed object, as VL.Core cannot name VL.Lang.PublicAPI.ISolution).
         VL.Core.Commands.ICommandList Commands { get; }
+        object CurrentSolution { get; }
+        object CloseDocumentOfNode(uint nodeID, bool showDialogIfChanged);
+        object CloseDocumentOfNode(VL.Core.UniqueId nodeID, bool showDialogIfChanged);
         VL.Lib.IO.Keys OneUp { get; }
         void CloseDocument(VL.Lib.IO.Path filePath, bool showDialogIfChanged);
         void OpenDocument(VL.Lib.IO.Path filePath);

@@ -928,7 +928,7 @@ namespace VL.UI.Forms
         #region IDevSession API
         ICommandList IDevSession.Commands => commandService;
 
-        ISolution IDevSession.CurrentSolution => new SolutionRecorder();
+        object IDevSession.CurrentSolution => new SolutionRecorder();
 
         Lib.IO.Keys IDevSession.OneUp => Shortcuts.OneUp;
 
@@ -937,7 +937,7 @@ namespace VL.UI.Forms
             Session.CloseDocument(filePath.ToString(), showDialogIfChanged);
         }
 
-        ISolution IDevSession.CloseDocumentOfNode(uint nodeID, bool showDialogIfChanged)
+        object IDevSession.CloseDocumentOfNode(uint nodeID, bool showDialogIfChanged)
         {
             var solution = Session.CurrentSolution;
             // An unknown id returns the solution unchanged.
@@ -946,7 +946,7 @@ namespace VL.UI.Forms
                 : solution;
         }
 
-        ISolution IDevSession.CloseDocumentOfNode(UniqueId nodeID, bool showDialogIfChanged)
+        object IDevSession.CloseDocumentOfNode(UniqueId nodeID, bool showDialogIfChanged)
         {
             var solution = Session.CloseDocumentOfNode(nodeID, showDialogIfChanged);
             return solution;

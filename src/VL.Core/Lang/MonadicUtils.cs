@@ -1,0 +1,26 @@
+using System;
+
+namespace VL.Core
+{
+    public static class MonadicUtils
+    {
+        /// <summary>
+        /// The editor registered for the monadic type TMonad wrapping TValue; null when none.
+        /// </summary>
+        public static IMonadicValueEditor<TValue, TMonad> GetMonadicEditor<TValue, TMonad>()
+        {
+            return AppHost.CurrentOrGlobal?.Services.GetService(typeof(IMonadicValueEditor<TValue, TMonad>)) as IMonadicValueEditor<TValue, TMonad>;
+        }
+
+        /// <summary>
+        /// Whether an editor is registered for the monadic type, which wraps its first generic argument.
+        /// </summary>
+        public static bool HasMonadicValueEditor(this Type type)
+        {
+            if (!type.IsConstructedGenericType)
+                return false;
+            var editorType = typeof(IMonadicValueEditor<,>).MakeGenericType(type.GenericTypeArguments[0], type);
+            return AppHost.CurrentOrGlobal?.Services.GetService(editorType) != null;
+        }
+    }
+}
