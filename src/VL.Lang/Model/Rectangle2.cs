@@ -74,6 +74,8 @@ namespace VL.Model
         void IObjectWriteable.WriteTo(ObjectWriter writer) => writer.Write(ToString());
 
         public static explicit operator System.Drawing.Rectangle(Rectangle2 r) => new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
+        public static implicit operator System.Drawing.RectangleF(Rectangle2 r) => new System.Drawing.RectangleF(r.X, r.Y, r.Width, r.Height);
+        public static implicit operator Rectangle2(System.Drawing.RectangleF r) => new Rectangle2((int)Math.Round(r.X), (int)Math.Round(r.Y), (int)Math.Round(r.Width), (int)Math.Round(r.Height));
 
         public static bool operator ==(Rectangle2 a, Rectangle2 b) => a.Equals(b);
         public static bool operator !=(Rectangle2 a, Rectangle2 b) => !a.Equals(b);

@@ -32,6 +32,7 @@ namespace VL.Model
         void IObjectWriteable.WriteTo(ObjectWriter writer) => writer.Write(ToString());
 
         public static implicit operator Size2(System.Drawing.SizeF s) => new Size2((int)Math.Round(s.Width), (int)Math.Round(s.Height));
+        public static implicit operator System.Drawing.SizeF(Size2 s) => new System.Drawing.SizeF(s.Width, s.Height);
         public static bool operator ==(Size2 a, Size2 b) => a.Equals(b);
         public static bool operator !=(Size2 a, Size2 b) => !a.Equals(b);
 
