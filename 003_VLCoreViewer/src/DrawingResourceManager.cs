@@ -68,11 +68,11 @@ public static class DrawingResourceManager
         });
     }
 
-    public static SKPaint GetPenForLink(SKColor color, float width, DashStyle dashStyle, float[] dashPattern)
+    public static SKPaint GetPenForLink(SKColor color, float width, DashStyle dashStyle, float[] dashPattern = null)
     {
-        // For the named dash styles the custom pattern is ignored, yet its sum still forms part of
-        // the key and must not be null.
-        return FPenForLinkCache.EnsureValue((color, width, dashStyle, dashPattern.Sum()), x =>
+        // For the named dash styles the custom pattern is ignored (and may be left out); its sum
+        // still forms part of the key.
+        return FPenForLinkCache.EnsureValue((color, width, dashStyle, dashPattern?.Sum() ?? 0), x =>
         {
             // The named patterns are fixed lengths such as 3 on, 1 off; width is passed in but the
             // returned values do not scale with it.

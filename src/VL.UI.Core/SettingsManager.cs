@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace VL.UI.Core
     {
         static Settings FSettings;
         static Settings FDefaultSettings;
+        static SettingsManager FLoaded;
 
         /// <summary>
         /// The user's settings. Before a manager exists these are the defaults.
@@ -45,6 +47,7 @@ namespace VL.UI.Core
         {
             FSubscription?.Dispose();
             FFile = file;
+            FLoaded = this;
 
             if (File.Exists(file))
             {
@@ -75,6 +78,46 @@ namespace VL.UI.Core
 
             FSubscription = System.Reactive.Linq.Observable.Merge(Enumerable.Select(Settings.Channels, c => System.Reactive.Linq.Observable.Select(c.ChannelOfObject, _ => 0)))
                 .Subscribe(_ => Save());
+        }
+
+        /// <summary>
+        /// Opens the settings file (written first if no setting was changed yet) with the program the system opens it with.
+        /// </summary>
+        public static void OpenInEditor()
+        {
+            var manager = FLoaded;
+            if (manager?.FFile == null)
+                return;
+            if (!File.Exists(manager.FFile))
+                manager.Save();
+            Process.Start(manager.FFile);
+        }
+
+        /// <summary>
+        /// Shows the settings file in the file explorer (elsewhere than on Windows: opens its folder).
+        /// </summary>
+        public static void ShowInExplorer()
+        {
+            var file = FLoaded?.FFile;
+            if (file == null)
+                return;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                Process.Start("explorer.exe", "/select, " + file);
+            else
+                Process.Start(Path.GetDirectoryName(Path.GetFullPath(file)));
+        }
+
+        /// <summary>
+        /// Sets every setting back to its default value; the file is saved as on any change.
+        /// </summary>
+        public static void ResetToDefaults()
+        {
+            foreach (var channel in Settings.Channels)
+            {
+                var name = SettingsHelper.GetKeyName(channel);
+                var defaultChannel = DefaultSettings.Channels.First(c => SettingsHelper.GetKeyName(c) == name);
+                channel.Object = defaultChannel.Object;
+            }
         }
 
         void Save()

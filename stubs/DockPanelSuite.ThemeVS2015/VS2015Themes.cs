@@ -1,6 +1,6 @@
 // Stand-in for DockPanelSuite.ThemeVS2015 (package not served; the core package holds no public theme and DockPanel
 // needs one to show): the VS2015 dark and light themes take the core library's own built-in theme (its dock pane caption,
-// tab strip, auto-hide strip, indicators, palette and images). The editor replaces the palette with its style colours
+// tab strip, auto-hide strip, indicators; it has no palette, see below). The editor replaces the palette with its style colours
 // (026 DockThemes), so dark and light differ only in what the editor leaves to the base palette.
 using System;
 using System.Reflection;
@@ -23,11 +23,20 @@ namespace WeifenLuo.WinFormsUI.Docking
                 if (property.CanRead && property.CanWrite)
                     property.SetValue(Extender, property.GetValue(source.Extender));
             Skin = source.Skin;
-            ColorPalette = source.ColorPalette;
+            // The built-in theme has no palette: start from an empty one (every colour Color.Empty); the editor overrides
+            // the colours it shows (026 DockThemes copies this palette and sets its style colours on top).
+            ColorPalette = source.ColorPalette ?? new DockPanelColorPalette(new EmptyPaletteFactory());
             ImageService = source.ImageService;
             PaintingService = source.PaintingService;
             ToolStripRenderer = (System.Windows.Forms.ToolStripRenderer)typeof(ThemeBase)
                 .GetProperty("ToolStripRenderer", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(source);
+        }
+    }
+
+    sealed class EmptyPaletteFactory : IPaletteFactory
+    {
+        public void Initialize(DockPanelColorPalette palette)
+        {
         }
     }
 

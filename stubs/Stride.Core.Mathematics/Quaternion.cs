@@ -26,6 +26,12 @@ namespace Stride.Core.Mathematics
         public Quaternion(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
         public Quaternion(Vector4 value) { X = value.X; Y = value.Y; Z = value.Z; W = value.W; }
         public Quaternion(Vector3 value, float w) { X = value.X; Y = value.Y; Z = value.Z; W = w; }
+        public Quaternion(float[] values)
+        {
+            if (values == null) throw new ArgumentNullException(nameof(values));
+            if (values.Length != 4) throw new ArgumentOutOfRangeException(nameof(values), "There must be four and only four input values for Quaternion.");
+            X = values[0]; Y = values[1]; Z = values[2]; W = values[3];
+        }
 
         public bool IsIdentity => Equals(Identity);
         public bool IsNormalized => Math.Abs(LengthSquared() - 1f) < MathUtil.ZeroTolerance;

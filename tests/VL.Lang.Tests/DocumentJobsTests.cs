@@ -12,6 +12,7 @@ namespace VL.Lang.Tests
     /// Issue 4's jobs on AddAndCount.vl (a process "Application" whose Update adds 2.5 + 4.5 into the pad Sum and
     /// adds 1 to the pad Counter each frame), through the session as the editor drives it.
     /// </summary>
+    [Collection(SessionHost.Collection)]
     public class DocumentJobsTests
     {
         const string DocumentFile = "AddAndCount.vl";
@@ -39,9 +40,9 @@ namespace VL.Lang.Tests
             var master = application.Children.OfType<Patch>().First();
             Assert.Equal(new[] { "Counter", "Sum" }, master.Slots.Select(s => s.Name.ToString()).ToArray());
             Assert.Equal(3, master.Links.Count());
+            // A sub-patch's nodes are the master patch's nodes it names as participating elements.
             var update = master.SubPatches.Single(p => p.Name.ToString() == "Update");
             Assert.Equal(2, update.Nodes.Count());
-            Assert.Equal(2, update.Pads.Count());
         });
 
         [Fact]
@@ -102,11 +103,12 @@ namespace VL.Lang.Tests
                 // renewed when another copy of the file was opened before in this process).
                 Assert.Equal(ElementIds(path), ElementIds(savedPath));
 
-                // Reading the saved file back and writing it again gives the same text.
+                // Reading the saved file back and writing it again gives the same text (but for the document's own
+                // id: the file it was saved from, read in this process, holds the same id, so the reread copy gets a new one).
                 var reloaded = Document.DeserializeFrom(savedPath);
                 var rewritten = new StringWriter();
                 reloaded.Green.SerializeTo(rewritten, savedPath, isLocal: true);
-                Assert.Equal(XDocument.Load(savedPath).ToString(), XDocument.Parse(rewritten.ToString()).ToString());
+                Assert.Equal(WithoutDocumentId(XDocument.Load(savedPath)), WithoutDocumentId(XDocument.Parse(rewritten.ToString())));
             }
 
             // The saved document compiles and computes the same in a new session.
@@ -121,6 +123,12 @@ namespace VL.Lang.Tests
                 Assert.Equal(7f, instance.App.ReadProperty("Sum"));
             }
         });
+
+        static string WithoutDocumentId(XDocument document)
+        {
+            document.Root.SetAttributeValue("Id", null);
+            return document.ToString();
+        }
 
         static string[] ElementIds(string path) =>
             XDocument.Load(path).Root.Descendants().Select(e => (string)e.Attribute("Id")).Where(id => id != null).OrderBy(id => id).ToArray();

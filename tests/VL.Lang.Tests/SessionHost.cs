@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.VisualStudio.Threading;
@@ -23,6 +24,11 @@ namespace VL.Lang.Tests
     /// </summary>
     sealed class SessionHost : IDisposable
     {
+        /// <summary>
+        /// The test classes that start sessions run one after another (sessions of one process share the restore folder).
+        /// </summary>
+        public const string Collection = "Sessions";
+
         public readonly string Folder;
         public readonly TestSession Session;
         public readonly TestRuntime Runtime;
@@ -57,12 +63,17 @@ namespace VL.Lang.Tests
 
         /// <summary>
         /// Copies a document shipped with the tests into this host's folder (so saving never touches the original).
+        /// The copy gets a document id of its own: a second file with the id of a document read before in this
+        /// process is given a new id when it loads (and is then unsaved), so tests would depend on their order.
+        /// An edit (of the file's text) makes a variant of the document.
         /// </summary>
-        public string CopyDocument(string fileName)
+        public string CopyDocument(string fileName, Func<string, string> edit = null)
         {
             var source = Path.Combine(Path.GetDirectoryName(typeof(SessionHost).Assembly.Location), fileName);
             var target = Path.Combine(Folder, fileName);
-            File.Copy(source, target, overwrite: true);
+            var text = edit != null ? edit(File.ReadAllText(source)) : File.ReadAllText(source);
+            var documentId = (string)XDocument.Parse(text).Root.Attribute("Id");
+            File.WriteAllText(target, text.Replace($"Id=\"{documentId}\"", $"Id=\"{GUIDEncoders.GuidTobase62(Guid.NewGuid())}\""));
             return target;
         }
 

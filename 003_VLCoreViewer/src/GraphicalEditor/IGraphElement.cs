@@ -111,7 +111,11 @@ namespace VL.Core.Viewer.GraphicalEditor
         AdjustHeight = FitWidth,
         UniformWidth = FitWidth,
         AdjustWidth = FitHeight,
-        UniformHeight = FitHeight
+        UniformHeight = FitHeight,
+        // The editor's names for icons sized by their height, keeping their proportions.
+        Clip = FitHeight,
+        Fit = FitHeight,
+        Uniform = FitHeight
     }
 
     /// <summary>

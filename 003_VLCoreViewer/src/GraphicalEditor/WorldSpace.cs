@@ -147,7 +147,9 @@ namespace VL.Core.Viewer.GraphicalEditor
         ManualSelect,
         // The names the canvas's text uses for the same modes.
         AlwaysSelectFirstCompletion = AutoSelect,
-        Explicit = ManualSelect
+        Explicit = ManualSelect,
+        // The editor's name for completions that only filter what the user types.
+        AddAsFilterToUser = ManualSelect
     }
 
     public interface ICanvas

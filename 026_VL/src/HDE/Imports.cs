@@ -91,7 +91,7 @@ static class Imports
             );
 
         IEnumerable<ImportedConcreteTypeSymbol> GetSymbols()
-            => typeSymbols.OrderBy(t => t.OriginalName, StringComparer.OrdinalIgnoreCase);
+            => typeSymbols.OrderBy(t => (string)t.OriginalName, StringComparer.OrdinalIgnoreCase);
     }
 
     static void LoadTypeMembers(
@@ -242,7 +242,7 @@ static class Imports
         General.LoadLevel(
             children,
             GetSymbols,
-            e => e.MethodSignature().Replace("get_", "").Replace("set_", "> "),
+            e => e.Symbol.MethodSignature().Replace("get_", "").Replace("set_", "> "),
             e => false,
             (e, n) =>
             {
@@ -270,7 +270,7 @@ static class Imports
         General.LoadLevel(
             children,
             GetSymbols,
-            e => e.MethodSignature(),
+            e => e.Symbol.MethodSignature(),
             e => false,
             (e, n) =>
             {
@@ -565,7 +565,7 @@ static class Imports
         var patch = Internal.Patch.Create(children: ImmutableArray.Create<Internal.Element>(canvas, importDefinition), name: default(NameAndVersion));
         var reference = type.ToTypeReference(resolver) as TypeReference;
 
-        var nodeBuilder = Internal.Node.Create(children: ImmutableArray.Create<Internal.Element>(patch), bounds: bounds, lastBounds: bounds, name: type.GetNameAsForwardedType(), nodeReference: ChoiceBasedNodeReference.ForwardTypeRegionRef, typeReference: reference).AttachSerializedId();
+        var nodeBuilder = Internal.Node.Create(children: ImmutableArray.Create<Internal.Element>(patch), bounds: bounds, name: type.GetNameAsForwardedType(), nodeReference: ChoiceBasedNodeReference.ForwardTypeRegionRef, typeAnnotation: reference).AttachSerializedId();
         var node = nodeBuilder.CreateRed();
 
         if (type.IsEnum())
@@ -618,18 +618,18 @@ static class Imports
         var pinBounds = new Rectangle2(bounds.Position, new Size2(10, 10));
         var resolver = solution.Documents.FirstOrDefault(d => d.Identity == docId).GetResolver();
 
-        Node node = Internal.Node.Create(bounds: pinBounds, lastBounds: pinBounds, name: e.Name, nodeReference: e.ToNodeReference(resolver), hasParserError: true).AttachSerializedId().CreateRed() as Node;
+        Node node = Internal.Node.Create(bounds: pinBounds, name: e.Name, nodeReference: e.ToNodeReference(resolver)).AttachSerializedId().CreateRed() as Node;
         var pins = new List<Internal.Pin>();
         foreach (var parameter in e.GetPins())
             if (parameter.Visibility == PinVisibility.Public)
                 pins.Add(Internal.Pin.Create(parameter.Name, parameter.Kind));
         node = node.Green.WithChildren(pins.ToImmutableArray()).CreateRed() as Node;
-        node = node.TrySimplifyPinRefs(e, resolver, fillDefaults: true);
+        node = PatchedNodeSymbol.TrySimplifyPinRefs(node, e, resolver);
 
         // The patch is marked parameterized when the operation definition is, so the region
         // carries the operation's type parameters.
-        var patch = Internal.Patch.Create(children: ImmutableArray.Create<Internal.Element>(node.Green), isParameterized: e.IsParameterized());
-        var nodeBuilder = Internal.Node.Create(children: ImmutableArray.Create<Internal.Element>(patch), bounds: bounds, lastBounds: bounds, name: e.Name, nodeReference: ChoiceBasedNodeReference.OperationDefinitionRef, hasParserError: true).AttachSerializedId();
+        var patch = Internal.Patch.Create(children: ImmutableArray.Create<Internal.Element>(node.Green), isGeneric: e.IsParameterized());
+        var nodeBuilder = Internal.Node.Create(children: ImmutableArray.Create<Internal.Element>(patch), bounds: bounds, name: e.Name, nodeReference: ChoiceBasedNodeReference.OperationDefinitionRef).AttachSerializedId();
         return nodeBuilder.CreateRed() as Node;
     }
 
@@ -642,7 +642,7 @@ static class Imports
         var importedElements = new HashSet<Element>();
         // Nodes are serialized as in a copy so the drop can be pasted as text; referenced elements
         // needing an artificial import are gathered into importedElements.
-        var copiedText = CopyPasteHelper.SerializeSelection(nodes, false, elementToArtificalImport: importedElements);
+        var copiedText = CopyPasteHelper.SerializeSelection(nodes, false, markedElements: importedElements);
         return new DataObject(DataFormats.StringFormat, copiedText);
     }
 

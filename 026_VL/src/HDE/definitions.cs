@@ -12,7 +12,7 @@ using VL.Model;
 using System.IO;
 using VL.HDE.PatchEditor;
 using VL.Lang.Packages;
-using Microsoft.CodeAnalysis.Shared.Extensions;
+using VL.Lang.VisualTree;
 
 namespace VL.HDE
 {
@@ -85,8 +85,8 @@ namespace VL.HDE
                         (VL.Model.Node n) => GetUsesAndUsedBy(n).Concat(c),
                         (Dependencies dep) => GetDependencies(dep.Doc).OrderBy(getText, StringComparer.OrdinalIgnoreCase),
                         (VL.Model.Patch p) => GetUsesAndUsedBy(p).Concat(c),
-                        (Uses u) => u.Node.GetUsedDefinitions().Select(i => (object)solution.GetElementFromSymbol(i.Definition)).OrderBy(getText, StringComparer.OrdinalIgnoreCase),
-                        (UsedBy ub) => ub.Node.GetUsedByDefinitions().Select(i => (object)solution.GetElementFromSymbol(i.Definition)).OrderBy(getText, StringComparer.OrdinalIgnoreCase),
+                        (Uses u) => u.Node.GetUsedDefinitions().Select(i => (object)i).OrderBy(getText, StringComparer.OrdinalIgnoreCase),
+                        (UsedBy ub) => ub.Node.GetUsedByDefinitions().Select(i => (object)i).OrderBy(getText, StringComparer.OrdinalIgnoreCase),
                         c
                     );
 

@@ -7,7 +7,7 @@ using VL.Lang;
 using VL.Lang.Symbols;
 using VL.Model;
 using VL.HDE.PatchEditor;
-using Microsoft.CodeAnalysis.Shared.Extensions;
+using VL.Lang.VisualTree;
 
 namespace VL.HDE
 {
@@ -30,7 +30,7 @@ namespace VL.HDE
             // Several open patches can belong to one document, so documents are made distinct by
             // identity before sorting.
             LoadLevel(tree.Children,
-                      () => patchEditor.OpenPatches.Select(c => c.Document).Distinct(Comparers.ByIdentity).OrderBy(d => d.FileName, StringComparer.OrdinalIgnoreCase),
+                      () => patchEditor.OpenPatches.Select(c => c.Document).Distinct<Document>(Comparers.ByIdentity).OrderBy(d => d.FileName, StringComparer.OrdinalIgnoreCase),
                       (d) => d.FileName,
                       (d) => true,
                       (d, n) => configureNode(d, n));
@@ -194,13 +194,13 @@ namespace VL.HDE
 
                 return name;
             },
-            (VL.Model.Node node) => node.Name,
+            (VL.Model.Node node) => (string)node.Name,
             (VL.Model.Dependency dep) => dep.TypeSwitch(
                     (DocumentDependency docDep) => "Doc: " + docDep.Name,
                     (PlatformDependency platDep) => "Dll: " + platDep.Name,
                     (NugetDependency nuget) => "Nuget: " + nuget.PackageId,
                      ""),
-            (VL.Model.Patch patch) => patch.Name,
+            (VL.Model.Patch patch) => (string)patch.Name,
             (VL.Model.Element e) => e.DebugInfo,
             element.ToString());
         }

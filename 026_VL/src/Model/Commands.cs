@@ -29,7 +29,7 @@ namespace VL.Model
                 return newPatch.GetNewElement(dh.Identity == hubToRemove ? newHub : dh);
             });
 
-            var newL = newPatch.GetOrAddLink(newHubs, asReference: tempLink.IsReference, asFeedback: tempLink.IsFeedback);
+            var newL = newPatch.GetOrAddLink(newHubs, isReference: tempLink.IsReference, isFeedback: tempLink.IsFeedback);
             var newSolution = newL.ParentDefinition;
             newSolution = newSolution.RemoveDescendent(hubToRemove);
             newSolution = newSolution.CleanInvalidElements();
@@ -48,7 +48,7 @@ namespace VL.Model
                 return newPatch.GetNewElement(dh.Identity == hubToReplace ? newHub : dh);
             });
 
-            var newL = newPatch.GetOrAddLink(newHubs, asReference: tempLink.IsReference, asFeedback: tempLink.IsFeedback);
+            var newL = newPatch.GetOrAddLink(newHubs, isReference: tempLink.IsReference, isFeedback: tempLink.IsFeedback);
             var newSolution = newL.ParentDefinition;
             newSolution = newSolution.CleanInvalidElements();
             return newL.GetFrom(newSolution);
@@ -183,7 +183,7 @@ namespace VL.Model
             var sinkT = ((IDataHubSymbol)link.Sink.GetSymbol()).SinkType;
 
             var (_, pinDef, _, _) = ConnectableNodeQuery.Create(curPatch.GetDocSymbols(), sourceT, sinkT)
-                                                        .GetResult((node.GetSymbol() as INodeSymbol).NodeDefinition, onlyConnectedAdapters: true);
+                                                        .GetResult((node.GetSymbol() as INodeSymbol).NodeDefinition, allowInvalidConnection: false);
             // The first pin definition is used for the sink side and the second for the source
             // side; a missing entry stays default.
             var sinkPinDef = pinDef.Length > 0 ? pinDef[0] : default;
@@ -253,7 +253,7 @@ namespace VL.Model
             {
                 var sinkType = (link.Sink.GetSymbol() as IDataHubSymbol)?.SinkType;
                 (var _, var pinDef, _, _) = new ConnectableNodeQuery(node.GetDocSymbols(), sinkType, false)
-                                                            .GetResult((node.GetSymbol() as INodeSymbol)?.NodeDefinition ?? Dummy.OperationDefinitionSymbol, onlyConnectedAdapters: true);
+                                                            .GetResult((node.GetSymbol() as INodeSymbol)?.NodeDefinition ?? Dummy.OperationDefinitionSymbol, allowInvalidConnection: false);
 
                 // pinDef[0] is read without a length check; pins are matched by definition name
                 // only.
@@ -272,7 +272,7 @@ namespace VL.Model
             {
                 var sourceType = (link.Source.GetSymbol() as IDataHubSymbol)?.SourceType;
                 (var _, var pinDef, _, _) = new ConnectableNodeQuery(node.GetDocSymbols(), sourceType, true)
-                                                            .GetResult((node.GetSymbol() as INodeSymbol)?.NodeDefinition ?? Dummy.OperationDefinitionSymbol, onlyConnectedAdapters: true);
+                                                            .GetResult((node.GetSymbol() as INodeSymbol)?.NodeDefinition ?? Dummy.OperationDefinitionSymbol, allowInvalidConnection: false);
 
                 var pinToConnect = node.Inputs.FirstOrDefault(p => (p.GetSymbol() as IPinSymbol)?.Definition?.Name == pinDef[0].Name);
                 if (pinToConnect != null)

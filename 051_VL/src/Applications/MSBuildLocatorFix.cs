@@ -11,6 +11,11 @@ namespace VL.Applications
     {
         public static VisualStudioInstance RegisterDefaults()
         {
+            // Mono runs the net48 build, into which no .NET SDK's MSBuild loads (the locator's net4x build only asks for
+            // Visual Studio and throws): nothing to register, C# project references stay unresolved there.
+            if (Type.GetType("Mono.Runtime") != null)
+                return null!;
+
             // Enumerate SDKs
             var instances = MSBuildLocator.QueryVisualStudioInstances(new VisualStudioInstanceQueryOptions
             {

@@ -75,8 +75,10 @@ namespace VL.Lang
         internal DevEnvHost(
             Assembly entryAssembly, 
             LoggerFactoryImpl loggerFactory = null,
-            ILogger defaultLogger = null) : base(
+            ILogger defaultLogger = null,
+            IServiceProvider services = null) : base(
                 new TypeRegistryImpl(VLTypeInfoFactory.Default), 
+                services: services,
                 loggerFactory: loggerFactory, 
                 defaultLogger: defaultLogger)
         {
@@ -108,6 +110,17 @@ namespace VL.Lang
         /// Provides access to the current solution. Models the whole VL project. Is the centerpiece of the compiler API.
         /// </summary>
         public abstract VL.Model.Solution CurrentSolution { get; }
+
+        /// <summary>
+        /// Undo and redo within the canvas's undo context; a host without edit history has nothing to undo.
+        /// </summary>
+        public virtual void Undo(VL.Model.Canvas canvas) { }
+
+        public virtual void Redo(VL.Model.Canvas canvas) { }
+
+        public virtual bool CanUndo(VL.Model.Canvas canvas) => false;
+
+        public virtual bool CanRedo(VL.Model.Canvas canvas) => false;
 
         /// <summary>
         /// Provides access to the global packages folder.

@@ -271,7 +271,7 @@ class DynamicEnumMonitor : IDisposable
             {
                 // This will update for every new input
                 // This can potentially cause excessively many messages - but let's see
-                if (!dynamicEnum.IsValid)
+                if (!dynamicEnum.IsValid())
                 {
                     // A new message is posted only when a different invalid value arrives.
                     // Re-running Update with the same instance keeps the existing message instead

@@ -14,6 +14,8 @@ namespace VL.Lang
         Info,
         ProbablyWrongButCouldBeDesired,
         Warning,
-        Error
+        Error,
+        /// <summary>An error the running program raised.</summary>
+        RuntimeError
     }
 }

@@ -27,6 +27,49 @@ namespace VL.Lang
         Category,
         Categories,
         TypeAnnotation,
-        IdentifierWithVersionAndTypeParameters
+        IdentifierWithVersionAndTypeParameters,
+
+        /// <summary>
+        /// One-shot actions and buttons: no text is entered, and a value editor keeps its value
+        /// on Alt+middle click.
+        /// </summary>
+        Activate,
+        Lock,
+        Apply,
+        Destroy,
+        Create,
+        Pin,
+        Button,
+
+        /// <summary>
+        /// The editor's names, each checked like the form it enters: free text (String and
+        /// MultiLineString are kept untrimmed), a single line, numbers, node and patch names,
+        /// pin and control point names, categories.
+        /// </summary>
+        Default = GeneralString,
+        Text = GeneralString,
+        String = GeneralString,
+        MultiLineString = GeneralString,
+        MultiLine = GeneralString,
+        NotesLabel = GeneralString,
+        Viewing = GeneralString,
+        EditorValue = GeneralString,
+        SingleLine = GeneralStringSingleline,
+        Name = GeneralStringSingleline,
+        DocumentName = GeneralStringSingleline,
+        EnumEntry = GeneralStringSingleline,
+        NumberInput = Integer,
+        Parameterization = Boolean,
+        Toggle = Boolean,
+        TypeReference = TypeAnnotation,
+        EditNodeName = IdentifierWithVersionAndTypeParameters,
+        PatchName = IdentifierWithVersionAndTypeParameters,
+        TypeOrPatchOrAttributeName = IdentifierWithVersionAndTypeParameters,
+        RenameOperation = IdentifierWithVersion,
+        RenameInterface = IdentifierWithVersion,
+        RenameProperty = IdentifierWithSpaces,
+        Alias = IdentifierWithSpaces,
+        DecisionOnTextualLevel = IdentifierWithSpaces,
+        CategoryName = Categories,
     }
 }

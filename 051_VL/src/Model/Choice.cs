@@ -73,20 +73,20 @@ namespace VL.Model
         public bool Favor { get; set; } = false;
         internal (VL.Lang.Symbols.INodeDefinitionSymbol, IConcreteTypeSymbol, int, bool) Symbol { get; set; }
 
-        public Choice(ElementKind kind, string name, string sortKey = null, bool @fixed = false, string summary = null, IEnumerable<string> tags = null)
-            : this(kind, (NameAndVersion)name, sortKey, @fixed, summary, tags)
+        public Choice(ElementKind kind, string name, string sortKey = null, bool Fixed = false, string description = null, IEnumerable<string> tags = null)
+            : this(kind, (NameAndVersion)name, sortKey, Fixed, description, tags)
         {
         }
 
-        public Choice(ElementKind kind, NameAndVersion name, string sortKey = null, bool @fixed = false, string summary = null, IEnumerable<string> tags = null)
+        public Choice(ElementKind kind, NameAndVersion name = default, string sortKey = null, bool Fixed = false, string description = null, IEnumerable<string> tags = null)
         {
             this.Kind = kind;
             this.Name = name;
-            this.Fixed = @fixed;
+            this.Fixed = Fixed;
             // Default sort key is the name part, followed by a space and the version part when
             // there is one.
             this.SortKey = sortKey ?? (name.HasVersion ? name.NamePart + " " + name.VersionPart : name.NamePart);
-            this.Summary = summary;
+            this.Summary = description;
             this.Tags = tags is object ? ImmutableArray.ToImmutableArray(tags) : ImmutableArray<string>.Empty;
         }
 

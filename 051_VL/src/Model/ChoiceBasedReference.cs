@@ -13,7 +13,7 @@ namespace VL.Model
     /// FetchMainChoice, supplies the name, kind, label and sort key.
     /// </summary>
     [DebuggerDisplay("{DebugInfo}")]
-    public abstract class ChoiceBasedReference : IChoiceBasedSymbolReference, IObjectWriteable
+    public abstract class ChoiceBasedReference : IChoiceBasedSymbolReference, IObjectWriteable, ICloneable
     {
         public ImmutableArray<IChoice> Choices { get; private set; } = ImmutableArray<IChoice>.Empty;
 

@@ -123,6 +123,11 @@ namespace VL.Model
 
         public Solution Solution => Root as Solution;
 
+        /// <summary>
+        /// The development host (session) the element is edited in.
+        /// </summary>
+        public DevEnvHost Session => DevEnvHost.Instance;
+
         public bool IsRooted => Solution != null;
 
         public ImmutableArray<Compound> Ancestors

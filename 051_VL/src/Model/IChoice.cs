@@ -17,6 +17,8 @@ namespace VL.Model
     public interface IActivateableChoice : IChoice
     {
         System.Collections.Generic.IEnumerable<IChoice> Unfold();
+        // Choices the reference drops before the unfolded ones are added (the node browser's category choices)
+        System.Collections.Generic.IEnumerable<IChoice> ToBeRemoved { get; }
     }
 
     [Flags]

@@ -18,6 +18,9 @@ namespace VL.Model
         Outgoing = 3,
 
         /// <summary>Visible links surrounding exactly one arbitrarily selected element.</summary>
-        Surrounding = 4
+        Surrounding = 4,
+
+        /// <summary>The editor's name of Between: links within the (deeply expanded) selection.</summary>
+        Deep = Between
     }
 }

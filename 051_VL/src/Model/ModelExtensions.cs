@@ -401,6 +401,10 @@ namespace VL.Model
             return container.BatchUpdate(c => c.UpdateSelfAndDescendentsBottomUp(update, traverseIntoCanvases));
         }
 
+        public static TContainer UpdateDescendentsBottomUp<TContainer>(this TContainer container, Func<Element, object> update, bool traverseIntoCanvases = true)
+            where TContainer : Compound
+            => container.UpdateDescendentsBottomUp<TContainer, Element>(update, traverseIntoCanvases);
+
         public static TContainer UpdateDescendentsBottomUp<TContainer, TElement>(this TContainer container, Func<TElement, object> update, bool traverseIntoCanvases = true)
             where TContainer : Compound
             where TElement : Element
@@ -2187,6 +2191,21 @@ namespace VL.Model
         {
             return element.GetRuntimeMessages().Any(m => m.Severity >= MessageSeverity.Error);
         }
+
+        /// <summary>
+        /// The solution the elements are part of (null for none).
+        /// </summary>
+        public static Solution GetSolution(this IEnumerable<Element> elements) => elements.FirstOrDefault()?.Solution;
+
+        /// <summary>
+        /// Renames any element that has a name (a fragment renames its operation).
+        /// </summary>
+        public static Element WithName(this Element element, string name) => element switch
+        {
+            IRenameable<Element> renameable => renameable.WithName(name),
+            Overlay overlay => overlay.WithName(name),
+            _ => throw new InvalidOperationException($"{element} has no name to change"),
+        };
 
         public static bool HasErrors(this Element element)
         {

@@ -14,6 +14,22 @@ namespace VL.Model
         InterfaceDefinition = 0xe200000090800000,
         ForwardClassDefinition = 0xe2000000a0000000,
         ForwardRecordDefinition = 0xe2000000c0000000,
+
+        /// <summary>
+        /// The editor's names. Process is the container definition (the "Process" choice creates
+        /// one); Forward is the immutable forward, ForwardMutable the mutable one; Static, the
+        /// kind an imported enum type gets, is the immutable forward too. _NotAKind matches no
+        /// definition.
+        /// </summary>
+        Process = ContainerDefinition,
+        Operation = OperationDefinition,
+        Record = RecordDefinition,
+        Class = ClassDefinition,
+        Interface = InterfaceDefinition,
+        Forward = ForwardRecordDefinition,
+        ForwardMutable = ForwardClassDefinition,
+        Static = ForwardRecordDefinition,
+        _NotAKind = 0,
     }
 
     /// <summary>

@@ -5,6 +5,13 @@ namespace VL.Model
 {
     public static class NodeKindHelper
     {
+        /// <summary>
+        /// The bits of a type kind, and those of the types patches define (container types:
+        /// classes, records, interfaces; the low half of ContainerDefinition).
+        /// </summary>
+        public const ElementKind TypeBitmask = ElementKind.TypeFlag;
+        public const ElementKind Patch = ElementKind.ContainerType;
+
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static bool HasFlagFast(this ElementKind kind, ElementKind flag) => (kind & flag) == flag;
 

@@ -12,5 +12,12 @@ namespace VL.Model
         UserSelectedPinsLegacy = 0,
         AllPinsThatAreNotCommon = 1,
         UserSelectedPins = 2,
+        /// <summary>
+        /// The editor's names, read from the same setting: pin choices (ProcessAppLike) or
+        /// signatures (Viewer); Node is the legacy value 0 that lists no overloads.
+        /// </summary>
+        ProcessAppLike = UserSelectedPins,
+        Viewer = AllPinsThatAreNotCommon,
+        Node = 0,
     }
 }

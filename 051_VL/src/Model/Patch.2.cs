@@ -716,6 +716,20 @@ namespace VL.Model
             return GetOrAddLink((IEnumerable<DataHub>)datahubs);
         }
 
+        /// <summary>
+        /// The link the editor draws while connecting: no validity check (as forced links). allowDups keeps the other links
+        /// into the sink; with includeFeedbackSwitched a link that is only valid the other way round is switched.
+        /// </summary>
+        public Link GetOrAddLink(DataHub[] dataHubs, bool allowDups, bool includeFeedbackSwitched = false)
+        {
+            IEnumerable<DataHub> hubs = dataHubs;
+            var first = dataHubs.First();
+            var last = dataHubs.Last();
+            if (includeFeedbackSwitched && !(first.CanBeSource(last) && last.CanBeSink(first)) && last.CanBeSource(first) && first.CanBeSink(last))
+                hubs = dataHubs.Reverse();
+            return GetOrAddLink(hubs, force: true, dontDeleteExistingLink: allowDups);
+        }
+
         public Link GetOrAddReferenceLink(params DataHub[] datahubs)
         {
             return GetOrAddLink(datahubs, isReference: true);

@@ -16,5 +16,9 @@ namespace VL.Model
         Independent = 0x4800,
         Master = 0x6000,
         Sub = 0x5000,
+        /// <summary>The editor's name of Sub: the patch of a node (a region's inner patch).</summary>
+        Node = Sub,
+        /// <summary>The fourth code (11, undefined above); no patch of the model has it.</summary>
+        System = 0x7000,
     }
 }

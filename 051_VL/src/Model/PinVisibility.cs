@@ -19,6 +19,8 @@ namespace VL.Model
         Public = Visible,
         Observable = Visible,
         OnlyInPatchEditor = OnlyInSpread + 1,
-        OptionalVanishing = OnlyInSpread + 2
+        OptionalVanishing = OnlyInSpread + 2,
+        /// <summary>The editor's name of OnlyInPatchEditor: shown only inside the patch.</summary>
+        OnlyInPatch = OnlyInPatchEditor
     }
 }

@@ -46,5 +46,36 @@ namespace VL.Model
         Code = AffectCompilation,
         Diagnostics = 256,
         Data = 512,
+
+        // The names the editor asks for updates under
+        /// <summary>
+        /// Marks the documents as changed for saving; no reader here, the editor masks it out of
+        /// PatchOnly and DocumentOnly for edits that need no save.
+        /// </summary>
+        Save = 1024,
+        NothingChanged = None,
+        Canvas = AffectPatchEditor,
+        CompilationIfNotOlderThanSolution = AffectCompilation,
+        Everything = Default | Save,
+        DocumentsAndDependents = Default | Save,
+        /// <summary>Edits of the diagram and of definitions (UiCode): everything, recompiled.</summary>
+        DiagramEvent = Default | Save,
+        DragDrop = Default | Save,
+        UiCode = Default | Save,
+        DotNetMethodBody = Default | Save,
+        /// <summary>Edits that leave the code as it is: DiagramOnly with no save mark.</summary>
+        DiagramOnly = UpdateUIAndHistory,
+        PatchOnly = DontCompile | Save,
+        /// <summary>PatchOnly without a new undo step.</summary>
+        DocumentOnly = (DontCompile & ~AddToHistory) | Save,
+        /// <summary>
+        /// A value edit applied to the running program: DotNet makes the solution current without
+        /// an undo step, the others recompile and swap; UpdateVersion adds the undo step.
+        /// </summary>
+        DotNet = Default & ~AddToHistory,
+        CompileCSharp = AffectCompilation,
+        CompileFSharp = AffectCompilation,
+        HotswapCSharp = AffectRuntime,
+        UpdateVersion = AddToHistory,
     }
 }

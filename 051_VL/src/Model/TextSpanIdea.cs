@@ -8,5 +8,10 @@ namespace VL.Model
         Default,
         Dimmed,
         Highlight,
+        /// <summary>The editor's names: arguments plain, overloads and type suffixes dimmed, names highlighted.</summary>
+        Argument = Default,
+        Overload = Dimmed,
+        Type = Dimmed,
+        Name = Highlight,
     }
 }

@@ -128,5 +128,13 @@ namespace VL.Model
             // Runtime dispatch picks the Node or Patch overload by the element's concrete type.
             return GetUsedByDefinitions((dynamic)element, allDefinitions);
         }
+
+        /// <summary>
+        /// The definitions of the element's solution that use it (all definitions of its compilation's documents).
+        /// </summary>
+        public static IEnumerable<Node> GetUsedByDefinitions(this Element element)
+        {
+            return element.GetUsedByDefinitions(element.Solution.Compilation.DocumentSymbols.SelectMany(d => d.TopLevelDefinitions));
+        }
     }
 }

@@ -101,8 +101,8 @@ namespace VL.Model
         readonly SerialDisposable FSymbolSubscriptions = new SerialDisposable();
         readonly SerialDisposable FSymbolSourceSubscriptions = new SerialDisposable();
 
-        internal VLSession(SessionConfiguration configuration, LoggerFactoryImpl loggerFactory, ILogger logger, JoinableTaskContext taskContext)
-            : base(Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly(), loggerFactory, logger)
+        internal VLSession(SessionConfiguration configuration, LoggerFactoryImpl loggerFactory, ILogger logger, JoinableTaskContext taskContext, IServiceProvider services = null)
+            : base(Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly(), loggerFactory, logger, services)
         {
             this.configuration = configuration;
             ExportFolder = Path.Combine(UserDocumentFolder, "Exports");
@@ -359,6 +359,19 @@ namespace VL.Model
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
+        /// Raised when the user presses, releases or bangs a button of a pad (the boygroup hands it on to its clients).
+        /// </summary>
+        public event EventHandler<PadPressedOrBangedEventArgs> PadPressedOrBanged;
+
+        /// <summary>
+        /// Tells the listeners of PadPressedOrBanged about a press, release (isDown false) or bang of the pad's button.
+        /// </summary>
+        public void NotifyClientsAboutPressOrBang(Pad pad, object value, bool isBang, bool isDown)
+        {
+            PadPressedOrBanged?.Invoke(this, new PadPressedOrBangedEventArgs(pad, value, isBang, isDown));
+        }
+
+        /// <summary>
         /// Shortcut to check if the app is running as a preview release kind of thing.
         /// </summary>
         public static bool HostIsPreview => VersionUtils.Current.IsPrerelease;
@@ -519,6 +532,14 @@ namespace VL.Model
                 return CloseDocument(doc, showDialogIfChanged);
             }
             return CurrentSolution;
+        }
+
+        /// <summary>
+        /// Close the document with the given file path.
+        /// </summary>
+        public Solution CloseDocument(string filePath, bool showDialogIfChanged)
+        {
+            return CloseDocument(CurrentSolution.DocumentMap.ValueOrDefault(filePath), showDialogIfChanged);
         }
 
         public Solution CloseDocumentOfNode(UniqueId nodeID, bool showDialogIfChanged)
@@ -1494,7 +1515,7 @@ namespace VL.Model
             ContainerHistories.Remove(context.Identity);
         }
 
-        public void Undo(Canvas canvas)
+        public override void Undo(Canvas canvas)
         {
             RunAndForget(() => UndoAsync(canvas));
         }
@@ -1510,7 +1531,7 @@ namespace VL.Model
             }
         }
 
-        public void Redo(Canvas canvas)
+        public override void Redo(Canvas canvas)
         {
             RunAndForget(() => RedoAsync(canvas));
         }
@@ -1526,12 +1547,12 @@ namespace VL.Model
             }
         }
 
-        public bool CanUndo(Canvas canvas)
+        public override bool CanUndo(Canvas canvas)
         {
             return ContainerHistories.ValueOrDefault(canvas.GetUndoContext().Identity, null)?.HasPast ?? false;
         }
 
-        public bool CanRedo(Canvas canvas)
+        public override bool CanRedo(Canvas canvas)
         {
             return ContainerHistories.ValueOrDefault(canvas.GetUndoContext().Identity, null)?.HasFuture ?? false;
         }

@@ -21,7 +21,13 @@ namespace VL.Core.Logging
         public LogRecorder(IOptionsMonitor<LogRecorderOptions> optionsMonitor)
         {
             options = new BehaviorSubject<LogRecorderOptions>(optionsMonitor.CurrentValue ?? new LogRecorderOptions());
-            optionsSubscription = optionsMonitor.OnChange(o => options.OnNext(o));
+            // A reload of the configuration binds new options each time: only changed ones are passed on (the editor mirrors
+            // them into the settings, whose change reloads the configuration again).
+            optionsSubscription = optionsMonitor.OnChange(o =>
+            {
+                if (o.Capacity != options.Value.Capacity || o.Threshold != options.Value.Threshold)
+                    options.OnNext(o);
+            });
         }
 
         public IObservable<LogRecorderOptions> Options => options.AsObservable();

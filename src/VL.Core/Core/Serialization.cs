@@ -39,10 +39,23 @@ namespace VL.Core
             return content as XElement ?? new XElement(XNamespace.Get("property") + "Value", content);
         }
 
+        /// <summary>
+        /// The value as an XML element in the app of the node context. Whether the caller parses the text again lazily
+        /// (lazyParse) or keeps only the text, the element is the same complete one.
+        /// </summary>
+        public static XElement Serialize<T>(NodeContext nodeContext, T value, bool lazyParse = false)
+            => Serialize((nodeContext?.AppHost ?? AppHost.CurrentOrGlobal).Factory, value);
+
         public static T Deserialize<T>(IVLFactory factory, XElement content)
         {
             var appHost = factory?.AppHost ?? AppHost.CurrentOrGlobal;
             return (T)appHost.SerializationService.Deserialize(appHost.RootContext, content, typeof(T));
+        }
+
+        public static T Deserialize<T>(NodeContext nodeContext, XElement content)
+        {
+            var appHost = nodeContext?.AppHost ?? AppHost.CurrentOrGlobal;
+            return (T)appHost.SerializationService.Deserialize(nodeContext ?? appHost.RootContext, content, typeof(T));
         }
 
         /// <summary>

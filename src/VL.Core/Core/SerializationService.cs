@@ -168,7 +168,7 @@ namespace VL.Core
                     continue;
                 try
                 {
-                    var fieldElement = new XElement(PropertyNamespace + field.Name);
+                    var fieldElement = new XElement(PropertyNamespace + GetName(field));
                     WriteContent(fieldElement, fieldValue, field.FieldType, includeDefaults, errors);
                     element.Add(fieldElement);
                 }
@@ -216,7 +216,7 @@ namespace VL.Core
             }
 
             var value = type.IsValueType ? Activator.CreateInstance(type) : FormatterServices.GetUninitializedObject(type);
-            var fields = GetFields(type).ToDictionary(f => f.Name);
+            var fields = GetFields(type).ToDictionary(f => GetName(f));
             foreach (var fieldElement in element.Elements().Where(e => e.Name.Namespace == PropertyNamespace))
                 if (fields.TryGetValue(fieldElement.Name.LocalName, out var field))
                     field.SetValue(value, ReadContent(fieldElement, field.FieldType));
@@ -252,6 +252,16 @@ namespace VL.Core
             {
                 throw e.InnerException;
             }
+        }
+
+        /// <summary>
+        /// The name a field is written under: an auto-property's backing field ("&lt;Name&gt;k__BackingField", e.g. of a record)
+        /// goes by its property's name (an XML name cannot hold '&lt;').
+        /// </summary>
+        static string GetName(FieldInfo field)
+        {
+            var name = field.Name;
+            return name.StartsWith("<") && name.EndsWith(">k__BackingField") ? name.Substring(1, name.Length - ">k__BackingField".Length - 1) : name;
         }
 
         static IEnumerable<FieldInfo> GetFields(Type type)

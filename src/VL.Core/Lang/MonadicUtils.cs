@@ -13,6 +13,11 @@ namespace VL.Core
         }
 
         /// <summary>
+        /// Whether the type is a Nullable&lt;T&gt; (a value type that can hold no value).
+        /// </summary>
+        public static bool IsNullable(this Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>);
+
+        /// <summary>
         /// Whether an editor is registered for the monadic type, which wraps its first generic argument.
         /// </summary>
         public static bool HasMonadicValueEditor(this Type type)

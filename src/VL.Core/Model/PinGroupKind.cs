@@ -14,6 +14,8 @@ namespace VL.Model
         Single = None, Normal = None, Property = None,
         Sequential = Collection, Enumeration = Collection, Group = Collection, Indexed = Collection, Dynamic = Collection, GroupFixedAnchor = Collection,
         VariadicParameter = Dictionary, MultiDimensional = Dictionary, RegularExpression = Dictionary,
+        /// <summary>The editor's name of a numbered group (Collection), whose pins share the group name.</summary>
+        Variadic = Collection,
         /// <summary>The state input of an operation (no group).</summary>
         State = Dictionary + 1,
     }

@@ -26,6 +26,9 @@ namespace VL.Lib.Reactive
         public void SetObject(object value, string author) => channel.SetObject(value, author);
         public void SetValue(object value, string author) => channel.SetObject(value, author);
         public IDisposable Subscribe(IObserver<object> observer) => channel.Select(v => (object)v).Subscribe(observer);
+        public void OnNext(object value) => channel.Object = value;
+        void IObserver<object>.OnError(Exception error) { }
+        void IObserver<object>.OnCompleted() { }
         public void Dispose() { }
     }
 }

@@ -22,5 +22,16 @@ namespace VL.Core
         /// The release label of a build revision: four digits, zero-padded (1.2.3.72 -> "1.2.3-0072"); none without a revision.
         /// </summary>
         public static string ToReleaseLabel(this int revision) => revision < 0 ? null : revision.ToString("D4");
+
+        /// <summary>
+        /// Stand-in for the online check for a newer release (the download address of one, null when there is none, within
+        /// the timeout): the release service it asks is not known here, so no newer release is found.
+        /// </summary>
+        public static System.Threading.Tasks.Task<string> FetchNewerVersionUrlAsync(System.Threading.CancellationToken cancellationToken, System.TimeSpan timeout)
+        {
+            return cancellationToken.IsCancellationRequested
+                ? System.Threading.Tasks.Task.FromCanceled<string>(cancellationToken)
+                : System.Threading.Tasks.Task.FromResult<string>(null);
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace VL.Lang
     /// </summary>
     public static class MessageHelpers
     {
-        public static MessageSeverity MaxSeverity(MessageSeverity a, MessageSeverity b) => a >= b ? a : b;
+        public static MessageSeverity MaxSeverity(this MessageSeverity a, MessageSeverity b) => a >= b ? a : b;
 
         /// <summary>
         /// The log level a message is logged with (None: not logged).

@@ -29,12 +29,14 @@ namespace VL.Model
 
         void IObjectWriteable.WriteTo(ObjectWriter writer) => writer.Write(ToString());
 
+        public Point2 WithX(int x) => new Point2(x, Y);
         public static Point2 operator +(Point2 a, Point2 b) => new Point2(a.X + b.X, a.Y + b.Y);
         public static Point2 operator -(Point2 a, Point2 b) => new Point2(a.X - b.X, a.Y - b.Y);
         public static implicit operator Point2(System.Drawing.PointF p) => new Point2((int)Math.Round(p.X), (int)Math.Round(p.Y));
         public static implicit operator System.Drawing.PointF(Point2 p) => new System.Drawing.PointF(p.X, p.Y);
         public static explicit operator Point2(System.Drawing.Point p) => new Point2(p.X, p.Y);
         public static explicit operator System.Drawing.Point(Point2 p) => new System.Drawing.Point(p.X, p.Y);
+        public System.Drawing.PointF Minus(System.Drawing.PointF p) => new System.Drawing.PointF(X - p.X, Y - p.Y);
         public static bool operator ==(Point2 a, Point2 b) => a.Equals(b);
         public static bool operator !=(Point2 a, Point2 b) => !a.Equals(b);
 

@@ -43,6 +43,21 @@ namespace VL.Model
         public int Bottom => Position.Y + Size.Height;
         public bool IsEmpty => Equals(Empty);
 
+        /// <summary>
+        /// The middle of the rectangle (rounded down): (100,40) sized 80x60 gives (140,70).
+        /// </summary>
+        public Point2 Center => new Point2(X + Width / 2, Y + Height / 2);
+
+        /// <summary>
+        /// The smallest rectangle holding both.
+        /// </summary>
+        public Rectangle2 Union(Rectangle2 other)
+        {
+            var left = Math.Min(Left, other.Left);
+            var top = Math.Min(Top, other.Top);
+            return new Rectangle2(left, top, Math.Max(Right, other.Right) - left, Math.Max(Bottom, other.Bottom) - top);
+        }
+
         public Rectangle2 WithPosition(Point2 position) => new Rectangle2(position, Size);
 
         public Rectangle2 WithSize(Size2 size) => new Rectangle2(Position, size);
@@ -76,6 +91,9 @@ namespace VL.Model
         public static explicit operator System.Drawing.Rectangle(Rectangle2 r) => new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
         public static implicit operator System.Drawing.RectangleF(Rectangle2 r) => new System.Drawing.RectangleF(r.X, r.Y, r.Width, r.Height);
         public static implicit operator Rectangle2(System.Drawing.RectangleF r) => new Rectangle2((int)Math.Round(r.X), (int)Math.Round(r.Y), (int)Math.Round(r.Width), (int)Math.Round(r.Height));
+
+        public bool Contains(Point2 p) => X <= p.X && p.X < Right && Y <= p.Y && p.Y < Bottom;
+        public bool Contains(System.Drawing.RectangleF r) => X <= r.X && r.Right <= Right && Y <= r.Y && r.Bottom <= Bottom;
 
         public static bool operator ==(Rectangle2 a, Rectangle2 b) => a.Equals(b);
         public static bool operator !=(Rectangle2 a, Rectangle2 b) => !a.Equals(b);

@@ -61,6 +61,34 @@ namespace VL.Lang
         }
 
         /// <summary>
+        /// Pushes a value into the running programs: the input of the hub (kept in an InputValue, shared by all
+        /// instances of its patch, so the handles select nothing more) gets the value the function makes of its current
+        /// one. Disposing the result gives the input its former value back; a bang gives it back by itself once one
+        /// frame of the runtimes is done.
+        /// </summary>
+        public static IDisposable ChangeValue(IEnumerable<RuntimeHost> runtimes, DataHub onNode, IObservable<PatchHandle> handles, Func<object, object> value, bool isBang)
+        {
+            if (!VL.AppServices.CompilerServices.InputValue.TryGet(onNode.UniqueId, out var input))
+                return Disposable.Empty;
+
+            var previousValue = input.BoxedValue;
+            var previousIsUserModified = input.IsUserModified;
+            input.BoxedValue = value(previousValue);
+            input.IsUserModified = true;
+
+            var restore = Disposable.Create(() =>
+            {
+                input.BoxedValue = previousValue;
+                input.IsUserModified = previousIsUserModified;
+            });
+            if (!isBang)
+                return restore;
+
+            var afterOneFrame = runtimes.Select(r => r.CompletedFrames).Merge().Take(1).Subscribe(_ => restore.Dispose());
+            return new CompositeDisposable(afterOneFrame, restore);
+        }
+
+        /// <summary>
         /// The last notification of the canvas' patch per frame (whether and with which instance it ran).
         /// </summary>
         public static IObservable<object> GetCanvasStatePerFrame(this Canvas canvas, IObservable<PatchHandle> handles)

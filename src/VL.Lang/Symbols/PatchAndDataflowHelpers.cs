@@ -96,6 +96,11 @@ namespace VL.Lang.Symbols
         /// </summary>
         public static IPatchSymbol GetSubPatchContainer(this ISymbol symbol) => GetAncestor<IPatchSymbol>(symbol, p => p.Patches.Length > 0);
 
+        /// <summary>
+        /// A master patch holds the sub patches (moments like Create and Update) that run its nodes.
+        /// </summary>
+        public static bool IsMasterPatch(this IPatchSymbol patch) => patch.Patches.Length > 0;
+
         public static IEnumerable<IPatchSymbol> GetSubPatchesUsingTheSymbol(this IPatchSymbol container, ISymbol symbol)
         {
             if (container == null)
@@ -199,9 +204,12 @@ namespace VL.Lang.Symbols
                 return null;
             }
 
+            // The end of a link is the symbol itself or one of its own pins
+            bool IsOwnEnd(ISymbol end, ISymbol symbol) =>
+                ReferenceEquals(end, symbol) || ReferenceEquals(end.Parent, symbol) || fragmentOfPin.TryGetValue(end, out var f) && ReferenceEquals(f, symbol);
+
             var successors = new List<int>[symbols.Count];
             var inDegree = new int[symbols.Count];
-            var linkEdges = new List<(int from, int to, ISymbol link)>();
             void Edge(ISymbol from, ISymbol to)
             {
                 if (from == null || to == null || ReferenceEquals(from, to))
@@ -221,12 +229,12 @@ namespace VL.Lang.Symbols
                             break;
                         var source = Representative(link.DataSource);
                         var sink = Representative(link.DataSink);
-                        if (source != null && ReferenceEquals(source, sink))
+                        // A link between two symbols inside the same symbol (a nested patch) imposes no order; a link from a
+                        // symbol's own output to its own input is a cycle.
+                        if (source != null && ReferenceEquals(source, sink) && !(IsOwnEnd(link.DataSource, source) && IsOwnEnd(link.DataSink, source)))
                             break;
                         Edge(source, link);
                         Edge(link, sink);
-                        if (source != null && sink != null)
-                            linkEdges.Add((index[source], index[sink], link));
                         break;
                     case IPinSymbol pin:
                         {
@@ -256,30 +264,54 @@ namespace VL.Lang.Symbols
                 }
             }
 
-            // Kahn's algorithm, taking ready symbols in their original order
+            // Kahn's algorithm, taking ready symbols in their original order. A pad on a cycle is read before the
+            // link into it writes its slot (it reads the value of the last write), so its incoming links no longer
+            // hold it back; cycles without a pad stay cycles.
             var order = ImmutableArray.CreateBuilder<ISymbol>(symbols.Count);
             var done = new bool[symbols.Count];
             var ready = new SortedSet<int>();
             for (int i = 0; i < symbols.Count; i++)
                 if (inDegree[i] == 0)
                     ready.Add(i);
-            while (ready.Count > 0)
+            bool IsOnCycle(int start)
             {
-                var i = ready.Min;
-                ready.Remove(i);
-                done[i] = true;
-                order.Add(symbols[i]);
-                if (successors[i] != null)
-                    foreach (var t in successors[i])
-                        if (--inDegree[t] == 0)
-                            ready.Add(t);
+                var seen = new HashSet<int>();
+                var stack = new Stack<int>(successors[start] ?? new List<int>());
+                while (stack.Count > 0)
+                {
+                    var n = stack.Pop();
+                    if (n == start)
+                        return true;
+                    if (!done[n] && seen.Add(n) && successors[n] != null)
+                        foreach (var t in successors[n])
+                            stack.Push(t);
+                }
+                return false;
+            }
+            while (true)
+            {
+                while (ready.Count > 0)
+                {
+                    var i = ready.Min;
+                    ready.Remove(i);
+                    done[i] = true;
+                    order.Add(symbols[i]);
+                    if (successors[i] != null)
+                        foreach (var t in successors[i])
+                            if (--inDegree[t] == 0 && !done[t])
+                                ready.Add(t);
+                }
+                var pad = Enumerable.Range(0, symbols.Count).Where(i => !done[i] && symbols[i] is IPadSymbol && IsOnCycle(i)).DefaultIfEmpty(-1).First();
+                if (pad < 0)
+                    break;
+                ready.Add(pad);
             }
 
             var cyclicPaths = ImmutableArray<Path>.Empty;
             if (order.Count < symbols.Count)
             {
                 var rest = Enumerable.Range(0, symbols.Count).Where(i => !done[i]).ToList();
-                cyclicPaths = FindCycles(linkEdges.Where(e => !done[e.from] && !done[e.to]).ToList());
+                cyclicPaths = FindCycles(symbols, successors, done);
                 foreach (var i in rest)
                     order.Add(symbols[i]);
             }
@@ -291,43 +323,42 @@ namespace VL.Lang.Symbols
             };
         }
 
-        // Each cycle of links (between the symbols left over by the sort) as a path that ends with its first link again.
-        static ImmutableArray<Path> FindCycles(List<(int from, int to, ISymbol link)> edges)
+        // Each cycle among the symbols left over by the sort, as the path of its links that ends with its first link again.
+        static ImmutableArray<Path> FindCycles(List<ISymbol> symbols, List<int>[] successors, bool[] done)
         {
             var result = ImmutableArray.CreateBuilder<Path>();
-            var outgoing = edges.ToLookup(e => e.from);
             var reported = new HashSet<ISymbol>();
-            foreach (var start in edges)
+            for (int start = 0; start < symbols.Count; start++)
             {
-                if (reported.Contains(start.link))
+                if (done[start] || symbols[start] is not ILinkSymbol || reported.Contains(symbols[start]))
                     continue;
-                // breadth first from the link's sink back to the link's source
-                var cameBy = new Dictionary<int, (int from, int to, ISymbol link)>();
+                // breadth first from the link back to itself
+                var cameFrom = new Dictionary<int, int>();
                 var queue = new Queue<int>();
-                queue.Enqueue(start.to);
-                cameBy[start.to] = start;
-                while (queue.Count > 0 && !cameBy.ContainsKey(start.from))
+                queue.Enqueue(start);
+                while (queue.Count > 0 && !cameFrom.ContainsKey(start))
                 {
                     var n = queue.Dequeue();
-                    foreach (var e in outgoing[n])
-                        if (!cameBy.ContainsKey(e.to))
+                    foreach (var t in successors[n] ?? Enumerable.Empty<int>())
+                        if (!done[t] && !cameFrom.ContainsKey(t))
                         {
-                            cameBy[e.to] = e;
-                            queue.Enqueue(e.to);
+                            cameFrom[t] = n;
+                            queue.Enqueue(t);
                         }
                 }
-                if (!cameBy.ContainsKey(start.from))
+                if (!cameFrom.ContainsKey(start))
                     continue;
+                // walked backwards: the start link, then the links before it
                 var links = new List<ISymbol>();
-                for (var n = start.from; n != start.to || links.Count == 0;)
+                var i = start;
+                do
                 {
-                    var e = cameBy[n];
-                    links.Add(e.link);
-                    if (ReferenceEquals(e.link, start.link))
-                        break;
-                    n = e.from;
+                    if (symbols[i] is ILinkSymbol)
+                        links.Add(symbols[i]);
+                    i = cameFrom[i];
                 }
-                links.Reverse();
+                while (i != start);
+                links.Reverse(1, links.Count - 1);
                 if (links.Any(reported.Contains))
                     continue;
                 reported.UnionWith(links);
@@ -391,7 +422,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// The pins that tell overloads apart: all pins but the state pins.
         /// </summary>
-        public static IEnumerable<IPinDefinitionSymbol> GetAllPinsRelevantForOverloadPicking(INodeDefinitionSymbol node, OverloadStrategy overloadStrategy)
+        public static IEnumerable<IPinDefinitionSymbol> GetAllPinsRelevantForOverloadPicking(this INodeDefinitionSymbol node, OverloadStrategy overloadStrategy)
             => GetPins(node).Where(p => !p.IsState);
 
         public static IEnumerable<IGrouping<string, IPinDefinitionSymbol>> GetPinGroups(this INodeDefinitionSymbol node)
@@ -459,6 +490,39 @@ namespace VL.Lang.Symbols
         }
 
         /// <summary>
+        /// Collects the hub and every hub upstream of it (the sources of its incoming links, and so on). With
+        /// throughNodes an output pin leads on to the inputs of its node.
+        /// </summary>
+        public static void GetAllUpStreamDataHubs(IDataHubSymbol hub, HashSet<IDataHubSymbol> dataHubs, bool throughNodes)
+        {
+            if (hub is null || !dataHubs.Add(hub))
+                return;
+            foreach (var link in hub.IncomingLinks)
+                GetAllUpStreamDataHubs(link.DataSource, dataHubs, throughNodes);
+            if (throughNodes && hub is IPinSymbol pin && pin.IsOutput && pin.Parent is INodeSymbol node)
+                foreach (var input in node.GetInputs())
+                    GetAllUpStreamDataHubs(input, dataHubs, throughNodes);
+        }
+
+        /// <summary>
+        /// The pins of the definition that the user may show or hide (visibility Optional).
+        /// </summary>
+        public static IEnumerable<IPinDefinitionSymbol> GetOptionalPins(this INodeDefinitionSymbol definition)
+            => definition.Inputs.Concat(definition.Outputs).Where(p => p.Visibility == PinVisibility.Optional);
+
+        /// <summary>
+        /// True if the definition has a pin of the same name and direction as the model pin.
+        /// </summary>
+        public static bool HasPin(this INodeDefinitionSymbol definition, VL.Model.Pin pin)
+            => (pin.IsInput ? definition.Inputs : definition.Outputs).Any(p => p.Name == pin.Name);
+
+        /// <summary>
+        /// True if the source hub's type can flow into the sink hub's type.
+        /// </summary>
+        public static bool CanConnectToSink(IDataHubSymbol source, IDataHubSymbol sink)
+            => source.SourceType is { } sourceType && sink.SinkType is { } sinkType && sourceType.CanConnectToSink(sinkType);
+
+        /// <summary>
         /// The visibility the pin's definition asks for.
         /// </summary>
         public static PinVisibility GetDictatedVisibility(this IPinSymbol pin) => pin.Definition?.Visibility ?? PinVisibility.Visible;
@@ -491,7 +555,7 @@ namespace VL.Lang.Symbols
         /// Types are equal if they are the same or instances of the same definition with equal arguments; type
         /// parameters count as equal when asked to; with covariance a source assignable to the sink counts too.
         /// </summary>
-        public static bool TypeEquals(ITypeSymbol a, ITypeSymbol b, bool treatParametersAsEqual = false, bool allowCovariance = false)
+        public static bool TypeEquals(this ITypeSymbol a, ITypeSymbol b, bool treatParametersAsEqual = false, bool allowCovariance = false)
         {
             if (ReferenceEquals(a, b))
                 return true;

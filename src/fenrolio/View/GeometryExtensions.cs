@@ -13,6 +13,7 @@ namespace VL.Lang.View
     {
         public static PointF Plus(this PointF a, PointF b) => new PointF(a.X + b.X, a.Y + b.Y);
         public static PointF Minus(this PointF a, PointF b) => new PointF(a.X - b.X, a.Y - b.Y);
+        public static PointF Multiply(this PointF a, float f) => new PointF(a.X * f, a.Y * f);
         public static Point Plus(this Point a, Point b) => new Point(a.X + b.X, a.Y + b.Y);
         public static Point Minus(this Point a, Point b) => new Point(a.X - b.X, a.Y - b.Y);
 

@@ -325,7 +325,7 @@ namespace VL.HDE.PatchEditor
             {
                 var originalDocument = canvasView.Canvas.Document;
                 solution = canvasView.SyncViewAndModel(session.CurrentSolution);
-                solution = solution.UpdateChildren(doc => doc.Identity == originalDocument.Identity ? doc.WithIsSaved(originalDocument.IsSaved) : doc);
+                solution = solution.UpdateChildren((Document doc) => doc.Identity == originalDocument.Identity ? doc.WithIsSaved(originalDocument.IsSaved) : doc);
                 // Every update kind except CompilationIfNotOlderThanSolution is requested, so
                 // making this solution current does not force a fresh compilation.
                 solution.MakeCurrent(SolutionUpdateKind.All & ~SolutionUpdateKind.CompilationIfNotOlderThanSolution);

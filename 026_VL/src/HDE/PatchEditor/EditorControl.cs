@@ -969,7 +969,7 @@ namespace VL.HDE.PatchEditor
 
                 var p = patch ?? canvas.ParentPatch;
                 // Finds free room for a 200 by 60 node so it does not overlap existing elements.
-                var pos = canvas.FindSpaceInPatchForRect(new Size2(200, 60));
+                var pos = canvas.FindSpaceInPatchForRect(new Size2(200, 60), VL.Model.ModelExtensions.DefLeftTopExtraPixels);
 
                 var newNode = p.AddNode(pos, ChoiceBasedNodeReference.ContainerRegionRef, canvas: canvas, name: name.Value, category: category);
 
@@ -982,7 +982,7 @@ namespace VL.HDE.PatchEditor
                     var def = newNode.SinglePatch.ProcessDefinition.GetSymbol() as INodeDefinitionSymbol; // Type symbol
 
                     // Create a node of this patch (Make a node visible at its original position in the new patch)
-                    var fixPattern = new ChoiceBasedNodeReference(name ?? newNode.Name, ElementKinds.Node);
+                    var fixPattern = new ChoiceBasedNodeReference(name ?? newNode.Name, ElementKind.Node);
                     var definingPatchOfNewNode = newNode.Document.GetNewElement(activeCanvas);
                     var patchNode = definingPatchOfNewNode.ParentNode.AddNode(position, fixPattern, def, definingPatchOfNewNode);
                     // If the instance cannot be created, the solution with only the new patch is

@@ -23,6 +23,7 @@ using VL.Lang.View;
 using VL.Model;
 using VL.Skia;
 using VL.Core.Diagnostics;
+using VL.Lib.Reactive;
 
 using Element = VL.Model.Element;
 using IStyle = VL.Core.Viewer.IStyle;

@@ -118,7 +118,7 @@ namespace VL.HDE.SymbolBrowsers
                 var typeInfo = this.ShowTypeInfo(choice, interactionArgs, out var symbol);
                 if (typeInfo != null)
                     if (symbol is IConcreteTypeSymbol cts)
-                        return this.ShowTooltip(interactionArgs.Point, typeInfo, interactionArgs.Alignment, true, interactionArgs.MaxWidth, GetElementInfo(cts));
+                        return this.ShowTooltip(interactionArgs.Point, typeInfo, interactionArgs.Alignment, true, interactionArgs.MaxWidth, ElementHelpers.GetElementInfo(cts));
 
                 if (typeInfo == null)
                     if (choice is NugetChoice nc)

@@ -43,8 +43,8 @@ namespace VL.HDE.SymbolBrowsers
             /// </summary>
             bool TypesEqual(ITypeSymbol a, ITypeSymbol b)
             {
-                var constraints = new List<TypeConstraint>() { new TypeConstraint(a, b, TypeConstraintRelation.Equal, null, ConstraintReason.Expression) };
-                var unification = new TypeUnification(constraints, true, true, interfaces: false, scope: scope);
+                var constraints = new List<TypeConstraint>() { new TypeConstraint(a, b, TypeConstraintRelation.Equal, (ISymbol)null, ConstraintReason.Expression) };
+                var unification = new TypeUnification(constraints, true, true, scope: scope);
                 if (unification.InvalidConstraints.Count == 0)
                 {
                     // Mapping to itself means that it is the same type params
@@ -61,7 +61,7 @@ namespace VL.HDE.SymbolBrowsers
             public int GetHashCode(IPinDefinitionSymbol obj)
             {
                 // We can never be sure to get the same hashcode for equal generic collections
-                return obj.Name.GetHashCode() ^ obj.Kind.GetHashCode() ^ obj.GetParameterModifier().GetHashCode() ^ (obj.Type.GetAllTypeVars().Any() ? 0 : obj.Type.GetHashCode());
+                return obj.Name.GetHashCode() ^ obj.Kind.GetHashCode() ^ obj.GetParameterModifier().GetHashCode() ^ (obj.Type.GetAllTypeVars().Value.Any() ? 0 : obj.Type.GetHashCode());
             }
         }
 
@@ -685,7 +685,7 @@ namespace VL.HDE.SymbolBrowsers
                 // fires, so the handler receives the final reference.
                 NodeReference.SyncToSymbol(result.ResolvedSymbol, result.FoundVia);
                 NodeRefHelpers.NormalizeNodeReferenceOnCreation(NodeReference, result.ResolvedSymbol);
-                ApplicationCreated?.Invoke(this, new ReferenceEventArgs(NodeReference, Patch, symbol: result.ResolvedSymbol));
+                ApplicationCreated?.Invoke(this, new ReferenceEventArgs(NodeReference, Patch, definition: result.ResolvedSymbol));
             }
         }
 
@@ -1416,7 +1416,7 @@ namespace VL.HDE.SymbolBrowsers
                         // Show info
                         HideTempNodeInfo();
                         return ShowTooltip(interactionArgs.Point, s, interactionArgs.Alignment, true, interactionArgs.MaxWidth,
-                            detailedInfo: ct.GetElementInfo());
+                            view: ct.GetElementInfo());
                     }
                 }
 
@@ -1450,7 +1450,7 @@ namespace VL.HDE.SymbolBrowsers
                     s = AddInfo(n, s);
 
                     if (s != string.Empty)
-                        return ShowTooltip(interactionArgs.Point, s, interactionArgs.Alignment, true, interactionArgs.MaxWidth, detailedInfo: n.GetElementInfo());
+                        return ShowTooltip(interactionArgs.Point, s, interactionArgs.Alignment, true, interactionArgs.MaxWidth, view: n.GetElementInfo());
                 }
 
                 return HideTooltip();

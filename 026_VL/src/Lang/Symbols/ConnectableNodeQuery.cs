@@ -188,7 +188,7 @@ namespace VL.Lang.Symbols
 
             var (sourceType, sinkType) = filteredTypeIsSource ? (filteredType, type) : (type, filteredType);
 
-            TypeUnification.TryToUnify(document.DefaultScope, sourceType, sinkType, ref typeMap);
+            TypeUnification.TryToUnify(document.DefaultScope, sourceType, sinkType, out typeMap);
 
             // Cache the work done here
             canConnectCache[(type, filteredTypeIsSource)] = typeMap;
@@ -209,7 +209,7 @@ namespace VL.Lang.Symbols
 
             // Only parameterized nodes are specialized with the unified type map to check that an
             // implementation exists.
-            var nodeInstance = node.SpecializeAndInstantiateIfNecessary(typeMap: typeMap);
+            var nodeInstance = node.SpecializeAndInstantiateIfNecessary(null, typeMap);
 
             return HasImplementationCore(nodeInstance);
         }

@@ -760,7 +760,7 @@ namespace VL.Lang.View
 
         internal void SendSelectionNotification(SelectionNotificationType type)
         {
-            var msg = new SelectionNotification(type, AllSelectedViews.SelectMany(x => x.Nodes()).ToSpread<object>(), Canvas);
+            var msg = new SelectionNotification(type, AllSelectedViews.SelectMany(x => GetLiveElements(x)).ToSpread<object>(), Canvas);
             // CurrentSelection publishes the views themselves, while the UI notification carries
             // the nodes behind them.
             CurrentSelection.OnNext(AllSelectedViews.ToSpread());

@@ -14,6 +14,7 @@ using VL.Core.Viewer;
 using VL.Lang.Symbols;
 using ImmutableObjectGraph;
 using VL.Core.CompilerServices;
+using VL.Core.Utils;
 using VL.Core.View;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Numerics;
@@ -40,7 +41,7 @@ namespace VL.Lang.View
                 if (pickedPath is not null)
                 {
                     var patch = (pickedPath.Model as Fragment)?.Operation.PatchOfDefinition;
-                    if (patch is { Name: not "Create" and not "CreateDefault" and not "Dispose" })
+                    if (patch is { Name.FullName: not "Create" and not "CreateDefault" and not "Dispose" })
                     {
                         return new ProcessExplorerMouseHandler(Instance.CanvasView, arg, pickedPath);
                     }
@@ -209,7 +210,7 @@ namespace VL.Lang.View
                             }
                             if (ioBoxType is IConcreteTypeSymbol)
                             {
-                                var tv = ioBoxType.GetAllTypeVars(concreteOnly: true);
+                                var tv = ioBoxType.GetAllTypeVars(includeConstraints: false);
 
                                 // Try to build a more concrete type
                                 if (FSinkToSource)
@@ -229,7 +230,7 @@ namespace VL.Lang.View
                                     // substituted type, and freed again after the generic check,
                                     // so each one handed out is released exactly once.
                                     tv.Free();
-                                    tv = ioBoxType.GetAllTypeVars(concreteOnly: true);
+                                    tv = ioBoxType.GetAllTypeVars(includeConstraints: false);
 
                                     if (ioBoxType.IsBoolean())
                                     {
@@ -245,7 +246,7 @@ namespace VL.Lang.View
                                 if (tv.Value.Count == 1)
                                 {
                                     isGeneric = true;
-                                    typeTweaker = new TypeReferenceAndValueTweaker(ioBoxType);
+                                    typeTweaker = CreateTypeTweaker(ioBoxType, FTargetPatch);
                                 }
                                 tv.Free();
                             }

@@ -377,7 +377,7 @@ namespace VL.Lang.View
 
                 // The new hub becomes the second hub of the link when dragging from a sink,
                 // keeping source and sink in order.
-                var newLink = FClickedLink.GetFrom(node).AddHubToLink(newHub, asSecondHub: FSinkToSource);
+                var newLink = FClickedLink.GetFrom(node).AddHubToLink(newHub, sinkToSource: FSinkToSource, deleteReplacedHub: true);
                 newLink = CheckLinkAssignment(newLink);
                 FCurrentSolution = Instance.SyncViewAndModel(newLink.Solution);
 
@@ -555,7 +555,7 @@ namespace VL.Lang.View
                 {
                     // The browser opens only on the first mouse-up; later ups keep this handler
                     // active while the browser is shown.
-                    var nodeBrowser = Instance.PrepareNodeBrowser(Instance.ParentForm, Instance.ToScreenSpace(arg.Location), patch, null, true, true, true, FCreateIOBox, FSinkToSource, isOutBoxOut: !FSinkToSource, false, FIsShowingSubTypes);
+                    var nodeBrowser = Instance.PrepareNodeBrowser(Instance.ParentForm, Instance.ToScreenSpace(arg.Location), patch, null, true, true, true, FCreateIOBox, FSinkToSource, allowSinks: !FSinkToSource, false, FIsShowingSubTypes);
                     var symbol = ((Element)FStartHub.DataHub).GetSymbol() as IDataHubSymbol;
                     if (FSinkToSource)
                         nodeBrowser.FilteredSinkType = symbol?.SinkType;
@@ -583,7 +583,7 @@ namespace VL.Lang.View
                         };
                     }
 
-                    nodeBrowser.Show(createIONode: false, PadCreated, ApplicationCreated, Cancelled, escaped);
+                    nodeBrowser.Show(modal: false, PadCreated, ApplicationCreated, Cancelled, escaped);
                     FNodeBrowserCreated = true;
 
                 }

@@ -69,7 +69,7 @@ namespace VL.Lang.View
                 }
 
                 // if the patch is a group container -> fall back to containing nodes default patch
-                if (patch.PatchTopo == PatchTopo.InGroupContainer)
+                if (patch.PatchTopo == PatchTopology.Master)
                 {
                     // When the containing node has no default patch, the group container is kept.
                     patch = patch.ParentNode.DefaultPatch ?? patch;

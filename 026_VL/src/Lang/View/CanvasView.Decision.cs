@@ -388,7 +388,7 @@ namespace VL.Lang.View
                     {
                         return new PinViewMouseHandler(Instance, dragStart, p);
                     }
-                    if (UI.Core.SettingsManager.Settings.DraggingOnConnectorStartsLink.Value && pick is DataHubView dh && dh.DataHub is not ControlPoint { Kind: DataKind.Inline })
+                    if (UI.Core.SettingsManager.Settings.DraggingOnConnectorStartsLink.Value && pick is DataHubView dh && dh.DataHub is not ControlPoint { Kind: ElementKind.SimpleControlPoint })
                     {
                         // Only a press on the connection area of this same hub starts a link. The
                         // handler is then produced by a synthetic click at the press point.

@@ -515,7 +515,7 @@ namespace VL.Lang.View
             {
                 base.SetModel(oldValue, value);
 
-                if (Canvas.Parent is Patch parent && parent.PatchTopo == Topology.CartesianDiagram)
+                if (Canvas.Parent is Patch parent && parent.PatchTopo == PatchTopology.Master)
                 {
                     RestoreViewHelpers.RestoreViews(parent.SubPatches, PatchSync, m => AddViewToMapAndRecording(new PatchView(this, this, m)), (v, m) => v.Model = m);
                     // Links are restored only when both their source and sink already have views,

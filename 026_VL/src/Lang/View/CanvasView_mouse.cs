@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using VL.Core.Viewer;
 using VL.Model;
+using VL.Lang.Symbols;
 using VL.UI.Core;
 using Patch = VL.Model.Patch;
 
@@ -123,15 +124,10 @@ namespace VL.Lang.View
                 }
                 else
                 {
-                    var nodeBrowser = Instance.PrepareNodeBrowser(Instance.ParentForm, Instance.ToScreenSpace(arg.Location), patch,
-                                                                  showFilters: true,
-                                                                  showCreateIOBox: true,
-                                                                  showExpandInputGroup: false,
-                                                                  showExpandOutputGroup: false,
-                                                                  browseIntoPatch: true,
-                                                                  retainSearchTextOnHide: true,
-                                                                  lockNodeBrowserPin: false,
-                                                                  isToolRequest: false);
+                    var nodeBrowser = Instance.PrepareNodeBrowser(Instance.ParentForm, Instance.ToScreenSpace(arg.Location), patch, null,
+                                                                  allowPadsAndPins: true,
+                                                                  allowBuiltinRegion: true,
+                                                                  allowPins: false);
 
                     //bring up NodeBrowser filtered for source and sink datatypes
                     var sourceHub = FClickedLinkView.SourceView.Model.GetSymbol() as Lang.Symbols.IDataHubSymbol;

@@ -329,9 +329,10 @@ namespace VL.Lang.View
         /// Suffixes build up in order: severity, then unused, then execution. A warning on an
         /// unused element gives style + ".warning.unused". Errors never get ".unused". The
         /// execution suffix is only added for used elements whose compile severity is at most
-        /// Warning, so runtime errors still get it.
+        /// Warning, so runtime errors still get it. considerBypassed and includeFaceOption add nothing here: this
+        /// generation's styles have no bypassed or font face variants.
         /// </summary>
-        protected virtual string ApplyStyleOptions(string style, bool suppressWarning = false)
+        protected virtual string ApplyStyleOptions(string style, bool suppressWarning = false, bool considerBypassed = true, bool includeFaceOption = true)
         {
             
             if (MessageSeverity == MessageSeverity.Error)

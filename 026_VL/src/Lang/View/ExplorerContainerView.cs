@@ -6,6 +6,7 @@ using System.Drawing;
 using VL.Lib.Collections;
 using VL.Core.Viewer;
 using VL.HDE.PatchEditor.Editors;
+using VL.Model;
 
 namespace VL.Lang.View
 {

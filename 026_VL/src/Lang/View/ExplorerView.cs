@@ -155,9 +155,9 @@ namespace VL.Lang.View
 
             if (this.Node is var node && node != null)
             {
-                // The explorer is only filled for a definition patch with PatchTopo.None. For any
+                // The explorer is only filled for a definition patch with master topology. For any
                 // other topology the kind chooser and all type-specific editors are never created.
-                if (node.SelfOrDefinitionPatch is var patch && patch != null && patch.PatchTopo == PatchTopo.None)
+                if (node.SelfOrDefinitionPatch is var patch && patch != null && patch.PatchTopo == PatchTopology.Master)
                 {
                     {
                         if (FTypeAspectsEditor != null)
@@ -779,7 +779,7 @@ namespace VL.Lang.View
                 CanvasView.SyncViewAndModel(solution).MakeCurrent();
                 CanvasView.RequestUpdateSceneAndDraw();
             };
-            entryView.AddButton(button, ButtonStyle.Toggle, includeInExtra: false);
+            entryView.AddButton(button, ButtonStyle.Toggle, subscribe: false);
 
             return entryView;
         }

@@ -692,8 +692,8 @@ namespace VL.Lang.View
             ChoiceBasedNodeReference nodeReference)
         {
             var region = nodeOrPatch
-                .AddNode(bounds.Location, nodeRef: nodeReference, definition: null, canvas: canvas)
-                .WithBounds((Rectangle2)bounds);
+                .AddNode(bounds.Location, nodeReference: nodeReference, nodeDef: null, canvas: canvas)
+                .WithBounds((Rectangle2)bounds, true);
 
             var elementsWithLinks = elements.Select(e => e.GetFrom(region.ParentDefinition));
             region.Insert(elementsWithLinks)
@@ -897,12 +897,12 @@ namespace VL.Lang.View
                 return;
 
             var extents = (
-                patch.PatchTopo == PatchTopo.Canvas
+                patch.PatchTopo == PatchTopology.Master
                 ? patch.Nodes
                 : patch.MasterPatch.Canvases.First().Nodes
             ).ToList();
             List<DataHub> pads = (
-                patch.PatchTopo == PatchTopo.Canvas
+                patch.PatchTopo == PatchTopology.Master
                 ? patch.Children.OfType<DataHub>()
                 : patch.MasterPatch.Canvases.First().Children.OfType<DataHub>()
             ).ToList();
@@ -1130,7 +1130,7 @@ namespace VL.Lang.View
 
             var canvasView = CanvasWindow.CanvasView;
             var r = selection
-                .PackIntoContainer(topParentIsCompound: true, markedElements)
+                .PackIntoContainer(includeDependencies: false, markedElements)
                 .DetachFromParent()
                 .UpdateDescendentsBatched<Compound, Pad>(p =>
                 {
@@ -1221,7 +1221,7 @@ namespace VL.Lang.View
             pasteCompound = (Compound)pasteCompound.Green.RemoveChildren(links).CreateRed(null);
             var mergedPatch = targetCompound.Merge(pasteCompound, keepTopology);
             var lookup = mergedPatch.GetVisibleDescendents().ToDictionary(e => e.Identity);
-            var diff = pasteCompound.GetVisibleDescendents().TrySelect(e => (lookup.TryGetValue(e.Identity, out var newElement), newElement))
+            var diff = pasteCompound.GetVisibleDescendents().SelectIf(e => (lookup.TryGetValue(e.Identity, out var newElement), newElement))
                 .Where(e => e is not (Link or Pin))
                 .Reduce();
             var document = mergedPatch.Document;
@@ -1518,7 +1518,7 @@ namespace VL.Lang.View
                 var newNode = node.GetFrom(patch);
                 var parentPatch = newNode.ParentPatch;
 
-                if (parentPatch.PatchTopo == PatchTopo.PublicInterface)
+                if (parentPatch.PatchTopo == PatchTopology.Master)
                     parentPatch = parentPatch.SubPatches.FirstOrDefault(p => p.IsDefault) ?? parentPatch.SubPatches.FirstOrDefault();
 
                 if (parentPatch == null)
@@ -1574,7 +1574,7 @@ namespace VL.Lang.View
                 var newPad = pad.GetFrom(patch);
                 var parentPatch = newPad.ParentPatch;
 
-                if (parentPatch.PatchTopo != PatchTopo.PublicInterface)
+                if (parentPatch.PatchTopo != PatchTopology.Master)
                     continue;
 
                 Patch patchToAdd = parentPatch.GetOrAddSubPatch(new VL.Model.NameAndVersion("Create", null));
@@ -1648,7 +1648,7 @@ namespace VL.Lang.View
                 var newPad = patch.GetNewElement(pad);
                 var parentPatch = newPad.ParentPatch;
 
-                if (parentPatch.PatchTopo != PatchTopo.PublicInterface)
+                if (parentPatch.PatchTopo != PatchTopology.Master)
                     continue;
 
                 if (createSetter)

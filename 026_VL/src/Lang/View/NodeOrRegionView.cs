@@ -11,6 +11,7 @@ using VL.HDE.PatchEditor.Editors;
 using VL.Lang.Symbols;
 using VL.Model;
 using VL.UI.Core;
+using SymbolKind = VL.Model.ElementKind;
 
 namespace VL.Lang.View
 {

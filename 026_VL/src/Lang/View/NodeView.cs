@@ -217,7 +217,7 @@ namespace VL.Lang.View
 
             // The assignment indicator can appear only in runtime patches, and only when the
             // setting is on and the node is assigned.
-            if (this.Node.ParentPatch.PatchTopo == ParsedPatchTopo.Runtime)
+            if (this.Node.ParentPatch.PatchTopo == PatchTopology.Master)
                 FAssignmentIndicator.Visible = SettingsManager.Settings.NodeShowAssignmentIcon.Value && Node.IsAssigned();
             else
                 FAssignmentIndicator.Visible = false;

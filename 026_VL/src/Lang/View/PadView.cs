@@ -811,7 +811,7 @@ namespace VL.Lang.View
 
                     // If it's a two-item enum, maybe display as toggle button instead of dropdown
 					if(prop.PropertyType.IsEnum && Enum.GetNames(prop.PropertyType).Count() <= 2)
-                         editor.GetType().GetProperty("SelectionMode").SetValue(editor, Enumeration.SelectionEnum.Toggle);
+                         editor.GetType().GetProperty("SelectionMode").SetValue(editor, SelectionModeEnum.HorizontalList);
                     
                     // Change event handler
 					editor.ValueChanged += HandleInspektorValueChanged;
@@ -1217,7 +1217,7 @@ namespace VL.Lang.View
             var loc = this.Position.Minus(VC.PadOffset);
             // A pad without an editor stores an empty size, which the layout later treats as
             // "derive from content".
-            elem = elem.WithBounds(new Rectangle2(loc, FEditor?.Size ?? Size2.Empty));
+            elem = elem.WithBounds(new Rectangle2(loc, FEditor?.Size ?? Size2.Empty), false);
 
             // Exchange reads and clears the transformer in one step, so a baked value or a value
             // reset is applied to exactly one stored element and never replayed on a later store.

@@ -320,7 +320,7 @@ namespace VL.Lang.View
                     type = t;
 
                 var clrType = type.ToClrType();
-                if (clrType != null && EditorFactory.HasEditor(clrType, enableConfigPopup: false))
+                if (clrType != null && EditorFactory.HasEditor(clrType))
                 {
                     var session = inspektor.CanvasView.Session;
                     object value;
@@ -334,7 +334,7 @@ namespace VL.Lang.View
                     {
                         value = type.GetClrDefaultValue();
                     }
-                    var defaultEditor = EditorFactory.GetEditor(CanvasView, parentView, value, clrType, enableConfigPopup: false);
+                    var defaultEditor = EditorFactory.GetEditor(CanvasView, parentView, value, clrType);
                     defaultEditor.ValueChanged += (s, args) =>
                     {
                         var pin = pinGetter();
@@ -411,7 +411,7 @@ namespace VL.Lang.View
             {
                 var pin = pinGetter();
 
-                var editor = EditorFactory.GetEditor(CanvasView, parentView, getter(pin), enableConfigPopup: false);
+                var editor = EditorFactory.GetEditor(CanvasView, parentView, getter(pin));
 
                 editor.Style = constant;
                 editor.FontStyle = constantFont;

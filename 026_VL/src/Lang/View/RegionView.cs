@@ -1033,7 +1033,7 @@ namespace VL.Lang.View
                 FLabelBorder.Position = FRegionTypeLabel.Position;
                 // On plain regions the label border is visible only as a marker when there are
                 // messages above Ok.
-                FLabelBorder.Visible = MessageSeverity > Severity.Ok;
+                FLabelBorder.Visible = MessageSeverity > MessageSeverity.None;
             }
 
             // Border control points are snapped to the vertical center of the top and bottom bars,

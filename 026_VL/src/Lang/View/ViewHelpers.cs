@@ -42,7 +42,7 @@ namespace VL.Lang.View
             return canvasView.SyncViewAndModel(solution);
         }
 
-        public static bool CanConnectTo(this IConnectable from, IConnectable to, bool force, TempLinkDirection tempLinkDirection)
+        public static bool CanConnectTo(this IConnectable from, IConnectable to, bool forceConnection, TempLinkDirection tempLinkDirection)
         {
             var fromHub = from.DataHub;
             var toHub = to.DataHub;
@@ -50,7 +50,7 @@ namespace VL.Lang.View
             if (fromHub is null || toHub is null)
                 return false;
 
-            return CanConnectTo(fromHub, toHub, force, tempLinkDirection);
+            return CanConnectTo(fromHub, toHub, forceConnection, tempLinkDirection);
         }
 
         public static bool CanConnectTo(this DataHub fromHub, DataHub toHub, bool force, TempLinkDirection tempLinkDirection)
@@ -116,7 +116,7 @@ namespace VL.Lang.View
             return view.CanvasView.Session.Ticks;
         }
 
-        public static IDisposable ShowTooltip(this DataHubView dataHubView, ElementPart elementPart)
+        public static IDisposable ShowTooltip(this DataHubView dataHubView, ElementPart elementPart = ElementPart.Undecided)
         {
             var liveElement = dataHubView.CreateLiveElement(elementPart);
             var canvasView = dataHubView.CanvasView;
@@ -203,7 +203,7 @@ namespace VL.Lang.View
                             {
                                 using (viewerHost.MakeCurrent(scope))
                                 {
-                                    viewer.Update(obj, ViewerContext.New(is2D: true), out IWidgetView widgetView);
+                                    viewer.Update(obj, ViewerContext.New(isTooltip: true), out IWidgetView widgetView);
                                     prepare(widgetView);
                                     render();
                                     return widgetView;

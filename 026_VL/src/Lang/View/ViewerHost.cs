@@ -120,7 +120,7 @@ sealed class ViewerHost : VL.AppServices.AppHostBase
             {
                 // Runs inside MakeCurrent so that the scope is set up with this host active and
                 // tracing turned off.
-                SetScope(compilation.GetExtensionAssemblies(), createDefaultContext: true);
+                SetScope(compilation.GetExtensionAssemblies(), refreshNow: true);
             }
         }
     }

@@ -116,6 +116,8 @@ namespace VL.UI.Forms
                 Application.Idle += Application_IdleOnce_StartAppInDebugger;
             else
                 Application.Idle += Application_IdleOnce_StartApp;
+            // Mono's Application.Run installs no WindowsFormsSynchronizationContext: without it the awaits below resume on pool threads.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             // This context is passed in, so the loop ends when the assigned MainForm closes or
             // ExitThread is called.
             Application.Run(this);
@@ -681,7 +683,7 @@ namespace VL.UI.Forms
             try
             {
                 if (!string.IsNullOrEmpty(layoutFile) && File.Exists(layoutFile))
-                    windowManager.LoadFromFile(layoutFile, openDocuments: !session.IsClient && userSettings.OpenPreviousDocuments.Value);
+                    windowManager.LoadFromFile(layoutFile, loadDocuments: !session.IsClient && userSettings.OpenPreviousDocuments.Value);
                 else
                 {
                     // A failure is logged and the editor still opens. needsDefaultLayout is set
@@ -817,9 +819,14 @@ namespace VL.UI.Forms
                 Application.ThreadException += (s, e) => runtime?.ReportException(e.Exception);
                 Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException, true);
 
+                // Mono raises Application.Idle on every thread with a message loop, not only on this one.
+                var threadId = Environment.CurrentManagedThreadId;
+
                 // This switches the runtime processing from the single-threaded environment of the Main method into a message queue-enabled execution.
                 void OnIdle(object? sender, EventArgs e)
                 {
+                    if (Environment.CurrentManagedThreadId != threadId)
+                        return;
                     Application.Idle -= OnIdle;
                     try
                     {
@@ -841,6 +848,8 @@ namespace VL.UI.Forms
                 }
                 Application.Idle += OnIdle;
 
+                // As on the UI thread: the user runtime captures this thread's context (Mono's Application.Run installs none).
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 Application.Run();
             })
             {

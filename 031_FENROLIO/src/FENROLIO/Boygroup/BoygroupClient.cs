@@ -119,7 +119,7 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
                     onNode: pad, 
                     handle, 
                     value: _ => padEvent.Value, 
-                    undoable: true);
+                    isBang: true);
             }
             else {
                 setValueSubscription.Disposable = RuntimeUtils.ChangeValue(
@@ -127,7 +127,7 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
                      onNode: pad,
                      handle,
                      value: _ => padEvent.Value,
-                     undoable: false);
+                     isBang: false);
             }
        
         }

@@ -51,5 +51,9 @@ namespace VL.Lang.Menu
     {
         public bool HasError;
         public VersionHint VersionHint;
+        /// <summary>
+        /// The colour of the patch the entry stands for (drawn as a small rectangle beside it).
+        /// </summary>
+        public System.Drawing.Color? OperationColor;
     }
 }

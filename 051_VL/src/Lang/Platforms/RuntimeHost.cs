@@ -88,6 +88,11 @@ namespace VL.Lang.Platforms
 
         public ServiceRegistry Services { get; }
 
+        /// <summary>
+        /// The synchronization context the program runs on (captured at construction).
+        /// </summary>
+        protected SynchronizationContext SynchronizationContext => synchronizationContext;
+
         public VLSession Session { get; }
 
         public void Dispose()
@@ -212,6 +217,26 @@ namespace VL.Lang.Platforms
         {
             if (IsRunning)
                 FTimer.Step();
+        }
+
+        /// <summary>
+        /// Raised when a step is asked for from outside (ExternalStepAsync), e.g. so that a boygroup server hands it on
+        /// to its clients.
+        /// </summary>
+        public event EventHandler? ExternalStepInvoked;
+
+        /// <summary>
+        /// Steps one frame, as asked for from outside; completes when the frame is done (at once when the runtime does
+        /// not run).
+        /// </summary>
+        public Task ExternalStepAsync()
+        {
+            ExternalStepInvoked?.Invoke(this, EventArgs.Empty);
+            if (!IsRunning)
+                return Task.CompletedTask;
+            var frameDone = System.Reactive.Threading.Tasks.TaskObservableExtensions.ToTask(CompletedFrames.FirstAsync());
+            Step();
+            return frameDone;
         }
 
         protected virtual void Step(TimeSpan timeSinceStart)

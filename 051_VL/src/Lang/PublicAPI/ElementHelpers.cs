@@ -84,7 +84,7 @@ namespace VL.Lang.PublicAPI
             return ComputeElementInfo((dynamic)element);
         }
 
-        public static IElementInfo GetElementInfo(this ISymbol symbol, Element element, SymbolRendering.ElementPart elementPart = SymbolRendering.ElementPart.Undecided)
+        public static IElementInfo GetElementInfo(this ISymbol symbol, Element element = null, SymbolRendering.ElementPart elementPart = SymbolRendering.ElementPart.Undecided)
         {
             // Data hubs need the element part to choose between sink and source type, so they
             // bypass the dynamic dispatch below.

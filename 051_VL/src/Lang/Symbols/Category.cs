@@ -396,7 +396,7 @@ namespace VL.Lang.Symbols
                    .ResolvedSymbol as IConcreteTypeSymbol;
         }
 
-        public CategoryReference GetCategoryReference(Resolver resolver, bool ifCategoryShouldBeDirectParent, bool NullIfNotFound = false)
+        public CategoryReference GetCategoryReference(Resolver resolver, bool alwaysDirect = false, bool NullIfNotFound = false)
         {
             // Categories defined in code get a special reference kind
             var categoryKind = ElementKind.Category;
@@ -417,7 +417,7 @@ namespace VL.Lang.Symbols
                 categoryKind = ElementKind.AssemblyCategory;
             }
 
-            return new CategoryReference(Name, ifCategoryShouldBeDirectParent, categoryKind);
+            return new CategoryReference(Name, alwaysDirect, categoryKind);
         }
 
         public bool IsAlsoAType(Resolver resolver)

@@ -64,8 +64,10 @@ namespace VL.Lang.Symbols
         PinGroup = 64,
         PadRefersToSlot = 128,
         /// <summary>
-        /// 256 is skipped; adding a reason there must stay a single unused bit.
+        /// A type the user typed as an expression (the node browser's type filter); 256 is the
+        /// single bit the other reasons left free.
         /// </summary>
+        Expression = 256,
         IndexOrBreak = 512,
         BorderCP = 1024,
         InputOnAdaptiveNode = 2048,
@@ -130,7 +132,12 @@ namespace VL.Lang.Symbols
     /// </summary>
     public enum RunMode
     {
-        Stopped, Paused, Running, Stepping
+        Stopped, Paused, Running, Stepping,
+        /// <summary>Paused without the user asking (shown like Paused).</summary>
+        CasualPaused,
+        /// <summary>The editor's names: Design is editing with no program running, Live a running one.</summary>
+        Design = Stopped,
+        Live = Running
     }
 
     public enum AttributeArgumentKind
@@ -174,7 +181,11 @@ namespace VL.Model
         Left,
         Right,
         /// <summary>Not on a border (a link point): the name callers use for None.</summary>
-        Z = None
+        Z = None,
+        /// <summary>The region bars' names: Start (Upper) is the top border, End the bottom one.</summary>
+        Start = Top,
+        Upper = Top,
+        End = Bottom
     }
 
     public enum CanvasType
@@ -184,7 +195,19 @@ namespace VL.Model
         Default = Group,
         Category,
         FullCategory,
-        Folder
+        Folder,
+        /// <summary>
+        /// The editor's names of the three kinds (a canvas of another value throws where the
+        /// category is computed): Normal, Patch a group; Partition, Process a category of its
+        /// own name; FullPath, Definition, Hidden a canvas named by its full category.
+        /// </summary>
+        Normal = Group,
+        Patch = Group,
+        Partition = Category,
+        Process = Category,
+        FullPath = FullCategory,
+        Definition = FullCategory,
+        Hidden = FullCategory
     }
 
     /// <summary>
@@ -198,18 +221,38 @@ namespace VL.Model
         Splicer = 0x120002,
         Border = 0x120010,
         Simple = 0x120004,
+        /// <summary>
+        /// The editor's names: region bars for splicers (repeat behaviour), accumulators and
+        /// variadic border points; Default is a region that supports none.
+        /// </summary>
+        SpreadAndCopyFromBehind = Splicer,
+        RepeatBehavior = Splicer,
+        AccumulateToBehind = Accumulator,
+        BorderVariadic = Border,
+        Default = None,
+        /// <summary>
+        /// Ctrl+Shift (ShortCut) and Ctrl (Input) link ends on a patch border; bits of their own,
+        /// which the regions' supported kinds (Border, Accumulator, Splicer) never include.
+        /// </summary>
+        ShortCut = 0x120020,
+        Input = 0x120040,
     }
 
     public enum CursorStyle
     {
         None,
-        Automatic
+        Automatic,
+        /// <summary>A hand cursor over an overlay; Default (None) is no cursor of its own.</summary>
+        HandRelative,
+        Default = None
     }
 
     public enum HelpPriority
     {
         High,
-        Low
+        Low,
+        /// <summary>A help flag the user set on a node.</summary>
+        Custom
     }
 
     /// <summary>
@@ -518,5 +561,100 @@ namespace VL.Model
         ForLoop = 0xDF00000400000000,
         [Obsolete("Not used anymore.")]
         ForEachLoop = 0xDF00000800000000,
+
+        /// <summary>
+        /// The names the editor tests elements and choices under. Most name a value above: a node
+        /// or region decision (Node, CreatesPatch: regions and definitions own patches), a
+        /// definition (Operation, Process, Class, Record, Forward, PatchBasedNode: the process-like
+        /// definitions with Create/Update patches; class, record and interface definitions carry
+        /// its bits), a call (OperationCall, RegionCall: the call of a packed operation or
+        /// process), a data hub (Pin, PinCreator: a choice with a pin kind creates that pin;
+        /// InputPinGroup and OutputPinGroup are plain pin kinds, since the resolver matches a pin
+        /// choice by HasFlag against the pins' kinds).
+        /// </summary>
+        Node = NodeFlag,
+        CreatesPatch = RegionFlag,
+        Operation = OperationDefinition,
+        Process = ProcessDefinition,
+        Class = ClassDefinition,
+        Record = RecordDefinition,
+        Forward = ForwardDefinition,
+        PatchBasedNode = ContainerDefinition,
+        OperationCall = OperationNode,
+        RegionCall = ProcessNode,
+        Patch = PatchFlag,
+        Scalable = Canvas,
+        Generic = GenericFlag,
+        AssemblySource = AssemblyFlag,
+        Pin = DatahubFlag | PinFlag,
+        PinCreator = Pin,
+        InputPinGroup = InputPin,
+        OutputPinGroup = OutputPin,
+        /// <summary>The input pin a pin choice creates together with its proxy.</summary>
+        InputPad = InputPin,
+        /// <summary>
+        /// Type and browser-ranking names: every type kind carries TypeFlag (Platform draws a
+        /// choice as a type category); namespaces are full categories, projects packages.
+        /// </summary>
+        Type = TypeFlag,
+        TypeDefinition = TypeFlag,
+        Platform = TypeFlag,
+        Namespace = FullCategory,
+        Project = Package,
+        ContentProject = Package,
+        Function = OperationFlag,
+        VariableSpecification = PadOrFieldFlag,
+        SpecAndImpl = DefinitionFlag,
+        NodeCategoryPrimitive = Category,
+        NodeCategoryCategory = CategoryFlag,
+        /// <summary>A choice that stands for no element (the IO box sub-type choices).</summary>
+        Unused = None,
+
+        /// <summary>
+        /// IOBox (bit 3) marks a choice that places a pad (Pad: a pad of a named slot; PadNode: a
+        /// new pad); pin choices, which the browser also offers as overload choices, lack it. An
+        /// Apply pin is an IO box connector: ApplyPin = IOBox | Connector. DirectPins marks the
+        /// process definitions whose operations' Apply pins a node shows.
+        /// </summary>
+        IOBox = 0x8,
+        Connector = InputPin,
+        DirectPins = ProcessFlag,
+        Pad = IOBox | DatahubFlag | PadOrFieldFlag,
+        PadNode = IOBox | PadWithoutValueBox,
+
+        /// <summary>
+        /// From bit 37 to 50: flags of the node browser's own choices and of node choices; no
+        /// element of a document carries them, so HasFlag tests on elements never see them.
+        /// </summary>
+        Slider = 1ul << 37,
+        Trigger = 1ul << 38,
+        /// <summary>The applications a node choice supports; New (ProcessAppSupportMask) offers them all.</summary>
+        NodeAppApplication = 1ul << 39,
+        NodeCoreApplication = 1ul << 40,
+        NodeViewerApplication = 1ul << 41,
+        ProcessAppSupportMask = NodeAppApplication | NodeCoreApplication | NodeViewerApplication,
+        NodeFromResolvedImplementation = 1ul << 42,
+        IgnoreForCachingOperations = 1ul << 43,
+        Branchable = 1ul << 44,
+        /// <summary>An enum definition whose entries combine as flags.</summary>
+        EnumSetDefinition = EnumDefinition | (1ul << 45),
+        LocalPackage = Package | (1ul << 46),
+        SolutionPackage = Package | (1ul << 47),
+        /// <summary>
+        /// Canvas creation choices: Region (the group, also RegionCreator) and HiddenCategory (a
+        /// category canvas named by its full category; the Category and Category (Global)
+        /// choices) carry bit 49, which category references (FullCategory) lack, so picking a
+        /// category still drills into it. CategoryModifiers is that bit.
+        /// </summary>
+        Region = CategoryFlag | (1ul << 49),
+        RegionCreator = Region,
+        AdaptiveTypeCategory = Region,
+        CategoryCategory = FullCategory,
+        CategoryGlobal = FullCategory,
+        HiddenCategory = FullCategory | Region,
+        CategoryModifiers = 1ul << 49,
+        Root = 1ul << 50,
+        /// <summary>The new node choice: a container definition applied as a process.</summary>
+        NewNode = ContainerDefinition | ProcessAppFlag,
     }
 }

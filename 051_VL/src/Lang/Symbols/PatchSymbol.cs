@@ -26,13 +26,16 @@ namespace VL.Lang.Symbols
 
         /// <summary>
         /// A patch of the given document, named like its patch element (anonymous patches set their
-        /// name later); the root patch is the one the patch belongs to.
+        /// name later); the root patch is the one the patch belongs to (a root patch passes null).
+        /// The symbols of the patch's elements are created here.
         /// </summary>
         protected PatchSymbol(DocSymbols document, PatchedCompoundSymbol parent, IPatch? patch, PatchSymbol? rootPatch)
             : base(parent, patch!)
         {
             DocSymbols = document;
             FName = patch?.Name ?? default;
+            if (patch != null)
+                UpdateStructure(rootPatch ?? this, patch.Children, document, GetBuilder());
         }
 
         public abstract bool IsDefault { get; }

@@ -42,7 +42,7 @@ namespace VL.Lang.Symbols
         /// <summary>
         /// The resolve options used when creating nodes through the NodeBrowser 
         /// </summary>
-        public static ResolveOptions ForNodeBrowser(bool nodeCreation, Func<SymbolSmell, bool> smellTester) =>
+        public static ResolveOptions ForNodeBrowser(bool nodeCreation, Func<SymbolSmell, bool> smellTester = null) =>
             nodeCreation ? ForNodeCreation(smellTester) : ForNodeEditing(smellTester);
 
         /// <summary>

@@ -50,10 +50,22 @@ namespace VL.Lang.Symbols
         /// </summary>
         bool skippedInternalEnum = false;
 
-        public ResolveResult<ITypeSymbol> ResolveType(ITypeSymbolReference Model, bool allowStaticTypes = true, bool definitionOnly = false)
+        public ResolveResult<ITypeSymbol> ResolveType(ITypeSymbolReference Model, bool allowStaticTypes = true, bool definitionOnly = false, bool tryHarderToResolveThroughTypeName = false)
         {
             if (Model is TypeReference typeReference)
-                return ResolveType(typeReference, allowStaticTypes, definitionOnly);
+            {
+                var result = ResolveType(typeReference, allowStaticTypes, definitionOnly);
+                // The type browser: when the reference with its choices (categories, assembly) finds no single type,
+                // the type name alone (with its type arguments) may still find one.
+                if (!result.Success && tryHarderToResolveThroughTypeName && !typeReference.Name.IsDefaultOrEmpty)
+                {
+                    var byName = new TypeReference(typeReference.Name, typeReference.Kind) { TypeArguments = typeReference.TypeArguments };
+                    var resultByName = ResolveType(byName, allowStaticTypes, definitionOnly);
+                    if (resultByName.Success)
+                        return resultByName;
+                }
+                return result;
+            }
 
             if (Model is TypeParameterReference typeParamterReference)
                 return ResolveTypeParamter(typeParamterReference);

@@ -120,6 +120,19 @@ namespace VL.Lang.Symbols
             return null;
         }
 
+        /// <summary>
+        /// Each layer narrowed to its entries of the named symbol source (layers without one are dropped).
+        /// </summary>
+        public IEnumerable<Layer> GetLayersForSymbolSource(string name)
+        {
+            foreach (var layer in Layers)
+            {
+                var entries = layer.Entries.Where(e => e.SymbolSource.Identifier == name).ToImmutableArray();
+                if (entries.Length > 0)
+                    yield return layer with { Entries = entries };
+            }
+        }
+
         public IEnumerable<LayerEntry> GetEntriesForLastDependencyOrLastSymbolSource(string name, bool includeExtended)
         {
             foreach (var layer in Layers)

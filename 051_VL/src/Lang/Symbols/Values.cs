@@ -72,7 +72,7 @@ namespace VL.Lang.Symbols
         /// Render a textual version of an arbitrary value and return it.
         /// <param name="recursionLimit">1 = Top node only, 2 = Top node + properties, 3 = Top node + properties + properties of inner nodes, etc</param>
         /// </summary>
-        public static string Render(object value, int maxValueLength = 128, int recursionLimit = 2)
+        public static string Render(this object value, int maxValueLength = 128, int recursionLimit = 2)
         {
             var sb = new StringBuilder();
             // Rendering is for inspection only, so any exception is appended to the text instead

@@ -166,6 +166,11 @@ namespace VL.Model.Internal
 		/// </summary>
 		public IElement GetDescendent(uint id) => this.Find(id);
 
+		/// <summary>
+		/// Whether the element lies below this compound (looked up by identity).
+		/// </summary>
+		public bool HasDescendent(Element descendent) => descendent.Identity != Identity && this.TryFind<Compound, Element>(descendent.Identity, out _);
+
         /// <summary>
         /// Core constructor used by the With and Create paths. A lookupTable left undefined lets
         /// Initialize decide. A defined one, such as the sentinel, null or a fixed-up table, is

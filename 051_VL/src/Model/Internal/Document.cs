@@ -652,6 +652,19 @@ namespace VL.Model.Internal
             }
         }
 
+        /// <summary>
+        /// Raised for each document read from a stream (packages and patches loaded from disc), with the stream it was
+        /// read from (still open).
+        /// </summary>
+        public static event EventHandler<(Document Document, Stream Stream)> DocumentDeserialized;
+
+        /// <summary>
+        /// Raised for each document written to a file, with the file stream (still open).
+        /// </summary>
+        public static event EventHandler<(Document Document, Stream Stream)> DocumentSaved;
+
+        internal static void OnDocumentSaved(Document document, Stream stream) => DocumentSaved?.Invoke(null, (document, stream));
+
         public static Document DeserializeFrom(Stream stream, string filePath, Dictionary<string, uint> idMap = null)
         {
             using (var reader = new StreamReader(stream))
@@ -729,6 +742,7 @@ namespace VL.Model.Internal
                             document = document.RemoveChild(d);
                     }
 
+                    DocumentDeserialized?.Invoke(null, (document, stream));
                     return document;
                 }
                 finally

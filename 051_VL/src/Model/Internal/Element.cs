@@ -122,7 +122,11 @@ namespace VL.Model.Internal
         {
             Directory.CreateDirectory(Path.GetDirectoryName(filePath));
             using (var fs = File.Open(filePath, FileMode.Create))
+            {
                 SerializeTo(fs, filePath);
+                if (this is Document document)
+                    Document.OnDocumentSaved(document, fs);
+            }
         }
 
         /// <summary>
@@ -144,7 +148,7 @@ namespace VL.Model.Internal
         /// the same. CurrentCulture is per thread, so only this thread is switched, and the finally
         /// block restores it even when writing throws.
         /// </summary>
-        public void SerializeTo(TextWriter textWriter, string documentPath, bool isLocal = true)
+        public void SerializeTo(TextWriter textWriter, string documentPath, bool isLocal = true, Dictionary<uint, string> idMap = null)
         {
             var currentCulture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -153,7 +157,7 @@ namespace VL.Model.Internal
                 // Entitize keeps line breaks inside attribute values, such as multi-line comments,
                 // as character references, so they survive the XML round trip unchanged.
                 using (var writer = System.Xml.XmlWriter.Create(textWriter, new XmlWriterSettings { Indent = true, NewLineHandling = NewLineHandling.Entitize }))
-                using (var elementWriter = new XmlElementWriter(writer, this, isLocal, documentPath))
+                using (var elementWriter = new XmlElementWriter(writer, this, isLocal, documentPath, idMap))
                 {
                     WriteTo(elementWriter);
                 }
@@ -189,7 +193,16 @@ namespace VL.Model.Internal
         /// Other exceptions propagate. Uses the invariant culture for the same reason as
         /// SerializeTo.
         /// </summary>
-        public static Element DeserializeFrom(TextReader textReader, Type type)
+        public static Element DeserializeFrom(TextReader textReader, Type type) => DeserializeFrom(textReader, type, null, null);
+
+        /// <summary>
+        /// Reads an element of the given kind written for the document at the path; with an id map (serialized id ->
+        /// identity) the elements keep the identities the map gives them.
+        /// </summary>
+        public static T DeserializeFrom<T>(TextReader textReader, string documentPath, Dictionary<string, uint> idMap) where T : Element
+            => DeserializeFrom(textReader, typeof(T), documentPath, idMap) as T;
+
+        static Element DeserializeFrom(TextReader textReader, Type type, string documentPath, Dictionary<string, uint> idMap)
         {
             var currentCulture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -200,8 +213,8 @@ namespace VL.Model.Internal
                 // rank this input as older than the current format.
                 var version = new NuGetVersion(int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue);
                 // A fresh id generator per call gives the loaded elements new identities instead
-                // of reusing those recorded in the XML.
-                var reader = new XmlElementReader(new NewElementIdGenerator(null), xml, null, version, null);
+                // of reusing those recorded in the XML (unless the caller's id map gives them).
+                var reader = new XmlElementReader(new NewElementIdGenerator(idMap), xml, null, version, documentPath);
                 // The XML element name picks the concrete runtime type, which may be more specific
                 // than the requested type.
                 var t = XmlElementReader.GetRuntimeType(type, xml.Name.LocalName, reader.TypeMap);

@@ -59,6 +59,16 @@ namespace VL.Model.Internal
         public DataHubId SinkId => (DataHubId)Ids.LastOrDefault();
 
         /// <summary>
+        /// The link with another source (the first id).
+        /// </summary>
+        public Link WithSourceId(ElementId id) => WithIds(Ids.SetItem(0, id));
+
+        /// <summary>
+        /// The link with another sink (the last id).
+        /// </summary>
+        public Link WithSinkId(ElementId id) => WithIds(Ids.SetItem(Ids.Length - 1, id));
+
+        /// <summary>
         /// Creates a new instance of the <see cref="Link"/> ImmutableObjectGraph type.
         /// </summary>
         /// <param name="ids"></param>

@@ -17,8 +17,12 @@ namespace VL.Model.Internal
         /// </summary>
         private static readonly ConcurrentDictionary<uint, string> GlobalIdMap = new ConcurrentDictionary<uint, string>();
 
-        internal SerializedIdGenerator(Element root)
-            : base(null)
+        /// <summary>
+        /// With an id map (identity -> serialized id, e.g. the one of the whole document) its entries win over the
+        /// ids taken from the root.
+        /// </summary>
+        internal SerializedIdGenerator(Element root, System.Collections.Generic.Dictionary<uint, string> idMap = null)
+            : base(idMap)
         {
             if (root != null)
             {
@@ -31,7 +35,8 @@ namespace VL.Model.Internal
                     // repeated construction stays consistent.
                     if (!IdHelpers.IsValid(serializedId))
                         serializedId = GenerateId(element.Identity);
-                    idMap.Add(element.Identity, serializedId);
+                    if (!this.idMap.ContainsKey(element.Identity))
+                        this.idMap.Add(element.Identity, serializedId);
                 }
             }
         }

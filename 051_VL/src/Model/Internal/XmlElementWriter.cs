@@ -22,7 +22,7 @@ namespace VL.Model.Internal
         /// The root element is named after the element's type and declares the "p" and "r" prefixes
         /// used by nested names.
         /// </summary>
-        public XmlElementWriter(XmlWriter writer, Element element, bool isLocal, string documentPath) : base(new SerializedIdGenerator(element), ElementBinder.Default, isLocal, documentPath)
+        public XmlElementWriter(XmlWriter writer, Element element, bool isLocal, string documentPath, Dictionary<uint, string> idMap = null) : base(new SerializedIdGenerator(element, idMap), ElementBinder.Default, isLocal, documentPath)
         {
             this.writer = writer;
             obj = new XElement(element.GetType().Name,

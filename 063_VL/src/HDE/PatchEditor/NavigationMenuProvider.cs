@@ -36,10 +36,9 @@ namespace VL.HDE.PatchEditor
         public VL.Model.Document ActiveDocument => this.ActiveCanvas?.Document;
 
         /// <summary>
-        /// Only the minor part of the assembly version counts as the editor version when comparing
-        /// against the version a document was saved with.
+        /// The editor version that the version a document was saved with is compared against.
         /// </summary>
-        public int HDEVersion => AssemblyVersion.Version.Minor;
+        public SemanticVersion HDEVersion => VersionUtils.Current;
 
         public Action OnUpdate { get; set; }
 
@@ -98,9 +97,9 @@ namespace VL.HDE.PatchEditor
             // The context is captured in the constructor, so assembly cache events, which may
             // arrive on any thread, can rebuild the menus on the creating thread.
             FSyncContext = SynchronizationContext.Current;
-            // Both subscriptions are undone in Dispose. Without that, the static loader event
+            // Both subscriptions are undone in Dispose. Without that, the package provider's event
             // would keep this instance alive.
-            NuGetAssemblyLoader.AssemblyLoader.CacheInvalidated += AssemblyCacheInvalidated;
+            Session.PackageProvider.CacheInvalidated += AssemblyCacheInvalidated;
             Session.SolutionUpdated += Session_SolutionUpdated;
             Solution = Session.CurrentSolution;
         }
@@ -109,7 +108,7 @@ namespace VL.HDE.PatchEditor
         {
             // Only updates that change the solution structure rebuild the menus. The handler may
             // run off the UI thread, so the update is marshalled through Invoke.
-            if ((e.Kind & SolutionUpdateKind.SolutionStructure) > 0)
+            if ((e.Kind & SolutionUpdateKind.AffectMenu) > 0)
             {
                 FPatchEditor.Invoke((Action)(() =>
                 {
@@ -141,11 +140,11 @@ namespace VL.HDE.PatchEditor
         public void Dispose()
         {
             FPatchEditor.SelectedCanvasChanged -= PatchEditor_SelectedCanvasChanged;
-            NuGetAssemblyLoader.AssemblyLoader.CacheInvalidated -= AssemblyCacheInvalidated;
+            Session.PackageProvider.CacheInvalidated -= AssemblyCacheInvalidated;
             Session.SolutionUpdated -= Session_SolutionUpdated;
         }
 
-        void AssemblyCacheInvalidated(object sender, EventArgs args)
+        Task AssemblyCacheInvalidated(object sender, EventArgs args)
         {
             // The rebuild is posted rather than sent, so the thread that raises the event does not
             // wait for it.
@@ -153,6 +152,7 @@ namespace VL.HDE.PatchEditor
                 {
                     RebuildMenues();
                 }, null);
+            return Task.CompletedTask;
         }
 
         internal void RebuildMenues()
@@ -179,14 +179,14 @@ namespace VL.HDE.PatchEditor
                 AddDocVersionHint(ref activeDocumentEntry, document);
                 FMenuEntries.Add(activeDocumentEntry);
 
-                if (VL.Core.Properties.Settings.Default.NavigationShowNodeDropDown)
+                if (VL.UI.Core.SettingsManager.Settings.NavigationShowNodeDropDown.Value)
                 {
                     var allNodes = document.AllTopLevelDefinitions.Where(df => !df.IsAForward);
                     var nodesEntry = new MenuEntry(document.FilePath, null, () => true, AddNodesByAlphabet) { Tag = new Tuple<IEnumerable<Node>, bool>(allNodes, true) };
                     FMenuEntries.Add(nodesEntry);
                 }
 
-                if (VL.Core.Properties.Settings.Default.NavigationShowCategoryDropDown)
+                if (VL.UI.Core.SettingsManager.Settings.NavigationShowCategoryDropDown.Value)
                 {
                     var allNodes = document.AllTopLevelDefinitions.Where(df => !df.IsAForward);
                     var nodesCategoryEntry = new MenuEntry(document.FilePath, null, () => true, AddNodesByCategory) { Tag = allNodes };
@@ -199,7 +199,7 @@ namespace VL.HDE.PatchEditor
                     var editMenu = new MenuEntry("Edit") { ContainsShortcutKeys = true };
                     FMenuEntries.Add(editMenu);
 
-                    foreach (var editEntry in activeCanvas.GetEditMenu())
+                    foreach (var editEntry in FPatchEditor.ActiveCanvasWindow.MenuFactory.GetEditMenu(activeCanvas))
                         editMenu.AddEntry(editEntry);
                 }
 
@@ -207,20 +207,20 @@ namespace VL.HDE.PatchEditor
                 FMenuEntries.Add(navigateMenu);
 
                 navigateMenu.AddEntry(new MenuEntry("OneUp", Shortcuts.OneUp, OpenParentCanvas));
-                navigateMenu.AddEntry(new MenuEntry("Previous Tab", Shortcuts.PreviousTab, this.NavigateToPrevious));
-                navigateMenu.AddEntry(new MenuEntry("Next Tab", Shortcuts.NextTab, this.NavigateToNext));
+                navigateMenu.AddEntry(new MenuEntry("Previous Tab", Shortcuts.HistoryPrevious, this.NavigateToPrevious));
+                navigateMenu.AddEntry(new MenuEntry("Next Tab", Shortcuts.HistoryNext, this.NavigateToNext));
             }
         }
 
         private void AddDocVersionHint(ref MenuEntry menuEntry, Document document, bool showTooltip = false)
         {
-            int loadedVersion = document.LoadedOldVersion;
+            var loadedVersion = document.Version;
 
-            // A document saved with a newer minor version than this editor is flagged as newer,
+            // A document saved with a newer version than this editor is flagged as newer,
             // and one saved with an older version as older. Equal versions get no hint.
             if (loadedVersion > HDEVersion)
             {
-                menuEntry.RenderHints = new RenderHints() { VersionHint = VersionHint.NewerThanHDE };
+                menuEntry.RenderHints = new RenderHints() { VersionHint = VersionHint.DocNewerThanHDE };
                 if (showTooltip)
                     menuEntry.Tooltip = Tooltips.DocNewerThanHDE(HDEVersion.ToString());
 
@@ -229,7 +229,7 @@ namespace VL.HDE.PatchEditor
 
             if (loadedVersion < HDEVersion)
             {
-                menuEntry.RenderHints = new RenderHints() { VersionHint = VersionHint.OlderThanHDE };
+                menuEntry.RenderHints = new RenderHints() { VersionHint = VersionHint.DocOlderThanHDE };
 
                 if (showTooltip)
                     menuEntry.Tooltip = Tooltips.DocOlderThanHDE(HDEVersion.ToString());
@@ -264,7 +264,7 @@ namespace VL.HDE.PatchEditor
             {
                 menuEntry.AddEntry(new MenuEntry(
                     "Export current definition",
-                    Shortcuts.Export,
+                    Shortcuts.ApplicationExporterWindow,
                     ExportAssembly));
             }
             menuEntry.AddEntry(new MenuSeparator());
@@ -324,9 +324,9 @@ namespace VL.HDE.PatchEditor
             menuEntry.AddEntry(windowsEntry);
 
             var settingsEntry = new MenuEntry("Settings", Keys.None);
-            settingsEntry.AddEntry(new MenuEntry("Open in editor", Keys.None, (_) => VL.Core.Properties.Settings.Default.OpenInEditor()));
-            settingsEntry.AddEntry(new MenuEntry("Show in explorer", Keys.None, (_) => VL.Core.Properties.Settings.Default.ShowInExplorer()));
-            settingsEntry.AddEntry(new MenuEntry("Reset to defaults", Keys.None, (_) => VL.Core.Properties.Settings.Default.ResetToDefaults()));
+            settingsEntry.AddEntry(new MenuEntry("Open in editor", Keys.None, (_) => VL.UI.Core.SettingsManager.OpenInEditor()));
+            settingsEntry.AddEntry(new MenuEntry("Show in explorer", Keys.None, (_) => VL.UI.Core.SettingsManager.ShowInExplorer()));
+            settingsEntry.AddEntry(new MenuEntry("Reset to defaults", Keys.None, (_) => VL.UI.Core.SettingsManager.ResetToDefaults()));
             menuEntry.AddEntry(settingsEntry);
 
             menuEntry.AddEntry(new MenuEntry(
@@ -336,7 +336,7 @@ namespace VL.HDE.PatchEditor
                 () => Directory.Exists(VLSession.AutoBackupFolder)));
 
             var aboutEntry = new MenuEntry("About", Keys.None);
-            aboutEntry.AddEntry(new MenuEntry("Version: " + AssemblyVersion.Version.Minor.ToString()));
+            aboutEntry.AddEntry(new MenuEntry("Version: " + HDEVersion.ToString()));
             menuEntry.AddEntry(aboutEntry);
 
             if (FPatchEditor.IsStandalone)
@@ -474,7 +474,7 @@ namespace VL.HDE.PatchEditor
             var docName = new UniqueNameProvider("-", Session.Documents.Select(d => d.Name)).GetUniqueName("callmenames");
             var fileName = Path.Combine(path, $"{docName}.vl");
 
-            var document = Session.GetOrAddDocument(fileName, true, true);
+            var document = Session.TaskFactory.Run(() => Session.NewDocumentAsync(fileName));
 
             // Every document gets the core packages. After that it gets either the standalone
             // package or the integration package, depending on the host.
@@ -487,9 +487,9 @@ namespace VL.HDE.PatchEditor
 
             // The document is marked as saved before the solution is updated, so a brand-new
             // document does not start out dirty.
-            document = document.WithIsSaved();
+            document = document.WithIsSaved(true);
 
-            Session.UpdateSolution(document.Solution);
+            Session.TaskFactory.Run(() => Session.UpdateAsync(document.Solution));
             return document;
         }
 
@@ -499,7 +499,7 @@ namespace VL.HDE.PatchEditor
             {
                 // Packages that are not found in the local repository are skipped without a
                 // message. The dependency is pinned to the version that was found.
-                var p = NuGetAssemblyLoader.AssemblyLoader.Repository.FindPackage(s);
+                var p = Session.AvailableNugets.FirstOrDefault(n => n.Id == s);
                 if (p != null)
                 {
                     doc = doc.GetOrAddPackageDependency(s, p.Version).Document;
@@ -575,7 +575,7 @@ namespace VL.HDE.PatchEditor
             {
                 try
                 {
-                    var doc = Session.GetOrAddDocument(fileName, false, true);
+                    var doc = Session.TaskFactory.Run(() => Session.LoadDocumentAsync(fileName));
                     if (doc != null)
                         OpenCanvasOfDocument(doc, false);
                 }
@@ -592,7 +592,7 @@ namespace VL.HDE.PatchEditor
 
         internal void OpenCanvasOfDocument(Document document, bool forceShowDocumentPatch = false)
         {
-            FPatchEditor.ShowDocument(document, forceShowDocumentPatch);
+            FPatchEditor.ShowDocument(document, forceShowDocumentPatch ? ShowSpecialPatch.Def : ShowSpecialPatch.Auto);
         }
 
         private void OpenCanvasOfActiveDocument(MenuEntry menuEntry)
@@ -611,7 +611,7 @@ namespace VL.HDE.PatchEditor
         private void SaveDocument(MenuEntry menuEntry)
         {
             // Saving changes no code, so the new solution is made current without compiling.
-            Solution.GetDocument((DocumentId)menuEntry.Tag).Save(false).Solution.MakeCurrent(SolutionUpdateKind.DontCompile);
+            Solution.GetDocument((DocumentId)menuEntry.Tag).Save().Solution.MakeCurrent(SolutionUpdateKind.DontCompile);
             OnUpdate?.Invoke();
         }
 
@@ -627,13 +627,13 @@ namespace VL.HDE.PatchEditor
             var oldDocPath = doc.FilePath;
             if (sfd.ShowDialog() == DialogResult.OK)
             {
-                var solution = doc.SaveAs(sfd.FileName, false).Solution;
+                var solution = doc.SaveAs(sfd.FileName).Solution;
                 if (!FPatchEditor.IsStandalone)
                 {
                     // When running integrated, the document is opened again at its old path after
                     // Save As, so the original stays loaded next to the copy. If it cannot be
                     // added, the solution from Save As is kept.
-                    solution = solution.GetOrAddDocument(oldDocPath, false, true)?.Solution ?? solution;
+                    solution = Session.TaskFactory.Run(() => solution.LoadDocumentAsync(oldDocPath))?.Solution ?? solution;
                 }
 
                 solution.MakeCurrent(SolutionUpdateKind.DontCompile);
@@ -643,54 +643,31 @@ namespace VL.HDE.PatchEditor
 
         private void MakeSureRunningNoRestart(MenuEntry entry)
         {
-            Session.RuntimeHost.Mode = RunMode.Running;
+            Session.UserRuntime.SwitchMode(RunMode.Running);
         }
 
         private void Step(MenuEntry entry)
         {
-            var rt = Session.RuntimeHost;
-            rt.Mode = RunMode.Stepping;
-            rt.Step();
+            var rt = Session.UserRuntime;
+            rt.SwitchMode(RunMode.Stepping);
+            rt.ExternalStepAsync();
         }
 
         private void Pause(MenuEntry entry)
         {
-            Session.RuntimeHost.Mode = RunMode.Paused;
+            Session.UserRuntime.SwitchMode(RunMode.Paused);
         }
 
         private void Stop(MenuEntry entry)
         {
-            Session.RuntimeHost.Mode = RunMode.Stopped;
+            Session.UserRuntime.SwitchMode(RunMode.Stopped);
         }
 
         private void ExportAssembly(MenuEntry entry)
         {
-            var platform = (Platform)Session.TargetPlatform;
-            var compilation = platform.LatestCompilation;
-            var solution = Session.CurrentSolution;
-            var entryPoints = compilation.EntryPointIds.ToBuilder();
-            var def = FPatchEditor.SelectedCanvasView?.ActiveMasterPatch?.ParentDefinition;
-            if (def != null)
-            {
-                entryPoints.Add(def.Identity);
-            }
-            else if (FPatchEditor.SelectedCanvasView != null)
-            {
-                var nodes = FPatchEditor.SelectedCanvasView.Canvas.Nodes;
-                foreach (var n in nodes.Where(n => n.IsAnyDefinition && !n.IsGeneric))
-                {
-                    entryPoints.Add(n.Identity);
-                }
-            }
-
-            var outputPath = Path.Combine(Environment.CurrentDirectory, "export");
-            if (!Directory.Exists(outputPath))
-            {
-                Directory.CreateDirectory(outputPath);
-            }
-
-            var comp = new CilCompilation(platform, Session.LatestCompilation, compilation.Options, CancellationToken.None, entryPoints.ToImmutable(), null, outputPath);
-            comp.Save(outputPath);
+            // The CIL backend that compiled the selected definitions into ./export is gone: the
+            // current editor exports the document of the selected canvas with its app exporter.
+            FSessionManager.ShowForm<AppExporterForm>();
         }
 
         private void ShowInExplorer(MenuEntry menuEntry)
@@ -742,7 +719,7 @@ namespace VL.HDE.PatchEditor
 
             menuEntry.AddEntry(new MenuEntry(
                 "Document Patch",
-                Shortcuts.OpenPatchOfActiveDocument,
+                Shortcuts.OpenDefinitions,
                 OpenCanvasOfActiveDocument));
             menuEntry.AddEntry(new MenuSeparator());
 
@@ -811,7 +788,7 @@ namespace VL.HDE.PatchEditor
 
             menuEntry.AddEntry(new MenuSeparator());
 
-            var docVersionEntry = new MenuEntry("last saved with version: " + ActiveDocument.LoadedOldVersion.ToString());
+            var docVersionEntry = new MenuEntry("last saved with version: " + ActiveDocument.Version?.ToString());
             AddDocVersionHint(ref docVersionEntry, ActiveDocument, true);
             menuEntry.AddEntry(docVersionEntry);
         }
@@ -852,7 +829,7 @@ namespace VL.HDE.PatchEditor
 
                 menuEntry.AddEntry(new MenuSeparator());
 
-                var docVersionEntry = new MenuEntry("last saved with version: " + document.LoadedOldVersion.ToString());
+                var docVersionEntry = new MenuEntry("last saved with version: " + document.Version?.ToString());
                 AddDocVersionHint(ref docVersionEntry, document, true);
                 menuEntry.AddEntry(docVersionEntry);
             }
@@ -922,7 +899,7 @@ namespace VL.HDE.PatchEditor
             menuEntry.AddEntry(netEntry);
 
             var filesEntry = new MenuEntry("Files", null, () => true, AddFileDependencies) { Tag = docId, ContainsShortcutKeys = true };
-            filesEntry.MessageSeverity = (doc.HasMissingFileDependency()) ? MessageSeverity.Error : MessageSeverity.Info;
+            filesEntry.MessageSeverity = (doc.HasMissingDependency<IFileDependency>()) ? MessageSeverity.Error : MessageSeverity.Info;
             menuEntry.AddEntry(filesEntry);
 
             menuEntry.AddEntry(new MenuSeparator());
@@ -1072,25 +1049,25 @@ namespace VL.HDE.PatchEditor
             var loadedVersion = tag.Item3;
             // The package is looked up by id and loaded version. This assumes the package is
             // found.
-            var package = NuGetAssemblyLoader.AssemblyLoader.Repository.FindPackage(packageName, loadedVersion);
+            var package = Session.AvailableNugets.FirstOrDefault(n => n.Id == packageName && n.Version == loadedVersion);
 
-            var summary = new MenuEntry(TrimSummary(package.Summary) ?? "- no summary -");
-            summary.Tooltip = package.Summary;
+            var summary = new MenuEntry(TrimSummary(package.Nuspec?.GetSummary()) ?? "- no summary -");
+            summary.Tooltip = package.Nuspec?.GetSummary();
             var version = new MenuEntry(package.Version?.ToString() ?? "- no version -");
-            var authors = new MenuEntry(string.Join(", ", package.Authors) ?? "- no author -");
+            var authors = new MenuEntry(package.Nuspec?.GetAuthors() ?? "- no author -");
             menuEntry.AddEntry(summary);
             menuEntry.AddEntry(version);
             menuEntry.AddEntry(authors);
             menuEntry.AddEntry(new MenuSeparator());
 
-            foreach (var file in package.GetFiles().Select(f => f.Path).Where(f => f.EndsWith(".vl", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)))
+            foreach (var file in package.Files.Select(f => f.PackagePath).Where(f => f.EndsWith(".vl", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)))
             {
                 // Only .vl files can be opened, and this check is case-sensitive. Upper-case .VL
                 // files pass the filter above but end up as plain entries here. DLL files are
                 // listed for information only.
                 if (file.EndsWith(".vl"))
                 {
-                    var menu = new MenuEntry(file, Keys.None, OpenVLFile) { Tag = Path.Combine(NuGetAssemblyLoader.AssemblyLoader.GetPathOfPackage(package), file) };
+                    var menu = new MenuEntry(file, Keys.None, OpenVLFile) { Tag = Path.Combine(package.PackagePath, file) };
                     menuEntry.AddEntry(menu);
                 }
                 else
@@ -1165,7 +1142,7 @@ namespace VL.HDE.PatchEditor
                     if (!dependency.IsUnused)
                         d.AddContextEntry(new MenuEntry("Explore", Keys.None, ShowInExplorer) { Tag = dependency.FilePath });
                 }
-                d.MessageSeverity = (dependency.IsUnused || dependency.Messages.Any(m => m.Severity == MessageSeverity.Error)) ? MessageSeverity.Error : MessageSeverity.Info;
+                d.MessageSeverity = (dependency.IsUnused || docSymbol.Compilation.GetMessages(dependency).Any(m => m.Severity == MessageSeverity.Error)) ? MessageSeverity.Error : MessageSeverity.Info;
                 d.Tooltip = dependency.GetInfoString();
                 d.Checked = false;
                 menuEntry.AddEntry(d);
@@ -1516,7 +1493,7 @@ namespace VL.HDE.PatchEditor
                 name = name + " [" + cat + "]";
             }
 
-            var canvasEntry = new MenuEntry(name, Keys.None, me => FPatchEditor.OpenCanvasOfNode(node, true)) { Tag = node };
+            var canvasEntry = new MenuEntry(name, Keys.None, me => Session.RunAndForget(() => FPatchEditor.OpenCanvasOfNodeAsync(node, true))) { Tag = node };
             canvasEntry.Checked = false;
             menuEntry.AddEntry(canvasEntry);
             canvasEntry.AddContextEntry(new MenuEntry("Remove", Keys.None, RemoveIDItem) { Tag = menuEntry });
@@ -1539,9 +1516,8 @@ namespace VL.HDE.PatchEditor
                 var usp = new UniqueNameProvider(string.Empty, topLevelDefs);
 
                 var idProvide = usp.GetUniqueName("Patch");
-                // This assumes the document has exactly one patch. Single() throws if it has none
-                // or more than one.
-                var node = document.Patches.Single().AddNode<Patch>(
+                // The new patch goes into the document's patch.
+                var node = document.Patch.AddNode<Patch>(
                     document.Canvas.FindSpaceInPatchForRect(new Size2(200, 60), ModelExtensions.DefLeftTopExtraPixels),
                     ChoiceBasedNodeReference.ContainerRegionRef,
                     null,

@@ -13,6 +13,8 @@ namespace VL.AppServices.CompilerServices.CustomRegion
         /// <summary>
         /// Value 3, meaning either kind is accepted.
         /// </summary>
-        NodeOrRegion = Node | Region
+        NodeOrRegion = Node | Region,
+        /// <summary>The editor's name of NodeOrRegion: no choice made, either is accepted.</summary>
+        Indifferent = NodeOrRegion
     }
 }

@@ -12,5 +12,10 @@ namespace VL.AppServices.CompilerServices.CustomRegion
         Border = 1,
         Accumulator = 2,
         Splicer = 4,
+        /// <summary>
+        /// The editor's name for "not specified": what a region gets when nothing is specified
+        /// (border control points).
+        /// </summary>
+        Indifferent = Border,
     }
 }

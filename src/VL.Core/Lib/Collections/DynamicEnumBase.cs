@@ -23,7 +23,24 @@ namespace VL.Lib.Collections
 
         IDynamicEnumDefinition IDynamicEnum.Definition => Definition;
 
-        public bool IsValid => Definition.Entries.Contains(Value);
+        public bool IsValid() => Definition.IsValid(Value);
+
+        /// <summary>
+        /// The enum type's default: its static CreateDefault() where it has one (the convention of dynamic enums), else
+        /// the empty entry.
+        /// </summary>
+        public IDynamicEnum Default
+        {
+            get
+            {
+                var createDefault = typeof(TEnum).GetMethod("CreateDefault", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static, null, Type.EmptyTypes, null);
+                return createDefault != null && typeof(TEnum).IsAssignableFrom(createDefault.ReturnType)
+                    ? (TEnum)createDefault.Invoke(null, null)
+                    : CreateDefaultBase();
+            }
+        }
+
+        public IDynamicEnum CreateValue(string value) => CreateDefaultBase(value);
 
         public virtual object Tag => null;
 

@@ -36,6 +36,8 @@ namespace VL.Lib.Collections
 
         public IObservable<object> OnChange => onChange;
 
+        public bool IsValid(string value) => Entries.Contains(value);
+
         protected void Trigger()
         {
             onChange.OnNext(this);

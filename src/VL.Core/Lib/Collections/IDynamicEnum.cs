@@ -12,7 +12,20 @@ namespace VL.Lib.Collections
 
         IDynamicEnumDefinition Definition { get; }
 
-        bool IsValid { get; }
+        /// <summary>
+        /// Whether the definition still holds the entry.
+        /// </summary>
+        bool IsValid();
+
+        /// <summary>
+        /// The default value of the enum type.
+        /// </summary>
+        IDynamicEnum Default { get; }
+
+        /// <summary>
+        /// A value of the same enum type for the given entry.
+        /// </summary>
+        IDynamicEnum CreateValue(string value);
 
         /// <summary>
         /// The value the entry stands for (e.g. a number), where the enum gives one.
@@ -26,5 +39,15 @@ namespace VL.Lib.Collections
     public interface IDynamicEnumDefinition
     {
         IReadOnlyList<string> Entries { get; }
+
+        /// <summary>
+        /// Fires when the entries change.
+        /// </summary>
+        System.IObservable<object> OnChange { get; }
+
+        /// <summary>
+        /// Whether the entries hold the given one.
+        /// </summary>
+        bool IsValid(string value);
     }
 }

@@ -107,6 +107,14 @@ namespace VL.Lib.Reactive
 
         public IDisposable Subscribe(IObserver<T> observer) => subject.Subscribe(observer);
 
+        /// <summary>Sets the value (no author).</summary>
+        public void OnNext(T value) => SetValue(value, null);
+
+        // A channel holds its value until it is disposed: errors and completion of a source end nothing.
+        void IObserver<T>.OnError(Exception error) { }
+
+        void IObserver<T>.OnCompleted() { }
+
         public void Dispose()
         {
             Channel.DisposeComponents(this);

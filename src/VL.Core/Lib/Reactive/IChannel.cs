@@ -28,7 +28,7 @@ namespace VL.Lib.Reactive
         IChannel<object> ChannelOfObject { get; }
     }
 
-    public interface IChannel<T> : IChannel, IObservable<T>
+    public interface IChannel<T> : IChannel, System.Reactive.Subjects.ISubject<T>
     {
         T Value { get; set; }
 

@@ -49,6 +49,8 @@ namespace VL.Lang.Platforms.Roslyn
             VLAppServicesIdentity = GetIdentity(typeof(VL.AppServices.CompilerServices.CustomRegion.CustomRegion));
 
             CoreSymbolSourceProvider = new SymbolSourceProvider(this, lockFileResolver: null);
+            // The static slot the symbols read (IsObject, IsDisposable, ...): the core types are shared by all providers.
+            IPlatformTypes.Instance = CoreSymbolSourceProvider.PlatformTypes;
             Initialized = Task.Run(() =>
             {
                 // Import the core assemblies up front, so the first compilation finds them ready.

@@ -568,6 +568,18 @@ namespace VL.UI.Core
         [DefaultValue("")]
         public IChannel<string> LogViewState { get; private set; }
 
+        /// <summary>
+        /// Whether the navigation menu adds the nodes of the active document, alphabetically and by category
+        /// (no Category: kept in the settings file, not browsable).
+        /// </summary>
+        [Setting()]
+        [DefaultValue(false)]
+        public IChannel<bool> NavigationShowNodeDropDown { get; private set; }
+
+        [Setting()]
+        [DefaultValue(false)]
+        public IChannel<bool> NavigationShowCategoryDropDown { get; private set; }
+
 
         [Setting(
             Category = "Theme",

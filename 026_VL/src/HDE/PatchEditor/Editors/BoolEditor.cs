@@ -19,7 +19,7 @@ namespace VL.HDE.PatchEditor.Editors
     class BoolEditor : SingleValueEditor<bool>
     {
         public BoolEditor(CanvasView canvasView, View parentView, bool value)
-            : base(canvasView, parentView, typeof(bool), value, UserInputPurpose.Parameterization, allowEmptyStrings: false, isPatchable: true)
+            : base(canvasView, parentView, typeof(bool), value, UserInputPurpose.Parameterization, allowEmpty: false)
         {
             ToggleButton = CanvasEditor.CreateRectangle();
             ToggleButton.Anchor = Anchor.Center;

@@ -46,7 +46,7 @@ namespace VL.HDE.PatchEditor.Editors
         private float FLastAlpha;
 
         public Color4HSVEditor(CanvasView canvasView, View parentView, Color4 value) 
-            : base(canvasView, parentView, typeof(Color4), value, UserInputPurpose.Text, false, multiline: true)
+            : base(canvasView, parentView, typeof(Color4), value, UserInputPurpose.Text, false)
         {
             // Checker background lets alpha show through the colour fill.
             FValueText.TextMode = TextMode.HorizontalScrolling;

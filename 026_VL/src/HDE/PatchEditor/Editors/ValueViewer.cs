@@ -121,7 +121,7 @@ namespace VL.HDE.PatchEditor.Editors
                 return System.Reactive.Disposables.Disposable.Empty;
 
             var liveElement = ((ElementView)ParentView).LiveElement;
-            var context = VL.UI.ViewerContext.New(includeContextMenu: false, CanvasView.NodeContext);
+            var context = VL.UI.ViewerContext.New(isTooltip: false, CanvasView.NodeContext);
             var appHost = ViewerHost.GetViewerHost(CanvasView.Session);
 
             // Cache it in a local variable so that we avoid recreating the viewer instance for every OnTick
@@ -178,7 +178,7 @@ namespace VL.HDE.PatchEditor.Editors
                     // Any exception ends the tick stream after being reported, so the tooltip
                     // stops updating until Subscribe is called again.
                     RuntimeGraph.ReportException(e);
-                    return System.Reactive.Linq.Observable.Empty<System.Reactive.Unit>();
+                    return System.Reactive.Linq.Observable.Empty<TimeSpan>();
                 })
                 //When the subscription ends
                 .Finally(() =>

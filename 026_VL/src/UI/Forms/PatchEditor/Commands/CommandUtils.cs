@@ -3,6 +3,13 @@ using System.Linq;
 using System.Windows;
 
 using VL.Model;
+using VL.Model.Internal;
+using Element = VL.Model.Internal.Element;
+using DataHub = VL.Model.Internal.DataHub;
+using Pin = VL.Model.Internal.Pin;
+using ControlPoint = VL.Model.Internal.ControlPoint;
+using Pad = VL.Model.Internal.Pad;
+using Node = VL.Model.Internal.Node;
 using VL.Lang.Symbols;
 using VL.Lang.View;
 using VL.HDE.PatchEditor;

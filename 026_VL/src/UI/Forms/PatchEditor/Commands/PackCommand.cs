@@ -166,7 +166,7 @@ namespace VL.UI.Forms.PatchEditor.Commands
             var newChoiceNodeRef = new ChoiceBasedNodeReference(new NameAndVersion(name), elementKind, null);
             newNodeApp = Node.Create(
                 bounds: newNodeBounds,
-                definition: newChoiceNodeRef);
+                nodeReference: newChoiceNodeRef);
 
             packedDataHubMap = new Dictionary<uint, DataHub>();
             inputNameProvider = new UniqueNameProvider(" ");
@@ -287,7 +287,7 @@ namespace VL.UI.Forms.PatchEditor.Commands
                     : tempDefinition.Children.OfType<Fragment>().SelectMany(f => patch.Children.OfType<Patch>().Where(c => (ElementId)c.Identity == f.PatchId).Select(p => p.Name)).ToImmutableArray();
 
                 var fragmentsInOrder = packedSubPatches.Values.OrderBy(p => fragments.IndexOf(p.Name));
-                var packedFragments = fragmentsInOrder.Select(p => Fragment.Create(patchId: (ElementId)(uint)p.Identity, isInternal: true)).ToImmutableArray<Element>();
+                var packedFragments = fragmentsInOrder.Select(p => Fragment.Create(patch: (ElementId)(uint)p.Identity)).ToImmutableArray<Element>();
                 var processDefinition  = ProcessDefinition.Create(children: packedFragments);
                 packedPatch = packedPatch.AddChild(processDefinition);
             }
@@ -297,7 +297,7 @@ namespace VL.UI.Forms.PatchEditor.Commands
 
             var nodeRef = toOperation ? ChoiceBasedNodeReference.OperationDefinitionRef : ChoiceBasedNodeReference.ContainerRegionRef;
             var instance = Node.Create(
-                definition: nodeRef,
+                nodeReference: nodeRef,
                 bounds: new Rectangle2(targetCanvasPosition, new Size2(200, 60)),
                 name: (NameAndVersion?)newRefString,
                 children: ImmutableArray.Create<Element>(packedPatch));
@@ -487,7 +487,7 @@ namespace VL.UI.Forms.PatchEditor.Commands
                 Func<ModelLink, bool> existRefLink = l => l.IsReference && l.SourceId == refLink.SourceId;
                 UIError.Throw(newPatch.Children.OfType<ModelLink>().Any(existRefLink),
                     $"A reference is already existing for the node {refLink.SourceId}");
-                var preUnnamedReferenceLink = ModelLink.Create(assignsSource: true, sourceId: link.SinkId, sinkId: refLink.SinkId);
+                var preUnnamedReferenceLink = ModelLink.Create(ImmutableArray.Create((uint)link.SinkId, (uint)refLink.SinkId), isHidden: true);
                 {
                     bool existLink = packedPatch.Children.OfType<ModelLink>().Any(l => l.SourceId == preUnnamedReferenceLink.SourceId && l.SinkId == preUnnamedReferenceLink.SinkId);
                     UIError.Throw(!existLink, $"Trying to connect the refLink.SinkId {refLink.SinkId} with a link that is already existing");

@@ -1,6 +1,6 @@
 using System;
 
-namespace VL.Lang.Platforms
+namespace VL.Core
 {
     /// <summary>
     /// What the runtime host does with the entry point that raised the command.
