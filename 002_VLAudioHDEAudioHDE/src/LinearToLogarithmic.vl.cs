@@ -3,7 +3,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
 	/// <summary>
 	/// Interpolates input slice, logarithmically spaced output
 	/// </summary>
-	[VL.Core.Import.Name("LinearToLogarithmic")]
+	[VL.Core.CompilerServices.Name("LinearToLogarithmic")]
 	[VL.Core.Import.SmellAttribute((VL.Core.SymbolSmell)8)]
 	[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "VYEuaWWvZX8FDgTwMM1xL7")]
 	[System.SerializableAttribute]

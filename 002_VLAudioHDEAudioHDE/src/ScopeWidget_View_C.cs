@@ -8,7 +8,7 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 	/// </summary>
 	[System.Serializable()]
 	[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "Np7Q38E1vGxXEYtgNTpaQt")]
-	[VL.Core.Import.NameAttribute("ScopeWidget (View)")]
+	[VL.Core.CompilerServices.NameAttribute("ScopeWidget (View)")]
 	public sealed class ScopeWidget_View_C : VL.Core.PatchedObject<ScopeWidget_View_C>, VL.UI.IWidgetView, System.IDisposable {
 		/// <summary>
 		/// Per-iteration state for the sample tap loop in Update. One instance holds the GetSamples
@@ -240,7 +240,7 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 		
 		[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "ApIdVBOowNkO8ILxN44IBz")]
 		[VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-		[VL.Core.Import.NameAttribute("Layout")]
+		[VL.Core.CompilerServices.NameAttribute("Layout")]
 		[return: VL.Core.Import.Pin(IsState = true)]
 		public ScopeWidget_View_C Layout_(
 			[VL.Core.Import.Pin(Name="Bounds")] Stride.Core.Mathematics.RectangleF Bounds_In) {
@@ -250,7 +250,7 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 		
 		[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "Pah2Z9XcxNoOkfgNXhATGi")]
 		[VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-		[VL.Core.Import.NameAttribute("Measure")]
+		[VL.Core.CompilerServices.NameAttribute("Measure")]
 		[return: VL.Core.Import.Pin(IsState = true)]
 		public ScopeWidget_View_C Measure_(
 			[VL.Core.Import.Pin(Name="Min Size")] Stride.Core.Mathematics.Vector2 Min_Size_In, 
@@ -295,7 +295,7 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 		
 		[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "OCGJGfa28d8NlhPVsOwDN2")]
 		[VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-		[VL.Core.Import.NameAttribute("Model")]
+		[VL.Core.CompilerServices.NameAttribute("Model")]
 		[return: VL.Core.Import.Pin(IsState = true)]
 		public ScopeWidget_View_C Model_(
 			[VL.Core.Import.Pin(Name="Model")] out VL.UI.IWidget Model_Out) {
@@ -307,7 +307,7 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 		
 		[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "RnuQ9s3tESQOaFyHukpgdI")]
 		[VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-		[VL.Core.Import.NameAttribute("SetModel")]
+		[VL.Core.CompilerServices.NameAttribute("SetModel")]
 		[return: VL.Core.Import.Pin(IsState = true)]
 		public ScopeWidget_View_C SetModel_(
 			[VL.Core.Import.Pin(Name="Value")] VL.UI.IWidget Value_In) {
@@ -317,7 +317,7 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 		
 		[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "RQIMAlBgB08Lnwprl4s8hV")]
 		[VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-		[VL.Core.Import.NameAttribute("Update")]
+		[VL.Core.CompilerServices.NameAttribute("Update")]
 		[return: VL.Core.Import.Pin(IsState = true)]
 		public ScopeWidget_View_C Update_(
 			[VL.Core.Import.Pin(Name="Layer")] out VL.Skia.ILayer Layer_Out) {
@@ -410,8 +410,8 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 				var __local_r___node2_input4 = __local_r___LocalId_8;
 				var __local_r___LocalId_9 = (float)(0);
 				var __local_r___node2_input5 = __local_r___LocalId_9;
-				_VL_Skia_.Graphics.Skia.SkiaPaint_R __local_r___paintResource;
-				__local_r___node2_fragment = __local_r___node2_fragment.Update( __local_r___paint, __local_r___node2_input1, __local_r___node2_input2, __local_r___node2_input3, __local_r___node2_input4, __local_r___node2_input5, out __local_r___paintResource );
+				_VL_Skia_.Graphics.Skia.SkiaPaint_R __local_r___paintResource = default;
+				__local_r___node2_fragment = __local_r___node2_fragment.Update( __local_r___paint, __local_r___node2_input1, __local_r___node2_input2, __local_r___node2_input3, __local_r___node2_input4, __local_r___node2_input5, ref __local_r___paintResource );
 				this.__p_LX0dnrpDo3FPolEWHfXyS1 = __local_r___node2_fragment;
 			var __local_r___node3_Points = __local_r___Points;
 			// Fragment node3
@@ -507,7 +507,7 @@ namespace _VL_Audio_HDE_.Audio.HDE {
 		
 		[VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "Eh5Z8vHLdt8L1sXk4Yv1XX")]
 		[VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-		[VL.Core.Import.NameAttribute("Dispose")]
+		[VL.Core.CompilerServices.NameAttribute("Dispose")]
 		[return: VL.Core.Import.Pin(IsState = true)]
 		public ScopeWidget_View_C Dispose_() {
 			// Returns this first; the owned nodes and the tap lifetime manager are disposed in

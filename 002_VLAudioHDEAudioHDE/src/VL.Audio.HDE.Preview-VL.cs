@@ -11,7 +11,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
 {
     [System.SerializableAttribute()]
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId="RSFE1WvlyuUNvRZSB4UdJS", PersistentId="OK9a2bN8Z5PV52Im4aRsM2")]
-    [VL.Core.Import.NameAttribute("ScopeWidget")]
+    [VL.Core.CompilerServices.NameAttribute("ScopeWidget")]
     public sealed class ScopeWidget_R : VL.Core.PatchedObject<ScopeWidget_R>, VL.UI.IWidget, VL.Core.IVLObject, System.IDisposable
     {
         /// <summary>
@@ -95,7 +95,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
         
         [VL.AppServices.CompilerServices.ElementAttribute(DocumentId="RSFE1WvlyuUNvRZSB4UdJS", PersistentId="OXwbZL7IOZvNJfvcQG8q0A")]
         [VL.Core.CompilerServices.ShowCategory(true)]
-        [VL.Core.Import.Name("CreateView")]
+        [VL.Core.CompilerServices.Name("CreateView")]
         [return:Pin(IsState = true)]
         public ScopeWidget_R CreateView_(
             [Pin(Name = "Result")]
@@ -200,7 +200,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
     
     [System.SerializableAttribute()]
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId="RSFE1WvlyuUNvRZSB4UdJS", PersistentId="Bv68jWBWYdRWt2pUR26wh0")]
-    [VL.Core.Import.NameAttribute("MultiAudioSignalViewer")]
+    [VL.Core.CompilerServices.NameAttribute("MultiAudioSignalViewer")]
     public sealed class MultiAudioSignalViewer_C : VL.Core.PatchedObject<MultiAudioSignalViewer_C>, VL.UI.IValueViewer<VL.Audio.MultiChannelSignal>, System.IDisposable
     {
         /// <summary>
@@ -244,7 +244,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
         
         [VL.AppServices.CompilerServices.ElementAttribute(DocumentId="RSFE1WvlyuUNvRZSB4UdJS", PersistentId="AuNB1sK2lawO5p4vhjhhE6")]
         [VL.Core.CompilerServices.ShowCategory(true)]
-        [VL.Core.Import.Name("Update")]
+        [VL.Core.CompilerServices.Name("Update")]
         [return:Pin(IsState = true)]
         public MultiAudioSignalViewer_C Update_(
             [Pin(Name = "Value")]
@@ -470,7 +470,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
     
     [System.SerializableAttribute()]
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId="RSFE1WvlyuUNvRZSB4UdJS", PersistentId="MbshvGUh2HiQDgmDA19fjA")]
-    [VL.Core.Import.NameAttribute("BufferViewer")]
+    [VL.Core.CompilerServices.NameAttribute("BufferViewer")]
     public sealed class BufferViewer_C : VL.Core.PatchedObject<BufferViewer_C>, VL.UI.IValueViewer<_VL_Audio_.Audio.Buffers.Buffer_C>, System.IDisposable
     {
         [VL.Core.CompilerServices.CreateNew]
@@ -510,7 +510,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
         
         [VL.AppServices.CompilerServices.ElementAttribute(DocumentId="RSFE1WvlyuUNvRZSB4UdJS", PersistentId="RNIvrLxDc52Mz2BVWMbYNT")]
         [VL.Core.CompilerServices.ShowCategory(true)]
-        [VL.Core.Import.Name("Update")]
+        [VL.Core.CompilerServices.Name("Update")]
         [return:Pin(IsState = true)]
         public BufferViewer_C Update_(
             [Pin(Name = "Value")]

@@ -7,7 +7,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
 {
     [global::System.Serializable]
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "OvLAqH55UnCQ6t1WC7SO35")]
-    [VL.Core.Import.NameAttribute("AudioSignalViewer")]
+    [VL.Core.CompilerServices.NameAttribute("AudioSignalViewer")]
     public sealed class AudioSignalViewer_C : global::VL.Core.PatchedObject<AudioSignalViewer_C>, global::VL.UI.IValueViewer<global::VL.Audio.AudioSignal>, System.IDisposable
     {
         /// <summary>
@@ -68,7 +68,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
 
         [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "UwlvSXELuriMhXNaXozXNM")]
         [VL.Core.CompilerServices.ShowCategory(true)]
-        [VL.Core.Import.Name("Update")]
+        [VL.Core.CompilerServices.Name("Update")]
         [return: VL.Core.Import.Pin(IsState = true)]
         public AudioSignalViewer_C Update_([VL.Core.Import.Pin(Name = "Value")] VL.Audio.AudioSignal Value_In, [VL.Core.Import.Pin(Name = "Context")] VL.UI.ViewerContext Context_In, [VL.Core.Import.Pin(Name = "Widget")] out VL.UI.IWidget Widget_Out)
         {

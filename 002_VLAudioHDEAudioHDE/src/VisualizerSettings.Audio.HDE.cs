@@ -2,7 +2,7 @@ namespace _VL_Audio_HDE_.Audio.HDE;
 
 [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "EUp5tHrpZtdWW8YqKGcIH5")]
 [System.Serializable()]
-[VL.Core.Import.NameAttribute("VisualizerSettings")]
+[VL.Core.CompilerServices.NameAttribute("VisualizerSettings")]
 public sealed class VisualizerSettings_R : VL.Core.PatchedObject<VisualizerSettings_R>, System.IDisposable
 {
     /// <summary>
@@ -126,7 +126,7 @@ public sealed class VisualizerSettings_R : VL.Core.PatchedObject<VisualizerSetti
     /// </summary>
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "QabJuHJvuBdQJGBvxkJvId")]
     [VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-    [VL.Core.Import.NameAttribute("ScaleMode")]
+    [VL.Core.CompilerServices.NameAttribute("ScaleMode")]
     [return: VL.Core.Import.PinAttribute(Visibility = VL.Model.PinVisibility.Optional, IsState = true)]
     public VisualizerSettings_R ScaleMode_([VL.Core.Import.PinAttribute(Name = "ScaleMode")] out int ScaleMode_Out) {
         var __state__ = this;
@@ -145,7 +145,7 @@ public sealed class VisualizerSettings_R : VL.Core.PatchedObject<VisualizerSetti
     
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "FG2IDrxm5M5Lo5xJu4qdbz")]
     [VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-    [VL.Core.Import.NameAttribute("DisplayMode")]
+    [VL.Core.CompilerServices.NameAttribute("DisplayMode")]
     [return: VL.Core.Import.PinAttribute(Visibility = VL.Model.PinVisibility.Optional, IsState = true)]
     public VisualizerSettings_R DisplayMode_([VL.Core.Import.PinAttribute(Name = "DisplayMode")] out int DisplayMode_Out) {
         var __state__ = this;
@@ -185,7 +185,7 @@ public sealed class VisualizerSettings_R : VL.Core.PatchedObject<VisualizerSetti
     
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "BYxXjemV6lsP9HkPSL34Jm")]
     [VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-    [VL.Core.Import.NameAttribute("AudioChannel")]
+    [VL.Core.CompilerServices.NameAttribute("AudioChannel")]
     [return: VL.Core.Import.PinAttribute(Visibility = VL.Model.PinVisibility.Optional, IsState = true)]
     public VisualizerSettings_R AudioChannel_([VL.Core.Import.PinAttribute(Name = "AudioChannel")] out int AudioChannel_Out) {
         var __state__ = this;
@@ -204,7 +204,7 @@ public sealed class VisualizerSettings_R : VL.Core.PatchedObject<VisualizerSetti
     
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "RRM6g4Q53qMMQewRppVtc5")]
     [VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-    [VL.Core.Import.NameAttribute("WindowFunction")]
+    [VL.Core.CompilerServices.NameAttribute("WindowFunction")]
     [return: VL.Core.Import.PinAttribute(Visibility = VL.Model.PinVisibility.Optional, IsState = true)]
     public VisualizerSettings_R WindowFunction_([VL.Core.Import.PinAttribute(Name = "WindowFunction")] out int WindowFunction_Out) {
         var __state__ = this;
@@ -223,7 +223,7 @@ public sealed class VisualizerSettings_R : VL.Core.PatchedObject<VisualizerSetti
     
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "IDWnxGTaztyO5QKQ56jj6E")]
     [VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-    [VL.Core.Import.NameAttribute("Smoothing")]
+    [VL.Core.CompilerServices.NameAttribute("Smoothing")]
     [return: VL.Core.Import.PinAttribute(Visibility = VL.Model.PinVisibility.Optional, IsState = true)]
     public VisualizerSettings_R Smoothing_([VL.Core.Import.PinAttribute(Name = "Smoothing")] out float Smoothing_Out) {
         var __state__ = this;
@@ -242,7 +242,7 @@ public sealed class VisualizerSettings_R : VL.Core.PatchedObject<VisualizerSetti
     
     [VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "RBxlsjna1PNP2G01Hd2hBN")]
     [VL.Core.CompilerServices.ShowCategoryAttribute(true)]
-    [VL.Core.Import.NameAttribute("DBRange")]
+    [VL.Core.CompilerServices.NameAttribute("DBRange")]
     [return: VL.Core.Import.PinAttribute(Visibility = VL.Model.PinVisibility.Optional, IsState = true)]
     public VisualizerSettings_R DBRange_([VL.Core.Import.PinAttribute(Name = "DBRange")] out float DBRange_Out) {
         var __state__ = this;

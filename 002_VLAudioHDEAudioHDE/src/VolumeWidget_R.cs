@@ -9,7 +9,7 @@ using VL.Core.Import;
 using VL.Model;
 using VL.UI;
 using VL.Audio;
-using VL.UI.PatchEditor.Utils;
+using VL.PatchEditor.Utils;
 
 namespace _VL_Audio_HDE_.Audio.HDE
 {

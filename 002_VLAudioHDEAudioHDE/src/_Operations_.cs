@@ -7,7 +7,7 @@ using VL.Lib.Collections;
   using VL.Lib.IO;
   using VL.Lib.IO.Notifications;
   using VL.Lib.Mathematics;
-using VL.Audio.HDE;
+using _VL_Audio_HDE_.Audio.HDE;
 using VL.AppServices.CompilerServices;
 using VL.Core;
 using VL.Core.Import;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using VL.Lib.Basics.Resources;
+
+[assembly: VL.Core.CompilerServices.AssemblyInitializer(typeof(_VL_IO_Redis_HDE_.RedisPluginInitializer))]
 namespace _VL_IO_Redis_HDE_
 {
    public sealed class RedisPluginInitializer : VL.Core.CompilerServices.PatchedAssemblyInitializer<RedisPluginInitializer>
@@ -103,7 +105,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
    {
       [global::VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "Nf3ER40qFc0PwGmHgFyJGI", PersistentId = "A3RtUAx8hpkN6NvlVMoXFC", Name = "Module")]
       
-      public global::VL.IO.Redis.Experimental.RedisModule Module;
+      public global::VL.IO.Redis.RedisClient Module;
       /// <summary>
       /// These three capability flags are deserialized from their names once, when the type is
       /// initialized, and are shared by all instances.
@@ -139,13 +141,13 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
       {
          // Only a "Module" entry in the values dictionary replaces the field; a missing key keeps
          // the current module.
-         return __WITH__(global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.IO.Redis.Experimental.RedisModule>(values, "Module", ref Module));
+         return __WITH__(global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.IO.Redis.RedisClient>(values, "Module", ref Module));
       }
       /// <summary>
       /// Mutates and returns this same instance rather than a copy, which matches the context being
       /// marked mutable in Create.
       /// </summary>
-      internal RedisModuleView_C __WITH__(global::VL.IO.Redis.Experimental.RedisModule Module)
+      internal RedisModuleView_C __WITH__(global::VL.IO.Redis.RedisClient Module)
       {
          RedisModuleView_C _ = this;
          this.Module = Module;
@@ -163,7 +165,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
       [global::VL.Core.CompilerServices.ShowCategoryAttribute(true)]
       [global::VL.Core.CompilerServices.CreateNewAttribute()]
       [return: global::VL.Core.Import.Pin(IsState = true)]
-      public static global::_VL_IO_Redis_HDE_.IO.Redis.RedisModuleView_C Create([global::VL.Core.Import.Pin(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.OnlyInspector)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.Pin(Name = "Module")] global::VL.IO.Redis.Experimental.RedisModule Module_In)
+      public static global::_VL_IO_Redis_HDE_.IO.Redis.RedisModuleView_C Create([global::VL.Core.Import.Pin(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.OnlyInspector)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.Pin(Name = "Module")] global::VL.IO.Redis.RedisClient Module_In)
       {
          // The context is tagged with this type's definition ids and flagged mutable before the
          // instance is built, so the identity and mutability rules apply from construction on.
@@ -242,7 +244,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
          return this;
       }
       [return: global::VL.Core.Import.Pin(IsState = true)]
-      public global::_VL_IO_Redis_HDE_.IO.Redis.RedisModuleView_C __Create__([global::VL.Core.Import.Pin(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.OnlyInspector)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.Pin(Name = "Module")] global::VL.IO.Redis.Experimental.RedisModule Module_In)
+      public global::_VL_IO_Redis_HDE_.IO.Redis.RedisModuleView_C __Create__([global::VL.Core.Import.Pin(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.OnlyInspector)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.Pin(Name = "Module")] global::VL.IO.Redis.RedisClient Module_In)
       {
          // Guards against stack overflow when creation nests deeply, throwing
          // InsufficientExecutionStackException instead of crashing the process.

@@ -6,6 +6,7 @@ using Commons.Music.Midi;
 using Stride.Core.Mathematics;
 using VL.AppServices;
 using VL.AppServices.CompilerServices;
+using CustomRegion = VL.AppServices.CompilerServices.CustomRegion;
 using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;

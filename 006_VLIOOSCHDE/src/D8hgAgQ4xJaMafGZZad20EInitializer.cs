@@ -1,3 +1,4 @@
+[assembly: global::VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(global::_VL_IO_OSC_HDE_.D8hgAgQ4xJaMafGZZad20EInitializer))]
 namespace _VL_IO_OSC_HDE_
 {
     using System;
@@ -97,6 +98,7 @@ namespace _VL_IO_OSC_HDE_
     /// </summary>
     public static class __AdaptiveNodeLookup__D8hgAgQ4xJaMafGZZad20E
     {
+#if false // the older OSCModule's view and dialog (document _OSCModule_) are not in the tree
         public static void CreateDefault(out _VL_IO_OSC_HDE_.IO.OSC.Modules.AddOSCModuleBindingDialog_C Output_Out)
         {
             var new_Out = _VL_IO_OSC_HDE_.IO.OSC.Modules.AddOSCModuleBindingDialog_C.CreateDefault();
@@ -107,6 +109,7 @@ namespace _VL_IO_OSC_HDE_
             var new_Out = _VL_IO_OSC_HDE_.IO.OSC.Modules.OSCModuleView_C.CreateDefault();
             Output_Out = new_Out;
         }
+#endif
         public static void CreateDefault(out _VL_IO_OSC_HDE_.IO.OSC.Modules.OSCModuleView2_C Output_Out)
         {
             var new_Out = _VL_IO_OSC_HDE_.IO.OSC.Modules.OSCModuleView2_C.CreateDefault();

@@ -11,5 +11,8 @@ namespace VL.Audio
         }
 
         public AudioEngine Engine { get; }
+
+        /// <summary>Whether the editor's tooltips of audio signals show their scopes (not only their levels).</summary>
+        public bool ShowScopeInTooltip { get; set; } = true;
     }
 }

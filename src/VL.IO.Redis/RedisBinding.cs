@@ -9,7 +9,7 @@ namespace VL.IO.Redis
     /// One channel bound to one Redis key: remembers whether the channel changed since the last
     /// exchange and which value Redis held then, so that the client can tell who changed.
     /// </summary>
-    public sealed class RedisBinding : IDisposable
+    public sealed class RedisBinding : IDisposable, VL.Core.Reactive.IBinding
     {
         internal const string RedisAuthor = "Redis";
 
@@ -35,6 +35,8 @@ namespace VL.IO.Redis
         public IChannel Channel { get; }
 
         public ResolvedBindingModel Model { get; }
+
+        object VL.Core.Reactive.IBinding.ResolvedModel => Model;
 
         public bool Sends => Model.BindingType != BindingDirection.In;
 

@@ -70,10 +70,11 @@ namespace VL.IO.Redis
             return binding;
         }
 
-        public void RemoveBinding(RedisBinding binding)
+        /// <summary>Removes one of the client's bindings (the editor's module view hands it back as IBinding).</summary>
+        public void RemoveBinding(VL.Core.Reactive.IBinding binding)
         {
-            if (bindings.Remove(binding))
-                binding.Dispose();
+            if (binding is RedisBinding redisBinding && bindings.Remove(redisBinding))
+                redisBinding.Dispose();
         }
 
         /// <summary>Exchanges the changes since the last call (called once per frame).</summary>

@@ -44,6 +44,9 @@ namespace VL.ImGui
         /// <summary>Where the primitives draw (SetDrawList).</summary>
         internal DrawList DrawList { get; set; } = DrawList.Window;
 
+        /// <summary>The Skia layers the widgets of this frame placed (LayerWidget), drawn over ImGui's draw lists.</summary>
+        internal System.Collections.Generic.List<(SkiaSharp.SKRect Bounds, VL.Skia.ILayer Layer, VL.Skia.CommonSpace Space)> SkiaLayers { get; } = new System.Collections.Generic.List<(SkiaSharp.SKRect, VL.Skia.ILayer, VL.Skia.CommonSpace)>();
+
         /// <summary>A new id that keeps the ImGui ids of two widget nodes with the same label apart.</summary>
         internal static int NewWidgetId() => System.Threading.Interlocked.Increment(ref nextWidgetId);
 
@@ -60,6 +63,7 @@ namespace VL.ImGui
             io.DeltaTime = deltaTime > 0 ? deltaTime : 1f / 60f;
             ImGuiNET.ImGui.NewFrame();
             DrawList = DrawList.Window;
+            SkiaLayers.Clear();
             return frame;
         }
 

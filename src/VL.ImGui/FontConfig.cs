@@ -1,10 +1,20 @@
+using VL.Lib.Collections;
+using VL.Lib.Mathematics;
+using VL.Lib.Text;
+
 namespace VL.ImGui
 {
     /// <summary>
-    /// A font for the ImGui layer's font list. The callers pass the empty list: the context uses ImGui's
-    /// default font.
+    /// A font for the ImGui layer's font list: family (or a font file), style, size and glyph ranges.
+    /// The ImGui context builds its atlas with ImGui's default font only.
     /// </summary>
     public sealed class FontConfig
     {
+        public FontList FamilyName { get; set; }
+        public FontStyle FontStyle { get; set; }
+        public float Size { get; set; }
+        public string FontPath { get; set; }
+        public GlyphRange GlyphRange { get; set; }
+        public Spread<Range<int>> CustomGlyphRange { get; set; }
     }
 }

@@ -15,6 +15,9 @@ namespace _VL_Skia_.Graphics.Skia
 
         public SKPaint Paint { get; }
 
+        /// <summary>A paint over a copy of the given SKPaint (the editor's styles hand their paints on this way).</summary>
+        public static SkiaPaint_R FromSKPaint(SKPaint paint) => new SkiaPaint_R(paint.Clone());
+
         /// <summary>An antialiased fill in black.</summary>
         public static SkiaPaint_R CreateDefault() => new SkiaPaint_R(new SKPaint { IsAntialias = true, Style = SKPaintStyle.Fill, Color = SKColors.Black });
 

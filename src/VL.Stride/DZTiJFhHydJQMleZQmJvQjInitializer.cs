@@ -13,5 +13,11 @@ namespace _VL_Stride_
             collector.AddPath("", "VL.Stride");
             base.CollectDependencies(collector);
         }
+
+        public sealed override void Configure(VL.Core.AppHost appHost)
+        {
+            appHost.Services.GetOrAddService(_ => new VL.Core.NodeFactoryRegistry()).RegisterNodeFactory(VL.Stride.Rendering.ComputeShaderNodeFactory.Default);
+            base.Configure(appHost);
+        }
     }
 }

@@ -423,6 +423,15 @@ namespace Stride.Core.Mathematics
         public static bool operator ==(Matrix left, Matrix right) => left.Equals(right);
         public static bool operator !=(Matrix left, Matrix right) => !left.Equals(right);
 
+#if XENKO
+        /// <summary>
+        /// The same matrix under the current name of the math (Stride.Core.Mathematics).
+        /// </summary>
+        public static implicit operator global::Stride.Core.Mathematics.Matrix(Matrix value) => new global::Stride.Core.Mathematics.Matrix(
+            value.M11, value.M12, value.M13, value.M14, value.M21, value.M22, value.M23, value.M24,
+            value.M31, value.M32, value.M33, value.M34, value.M41, value.M42, value.M43, value.M44);
+#endif
+
         public override string ToString()
             => string.Format(CultureInfo.CurrentCulture, "[M11:{0} M12:{1} M13:{2} M14:{3}] [M21:{4} M22:{5} M23:{6} M24:{7}] [M31:{8} M32:{9} M33:{10} M34:{11}] [M41:{12} M42:{13} M43:{14} M44:{15}]",
                 M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44);

@@ -24,7 +24,7 @@ namespace _VL_Audio_HDE_
         /// __Create__, driven once per Update, and disposed together.
         /// </summary>
         [Serializable()]
-        [VL.Core.Import.Name("FrequencyDisplay")]
+        [VL.Core.CompilerServices.Name("FrequencyDisplay")]
         [VL.AppServices.CompilerServices.Element(DocumentId = "RSFE1WvlyuUNvRZSB4UdJS", PersistentId = "Kc6gAOzVm2PSsGCsRajCaO")]
         [VL.Core.Import.Smell(((VL.Core.SymbolSmell)(8)))]
         public sealed class FrequencyDisplay_P : VL.Core.PatchedObject<FrequencyDisplay_P>, IDisposable

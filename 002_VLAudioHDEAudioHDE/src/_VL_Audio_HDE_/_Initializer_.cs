@@ -2,6 +2,8 @@ using System;
 using VL.Core;
 using VL.Core.CompilerServices;
 
+[assembly: AssemblyInitializer(typeof(_VL_Audio_HDE_.RSFE1WvlyuUNvRZSB4UdJSInitializer))]
+
 namespace _VL_Audio_HDE_
 {
     /// <summary>

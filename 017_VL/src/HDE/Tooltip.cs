@@ -99,10 +99,12 @@ namespace VL.HDE
                 spaceLayer = new SetSpaceUpstream2();
 
                 // turn on the bit for legacy rounded corners on Win 11 - https://github.com/dotnet/winforms/issues/7099
+                // (dwmapi only exists on Windows, as CheckAeroEnabled asks too)
                 var trueValue = 0x01;
-                DwmSetWindowAttribute(Handle,
-                                      (int)DWMWINDOWATTRIBUTE.DWMWA_WINDOW_CORNER_PREFERENCE,
-                                      ref trueValue, 4);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                    DwmSetWindowAttribute(Handle,
+                                          (int)DWMWINDOWATTRIBUTE.DWMWA_WINDOW_CORNER_PREFERENCE,
+                                          ref trueValue, 4);
             }
             catch(Exception e)
             {

@@ -4,6 +4,7 @@ using VL.Core;
 using VL.Core.CompilerServices;
 using VL.Core.Import;
 using VL.Model;
+[assembly: global::VL.Core.CompilerServices.AssemblyInitializerAttribute(typeof(global::_VL_IO_OSCQuery_HDE_.OXCVfBIOWHQLPXRfcMiCmEInitializer))]
 
 namespace _VL_IO_OSCQuery_HDE_
 {

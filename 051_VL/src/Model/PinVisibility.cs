@@ -21,6 +21,8 @@ namespace VL.Model
         OnlyInPatchEditor = OnlyInSpread + 1,
         OptionalVanishing = OnlyInSpread + 2,
         /// <summary>The editor's name of OnlyInPatchEditor: shown only inside the patch.</summary>
-        OnlyInPatch = OnlyInPatchEditor
+        OnlyInPatch = OnlyInPatchEditor,
+        /// <summary>Generated code's pin for the node context: shown only where a patch asks for it.</summary>
+        OnlyInSpecialCases = OptionalVanishing + 1
     }
 }

@@ -12,9 +12,10 @@ namespace VL.Core
 
         void RegisterType(Type type, string name, string @namespace, Type producerType);
 
-        void RegisterService(Type forType, Type serviceType, Func<Type, object> createService);
+        void RegisterService(Type forType, Type serviceType, Func<object, object> createService);
 
-        object GetService(Type forType, Type serviceType);
+        /// <summary>Makes the service for an instance of forType (null if none is registered).</summary>
+        Func<object, object> GetServiceFactory(Type forType, Type serviceType);
 
         object GetDefaultValue(Type type);
 

@@ -21,7 +21,8 @@ namespace VL.Core
 
         public bool HasNoValue => !HasValue;
 
-        public T Value => HasValue ? value : throw new InvalidOperationException("The optional holds no value.");
+        /// <summary>The value; the type's default when there is none (the MIDI binding dialog reads an unset message type so).</summary>
+        public T Value => value;
 
         object IOptional.Object => HasValue ? value : null;
 

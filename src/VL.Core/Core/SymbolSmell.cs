@@ -56,5 +56,17 @@ namespace VL.Core
         IsLocal = 1L << 36,
         IsInvalid = 1L << 37,
         IsPlatformSpecific = 1L << 38,
+        /// <summary>Smells the current generation's generated classes carry (002's audio plug-in).</summary>
+        IsSingleton = 1L << 39,
+        FluidControl = 1L << 40,
+        Dynamic = 1L << 41,
+        ReflectionOrCodeGen = 1L << 42,
+        CreateDefaultIsWorking = 1L << 43,
+        ApplicationState = 1L << 44,
+        /// <summary>Smells of the OSC editor plug-in's (006) generated classes.</summary>
+        Exotic = 1L << 45,
+        IncompleteCode = 1L << 46,
+        /// <summary>Of the Redis editor plug-in's (004) module view: made per session.</summary>
+        Session = 1L << 47,
     }
 }

@@ -11,7 +11,7 @@ namespace VL.Core
     /// </summary>
     sealed class VLFactory : IVLFactory
     {
-        readonly ConcurrentDictionary<(Type, Type), Func<Type, object>> services = new ConcurrentDictionary<(Type, Type), Func<Type, object>>();
+        readonly ConcurrentDictionary<(Type, Type), Func<object, object>> services = new ConcurrentDictionary<(Type, Type), Func<object, object>>();
 
         public VLFactory(AppHost appHost)
         {
@@ -27,20 +27,20 @@ namespace VL.Core
             TypeRegistry.RegisterType(type, name, @namespace, producerType);
         }
 
-        public void RegisterService(Type forType, Type serviceType, Func<Type, object> createService)
+        public void RegisterService(Type forType, Type serviceType, Func<object, object> createService)
         {
             services[(forType, serviceType)] = createService;
         }
 
-        public object GetService(Type forType, Type serviceType)
+        public Func<object, object> GetServiceFactory(Type forType, Type serviceType)
         {
             // A service registered for the type itself, else for a base type or an interface.
             for (var t = forType; t != null; t = t.BaseType)
                 if (services.TryGetValue((t, serviceType), out var create))
-                    return create(forType);
+                    return create;
             foreach (var i in forType.GetInterfaces())
                 if (services.TryGetValue((i, serviceType), out var create))
-                    return create(forType);
+                    return create;
             return null;
         }
 

@@ -14,7 +14,7 @@ namespace VL.Core
                 return null;
             try
             {
-                return factory.GetService(value.GetType(), typeof(TService)) as TService;
+                return factory.GetServiceFactory(value.GetType(), typeof(TService))?.Invoke(value) as TService;
             }
             catch (Exception e)
             {

@@ -13,6 +13,11 @@ namespace VL.Core.EditorAttributes
             EncodedValue = encodedValue;
         }
 
+        /// <summary>A value of the patch (a number, a time span …), kept as its invariant text.</summary>
+        public MinAttribute(object value) : this(System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture))
+        {
+        }
+
         public string EncodedValue { get; }
 
         public object GetValue(Type type) => AttributeHelpers.DecodeValue(EncodedValue, type, NodeContext.CurrentRoot);

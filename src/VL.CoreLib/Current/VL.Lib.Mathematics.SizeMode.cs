@@ -9,5 +9,7 @@ namespace VL.Lib.Mathematics
         Stretch,
         FitIn,
         FitOut,
+        /// <summary>The size as given (the image layers; the image's own size otherwise).</summary>
+        Size,
     }
 }

@@ -14,6 +14,8 @@ namespace _CoreLibBasics_.Control
 
         public static MonoFlop_P Create(NodeContext Node_Context, global::VL.Lib.Animation.IClock Clock) => new MonoFlop_P(MonoFlop_GeOV3KtNF5BPYMkYFPPAst.Create(Node_Context.WithIsImmutable(false), Clock));
 
+        public static MonoFlop_P CreateDefault() => Create(NodeContext.CurrentRoot, global::_CoreLibBasics_.Animation.IClock._Operations_.CreateDefault());
+
         public MonoFlop_P Update(bool Set, float Time, bool Retriggerable, bool Reset, out bool Value, out bool Inverse_Output)
         {
             monoFlop = monoFlop.Update(Set, Time, Retriggerable, Reset, out Value, out Inverse_Output);

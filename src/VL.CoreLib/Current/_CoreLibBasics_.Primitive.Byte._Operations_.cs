@@ -8,5 +8,11 @@ namespace _CoreLibBasics_.Primitive.Byte
         public static void NE(byte Input, byte Input_2, out bool Result) => Result = Input != Input_2;
 
         public static void OperatorGreater(byte Input, byte Input_2, out bool Result) => Result = Input > Input_2;
+
+        public static void OperatorBitwiseAnd(byte Input, byte Input_2, out byte Output) => Output = (byte)(Input & Input_2);
+
+        public static void OperatorBitwiseNegate(byte Input, out byte Output) => Output = (byte)~Input;
+
+        public static void ToInt32(byte Input, out int Result) => Result = Input;
     }
 }

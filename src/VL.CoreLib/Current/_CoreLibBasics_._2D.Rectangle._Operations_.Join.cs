@@ -10,7 +10,7 @@ namespace _CoreLibBasics_._2D.Rectangle
         /// <summary>The default rectangle: size 1 x 1 centred on the origin.</summary>
         public static RectangleF CreateDefault() => new RectangleF(-0.5f, -0.5f, 1f, 1f);
 
-        public static void Rectangle_Join(global::Stride.Core.Mathematics.Vector2 Position, global::Stride.Core.Mathematics.Vector2 Size, RectangleAnchor Anchor, out RectangleF Output)
+        public static void Rectangle_Join(global::Stride.Core.Mathematics.Vector2 Position, global::Stride.Core.Mathematics.Vector2 Size, global::VL.Lib.Mathematics.RectangleAnchor Anchor, out RectangleF Output)
         {
             var horizontal = (RectangleAnchorHorizontal)((int)Anchor & 7);
             var vertical = (RectangleAnchorVertical)((int)Anchor & ~7);
@@ -23,7 +23,7 @@ namespace _CoreLibBasics_._2D.Rectangle
         /// The rectangle reshaped to the aspect ratio of the reference size: FitIn the largest such rectangle inside it,
         /// FitOut the smallest around it (Stretch leaves it), placed at the anchor point of the input rectangle.
         /// </summary>
-        public static void FixAspectRatio(RectangleF Input, global::Stride.Core.Mathematics.Vector2 Reference_Size, SizeMode Size_Mode, RectangleAnchor Anchor, out RectangleF Output)
+        public static void FixAspectRatio(RectangleF Input, global::Stride.Core.Mathematics.Vector2 Reference_Size, SizeMode Size_Mode, global::VL.Lib.Mathematics.RectangleAnchor Anchor, out RectangleF Output)
         {
             if (Size_Mode == SizeMode.Stretch || Reference_Size.X <= 0 || Reference_Size.Y <= 0 || Input.Width == 0 || Input.Height == 0)
             {

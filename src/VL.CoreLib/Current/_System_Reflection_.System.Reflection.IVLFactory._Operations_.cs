@@ -40,5 +40,15 @@ namespace _System_Reflection_.System.Reflection.IVLFactory
             Output = Input;
             Type_Info = Type is null ? null : (Input?.AppHost ?? AppHost.CurrentOrGlobal).TypeRegistry.GetTypeInfo(Type);
         }
+
+        /// <summary>
+        /// Registers a service made per instance of TInstance (e.g. the editor view of a module); callers ask for it
+        /// with CreateServiceSafe&lt;TService&gt;(instance).
+        /// </summary>
+        public static void RegisterService<TInstance, TService>(global::VL.Core.IVLFactory Input, Func<TInstance, TService> Constructor, out global::VL.Core.IVLFactory Output)
+        {
+            Output = Input;
+            Input.RegisterService(typeof(TInstance), typeof(TService), instance => Constructor((TInstance)instance));
+        }
     }
 }

@@ -3,7 +3,7 @@ using VL.Lib.Collections;
 
 namespace _VL_Collections_.Collections.Interfaces.IReadOnlyList
 {
-    public static class _Operations_
+    public static partial class _Operations_
     {
         public static IReadOnlyList<T> CreateDefault<T>() => Spread<T>.Empty;
     }

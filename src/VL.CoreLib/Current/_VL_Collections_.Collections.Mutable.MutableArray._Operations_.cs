@@ -19,6 +19,9 @@ namespace _VL_Collections_.Collections.Mutable.MutableArray
             Length = Input?.Length ?? 0;
         }
 
+        /// <summary>The array's items (the array itself).</summary>
+        public static void Decons<T>(T[] Input, out T[] Output) => Output = Input;
+
         public static void SetItem<T>(T[] Input, int Index, T Value, out T[] Output)
         {
             Input[Index] = Value;

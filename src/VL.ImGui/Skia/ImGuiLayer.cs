@@ -74,6 +74,14 @@ namespace VL.ImGui.Skia
                 canvas.Save();
                 canvas.Translate(bounds.Left, bounds.Top);
                 renderer.Draw(canvas, ImGuiNET.ImGui.GetDrawData(), context.FontAtlas);
+                foreach (var (rect, layer, space) in context.SkiaLayers)
+                {
+                    canvas.Save();
+                    canvas.ClipRect(rect);
+                    canvas.Translate(space == CommonSpace.DIP ? rect.MidX : rect.Left, space == CommonSpace.DIP ? rect.MidY : rect.Top);
+                    layer?.Render(caller);
+                    canvas.Restore();
+                }
                 canvas.Restore();
             }
         }

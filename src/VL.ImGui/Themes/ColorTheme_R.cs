@@ -59,6 +59,9 @@ namespace _VL_Themes_.Graphics.Themes
             Green = tones[10];
         }
 
+        /// <summary>The background of a window in this theme: the surface tone ImGui windows are filled with (GrayL3).</summary>
+        public void Background_(out Color4 Background) => Background = tones[1];
+
         public void Accent(out Color4 Accent1, out Color4 Accent2, out Color4 Accent3, out Color4 Accent4, out Color4 Accent5, out Color4 Accent6)
         {
             Accent1 = accents[0];

@@ -27,10 +27,10 @@ namespace VL.Model
 
         IReadOnlyList<string> filesToOpen;
 
-        /// <summary>Documents to open; the input file unless it is a session file.</summary>
+        /// <summary>Documents to open; the input file (full path: documents are keyed by it) unless it is a session file.</summary>
         public IReadOnlyList<string> FilesToOpen
         {
-            get => filesToOpen ?? (InputFile != null && SessionFile is null ? new[] { InputFile } : Array.Empty<string>());
+            get => filesToOpen ?? (InputFile != null && SessionFile is null ? new[] { Path.GetFullPath(InputFile) } : Array.Empty<string>());
             init => filesToOpen = value;
         }
 

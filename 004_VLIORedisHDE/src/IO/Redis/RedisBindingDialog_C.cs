@@ -37,7 +37,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
         [global::VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "Nf3ER40qFc0PwGmHgFyJGI", PersistentId = "FTGYhjXufH2O94oDuT6g21", Name = "Channel")]
         public global::VL.Lib.Reactive.IChannel Channel;
         [global::VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "Nf3ER40qFc0PwGmHgFyJGI", PersistentId = "CUcg6add6VdOVkGQaGOdxi", Name = "Module")]
-        public global::VL.IO.Redis.Experimental.RedisModule Module;
+        public global::VL.IO.Redis.RedisClient Module;
         [global::VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "Nf3ER40qFc0PwGmHgFyJGI", PersistentId = "POO11eo5QmcL7jKmt5XmmT", Name = "Expiry")]
         public global::VL.Core.Optional<global::System.TimeSpan> Expiry;
         [global::VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "Nf3ER40qFc0PwGmHgFyJGI", PersistentId = "FlDCZiMiAjbQVfZRDCdci2", Name = "OkCallback")]
@@ -59,7 +59,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
         [global::VL.AppServices.CompilerServices.ElementAttribute(DocumentId = "Nf3ER40qFc0PwGmHgFyJGI", PersistentId = "IdQsr8ux6cCLoF6qqRUXij", Name = "Create")]
         [global::VL.Core.CompilerServices.ShowCategoryAttribute(true)]
         [return: global::VL.Core.Import.PinAttribute(IsState = true)]
-        public static RedisBindingDialog_C Create([global::VL.Core.Import.PinAttribute(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.Hidden)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.PinAttribute(Name = "Respone Channel")] global::VL.Lib.Reactive.IChannel<global::System.Action> Respone_Channel_In, [global::VL.Core.Import.PinAttribute(Name = "Channel")] global::VL.Lib.Reactive.IChannel Channel_In, [global::VL.AppServices.CompilerServices.SerializedDefaultValueAttribute("", false)] [global::VL.Core.Import.PinAttribute(Name = "Channel Path")] global::System.String Channel_Path_In, [global::VL.Core.Import.PinAttribute(Name = "Initial Binding")] global::VL.IO.Redis.ResolvedBindingModel Initial_Binding_In, [global::VL.Core.Import.PinAttribute(Name = "Expected Size")] global::Stride.Core.Mathematics.Vector2 Expected_Size_In, [global::VL.Core.Import.PinAttribute(Name = "Module")] global::VL.IO.Redis.Experimental.RedisModule Module_In)
+        public static RedisBindingDialog_C Create([global::VL.Core.Import.PinAttribute(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.Hidden)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.PinAttribute(Name = "Respone Channel")] global::VL.Lib.Reactive.IChannel<global::System.Action> Respone_Channel_In, [global::VL.Core.Import.PinAttribute(Name = "Channel")] global::VL.Lib.Reactive.IChannel Channel_In, [global::VL.AppServices.CompilerServices.SerializedDefaultValueAttribute("", false)] [global::VL.Core.Import.PinAttribute(Name = "Channel Path")] global::System.String Channel_Path_In, [global::VL.Core.Import.PinAttribute(Name = "Initial Binding")] global::VL.IO.Redis.ResolvedBindingModel Initial_Binding_In, [global::VL.Core.Import.PinAttribute(Name = "Expected Size")] global::Stride.Core.Mathematics.Vector2 Expected_Size_In, [global::VL.Core.Import.PinAttribute(Name = "Module")] global::VL.IO.Redis.RedisClient Module_In)
         {
             // The node context is marked mutable, so this instance is updated in place and not
             // copied.
@@ -126,7 +126,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
             // Indices 0 to 9 are the contract with PatchUpdate. Index 0 is the module, 1 the
             // channel, 2 this dialog, 3 direction, 4 init, 5 collision, 6 expiry, 7 format, 8
             // when, and 9 key. Key comes last here but first in BindingModel.
-            stateInput_231.AddIncomingLink(typeof(VL.IO.Redis.Experimental.RedisModule), 0);
+            stateInput_231.AddIncomingLink(typeof(VL.IO.Redis.RedisClient), 0);
             stateInput_231.AddIncomingLink(typeof(VL.Lib.Reactive.IChannel), 1);
             stateInput_231.AddIncomingLink(typeof(RedisBindingDialog_C), 2);
             stateInput_231.AddIncomingLink(typeof(VL.Core.Optional<VL.IO.Redis.BindingDirection>), 3);
@@ -202,7 +202,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
         /// null.
         /// </summary>
         [return: global::VL.Core.Import.PinAttribute(IsState = true)]
-        public RedisBindingDialog_C __Create__([global::VL.Core.Import.PinAttribute(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.Hidden)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.PinAttribute(Name = "Respone Channel")] global::VL.Lib.Reactive.IChannel<global::System.Action> Respone_Channel_In, [global::VL.Core.Import.PinAttribute(Name = "Channel")] global::VL.Lib.Reactive.IChannel Channel_In, [global::VL.AppServices.CompilerServices.SerializedDefaultValueAttribute("", false)] [global::VL.Core.Import.PinAttribute(Name = "Channel Path")] global::System.String Channel_Path_In, [global::VL.Core.Import.PinAttribute(Name = "Initial Binding")] global::VL.IO.Redis.ResolvedBindingModel Initial_Binding_In, [global::VL.Core.Import.PinAttribute(Name = "Expected Size")] global::Stride.Core.Mathematics.Vector2 Expected_Size_In, [global::VL.Core.Import.PinAttribute(Name = "Module")] global::VL.IO.Redis.Experimental.RedisModule Module_In)
+        public RedisBindingDialog_C __Create__([global::VL.Core.Import.PinAttribute(Name = "Node Context", Visibility = global::VL.Model.PinVisibility.Hidden)] global::VL.Core.NodeContext Node_Context, [global::VL.Core.Import.PinAttribute(Name = "Respone Channel")] global::VL.Lib.Reactive.IChannel<global::System.Action> Respone_Channel_In, [global::VL.Core.Import.PinAttribute(Name = "Channel")] global::VL.Lib.Reactive.IChannel Channel_In, [global::VL.AppServices.CompilerServices.SerializedDefaultValueAttribute("", false)] [global::VL.Core.Import.PinAttribute(Name = "Channel Path")] global::System.String Channel_Path_In, [global::VL.Core.Import.PinAttribute(Name = "Initial Binding")] global::VL.IO.Redis.ResolvedBindingModel Initial_Binding_In, [global::VL.Core.Import.PinAttribute(Name = "Expected Size")] global::Stride.Core.Mathematics.Vector2 Expected_Size_In, [global::VL.Core.Import.PinAttribute(Name = "Module")] global::VL.IO.Redis.RedisClient Module_In)
         {
             // This guards against deep recursive construction running out of stack.
             global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
@@ -223,7 +223,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
             Respone_Channel = Respone_Channel_In;
             Channel = Channel_In;
             global::VL.Lib.Reactive.IChannel Channel_2 = Channel_In;
-            global::VL.IO.Redis.Experimental.RedisModule Input_3 = Module_In;
+            global::VL.IO.Redis.RedisClient Input_3 = Module_In;
             // This is the initial OK callback. It calls AddBinding on the captured module and
             // channel with a default BindingModel, so it ignores every value entered in the form.
             // Once the region runs, the per-frame SubmitBinding delegate replaces it.
@@ -413,7 +413,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
                 global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.Core.Optional<global::System.String>>(values, "Key", ref Key),
                 global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.Lib.Reactive.IChannel<global::System.Action>>(values, "Respone_Channel", ref Respone_Channel),
                 global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.Lib.Reactive.IChannel>(values, "Channel", ref Channel),
-                global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.IO.Redis.Experimental.RedisModule>(values, "Module", ref Module),
+                global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.IO.Redis.RedisClient>(values, "Module", ref Module),
                 global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.Core.Optional<global::System.TimeSpan>>(values, "Expiry", ref Expiry),
                 global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::System.Action>(values, "OkCallback", ref OkCallback),
                 global::VL.AppServices.CompilationHelper.GetValueOrExisting<global::VL.Core.Optional<global::StackExchange.Redis.When>>(values, "When", ref When),
@@ -427,7 +427,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
         /// This assigns in place and returns this, so a With operation mutates the instance rather
         /// than producing a new one.
         /// </summary>
-        internal RedisBindingDialog_C __WITH__(global::Stride.Core.Mathematics.Vector2 ExpectedSizeSlot, global::System.String Channel_Path, global::VL.Core.Optional<global::VL.IO.Redis.BindingDirection> Binding_Type, global::VL.Core.Optional<global::VL.IO.Redis.Initialization> Init, global::VL.Core.Optional<global::VL.IO.Redis.CollisionHandling> Collision, global::VL.Core.Optional<global::System.String> Key, global::VL.Lib.Reactive.IChannel<global::System.Action> Respone_Channel, global::VL.Lib.Reactive.IChannel Channel, global::VL.IO.Redis.Experimental.RedisModule Module, global::VL.Core.Optional<global::System.TimeSpan> Expiry, global::System.Action OkCallback, global::VL.Core.Optional<global::StackExchange.Redis.When> When, global::VL.Core.Optional<global::VL.IO.Redis.SerializationFormat> Serialization_Format, global::System.Object ThisReference, global::_VL_ImGui_.ImGui.Commands.SetItemWidth_P SetItemWidthNode, global::VL.AppServices.CompilerServices.CustomRegion.CustomRegion SetItemWidthRegion, global::System.Object ThisAnchor)
+        internal RedisBindingDialog_C __WITH__(global::Stride.Core.Mathematics.Vector2 ExpectedSizeSlot, global::System.String Channel_Path, global::VL.Core.Optional<global::VL.IO.Redis.BindingDirection> Binding_Type, global::VL.Core.Optional<global::VL.IO.Redis.Initialization> Init, global::VL.Core.Optional<global::VL.IO.Redis.CollisionHandling> Collision, global::VL.Core.Optional<global::System.String> Key, global::VL.Lib.Reactive.IChannel<global::System.Action> Respone_Channel, global::VL.Lib.Reactive.IChannel Channel, global::VL.IO.Redis.RedisClient Module, global::VL.Core.Optional<global::System.TimeSpan> Expiry, global::System.Action OkCallback, global::VL.Core.Optional<global::StackExchange.Redis.When> When, global::VL.Core.Optional<global::VL.IO.Redis.SerializationFormat> Serialization_Format, global::System.Object ThisReference, global::_VL_ImGui_.ImGui.Commands.SetItemWidth_P SetItemWidthNode, global::VL.AppServices.CompilerServices.CustomRegion.CustomRegion SetItemWidthRegion, global::System.Object ThisAnchor)
         {
             RedisBindingDialog_C result = this;
             this.ExpectedSizeSlot = ExpectedSizeSlot;
@@ -640,7 +640,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
                 using (var frame = Dialog.__GetAppHost__().MakeCurrentIfNone())
                 {
                     _this.TargetModule =
-                        (VL.IO.Redis.Experimental.RedisModule)incomingLinks_20[0];
+                        (VL.IO.Redis.RedisClient)incomingLinks_20[0];
                     _this.TargetChannel =
                         (VL.Lib.Reactive.IChannel)incomingLinks_20[1];
                     var stateInput_42 =
@@ -1107,7 +1107,7 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
             public VL.Core.Optional<System.TimeSpan> ExpiryValue;
             public VL.Core.Optional<VL.IO.Redis.SerializationFormat> SerializationFormatValue;
             public VL.Core.Optional<StackExchange.Redis.When> WhenValue;
-            public VL.IO.Redis.Experimental.RedisModule TargetModule;
+            public VL.IO.Redis.RedisClient TargetModule;
             public VL.Lib.Reactive.IChannel TargetChannel;
             public RegionPatchHost Host;
             public BindingSubmitter()

@@ -65,7 +65,7 @@ namespace VL.Lang.View
 
         public static readonly BehaviorSubject<SelectionNotification> Selection_ForUI = new BehaviorSubject<SelectionNotification>(new SelectionNotification(SelectionNotificationType.StartingUp, Spread<object>.Empty));
 
-        private readonly SerialDisposable LatestMessagesSubscription;
+        private readonly SerialDisposable LatestMessagesSubscription = new SerialDisposable();
 
         /// <summary>
         /// The subscription lives for the whole process; an id with no entry in ViewForId is
@@ -633,7 +633,7 @@ namespace VL.Lang.View
         private ExplorerView FPatchExplorer;
         private StringEditor FWarningBanner;
         private VL.Model.ElementIdentifier focusedElementIdentifier;
-        private CompositeDisposable FCompositeDisposable;
+        private CompositeDisposable FCompositeDisposable = new CompositeDisposable();
 
         private static DateTime FLastDownTime;
         private static PointF FFirstDownLocation;
@@ -650,14 +650,14 @@ namespace VL.Lang.View
         private readonly Subject<Element> focusedElementChanged = new();
         private readonly List<ElementView> FSelectedNodes = new List<ElementView>();
         private readonly List<LinkView> FSelectedLinks = new List<LinkView>();
-        private List<ElementView> FViewRecording;
+        private List<ElementView> FViewRecording = new List<ElementView>();
         private bool FRecording;
         private BubbleView FBubble;
         private readonly System.Reactive.Disposables.CompositeDisposable FSubscriptions = new();
         private VL.Lang.PatchHandle FPatchHandle;
         private PointF FPanTarget;
         private PointF FCurrentPanPos;
-        private System.Windows.Forms.Timer FPanTimer;
+        private System.Windows.Forms.Timer FPanTimer = new System.Windows.Forms.Timer();
         internal readonly Dictionary<DataHubId, object> TempIOBoxValue = new Dictionary<DataHubId, object>();
 
         public Dictionary<ElementId, ModelView> ModelToViewMap = new Dictionary<ElementId, ModelView>();

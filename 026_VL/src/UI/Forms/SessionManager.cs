@@ -79,6 +79,8 @@ namespace VL.UI.Forms
         /// </summary>
         public SessionManager(string[] args)
         {
+            // The recent lists and layout.xml are written there; nothing else creates the folder on a fresh machine.
+            Directory.CreateDirectory(VLSession.UserAppDataFolder);
             RecentSessions = ReadRecentSessions();
             RecentDocuments = ReadRecentDocuments();
 

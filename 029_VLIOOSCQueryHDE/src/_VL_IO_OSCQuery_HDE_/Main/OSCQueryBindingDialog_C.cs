@@ -154,7 +154,7 @@ namespace _VL_IO_OSCQuery_HDE_.Main
 						VL.Core.Optional<global::System.Collections.Generic.IReadOnlyList<VRC.OSCQuery.Range>> Parameters_11 = default;
 						bool IgnoreValueSetCallback_11 = default;
 						string Address_11 = default;
-						link_BayXr3x0kDpPUG3Rjsqo4z_31.Split(ref Name_11, ref Description_11, ref Access_11, ref Parameters_11, ref IgnoreValueSetCallback_11, ref Address_11);
+						link_BayXr3x0kDpPUG3Rjsqo4z_31.Split(out Name_11, out Description_11, out Access_11, out Parameters_11, out IgnoreValueSetCallback_11, out Address_11);
 						float X_29, Y_29;
 						_CoreLibBasics_._2D.Vector2._Operations_.Vector_Split(Expected_Size_51, out X_29, out Y_29);
 						var __p_ErdcZjtWXQGMFuyrHeq0ax_state_23 = this.__p_ErdcZjtWXQGMFuyrHeq0ax;
@@ -189,8 +189,8 @@ namespace _VL_IO_OSCQuery_HDE_.Main
 							X_29,
 							out var Style_33 );
 						__p_ErdcZjtWXQGMFuyrHeq0ax_state_23 = __p_ErdcZjtWXQGMFuyrHeq0ax_updated_23;
+						this.__p_ErdcZjtWXQGMFuyrHeq0ax = __p_ErdcZjtWXQGMFuyrHeq0ax_state_23;
 					} // C# end new region
-					this.__p_ErdcZjtWXQGMFuyrHeq0ax = __p_ErdcZjtWXQGMFuyrHeq0ax_state_23;
 			}
 			return this;
 			

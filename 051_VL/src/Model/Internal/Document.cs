@@ -466,6 +466,7 @@ namespace VL.Model.Internal
         readonly Uri projectUrl;
         public Uri ProjectUrl => projectUrl;
 
+        [IgnoreInEqualityComparison]
         Dictionary<NodeId, Node> definitionMap;
         /// <summary>
         /// A dictionary from Node definition identity to definition.

@@ -230,6 +230,10 @@ internal static class ElementFieldMetadataProvider
         if (field.GetCustomAttribute<IgnoreInEqualityComparisonAttribute>() != null)
             return true;
 
+        // Only the lowercase fields are tracked (the caches FCanvas, FPins ... are not)
+        if (char.IsUpper(field.Name[0]))
+            return true;
+
         return false;
     }
 }

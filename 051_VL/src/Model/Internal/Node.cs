@@ -388,6 +388,7 @@ namespace VL.Model.Internal
 
         // Proxy node from kind
         public override ElementKind Kind => kind ?? (kind = NodeReference.Kind).Value;
+        [IgnoreInEqualityComparison]
         ElementKind? kind;
         public Point2 Position => Bounds.Position;
         #endregion

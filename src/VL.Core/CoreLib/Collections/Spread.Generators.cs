@@ -15,6 +15,17 @@ namespace VL.Lib.Collections
             /// The value Count times.
             /// </summary>
             public static Spread<T> Repeat<T>(T Value_In, int Count_In) => Enumerable.Repeat(Value_In, System.Math.Max(0, Count_In)).ToSpread();
+
+            /// <summary>
+            /// Where LinearSpread puts each value in its share of the width (Block: from edge to edge).
+            /// </summary>
+            public enum LinearSpreadAlignment
+            {
+                Centered,
+                LeftJustified,
+                RightJustified,
+                Block
+            }
         }
     }
 }

@@ -9,5 +9,10 @@ namespace VL.Lib.Primitive.Object
         /// The text of an object ("" for none).
         /// </summary>
         public static string ToString(object input) => input?.ToString() ?? "";
+
+        /// <summary>
+        /// The object as a T; an object of another type throws InvalidCastException.
+        /// </summary>
+        public static T HardCast<T>(object input) => (T)input;
     }
 }

@@ -168,6 +168,7 @@ namespace _VL_IO_OSC_HDE_.IO.OSC.Modules {
             // possibly on a thread with no current host; MakeCurrentIfNone restores this one only
             // when none is active.
             var __fallback___1 = VL.Core.AppHost.Current;
+#if false
             Func<global::_OSCModule_.IO.OSC.Modules.OSCModule_C, VL.Core.Reactive.IModuleView> someData_2 = 
                 (global::_OSCModule_.IO.OSC.Modules.OSCModule_C Input_In_3) =>
                 {
@@ -183,6 +184,10 @@ namespace _VL_IO_OSC_HDE_.IO.OSC.Modules {
             // the second registration must chain from that result, not from Factory_In, or the
             // first view registration would be lost.
             global::_System_Reflection_.System.Reflection.IVLFactory._Operations_.RegisterService(@__ref__, someData_2, out __fallback___5);
+#else
+            // The older OSCModule (document _OSCModule_) and its view OSCModuleView are not in the tree: only OSC_C's view is registered.
+            IVLFactory __fallback___5 = @__ref__;
+#endif
             Func<global::_VL_IO_OSC_.IO.OSC.OSC_C, VL.Core.Reactive.IModuleView> someData_11 = 
                 (global::_VL_IO_OSC_.IO.OSC.OSC_C Input_In_12) =>
                 {

@@ -6,5 +6,11 @@ namespace VL.Lib.Basics.Imaging
     /// </summary>
     public interface IImage
     {
+        int Width { get; }
+
+        int Height { get; }
+
+        /// <summary>The pixels, row by row, four bytes each (red, green, blue, alpha).</summary>
+        byte[] GetRgba();
     }
 }

@@ -14,10 +14,11 @@ using VL.Model;
 using VL.AppServices.CompilerServices;
 
 using Stride.Core.Mathematics;
+using _VL_IO_Midi_.IO.Midi;
 
-namespace VL.IO.Midi.Modules
+namespace _VL_IO_Midi_HDE_.IO.Midi.Modules
 {
-	using ResolvedBinding = VL.IO.Midi.ResolvedBindingModel_R;
+	using ResolvedBinding = _VL_IO_Midi_.IO.Midi.ResolvedBindingModel_R;
     
 #pragma warning disable IDE1006
     [Serializable]
@@ -66,7 +67,7 @@ namespace VL.IO.Midi.Modules
             // default instance was still being built, so the recursion is reported instead of
             // building another instance without end.
             if (instanceBeingConstructed != null)
-                return AppServices.CompilationHelper.ReportRecursive(instanceBeingConstructed);
+                return VL.AppServices.CompilationHelper.ReportRecursive(instanceBeingConstructed);
             
             try
             {
@@ -262,9 +263,9 @@ namespace VL.IO.Midi.Modules
 		/// </summary>
 		protected override VL.Core.IVLObject __With__(System.Collections.Generic.IReadOnlyDictionary<string, object> values) => 
 			__WITH__(
-				VL.AppServices.CompilationHelper.GetValueOrExisting<VL.IO.Midi.MIDI_C>(values, "Module", ref Module));
+				VL.AppServices.CompilationHelper.GetValueOrExisting<_VL_IO_Midi_.IO.Midi.MIDI_C>(values, "Module", ref Module));
 
-		internal MidiModuleView_C __WITH__(VL.IO.Midi.MIDI_C Module
+		internal MidiModuleView_C __WITH__(_VL_IO_Midi_.IO.Midi.MIDI_C Module
 			)
 		{
 			// The instance is changed in place and returned, not copied, so callers holding this

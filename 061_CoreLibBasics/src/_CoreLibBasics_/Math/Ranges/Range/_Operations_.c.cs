@@ -22,7 +22,7 @@ using _CoreLibBasics_.Primitive.Advanced.Adaptive;
 
 [Serializable]
 [ElementAttribute(TracingId = 23860U)]
-public static class _Operations_
+public static partial class _Operations_
 {
 	/// <summary>
 	/// Centre is the midpoint (min + max) * 0.5, so a range of 2 to 6 gives 4; a reversed range 6

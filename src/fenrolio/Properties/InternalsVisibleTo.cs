@@ -1,0 +1,3 @@
+// The start test (tests/Start.Tests) drives the editor's own SessionManager, which is internal
+// (GenerateAssemblyInfo is off in fenrolio.csproj, so an <InternalsVisibleTo> item would write nothing).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Start.Tests")]
