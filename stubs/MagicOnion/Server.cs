@@ -18,6 +18,8 @@ using MagicOnion.Server.Hubs;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 
 namespace MagicOnion.Server
 {
@@ -124,6 +126,7 @@ namespace MagicOnion.Server
 
         readonly IServiceProvider services;
         readonly MagicOnionServerOptions options;
+        readonly ILogger logger;
         readonly Dictionary<string, (Type Interface, Type Implementation)> implementations = new();
         readonly ConcurrentDictionary<Connection, bool> hubConnections = new();
 
@@ -131,6 +134,8 @@ namespace MagicOnion.Server
         {
             this.services = services;
             options = services.GetService<MagicOnionServerOptions>() ?? new MagicOnionServerOptions();
+            // The application's logger factory (the server registers the session's when boygroup logging is on).
+            logger = services.GetService<ILoggerFactory>()?.CreateLogger("MagicOnion") ?? NullLogger.Instance;
             // Dynamic assemblies hold the client proxies (DispatchProxy), which implement the interfaces too.
             foreach (var type in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(GetLoadableTypes))
             {
@@ -249,6 +254,7 @@ namespace MagicOnion.Server
                 ReceiverProxy.Create(receiverInterface, connection));
 
             hubConnections[connection] = true;
+            logger.LogInformation("{Hub} connected: {ContextId} from {Peer}", hubInterface.Name, hub.ContextId, connection.Peer);
             try
             {
                 await hub.OnConnected().ConfigureAwait(false);
@@ -259,6 +265,7 @@ namespace MagicOnion.Server
                     try
                     {
                         var method = Serialization.FindMethod(hubInterface, frame.Name, frame.Args.Length);
+                        logger.LogInformation("{Hub}.{Method} called by {ContextId}", hubInterface.Name, method.Name, hub.ContextId);
                         var result = Invoke(method, hub, Serialization.DeserializeArguments(method, frame.Args));
                         if (result is ValueTask valueTask)
                             await valueTask.ConfigureAwait(false);
@@ -279,6 +286,7 @@ namespace MagicOnion.Server
             finally
             {
                 hubConnections.TryRemove(connection, out _);
+                logger.LogInformation("{Hub} disconnected: {ContextId}", hubInterface.Name, hub.ContextId);
                 await hub.OnDisconnected().ConfigureAwait(false);
             }
         }
@@ -309,6 +317,7 @@ namespace MagicOnion.Server.Hubs
     internal interface IStreamingHubInstance
     {
         void Initialize(ServiceContext context, object client);
+        Guid ContextId { get; }
         ValueTask OnConnected();
         ValueTask OnDisconnected();
     }
@@ -330,6 +339,8 @@ namespace MagicOnion.Server.Hubs
             Context = context;
             Client = (TReceiver)client;
         }
+
+        Guid IStreamingHubInstance.ContextId => Context.ContextId;
 
         ValueTask IStreamingHubInstance.OnConnected() => OnConnected();
 

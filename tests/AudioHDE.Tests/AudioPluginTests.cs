@@ -95,5 +95,98 @@ namespace AudioHDE.Tests
                         differing++;
             Assert.True(differing > 50, $"the sine and the silence look the same ({differing} pixels differ)");
         }
+        [Fact]
+        public void TheSpectrumOfASineHasItsPeakInTheBinOfItsFrequency()
+        {
+            using var host = new TestHost();
+            using var frame = host.MakeCurrent();
+            host.InitializeAssembly(typeof(_VL_Audio_HDE_.RSFE1WvlyuUNvRZSB4UdJSInitializer).Assembly);
+
+            var engine = GlobalEngine.Instance.Engine;
+            // Bin count 1024 (the fifth choice): blocks of 2048 samples, bins sampleRate / 2048 apart.
+            const int bin = 100;
+            var frequency = bin * (double)engine.SampleRate / 2048;
+            var settings = VL.Lib.Reactive.Channel.Create(VisualizerSettings_R.Create(NodeContext.Create(host),
+                AudioChannel_In: 0, BinCount_In: 4, WindowFunction_In: (int)WindowFunction.Hann, Smoothing_In: 0f, DBRange_In: 90f, DisplayMode_In: 0, ScaleMode_In: 0));
+            var analysis = Analysis_P.Create(NodeContext.Create(host));
+            var input = VL.Lib.Collections.Spread.Create<AudioSignal>(new Sine(frequency, engine.SampleRate, 0.5));
+
+            analysis.Update(settings, input, out var spectrum, out var frequencies);
+            // The engine pulls the signal into the analysis, buffer by buffer.
+            for (int i = 0; i < 8; i++)
+                engine.Pull(engine.BufferSize);
+            analysis.Update(settings, input, out spectrum, out frequencies);
+
+            Assert.Equal(1024, spectrum.Count);
+            var peak = Enumerable.Range(0, spectrum.Count).OrderByDescending(i => spectrum[i]).First();
+            Assert.Equal(bin, peak);
+            Assert.InRange(frequencies[peak], frequency - engine.SampleRate / 2048.0, frequency + engine.SampleRate / 2048.0);
+            Assert.True(spectrum[peak] > 0.5f && spectrum[bin + 20] < spectrum[peak] / 2, "the peak does not stand out");
+            analysis.Dispose();
+        }
+        [Fact]
+        public void TheAnalysisTakesTheChosenChannelOnlyAndAllChannelsMixedWithChannelZero()
+        {
+            using var host = new TestHost();
+            using var frame = host.MakeCurrent();
+            host.InitializeAssembly(typeof(_VL_Audio_HDE_.RSFE1WvlyuUNvRZSB4UdJSInitializer).Assembly);
+
+            var engine = GlobalEngine.Instance.Engine;
+            const int bin = 64;
+            var frequency = bin * (double)engine.SampleRate / 2048;
+            // Channel 1 is silent, channel 2 carries the sine.
+            var input = VL.Lib.Collections.Spread.Create<AudioSignal>(new Sine(frequency, engine.SampleRate, 0), new Sine(frequency, engine.SampleRate, 0.5));
+
+            float PeakLevel(int audioChannel)
+            {
+                var settings = VL.Lib.Reactive.Channel.Create(VisualizerSettings_R.Create(NodeContext.Create(host),
+                    AudioChannel_In: audioChannel, BinCount_In: 4, WindowFunction_In: (int)WindowFunction.Hann, Smoothing_In: 0f, DBRange_In: 90f, DisplayMode_In: 0, ScaleMode_In: 0));
+                var analysis = Analysis_P.Create(NodeContext.Create(host));
+                analysis.Update(settings, input, out var spectrum, out var frequencies);
+                for (int i = 0; i < 8; i++)
+                    engine.Pull(engine.BufferSize);
+                analysis.Update(settings, input, out spectrum, out frequencies);
+                analysis.Dispose();
+                return spectrum[bin];
+            }
+
+            Assert.True(PeakLevel(2) > 0.5f, "channel 2 carries the sine");
+            Assert.True(PeakLevel(1) < 0.1f, "channel 1 is silent");
+            Assert.True(PeakLevel(0) > 0.5f, "all channels mixed carry the sine");
+        }
+        [Fact]
+        public void TheListViewerShowsAScopePerSignalUpToEightAndOnlyTheCountBeyondOrWhenScopesAreOff()
+        {
+            using var host = new TestHost();
+            using var frame = host.MakeCurrent();
+            host.InitializeAssembly(typeof(_VL_Audio_HDE_.RSFE1WvlyuUNvRZSB4UdJSInitializer).Assembly);
+
+            float Height(int count)
+            {
+                var list = (IReadOnlyList<AudioSignal>)Enumerable.Range(0, count).Select(i => (AudioSignal)new Sine(441, 44100, 0.5)).ToArray();
+                var viewer = host.Factory.CreateServiceSafe<IValueViewer>(list);
+                viewer.Update(list, ViewerContext.New(isTooltip: true), out var widget);
+                var view = widget.CreateView();
+                view.SetModel(widget);
+                view.Measure(Vector2.Zero, new Vector2(100, 100), out var size);
+                viewer.Dispose();
+                return size.Y;
+            }
+
+            var eight = Height(8);
+            var nine = Height(9);
+            Assert.True(eight > 8 * 0.4f, $"eight signals: {eight}");
+            Assert.True(nine < 1f, $"nine signals: {nine}");
+            GlobalEngine.Instance.ShowScopeInTooltip = false;
+            try
+            {
+                Assert.True(Height(2) < 1f, "scopes are off");
+            }
+            finally
+            {
+                GlobalEngine.Instance.ShowScopeInTooltip = true;
+            }
+        }
     }
 }
+

@@ -27,6 +27,15 @@ namespace Start.Tests
             return folder;
         }
 
+        static int QueueThread(IntPtr handle)
+        {
+            var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance;
+            var hwndType = typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd");
+            var hwnd = hwndType.GetMethod("ObjectFromHandle", bf).Invoke(null, new object[] { handle });
+            var queue = hwndType.GetProperty("Queue", bf).GetValue(hwnd);
+            return ((Thread)queue.GetType().GetProperty("Thread", bf).GetValue(queue)).ManagedThreadId;
+        }
+
         [Fact]
         public void StartingWithADocumentShowsItsPatchRunsItAndExitsCleanly()
         {
@@ -45,11 +54,13 @@ namespace Start.Tests
             string[] rootDocuments = null, canvasWindowDocuments = null, shownCanvasNodes = null;
             object counter = null, sum = null;
             RunMode runMode = default;
+            string stage = "start";
             var console = new StringWriter();
             var previousOut = Console.Out;
             Console.SetOut(console);
 
-            var thread = new Thread(() =>
+            Thread thread = null;
+            thread = new Thread(() =>
             {
                 try
                 {
@@ -73,7 +84,9 @@ namespace Start.Tests
                             // The user runtime steps the document's entry point (Counter += 1 and Sum = 2.5 + 4.5 each frame).
                             var runtime = session.UserRuntime;
                             runMode = runtime.Mode;
+                            stage = "frames";
                             await runtime.CompletedFrames.Take(3);
+                            stage = "frames done";
                             var instance = runtime.ImplicitEntryPointInstances.Single();
                             counter = instance.App.ReadProperty("Counter");
                             sum = instance.App.ReadProperty("Sum");
@@ -84,10 +97,16 @@ namespace Start.Tests
                         }
                         finally
                         {
+                            var mwf = typeof(Application).GetNestedType("MWFThread", System.Reflection.BindingFlags.NonPublic);
+                            var cur = mwf.GetProperty("Current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
+                            var ctx = mwf.GetProperty("Context", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(cur);
+                            stage = "exit ctx same: " + ReferenceEquals(ctx, sessionManager) + " ctx: " + ctx + " main: " + sessionManager.MainForm + " qthread: " + QueueThread(sessionManager.MainForm.Handle);
                             sessionManager.ExitThread();
+                            stage += " exited on " + Thread.CurrentThread.ManagedThreadId + " of " + thread.ManagedThreadId;
                         }
                     };
                     sessionManager.Run();
+                    stage = "run returned";
                 }
                 catch (Exception ex)
                 {
@@ -96,10 +115,10 @@ namespace Start.Tests
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            var ended = thread.Join(TimeSpan.FromMinutes(3));
+            var ended = thread.Join(TimeSpan.FromSeconds(90));
             Console.SetOut(previousOut);
 
-            Assert.True(ended, "the editor did not end: " + console);
+            Assert.True(ended, $"the editor did not end (initialized: {initialized}, run mode: {runMode}, stage: {stage}): {failure} {console}");
             Assert.Null(failure);
             // SessionManager.ReportException writes every exception it reports to the console.
             Assert.DoesNotContain("Exception", console.ToString());

@@ -65,7 +65,7 @@ namespace VL.Model
         /// <summary>
         /// The file name of this document.
         /// </summary>
-        public string FileName => Path.GetFileName(FilePath);
+        public string FileName => Path.GetFileName(ModelInterfaceExtensions.PortablePath(FilePath));
 
         /// <summary>
         /// The full path of this document.

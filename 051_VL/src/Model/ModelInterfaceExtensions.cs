@@ -14,13 +14,16 @@ namespace VL.Model
     {
         public static string GetFileName(this IDocument document)
         {
-            return Path.GetFileName(document.FilePath);
+            return Path.GetFileName(PortablePath(document.FilePath));
         }
 
         public static string GetName(this IDocument document)
         {
-            return Path.GetFileNameWithoutExtension(document.FilePath);
+            return Path.GetFileNameWithoutExtension(PortablePath(document.FilePath));
         }
+
+        // A boygroup client's documents lie under \\host\boygroup\ (UNC style): off Windows '\' is no separator for Path.
+        internal static string PortablePath(string path) => path is not null && path.StartsWith(@"\\") && Path.DirectorySeparatorChar == '/' ? path.Replace('\\', '/') : path;
 
         /// <summary>
         /// Yields all direct children first, then recurses depth-first into each child compound. An

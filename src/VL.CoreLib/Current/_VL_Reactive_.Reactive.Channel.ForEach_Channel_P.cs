@@ -23,6 +23,7 @@ namespace _VL_Reactive_.Reactive.Channel
         object[] subscribed;
         object[] latest;
         IDisposable subscription;
+        Dictionary<int, IChannel> outputChannels;
 
         ForEach_Channel_P(NodeContext context) { this.context = context; }
 
@@ -67,10 +68,33 @@ namespace _VL_Reactive_.Reactive.Channel
             if (patch is null)
             {
                 patch = r.CreateRegionPatch(context, latest, out outputs);
-                r.OutputValues = outputs;
+                r.OutputValues = ToOutputChannels(r, outputs);
             }
             patch = patch.Update(latest, out outputs, r.IncomingLinkValues);
-            r.OutputValues = outputs;
+            r.OutputValues = ToOutputChannels(r, outputs);
+        }
+
+        /// <summary>
+        /// A splicer output of the region is a channel outside it (made once, kept while the node lives): the
+        /// patch's value goes into it; other outputs are handed on as they are.
+        /// </summary>
+        IReadOnlyList<object> ToOutputChannels(ICustomRegion r, Spread<object> outputs)
+        {
+            var descriptions = r.Outputs;
+            if (!descriptions.Any(d => d.IsSplicer))
+                return outputs;
+            outputChannels ??= new Dictionary<int, IChannel>();
+            var result = outputs.ToArray();
+            for (int i = 0; i < result.Length && i < descriptions.Count; i++)
+            {
+                if (!descriptions[i].IsSplicer)
+                    continue;
+                if (!outputChannels.TryGetValue(i, out var channel) || channel.ClrTypeOfValues != descriptions[i].Type)
+                    outputChannels[i] = channel = (IChannel)Activator.CreateInstance(typeof(Channel<>).MakeGenericType(descriptions[i].Type), result[i]);
+                channel.SetObject(result[i], null);
+                result[i] = channel;
+            }
+            return result;
         }
 
         static IObservable<object> AsObservable(object input)

@@ -48,9 +48,10 @@ namespace VL.ImGui.Nodes
 
             factory.Node("IsWindowHovered", Category, n =>
             {
-                n.Out(0, Context.Of(n.In<Context>(0)));
-                n.Out(1, ImGuiNET.ImGui.IsWindowHovered(n.In<ImGuiHoveredFlags>(1)));
-            }).In<Context>("Context").In<ImGuiHoveredFlags>("Flags").Out<Context>("Output").Out<bool>("Value").Add();
+                var hovered = false;
+                n.Out(0, WidgetNodes.Styled(n.In<IStyle>(2), n.In<Context>(0), () => hovered = ImGuiNET.ImGui.IsWindowHovered(n.In<ImGuiHoveredFlags>(1))));
+                n.Out(1, hovered);
+            }).In<Context>("Context").In<ImGuiHoveredFlags>("Flags").In<IStyle>("Style").Out<Context>("Output").Out<bool>("Value").Add();
 
             factory.Node("IsItemHovered", Category, n =>
             {

@@ -69,6 +69,16 @@ namespace VL.ImGui.Nodes
             }).In<IStyle>("Input").In<Optional<Color4>>("Background").In<Optional<Color4>>("Background Hovered").In<Optional<Color4>>("Background Active")
               .In<Optional<Vector2>>("Padding").In<Optional<float>>("Rounding").In<Optional<float>>("Border Size").Out<IStyle>("Output").Add();
 
+            factory.Node("SetPlotStyle", Category, n =>
+            {
+                n.Out<IStyle>(0, new Style(n.In<IStyle>(0))
+                    .Color(ImGuiCol.PlotLines, n.In<Optional<Color4>>(1))
+                    .Color(ImGuiCol.PlotLinesHovered, n.In<Optional<Color4>>(2))
+                    .Color(ImGuiCol.PlotHistogram, n.In<Optional<Color4>>(3))
+                    .Color(ImGuiCol.PlotHistogramHovered, n.In<Optional<Color4>>(4)));
+            }).In<IStyle>("Input").In<Optional<Color4>>("Lines").In<Optional<Color4>>("Lines Hovered").In<Optional<Color4>>("Histogram")
+              .In<Optional<Color4>>("Histogram Hovered").Out<IStyle>("Output").Add();
+
             factory.Node("SetChildWindowStyle", Category, n =>
             {
                 n.Out<IStyle>(0, new Style(n.In<IStyle>(0))

@@ -181,6 +181,54 @@ namespace VL.ImGui.Nodes
             }).In<Context>("Context").In<IChannel<string>>("Channel").In<string>("Label", "").In<IEnumerable<string>>("Items")
               .In<string>("Preview", "").In<ImGuiComboFlags>("Flags").In<IStyle>("Style")
               .Out<Context>("Output").Out<bool>("Bang").Out<string>("Value").Out<bool>("Changed").Add();
+
+            // Dragging changes the channel's value by Speed per pixel, kept in Min .. Max where they are given.
+            factory.Node("Drag (Float)", Category, n =>
+            {
+                var channel = n.In<IChannel<float>>(1);
+                var label = n.Label(n.In<string>(2));
+                var speed = n.In<float>(3);
+                var min = n.In<VL.Core.Optional<float>>(4);
+                var max = n.In<VL.Core.Optional<float>>(5);
+                var format = n.In<string>(6);
+                var flags = n.In<ImGuiSliderFlags>(7);
+                var value = channel != null ? channel.Value : 0f;
+                var changed = false;
+                n.Out(0, Styled(n.In<IStyle>(9), n.In<Context>(0), () => changed = ImGuiNET.ImGui.DragFloat(label, ref value, speed,
+                    min.HasValue ? min.Value : 0f, max.HasValue ? max.Value : 0f, string.IsNullOrEmpty(format) ? "%.3f" : format, flags)));
+                if (changed)
+                {
+                    if (min.HasValue)
+                        value = Math.Max(value, min.Value);
+                    if (max.HasValue)
+                        value = Math.Min(value, max.Value);
+                    if (channel != null)
+                        channel.Value = value;
+                }
+                n.Out(1, changed);
+                n.Out(2, value);
+            }).In<Context>("Context").In<IChannel<float>>("Channel").In<string>("Label", "").In<float>("Speed", 0.01f)
+              .In<VL.Core.Optional<float>>("Min").In<VL.Core.Optional<float>>("Max").In<string>("Format", "%.3f").In<ImGuiSliderFlags>("Flags")
+              .In<bool>("Notify While Typing").In<IStyle>("Style").Out<Context>("Output").Out<bool>("Changed").Out<float>("Value").Add();
+
+            // The values as bars from Scale Min to Scale Max, starting at Values Offset, in a box of the given size.
+            factory.Node("PlotHistogram", Category, n =>
+            {
+                var label = n.Label(n.In<string>(1));
+                var values = System.Linq.Enumerable.ToArray(n.In<IEnumerable<float>>(2) ?? Array.Empty<float>());
+                var offset = n.In<int>(3);
+                var overlay = n.In<string>(4);
+                var scaleMin = n.In<float>(5);
+                var scaleMax = n.In<float>(6);
+                var size = n.In<Vector2>(7);
+                n.Out(0, Styled(n.In<IStyle>(8), n.In<Context>(0), () =>
+                {
+                    // ImGui reads Values Count floats from the first one on: the array's own first element.
+                    var data = values.Length > 0 ? values : new float[1];
+                    ImGuiNET.ImGui.PlotHistogram(label, ref data[0], values.Length, offset, overlay ?? "", scaleMin, scaleMax, new System.Numerics.Vector2(size.X, size.Y));
+                }));
+            }).In<Context>("Context").In<string>("Label", "").In<IEnumerable<float>>("Values").In<int>("Values Offset").In<string>("Overlay Text", "")
+              .In<float>("Scale Min").In<float>("Scale Max", 1f).In<Vector2>("Size").In<IStyle>("Style").Out<Context>("Output").Add();
         }
     }
 }

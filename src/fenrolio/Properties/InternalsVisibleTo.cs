@@ -1,3 +1,5 @@
 // The start test (tests/Start.Tests) drives the editor's own SessionManager, which is internal
 // (GenerateAssemblyInfo is off in fenrolio.csproj, so an <InternalsVisibleTo> item would write nothing).
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Start.Tests")]
+// The boygroup test (tests/Boygroup.Tests) drives Program and the internal boygroup classes (BoygroupFileSystem).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Boygroup.Tests")]

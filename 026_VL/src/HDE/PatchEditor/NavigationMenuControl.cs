@@ -51,6 +51,8 @@ namespace VL.HDE.PatchEditor
             (PreviousButton.DropDown as ToolStripDropDownMenu).ShowImageMargin = false;
             (PreviousButton.DropDown as ToolStripDropDownMenu).ShowItemToolTips = showItemTooltips;
             MainToolStrip.Renderer = new CoolToolStripRenderer(MainToolStrip);
+            // Mono's drop downs keep the renderer they were created with (.NET's follow their owner's)
+            QuadButton.DropDown.Renderer = DocumentButton.DropDown.Renderer = PreviousButton.DropDown.Renderer = MainToolStrip.Renderer;
 
             ResizeControls();
             UpdateColors();

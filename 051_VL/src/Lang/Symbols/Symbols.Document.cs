@@ -66,7 +66,7 @@ namespace VL.Lang.Symbols
             : base(compilation, document)
         {
             Compilation = compilation;
-            FileNameWithExtension = Path.GetFileName(document.FilePath);
+            FileNameWithExtension = Path.GetFileName(ModelInterfaceExtensions.PortablePath(document.FilePath));
             MetadataCategory = Category.GetCategoryForFullName($"_{GetMetadataName()}_");
             DefinedSymbols = new ItemLookup(this);
             SymbolInvalidated = System.Reactive.Linq.Observable.Never<ICategorizableSymbol>();

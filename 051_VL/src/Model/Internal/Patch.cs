@@ -186,6 +186,7 @@ namespace VL.Model.Internal
         }
 
         [ObsoleteAttribute]
+        [IgnoreInEqualityComparison]
         internal bool isExplicitlyHidden;
 
         internal bool IsExplicitlyHidden => isExplicitlyHidden;
