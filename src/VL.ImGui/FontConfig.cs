@@ -5,8 +5,8 @@ using VL.Lib.Text;
 namespace VL.ImGui
 {
     /// <summary>
-    /// A font for the ImGui layer's font list: family (or a font file), style, size and glyph ranges.
-    /// The ImGui context builds its atlas with ImGui's default font only.
+    /// A font for the ImGui layer's font list: family (or a font file), style, size (in units of 100 DIP: 0.16 is
+    /// 16 DIP) and glyph ranges. The ImGui context builds its font atlas from the list (Context.SetFonts).
     /// </summary>
     public sealed class FontConfig
     {

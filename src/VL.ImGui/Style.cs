@@ -6,13 +6,14 @@ namespace VL.ImGui
 {
     /// <summary>
     /// A style made by a styling node: sets the style it was given, then pushes its colours and style
-    /// variables (those that have a value); Reset pops them and resets the given style.
+    /// variables (those that have a value); Reset pops them and resets the given style. Sizes, paddings, spacings,
+    /// roundings and border sizes are lengths in units of 100 DIP; the alignments are fractions.
     /// </summary>
     sealed class Style : IStyle
     {
         readonly IStyle input;
         readonly List<(ImGuiCol, System.Numerics.Vector4)> colors = new List<(ImGuiCol, System.Numerics.Vector4)>();
-        readonly List<(ImGuiStyleVar, System.Numerics.Vector2)> vectors = new List<(ImGuiStyleVar, System.Numerics.Vector2)>();
+        readonly List<(ImGuiStyleVar, Stride.Core.Mathematics.Vector2)> vectors = new List<(ImGuiStyleVar, Stride.Core.Mathematics.Vector2)>();
         readonly List<(ImGuiStyleVar, float)> floats = new List<(ImGuiStyleVar, float)>();
         bool hasDrawList;
         DrawList drawList, previousDrawList;
@@ -35,7 +36,7 @@ namespace VL.ImGui
         public Style Var(ImGuiStyleVar var, Optional<Stride.Core.Mathematics.Vector2> value)
         {
             if (value.HasValue)
-                vectors.Add((var, value.Value.ToImGui()));
+                vectors.Add((var, value.Value));
             return this;
         }
 
@@ -59,15 +60,18 @@ namespace VL.ImGui
             foreach (var (col, value) in colors)
                 ImGuiNET.ImGui.PushStyleColor(col, value);
             foreach (var (var, value) in vectors)
-                ImGuiNET.ImGui.PushStyleVar(var, value);
+                ImGuiNET.ImGui.PushStyleVar(var, IsAlignment(var) ? new System.Numerics.Vector2(value.X, value.Y) : value.ToImGui());
             foreach (var (var, value) in floats)
-                ImGuiNET.ImGui.PushStyleVar(var, value);
+                ImGuiNET.ImGui.PushStyleVar(var, value.ToImGui());
             if (hasDrawList && context != null)
             {
                 previousDrawList = context.DrawList;
                 context.DrawList = drawList;
             }
         }
+
+        static bool IsAlignment(ImGuiStyleVar var) =>
+            var == ImGuiStyleVar.ButtonTextAlign || var == ImGuiStyleVar.WindowTitleAlign || var == ImGuiStyleVar.SelectableTextAlign;
 
         public void Reset(Context context)
         {

@@ -102,7 +102,7 @@ namespace Start.Tests
                             var ctx = mwf.GetProperty("Context", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(cur);
                             stage = "exit ctx same: " + ReferenceEquals(ctx, sessionManager) + " ctx: " + ctx + " main: " + sessionManager.MainForm + " qthread: " + QueueThread(sessionManager.MainForm.Handle);
                             sessionManager.ExitThread();
-                            stage += " exited on " + Thread.CurrentThread.ManagedThreadId + " of " + thread.ManagedThreadId;
+                            stage += Environment.StackTrace + " exited on " + Thread.CurrentThread.ManagedThreadId + " of " + thread.ManagedThreadId;
                         }
                     };
                     sessionManager.Run();

@@ -13,7 +13,7 @@ namespace VL.ImGui.Nodes
         {
             factory.Node("SameLine", Category, n =>
             {
-                ImGuiNET.ImGui.SameLine(n.In<float>(1), n.In<float>(2));
+                ImGuiNET.ImGui.SameLine(n.In<float>(1).ToImGui(), n.In<float>(2).ToImGui());
                 n.Out(0, Context.Of(n.In<Context>(0)));
             }).In<Context>("Context").In<float>("Offset From Start X").In<float>("Spacing", -1f).Out<Context>("Output").Add();
 
@@ -37,7 +37,7 @@ namespace VL.ImGui.Nodes
 
             factory.Node("SetNextItemWidth", Category, n =>
             {
-                ImGuiNET.ImGui.SetNextItemWidth(n.In<float>(1));
+                ImGuiNET.ImGui.SetNextItemWidth(n.In<float>(1).ToImGui());
                 n.Out(0, Context.Of(n.In<Context>(0)));
             }).In<Context>("Context").In<float>("Width").Out<Context>("Output").Add();
 

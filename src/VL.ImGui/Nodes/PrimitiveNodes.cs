@@ -26,12 +26,12 @@ namespace VL.ImGui.Nodes
                     var drawList = Context.Of(n.In<Context>(0)).GetDrawList(out var origin);
                     var c = origin + center.ToImGui();
                     if (filled)
-                        drawList.AddCircleFilled(c, radius, color);
+                        drawList.AddCircleFilled(c, radius.ToImGui(), color);
                     else
-                        drawList.AddCircle(c, radius, color, 0, thickness);
+                        drawList.AddCircle(c, radius.ToImGui(), color, 0, thickness.ToImGui());
                 }));
             }).In<Context>("Context").In<Vector2>("Center").In<float>("Radius", 0.5f).In<Color4>("Color", new Color4(1, 1, 1, 1)).In<bool>("Filled")
-              .In<float>("Thickness", 1f).In<IStyle>("Style").Out<Context>("Output").Add();
+              .In<float>("Thickness", 0.01f).In<IStyle>("Style").Out<Context>("Output").Add();
 
             factory.Node("Rect", Category, n =>
             {
@@ -48,12 +48,12 @@ namespace VL.ImGui.Nodes
                     var min = origin + topLeft.ToImGui();
                     var max = min + size.ToImGui();
                     if (filled)
-                        drawList.AddRectFilled(min, max, color, rounding, flags);
+                        drawList.AddRectFilled(min, max, color, rounding.ToImGui(), flags);
                     else
-                        drawList.AddRect(min, max, color, rounding, flags, thickness);
+                        drawList.AddRect(min, max, color, rounding.ToImGui(), flags, thickness.ToImGui());
                 }));
             }).In<Context>("Context").In<Vector2>("Position").In<Vector2>("Size").In<float>("Rounding").In<Color4>("Color", new Color4(1, 1, 1, 1))
-              .In<bool>("Filled").In<float>("Thickness", 1f).In<ImDrawFlags>("Flags").In<IStyle>("Style").Out<Context>("Output").Add();
+              .In<bool>("Filled").In<float>("Thickness", 0.01f).In<ImDrawFlags>("Flags").In<IStyle>("Style").Out<Context>("Output").Add();
 
             factory.Node("Text", Category, n =>
             {

@@ -13,13 +13,13 @@ namespace VL.ImGui.Nodes
             factory.Node("GetFontSize", Category, n =>
             {
                 n.Out(0, Context.Of(n.In<Context>(0)));
-                n.Out(1, ImGuiNET.ImGui.GetFontSize());
+                n.Out(1, ImGuiNET.ImGui.GetFontSize().FromImGui());
             }).In<Context>("Context").Out<Context>("Output").Out<float>("Value").Add();
 
             factory.Node("GetFrameHeightWithSpacing", Category, n =>
             {
                 n.Out(0, Context.Of(n.In<Context>(0)));
-                n.Out(1, ImGuiNET.ImGui.GetFrameHeightWithSpacing());
+                n.Out(1, ImGuiNET.ImGui.GetFrameHeightWithSpacing().FromImGui());
             }).In<Context>("Context").Out<Context>("Output").Out<float>("Value").Add();
 
             factory.Node("GetCursorPos", Category, n =>

@@ -17,7 +17,7 @@ namespace VL.ImGui.Nodes
         {
             factory.Node("SetTextStyle", Category, n =>
             {
-                // The font name picks a font of the context; the context has ImGui's default font only.
+                // The font name would pick one of the layer's fonts; every caller passes none (the default font).
                 n.Out<IStyle>(0, new Style(n.In<IStyle>(0))
                     .Color(ImGuiCol.Text, n.In<Optional<Color4>>(1))
                     .Color(ImGuiCol.TextDisabled, n.In<Optional<Color4>>(2))

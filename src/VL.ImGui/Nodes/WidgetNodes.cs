@@ -75,7 +75,7 @@ namespace VL.ImGui.Nodes
                 n.Out(0, Styled(null, n.In<Context>(0), () =>
                 {
                     // ImGui asks for a size of at least one pixel.
-                    var s = new System.Numerics.Vector2(Math.Max(size.X, 1f), Math.Max(size.Y, 1f));
+                    var s = System.Numerics.Vector2.Max(size.ToImGui(), System.Numerics.Vector2.One);
                     pressed = ImGuiNET.ImGui.InvisibleButton(id, s, flags);
                 }));
                 if (pressed && channel != null)
@@ -225,7 +225,7 @@ namespace VL.ImGui.Nodes
                 {
                     // ImGui reads Values Count floats from the first one on: the array's own first element.
                     var data = values.Length > 0 ? values : new float[1];
-                    ImGuiNET.ImGui.PlotHistogram(label, ref data[0], values.Length, offset, overlay ?? "", scaleMin, scaleMax, new System.Numerics.Vector2(size.X, size.Y));
+                    ImGuiNET.ImGui.PlotHistogram(label, ref data[0], values.Length, offset, overlay ?? "", scaleMin, scaleMax, size.ToImGui());
                 }));
             }).In<Context>("Context").In<string>("Label", "").In<IEnumerable<float>>("Values").In<int>("Values Offset").In<string>("Overlay Text", "")
               .In<float>("Scale Min").In<float>("Scale Max", 1f).In<Vector2>("Size").In<IStyle>("Style").Out<Context>("Output").Add();

@@ -21,7 +21,7 @@ namespace _VL_ImGui_.ImGui.Commands
         public SetItemWidth_P Update(Context Context_In, ICustomRegion Region, float Width, out Context Context_Out)
         {
             var context = VL.ImGui.Context.Of(Context_In);
-            ImGuiNET.ImGui.PushItemWidth(Width);
+            ImGuiNET.ImGui.PushItemWidth(Width.ToImGui());
             try
             {
                 runner.Run(Region);

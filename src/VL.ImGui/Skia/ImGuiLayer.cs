@@ -30,6 +30,9 @@ namespace VL.ImGui.Skia
 
         public IStyle Style { get; set; }
 
+        /// <summary>The fonts (sizes in units of 100 DIP); the first is the default font.</summary>
+        public System.Collections.Generic.IEnumerable<FontConfig> Fonts { get; set; }
+
         public Context Context => context;
 
         public void Render(CallerInfo caller)
@@ -39,7 +42,8 @@ namespace VL.ImGui.Skia
             var deltaTime = (float)(now - lastTime);
             lastTime = now;
 
-            using (context.NewFrame(new Vector2(bounds.Width, bounds.Height), deltaTime))
+            context.SetFonts(Fonts, caller.ContentScale);
+            using (context.NewFrame(new Vector2(bounds.Width, bounds.Height), deltaTime, caller.ContentScale))
             {
                 var io = ImGuiNET.ImGui.GetIO();
                 if (DockingEnabled)
@@ -79,6 +83,7 @@ namespace VL.ImGui.Skia
                     canvas.Save();
                     canvas.ClipRect(rect);
                     canvas.Translate(space == CommonSpace.DIP ? rect.MidX : rect.Left, space == CommonSpace.DIP ? rect.MidY : rect.Top);
+                    canvas.Scale(context.UnitScale);
                     layer?.Render(caller);
                     canvas.Restore();
                 }

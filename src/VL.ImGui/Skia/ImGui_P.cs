@@ -26,7 +26,7 @@ namespace _VL_ImGui_Skia_.Graphics.Skia.Layer
         public static ImGui_P CreateDefault() => new ImGui_P(NodeContext.CurrentRoot);
 
         /// <param name="Docking_Enabled">ImGui's docking of windows into each other.</param>
-        /// <param name="Fonts">Fonts besides ImGui's default one (the context has the default font only).</param>
+        /// <param name="Fonts">The fonts, each at its size in units of 100 DIP; the first is the default font (none: ImGui's own).</param>
         /// <param name="Fullscreen_Window">The widgets are drawn in one undecorated window that fills the viewport.</param>
         /// <param name="Multi_Viewports">Windows dragged outside become OS windows: a layer has none, it stays off.</param>
         public ImGui_P Update(ICustomRegion Region, bool Docking_Enabled, Spread<FontConfig> Fonts, bool Fullscreen_Window, IStyle Style,
@@ -36,6 +36,7 @@ namespace _VL_ImGui_Skia_.Graphics.Skia.Layer
             layer.DockingEnabled = Docking_Enabled;
             layer.FullscreenWindow = Fullscreen_Window;
             layer.Style = Style;
+            layer.Fonts = Fonts;
             Output = layer;
             return this;
         }

@@ -10,7 +10,7 @@ namespace _VL_ImGui_Skia_.ImGui.Widgets
 {
     /// <summary>
     /// A Skia layer as an ImGui item: takes the given size (or the whole free region) at the cursor and
-    /// draws the layer there, in the given space, over the window. The layer gets no input events here.
+    /// draws the layer there, in the given space (units of 100 DIP), over the window. The layer gets no input events here.
     /// </summary>
     public sealed class LayerWidget_P : IDisposable
     {
@@ -25,7 +25,7 @@ namespace _VL_ImGui_Skia_.ImGui.Widgets
             var context = VL.ImGui.Context.Of(Context);
             if (context != null)
             {
-                var size = Fill_Region ? ImGuiNET.ImGui.GetContentRegionAvail() : new System.Numerics.Vector2(Size.X, Size.Y);
+                var size = Fill_Region ? ImGuiNET.ImGui.GetContentRegionAvail() : Size.ToImGui();
                 if (size.X > 0 && size.Y > 0)
                 {
                     ImGuiNET.ImGui.InvisibleButton("##LayerWidget" + id, size);
