@@ -95,7 +95,7 @@ namespace OSCHDE.Tests
         static void AddBinding(Fixture f, string channelPath, IBinding initialBinding = null)
         {
             var response = Channel.Create<Action>(null);
-            var dialog = f.View.CreateAddBindingDialog(channelPath, ChannelHub.For(f.Host).TryGetChannel(channelPath), response, initialBinding, new Vector2(200, 100));
+            var dialog = f.View.CreateAddBindingDialog(channelPath, ChannelHub.For(f.Host).TryGetChannel(channelPath), response, initialBinding, new Vector2(2, 1));
             Draw(f.NodeContext, dialog);
             dialog.Ok();
             response.Value();
@@ -179,7 +179,7 @@ namespace OSCHDE.Tests
             var modulePort = FreePort();
             f.Module.Update("127.0.0.1", modulePort, "127.0.0.1", FreePort(), true, out _);
             var response = Channel.Create<Action>(null);
-            var dialog = (_VL_IO_OSC_HDE_.IO.OSC.Modules.OSCBindingDialog_C)f.View.CreateAddBindingDialog("Scene.Speed", f.Speed, response, null, new Vector2(200, 100));
+            var dialog = (_VL_IO_OSC_HDE_.IO.OSC.Modules.OSCBindingDialog_C)f.View.CreateAddBindingDialog("Scene.Speed", f.Speed, response, null, new Vector2(2, 1));
             // The Learn toggle switched on: the dialog listens to the module's OSC data.
             dialog.Learn.Value = true;
             Draw(f.NodeContext, dialog);

@@ -98,7 +98,7 @@ namespace OSCHDE.Tests
                 var view = host.Factory.CreateServiceSafe<IModuleView>(server);
                 Assert.IsType<_VL_IO_OSCQuery_HDE_.Main.OSCQueryModuleView_C>(view);
                 var response = Channel.Create<Action>(null);
-                var dialog = view.CreateAddBindingDialog("Mixer.Gain", gain, response, null, new Vector2(200, 100));
+                var dialog = view.CreateAddBindingDialog("Mixer.Gain", gain, response, null, new Vector2(2, 1));
                 Draw(nodeContext, dialog);
                 dialog.Ok();
                 response.Value();

@@ -102,7 +102,7 @@ namespace RedisHDE.Tests
                 view.BindingEditingCapabilities);
 
             // Editing: the dialog starts with the settings of the client's binding.
-            var dialog = (RedisBindingDialog_C)view.CreateAddBindingDialog("Speed", channel, ResponseChannel(new List<Exception>()), binding, new Vector2(200, 0));
+            var dialog = (RedisBindingDialog_C)view.CreateAddBindingDialog("Speed", channel, ResponseChannel(new List<Exception>()), binding, new Vector2(2, 0));
             Assert.Equal(key, dialog.Key.Value);
             Assert.Equal(BindingDirection.Out, dialog.Binding_Type.Value);
             Assert.Equal(Initialization.Local, dialog.Init.Value);
@@ -124,7 +124,7 @@ namespace RedisHDE.Tests
             using var client = new RedisClient(Server);
             var channel = Channel.Create("first");
             var errors = new List<Exception>();
-            var dialog = (RedisBindingDialog_C)ViewOf(host, client).CreateAddBindingDialog("Greeting", channel, ResponseChannel(errors), null, new Vector2(200, 0));
+            var dialog = (RedisBindingDialog_C)ViewOf(host, client).CreateAddBindingDialog("Greeting", channel, ResponseChannel(errors), null, new Vector2(2, 0));
 
             // What the user enters in the dialog's fields.
             dialog.Key = key;
@@ -153,7 +153,7 @@ namespace RedisHDE.Tests
             client.Database.StringSet(key, "on the server");
             var channel = Channel.Create("local");
             var errors = new List<Exception>();
-            var dialog = (RedisBindingDialog_C)ViewOf(host, client).CreateAddBindingDialog("Greeting", channel, ResponseChannel(errors), null, new Vector2(200, 0));
+            var dialog = (RedisBindingDialog_C)ViewOf(host, client).CreateAddBindingDialog("Greeting", channel, ResponseChannel(errors), null, new Vector2(2, 0));
             dialog.Key = key;
             dialog.Binding_Type = BindingDirection.In;
             dialog.Init = Initialization.None;
@@ -183,7 +183,7 @@ namespace RedisHDE.Tests
             client.Database.StringSet(key, "\"from redis\"");
             var channel = Channel.Create("local");
             var errors = new List<Exception>();
-            var dialog = (RedisBindingDialog_C)ViewOf(host, client).CreateAddBindingDialog("Greeting", channel, ResponseChannel(errors), null, new Vector2(200, 0));
+            var dialog = (RedisBindingDialog_C)ViewOf(host, client).CreateAddBindingDialog("Greeting", channel, ResponseChannel(errors), null, new Vector2(2, 0));
             dialog.Key = key;
             DrawFrame(host, dialog);
             ((IPlainProcessNode)dialog).Ok();
@@ -204,7 +204,7 @@ namespace RedisHDE.Tests
             using var _ = StartHost(host);
             using var client = new RedisClient(Server);
             var errors = new List<Exception>();
-            var dialog = ViewOf(host, client).CreateAddBindingDialog("Greeting", Channel.Create(0), ResponseChannel(errors), null, new Vector2(200, 0));
+            var dialog = ViewOf(host, client).CreateAddBindingDialog("Greeting", Channel.Create(0), ResponseChannel(errors), null, new Vector2(2, 0));
 
             // The callback of a dialog never drawn carries no settings, so no key: the client refuses it.
             dialog.Ok();

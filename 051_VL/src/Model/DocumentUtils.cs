@@ -29,6 +29,11 @@ namespace VL.Model
         {
             if (!(s_pathInfoCache[file] is PathInfo pathInfo))
             {
+                // Mono's HostFileChangeMonitor refuses a path whose folder does not exist (so a boygroup client's
+                // \\host\boygroup\ documents on Linux): no file lies there.
+                if (!Directory.Exists(Path.GetDirectoryName(file)))
+                    return new PathInfo(false, false);
+
                 var policy = new CacheItemPolicy
                 {
                     ChangeMonitors =

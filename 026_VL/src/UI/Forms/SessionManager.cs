@@ -850,8 +850,9 @@ namespace VL.UI.Forms
                 }
                 Application.Idle += OnIdle;
 
-                // As on the UI thread: the user runtime captures this thread's context (Mono's Application.Run installs none).
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                // The user runtime captures this thread's context (Mono's Application.Run installs none, and its
+                // WindowsFormsSynchronizationContext would post to the editor's thread).
+                SynchronizationContext.SetSynchronizationContext(new ControlSynchronizationContext());
                 Application.Run();
             })
             {
