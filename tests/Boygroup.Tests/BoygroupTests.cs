@@ -151,7 +151,6 @@ namespace Boygroup.Tests
                 }
             });
             server.SetApartmentState(ApartmentState.STA);
-            server.IsBackground = true;
             server.Start();
 
             SessionManager sessionManager = null;
@@ -249,13 +248,19 @@ namespace Boygroup.Tests
                 await hub2.JoinAsync("client-1", "1.0");
                 WaitUntil(() => status.ConnectedClients.Length == 1, "the second join");
                 Assert.Equal(2, status.AllClients.Length);
+
+                // The editor exits: the server tells its clients to shut down, their connection ends normally.
+                session.SynchronizationContext.Post(_ => sessionManager.ExitThread(), null);
+                receiver2.Expect(nameof(IBoygroupClient.OnShutdown));
+                Assert.Equal(DisconnectionType.CompletedNormally, (await hub2.WaitForDisconnectAsync()).Type);
             }
             finally
             {
-                // (Under Mono the editor's exit does not come back yet: the thread is a background one.)
-                session.SynchronizationContext.Post(_ => sessionManager.ExitThread(), null);
-                server.Join(TimeSpan.FromSeconds(10));
+                if (server.IsAlive)
+                    session.SynchronizationContext.Post(_ => sessionManager.ExitThread(), null);
+                server.Join(TimeSpan.FromSeconds(30));
             }
+            Assert.False(server.IsAlive, "the editor did not end");
             Assert.Null(failure);
         }
 

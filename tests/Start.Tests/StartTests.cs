@@ -14,53 +14,84 @@ namespace Start.Tests
 {
     /// <summary>
     /// The start job as Program.Main runs it: `fenrolio [options] some.vl` on an STA thread through the editor's own
-    /// SessionManager, then the rules of the command line it rests on.
+    /// SessionManager; then the rules it rests on (the command line, a file that is not there).
     /// </summary>
     public class StartTests
     {
+        /// <summary>
+        /// One STA thread runs every start of this process, one after another, as Program.Main's thread would: under Mono
+        /// WinForms posts every WindowsFormsSynchronizationContext to a control of the first thread that made one (a
+        /// static), so a start on a second thread would wait for a thread that is gone.
+        /// </summary>
+        static class StartThread
+        {
+            static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new();
+
+            static StartThread()
+            {
+                var thread = new Thread(() =>
+                {
+                    foreach (var action in work.GetConsumingEnumerable())
+                    {
+                        // Drops what the previous start left in the thread's queue (its quit message).
+                        Application.DoEvents();
+                        action();
+                    }
+                }) { IsBackground = true, Name = "Start" };
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+            }
+
+            public static bool Run(Action action, TimeSpan timeout)
+            {
+                using var done = new ManualResetEventSlim();
+                work.Add(() =>
+                {
+                    try { action(); }
+                    finally { done.Set(); }
+                });
+                return done.Wait(timeout);
+            }
+        }
+
         const string DocumentFile = "AddAndCount.vl";
+
+        sealed class Start
+        {
+            public Exception Failure;
+            public bool Initialized, MainFormVisible;
+            public string[] RootDocuments, CanvasWindowDocuments, ShownCanvasNodes;
+            public RunMode RunMode;
+            public object Counter, Sum;
+            public string Console;
+        }
 
         static string NewFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), "Start.Tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            // No version check online.
+            File.WriteAllText(Path.Combine(folder, "settings.xml"), "<Settings><Setting Name=\"CheckVersionOnStartup\">False</Setting></Settings>");
             return folder;
         }
 
-        static int QueueThread(IntPtr handle)
-        {
-            var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance;
-            var hwndType = typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd");
-            var hwnd = hwndType.GetMethod("ObjectFromHandle", bf).Invoke(null, new object[] { handle });
-            var queue = hwndType.GetProperty("Queue", bf).GetValue(hwnd);
-            return ((Thread)queue.GetType().GetProperty("Thread", bf).GetValue(queue)).ManagedThreadId;
-        }
+        // Everything the start writes goes to the folder.
+        static string[] Args(string folder, params string[] files) =>
+            new[] { "--settings", Path.Combine(folder, "settings.xml"), "--layout", Path.Combine(folder, "layout.xml"),
+                "--user-packages-folder", Path.Combine(folder, "Packages"), "--allowmultiple", "--noextensions" }.Concat(files).ToArray();
 
-        [Fact]
-        public void StartingWithADocumentShowsItsPatchRunsItAndExitsCleanly()
+        /// <summary>
+        /// Runs the editor with the arguments until it is initialized; records what it shows, lets the user runtime
+        /// step (when there is an entry point) and exits the editor's thread as closing its main window does.
+        /// </summary>
+        static Start Run(string[] args)
         {
-            var folder = NewFolder();
-            var document = Path.Combine(folder, DocumentFile);
-            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(StartTests).Assembly.Location), DocumentFile), document);
-            // No version check online; everything the start writes goes to the folder.
-            var settings = Path.Combine(folder, "settings.xml");
-            File.WriteAllText(settings, "<Settings><Setting Name=\"CheckVersionOnStartup\">False</Setting></Settings>");
-            var layout = Path.Combine(folder, "layout.xml");
-            var args = new[] { "--settings", settings, "--layout", layout, "--user-packages-folder", Path.Combine(folder, "Packages"),
-                "--allowmultiple", "--noextensions", document };
-
-            Exception failure = null;
-            bool initialized = false, mainFormVisible = false;
-            string[] rootDocuments = null, canvasWindowDocuments = null, shownCanvasNodes = null;
-            object counter = null, sum = null;
-            RunMode runMode = default;
-            string stage = "start";
+            var start = new Start();
             var console = new StringWriter();
             var previousOut = Console.Out;
             Console.SetOut(console);
 
-            Thread thread = null;
-            thread = new Thread(() =>
+            var ended = StartThread.Run(() =>
             {
                 try
                 {
@@ -73,66 +104,123 @@ namespace Start.Tests
                     {
                         try
                         {
-                            initialized = true;
+                            start.Initialized = true;
                             var session = e.session;
-                            rootDocuments = session.RootDocuments.Select(d => d.FilePath).ToArray();
-                            mainFormVisible = sessionManager.MainForm.Visible;
+                            start.RootDocuments = session.RootDocuments.Select(d => d.FilePath).ToArray();
+                            start.MainFormVisible = sessionManager.MainForm.Visible;
                             var editor = sessionManager.EditorControl;
-                            canvasWindowDocuments = editor.CanvasWindows.Select(w => w.ViewModel.Document).ToArray();
-                            shownCanvasNodes = editor.CanvasViews.SelectMany(v => v.Canvas.Nodes).Select(n => n.Name.ToString()).ToArray();
+                            start.CanvasWindowDocuments = editor.CanvasWindows.Select(w => w.ViewModel.Document).ToArray();
+                            start.ShownCanvasNodes = editor.CanvasViews.SelectMany(v => v.Canvas.Nodes).Select(n => n.Name.ToString()).ToArray();
 
-                            // The user runtime steps the document's entry point (Counter += 1 and Sum = 2.5 + 4.5 each frame).
                             var runtime = session.UserRuntime;
-                            runMode = runtime.Mode;
-                            stage = "frames";
-                            await runtime.CompletedFrames.Take(3);
-                            stage = "frames done";
-                            var instance = runtime.ImplicitEntryPointInstances.Single();
-                            counter = instance.App.ReadProperty("Counter");
-                            sum = instance.App.ReadProperty("Sum");
+                            start.RunMode = runtime.Mode;
+                            if (start.RootDocuments.Length > 0)
+                            {
+                                // The user runtime steps the document's entry point (Counter += 1, Sum = 2.5 + 4.5 each frame).
+                                await runtime.CompletedFrames.Take(3);
+                                var instance = runtime.ImplicitEntryPointInstances.Single();
+                                start.Counter = instance.App.ReadProperty("Counter");
+                                start.Sum = instance.App.ReadProperty("Sum");
+                            }
                         }
                         catch (Exception ex)
                         {
-                            failure = ex;
+                            start.Failure = ex;
                         }
                         finally
                         {
-                            var mwf = typeof(Application).GetNestedType("MWFThread", System.Reflection.BindingFlags.NonPublic);
-                            var cur = mwf.GetProperty("Current", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
-                            var ctx = mwf.GetProperty("Context", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(cur);
-                            stage = "exit ctx same: " + ReferenceEquals(ctx, sessionManager) + " ctx: " + ctx + " main: " + sessionManager.MainForm + " qthread: " + QueueThread(sessionManager.MainForm.Handle);
                             sessionManager.ExitThread();
-                            stage += Environment.StackTrace + " exited on " + Thread.CurrentThread.ManagedThreadId + " of " + thread.ManagedThreadId;
                         }
                     };
                     sessionManager.Run();
-                    stage = "run returned";
                 }
                 catch (Exception ex)
                 {
-                    failure ??= ex;
+                    start.Failure ??= ex;
                 }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            var ended = thread.Join(TimeSpan.FromSeconds(90));
+            }, TimeSpan.FromMinutes(2));
             Console.SetOut(previousOut);
+            start.Console = console.ToString();
 
-            Assert.True(ended, $"the editor did not end (initialized: {initialized}, run mode: {runMode}, stage: {stage}): {failure} {console}");
-            Assert.Null(failure);
+            Assert.True(ended, $"the editor did not end (initialized: {start.Initialized}): {start.Failure} {start.Console}");
+            Assert.Null(start.Failure);
             // SessionManager.ReportException writes every exception it reports to the console.
-            Assert.DoesNotContain("Exception", console.ToString());
-            Assert.True(initialized);
-            Assert.True(mainFormVisible);
-            Assert.Equal(new[] { document }, rootDocuments);
-            Assert.Equal(new[] { document }, canvasWindowDocuments);
+            Assert.DoesNotContain("Exception", start.Console);
+            Assert.True(start.Initialized);
+            Assert.True(start.MainFormVisible);
+            return start;
+        }
+
+        [Fact]
+        public void StartingWithADocumentShowsItsPatchRunsItAndExitsCleanly()
+        {
+            var folder = NewFolder();
+            var document = Path.Combine(folder, DocumentFile);
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(StartTests).Assembly.Location), DocumentFile), document);
+
+            var start = Run(Args(folder, document));
+
+            Assert.Equal(new[] { document }, start.RootDocuments);
+            Assert.Equal(new[] { document }, start.CanvasWindowDocuments);
             // The canvas shows the application's patch: its two + nodes.
-            Assert.Equal(new[] { "+", "+" }, shownCanvasNodes);
-            Assert.Equal(RunMode.Running, runMode);
-            Assert.True((int)counter >= 3);
-            Assert.Equal(7f, sum);
-            // Exiting wrote the window layout: the document's canvas window in it.
-            Assert.Contains(DocumentFile, File.ReadAllText(layout));
+            Assert.Equal(new[] { "+", "+" }, start.ShownCanvasNodes);
+            Assert.Equal(RunMode.Running, start.RunMode);
+            Assert.True((int)start.Counter >= 3);
+            Assert.Equal(7f, start.Sum);
+            // Exiting wrote the window layout, with the document's canvas window in it (a start with it restores it).
+            var layout = File.ReadAllText(Path.Combine(folder, "layout.xml"));
+            Assert.Contains("CanvasViewModel", layout);
+            Assert.Contains(DocumentFile, layout);
+        }
+
+        [Fact]
+        public void AFileThatIsNotThereOpensTheEditorWithoutADocument()
+        {
+            var folder = NewFolder();
+
+            var start = Run(Args(folder, Path.Combine(folder, "Missing.vl")));
+
+            Assert.Empty(start.RootDocuments);
+            Assert.Empty(start.CanvasWindowDocuments);
+            Assert.False(File.Exists(Path.Combine(folder, "Missing.vl")));
+        }
+
+        [Fact]
+        public void TheCommandLineBecomesTheSessionConfiguration()
+        {
+            var previousDirectory = Environment.CurrentDirectory;
+            var folder = NewFolder();
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                // A document named relative to the working directory is opened under its full path.
+                SessionConfiguration configuration = null;
+                StartThread.Run(() =>
+                {
+                    using var sessionManager = new SessionManager(new[] { "--settings", "s.xml", "--layout", "l.xml", "--allowmultiple", "--stopped", "--noextensions", DocumentFile });
+                    configuration = sessionManager.Configuration;
+                }, TimeSpan.FromMinutes(1));
+                Assert.Equal(new[] { Path.Combine(folder, DocumentFile) }, configuration.FilesToOpen);
+                Assert.Equal("s.xml", configuration.SettingsFile);
+                Assert.Equal("l.xml", configuration.WindowLayoutFile);
+                Assert.True(configuration.AllowMultiple);
+                Assert.True(configuration.StoppedOnStartup);
+                Assert.True(configuration.NoExtensions);
+
+                // A command line that does not parse (an unknown option) starts with the defaults: no document, nothing stopped.
+                StartThread.Run(() =>
+                {
+                    using var sessionManager = new SessionManager(new[] { "--no-such-option", DocumentFile });
+                    configuration = sessionManager.Configuration;
+                }, TimeSpan.FromMinutes(1));
+                Assert.Empty(configuration.FilesToOpen);
+                Assert.Null(configuration.SettingsFile);
+                Assert.False(configuration.StoppedOnStartup);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previousDirectory;
+            }
         }
     }
 }

@@ -204,8 +204,11 @@ namespace VL.HDE
             LoadDocuments = loadDocuments;
             try
             { 
-                // Create new..
-                dockPanel.LoadFromXml(xmlStream, (s) =>
+                // Create new.. (from a copy: DockPanelSuite 3.1.1 closes the stream it reads, the bounds are read below)
+                var layoutStream = new MemoryStream();
+                xmlStream.CopyTo(layoutStream);
+                layoutStream.Position = 0;
+                dockPanel.LoadFromXml(layoutStream, (s) =>
                 {
                     try
                     {

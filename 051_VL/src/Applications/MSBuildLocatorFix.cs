@@ -12,9 +12,14 @@ namespace VL.Applications
         public static VisualStudioInstance RegisterDefaults()
         {
             // Mono runs the net48 build, into which no .NET SDK's MSBuild loads (the locator's net4x build only asks for
-            // Visual Studio and throws): nothing to register, C# project references stay unresolved there.
+            // Visual Studio and throws): nothing to register.
             if (Type.GetType("Mono.Runtime") != null)
+            {
+                // The MSBuild shipped with VL.Lang (net472) finds its toolset through MSBUILD_EXE_PATH: the newest .NET SDK's.
+                if (Environment.GetEnvironmentVariable("MSBUILD_EXE_PATH") is null && GetNewestDotNetSdkMSBuild() is { } msbuild)
+                    Environment.SetEnvironmentVariable("MSBUILD_EXE_PATH", msbuild);
                 return null!;
+            }
 
             // Enumerate SDKs
             var instances = MSBuildLocator.QueryVisualStudioInstances(new VisualStudioInstanceQueryOptions
@@ -70,6 +75,29 @@ namespace VL.Applications
 
 
             return instance;
+        }
+
+        /// <summary>
+        /// MSBuild.dll of the newest SDK `dotnet --list-sdks` names (lines "10.0.401 [/usr/share/dotnet/sdk]"), or null.
+        /// </summary>
+        static string? GetNewestDotNetSdkMSBuild()
+        {
+            try
+            {
+                using var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", "--list-sdks") { UseShellExecute = false, RedirectStandardOutput = true, CreateNoWindow = true })!;
+                var lines = process.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                process.WaitForExit();
+                var last = lines.LastOrDefault(l => l.Contains(" ["))?.Trim();
+                if (last is null)
+                    return null;
+                var separator = last.IndexOf(" [", StringComparison.Ordinal);
+                var path = System.IO.Path.Combine(last.Substring(separator + 2).TrimEnd(']'), last.Substring(0, separator), "MSBuild.dll");
+                return System.IO.File.Exists(path) ? path : null;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
     }
 

@@ -14,12 +14,13 @@ namespace VL.Core
         HighLevel,
         CSharpText,
         FSharp,
-        Game,
         /// <summary>A node factory.</summary>
         NodeFactory,
         NodeFactoryForPath,
         /// <summary>A .vl document.</summary>
         DocumentRoot,
         VisualLispCode,
+        /// <summary>A .NET assembly as a compiled package's references name it (read back through the symbol source provider).</summary>
+        Game = Platform,
     }
 }

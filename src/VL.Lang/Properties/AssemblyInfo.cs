@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("fenrolio")]
 [assembly: InternalsVisibleTo("VL.UI.Forms")]
 [assembly: InternalsVisibleTo("VL.Lang.Tests")]
+[assembly: InternalsVisibleTo("HdePackages.Tests")]

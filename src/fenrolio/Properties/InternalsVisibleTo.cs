@@ -3,3 +3,5 @@
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Start.Tests")]
 // The boygroup test (tests/Boygroup.Tests) drives Program and the internal boygroup classes (BoygroupFileSystem).
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Boygroup.Tests")]
+// The editing jobs' tests (tests/EditorJobs.Tests) drive SessionManager, the canvas view's mouse handlers and menus.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("EditorJobs.Tests")]

@@ -857,7 +857,9 @@ namespace VL.UI.Forms
             })
             {
                 Name = "User Runtime Thread",
-                IsBackground = false
+                // Mono ends no second thread's message loop (ExitThread posts WM_QUIT to the first UI thread's window):
+                // there the thread must not keep the process alive once Dispose has disposed the runtime.
+                IsBackground = Type.GetType("Mono.Runtime") != null
             };
             formHostThread.SetApartmentState(ApartmentState.STA);
             formHostThread.Start();

@@ -7,7 +7,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using VL.Lang.Symbols;
 using VL.Lang.Platforms.Roslyn;
-using VL.Lang.Utils;
 using VL.Model;
 
 namespace VL.Lang.Export
@@ -144,7 +143,7 @@ namespace VL.Lang.Export
             var compilation = _session.LatestCompilation;
 
             var errors = compilation
-                .GetMessages()
+                .GetMessages(includePreCompiledDocuments: false)
                 .Where(m => m.Severity >= MessageSeverity.Error && !m.IsFollowUp).ToImmutableArray();
 
             // Follow-up messages are left out so one root error is not counted many times.

@@ -1,3 +1,5 @@
+extern alias Ix;
+using static Ix::System.Linq.EnumerableEx;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -172,8 +174,7 @@ namespace VL.Lang.Export
                 var externalPackages = new[] {"Microsoft.CodeAnalysis.Common", "Microsoft.CodeAnalysis.CSharp.Workspaces", "Microsoft.CodeAnalysis.Workspaces.Common", "Microsoft.CodeAnalysis.Workspaces.MSBuild"};
                 var additionalPackages = new List<PackageReference>();
                 // All four packages share the version of the first one found among the compilation
-                // libraries. A name listed before any hit still has a null version, and the
-                // constructor throws.
+                // libraries. A name listed before any hit has no version yet and is left out.
                 NuGetVersion version = null;
                 foreach (var packageName in externalPackages)
                 {
@@ -181,7 +182,8 @@ namespace VL.Lang.Export
                     {
                         version = new NuGetVersion(library.Version);
                     }
-                    additionalPackages.Add(new PackageReference(packageName, version));
+                    if (version is not null)
+                        additionalPackages.Add(new PackageReference(packageName, version));
                 }
 
                 // Write centralized package versions file

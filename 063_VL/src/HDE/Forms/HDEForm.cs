@@ -13,15 +13,26 @@ namespace VL.HDE.Forms
             InitializeComponent();
         }
 
+        readonly WindowContext windowContext;
+
         public HDEForm(WindowContext windowContext, PlacementHint placementHint = null)
             : this()
         {
+            this.windowContext = windowContext;
             PlacementHint = placementHint;
             if (placementHint != null)
                 ShowHint = placementHint.ShowHint;
         }
 
         public PlacementHint PlacementHint { get; }
+
+        /// <summary>
+        /// The dock layout stores each window as its description, which WindowManager.LoadFromStream reads back
+        /// (the description's Id makes the string differ for every window, as docking needs).
+        /// </summary>
+        protected override string GetPersistString() => windowContext is null
+            ? base.GetPersistString()
+            : VL.Core.Serialization.Serialize(VL.Core.NodeContext.CurrentRoot, windowContext.WindowDescription, lazyParse: false)?.ToString();
 
         /// <summary>
         /// Ctrl+W closes any HDEForm, which fires FormClosed and so lets the manager drop its

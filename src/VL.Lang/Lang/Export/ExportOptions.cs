@@ -33,8 +33,9 @@ namespace VL.Lang.Export
         public PlatformTarget PlatformTarget { get; set; }
 
         /// <summary>
-        /// The target framework the runtime identifier builds for.
+        /// The target framework of the exported projects: net48, the framework of the assemblies they reference (this tree
+        /// builds every part for net48 and runs it under Mono; RuntimeIdentifier.TargetFramework names net8.0).
         /// </summary>
-        public string TargetFramework => RuntimeIdentifier.TargetFramework;
+        public string TargetFramework => "net48";
     }
 }

@@ -28,6 +28,9 @@ namespace VL.Lang.Platforms.Roslyn
             this.nameGenerator = nameGenerator;
             stmts = builder;
             CurrentState = state;
+            // The state (and its sub-states) generate local names and node contexts through the compiler emitting it.
+            if (state != null)
+                state.Compiler = this;
             BoundExpressions = sharedExpressions;
             this.witness = witness;
             createSubContexts = createChildContexts;

@@ -61,9 +61,13 @@ namespace VL.Lang.Platforms.Roslyn
         {
             lock (syncRoot)
             {
+                // A solution's compilation grows from the core one: so the core assemblies' symbols (the attribute types the
+                // platform compares with) stay the same objects in it.
+                if (compilation is null && !IsCore)
+                    compilation = Platform.CoreSymbolSourceProvider.GetRoslynCompilation();
                 if (compilation is null)
                 {
-                    var references = IsCore ? Enumerable.Empty<MetadataReference>() : Platform.CoreSymbolSourceProvider.GetRoslynCompilation().References;
+                    var references = Enumerable.Empty<MetadataReference>();
                     compilation = CSharpCompilation.Create("VL.Symbols", references: references,
                         options: new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary,
                             metadataReferenceResolver: MetadataReferenceResolver,
@@ -93,7 +97,11 @@ namespace VL.Lang.Platforms.Roslyn
             if (string.IsNullOrEmpty(location))
                 return null;
             if (File.Exists(location))
-                return GetAssemblySymbolSourceFromFile(location);
+            {
+                // A compiled package (*.vl.dll) stands for the symbols its documents define.
+                var source = GetAssemblySymbolSourceFromFile(location);
+                return source is { IsCompilerGenerated: true } ? source.CompiledSymbols : source;
+            }
             return GetAssemblySymbolSource(location);
         }
 
@@ -111,6 +119,21 @@ namespace VL.Lang.Platforms.Roslyn
 
         public AssemblySymbolSource? GetAssemblySymbolSource(string name)
         {
+            // A compiled package names the assemblies it references by file name (their symbol source's identifier):
+            // one imported before or a file of a local package.
+            if (name.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) || name.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
+            {
+                lock (syncRoot)
+                {
+                    var imported = sourcesByPath.FirstOrDefault(p => string.Equals(Path.GetFileName(p.Key), name, StringComparison.OrdinalIgnoreCase)).Value;
+                    if (imported != null)
+                        return imported;
+                }
+                var file = LockFileResolver?.PackageProvider.LocalPackages.Values.SelectMany(p => p.Files).FirstOrDefault(f => f.PackagePath.StartsWith("lib/") && string.Equals(Path.GetFileName(f.PackagePath), name, StringComparison.OrdinalIgnoreCase));
+                if (file != null)
+                    return GetAssemblySymbolSourceFromFile(file.AbsolutePath);
+                name = Path.GetFileNameWithoutExtension(name);
+            }
             var identity = AssemblyIdentity.TryParseDisplayName(name, out var i) ? i : new AssemblyIdentity(name);
             lock (syncRoot)
             {
