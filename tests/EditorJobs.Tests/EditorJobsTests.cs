@@ -28,6 +28,8 @@ namespace EditorJobs.Tests
         static void Choose(Form browser, string label)
         {
             var items = ((System.Collections.IEnumerable)Get(Get(browser, "ListBoxOfChoices"), "Items")).Cast<object>();
+            Type(browser, label);
+            items = ((System.Collections.IEnumerable)Get(Get(browser, "ListBoxOfChoices"), "Items")).Cast<object>();
             var item = items.FirstOrDefault(i => Get(i, "Label").ToString() == label);
             if (item == null) throw new Exception(label + " not in " + Diag(browser));
             // The button's own click (what a mouse click on it raises).
@@ -38,7 +40,7 @@ namespace EditorJobs.Tests
         static string Diag(object browser)
         {
             var items = Get(Get(browser, "ListBoxOfChoices"), "Items") as System.Collections.IEnumerable;
-            return "text=" + Get(Get(browser, "TextEdit"), "Text") + " items=" + (items == null ? "-" : string.Join("|", items.Cast<object>().Take(400).Select(i => Get(i, "Label"))))
+            return "text=" + Get(Get(browser, "TextEdit"), "Text") + " items=" + (items == null ? "-" : string.Join("|", items.Cast<object>().Take(400).Select(i => Get(i, "Label") + "/" + ((ulong)(ElementKind)Get(Get(i, "Choice"), "Kind")).ToString("X"))))
                 + " focus=" + Get(Get(browser, "m"), "focusedArea") + " made=" + string.Join("|", ((System.Collections.IEnumerable)Get(Get(browser, "SymbolReference"), "Choices")).Cast<object>().Select(c => Get(c, "Kind") + ":" + Get(c, "Name")));
         }
 
@@ -67,16 +69,14 @@ namespace EditorJobs.Tests
                 diag += " AFTER " + Diag(browser) + " visible=" + browser.Visible;
                 Choose(browser, "System");
                 await Task.Delay(300);
-                Type(browser, "Int32");
-                diag += " TYPED " + Diag(browser);
-                browser.SendKeyDown(Keys.Enter);
+                Choose(browser, "Int32");
                 await Task.Delay(300);
                 diag += " AFTER2 " + Diag(browser);
                 diag += " AFTER3 " + Diag(browser);
                 await Task.Delay(500);
                 diag += " AFTER2 " + Diag(browser) + " visible=" + browser.Visible;
 
-                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 3), "no node added: " + diag + string.Join(",", view.Canvas.Nodes.Select(n => n.Name)));
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 3), "no node added: " + diag + " pads=" + view.Canvas.Pads.Count() + " " + string.Join(",", view.Canvas.Nodes.Select(n => n.Name)));
                 var node = view.Canvas.Nodes.Single(n => n.Bounds.Position.X > 400);
                 Assert.Equal("+", node.Name.ToString());
                 Assert.True(await Until(() => swaps > 0), "no recompile");

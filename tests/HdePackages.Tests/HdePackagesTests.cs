@@ -60,6 +60,14 @@ namespace HdePackages.Tests
             Console.WriteLine("entry: " + string.Join(", ", compilation.Compilation.DocumentsAndPackages.SelectMany(s => s.GetEntryPoints()).Select(e => e.ToString())));
             foreach (var ss in compilation.Compilation.DocumentsAndPackages)
                 Console.WriteLine("defined: " + string.Join(",", ss.DefinedSymbols.Select(g => g.Key + "=" + string.Join("/", g.Select(x => x.GetType().Name + ":" + (x as IProcessDefinitionSymbol)?.Smell)))));
+            foreach (var d in compilation.Compilation.DocumentsAndPackages.OfType<DocSymbols>())
+                foreach (var dep in d.Dependencies)
+                {
+                    foreach (var r in dep.References.OfType<VL.Lang.Platforms.Roslyn.AssemblySymbolSource>())
+                        foreach (var a in r.AssemblySymbol.GetAttributes())
+                            Console.WriteLine("attr2: " + a.AttributeClass + " " + a.AttributeClass.ContainingAssembly.Identity + " eq=" + Microsoft.CodeAnalysis.SymbolEqualityComparer.Default.Equals(a.AttributeClass, r.Platform.AssemblyInitializerAttribute) + " asm=" + ReferenceEquals(a.AttributeClass.ContainingAssembly, r.Platform.AssemblyInitializerAttribute.ContainingAssembly) + " " + a.AttributeClass.GetType().Name);
+                    Console.WriteLine("dep: " + dep + " -> " + string.Join(",", dep.References.Select(r => r.GetType().Name + ":" + r.FileNameWithExtension + ":" + (r as VL.Lang.Platforms.Roslyn.AssemblySymbolSource)?.AssemblyInitializerType)));
+                }
             Console.WriteLine("ext: " + string.Join(", ", compilation.GetExtensionAssemblies().Select(a => a.FullName)));
             foreach (var m in compilation.Compilation.GetMessages(false).Take(20))
                 Console.WriteLine("msg: " + m);

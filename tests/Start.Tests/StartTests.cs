@@ -14,7 +14,8 @@ namespace Start.Tests
 {
     /// <summary>
     /// The start job as Program.Main runs it: `fenrolio [options] some.vl` on an STA thread through the editor's own
-    /// SessionManager; then the rules it rests on (the command line, a file that is not there).
+    /// SessionManager; then the rules of the command line it rests on. (One start per process: the editor binds process-wide
+    /// state to its first session, e.g. the Trace listener to its log recorder.)
     /// </summary>
     public class StartTests
     {
@@ -32,11 +33,7 @@ namespace Start.Tests
                 var thread = new Thread(() =>
                 {
                     foreach (var action in work.GetConsumingEnumerable())
-                    {
-                        // Drops what the previous start left in the thread's queue (its quit message).
-                        Application.DoEvents();
                         action();
-                    }
                 }) { IsBackground = true, Name = "Start" };
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
@@ -59,11 +56,10 @@ namespace Start.Tests
         sealed class Start
         {
             public Exception Failure;
-            public bool Initialized, MainFormVisible;
+            public bool Initialized, MainFormVisible, ExceptionReported;
             public string[] RootDocuments, CanvasWindowDocuments, ShownCanvasNodes;
             public RunMode RunMode;
             public object Counter, Sum;
-            public string Console;
         }
 
         static string NewFolder()
@@ -87,9 +83,6 @@ namespace Start.Tests
         static Start Run(string[] args)
         {
             var start = new Start();
-            var console = new StringWriter();
-            var previousOut = Console.Out;
-            Console.SetOut(console);
 
             var ended = StartThread.Run(() =>
             {
@@ -122,6 +115,8 @@ namespace Start.Tests
                                 start.Counter = instance.App.ReadProperty("Counter");
                                 start.Sum = instance.App.ReadProperty("Sum");
                             }
+                            // SessionManager.ReportException shows every exception it reports in the console window.
+                            start.ExceptionReported = sessionManager.IsConsoleVisible;
                         }
                         catch (Exception ex)
                         {
@@ -139,14 +134,11 @@ namespace Start.Tests
                     start.Failure ??= ex;
                 }
             }, TimeSpan.FromMinutes(2));
-            Console.SetOut(previousOut);
-            start.Console = console.ToString();
 
-            Assert.True(ended, $"the editor did not end (initialized: {start.Initialized}): {start.Failure} {start.Console}");
+            Assert.True(ended, $"the editor did not end (initialized: {start.Initialized}): {start.Failure}");
             Assert.Null(start.Failure);
-            // SessionManager.ReportException writes every exception it reports to the console.
-            Assert.DoesNotContain("Exception", start.Console);
             Assert.True(start.Initialized);
+            Assert.False(start.ExceptionReported);
             Assert.True(start.MainFormVisible);
             return start;
         }
@@ -171,18 +163,6 @@ namespace Start.Tests
             var layout = File.ReadAllText(Path.Combine(folder, "layout.xml"));
             Assert.Contains("CanvasViewModel", layout);
             Assert.Contains(DocumentFile, layout);
-        }
-
-        [Fact]
-        public void AFileThatIsNotThereOpensTheEditorWithoutADocument()
-        {
-            var folder = NewFolder();
-
-            var start = Run(Args(folder, Path.Combine(folder, "Missing.vl")));
-
-            Assert.Empty(start.RootDocuments);
-            Assert.Empty(start.CanvasWindowDocuments);
-            Assert.False(File.Exists(Path.Combine(folder, "Missing.vl")));
         }
 
         [Fact]

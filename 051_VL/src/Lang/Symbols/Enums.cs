@@ -467,7 +467,7 @@ namespace VL.Model
         StatePin = 0x180004,
         StateInputPin = 0x180005,
         StateOutputPin = 0x180006,
-        ApplyPin = 0x180009,
+        ApplyPin = IOBox | InputPin,
         EnabledPin = 0x180011,
         AccumPinGroupPin = 0x180021,
         Signature = 0x180041,
@@ -611,12 +611,12 @@ namespace VL.Model
         Unused = None,
 
         /// <summary>
-        /// IOBox (bit 3) marks a choice that places a pad (Pad: a pad of a named slot; PadNode: a
+        /// IOBox (bit 51: the low bits belong to the type kinds, e.g. Int32Type 0xCC000009) marks a choice that places a pad (Pad: a pad of a named slot; PadNode: a
         /// new pad); pin choices, which the browser also offers as overload choices, lack it. An
         /// Apply pin is an IO box connector: ApplyPin = IOBox | Connector. DirectPins marks the
         /// process definitions whose operations' Apply pins a node shows.
         /// </summary>
-        IOBox = 0x8,
+        IOBox = 1ul << 51,
         Connector = InputPin,
         DirectPins = ProcessFlag,
         Pad = IOBox | DatahubFlag | PadOrFieldFlag,

@@ -82,6 +82,9 @@ namespace VL.Lang.Platforms.Roslyn
             lock (syncRoot)
             {
                 var c = GetRoslynCompilation();
+                // The core assemblies imported since (the ones the new assembly references bind to).
+                if (!IsCore && Platform.CoreSymbolSourceProvider.GetRoslynCompilation().References.Except(c.References).ToList() is { Count: > 0 } core)
+                    compilation = c = c.AddReferences(core);
                 if (!c.References.Contains(reference))
                     compilation = c = c.AddReferences(reference);
                 return (IAssemblySymbol)c.GetAssemblyOrModuleSymbol(reference)!;
