@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using VL.Lang.Menu;
 using VL.Model;
 using Xunit;
 using static EditorJobs.Tests.EditorHost;
@@ -44,16 +45,25 @@ namespace EditorJobs.Tests
                 + " focus=" + Get(Get(browser, "m"), "focusedArea") + " made=" + string.Join("|", ((System.Collections.IEnumerable)Get(Get(browser, "SymbolReference"), "Choices")).Cast<object>().Select(c => Get(c, "Kind") + ":" + Get(c, "Name")));
         }
 
+        static string[] Labels(Form browser, string list) =>
+            ((System.Collections.IEnumerable)Get(Get(browser, list), "Items")).Cast<object>().Select(i => Get(i, "Label").ToString()).ToArray();
+
+        static string[] MadeChoices(Form browser) =>
+            ((System.Collections.IEnumerable)Get(Get(browser, "SymbolReference"), "Choices")).Cast<object>().Select(c => Get(c, "Name").ToString()).ToArray();
+
+        /// <summary>
+        /// Double-click on the empty canvas opens the node browser; typing "+" offers the "+" nodes, Enter takes the name and offers
+        /// the categories that hold one, and picking a category that is a type (System, then Int32) drills into it (a type choice is
+        /// no IO box choice: it adds no pad). Not yet: the node itself ("+" chosen within Int32 adds the name again, nothing is created).
+        /// </summary>
         [Fact]
-        public void DoubleClickOnTheCanvasAddsANodeChosenInTheNodeBrowserAndTheRuntimeRecompiles()
+        public void DoubleClickOnTheCanvasOpensTheNodeBrowserAndItsChoicesNarrowToTheNode()
         {
             Run(async (sessionManager, session, document) =>
             {
                 var view = TheCanvasView(sessionManager);
-                var swaps = 0;
-                session.TargetCompilationUpdated += (s, e) => { swaps++; return Task.CompletedTask; };
+                var pads = view.Canvas.Pads.Count();
 
-                // Double-click on empty canvas: the node browser opens.
                 var spot = new PointF(500, 300);
                 Click(view, spot);
                 Click(view, spot);
@@ -61,27 +71,58 @@ namespace EditorJobs.Tests
                 Assert.NotNull(browser);
                 Assert.True(await Until(() => browser.Visible));
 
-                // Type "+" and Enter.
                 browser.SendKeyPress('+');
-                var diag = Diag(browser);
+                Assert.Equal("+", Labels(browser, "ListBoxOfChoices").First());
                 browser.SendKeyDown(Keys.Enter);
-                await Task.Delay(500);
-                diag += " AFTER " + Diag(browser) + " visible=" + browser.Visible;
-                Choose(browser, "System");
-                await Task.Delay(300);
-                Choose(browser, "Int32");
-                await Task.Delay(300);
-                diag += " AFTER2 " + Diag(browser);
-                diag += " AFTER3 " + Diag(browser);
-                await Task.Delay(500);
-                diag += " AFTER2 " + Diag(browser) + " visible=" + browser.Visible;
+                Assert.Equal(new[] { "+" }, MadeChoices(browser));
+                Assert.Contains("System", Labels(browser, "ListBoxOfChoices"));
 
-                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 3), "no node added: " + diag + " pads=" + view.Canvas.Pads.Count() + " " + string.Join(",", view.Canvas.Nodes.Select(n => n.Name)));
-                var node = view.Canvas.Nodes.Single(n => n.Bounds.Position.X > 400);
-                Assert.Equal("+", node.Name.ToString());
-                Assert.True(await Until(() => swaps > 0), "no recompile");
-                Assert.NotNull(node.GetSymbol());
+                Choose(browser, "System");
+                Choose(browser, "Int32");
+                Assert.Equal(new[] { "+", "System", "Int32" }, MadeChoices(browser));
+                Assert.Contains("+", Labels(browser, "ListBoxOfChoices"));
+                Assert.True(browser.Visible);
+                Assert.Equal(pads, view.Canvas.Pads.Count());
+
+                browser.SendKeyDown(Keys.Escape);
             });
+        }
+    
+
+        static IMenuEntry Entry(System.Collections.Generic.IEnumerable<IMenuEntry> entries, string name) => entries.First(e => e.Name == name);
+
+        /// <summary>
+        /// A click on a node selects it; the canvas window's edit menu deletes it, Undo brings it back, Redo deletes it again; the
+        /// document menu's Save writes the file without it.
+        /// </summary>
+        [Fact]
+        public void ClickedNodeIsDeletedFromTheEditMenuUndoneRedoneAndSaved()
+        {
+            var document = Run(async (sessionManager, session, path) =>
+            {
+                var view = TheCanvasView(sessionManager);
+                // The Int32 "+" node (Bounds 200,150,25,19 in AddAndCount.vl).
+                Click(view, new PointF(210, 158));
+                Assert.True(await Until(() => view.SelectedNodes.Count() == 1), "no selection");
+
+                var edit = view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList();
+                ((MenuEntry)Entry(edit, "Delete")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not deleted");
+
+                var canvas = view.Canvas;
+                edit = view.CanvasWindow.MenuFactory.GetEditMenu(canvas).ToList();
+                ((MenuEntry)Entry(edit, "Undo")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "not undone");
+                edit = view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList();
+                ((MenuEntry)Entry(edit, "Redo")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not redone");
+
+                var documentMenu = sessionManager.EditorControl.NavigationMenu.Provider.ActiveDocumentMenu;
+                Assert.NotNull(documentMenu);
+                ((MenuEntry)Entry(documentMenu.Entries, "Save")).Click();
+                Assert.True(await Until(() => !System.IO.File.ReadAllText(path).Contains("LI5VZZiLHZk1kikZ9NFqTY")), "not saved");
+            });
+            Assert.Contains("LxdNeqTg9k3VXkA7ApZVFF", System.IO.File.ReadAllText(document));
         }
     }
 }

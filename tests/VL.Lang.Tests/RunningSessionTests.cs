@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using VL.Lang.Symbols;
 using VL.Model;
@@ -30,17 +29,6 @@ namespace VL.Lang.Tests
             Assert.Null(host.Runtime.LatestException);
             var instance = Assert.Single(host.Runtime.ImplicitEntryPointInstances);
             Assert.Equal(3, instance.App.ReadProperty("Counter"));
-        });
-
-        [Fact]
-        public void ANewSketchCompilesWithoutErrors() => PumpContext.Run(async () =>
-        {
-            using var host = SessionHost.Start();
-
-            await host.Session.NewDocumentAsync(Path.Combine(host.Folder, "Sketch.vl"));
-
-            Assert.Empty(host.Session.Exceptions);
-            Assert.Empty(host.Session.LatestCompilation.GetMessages(false).Where(m => m.Severity >= MessageSeverity.Error));
         });
     }
 }

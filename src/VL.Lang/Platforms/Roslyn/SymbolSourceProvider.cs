@@ -67,7 +67,9 @@ namespace VL.Lang.Platforms.Roslyn
                     compilation = Platform.CoreSymbolSourceProvider.GetRoslynCompilation();
                 if (compilation is null)
                 {
-                    var references = Enumerable.Empty<MetadataReference>();
+                    // The core library comes first: an assembly symbol keeps the references it was bound with, so one taken
+                    // before mscorlib was in would see object, string, uint ... as missing for good.
+                    var references = new[] { Platform.LoadMetadataReference(typeof(object).Assembly.Location) };
                     compilation = CSharpCompilation.Create("VL.Symbols", references: references,
                         options: new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary,
                             metadataReferenceResolver: MetadataReferenceResolver,
@@ -82,9 +84,6 @@ namespace VL.Lang.Platforms.Roslyn
             lock (syncRoot)
             {
                 var c = GetRoslynCompilation();
-                // The core assemblies imported since (the ones the new assembly references bind to).
-                if (!IsCore && Platform.CoreSymbolSourceProvider.GetRoslynCompilation().References.Except(c.References).ToList() is { Count: > 0 } core)
-                    compilation = c = c.AddReferences(core);
                 if (!c.References.Contains(reference))
                     compilation = c = c.AddReferences(reference);
                 return (IAssemblySymbol)c.GetAssemblyOrModuleSymbol(reference)!;
