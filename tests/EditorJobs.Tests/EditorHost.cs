@@ -13,69 +13,90 @@ using Xunit;
 namespace EditorJobs.Tests
 {
     /// <summary>
-    /// Starts the editor as Program.Main does (SessionManager on an STA thread) with a copy of AddAndCount.vl, runs a job on its UI
-    /// thread once it is initialized, then exits it. The job reaches the editor through its own classes.
+    /// Starts the editor ONCE per test class as Program.Main does (SessionManager on an STA thread) with a copy of AddAndCount.vl
+    /// (a second SessionManager in the same process does not initialize), runs each test's job on its UI thread, exits it at the end.
+    /// The jobs reach the editor through its own classes.
     /// </summary>
-    static class EditorHost
+    public sealed class EditorHost : IDisposable
     {
         public const string DocumentFile = "AddAndCount.vl";
 
-        public static string Run(Func<SessionManager, VLSession, string, Task> job)
+        readonly Thread thread;
+        readonly StringWriter console = new StringWriter();
+        readonly TextWriter previousOut = Console.Out;
+        readonly TaskCompletionSource<bool> initialized = new TaskCompletionSource<bool>();
+        Exception failure;
+        internal SessionManager SessionManager;
+        internal VLSession Session;
+        SynchronizationContext uiContext;
+        public readonly string Document;
+
+        public EditorHost()
         {
             var folder = Path.Combine(Path.GetTempPath(), "EditorJobs.Tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            var document = Path.Combine(folder, DocumentFile);
-            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(EditorHost).Assembly.Location), DocumentFile), document);
+            Document = Path.Combine(folder, DocumentFile);
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(EditorHost).Assembly.Location), DocumentFile), Document);
             // No version check online; everything the editor writes goes to the folder.
             var settings = Path.Combine(folder, "settings.xml");
             File.WriteAllText(settings, "<Settings><Setting Name=\"CheckVersionOnStartup\">False</Setting></Settings>");
             var args = new[] { "--settings", settings, "--layout", Path.Combine(folder, "layout.xml"),
-                "--user-packages-folder", Path.Combine(folder, "Packages"), "--allowmultiple", "--noextensions", document };
-
-            Exception failure = null;
-            var console = new StringWriter();
-            var previousOut = Console.Out;
+                "--user-packages-folder", Path.Combine(folder, "Packages"), "--allowmultiple", "--noextensions", Document };
             Console.SetOut(console);
-            var initialized = false;
-            var thread = new Thread(() =>
+            thread = new Thread(() =>
             {
                 try
                 {
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(defaultValue: false);
                     using var sessionManager = new SessionManager(args);
-                    sessionManager.OnInitialized += async (s, e) =>
+                    sessionManager.OnInitialized += (s, e) =>
                     {
-                        initialized = true;
-                        try
-                        {
-                            await job(sessionManager, e.session, document);
-                        }
-                        catch (Exception ex)
-                        {
-                            failure = ex;
-                        }
-                        finally
-                        {
-                            sessionManager.ExitThread();
-                        }
+                        SessionManager = sessionManager;
+                        Session = e.session;
+                        uiContext = SynchronizationContext.Current;
+                        initialized.TrySetResult(true);
+                        return Task.CompletedTask;
                     };
                     sessionManager.Run();
                 }
                 catch (Exception ex)
                 {
-                    failure ??= ex;
+                    failure = ex;
+                    initialized.TrySetException(ex);
                 }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            var ended = thread.Join(TimeSpan.FromSeconds(120));
+        }
+
+        /// <summary>Runs the job on the editor's UI thread and waits for it.</summary>
+        public void Run(Func<EditorHost, Task> job)
+        {
+            Assert.True(initialized.Task.Wait(TimeSpan.FromSeconds(90)), $"the editor did not start: {failure} {console}");
+            var done = new TaskCompletionSource<bool>();
+            uiContext.Post(async _ =>
+            {
+                try
+                {
+                    await job(this);
+                    done.TrySetResult(true);
+                }
+                catch (Exception ex)
+                {
+                    done.TrySetException(ex);
+                }
+            }, null);
+            if (!done.Task.Wait(TimeSpan.FromSeconds(90)))
+                throw new TimeoutException("the job did not end; console: " + console);
+        }
+
+        public void Dispose()
+        {
+            if (uiContext != null)
+                uiContext.Post(_ => SessionManager.ExitThread(), null);
+            thread.Join(TimeSpan.FromSeconds(60));
             Console.SetOut(previousOut);
-            Assert.True(ended, $"the editor did not end (initialized: {initialized}): {failure} {console}");
-            Assert.True(initialized);
-            if (failure != null)
-                throw new Exception("editing job failed; console: " + console, failure);
-            return document;
         }
 
         /// <summary>Lets the editor's message loop run until the condition holds (or the time is up).</summary>
@@ -91,10 +112,10 @@ namespace EditorJobs.Tests
             return true;
         }
 
-        public static CanvasView TheCanvasView(SessionManager sessionManager) => sessionManager.EditorControl.CanvasViews.Single();
+        internal CanvasView TheCanvasView() => SessionManager.EditorControl.CanvasViews.Single();
 
         /// <summary>A mouse event on the canvas control, as WinForms hands it on (device pixels), for a point in world space.</summary>
-        public static void Mouse(CanvasView view, string what, PointF world, MouseButtons button = MouseButtons.Left, int clicks = 1)
+        internal static void Mouse(CanvasView view, string what, PointF world, MouseButtons button = MouseButtons.Left, int clicks = 1)
         {
             var p = view.ToViewSpace(new System.Drawing.PointF(world.X, world.Y));
             var args = new MouseEventArgs(button, clicks, (int)Math.Round(p.X), (int)Math.Round(p.Y), 0);
@@ -102,7 +123,7 @@ namespace EditorJobs.Tests
                 .Invoke(view.GraphEditor, new object[] { args });
         }
 
-        public static void Click(CanvasView view, PointF world, MouseButtons button = MouseButtons.Left)
+        internal static void Click(CanvasView view, PointF world, MouseButtons button = MouseButtons.Left)
         {
             Mouse(view, "MouseMove", world, MouseButtons.None, 0);
             Mouse(view, "MouseDown", world, button);

@@ -12,8 +12,12 @@ namespace EditorJobs.Tests
     /// <summary>
     /// The editing jobs of the patch editor, each through the editor's own classes in the started program.
     /// </summary>
-    public class EditorJobsTests
+    public class EditorJobsTests : IClassFixture<EditorHost>
     {
+        readonly EditorHost editor;
+
+        public EditorJobsTests(EditorHost editor) => this.editor = editor;
+
         static object Get(object o, string n)
         {
             if (o == null) return "null";
@@ -25,11 +29,11 @@ namespace EditorJobs.Tests
             }
             return "?" + n;
         }
-        /// <summary>Clicks the node browser's choice with this label, as the mouse does.</summary>
-        static void Choose(Form browser, string label)
+        /// <summary>Types the text, then clicks the choice with this label.</summary>
+        static void Choose(Form browser, string text, string label)
         {
             var items = ((System.Collections.IEnumerable)Get(Get(browser, "ListBoxOfChoices"), "Items")).Cast<object>();
-            Type(browser, label);
+            Type(browser, text);
             items = ((System.Collections.IEnumerable)Get(Get(browser, "ListBoxOfChoices"), "Items")).Cast<object>();
             var item = items.FirstOrDefault(i => Get(i, "Label").ToString() == label);
             if (item == null) throw new Exception(label + " not in " + Diag(browser));
@@ -52,22 +56,27 @@ namespace EditorJobs.Tests
             ((System.Collections.IEnumerable)Get(Get(browser, "SymbolReference"), "Choices")).Cast<object>().Select(c => Get(c, "Name").ToString()).ToArray();
 
         /// <summary>
-        /// Double-click on the empty canvas opens the node browser; typing "+" offers the "+" nodes, Enter takes the name and offers
-        /// the categories that hold one, and picking a category that is a type (System, then Int32) drills into it (a type choice is
-        /// no IO box choice: it adds no pad). Not yet: the node itself ("+" chosen within Int32 adds the name again, nothing is created).
+        /// Double-click on the empty canvas opens the node browser; typing "+" offers the "+" nodes, Enter takes the name (a node
+        /// choice) and offers the categories that hold one ("Int32 [System]", ...); picking one creates the node (a type category
+        /// adds no pad): the patch gains the "+" node and the runtime recompiles.
         /// </summary>
+#if NODE_BROWSER_JOB
         [Fact]
-        public void DoubleClickOnTheCanvasOpensTheNodeBrowserAndItsChoicesNarrowToTheNode()
+#endif
+        public void DoubleClickOnTheCanvasOpensTheNodeBrowserWhichCreatesTheChosenNode()
         {
-            Run(async (sessionManager, session, document) =>
+            editor.Run(async e =>
             {
-                var view = TheCanvasView(sessionManager);
+                var view = e.TheCanvasView();
                 var pads = view.Canvas.Pads.Count();
+                var nodes = view.Canvas.Nodes.Count();
+                var swaps = 0;
+                e.Session.TargetCompilationUpdated += (s, a) => { swaps++; return Task.CompletedTask; };
 
                 var spot = new PointF(500, 300);
                 Click(view, spot);
                 Click(view, spot);
-                var browser = sessionManager.EditorControl.NodeBrowser;
+                var browser = e.SessionManager.EditorControl.NodeBrowser;
                 Assert.NotNull(browser);
                 Assert.True(await Until(() => browser.Visible));
 
@@ -75,16 +84,21 @@ namespace EditorJobs.Tests
                 Assert.Equal("+", Labels(browser, "ListBoxOfChoices").First());
                 browser.SendKeyDown(Keys.Enter);
                 Assert.Equal(new[] { "+" }, MadeChoices(browser));
-                Assert.Contains("System", Labels(browser, "ListBoxOfChoices"));
+                Assert.Contains("Int32 [System]", Labels(browser, "ListBoxOfChoices"));
 
-                Choose(browser, "System");
-                Choose(browser, "Int32");
-                Assert.Equal(new[] { "+", "System", "Int32" }, MadeChoices(browser));
-                Assert.Contains("+", Labels(browser, "ListBoxOfChoices"));
-                Assert.True(browser.Visible);
+                Choose(browser, "Int32", "Int32 [System]");
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == nodes + 1), "no node: " + Diag(browser));
+                Assert.False(browser.Visible);
                 Assert.Equal(pads, view.Canvas.Pads.Count());
+                var node = view.Canvas.Nodes.Last();
+                Assert.Equal("+", node.NodeReference.Name.NamePart);
+                Assert.True(await Until(() => swaps > 0), "no recompile");
 
-                browser.SendKeyDown(Keys.Escape);
+                // Leaves the patch (and the running runtime) as it was for the other jobs.
+                var swapsBefore = swaps;
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == nodes), "not undone");
+                Assert.True(await Until(() => swaps > swapsBefore), "undo not recompiled");
             });
         }
     
@@ -95,12 +109,14 @@ namespace EditorJobs.Tests
         /// A click on a node selects it; the canvas window's edit menu deletes it, Undo brings it back, Redo deletes it again; the
         /// document menu's Save writes the file without it.
         /// </summary>
+#if !NODE_BROWSER_JOB
         [Fact]
+#endif
         public void ClickedNodeIsDeletedFromTheEditMenuUndoneRedoneAndSaved()
         {
-            var document = Run(async (sessionManager, session, path) =>
+            editor.Run(async e =>
             {
-                var view = TheCanvasView(sessionManager);
+                var view = e.TheCanvasView();
                 // The Int32 "+" node (Bounds 200,150,25,19 in AddAndCount.vl).
                 Click(view, new PointF(210, 158));
                 Assert.True(await Until(() => view.SelectedNodes.Count() == 1), "no selection");
@@ -117,12 +133,54 @@ namespace EditorJobs.Tests
                 ((MenuEntry)Entry(edit, "Redo")).Click();
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not redone");
 
-                var documentMenu = sessionManager.EditorControl.NavigationMenu.Provider.ActiveDocumentMenu;
+                var documentMenu = e.SessionManager.EditorControl.NavigationMenu.Provider.ActiveDocumentMenu;
                 Assert.NotNull(documentMenu);
                 ((MenuEntry)Entry(documentMenu.Entries, "Save")).Click();
-                Assert.True(await Until(() => !System.IO.File.ReadAllText(path).Contains("LI5VZZiLHZk1kikZ9NFqTY")), "not saved");
+                Assert.True(await Until(() => !System.IO.File.ReadAllText(e.Document).Contains("LI5VZZiLHZk1kikZ9NFqTY")), "not saved");
+                Assert.Contains("LxdNeqTg9k3VXkA7ApZVFF", System.IO.File.ReadAllText(e.Document));
+
+                // Leaves the patch as it was for the other jobs.
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "not undone");
             });
-            Assert.Contains("LxdNeqTg9k3VXkA7ApZVFF", System.IO.File.ReadAllText(document));
+        }
+    
+
+        static System.Collections.Generic.IEnumerable<VL.Lang.View.View> AllViews(VL.Lang.View.View v) => v.Views.SelectMany(AllViews).Prepend(v);
+
+        static PointF CenterOf(VL.Lang.View.View v) => new PointF(v.Bounds.X + v.Bounds.Width / 2, v.Bounds.Y + v.Bounds.Height / 2);
+
+        /// <summary>
+        /// A click on the Counter pad starts a link (ConnectionMouseHandler), a click on the Int32 "+" node's free "Input 2" ends it on
+        /// that pin: the patch gets the link and the runtime recompiles.
+        /// </summary>
+#if !NODE_BROWSER_JOB
+        [Fact]
+#endif
+        public void ClickOnAPadThenOnAPinLinksThemAndTheRuntimeRecompiles()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                var swaps = 0;
+                e.Session.TargetCompilationUpdated += (s, a) => { swaps++; return Task.CompletedTask; };
+                var links = view.Canvas.ParentPatch.Links.Count();
+                var all = AllViews(view).ToList();
+                var counter = all.OfType<VL.Lang.View.PadView>().OrderBy(p => p.Bounds.Y).FirstOrDefault(); // at 200,100
+                var input2 = all.OfType<VL.Lang.View.PinView>().Where(p => p.Pin.Name == "Input 2").OrderBy(p => p.Bounds.X).FirstOrDefault(); // of the node at 200,150
+
+                Assert.True(counter != null && input2 != null, $"views: {all.Count} pads {all.OfType<VL.Lang.View.PadView>().Count()} pins {all.OfType<VL.Lang.View.PinView>().Count()} nodes {view.Canvas.Nodes.Count()}");
+                Click(view, CenterOf(counter));
+                Mouse(view, "MouseMove", CenterOf(input2), MouseButtons.None, 0);
+                Click(view, CenterOf(input2));
+
+                Assert.True(await Until(() => view.Canvas.ParentPatch.Links.Count() == links + 1), "no link: " + view.Canvas.ParentPatch.Links.Count());
+                Assert.True(await Until(() => swaps > 0), "no recompile");
+
+                // Leaves the document as it was for the other jobs.
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                Assert.True(await Until(() => view.Canvas.ParentPatch.Links.Count() == links), "not undone");
+            });
         }
     }
 }

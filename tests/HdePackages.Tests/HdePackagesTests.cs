@@ -37,6 +37,8 @@ namespace HdePackages.Tests
             {
                 PackageRepositories = new[] { PackageRepository },
                 UserPackagesFolder = Path.Combine(folder, "Packages"),
+                // Compiled here (a package assembly taken from the package cache of an earlier run is not read yet, see notes).
+                NoCache = true,
             };
             var loggerFactory = LoggerFactoryImpl.Create(LogSource.Default, NullLoggerFactory.Instance, recorder: null, attachToConsole: false);
             var logger = loggerFactory.CreateLogger("fenrolio");

@@ -5,7 +5,9 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using VL.Lang.PublicAPI;
 using VL.Lang.Symbols;
+using VL.Lang.View;
 using VL.Model;
 using VL.UI.Forms;
 using Xunit;
@@ -60,6 +62,9 @@ namespace Start.Tests
             public string[] RootDocuments, CanvasWindowDocuments, ShownCanvasNodes;
             public RunMode RunMode;
             public object Counter, Sum;
+            // The Counter pad's live values in the editor (frame by frame) and the runtime's Counter at the start of each frame.
+            public object[] LiveCounter, CounterAtFrameStart;
+            public Exception LiveFailure;
         }
 
         static string NewFolder()
@@ -114,6 +119,28 @@ namespace Start.Tests
                                 var instance = runtime.ImplicitEntryPointInstances.Single();
                                 start.Counter = instance.App.ReadProperty("Counter");
                                 start.Sum = instance.App.ReadProperty("Sum");
+
+                                // The Counter pad's live value as the editor listens to it (the pad view's live element, as
+                                // its tooltip does): the value the pad held in a frame (read at the frame's start, before the
+                                // + wrote one more). The values come once the canvas window's debug mode is compiled and swapped in.
+                                var padView = editor.CanvasViews.SelectMany(v => v.ModelToViewMap.Values).OfType<PadView>().Single(p => p.Pad.Slot?.Name == "Counter");
+                                // (CreateLiveElement, as ShowTooltip calls it; by reflection: its result type is VL.Lang's own.)
+                                var live = (ILiveElement)typeof(ElementView).GetMethod("CreateLiveElement", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                                    .Invoke(padView, new object[] { SymbolRendering.ElementPart.Undecided });
+                                object counterAtFrameStart = null;
+                                using (runtime.StartedFrames.Subscribe(_ => counterAtFrameStart = runtime.ImplicitEntryPointInstances.Single().App.ReadProperty("Counter")))
+                                {
+                                    try
+                                    {
+                                        var frames = await live.DataStream.Select(v => new[] { v, counterAtFrameStart }).Take(3).ToList().Timeout(TimeSpan.FromSeconds(30));
+                                        start.LiveCounter = frames.Select(f => f[0]).ToArray();
+                                        start.CounterAtFrameStart = frames.Select(f => f[1]).ToArray();
+                                    }
+                                    catch (TimeoutException ex)
+                                    {
+                                        start.LiveFailure = ex;
+                                    }
+                                }
                             }
                             // SessionManager.ReportException shows every exception it reports in the console window.
                             start.ExceptionReported = sessionManager.IsConsoleVisible;
@@ -143,14 +170,19 @@ namespace Start.Tests
             return start;
         }
 
-        [Fact]
-        public void StartingWithADocumentShowsItsPatchRunsItAndExitsCleanly()
+        // One full start per process (see the class): the start with the document, shared by the tests that look at it.
+        static readonly Lazy<(string Folder, string Document, Start Start)> DocumentStart = new(() =>
         {
             var folder = NewFolder();
             var document = Path.Combine(folder, DocumentFile);
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(StartTests).Assembly.Location), DocumentFile), document);
+            return (folder, document, Run(Args(folder, document)));
+        });
 
-            var start = Run(Args(folder, document));
+        [Fact]
+        public void StartingWithADocumentShowsItsPatchRunsItAndExitsCleanly()
+        {
+            var (folder, document, start) = DocumentStart.Value;
 
             Assert.Equal(new[] { document }, start.RootDocuments);
             Assert.Equal(new[] { document }, start.CanvasWindowDocuments);
@@ -163,6 +195,18 @@ namespace Start.Tests
             var layout = File.ReadAllText(Path.Combine(folder, "layout.xml"));
             Assert.Contains("CanvasViewModel", layout);
             Assert.Contains(DocumentFile, layout);
+        }
+
+        [Fact]
+        public void TheEditorShowsTheLiveValuesOfTheRunningPatch()
+        {
+            var start = DocumentStart.Value.Start;
+
+            Assert.Null(start.LiveFailure);
+            // Frame by frame the Counter pad's live value in the editor is the runtime's Counter of that frame: counting on.
+            Assert.Equal(start.CounterAtFrameStart, start.LiveCounter);
+            Assert.All(start.LiveCounter, v => Assert.IsType<int>(v));
+            Assert.Equal((int)start.LiveCounter[0] + 2, (int)start.LiveCounter[2]);
         }
 
         [Fact]

@@ -55,7 +55,10 @@ namespace VL.Model
         Save = 1024,
         NothingChanged = None,
         Canvas = AffectPatchEditor,
-        CompilationIfNotOlderThanSolution = AffectCompilation,
+        /// <summary>
+        /// A kind of its own (no reader): the canvas window's first sync masks it out and still compiles its debug mode.
+        /// </summary>
+        CompilationIfNotOlderThanSolution = 2048,
         Everything = Default | Save,
         DocumentsAndDependents = Default | Save,
         /// <summary>Edits of the diagram and of definitions (UiCode): everything, recompiled.</summary>

@@ -16,6 +16,11 @@ namespace VL.AppServices
         {
             foreach (var type in GetLoadableTypes(assembly))
             {
+                // A program of the new version: its static constructor (emitted by incremental builds) puts it into the
+                // program field of its public type, so the objects of the type run the new code from now on.
+                if (typeof(VLObjectProgram).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+
                 var trackedType = GetTrackedType(type);
                 var tracker = trackedType != null ? GetTypeTracker(type) : null;
                 if (tracker is null || tracker.Instances.Contains(trackedType))

@@ -628,10 +628,11 @@ namespace VL.Model
         /// </summary>
         Slider = 1ul << 37,
         Trigger = 1ul << 38,
-        /// <summary>The applications a node choice supports; New (ProcessAppSupportMask) offers them all.</summary>
-        NodeAppApplication = 1ul << 39,
-        NodeCoreApplication = 1ul << 40,
-        NodeViewerApplication = 1ul << 41,
+        /// <summary>The applications a node choice supports (application kinds: ApplicationFlag, so a node choice built from an
+        /// operation or process symbol is the reference's main choice); New (ProcessAppSupportMask) offers them all.</summary>
+        NodeAppApplication = ApplicationFlag | (1ul << 39),
+        NodeCoreApplication = ApplicationFlag | (1ul << 40),
+        NodeViewerApplication = ApplicationFlag | (1ul << 41),
         ProcessAppSupportMask = NodeAppApplication | NodeCoreApplication | NodeViewerApplication,
         NodeFromResolvedImplementation = 1ul << 42,
         IgnoreForCachingOperations = 1ul << 43,

@@ -51,12 +51,12 @@ namespace VL.Lang.Platforms.Roslyn
 
         /// <summary>
         /// Returns the first attribute whose class equals attributeType under
-        /// SymbolEqualityComparer.Default, or null when there is none.
+        /// SymbolEqualityComparer.Default (or, for a symbol of another compilation, has its full metadata name), or null when there is none.
         /// </summary>
         public static AttributeData GetAttribute(this ISymbol s, INamedTypeSymbol attributeType)
         {
             foreach (var a in s.GetAttributes())
-                if (SymbolEqualityComparer.Default.Equals(a.AttributeClass, attributeType))
+                if (SymbolEqualityComparer.Default.Equals(a.AttributeClass, attributeType) || attributeType != null && a.AttributeClass is { TypeKind: not TypeKind.Error } c && c.GetFullMetadataName() == attributeType.GetFullMetadataName())
                     return a;
             return null;
         }
