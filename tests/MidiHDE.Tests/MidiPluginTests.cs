@@ -10,6 +10,7 @@ using Xunit;
 using _MIDIControllerModule_.IO.Midi.Modules;
 using _VL_IO_Midi_.IO.Midi;
 using _VL_IO_Midi_HDE_.IO.Midi.Modules;
+using PluginTests;
 
 namespace MidiHDE.Tests
 {

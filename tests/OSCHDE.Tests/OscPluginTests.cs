@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading;
-using SkiaSharp;
 using Stride.Core.Mathematics;
-using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Core;
 using VL.Core.Reactive;
-using VL.ImGui;
-using VL.Lib.Collections;
 using VL.Lib.Reactive;
 using VL.OSC;
-using VL.Skia;
 using Xunit;
+using PluginTests;
 using _VL_IO_OSC_.IO.OSC;
 
 namespace OSCHDE.Tests
@@ -57,38 +53,12 @@ namespace OSCHDE.Tests
             }
         }
 
-        static CustomRegion Region(Action update)
-        {
-            var region = new CustomRegion();
-            region.BeginChanges();
-            region.EndChanges();
-            region.PatchCreator = (IReadOnlyList<object> inputs, out object state, out Spread<object> outputs) =>
-            {
-                state = null;
-                outputs = Spread<object>.Empty;
-            };
-            region.PatchUpdator = (object state, IReadOnlyList<object> inputs, IReadOnlyList<object> links, out object stateOut, out Spread<object> outputs) =>
-            {
-                update();
-                stateOut = state;
-                outputs = Spread<object>.Empty;
-            };
-            region.PatchDisposer = (state, inputs) => { };
-            return region;
-        }
-
         /// <summary>Draws the dialog for some frames in an ImGui layer on a Skia canvas, as the editor's binding UI shows it.</summary>
         static void Draw(NodeContext nodeContext, IPlainProcessNode dialog, int frames = 2)
         {
-            var imgui = _VL_ImGui_Skia_.Graphics.Skia.Layer.ImGui_P.Create(nodeContext);
-            var region = Region(dialog.Update);
-            using var bitmap = new SKBitmap(300, 200);
-            using var canvas = new SKCanvas(bitmap);
+            using var driver = new DialogDriver(nodeContext, dialog);
             for (int i = 0; i < frames; i++)
-            {
-                imgui.Update(region, false, Spread<FontConfig>.Empty, true, null, false, out var layer);
-                layer.Render(CallerInfo.InRenderer(300, 200, canvas, null));
-            }
+                driver.Frame();
         }
 
         /// <summary>Opens the dialog for the channel, draws it and confirms it; the editor runs the posted action.</summary>

@@ -5,17 +5,13 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
-using SkiaSharp;
 using Stride.Core.Mathematics;
-using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Core;
 using VL.Core.Reactive;
-using VL.ImGui;
-using VL.Lib.Collections;
 using VL.Lib.Reactive;
-using VL.Skia;
 using VRC.OSCQuery.Attributes;
 using Xunit;
+using PluginTests;
 using _VL_IO_OSCQuery_.IO.OSCQuery;
 
 namespace OSCHDE.Tests
@@ -53,29 +49,9 @@ namespace OSCHDE.Tests
 
         static void Draw(NodeContext nodeContext, IPlainProcessNode dialog, int frames = 2)
         {
-            var region = new CustomRegion();
-            region.BeginChanges();
-            region.EndChanges();
-            region.PatchCreator = (IReadOnlyList<object> inputs, out object state, out Spread<object> outputs) =>
-            {
-                state = null;
-                outputs = Spread<object>.Empty;
-            };
-            region.PatchUpdator = (object state, IReadOnlyList<object> inputs, IReadOnlyList<object> links, out object stateOut, out Spread<object> outputs) =>
-            {
-                dialog.Update();
-                stateOut = state;
-                outputs = Spread<object>.Empty;
-            };
-            region.PatchDisposer = (state, inputs) => { };
-            var imgui = _VL_ImGui_Skia_.Graphics.Skia.Layer.ImGui_P.Create(nodeContext);
-            using var bitmap = new SKBitmap(300, 200);
-            using var canvas = new SKCanvas(bitmap);
+            using var driver = new DialogDriver(nodeContext, dialog);
             for (int i = 0; i < frames; i++)
-            {
-                imgui.Update(region, false, Spread<FontConfig>.Empty, true, null, false, out var layer);
-                layer.Render(CallerInfo.InRenderer(300, 200, canvas, null));
-            }
+                driver.Frame();
         }
 
         [Fact]

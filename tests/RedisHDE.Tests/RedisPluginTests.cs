@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using _VL_IO_Redis_HDE_;
 using _VL_IO_Redis_HDE_.IO.Redis;
-using SkiaSharp;
 using StackExchange.Redis;
-using VL.AppServices.CompilerServices.CustomRegion;
 using VL.Core;
 using VL.Core.Reactive;
-using VL.ImGui;
 using VL.IO.Redis;
-using VL.Lib.Collections;
 using VL.Lib.Reactive;
-using VL.Skia;
 using Xunit;
+using PluginTests;
 using Vector2 = Stride.Core.Mathematics.Vector2;
 
 namespace RedisHDE.Tests
@@ -46,26 +42,8 @@ namespace RedisHDE.Tests
         /// <summary>Draws the dialog for one frame in an ImGui layer on a Skia canvas (as the editor shows it).</summary>
         static void DrawFrame(AppHost host, IPlainProcessNode dialog)
         {
-            var region = new CustomRegion();
-            region.BeginChanges();
-            region.EndChanges();
-            region.PatchCreator = (IReadOnlyList<object> inputs, out object state, out Spread<object> outputs) =>
-            {
-                state = null;
-                outputs = Spread<object>.Empty;
-            };
-            region.PatchUpdator = (object state, IReadOnlyList<object> inputs, IReadOnlyList<object> links, out object stateOut, out Spread<object> outputs) =>
-            {
-                dialog.Update();
-                stateOut = state;
-                outputs = Spread<object>.Empty;
-            };
-            region.PatchDisposer = (state, inputs) => { };
-            using var imgui = _VL_ImGui_Skia_.Graphics.Skia.Layer.ImGui_P.Create(NodeContext.Create(host));
-            imgui.Update(region, false, Spread<FontConfig>.Empty, true, null, false, out var layer);
-            using var bitmap = new SKBitmap(400, 300);
-            using var canvas = new SKCanvas(bitmap);
-            layer.Render(CallerInfo.InRenderer(400, 300, canvas, null));
+            using var driver = new DialogDriver(NodeContext.Create(host), dialog);
+            driver.Frame();
         }
 
         /// <summary>The editor's side of the response channel: it runs the action the dialog's OK posts.</summary>

@@ -8,7 +8,7 @@ using VL.ImGui.Skia;
 using VL.Lib.Collections;
 using VL.Skia;
 
-namespace MidiHDE.Tests
+namespace PluginTests
 {
     /// <summary>
     /// Draws a module's binding dialog the way the editor does (one Update per frame inside an ImGui layer on a
