@@ -31,11 +31,15 @@ namespace VL.Core.Viewer
                 move: (h, a) => cancelOnMove && h.Start.HasValue && Moved(h.Start.Value, a.Location) ? null : h,
                 up: (h, a) => onClick(a));
 
-        /// <summary>Calls the callback on the second press of a double click; moving away first ends the handler.</summary>
+        /// <summary>
+        /// Calls the callback on the second press of a double click (the press the handler was made on, its Clicks set by the
+        /// caller); moving away first or the release ends the handler, so a single click leaves nothing waiting.
+        /// </summary>
         public static IMouseEventHandler OnDoubleClick(Func<VMouseEventArgs, IMouseEventHandler> onDoubleClick)
             => new GestureHandler(
                 down: (h, a) => a.Clicks >= 2 ? onDoubleClick(a) : h,
-                move: (h, a) => h.Start.HasValue && Moved(h.Start.Value, a.Location) ? null : h);
+                move: (h, a) => h.Start.HasValue && Moved(h.Start.Value, a.Location) ? null : h,
+                up: (h, a) => null);
 
         /// <summary>
         /// Once the pointer moved beyond the drag threshold, calls the callback with the event where the drag started,

@@ -112,11 +112,27 @@ namespace EditorJobs.Tests
             return true;
         }
 
+        /// <summary>What the editor wrote to the console (reported errors) and the session's compile state, for failure messages.</summary>
+        internal string Output => console.ToString() + " " + State();
+
+        /// <summary>The running compilation's task state, whether another one is queued, whether the session is idle.</summary>
+        string State()
+        {
+            var bf = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            object F(object o, string n) { for (var t = o?.GetType(); t != null; t = t.BaseType) { var f = t.GetField(n, bf); if (f != null) return f.GetValue(o); var p = t.GetProperty(n, bf); if (p != null) return p.GetValue(o); } return "?"; }
+            var cur = F(Session, "FCurrentCompilationTask");
+            var task = cur?.GetType().GetField("Item3")?.GetValue(cur) as Task;
+            return $"[cur={(task == null ? "none" : task.Status.ToString())} next={F(Session, "FNextCompilationTask") != null} idle={F(Session, "IsIdle")} sem={F(F(Session, "workonRuntimesSemaphore"), "CurrentCount")} ]";
+        }
+
         internal CanvasView TheCanvasView() => SessionManager.EditorControl.CanvasViews.Single();
 
         /// <summary>A mouse event on the canvas control, as WinForms hands it on (device pixels), for a point in world space.</summary>
         internal static void Mouse(CanvasView view, string what, PointF world, MouseButtons button = MouseButtons.Left, int clicks = 1)
         {
+            // The canvas takes at most one move per frame (1/60 s) and drops the others: a pointer takes that long to travel.
+            if (what == "MouseMove")
+                Thread.Sleep(20);
             var p = view.ToViewSpace(new System.Drawing.PointF(world.X, world.Y));
             var args = new MouseEventArgs(button, clicks, (int)Math.Round(p.X), (int)Math.Round(p.Y), 0);
             typeof(Control).GetMethod("On" + what, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)

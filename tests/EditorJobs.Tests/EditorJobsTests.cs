@@ -12,7 +12,7 @@ namespace EditorJobs.Tests
     /// <summary>
     /// The editing jobs of the patch editor, each through the editor's own classes in the started program.
     /// </summary>
-    public class EditorJobsTests : IClassFixture<EditorHost>
+    public partial class EditorJobsTests : IClassFixture<EditorHost>
     {
         readonly EditorHost editor;
 
@@ -60,9 +60,7 @@ namespace EditorJobs.Tests
         /// choice) and offers the categories that hold one ("Int32 [System]", ...); picking one creates the node (a type category
         /// adds no pad): the patch gains the "+" node and the runtime recompiles.
         /// </summary>
-#if NODE_BROWSER_JOB
         [Fact]
-#endif
         public void DoubleClickOnTheCanvasOpensTheNodeBrowserWhichCreatesTheChosenNode()
         {
             editor.Run(async e =>
@@ -92,7 +90,7 @@ namespace EditorJobs.Tests
                 Assert.Equal(pads, view.Canvas.Pads.Count());
                 var node = view.Canvas.Nodes.Last();
                 Assert.Equal("+", node.NodeReference.Name.NamePart);
-                Assert.True(await Until(() => swaps > 0), "no recompile");
+                Assert.True(await Until(() => swaps > 0), "no recompile: " + e.Output);
 
                 // Leaves the patch (and the running runtime) as it was for the other jobs.
                 var swapsBefore = swaps;
@@ -106,12 +104,10 @@ namespace EditorJobs.Tests
         static IMenuEntry Entry(System.Collections.Generic.IEnumerable<IMenuEntry> entries, string name) => entries.First(e => e.Name == name);
 
         /// <summary>
-        /// A click on a node selects it; the canvas window's edit menu deletes it, Undo brings it back, Redo deletes it again; the
-        /// document menu's Save writes the file without it.
+        /// A click on a node selects it; the Delete key (the shortcut of the canvas window's edit menu entry) deletes it, the edit
+        /// menu's Undo brings it back, Redo deletes it again; the document menu's Save writes the file without it.
         /// </summary>
-#if !NODE_BROWSER_JOB
         [Fact]
-#endif
         public void ClickedNodeIsDeletedFromTheEditMenuUndoneRedoneAndSaved()
         {
             editor.Run(async e =>
@@ -121,17 +117,18 @@ namespace EditorJobs.Tests
                 Click(view, new PointF(210, 158));
                 Assert.True(await Until(() => view.SelectedNodes.Count() == 1), "no selection");
 
-                var edit = view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList();
-                ((MenuEntry)Entry(edit, "Delete")).Click();
+                // The key as the window's message loop hands it on (WM_KEYDOWN to ProcessCmdKey).
+                var key = Message.Create(view.CanvasWindow.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
+                var processCmdKey = typeof(VL.HDE.PatchEditor.CanvasWindow).GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                Assert.True((bool)processCmdKey.Invoke(view.CanvasWindow, new object[] { key, Keys.Delete }), "Delete key not taken");
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not deleted");
 
-                var canvas = view.Canvas;
-                edit = view.CanvasWindow.MenuFactory.GetEditMenu(canvas).ToList();
+                var edit = view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList();
                 ((MenuEntry)Entry(edit, "Undo")).Click();
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "not undone");
                 edit = view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList();
                 ((MenuEntry)Entry(edit, "Redo")).Click();
-                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not redone");
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not redone " + e.Output);
 
                 var documentMenu = e.SessionManager.EditorControl.NavigationMenu.Provider.ActiveDocumentMenu;
                 Assert.NotNull(documentMenu);
@@ -146,17 +143,64 @@ namespace EditorJobs.Tests
         }
     
 
+        /// <summary>
+        /// A click selects the Single "+" node; the edit menu's Duplicate adds a copy of it, Copy then Paste adds another at the
+        /// cursor, Cut removes it and Paste brings it back; Undo takes each step back.
+        /// </summary>
+        [Fact]
+        public void SelectedNodeIsDuplicatedCopiedPastedAndCutFromTheEditMenu()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                var nodes = view.Canvas.Nodes.Count();
+                void Do(string entry) => ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), entry)).Click();
+                async Task Step(string entry, int count)
+                {
+                    Do(entry);
+                    Assert.True(await Until(() => view.Canvas.Nodes.Count() == count), entry + ": " + view.Canvas.Nodes.Count() + " nodes " + e.Output);
+                }
+                // A click on the Single "+" node (Bounds 300,150,25,19 in AddAndCount.vl), not so soon after the last one that it
+                // makes a double click; a paste selects what it adds.
+                var single = view.Canvas.Nodes.Single(n => n.Bounds.Position.X == 300).Identity;
+                var links = view.Canvas.ParentPatch.Links.Count();
+                var selects = 0;
+                async Task Select()
+                {
+                    selects++;
+                    await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
+                    Click(view, new PointF(310, 158));
+                    Assert.True(await Until(() => view.SelectedNodes.SingleOrDefault()?.Model.Identity == single), "no selection " + selects);
+                }
+
+                await Select();
+                await Step("Duplicate", nodes + 1);
+                await Step("Undo", nodes);
+                await Select();
+                await Step("Copy", nodes);
+                Assert.Contains("System.Single", Clipboard.GetText());
+                await Step("Paste", nodes + 1);
+                await Step("Undo", nodes);
+                await Select();
+                await Step("Cut", nodes - 1);
+                await Step("Paste", nodes);
+                Assert.Equal("+", view.Canvas.Nodes.Last().NodeReference.Name.NamePart);
+                await Step("Undo", nodes - 1);
+                await Step("Undo", nodes);
+                Assert.Contains(view.Canvas.Nodes, n => n.Identity == single);
+                Assert.Equal(links, view.Canvas.ParentPatch.Links.Count());
+            });
+        }
+
         static System.Collections.Generic.IEnumerable<VL.Lang.View.View> AllViews(VL.Lang.View.View v) => v.Views.SelectMany(AllViews).Prepend(v);
 
-        static PointF CenterOf(VL.Lang.View.View v) => new PointF(v.Bounds.X + v.Bounds.Width / 2, v.Bounds.Y + v.Bounds.Height / 2);
+        static PointF CenterOf(System.Drawing.RectangleF r) => new PointF(r.X + r.Width / 2, r.Y + r.Height / 2);
 
         /// <summary>
-        /// A click on the Counter pad starts a link (ConnectionMouseHandler), a click on the Int32 "+" node's free "Input 2" ends it on
-        /// that pin: the patch gets the link and the runtime recompiles.
+        /// A click on the Counter pad's circle starts a link (ConnectionMouseHandler), a click on the Int32 "+" node's free "Input 2"
+        /// ends it on that pin: the patch gets the link from the pad to the pin and the runtime recompiles.
         /// </summary>
-#if !NODE_BROWSER_JOB
         [Fact]
-#endif
         public void ClickOnAPadThenOnAPinLinksThemAndTheRuntimeRecompiles()
         {
             editor.Run(async e =>
@@ -165,17 +209,20 @@ namespace EditorJobs.Tests
                 var swaps = 0;
                 e.Session.TargetCompilationUpdated += (s, a) => { swaps++; return Task.CompletedTask; };
                 var links = view.Canvas.ParentPatch.Links.Count();
-                var all = AllViews(view).ToList();
-                var counter = all.OfType<VL.Lang.View.PadView>().OrderBy(p => p.Bounds.Y).FirstOrDefault(); // at 200,100
+                // The current views (views are replaced as the model changes).
+                var all = view.ModelToViewMap.Values.ToList();
+                var counter = all.OfType<VL.Lang.View.PadView>().FirstOrDefault(p => p.Pad.Name == "Counter"); // at 200,100
                 var input2 = all.OfType<VL.Lang.View.PinView>().Where(p => p.Pin.Name == "Input 2").OrderBy(p => p.Bounds.X).FirstOrDefault(); // of the node at 200,150
 
                 Assert.True(counter != null && input2 != null, $"views: {all.Count} pads {all.OfType<VL.Lang.View.PadView>().Count()} pins {all.OfType<VL.Lang.View.PinView>().Count()} nodes {view.Canvas.Nodes.Count()}");
-                Click(view, CenterOf(counter));
-                Mouse(view, "MouseMove", CenterOf(input2), MouseButtons.None, 0);
-                Click(view, CenterOf(input2));
+                // A pad links from its circle (its label and value editor take the click otherwise).
+                Click(view, CenterOf(counter.Body.GlobalBounds));
+                Mouse(view, "MouseMove", CenterOf(input2.Bounds), MouseButtons.None, 0);
+                Click(view, CenterOf(input2.Bounds));
 
                 Assert.True(await Until(() => view.Canvas.ParentPatch.Links.Count() == links + 1), "no link: " + view.Canvas.ParentPatch.Links.Count());
-                Assert.True(await Until(() => swaps > 0), "no recompile");
+                Assert.True(view.Canvas.ParentPatch.Links.Any(l => l.SourceId == counter.Pad.Identity && l.SinkId == input2.Pin.Identity), "links: " + string.Join("; ", view.Canvas.ParentPatch.Links));
+                Assert.True(await Until(() => swaps > 0), "no recompile: " + e.Output);
 
                 // Leaves the document as it was for the other jobs.
                 ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();

@@ -29,16 +29,31 @@ namespace HdePackages.Tests
         static string PackageRepository => typeof(HdePackagesTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
             .Single(a => a.Key == "PackageRepository").Value;
 
+        /// <summary>
+        /// A package repository with only the audio package (the build lays the other plug-ins' packages out beside it); one
+        /// per process: the plug-in assembly is loaded once, from there.
+        /// </summary>
+        internal static readonly Lazy<string> AudioPackageRepository = new(() =>
+        {
+            var source = Path.Combine(PackageRepository, "VL.Audio.HDE");
+            var repository = Path.Combine(Path.GetTempPath(), "HdePackages.Tests", Guid.NewGuid().ToString("N"), "packages");
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(repository, "VL.Audio.HDE", file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return repository;
+        });
+
         [Fact]
         public void TheAudioPackageIsListedAsHdePackageAndLoadedOnTheEditorsPath() => PumpContext.Run(async () =>
         {
             var folder = Path.Combine(Path.GetTempPath(), "HdePackages.Tests", Guid.NewGuid().ToString("N"));
             var configuration = new SessionConfiguration
             {
-                PackageRepositories = new[] { PackageRepository },
+                PackageRepositories = new[] { AudioPackageRepository.Value },
                 UserPackagesFolder = Path.Combine(folder, "Packages"),
-                // Compiled here (a package assembly taken from the package cache of an earlier run is not read yet, see notes).
-                NoCache = true,
             };
             var loggerFactory = LoggerFactoryImpl.Create(LogSource.Default, NullLoggerFactory.Instance, recorder: null, attachToConsole: false);
             var logger = loggerFactory.CreateLogger("fenrolio");
@@ -61,13 +76,7 @@ namespace HdePackages.Tests
             Assert.Contains(compilation.Compilation.DocumentsAndPackages, s => s.FileNameWithExtension == "VL.Audio.HDE.vl");
             var extension = Assert.Single(compilation.GetExtensionAssemblies());
             Assert.Equal("VL.Audio.HDE.vl", extension.GetName().Name);
-
-            var runtime = new EditorRuntime(session, new ServiceRegistry(session, session.Services));
-            session.EditorRuntime = runtime;
-            runtime.SwitchMode(RunMode.Stepping);
-            for (int i = 0; i < 3; i++)
-                runtime.Step();
-            Assert.Null(runtime.LatestException);
+            // (The editor runtime running it, with the editor's services: EditorPluginTests.)
             Assert.Empty(session.Exceptions);
         });
     }

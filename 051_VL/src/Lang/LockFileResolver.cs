@@ -459,11 +459,12 @@ namespace VL.Lang
                 }
             }
 
-            // A .NET Framework host carries no deps.json: the framework's own assemblies come from the running framework's folder
+            // A .NET Framework host carries no deps.json: the framework's own assemblies come from the running framework's folder,
+            // the host's own ones (a deps.json would list them) from the installation folder beside VL.Core
             if (PackageProvider.CompilationLibraries.IsEmpty)
             {
                 var frameworkDir = Path.GetDirectoryName(typeof(object).Assembly.Location);
-                foreach (var dir in new[] { frameworkDir, Path.Combine(frameworkDir, "Facades") })
+                foreach (var dir in new[] { frameworkDir, Path.Combine(frameworkDir, "Facades"), Path.GetDirectoryName(typeof(VL.Core.IVLObject).Assembly.Location) })
                     if (AssemblyUtils.TryGetAssemblyInDirectory(reference.Name, dir, out var frameworkFile))
                         return frameworkFile;
             }

@@ -371,8 +371,9 @@ namespace VL.Model
                 return MasterPatch.AddPad(position, canvas, typeAnnotation, value, showValueBox);
 
             Rectangle2 bounds = new Rectangle2(position, Size2.Empty);
+            // A pad made with a value box is an IO box (the editor's own pad templates carry ShowValueBox and isIOBox together).
             var element = VL.Model.Internal.Pad.Create(bounds, typeAnnotation: typeAnnotation,
-                value: value, showValueBox: showValueBox);
+                value: value, showValueBox: showValueBox, isIOBox: showValueBox);
             var newseed = SelectTargetContainer(this, canvas).AddChild(element);
             return (Pad)newseed.GetChild(element);
         }

@@ -6,3 +6,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("fenrolio")]
 [assembly: InternalsVisibleTo("VL.Lang.Tests")]
 [assembly: InternalsVisibleTo("HdePackages.Tests")]
+[assembly: InternalsVisibleTo("OSCHDE.Tests")]

@@ -20,7 +20,7 @@ namespace _PublicAPI_.VL
             Node_Context = nodeContext;
             Pin_Name = pinName;
             if (channel != null && enabled)
-                subscription = channel.Skip(1).Subscribe(v => Latest_Value = v);
+                subscription = channel.Subscribe(v => Latest_Value = v);
         }
 
         public NodeContext Node_Context { get; }

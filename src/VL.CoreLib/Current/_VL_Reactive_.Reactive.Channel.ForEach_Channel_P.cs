@@ -101,7 +101,8 @@ namespace _VL_Reactive_.Reactive.Channel
         {
             switch (input)
             {
-                case IChannel channel: return channel.ChannelOfObject;
+                // A channel reports only later values to a subscriber: its current value first.
+                case IChannel channel: return channel.ChannelOfObject.StartWith(channel.Object);
                 case IObservable<object> observable: return observable;
                 case null: return System.Reactive.Linq.Observable.Empty<object>();
             }

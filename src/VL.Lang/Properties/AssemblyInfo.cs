@@ -5,3 +5,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("VL.UI.Forms")]
 [assembly: InternalsVisibleTo("VL.Lang.Tests")]
 [assembly: InternalsVisibleTo("HdePackages.Tests")]
+[assembly: InternalsVisibleTo("OSCHDE.Tests")]

@@ -5,3 +5,5 @@
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Boygroup.Tests")]
 // The editing jobs' tests (tests/EditorJobs.Tests) drive SessionManager, the canvas view's mouse handlers and menus.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("EditorJobs.Tests")]
+// The plug-in package test (tests/HdePackages.Tests) starts the editor with the audio package and runs its commands.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("HdePackages.Tests")]

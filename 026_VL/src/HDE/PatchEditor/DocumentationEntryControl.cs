@@ -25,6 +25,9 @@ namespace VL.HDE.PatchEditor
                   }
             }
 
+            // The window caption is read from Text when the handle is made; Mono's X11 backend throws on a null caption.
+            protected override CreateParams CreateParams { get { var cp = base.CreateParams; cp.Caption ??= ""; return cp; } }
+
             //def-text is the text that is display when user does not edit this section
             private string FDefaultText;
             /// <summary>

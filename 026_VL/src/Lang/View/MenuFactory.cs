@@ -398,8 +398,8 @@ namespace VL.Lang.View
         public IEnumerable<IMenuEntry> GetEditMenu(Canvas canvas)
         {
             var session = ((DevEnvHost)canvas.Session);
-            yield return new MenuEntry("Undo", action: _ => session.Undo(canvas), enabled: () => session.CanUndo(canvas));
-            yield return new MenuEntry("Redo", action: _ => session.Redo(canvas), enabled: () => session.CanRedo(canvas));
+            yield return new MenuEntry("Undo", Shortcuts.Undo, action: _ => session.Undo(canvas), enabled: () => session.CanUndo(canvas));
+            yield return new MenuEntry("Redo", Shortcuts.Redo, action: _ => session.Redo(canvas), enabled: () => session.CanRedo(canvas));
             
             // This is an alias so that ctrl+shift+Z works for redo as well.
             yield return new MenuEntry("Redo", Keys.Control | Keys.Shift | Keys.Z, _ => session.Redo(canvas), enabled: () => session.CanRedo(canvas)) 
@@ -416,7 +416,7 @@ namespace VL.Lang.View
             yield return new MenuEntry("Packell", Shortcuts.Packell, _ => PackCommand.Run(CanvasWindow.CanvasView, canvas, CurrentSelection.OfType<Element>(), true, false), enabled: () => CurrentSelection.OfType<Element>().Any());
             yield return new MenuEntry("Unpack", Shortcuts.Unpack, _ => PackCommand.Run(CanvasWindow.CanvasView, canvas, CurrentSelection.OfType<Element>(), false, true), enabled: () => CurrentSelection.OfType<Element>().Any());
             yield return new MenuEntry("Unpackell", Shortcuts.Unpackell, _ => PackCommand.Run(CanvasWindow.CanvasView, canvas, CurrentSelection.OfType<Element>(), true, true), enabled: () => CurrentSelection.OfType<Element>().Any());
-            yield return new MenuEntry("Delete", action: Delete, enabled: () => CurrentSelection.OfType<Element>().Any());
+            yield return new MenuEntry("Delete", Shortcuts.Delete, action: Delete, enabled: () => CurrentSelection.OfType<Element>().Any());
             yield return new MenuEntry("Select All", Shortcuts.SelectAll, SelectAll) { Visible = false };
             yield return new MenuEntry("Deselect All", Shortcuts.DeselectAll, DeselectAll) { Visible = false };
 

@@ -182,7 +182,9 @@ namespace VL.Lang.Platforms
             // Stored before the lookups, so a compilation that fails here isn't swapped again on
             // every frame.
             FCompilation = compilation;
-            FNode = compilation.Compilation.GetDefinitionSymbol<IProcessDefinitionSymbol>(NodeId);
+            // An entry point of a compiled package (its CompiledSymbols) is no definition of a document.
+            FNode = compilation.Compilation.GetDefinitionSymbol<IProcessDefinitionSymbol>(NodeId)
+                ?? compilation.Compilation.DocumentsAndPackages.SelectMany(s => s.GetEntryPoints()).FirstOrDefault(e => e.UniqueId == NodeId);
             if (FNode is null)
             {
                 FParent.DefaultLogger.LogError($"Failed to retrieve definition symbol for {NodeId}");

@@ -191,11 +191,12 @@ namespace VL.Model
     public enum CanvasType
     {
         Group,
-        /// <summary>A plain group canvas (no category of its own).</summary>
-        Default = Group,
         Category,
         FullCategory,
         Folder,
+        /// <summary>No type: a value of its own that no canvas has (DocSymbols gives every other canvas its symbol, which
+        /// the canvas's pads and nodes look theirs up through).</summary>
+        Default,
         /// <summary>
         /// The editor's names of the three kinds (a canvas of another value throws where the
         /// category is computed): Normal, Patch a group; Partition, Process a category of its
@@ -471,7 +472,8 @@ namespace VL.Model
         EnabledPin = 0x180011,
         AccumPinGroupPin = 0x180021,
         Signature = 0x180041,
-        ThisPin = 0x180080,
+        /// <summary>The object an instance operation works on is its state: Input | ThisPin = StateInputPin.</summary>
+        ThisPin = StatePin,
         InputPinFlag = InputPin,
         OutputPinFlag = OutputPin,
         Input = InputPin,

@@ -310,6 +310,10 @@ namespace VL.HDE.PatchEditor
                 Shortcuts.DocumentationWindow,
                 ShowDocumentation));
             windowsEntry.AddEntry(new MenuEntry(
+                "Console",
+                Shortcuts.ConsoleWindow,
+                ShowHideWindow<ConsoleForm>));
+            windowsEntry.AddEntry(new MenuEntry(
                 "Code",
                 Shortcuts.CodeWindow,
                 ShowHideWindow<VL.HDE.Forms.CodeViewerForm>));
@@ -321,6 +325,9 @@ namespace VL.HDE.PatchEditor
                 "Solution Explorer .NET Dependencies",
                 Shortcuts.SolutionExplorerImports,
                 ShowHideWindowShift<SolutionExplorer>));
+            // The visible commands editor extensions register (VL.HDE.Command): their shortcuts are looked up in this menu.
+            foreach (var command in FSessionManager.Commands.Commands.Values.Where(c => c.IsVisible))
+                windowsEntry.AddEntry(new MenuEntry(command.Path, command.Shortcut, _ => command.Execute(), () => command.IsEnabled));
             menuEntry.AddEntry(windowsEntry);
 
             var settingsEntry = new MenuEntry("Settings", Keys.None);

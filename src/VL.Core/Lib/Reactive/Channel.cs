@@ -58,7 +58,7 @@ namespace VL.Lib.Reactive
 
     /// <summary>
     /// A channel: holds the latest value and pushes each new one to its subscribers (a new
-    /// subscriber gets the current value first).
+    /// subscriber gets only the values set after it subscribed; callers read Value for the current one).
     /// </summary>
     public class Channel<T> : IChannel<T>, IInternalChannel
     {
@@ -105,7 +105,7 @@ namespace VL.Lib.Reactive
         IChannel<object> channelOfObject;
         public IChannel<object> ChannelOfObject => channelOfObject ??= new ObjectChannel<T>(this);
 
-        public IDisposable Subscribe(IObserver<T> observer) => subject.Subscribe(observer);
+        public IDisposable Subscribe(IObserver<T> observer) => System.Reactive.Linq.Observable.Skip(subject, 1).Subscribe(observer);
 
         /// <summary>Sets the value (no author).</summary>
         public void OnNext(T value) => SetValue(value, null);

@@ -136,7 +136,7 @@ namespace _VL_IO_OSC_.IO.OSC
                     if (binding.Channel_Found && binding.Binding_Type.HasFlag(BindingType.Send))
                     {
                         var b = binding;
-                        bindingSubscriptions.Add(b.Channel.ChannelOfObject.Skip(1).Subscribe(v => Send(b, v)));
+                        bindingSubscriptions.Add(b.Channel.ChannelOfObject.Subscribe(v => Send(b, v)));
                     }
                 }
             }

@@ -67,9 +67,10 @@ namespace VL.Lang.Platforms.Roslyn
                     compilation = Platform.CoreSymbolSourceProvider.GetRoslynCompilation();
                 if (compilation is null)
                 {
-                    // The core library comes first: an assembly symbol keeps the references it was bound with, so one taken
-                    // before mscorlib was in would see object, string, uint ... as missing for good.
-                    var references = new[] { Platform.LoadMetadataReference(typeof(object).Assembly.Location) };
+                    // The core libraries come first: an assembly symbol keeps the references it was bound with, so one taken
+                    // before mscorlib was in would see object, string, uint ... as missing for good (before VL.Core: the
+                    // attribute classes the platform reads, e.g. AssemblyInitializerAttribute, as error types).
+                    var references = new[] { Platform.LoadMetadataReference(typeof(object).Assembly.Location), Platform.LoadMetadataReference(typeof(AppHost).Assembly.Location) };
                     compilation = CSharpCompilation.Create("VL.Symbols", references: references,
                         options: new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary,
                             metadataReferenceResolver: MetadataReferenceResolver,

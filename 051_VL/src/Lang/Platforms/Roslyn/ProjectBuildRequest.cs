@@ -113,9 +113,10 @@ namespace VL.Lang.Platforms.Roslyn
             var batch = 0;
             // Buffer(100) cuts the changed definitions into chunks of at most 100, each becoming
             // its own request; 250 changes give batches 1, 2 and 3 with 100, 100 and 50 entries.
-            // When nothing changed, no request is yielded for this document at all, even if the
-            // adaptive pairs or the node lookup differ.
-            foreach (var b in buildRequests.Buffer(100))
+            // When no definition changed, one empty request still carries new adaptive pairs: the
+            // assembly names every document's witness class (a package document without
+            // definitions, e.g. VL.CoreLib.vl, would otherwise name a class never emitted).
+            foreach (var b in buildRequests.Count == 0 && emitWitness ? new[] { buildRequests } : buildRequests.Buffer(100))
             {
                 int batchIndex = batch++;
                 bool isFirstInBatch = batchIndex == 0;
