@@ -26,8 +26,6 @@ namespace VL.IO.Redis
                 if (channel.LatestAuthor != RedisAuthor)
                     LocalChanged = true;
             });
-            // The current value, which the channel hands to a new subscriber, is no change.
-            LocalChanged = false;
         }
 
         public RedisClient Client { get; }

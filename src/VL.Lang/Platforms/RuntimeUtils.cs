@@ -63,8 +63,9 @@ namespace VL.Lang
         /// <summary>
         /// Pushes a value into the running programs: the input of the hub (kept in an InputValue, shared by all
         /// instances of its patch, so the handles select nothing more) gets the value the function makes of its current
-        /// one. Disposing the result gives the input its former value back; a bang gives it back by itself once one
-        /// frame of the runtimes is done.
+        /// one. Disposing the result gives the input the value the document holds for the hub by then (an edit the editor
+        /// put into the document meanwhile stays; a press or a bang goes back); a bang does so by itself once one frame
+        /// of the runtimes is done.
         /// </summary>
         public static IDisposable ChangeValue(IEnumerable<RuntimeHost> runtimes, DataHub onNode, IObservable<PatchHandle> handles, Func<object, object> value, bool isBang)
         {
@@ -78,7 +79,7 @@ namespace VL.Lang
 
             var restore = Disposable.Create(() =>
             {
-                input.BoxedValue = previousValue;
+                input.BoxedValue = onNode.GetCurrent() is { } hub ? hub.GetClrValue_Unsafe(input.StaticType) : previousValue;
                 input.IsUserModified = previousIsUserModified;
             });
             if (!isBang)
