@@ -37,6 +37,7 @@ namespace HdePackages.Tests
 
             Exception failure = null;
             bool initialized = false, windowShown = false;
+            int windowColors = 0;
             (bool IsAssigned, Keys Shortcut) configuration = default, visualizer = default;
             // As Program.Main: the editor on an STA thread, until its main window closes (here: once the checks are done).
             var thread = new Thread(() =>
@@ -57,7 +58,14 @@ namespace HdePackages.Tests
                             // Alt+C as the editor's key handling passes it on; the plug-in brings its window up in the runtime's next frames.
                             Assert.True(sessionManager.EditorControl.NavigationMenu.PerformShortCut(new KeyEventArgs(System.Windows.Forms.Keys.Alt | System.Windows.Forms.Keys.C)));
                             await e.session.EditorRuntime.CompletedFrames.Take(5);
-                            windowShown = sessionManager.WindowManager.Windows.OfType<Form>().Any(f => f.Text == Configuration && f.Visible);
+                            var window = sessionManager.WindowManager.Windows.OfType<Form>().FirstOrDefault(f => f.Text == Configuration && f.Visible);
+                            windowShown = window != null;
+                            // Its control draws the configuration panel (labels, boxes), not a few flat areas.
+                            var control = window.Controls.OfType<VL.Skia.SkiaControl>().Single();
+                            using var bitmap = new System.Drawing.Bitmap(control.Width, control.Height);
+                            for (int i = 0; i < 2; i++)
+                                control.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, control.Width, control.Height));
+                            windowColors = Enumerable.Range(0, bitmap.Width * bitmap.Height).Select(p => bitmap.GetPixel(p % bitmap.Width, p / bitmap.Width)).Distinct().Count();
                         }
                         catch (Exception ex)
                         {
@@ -83,6 +91,7 @@ namespace HdePackages.Tests
             Assert.Equal((true, Keys.Alt | Keys.C), configuration);
             Assert.Equal((true, Keys.Alt | Keys.V), visualizer);
             Assert.True(windowShown);
+            Assert.True(windowColors > 50, $"the window's control drew {windowColors} colours");
         }
     }
 }

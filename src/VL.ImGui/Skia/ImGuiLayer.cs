@@ -76,7 +76,8 @@ namespace VL.ImGui.Skia
                 }
                 var canvas = caller.Canvas;
                 canvas.Save();
-                canvas.Translate(bounds.Left, bounds.Top);
+                // The draw data is in device pixels: a space the caller set (a window's DIP space) is not applied to it.
+                canvas.SetMatrix(SkiaSharp.SKMatrix.CreateTranslation(bounds.Left, bounds.Top));
                 renderer.Draw(canvas, ImGuiNET.ImGui.GetDrawData(), context.FontAtlas);
                 foreach (var (rect, layer, space) in context.SkiaLayers)
                 {
