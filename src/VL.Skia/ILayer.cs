@@ -1,3 +1,5 @@
+using VL.Lib.IO.Notifications;
+
 namespace VL.Skia
 {
     /// <summary>
@@ -6,5 +8,14 @@ namespace VL.Skia
     public interface ILayer
     {
         void Render(CallerInfo caller);
+    }
+
+    /// <summary>
+    /// A layer that also takes the input notifications of the window it is shown in (positions in the window's
+    /// pixels, caller.Transformation maps the layer's space onto them) and tells whether it handled one.
+    /// </summary>
+    public interface INotificationReceiver
+    {
+        bool Notify(INotification notification, CallerInfo caller);
     }
 }

@@ -8,7 +8,7 @@ namespace VL.Skia
     /// independent pixels (a 200 DIP wide area is 2 units, as the editor's value viewer reverts it); DIP puts the
     /// origin in the middle of the viewport, DIPTopLeft at its top left corner.
     /// </summary>
-    public class SetSpaceUpstream2 : ILayer
+    public class SetSpaceUpstream2 : ILayer, INotificationReceiver
     {
         ILayer FInput;
         CommonSpace FSpace;
@@ -25,12 +25,7 @@ namespace VL.Skia
             if (FInput == null)
                 return;
 
-            // ContentScale: device pixels per DIP.
-            var scale = 100f * caller.ContentScale;
-            var space = SKMatrix.CreateScale(scale, scale);
-            if (FSpace == CommonSpace.DIP)
-                space = SKMatrix.CreateTranslation(caller.ViewportBounds.MidX, caller.ViewportBounds.MidY).PreConcat(space);
-
+            var space = Space(caller);
             var canvas = caller.Canvas;
             canvas.Save();
             try
@@ -44,9 +39,21 @@ namespace VL.Skia
             }
         }
 
+        SKMatrix Space(CallerInfo caller)
+        {
+            // ContentScale: device pixels per DIP.
+            var scale = 100f * caller.ContentScale;
+            var space = SKMatrix.CreateScale(scale, scale);
+            if (FSpace == CommonSpace.DIP)
+                space = SKMatrix.CreateTranslation(caller.ViewportBounds.MidX, caller.ViewportBounds.MidY).PreConcat(space);
+            return space;
+        }
+
         /// <summary>
-        /// The layers of this build only draw (ILayer has Render alone), so none takes the notification: returns false.
+        /// Hands the notification on to the input, in the space this layer sets (as Render does); false where the
+        /// input takes no notifications.
         /// </summary>
-        public bool Notify(INotification notification, CallerInfo caller) => false;
+        public bool Notify(INotification notification, CallerInfo caller)
+            => FInput is INotificationReceiver input && input.Notify(notification, caller.WithTransformation(caller.Transformation.PreConcat(Space(caller))));
     }
 }

@@ -175,5 +175,53 @@ namespace AudioUI.Tests
             }));
             Assert.InRange(rows, 18, 30);
         }
+
+        [Fact]
+        public void AClickOfTheWindowReachesImGuiThroughItsSpace()
+        {
+            // As the audio windows hand their mouse on (SkiaWindow -> SetSpaceUpstream2 in DIPTopLeft -> ImGui layer):
+            // a press and release over a button (100 x 30 px at 8, 8) clicks it.
+            using var host = new TestHost();
+            using var _ = host.MakeCurrent();
+            host.Initialize(_VL_ImGui_Skia_.TlT19thZkWBLG3AeB1o51bInitializer.Default);
+            var nodeContext = NodeContext.Create(host);
+            var button = CompilationHelper.CreateNodeById(nodeContext.CreateSubContext("Test", "Button"), "Button", "ImGui.Widgets");
+            var size = new Stride.Core.Mathematics.Vector2(1f, 0.3f);
+            var clicks = 0;
+            var imgui = _VL_ImGui_Skia_.Graphics.Skia.Layer.ImGui_P.Create(nodeContext);
+            imgui.Update(Region((object state, IReadOnlyList<object> inputs, IReadOnlyList<object> links, out object stateOut, out Spread<object> outputs) =>
+            {
+                CompilationHelper.WritePin(button.Inputs[3], ref size);
+                button.Update();
+                CompilationHelper.ReadPin(button.Outputs[1], out bool bang);
+                clicks += bang ? 1 : 0;
+                stateOut = state;
+                outputs = Spread<object>.Empty;
+            }), false, Spread<FontConfig>.Empty, true, null, false, out var layer);
+            var window = new SetSpaceUpstream2();
+            window.Update(layer, out var output, CommonSpace.DIPTopLeft);
+
+            using var bitmap = new SKBitmap(200, 60);
+            using var canvas = new SKCanvas(bitmap);
+            var caller = CallerInfo.InRenderer(200, 60, canvas, null);
+            var at = new Stride.Core.Mathematics.Vector2(30, 20);
+            var area = new Stride.Core.Mathematics.Vector2(200, 60);
+            var handled = new List<bool>();
+            foreach (VL.Lib.IO.Notifications.INotification n in new VL.Lib.IO.Notifications.MouseNotification[] {
+                new VL.Lib.IO.Notifications.MouseMoveNotification(at, area, VL.Lib.IO.Keys.None, this),
+                new VL.Lib.IO.Notifications.MouseDownNotification(at, area, VL.Lib.IO.MouseButtons.Left, VL.Lib.IO.Keys.None, this),
+                new VL.Lib.IO.Notifications.MouseUpNotification(at, area, VL.Lib.IO.MouseButtons.Left, VL.Lib.IO.Keys.None, this) })
+            {
+                window.Render(caller);
+                handled.Add(window.Notify(n, caller));
+            }
+            for (int i = 0; i < 3; i++)
+                window.Render(caller);
+            imgui.Dispose();
+
+            Assert.Equal(1, clicks);
+            // Once ImGui has seen the mouse over its window it wants it: press and release count as handled.
+            Assert.All(handled.Skip(1), Assert.True);
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Numerics;
 using ImGuiNET;
 using VL.Core;
 using VL.Core.PublicAPI;
+using VL.Lib.IO.Notifications;
 using VL.Skia;
 
 namespace VL.ImGui.Skia
@@ -12,7 +13,7 @@ namespace VL.ImGui.Skia
     /// The layer of the ImGui node: one ImGui context; each Render is one ImGui frame over the viewport,
     /// drawn on the caller's canvas by the SkiaRenderer.
     /// </summary>
-    public sealed class ImGuiLayer : ILayer, IDisposable
+    public sealed class ImGuiLayer : ILayer, INotificationReceiver, IDisposable
     {
         readonly Context context = new Context();
         readonly RegionRunner runner;
@@ -89,6 +90,37 @@ namespace VL.ImGui.Skia
                     canvas.Restore();
                 }
                 canvas.Restore();
+            }
+        }
+
+        /// <summary>
+        /// Queues the mouse (position in device pixels of the viewport, buttons, wheel) and typed characters into ImGui's
+        /// input for the next frame; true where ImGui wants the mouse or the text input.
+        /// </summary>
+        public bool Notify(INotification notification, CallerInfo caller)
+        {
+            using (new Context.Frame(context))
+            {
+                var io = ImGuiNET.ImGui.GetIO();
+                if (notification is MouseNotification mouse)
+                {
+                    io.AddMousePosEvent(mouse.Position.X - caller.ViewportBounds.Left, mouse.Position.Y - caller.ViewportBounds.Top);
+                    if (mouse is MouseButtonNotification b)
+                        foreach (var (button, index) in new[] { (VL.Lib.IO.MouseButtons.Left, 0), (VL.Lib.IO.MouseButtons.Right, 1), (VL.Lib.IO.MouseButtons.Middle, 2) })
+                            if ((b.Buttons & button) != 0)
+                                io.AddMouseButtonEvent(index, mouse.Kind == MouseNotificationKind.MouseDown);
+                    if (mouse is MouseWheelNotification wheel)
+                        io.AddMouseWheelEvent(0, wheel.WheelDelta / 120f);
+                    return io.WantCaptureMouse;
+                }
+                if (notification is LostFocusNotification)
+                    io.AddMousePosEvent(-float.MaxValue, -float.MaxValue);
+                if (notification is KeyPressNotification key)
+                {
+                    io.AddInputCharacter(key.KeyChar);
+                    return io.WantTextInput;
+                }
+                return false;
             }
         }
 

@@ -10,7 +10,7 @@ using VL.Model.Serialization;
 
 namespace VL.Model.Internal
 {
-    internal class NugetDependency : Dependency, IPackageDependency
+    internal class NugetDependency : Dependency, IPackageDependency, IRestoreAware
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         static readonly NugetDependency DefaultInstance = GetDefaultTemplate();

@@ -496,8 +496,9 @@ namespace VL.HDE.PatchEditor
             // document does not start out dirty.
             document = document.WithIsSaved(true);
 
-            Session.TaskFactory.Run(() => Session.UpdateAsync(document.Solution));
-            return document;
+            // The dependencies were added after NewDocumentAsync's restore: restore them (resolve the packages) with the update.
+            var solution = Session.TaskFactory.Run(async () => await Session.UpdateAsync(await Session.RestoreAsync(document.Solution)));
+            return solution.GetNewElement(document);
         }
 
         private Document AddDependenciesFromPackageIDs(Document doc, IEnumerable<string> packageIDs)
