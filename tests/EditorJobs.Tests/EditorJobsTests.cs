@@ -105,7 +105,8 @@ namespace EditorJobs.Tests
 
         /// <summary>
         /// A click on a node selects it; the Delete key (the shortcut of the canvas window's edit menu entry) deletes it, the edit
-        /// menu's Undo brings it back, Redo deletes it again; the document menu's Save writes the file without it.
+        /// menu's Undo brings it back, Redo deletes it again; the document menu's Save writes the file without it, and its Reload
+        /// (Close is refused while the document's app runs) reopens the file: the node is gone, the rest is kept.
         /// </summary>
         [Fact]
         public void ClickedNodeIsDeletedFromTheEditMenuUndoneRedoneAndSaved()
@@ -113,6 +114,7 @@ namespace EditorJobs.Tests
             editor.Run(async e =>
             {
                 var view = e.TheCanvasView();
+                var original = System.IO.File.ReadAllText(e.Document);
                 // The Int32 "+" node (Bounds 200,150,25,19 in AddAndCount.vl).
                 Click(view, new PointF(210, 158));
                 Assert.True(await Until(() => view.SelectedNodes.Count() == 1), "no selection");
@@ -130,15 +132,64 @@ namespace EditorJobs.Tests
                 ((MenuEntry)Entry(edit, "Redo")).Click();
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not redone " + e.Output);
 
-                var documentMenu = e.SessionManager.EditorControl.NavigationMenu.Provider.ActiveDocumentMenu;
-                Assert.NotNull(documentMenu);
-                ((MenuEntry)Entry(documentMenu.Entries, "Save")).Click();
+                // The document menu acts on the solution the session last handed it (SolutionUpdated, raised after the view's update).
+                var provider = e.SessionManager.EditorControl.NavigationMenu.Provider;
+                async Task DocumentMenu(string entry)
+                {
+                    Assert.True(await Until(() => provider.ActiveCanvas?.Nodes.Count() == view.Canvas.Nodes.Count()), "menu behind the view " + e.Output);
+                    ((MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, entry)).Click();
+                }
+                await DocumentMenu("Save");
                 Assert.True(await Until(() => !System.IO.File.ReadAllText(e.Document).Contains("LI5VZZiLHZk1kikZ9NFqTY")), "not saved");
                 Assert.Contains("LxdNeqTg9k3VXkA7ApZVFF", System.IO.File.ReadAllText(e.Document));
 
-                // Leaves the patch as it was for the other jobs.
+                // Undone in memory, then reopened from the file: the node is gone again, the other node, the pads and the link kept.
+                var (pads, links) = (view.Canvas.Pads.Count(), view.Canvas.ParentPatch.Links.Count());
                 ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "not undone");
+                await DocumentMenu("Reload");
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not reopened");
+                Assert.Equal(300, view.Canvas.Nodes.Single().Bounds.Position.X);
+                Assert.Equal((pads, links), (view.Canvas.Pads.Count(), view.Canvas.ParentPatch.Links.Count()));
+
+                // Leaves the file and the patch as they were for the other jobs.
+                System.IO.File.WriteAllText(e.Document, original);
+                await DocumentMenu("Reload");
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "not restored");
+            });
+        }
+
+        /// <summary>
+        /// Shift and a double click on a link insert a pad without value box into it (the handler the canvas makes for that
+        /// gesture; the modifiers come from the X keyboard) and open its name for typing, empty; ending the edit untouched
+        /// leaves the pad unnamed (no slot "NULL").
+        /// </summary>
+        [Fact]
+        public void PadInsertedIntoALinkOpensItsEmptyNameForTyping()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                // As a user's gesture comes: not amid a session update.
+                Assert.True(await Until(() => Get(e.Session, "IsIdle") is true), "session busy " + e.Output);
+                await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
+                var pads = view.Canvas.Pads.Count();
+                // The link from the Single "+" (300,150) to the Sum pad (300,200).
+                var link = view.ModelToViewMap.Values.OfType<VL.Lang.View.LinkView>().Single(l => (l.SinkView as VL.Lang.View.PadView)?.Pad.Name == "Sum");
+                var at = new VL.Core.Viewer.VMouseEventArgs(VL.Lib.IO.MouseButtons.Left, 2, 0, 0, 305, 180, false, true, false, 0, false, "");
+                var insert = typeof(VL.Lang.View.CanvasView).GetNestedType("InsertNodeIntoLinkHandler", System.Reflection.BindingFlags.NonPublic);
+                ((VL.Core.Viewer.IMouseEventHandler)Activator.CreateInstance(insert, view, at, false, link, false, false)).MouseUp(at);
+                Assert.True(await Until(() => view.Canvas.Pads.Count() == pads + 1), "no pad");
+                var pad = view.ModelToViewMap.Values.OfType<VL.Lang.View.PadView>().Single(p => p.Pad.Name == null);
+                Assert.True(pad.Label.IsBusy, "name not in edit");
+                Assert.Equal("", Get(Get(pad.Label, "FValueText"), "Caption"));
+
+                Click(view, new PointF(600, 400));
+                Assert.True(await Until(() => !pad.Label.IsBusy), "edit not ended");
+                Assert.DoesNotContain(view.Canvas.Pads, p => p.Name == "NULL");
+
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                Assert.True(await Until(() => view.Canvas.Pads.Count() == pads), "not undone");
             });
         }
     

@@ -1211,6 +1211,9 @@ namespace VL.Model
                     var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(FCompilerCancellation.Token, cancellationToken);
                     FCurrentCompilationTask = (solution, options, UpdateCompilationAsync(solution, options, linkedTokenSource.Token, progress, incremental));
                     currentQueue = FCurrentCompilationTask.Item3;
+                    // A compile that ended at once (nothing left to await) already cleared the slot; kept, every later request would only join it.
+                    if (currentQueue.IsCompleted)
+                        FCurrentCompilationTask = default;
                 }
             }
             return await currentQueue;

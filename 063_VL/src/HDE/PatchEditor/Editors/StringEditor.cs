@@ -74,6 +74,10 @@ namespace VL.HDE.PatchEditor.Editors
 
         public float GetHeightOfTextWrappedAtWidth(float width) => FValueText.GetHeightOfTextWrappedAtWidth(width);
 
+        // A null string (e.g. the name of an unnamed pad) shows and starts its edit empty, as this editor's own base did;
+        // 026's SingleValueEditor shows Icons.NULL for a null value.
+        protected override string ValueAsString() => Value ?? "";
+
         protected override string GetCaption()
         {
             var caption = base.GetCaption();
