@@ -7,6 +7,10 @@ namespace VL.Audio
 {
     public sealed class NullAudioDevice
     {
+        /// <summary>The name it offers as the one output driver; it plays a stereo output.</summary>
+        public const string Name = nameof(NullAudioDevice);
+        public const int OutputChannels = 2;
+
         private readonly AudioEngine engine;
         private Thread thread;
         private volatile bool running;

@@ -57,5 +57,20 @@ namespace AudioUI.Tests
             Assert.Equal(0, magenta);
             Assert.True(text > 500, $"{text} text pixels");
         }
+
+        [Fact]
+        public void PanelOffersTheEnginesOutputAsDriver()
+        {
+            // The settings the panel's controller hands to its view (Driver combo, sample rate, channel lists).
+            var widget = SettingsUI_Widget_P.Create(NodeContext.Create(host));
+            widget.__p_NCbwK61LZn3N0OnmdVJuRm.Update(widget.UI_State, out var settings);
+            settings.Driver_(out _, out _, out var drivers).SampleRate_(out var sampleRate, out var sampleRates);
+            settings.Split(out _, out _, out _, out _, out _, out _, out _, out var inputs, out _, out _, out _, out var outputs, out _, out _, out _, out _);
+            Assert.Equal(new[] { "NullAudioDevice" }, drivers);
+            Assert.Equal(new[] { sampleRate.ToString() }, sampleRates);
+            Assert.Equal(VL.Audio.GlobalEngine.Instance.Engine.SampleRate, sampleRate);
+            Assert.Equal(new[] { "1", "2" }, outputs);
+            Assert.Empty(inputs);
+        }
     }
 }
