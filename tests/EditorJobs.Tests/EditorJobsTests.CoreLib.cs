@@ -21,9 +21,6 @@ namespace EditorJobs.Tests
             editor.Run(async e =>
             {
                 var sm = e.SessionManager;
-                // New once the session compiles nothing, as a user's comes a moment after the last close (another job may just have
-                // closed a sketch: a New at once blocks the UI thread on the update the close started, which waits for the UI thread).
-                Assert.True(await Until(() => !(Get(Get(e.Session, "FCurrentCompilationTask"), "Item3") is Task t && !t.IsCompleted)), "session compiles");
                 var before = e.Session.Documents.Select(d => d.FilePath).ToArray();
                 ((MenuEntry)Item(sm.EditorControl.NavigationMenu.Provider.QuadMenu, "New")).Click();
                 Assert.True(await Until(() => e.Session.Documents.Any(d => !before.Contains(d.FilePath) && d.Name.StartsWith("callmenames"))), "no new document");

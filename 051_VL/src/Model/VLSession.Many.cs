@@ -1192,7 +1192,7 @@ namespace VL.Model
         async Task<Solution> UpdateCompilationAsync(Solution solution, CompileOptions options, IProgress<LoadMessage> progress = null, bool incremental = true, CancellationToken cancellationToken = default)
         {
             // Just enqueue something so that we're not trying to compile older versions of the app
-            var (current, currentOptions, currentQueue) = FCurrentCompilationTask;
+            var (current, currentOptions, _, currentJob) = FCurrentCompilationTask;
             // A request matching the in-flight solution (by reference) with equal options and
             // incremental mode just joins the running task. Any difference, or a non-incremental
             // request, schedules a follow-up compile.
@@ -1209,14 +1209,15 @@ namespace VL.Model
                     // The compile observes both the session-wide compiler cancellation and the
                     // caller's token.
                     var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(FCompilerCancellation.Token, cancellationToken);
-                    FCurrentCompilationTask = (solution, options, UpdateCompilationAsync(solution, options, linkedTokenSource.Token, progress, incremental));
-                    currentQueue = FCurrentCompilationTask.Item3;
+                    currentJob = TaskFactory.RunAsync(() => UpdateCompilationAsync(solution, options, linkedTokenSource.Token, progress, incremental));
+                    FCurrentCompilationTask = (solution, options, currentJob.Task, currentJob);
                     // A compile that ended at once (nothing left to await) already cleared the slot; kept, every later request would only join it.
-                    if (currentQueue.IsCompleted)
+                    if (currentJob.IsCompleted)
                         FCurrentCompilationTask = default;
                 }
             }
-            return await currentQueue;
+            // Awaiting the job joins it: a caller blocking the UI thread in TaskFactory.Run (New) runs the compile's UI continuations.
+            return await currentJob;
         }
 
         CancellationDisposable FCompilerCancellation = new();
@@ -1345,7 +1346,7 @@ namespace VL.Model
 
         ITargetCompilation FLatestTargetCompilation;
 
-        (Solution, CompileOptions, Task<Solution>) FCurrentCompilationTask;
+        (Solution, CompileOptions, Task<Solution>, JoinableTask<Solution>) FCurrentCompilationTask;
         Solution FNextCompilationTask;
 
         internal ValueTracker ValueTracker { get; private set; }
