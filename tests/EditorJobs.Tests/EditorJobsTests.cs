@@ -204,6 +204,9 @@ namespace EditorJobs.Tests
             editor.Run(async e =>
             {
                 var view = e.TheCanvasView();
+                // AddAndCount's two nodes, once the previous job's reloads have reached the view and the document menu.
+                var provider = e.SessionManager.EditorControl.NavigationMenu.Provider;
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2 && provider.ActiveCanvas?.Nodes.Count() == 2), "patch not settled " + e.Output);
                 var nodes = view.Canvas.Nodes.Count();
                 void Do(string entry) => ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), entry)).Click();
                 async Task Step(string entry, int count)
