@@ -18,6 +18,7 @@ using VL.Lang.Platforms.Roslyn;
 using VL.Lang.Helper;
 using VL.Model;
 using VL.Core;
+using VL.Lang.Roslyn.Export;
 
 namespace VL.Lang.Export
 {

@@ -1,3 +1,5 @@
+extern alias Ix;
+using static Ix::System.Linq.EnumerableEx;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -24,10 +26,13 @@ using VL.Model;
 using Microsoft.CodeAnalysis;
 using static Microsoft.Build.Construction.ProjectRootElement;
 using VL.Model.Internal;
+// VL.Model and VL.Lang.Packages have an AssemblyReference and a PackageReference too; the exporter's are meant.
+using AssemblyReference = VL.Lang.Export.AssemblyReference;
+using PackageReference = VL.Lang.Export.PackageReference;
 
 namespace VL.Lang.Roslyn.Export
 {
-    internal class ProjectBuilder
+    internal partial class ProjectBuilder
     {
         public Guid TypeGuid { get; } = new Guid("{9A19103F-16F7-4668-BE54-9A1E7A4F7556}");
         public ProjectBuilder(
@@ -52,7 +57,7 @@ namespace VL.Lang.Roslyn.Export
 
         public SolutionBuilder SolutionBuilder { get; }
 
-        public RoslynAppExporter Exporter => SolutionBuilder.Exporter;
+        public AppExporter Exporter => SolutionBuilder.Exporter;
 
         public IProjectSymbol ProjectSymbol { get; }
 
@@ -78,45 +83,39 @@ namespace VL.Lang.Roslyn.Export
 
         public IEnumerable<string> ProjectReferences => projectReferences;
 
-        public async Task Generate(ConcurrentDictionary<object, object> solutionWideStorage, ProjectCollection projectCollection, CancellationToken token, IProgress<LoadMessage> progress, AssetManagement assetManagement = null)
+        public async Task GenerateAsync(ConcurrentDictionary<object, object> solutionWideStorage, ProjectCollection projectCollection, CancellationToken token, IProgress<LoadMessage> progress, AssetManagement assetManagement = null)
         {
-            IConcreteTypeSymbol appHost = null;
+            AssemblySymbolSource appHost = null;
 
             if (IsEntryPoint)
             {
+                // A missing host assembly throws before any file is written.
                 var hostAssemblyName = GetAppHostAssemblyName();
-                var symbolSource = ProjectSymbol.Compilation.SymbolSourceProvider.GetSymbolSource(hostAssemblyName)
+                appHost = GetAppHostSymbolSource(hostAssemblyName)
                     ?? throw new InvalidOperationException($"Host assembly '{hostAssemblyName}' not found");
-                
-                // The `1 suffix is the metadata name of a generic type with one type parameter. A
-                // missing host assembly or type throws before any file is written.
-                var appHostType = ExportOptions.OutputType == OutputType.Console ? "ConsoleAppHost`1" : "WindowsFormsAppHost`1";
-                appHost = symbolSource.GetTypes(appHostType).FirstOrDefault() as IConcreteTypeSymbol
-                    ?? throw new InvalidOperationException($"Application host '{appHostType}' not found");
             }
 
             var nameGenerator = new ProjectNameSyntaxGenerator(
                 SolutionBuilder.Platform,
                 ProjectSymbol,
-                aliasProvider: null,
-                CompilationOptions.Default with { NormalizeWhitespaces = true },
+                referenceProvider: null,
+                VL.Lang.Platforms.CompilationOptions.Default,
                 assetManagement: assetManagement);
 
-            var syntaxTrees = await Task.Run(() => TargetCompilation.CreateSyntaxTrees(nameGenerator, ProjectSymbol, token, appHost: appHost, entryPoint: EntryPoint), token);
+            var sources = await Task.Run(() => TargetCompilation.GenerateSource(nameGenerator, ProjectSymbol, token, VLObjectFlavour.Naked_ForExe), token);
 
             var inputDirectory = Path.GetDirectoryName(ProjectSymbol.ProjectDocument.FilePath);
             var outputDirectory = Path.GetDirectoryName(ProjectOutputPath);
             Directory.CreateDirectory(outputDirectory);
-            foreach (var syntaxTree in syntaxTrees)
+            foreach (var source in sources)
             {
-                // Only the file name is kept, so every tree lands directly in the output
+                // Only the file name is kept, so every source lands directly in the output
                 // directory.
-                var fileName = Path.GetFileName(syntaxTree.FilePath);
+                var fileName = Path.GetFileName(source.Path);
                 var path = Path.Combine(outputDirectory, fileName);
-                // Overwrites an existing file and keeps the syntax tree's own encoding.
-                using var writer = new StreamWriter(path, false, syntaxTree.Encoding);
-                var text = await syntaxTree.GetTextAsync(token);
-                text.Write(writer, token);
+                // Overwrites an existing file and keeps the source's own encoding.
+                using var writer = new StreamWriter(path, false, source.SourceText.Encoding ?? Encoding.UTF8);
+                source.SourceText.Write(writer, token);
             }
 
             var neededAssemblyReferences = new HashSet<AssemblyReference>();
@@ -129,6 +128,12 @@ namespace VL.Lang.Roslyn.Export
                 {
                     neededAssemblyReferences.Add(new AssemblyReference(identity, r.Properties.Aliases, r.FilePath));
                 }
+            }
+
+            if (IsEntryPoint)
+            {
+                neededAssemblyReferences.Add(new AssemblyReference(appHost.AssemblyIdentity, default, appHost.FilePath));
+                GenerateProgram(Path.Combine(outputDirectory, "Program.cs"), nameGenerator, appHost.AssemblyIdentity.Name);
             }
 
             // Paths are compared case-insensitively.
@@ -164,6 +169,8 @@ namespace VL.Lang.Roslyn.Export
             projectRootElement.AppendChild(propertyGroupElement);
 
             propertyGroupElement.AddProperty("TargetFramework", ExportOptions.TargetFramework);
+            // The generated code uses C# 8-12 forms (using declarations, collection expressions); net48 defaults to C# 7.3.
+            propertyGroupElement.AddProperty("LangVersion", "latest");
 
             // WPF and Windows Forms support is switched on by a strong-named reference to their
             // framework assembly.
@@ -177,32 +184,14 @@ namespace VL.Lang.Roslyn.Export
                 propertyGroupElement.AddProperty("UseWindowsForms", "true");
             }
 
-            if (ExportOptions.PlatformTarget != PlatformTarget.Default)
-                propertyGroupElement.AddProperty("PlatformTarget", ExportOptions.PlatformTarget.ToString());
+            propertyGroupElement.AddProperty("PlatformTarget", ExportOptions.PlatformTarget.ToString());
 
             if (IsEntryPoint)
             {
                 propertyGroupElement.AddProperty("OutputType", ExportOptions.OutputType.ToString());
 
-                if (ExportOptions.TargetOS != TargetOS.Current)
-                {
-                    // Target systems other than Windows and Linux get no runtime identifier.
-                    // Windows with x64 gives "win-x64"; Default platform gives "win-AnyCPU".
-                    var rid = ExportOptions.TargetOS switch
-                    {
-                        TargetOS.Windows => "win",
-                        TargetOS.Linux => "linux",
-                        _ => default(string),
-                    };
-
-                    var platformTarget =
-                        ExportOptions.PlatformTarget == PlatformTarget.Default
-                        ? PlatformTarget.AnyCPU
-                        : ExportOptions.PlatformTarget;
-
-                    if (rid != null)
-                        propertyGroupElement.AddProperty("RuntimeIdentifier", $"{rid}-{platformTarget}");
-                }
+                if (!ExportOptions.RuntimeIdentifier.IsDefault)
+                    propertyGroupElement.AddProperty("RuntimeIdentifier", (string)ExportOptions.RuntimeIdentifier);
 
                 propertyGroupElement.AddProperty("PublishDir", ExeOutputPath);
                 // Keeps the build output directory free of framework and runtime subfolders.
@@ -287,7 +276,7 @@ namespace VL.Lang.Roslyn.Export
                 // a package, nothing is added for that assembly.
                 foreach (var library in packageProvider.LibrariesByAssemblyName[r.Identity.Name])
                 {
-                    var l = library.Library;
+                    var l = library.c;
                     if (l.Type != "package")
                         break;
                     packageReferences.Add(new PackageReference(l.Name, new NuGetVersion(l.Version)));
@@ -362,7 +351,7 @@ namespace VL.Lang.Roslyn.Export
 
                 var item = itemGroupElement.AddItem("Reference", identity.Name);
                 if (reference.HintPath != null)
-                    item.AddMetadata("HintPath", reference.HintPath, expressAsRelative: true);
+                    item.AddMetadata("HintPath", PathUtils.GetRelativePath(outputDirectory, reference.HintPath));
             }
 
             // Add SharpDX to the executable project if it is used somewhere - we don't reference it explicitly but assume it's part of the Windows SDK
@@ -439,7 +428,7 @@ namespace VL.Lang.Roslyn.Export
         private static readonly Regex MatchWhitespace = new Regex(@"[\s\:]");
 
 
-        public async Task Build(IProgress<LoadMessage> progress = null, CancellationToken token = default)
+        public async Task BuildAsync(IProgress<LoadMessage> progress = null, CancellationToken token = default)
         {
             await BuildAsync(ProjectOutputPath, progress, token);
         }
@@ -588,13 +577,14 @@ namespace VL.Lang.Roslyn.Export
 
         string GetAppHostAssemblyName()
         {
-            if (ExportOptions.OutputType == OutputType.Console)
+            if (ExportOptions.OutputType == OutputType.Exe)
                 return @"VL.App.Console";
             else
                 return @"VL.App.WindowsForms";
         }
     }
 
+#if false // repeat of 051's Lang/Export/PackageReference.cs (the same struct in VL.Lang.Export), which SolutionBuilder uses
     /// <summary>
     /// Two references are equal only when name, version and alias all match; the constructor
     /// rejects a null name or version.
@@ -654,4 +644,5 @@ namespace VL.Lang.Roslyn.Export
             return !(left == right);
         }
     }
+#endif
 }
