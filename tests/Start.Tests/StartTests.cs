@@ -221,7 +221,7 @@ namespace Start.Tests
                 SessionConfiguration configuration = null;
                 StartThread.Run(() =>
                 {
-                    using var sessionManager = new SessionManager(new[] { "--settings", "s.xml", "--layout", "l.xml", "--allowmultiple", "--stopped", "--noextensions", DocumentFile });
+                    using var sessionManager = new SessionManager(new[] { "--settings", "s.xml", "--layout", "l.xml", "--allowmultiple", "--stoppedonstartup", "--noextensions", DocumentFile });
                     configuration = sessionManager.Configuration;
                 }, TimeSpan.FromMinutes(1));
                 Assert.Equal(new[] { Path.Combine(folder, DocumentFile) }, configuration.FilesToOpen);

@@ -8,7 +8,7 @@ using CommandLine.Text;
 
 namespace VL.Core
 {
-    public class CommandLineArguments
+    public record CommandLineArguments
     {
         /// <summary>
         /// Parsed once, when the class is first used: args.txt first, then the process arguments.
@@ -49,18 +49,18 @@ namespace VL.Core
         /// </summary>
         [Option("editable-packages", Required = false, HelpText = "A semi-colon separated list of packages which shall be loaded from source. Glob patterns are allowed, for example VL.IO.*",
             Separator = ';', Default = new string[] {})]
-        public IEnumerable<string> EditablePackages { get; set; }
+        public IEnumerable<string> EditablePackages { get; set; } = Array.Empty<string>();
 
         [Option("nuget-path", Required = false, HelpText = "Use the specified folder as the primary package repository. The global package folder will be ignored in this case.")]
         public string NugetPath { get; set; }
 
         [Option("package-repositories", Required = false, HelpText = "A semi-colon separated list of package repositories used by VL to lookup packages.",
             Separator = ';', Default = new string[] { })]
-        public IEnumerable<string> PackageRepositories { get; set; }
+        public IEnumerable<string> PackageRepositories { get; set; } = Array.Empty<string>();
 
         [Option("export-package-sources", Required = false, HelpText = "A semi-colon separated list of package sources used while exporting.",
             Separator = ';', Default = new string[] { })]
-        public IEnumerable<string> ExportPackageSources { get; set; }
+        public IEnumerable<string> ExportPackageSources { get; set; } = Array.Empty<string>();
 
         [Option("implicit-op-to-subtype", Required = false, HelpText = "Whether or not to translate implicit operators to subtype relationships. This feature is experimental. Do not rely on it!")]
         public bool ImplicitOpToSubtype { get; set; }

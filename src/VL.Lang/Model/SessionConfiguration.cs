@@ -6,20 +6,24 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using CommandLine;
+using VL.Core;
 
 namespace VL.Model
 {
     /// <summary>
     /// How a session is started: the command line of the editor, or a session file (*.vlsession.json) that stores the
-    /// same options. The input file is either a session file or a document to open.
+    /// same options. The input file is either a session file or a document to open. The options are 051's
+    /// <see cref="CommandLineArguments"/>; this adds the ones the editor uses and those lack, and reads, writes and
+    /// formats them.
     /// </summary>
-    public sealed record SessionConfiguration
+    public sealed record SessionConfiguration : CommandLineArguments
     {
         public const string SessionFileExtension = ".vlsession.json";
 
-        /// <summary>A document (.vl) to open or a session file to load.</summary>
+        /// <summary>The input file given without option name (as --open gives it).</summary>
         [Value(0, MetaName = "file", Required = false)]
-        public string InputFile { get; init; }
+        [JsonIgnore]
+        public string FileArgument { get => InputFile; init => InputFile = value; }
 
         /// <summary>The session file, when the input file is one.</summary>
         [JsonIgnore]
@@ -34,62 +38,17 @@ namespace VL.Model
             init => filesToOpen = value;
         }
 
-        [Option("settings", HelpText = "The settings file to use.")]
-        public string SettingsFile { get; init; }
-
         [Option("layout", HelpText = "The window layout file to use.")]
         public string WindowLayoutFile { get; init; }
 
-        [Option("package-repositories", Separator = ';', HelpText = "Folders holding packages, separated by ';'.")]
-        public IEnumerable<string> PackageRepositories { get; init; } = Array.Empty<string>();
-
-        [Option("editable-packages", Separator = ';', HelpText = "Packages whose documents may be edited, separated by ';'.")]
-        public IEnumerable<string> EditablePackages { get; init; } = Array.Empty<string>();
-
-        [Option("export-package-sources", Separator = ';', HelpText = "Package sources an exported app restores from.")]
-        public IEnumerable<string> ExportPackageSources { get; init; } = Array.Empty<string>();
-
-        [Option("nuget-path", HelpText = "Packages folder to use instead of the global one.")]
-        public string NugetPath { get; init; }
-
         [Option("user-packages-folder", HelpText = "Folder of the user's packages.")]
         public string UserPackagesFolder { get; init; } = Path.Combine(VLSession.UserDocumentFolder, "Packages");
-
-        [Option("debug", HelpText = "Compile patches and packages in debug mode.")]
-        public bool Debug { get; init; }
-
-        [Option("nocache", HelpText = "Recompile the packages.")]
-        public bool NoCache { get; init; }
-
-        [Option("disable-package-compiler")]
-        public bool DisablePackageCompiler { get; init; }
-
-        [Option("disable-backend", HelpText = "Do not compile or run the patches.")]
-        public bool DisableBackend { get; init; }
-
-        [Option("check-solution", HelpText = "Check the solution for consistency after every change.")]
-        public bool CheckSolutionIsValid { get; init; }
-
-        [Option("noextensions", HelpText = "Do not load editor extensions.")]
-        public bool NoExtensions { get; init; }
-
-        [Option("stopped", HelpText = "Do not start the runtime.")]
-        public bool StoppedOnStartup { get; init; }
 
         [Option("single-threaded", HelpText = "Run the patches on the editor's thread.")]
         public bool SingleThreaded { get; init; }
 
         [Option("log", HelpText = "Write the log to a file.")]
         public bool Log { get; init; }
-
-        [Option("allowmultiple", HelpText = "Start a new instance even if one is running.")]
-        public bool AllowMultiple { get; init; }
-
-        [Option("expose-pins")]
-        public bool ExposePins { get; init; }
-
-        [Option("enable-attributes-editor")]
-        public bool EnableAttributesEditor { get; init; }
 
         [Option("no-splash", HelpText = "Do not show the splash screen.")]
         public bool NoSplash { get; init; }
@@ -147,8 +106,6 @@ namespace VL.Model
                 sb.Append(s.Length == 0 || s.Any(char.IsWhiteSpace) || s.Contains('"') ? "\"" + s.Replace("\"", "\\\"") + "\"" : s);
             }
 
-            if (InputFile != null)
-                Append(InputFile);
             foreach (var p in typeof(SessionConfiguration).GetProperties())
             {
                 var option = (OptionAttribute)Attribute.GetCustomAttribute(p, typeof(OptionAttribute));
