@@ -11,9 +11,11 @@ namespace VL.Core
     public record CommandLineArguments
     {
         /// <summary>
-        /// Parsed once, when the class is first used: args.txt first, then the process arguments.
+        /// Parsed once, when first read: args.txt first, then the process arguments. (Not when the class is first
+        /// used: the session configuration derives from this class and parses its own command line.)
         /// </summary>
-        public static readonly CommandLineArguments Instance = ParseCommandLineAndArgs();
+        public static CommandLineArguments Instance => instance.Value;
+        static readonly Lazy<CommandLineArguments> instance = new Lazy<CommandLineArguments>(ParseCommandLineAndArgs);
 
         [Option('o', "open", Required = false, HelpText = "File to open on startup")]
         public string InputFile { get; set; }
