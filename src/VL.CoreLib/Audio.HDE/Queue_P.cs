@@ -1,45 +1,25 @@
-using System;
-using System.Collections.Generic;
 using VL.Core;
 using VL.Lib.Collections;
 
 namespace _VL_Collections_.Collections.Spread
 {
     /// <summary>
-    /// The last Frame Count inputs, the newest first: Insert adds the input in front, the oldest drop
-    /// out; Reset empties the queue first.
+    /// The current generation's name of 061's Queue (Queue_Dsg6LDbSTKKNmL4xybMFXh): the last Frame Count inputs,
+    /// the newest first; its Clear pin is called Reset now.
     /// </summary>
-    public sealed class Queue_P<T>
+    public sealed class Queue_P<T> : Queue_Dsg6LDbSTKKNmL4xybMFXh<T>
     {
-        readonly List<T> items = new List<T>();
-        Spread<T> output = Spread<T>.Empty;
+        Queue_P(NodeContext context) : base(context, NewIdentity(), new SpreadBuilder<T>())
+        {
+        }
 
-        public static Queue_P<T> Create(NodeContext Node_Context) => new Queue_P<T>();
+        public static new Queue_P<T> Create(NodeContext Node_Context) => new Queue_P<T>(Node_Context);
 
-        public static Queue_P<T> CreateDefault() => new Queue_P<T>();
+        public static new Queue_P<T> CreateDefault() => new Queue_P<T>(NodeContext.Default);
 
         public Queue_P<T> Update(T Input, int Frame_Count, bool Reset, bool Insert, out Spread<T> Output)
         {
-            var changed = false;
-            if (Reset && items.Count > 0)
-            {
-                items.Clear();
-                changed = true;
-            }
-            if (Insert)
-            {
-                items.Insert(0, Input);
-                changed = true;
-            }
-            var max = Math.Max(0, Frame_Count);
-            if (items.Count > max)
-            {
-                items.RemoveRange(max, items.Count - max);
-                changed = true;
-            }
-            if (changed)
-                output = items.ToSpread();
-            Output = output;
+            base.Update(Input, Frame_Count, Reset, Insert, out Output);
             return this;
         }
     }

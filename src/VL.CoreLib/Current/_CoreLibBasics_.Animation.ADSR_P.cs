@@ -1,3 +1,4 @@
+// Stands for 061's ADSR_BZ5u9107sGjOAQJcxj525u, not joined: that is the frame-counted envelope of Animation.FrameBased over ADSRData_R and a FrameBased ADSRSettings_R (not in the tree), where `System` names _CoreLibBasics_.System; its callers use this clock-timed one.
 using System;
 using VL.Core;
 using VL.Lib.Animation;

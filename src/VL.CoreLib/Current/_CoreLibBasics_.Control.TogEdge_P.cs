@@ -1,51 +1,31 @@
-using System;
-using System.Collections.Generic;
 using VL.Core;
 
 namespace _CoreLibBasics_.Control
 {
     /// <summary>
-    /// Current-generation TogEdge: reports the frame the input turns true (Up Edge) and the frame
-    /// it turns false (Down Edge).
+    /// The current generation's name of 061's TogEdge (TogEdge_GJoUlOOEtqiM4g67HVecyr): its callers keep the
+    /// returned instance typed as TogEdge_P.
     /// </summary>
-    [Serializable]
+    [global::System.Serializable]
     [VL.AppServices.CompilerServices.ElementAttribute(Name = "TogEdge")]
     [VL.Core.CompilerServices.NameAttribute("TogEdge")]
-    public sealed class TogEdge_P : PatchedObject<TogEdge_P>, IDisposable
+    public sealed class TogEdge_P : TogEdge_GJoUlOOEtqiM4g67HVecyr, global::System.IDisposable
     {
-        public bool Last;
-
-        public TogEdge_P(NodeContext context, uint identity) : base(context, identity)
+        TogEdge_P(NodeContext context, uint identity, bool Old_Value) : base(context, identity, Old_Value)
         {
-        }
-
-        public TogEdge_P(TogEdge_P other) : base(other)
-        {
-            Last = other.Last;
         }
 
         [VL.Core.CompilerServices.CreateNewAttribute]
-        public static TogEdge_P Create(NodeContext Node_Context) => new TogEdge_P(Node_Context, PatchedObject.NewIdentity());
+        public static new TogEdge_P Create(NodeContext Node_Context) => new TogEdge_P(Node_Context, NewIdentity(), false);
 
         [VL.Core.CompilerServices.CreateDefaultAttribute]
-        public static TogEdge_P CreateDefault() => new TogEdge_P(NodeContext.CurrentRoot, PatchedObject.NewIdentity());
+        public static new TogEdge_P CreateDefault() => new TogEdge_P(NodeContext.Default, NewIdentity(), false);
 
-        public TogEdge_P Update(bool Value, out bool Up_Edge, out bool Down_Edge)
+        public new TogEdge_P Update(bool Value, out bool Up_Edge, out bool Down_Edge)
         {
-            Up_Edge = Value && !Last;
-            Down_Edge = !Value && Last;
-            if (Value == Last)
-                return this;
-            if (Context.IsImmutable)
-                return new TogEdge_P(this) { Last = Value };
-            Last = Value;
-            return this;
+            var updated = base.Update(Value, out Up_Edge, out Down_Edge);
+            return updated == this ? this : new TogEdge_P(Context, Identity, updated.Old_Value);
         }
-
-        protected override IVLObject __With__(IReadOnlyDictionary<string, object> values)
-            => values.TryGetValue(nameof(Last), out var last) && (bool)last != Last ? new TogEdge_P(this) { Last = (bool)last } : this;
-
-        protected override object __ReadProperty__(string key) => key == nameof(Last) ? (object)Last : null;
 
         public void Dispose()
         {

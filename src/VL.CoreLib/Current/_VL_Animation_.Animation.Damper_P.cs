@@ -1,3 +1,4 @@
+// Stands for 061's Damper_Qhw7aQNplhrMCum2sxpG8z, not joined: it runs on Oscillator_Generic_VbrPYB0MTDDMEKdVfbV0hS and OscillatorFunction_C, which stand on VL.Lib.Animation's function-sampler interfaces and an OnOpen node not in the tree.
 using System;
 using VL.Core;
 using VL.Lib.Animation;

@@ -1,3 +1,4 @@
+// Stands for 061's ToDatagrams_NqOArIZnZHfQJCMXWLcZF9, not joined: it is built of reactive Select_IShm0SBzszCN5V5IleChXI, ToObservableSwitch, VL.Lib.Proxies and IO.Net.Advanced nodes, none in the tree.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// Stands for 061's XMLReader_Reactive_BrT4tiQ7m76MQPPcJOvDX2, not joined: it wraps XMLReader_XDocument_Reactive, DebugNode, ToObservableSwitch and FuncProxy, none in the tree.
 using System;
 using System.Reactive.Linq;
 using System.Xml.Linq;
