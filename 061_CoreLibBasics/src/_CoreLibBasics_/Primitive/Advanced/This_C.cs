@@ -42,7 +42,7 @@ namespace _CoreLibBasics_.Primitive.Advanced
 		public static This_C Create(VL.Core.NodeContext Node_Context)
 		{
 			// Throws instead of overflowing the stack under deep nested creation.
-			System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
+			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			Node_Context = Node_Context.WithIsImmutable(false);
 			return new This_C(Node_Context, global::VL.Core.VLObject.NewIdentity());
 		}

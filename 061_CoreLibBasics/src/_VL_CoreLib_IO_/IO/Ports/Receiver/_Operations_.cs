@@ -15,7 +15,7 @@ namespace _VL_CoreLib_IO_.IO.Ports.Receiver
 
 	[Serializable]
 	[Element(TracingId = 25101)]
-	public static class _Operations_
+	public static partial class _Operations_
 	{
 		public static VL.Lib.IO.Ports.Receiver __RunReceiver(VL.Lib.IO.Ports.Receiver Input_In)
 		{

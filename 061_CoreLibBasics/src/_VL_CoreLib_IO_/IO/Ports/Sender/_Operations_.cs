@@ -14,7 +14,7 @@ namespace _VL_CoreLib_IO_.IO.Ports.Sender
 
 	[Serializable]
 	[Element(TracingId = 25101)]
-	public static class _Operations_
+	public static partial class _Operations_
 	{
 		[VL.Core.CompilerServices.CreateNew]
 		public static VL.Lib.IO.Ports.Sender Create(NodeContext Node_Context_In)
