@@ -205,7 +205,7 @@ namespace VL.HDE
         {
             // With empty or null text the size is written back unchanged and the window is not
             // shown.
-            var size = Size;
+            var size = ClientSize;
             if (!string.IsNullOrEmpty(text))
             {
                 SuspendLayout();
@@ -225,9 +225,9 @@ namespace VL.HDE
                 Label.MaximumSize = new Size(maxw, 300);
                 Label.Text = text;
                 Label.Visible = true;
-                // The window takes the label's autosized size before Place, so the screen clamping
-                // uses the final size.
-                Size = Label.Size;
+                // The window's client area takes the label's autosized size before Place, so the screen
+                // clamping uses the final size (the window may have a frame around it, as under Mono).
+                ClientSize = Label.Size;
                
                 size = Label.Size;
                 Place();
@@ -236,7 +236,7 @@ namespace VL.HDE
                 Opacity = 1;
                 Visible = true;
             }
-            Size = size;
+            ClientSize = size;
         }
         
         public ILayer Layer

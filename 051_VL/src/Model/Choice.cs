@@ -324,6 +324,12 @@ namespace VL.Model
                 nodeRef.InsertChoice(0, sticky);
             }
             
+            // A node choice of the node browser carries the applications the browser offers (NodeAppApplication ...), bits
+            // no document holds: the reference keeps the node's application kind (e.g. OperationNode) instead.
+            if (node != null && node.ApplicationKinds.Any())
+                nodeRef.SetChoices(nodeRef.Choices.Select(c => c is Choice choice && !choice.Fixed && c.Kind.HasFlagFast(ElementKind.NodeAppApplication)
+                    ? new Choice(node.ApplicationKinds.LastOrDefault(), choice.Name) : c).ToList());
+
             // Operation / Process
             if (nodeRef.Choices.FirstOrDefault(c => c.Kind.HasFlagFast(ElementKind.OperationFlag) || c.Kind.HasFlagFast(ElementKind.ProcessFlag)) is null)
             {

@@ -2116,7 +2116,10 @@ namespace VL.Model
         public static IPinDefinitionSymbol GetPinGroup(this INodeDefinitionSymbol node, int index)
         {
             var pinGroups = node.GetPins().Where(p => p.PinGroupKind != PinGroupKind.None).ToList();
-            if (index < pinGroups.Count)
+            // A negative index counts from the end (-1: the last group, the outputs' as they follow the inputs).
+            if (index < 0)
+                index += pinGroups.Count;
+            if (index >= 0 && index < pinGroups.Count)
                 return pinGroups[index];
 
             return null;

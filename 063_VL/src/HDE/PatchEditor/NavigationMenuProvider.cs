@@ -644,7 +644,9 @@ namespace VL.HDE.PatchEditor
                     solution = Session.TaskFactory.Run(() => solution.LoadDocumentAsync(oldDocPath))?.Solution ?? solution;
                 }
 
-                solution.MakeCurrent(SolutionUpdateKind.DontCompile);
+                // Unlike Save, the document is reread from its new path (ids, relative dependencies): the session restores
+                // and compiles it, as the session's own Save As does, so the running patch keeps its symbols and values.
+                solution.RestoreAndMakeCurrent();
                 OnUpdate?.Invoke();
             }
         }

@@ -5,7 +5,8 @@ namespace VL.Lang.View
     /// <summary>
     /// Order inspecable labels by reason.
     /// </summary>
-    // Flags: the current pick code combines reasons and tests them with HasFlag.
+    // Flags: the current pick code combines reasons and tests them with HasFlag; Any (no particular reason, what
+    // PickData.WithOutReason sets) is None, as the first member it was, so node pins take part in hover picks.
     [Flags]
     public enum PickyReason
     {
@@ -17,7 +18,7 @@ namespace VL.Lang.View
         /// 1: Hidden
         /// 2: Shown
         /// </summary>
-        Any = 1,
+        Any = None,
 
         /// <summary>
         /// Order Labels On Index

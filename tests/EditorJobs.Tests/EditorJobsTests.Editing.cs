@@ -1,0 +1,147 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using VL.Lang.Menu;
+using VL.Lang.View;
+using Xunit;
+using static EditorJobs.Tests.EditorHost;
+
+namespace EditorJobs.Tests
+{
+    public partial class EditorJobsTests
+    {
+        /// <summary>
+        /// The selection menu (right click on a selected node) lists its Edit entries for the Int32 "+" (no pin group): Add/Remove
+        /// Input Pin ask the node's first pin group, Add/Remove Output Pin its last one (index -1); none is there, so they change
+        /// nothing.
+        /// </summary>
+        [Fact]
+        public void SelectionMenuListsTheEditEntriesOfANodeWithoutPinGroup()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                var provider = e.SessionManager.EditorControl.NavigationMenu.Provider;
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2 && provider.ActiveCanvas?.Nodes.Count() == 2), "patch not settled " + e.Output);
+                await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
+                Click(view, new PointF(210, 158));
+                Assert.True(await Until(() => view.SelectedNodes.SingleOrDefault()?.Model is VL.Model.Node n && n.Bounds.Position.X == 200), "no selection");
+
+                // The menu the right click shows for the selection (the canvas builds it as the selection changes).
+                var edit = view.ContextMenu.Provider.MenuEntries.Single(m => m.Name == "Edit");
+                var entries = edit.Entries.OfType<MenuEntry>().Where(m => m.Visible).ToDictionary(m => m.Name, m => (m, m.Enabled));
+                Assert.True(entries["Delete"].Enabled);
+                var pins = view.Canvas.Nodes.Single(n => n.Bounds.Position.X == 200).Pins.Count();
+                var swaps = 0;
+                e.Session.TargetCompilationUpdated += (s, a) => { swaps++; return Task.CompletedTask; };
+                foreach (var name in new[] { "Add Input Pin", "Remove Input Pin", "Add Output Pin", "Remove Output Pin" })
+                    entries[name].m.Click();
+                await Until(() => swaps > 0, 3);
+                Assert.Equal(pins, view.Canvas.Nodes.Single(n => n.Bounds.Position.X == 200).Pins.Count());
+            });
+        }
+
+        /// <summary>
+        /// Mono's save dialog (the one the document menu opens): types the path and presses its Save button once it shows.
+        /// </summary>
+        static void SaveDialogAnswers(string path)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, a) =>
+            {
+                var owner = Application.OpenForms.Cast<Form>().Where(f => f.Visible).SelectMany(f => f.GetType()
+                    .GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Select(x => x.GetValue(f))).OfType<SaveFileDialog>().FirstOrDefault();
+                if (owner == null)
+                    return;
+                timer.Dispose();
+                ((ComboBox)Get(owner, "fileNameComboBox")).Text = path;
+                ((Button)Get(owner, "openSaveButton")).PerformClick();
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// A "+" added with the node browser (Single), then document menu → Save As… to another file: the file holds the node's
+        /// reference with the node's own kind (OperationNode, as a document has it), the document reloaded from it keeps that
+        /// kind, and the session compiles it at its new path (the Counter pad keeps its type).
+        /// </summary>
+        [Fact]
+        public void SaveAsOfAnEditedDocumentWritesTheNodesKindAndKeepsItCompiled()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                var provider = e.SessionManager.EditorControl.NavigationMenu.Provider;
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2 && provider.ActiveCanvas?.Nodes.Count() == 2), "patch not settled " + e.Output);
+                var copy = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(e.Document), "my_edit1.vl");
+                await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
+                var spot = new PointF(500, 300);
+                Click(view, spot);
+                Click(view, spot);
+                var browser = e.SessionManager.EditorControl.NodeBrowser;
+                Assert.True(await Until(() => browser.Visible));
+                browser.SendKeyPress('+');
+                browser.SendKeyDown(Keys.Enter);
+                Choose(browser, "Single", "Single [System]");
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 3), "no node: " + Diag(browser));
+                var added = view.Canvas.Nodes.Last().Identity;
+
+                Assert.True(await Until(() => provider.ActiveCanvas?.Nodes.Count() == 3), "menu behind the view " + e.Output);
+                SaveDialogAnswers(copy);
+                ((MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, "Save As...")).Click();
+                Assert.True(await Until(() => System.IO.File.Exists(copy) && view.Canvas.Document.FilePath == copy), "not saved as " + copy);
+
+                var kinds = System.Xml.Linq.XDocument.Load(copy).Descendants("Choice").Where(c => (string)c.Attribute("Name") == "+")
+                    .Select(c => (VL.Model.ElementKind)Enum.Parse(typeof(VL.Model.ElementKind), (string)c.Attribute("Kind"))).ToArray();
+                Assert.Equal(new[] { VL.Model.ElementKind.OperationNode, VL.Model.ElementKind.OperationNode, VL.Model.ElementKind.OperationNode }, kinds);
+                var node = view.Canvas.Document.GetSelfAndDescendents().OfType<VL.Model.Node>().Single(n => n.Identity == added);
+                Assert.Equal(VL.Model.ElementKind.OperationNode, node.NodeReference.Choices.Single(c => c.Kind.HasFlag(VL.Model.ElementKind.OperationFlag)).Kind);
+
+                // The session compiled the document at its new path: its pads keep their types.
+                var counter = view.Canvas.Pads.Single(p => p.Name == "Counter");
+                Assert.True(await Until(() => VL.Lang.Symbols.SymbolExtensions.GetDocSymbols(Current(e, view.Canvas.Document)) != null
+                    && !VL.Lang.PublicAPI.ElementHelpers.GetTooltip(view.Canvas.Pads.Single(p => p.Name == "Counter"), VL.Lang.Symbols.SymbolRendering.ElementPart.Undecided).Contains("No type")),
+                    "not compiled: " + VL.Lang.PublicAPI.ElementHelpers.GetTooltip(view.Canvas.Pads.Single(p => p.Name == "Counter"), VL.Lang.Symbols.SymbolRendering.ElementPart.Undecided) + e.Output);
+
+                // Leaves the document at its file, as it was, for the other jobs: saved back there, the node deleted, saved.
+                System.IO.File.Delete(e.Document);
+                SaveDialogAnswers(e.Document);
+                ((MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, "Save As...")).Click();
+                Assert.True(await Until(() => view.Canvas.Document.FilePath == e.Document && provider.ActiveDocument?.FilePath == e.Document), "not saved back");
+                await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
+                Click(view, new PointF(500, 300));
+                Assert.True(await Until(() => view.SelectedNodes.SingleOrDefault()?.Model.Identity == added), "no selection");
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Delete")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2 && provider.ActiveCanvas?.Nodes.Count() == 2), "not deleted");
+                ((MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, "Save")).Click();
+                Assert.True(await Until(() => System.IO.File.ReadAllText(e.Document).Split(new[] { "<Node " }, StringSplitOptions.None).Length == 4), "not saved");
+            });
+        }
+
+        /// <summary>
+        /// Hovering a node's pin shows its tooltip (its name and type, then its value); hovering a pad shows its type and value
+        /// in a window whose client area holds both lines (the window has a frame under Mono).
+        /// </summary>
+        [Fact]
+        public void HoveredPinAndPadShowTheirTooltips()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                var input2 = AllViews(view).OfType<PinView>().Where(p => p.Pin.Name == "Input 2").OrderBy(p => p.Bounds.X).First(); // of the Int32 "+" at 200,150
+                Mouse(view, "MouseMove", new PointF(600, 600), MouseButtons.None, 0);
+                Mouse(view, "MouseMove", CenterOf(input2.Bounds), MouseButtons.None, 0);
+                Assert.True(await Until(() => view.Tooltip.Visible && view.Tooltip.Text?.StartsWith("Input 2: Int32") == true, 5), "pin tooltip: " + view.Tooltip.Text);
+
+                var counter = AllViews(view).OfType<PadView>().First(p => p.Pad.Name == "Counter");
+                Mouse(view, "MouseMove", new PointF(600, 600), MouseButtons.None, 0);
+                Mouse(view, "MouseMove", CenterOf(counter.Body.GlobalBounds), MouseButtons.None, 0);
+                Assert.True(await Until(() => view.Tooltip.Visible && view.Tooltip.Text?.StartsWith(": Int32") == true && view.Tooltip.Text.Contains("\n"), 5), "pad tooltip: " + view.Tooltip.Text);
+                var label = (Label)Get(view.Tooltip, "Label");
+                Assert.True(view.Tooltip.ClientSize.Height >= label.PreferredSize.Height, $"clipped: {view.Tooltip.ClientSize} for {label.PreferredSize}");
+                Mouse(view, "MouseMove", new PointF(600, 600), MouseButtons.None, 0);
+            });
+        }
+    }
+}
