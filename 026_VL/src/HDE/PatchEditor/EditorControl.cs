@@ -809,7 +809,11 @@ namespace VL.HDE.PatchEditor
 
             if (show)
             {
+                // Under Mono DockPanelSuite has no window hooks: its ActiveDocument follows an activation only when
+                // focus tracking resumes (a window the layout restored behind another would stay behind it there).
+                FDockPanel.SuspendLayout(true);
                 window.Activate();
+                FDockPanel.ResumeLayout(true, true);
             }
 
             return window;

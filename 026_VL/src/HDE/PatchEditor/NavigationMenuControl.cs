@@ -810,6 +810,8 @@ namespace VL.HDE.PatchEditor
                 // call below has nothing left to unhook.
                 dropDown.DropDownItems.Clear();
                 dropDownMenu.ShowImageMargin = false;
+                // Mono's submenus keep the renderer they were created with (see the constructor)
+                dropDownMenu.Renderer = MainToolStrip.Renderer;
 
                 Cleanup(dropDown);
 

@@ -426,11 +426,12 @@ namespace VL.UI.Forms
 
         unsafe RECT win32_titlebar_rect(HWND handle)
         {
-            // uxtheme exists on Windows only; elsewhere the caption is as high as the system's.
+            // uxtheme exists on Windows only; elsewhere the caption is as high as the navigation menu's strip needs for
+            // its quad button (10 px top margin, 22 px, 2 px bottom margin): a lower strip shrinks the button out of reach.
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
                 var client = ClientRectangle;
-                return new RECT(client.Left, client.Top, client.Right, client.Top + SystemInformation.CaptionHeight + 2);
+                return new RECT(client.Left, client.Top, client.Right, client.Top + this.LogicalToDeviceUnits(32) + 2);
             }
             using var hTheme = PInvoke.OpenThemeData(handle, @"WINDOW");
             // get the height of the caption bar

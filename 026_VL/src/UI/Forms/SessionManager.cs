@@ -733,7 +733,7 @@ namespace VL.UI.Forms
             }, FormShowOptions.ShowAsChild);
             RegisterWindowFactory(c => new CodeViewerForm(c) { PatchEditor = EditorControl });
             RegisterWindowFactory(c => new DocumentationForm(c, EditorControl) { ActiveCanvasView = EditorControl.SelectedCanvasView });
-            RegisterWindowFactory(c => new AppExporterForm(c, Session, EditorControl.SelectedCanvas?.Document));
+            RegisterWindowFactory(c => new AppExporterForm(c, Session, c.WindowModel is string file ? Session.CurrentSolution.DocumentMap.ValueOrDefault(file) : EditorControl.SelectedCanvas?.Document));
         }
 
         /// <summary>

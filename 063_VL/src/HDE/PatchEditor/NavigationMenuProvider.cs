@@ -674,8 +674,10 @@ namespace VL.HDE.PatchEditor
         private void ExportAssembly(MenuEntry entry)
         {
             // The CIL backend that compiled the selected definitions into ./export is gone: the
-            // current editor exports the document of the selected canvas with its app exporter.
-            FSessionManager.ShowForm<AppExporterForm>();
+            // current editor exports the document of the selected canvas with its app exporter (its window model: the
+            // document's file, so that a restored layout's export window names it again).
+            var file = ActiveDocument?.FilePath;
+            FSessionManager.ShowForm<AppExporterForm>(file, c => Equals(c.WindowModel, file));
         }
 
         private void ShowInExplorer(MenuEntry menuEntry)
