@@ -198,7 +198,7 @@ namespace VL.Lang.Roslyn.Export
                 propertyGroupElement.AddProperty("AppendRuntimeIdentifierToOutputPath", "false");
                 propertyGroupElement.AddProperty("AppendTargetFrameworkToOutputPath", "false");
 
-                // Lists every PlatformTarget name separated by ';', Default included.
+                // Lists every PlatformTarget name separated by ';'.
                 propertyGroupElement.AddProperty("Platforms", String.Join(";", Enum.GetValues<PlatformTarget>()));
 
                 propertyGroupElement.AddProperty("ApplicationManifest", "App.manifest");
