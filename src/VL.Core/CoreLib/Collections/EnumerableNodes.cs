@@ -36,6 +36,21 @@ namespace VL.Lib.Collections
             return input;
         }
 
+        /// <summary>
+        /// The first item (the default for none); returns the input.
+        /// </summary>
+        public static TSeq FirstOrDefault<T, TSeq>(TSeq input, T defaultValue, out T first) where TSeq : IEnumerable<T>
+        {
+            first = defaultValue;
+            if (input != null)
+                foreach (var item in input)
+                {
+                    first = item;
+                    break;
+                }
+            return input;
+        }
+
         public static int Count<T>(IEnumerable<T> input) => input?.Count() ?? 0;
     }
 }
