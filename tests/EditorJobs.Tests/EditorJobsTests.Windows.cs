@@ -38,8 +38,8 @@ namespace EditorJobs.Tests
                 sm.ReportException(new InvalidOperationException("windows job: a reported error"));
                 Assert.True(await Until(() => sm.IsConsoleVisible), "no console window");
                 var console = sm.GetForm<ConsoleForm>();
-                Assert.True(await Until(() => console.Controls.OfType<RichTextBox>().Single().Text.Contains("windows job: a reported error")),
-                    "console shows: " + console.Controls.OfType<RichTextBox>().Single().Text);
+                Assert.True(await Until(() => console.ConsoleTextBox.TextBox.Text.Contains("windows job: a reported error")),
+                    "console shows: " + console.ConsoleTextBox.TextBox.Text);
 
                 console.Close();
                 Assert.True(await Until(() => !sm.IsConsoleVisible && sm.EditorControl.SelectedCanvasView == view), "console not closed");

@@ -10,7 +10,7 @@ namespace VL.HDE
         /// </summary>
         public SpecialFolderChoice(bool isOn, string label, NotifyDelegate onClick)
             :
-            base(ElementKind.SpecialCategory, 
+            base(ElementKind.Category, 
                 isOn ? string.Format("hide {0} nodes", label) : string.Format("show {0} nodes", label), 
                 null)
         {

@@ -3,15 +3,20 @@ using System.Drawing;
 using System.Windows.Forms;
 using FENROLIO.Utils.Application;
 using VL.Core;
+using VL.Core.Viewer;
+using VL.Skia;
+using VL.UI.Forms;
 using ConsoleWidget;
 
 namespace VL.HDE.Forms
 {
-    public class TTYForm : HDEForm
+    // The console window; SessionManager's window factory creates it for its window context.
+    public class ConsoleForm : HDEForm
 	{
         private System.ComponentModel.IContainer components;
         public ConsoleTextBox ConsoleTextBox;
-        public TTYForm()
+        public ConsoleForm(WindowContext windowContext)
+			: base(windowContext)
 		{
 			//
 			// Die Unterstützung für den Windows Form-Designer ist erforderlich.
@@ -29,7 +34,7 @@ namespace VL.HDE.Forms
             
 			// The back color is read from the style catalog, so the window follows the current
 			// renderer style rather than a fixed color.
-			BackColor = Viewer.Styles.Catalog(@".renderer").Fill.Color; //get from the catalog
+			BackColor = Styles.Instance.Catalog(@".renderer").Fill.Color.ToDrawingColor(); //get from the catalog
 		}
 
 

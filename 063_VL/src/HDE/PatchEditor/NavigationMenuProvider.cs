@@ -25,6 +25,7 @@ using VL.Lang.Menu;
 using VL.Core.CompilerServices;
 using System.Reflection;
 using VL.UI.Forms;
+using VL.HDE.Forms;
 using Keys = VL.Lib.IO.Keys;
 
 namespace VL.HDE.PatchEditor

@@ -6,7 +6,7 @@ namespace VL.Lang.View
     /// <summary>
     /// A node view is also a patch cast view, so it exposes both Node and Model.
     /// </summary>
-    public interface INodeInPatchView : IPatchCastView
+    interface INodeInPatchView : IPatchCastView
     {
         Node Node { get; }
         IEnumerable<PinView> PinViews { get; }

@@ -41,7 +41,7 @@ namespace VL.Lang.View
             var replace = new MenuEntry("Replace");
             // Memoize keeps the pad menu from being built twice, once for Any and once for the
             // loop.
-            var replacePadEntries = MenuFactory.GetReplacePadMenu(FDataHub).Memoize();
+            var replacePadEntries = (FDataHub is Pad pad ? MenuFactory.GetReplacePadMenu(pad) : Enumerable.Empty<IMenuEntry>()).Memoize();
 
             // Replace only appears when there is something to replace with.
             if (replacePadEntries.Any())

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Globalization;
 
 using VL.Core;
@@ -12,12 +13,12 @@ using VL.Lang.View;
 namespace VL.HDE.PatchEditor.Editors
 {
     /// <summary>
-    /// Slider editor for decimal numbers held as double.
+    /// Slider editor for decimal numbers (float, double), computed in double and narrowed back by FromDouble.
     /// </summary>
-    internal class RealEditor : ScrollingValueEditor<double>
+    internal abstract class RealEditor<TValue> : ScrollingValueEditor<TValue>
     {
-        public RealEditor(CanvasView canvasView, View parentView, Type type, object value) : 
-            base(canvasView, parentView, type, value, UserInputPurpose.Float)
+        public RealEditor(CanvasView canvasView, View parentView, TValue value) : 
+            base(canvasView, parentView, typeof(TValue), value, UserInputPurpose.Float)
         {
         }
 
@@ -36,28 +37,21 @@ namespace VL.HDE.PatchEditor.Editors
         [PropertyAttribute(Default = 2)]
         public int Precision { get; set; } = 2;
 
-        private double FInternalValue;
-        
-        public override double InternalValue
-        {
-            get { return FInternalValue; }
-        }
-        
-        protected override bool SetInternalValue(object externalValue)
-        {
-            var internalValue = Values.Convert<double>(externalValue, Scope);
+        protected abstract double ToDouble(TValue value);
 
-            if (internalValue != FInternalValue)
-            {
-                FInternalValue = internalValue;
-                return true;
-            }
-            return false;
-        }
-        
+        double InternalValue => ToDouble(Value);
+
         protected override float SliderPosition(float sliderMax)
         {
-            return (float)VMath.Map(InternalValue, Minimum, Maximum, 0, sliderMax, TMapMode.Clamp);
+            return VLMath.Map((float)InternalValue, Minimum, Maximum, 0, sliderMax, MapMode.Clamp);
+        }
+
+        protected override TValue GetValueForSlider(PointF cursorPos, int pixelsMoved)
+        {
+            // The slider's length spans Minimum..Maximum.
+            var length = SliderDirection == SliderDirectionEnum.Horizontal ? Width : Height;
+            var delta = length > 0 ? pixelsMoved / (double)length * (Maximum - Minimum) : 0;
+            return FromDouble(VLMath.Clamp(InternalValue + delta, Minimum, Maximum));
         }
 
         protected override string ValueAsString()
@@ -67,9 +61,9 @@ namespace VL.HDE.PatchEditor.Editors
             return InternalValue.ToString("F" + Precision, CultureInfo.InvariantCulture);
         }
 
-        protected override void ApplyDelta(float delta, float stepFactor)
+        protected override TValue ApplyDelta(TValue value, int delta, float stepFactor)
         {
-            var newValue = InternalValue;
+            var newValue = ToDouble(value);
             
             // The step is a hundredth of the factor, and the result is snapped to multiples of it.
             // A factor of 1 with delta 3 adds 0.03 and rounds to the nearest 0.01.
@@ -78,32 +72,16 @@ namespace VL.HDE.PatchEditor.Editors
             newValue += delta * stepFactor;
             newValue = Math.Round(newValue / stepFactor) * stepFactor;
             // Clamped only to Minimum and Maximum, with no type range as in IntEditor.
-            newValue = (float)VMath.Clamp(newValue, Minimum, Maximum);
+            newValue = (float)VLMath.Clamp(newValue, Minimum, Maximum);
 
-            if (SetValue(newValue))
-                // update Value and call callbacks
-                OnValueChanged(false, false);
-        }
-
-        protected override void TakeValue(string x)
-        {
-            float floatValue;
-            // Typed input is parsed as float before being stored.
-            if (UserInputParsing.TryParseFloat(x, out floatValue))
-            {
-                Value = floatValue;
-                OnValueChanged(true, false);
-            }
-            else
-            {
-                OnValueDiscarded();
-            }
-            base.TakeValue(x);
+            return FromDouble(newValue);
         }
 
         protected override string GetCaption()
         {
             return ValueAsString() + Unit;
         }
+
+        protected override int UnitStringLength => string.IsNullOrEmpty(Unit) ? 0 : Unit.Length;
     }
 }

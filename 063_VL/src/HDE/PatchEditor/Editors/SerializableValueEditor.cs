@@ -8,75 +8,39 @@ using VL.Lang.View;
 
 namespace VL.HDE.PatchEditor.Editors
 {
-    internal class SerializableValueEditor : SingleValueEditor<object>
+    /// <summary>
+    /// The last-resort editor of a value of any type the app's factory can serialize (EditorFactory creates it by
+    /// reflection for the type): the serialized form as text.
+    /// </summary>
+    internal class SerializableValueEditor<T> : SingleValueEditor<T>
     {
-        public SerializableValueEditor(CanvasView canvasView, View parentView, object value, Type type)
-            : base(canvasView, parentView, type, value, UserInputPurpose.Default, false)
+        public SerializableValueEditor(CanvasView canvasView, View parentView, T value)
+            : base(canvasView, parentView, typeof(T), value, UserInputPurpose.Default, false)
         {
-            Wordwrap = true;
-        }
-
-        object FContent;
-        private IVLFactory Factory => CanvasView.Factory;
-
-        public override object InternalValue => FContent;
-
-        protected override bool SetInternalValue(object externalValue)
-        {
-            try
-            {
-                // Change detection compares serialized text. Values that cannot be serialized
-                // count as unchanged.
-                var content = Values.Serialize(Factory, externalValue, true);
-                if (content?.ToString() != FContent?.ToString())
-                {
-                    FContent = content;
-                    return true;
-                }
-                return false;
-            }
-            catch (Exception e)
-            {
-                return false;
-            }
+            TextMode = VL.Core.Viewer.GraphicalEditor.TextMode.Wordwrap;
         }
 
         protected override string ValueAsString()
         {
             // The edited text is the serialized form, or empty when nothing could be serialized.
-            return FContent?.ToString() ?? "";
+            return SerializableValueEditorCloner<T>.Serialize(CanvasView.NodeContext, Value);
         }
 
         private bool TrySetValue(string x)
         {
-            try
-            {
-                XElement element;
-                // Text is parsed as XML first. If parsing or deserializing fails, the raw string
-                // is deserialized instead.
-                try
-                {
-                    element = XElement.Parse(x);
-                    Value = Values.Deserialize(Factory, element, Type);
-                }
-                catch (Exception)
-                {
-                    Value = Values.Deserialize(Factory, x, Type);
-                }
-                // If both attempts fail, the value is left as it was and no change is reported.
-                return true;
-            }
-            catch (Exception e)
-            {
+            // Text is parsed as XML first. If parsing or deserializing fails, the raw string
+            // is deserialized instead. If both attempts fail, the value is left as it was and no change is reported.
+            if (!SerializableValueEditorCloner<T>.TryDeserialize(x, CanvasView.NodeContext, out var value))
                 return false;
-            }
+            Value = value;
+            return true;
         }
 
         protected override void TakeValue(string x)
         {
             if (TrySetValue(x))
             {
-                this.OnValueChanged(takeValueForEditMode: true, hasDiscarted: false);
+                this.OnValueChanged(addToHistory: true);
             }
             // The base call runs whether the text parsed or not.
             base.TakeValue(x);
@@ -87,7 +51,7 @@ namespace VL.HDE.PatchEditor.Editors
             if (TrySetValue(x))
             {
                 // Intermediate edits update the value without taking it for edit mode.
-                this.OnValueChanged(takeValueForEditMode: false, hasDiscarted: false);
+                this.OnValueChanged(addToHistory: false);
             }
             base.TakeIntermediateValue(x);
         }
@@ -99,7 +63,7 @@ namespace VL.HDE.PatchEditor.Editors
                 return null;
 
             // A left double click enters text edit mode.
-            if (args.Button == System.Windows.Forms.MouseButtons.Left && args.Clicks == 2)
+            if (args.Button == VL.Lib.IO.MouseButtons.Left && args.Clicks == 2)
             {
                 args.Handled = GoIntoEditMode();
             }

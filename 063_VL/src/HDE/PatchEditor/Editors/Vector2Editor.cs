@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SharpDX;
+using Stride.Core.Mathematics;
 using VL.Core;
 using VL.Lang;
 using VL.Lang.Symbols;
@@ -11,36 +11,31 @@ using VL.UI.Core;
 namespace VL.HDE.PatchEditor.Editors
 {
     /// <summary>
-    /// Edits a SharpDX Vector2 as two float components, passing typeof(float) to the base as the
+    /// Edits a Vector2 as two float components, passing typeof(float) to the base as the
     /// component type.
     /// </summary>
-    public sealed class Vector2Editor : MultiComponentEditor<Vector2>
+    internal sealed class Vector2Editor : MultiComponentEditor<Vector2, float>
     {
 
-        public Vector2Editor(CanvasView canvasView, View parentView, Type type, object value, UserInputPurpose purpose) : base(canvasView, parentView, type, typeof(float), value, purpose)
+        public Vector2Editor(CanvasView canvasView, View parentView, Vector2 value, UserInputPurpose purpose = default) : base(canvasView, parentView, typeof(Vector2), typeof(float), value, purpose)
         {
+            ValueUpdated();
         }
 
-        protected override IEnumerable<object> GetComponents()
+        protected override IEnumerable<float> GetComponents()
         {
-            // Component order X, Y must match the array order CreateInternalValue hands to the
+            // Component order X, Y must match the array order CreateValueFromComponents hands to the
             // Vector2 constructor.
-            yield return InternalValue.X;
-            yield return InternalValue.Y;
+            yield return Value.X;
+            yield return Value.Y;
         }
 
-        protected override Vector2 CreateInternalValue(IEnumerable<object> components)
-        {
-            // Expects exactly two float components; Cast throws if a component is not a boxed
-            // Single.
-            return new Vector2(components.Cast<Single>().ToArray());
-        }
+        public override int ComponentCount => 2;
 
-        protected override bool Convert(object externalValue, out Vector2 internalValue)
+        protected override Vector2 CreateValueFromComponents(IEnumerable<float> components)
         {
-            internalValue = Values.Convert<Vector2>(externalValue, Scope);
-            // True only when the converted value differs from the current one.
-            return internalValue != InternalValue;
+            // Expects exactly two float components.
+            return new Vector2(components.ToArray());
         }
 
     }

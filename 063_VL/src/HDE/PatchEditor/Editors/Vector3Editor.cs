@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SharpDX;
+using Stride.Core.Mathematics;
 using VL.Core;
 using VL.Lang;
 using VL.Lang.Symbols;
@@ -11,37 +11,32 @@ using VL.UI.Core;
 namespace VL.HDE.PatchEditor.Editors
 {
     /// <summary>
-    /// Edits a SharpDX Vector3 as three float components, passing typeof(float) to the base as the
+    /// Edits a Vector3 as three float components, passing typeof(float) to the base as the
     /// component type.
     /// </summary>
-    public sealed class Vector3Editor : MultiComponentEditor<Vector3>
+    internal sealed class Vector3Editor : MultiComponentEditor<Vector3, float>
     {
 
-        public Vector3Editor(CanvasView canvasView, View parentView, Type type, object value, UserInputPurpose purpose) : base(canvasView, parentView, type, typeof(float), value, purpose)
+        public Vector3Editor(CanvasView canvasView, View parentView, Vector3 value, UserInputPurpose purpose = default) : base(canvasView, parentView, typeof(Vector3), typeof(float), value, purpose)
         {
+            ValueUpdated();
         }
 
-        protected override IEnumerable<object> GetComponents()
+        protected override IEnumerable<float> GetComponents()
         {
-            // Component order X, Y, Z must match the array order CreateInternalValue hands to the
+            // Component order X, Y, Z must match the array order CreateValueFromComponents hands to the
             // Vector3 constructor.
-            yield return InternalValue.X;
-            yield return InternalValue.Y;
-            yield return InternalValue.Z;
+            yield return Value.X;
+            yield return Value.Y;
+            yield return Value.Z;
         }
 
-        protected override Vector3 CreateInternalValue(IEnumerable<object> components)
-        {
-            // Expects exactly three float components; Cast throws if a component is not a boxed
-            // Single.
-            return new Vector3(components.Cast<Single>().ToArray());
-        }
+        public override int ComponentCount => 3;
 
-        protected override bool Convert(object externalValue, out Vector3 internalValue)
+        protected override Vector3 CreateValueFromComponents(IEnumerable<float> components)
         {
-            internalValue = Values.Convert<Vector3>(externalValue, Scope);
-            // True only when the converted value differs from the current one.
-            return internalValue != InternalValue;
+            // Expects exactly three float components.
+            return new Vector3(components.ToArray());
         }
 
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SharpDX;
+using Stride.Core.Mathematics;
 using VL.Core;
 using VL.Lang;
 using VL.Lang.Symbols;
@@ -11,38 +11,33 @@ using VL.UI.Core;
 namespace VL.HDE.PatchEditor.Editors
 {
     /// <summary>
-    /// Edits a SharpDX Vector4 as four float components, passing typeof(float) to the base as the
+    /// Edits a Vector4 as four float components, passing typeof(float) to the base as the
     /// component type.
     /// </summary>
-    public sealed class Vector4Editor : MultiComponentEditor<Vector4>
+    internal sealed class Vector4Editor : MultiComponentEditor<Vector4, float>
     {
 
-        public Vector4Editor(CanvasView canvasView, View parentView, Type type, object value, UserInputPurpose purpose) : base(canvasView, parentView, type, typeof(float), value, purpose)
+        public Vector4Editor(CanvasView canvasView, View parentView, Vector4 value, UserInputPurpose purpose = default) : base(canvasView, parentView, typeof(Vector4), typeof(float), value, purpose)
         {
+            ValueUpdated();
         }
 
-        protected override IEnumerable<object> GetComponents()
+        protected override IEnumerable<float> GetComponents()
         {
-            // Component order X, Y, Z, W must match the array order CreateInternalValue hands to
+            // Component order X, Y, Z, W must match the array order CreateValueFromComponents hands to
             // the Vector4 constructor.
-            yield return InternalValue.X;
-            yield return InternalValue.Y;
-            yield return InternalValue.Z;
-            yield return InternalValue.W;
+            yield return Value.X;
+            yield return Value.Y;
+            yield return Value.Z;
+            yield return Value.W;
         }
 
-        protected override Vector4 CreateInternalValue(IEnumerable<object> components)
-        {
-            // Expects exactly four float components; Cast throws if a component is not a boxed
-            // Single.
-            return new Vector4(components.Cast<Single>().ToArray());
-        }
+        public override int ComponentCount => 4;
 
-        protected override bool Convert(object externalValue, out Vector4 internalValue)
+        protected override Vector4 CreateValueFromComponents(IEnumerable<float> components)
         {
-            internalValue = Values.Convert<Vector4>(externalValue, Scope);
-            // True only when the converted value differs from the current one.
-            return internalValue != InternalValue;
+            // Expects exactly four float components.
+            return new Vector4(components.ToArray());
         }
 
     }
