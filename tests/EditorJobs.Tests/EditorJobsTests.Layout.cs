@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using VL.HDE.Forms;
 using VL.UI.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
