@@ -237,8 +237,9 @@ namespace Boygroup.Tests
                 });
                 var savedState = receiver.Next<ModelUpdate>(u => u.ChangedDocuments.Any(d => d.Hash != Md5(bytes))).ChangedDocuments.Single();
                 Assert.Equal(Md5(File.ReadAllBytes(document)), savedState.Hash);
-                // The change is in the baseline now: only the document's saved flag differs from it.
-                Assert.All(savedState.Diffs, d => Assert.Equal(new[] { "isSaved" }, d.ChangedProperties));
+                // The change is in the baseline now (the file read back, as a client reads it): the saved document's flag
+                // does not differ from it.
+                Assert.DoesNotContain(savedState.Diffs, d => d.Path.IsEmpty && d.ChangedProperties.Contains("isSaved"));
 
                 // A client that goes away is no longer listed; connecting again joins again.
                 await hub.DisposeAsync();

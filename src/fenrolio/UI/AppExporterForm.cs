@@ -46,11 +46,14 @@ namespace VL.UI.Forms
         async Task ExportAsync()
         {
             exportButton.Enabled = false;
+            var exporting = true;
             try
             {
+                // Progress posts each message: one reported just before the export ends arrives after its result and
+                // must not cover it.
                 var progress = new Progress<LoadMessage>(m =>
                 {
-                    if ((m.Header ?? m.Text) is { } text)
+                    if (exporting && (m.Header ?? m.Text) is { } text)
                         status.Text = text;
                 });
                 var exe = await exporter.ExportAsync(options, progress);
@@ -62,6 +65,7 @@ namespace VL.UI.Forms
             }
             finally
             {
+                exporting = false;
                 exportButton.Enabled = true;
             }
         }

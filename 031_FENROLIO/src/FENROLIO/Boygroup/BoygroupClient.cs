@@ -35,6 +35,13 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
 
     readonly SerialDisposable setValueSubscription = new SerialDisposable();
 
+    /// <summary>
+    /// Per document, the identity each serialized id got when the client first read it: every later read of the
+    /// server's file (after a save) and every element the server sends keeps that identity, as a document's reload
+    /// does, so the diffs against the shown document match its elements and its open canvases stay.
+    /// </summary>
+    readonly Dictionary<string, Dictionary<string, uint>> idMaps = new(StringComparer.OrdinalIgnoreCase);
+
     public string WorkingDirectory { get; internal init; } = string.Empty;
     public string ServerAddress { get; internal init; } = string.Empty;
 
@@ -189,18 +196,27 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
         // We must restore when new dependencies are introduced
         var restoreNeeded = false;
 
+        // Per document, whether the server's document is saved
+        var savedFlags = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+
         foreach (var (filePath, state) in changedDocuments)
         {
             var prefixedPath = fileSystemPrefix + state.FilePath;
-            var baselineDocument = await documentManager.GetOrLoadBaselineAsync(prefixedPath, state.Hash, fileSystem);
+            if (!idMaps.TryGetValue(prefixedPath, out var idMap))
+                idMaps[prefixedPath] = idMap = new Dictionary<string, uint>();
+            var baselineDocument = await documentManager.GetOrLoadBaselineAsync(prefixedPath, state.Hash, fileSystem, idMap);
             if (baselineDocument == null)
             {
                 logger.LogWarning("Baseline document for {FilePath} with hash {Hash} not found. Skipping.", prefixedPath, state.Hash);
                 continue;
             }
-            var diffs = state.Diffs.Select(d => ToDiff(d, prefixedPath)).ToArray();
+            var diffs = state.Diffs.Select(d => ToDiff(d, prefixedPath, idMap)).ToArray();
+            // The server's document differs from its file in the saved flag only while it has unsaved changes. Applied
+            // diffs rebuild a document as unsaved, so the flag is set as the server's.
+            var isSaved = !state.Diffs.Any(d => d.Path.IsEmpty && d.ChangedProperties?.Contains("isSaved") == true);
             // Avoid recreating the entire document if only one or two elements have changed.
-            var newDocument = baselineDocument.ApplyDiffs(diffs);
+            var newDocument = baselineDocument.ApplyDiffs(diffs).WithIsSaved(isSaved);
+            savedFlags[prefixedPath] = isSaved;
 
             var oldDocument = oldSolution.DocumentMap.ValueOrDefault(prefixedPath)?.Green;
             if (oldDocument == null)
@@ -211,7 +227,7 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
             else
             {
                 var documentDiffs = VL.Model.Internal.ElementDiffUtils.Diff(oldDocument, newDocument);
-                var finalDocument = oldDocument.ApplyDiffs(documentDiffs);
+                var finalDocument = oldDocument.ApplyDiffs(documentDiffs).WithIsSaved(isSaved);
                 newGreen = (VL.Model.Internal.Solution) newGreen.ReplaceDescendent(finalDocument);
                 restoreNeeded |= documentDiffs.Any(e => e.NewElement is VL.Model.Internal.Dependency);
             }
@@ -226,6 +242,13 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
         }
 
         await session.UpdateAsync(newSolution, updateKind, null, null, cancellationToken);
+
+        // While the update is made, the canvases write their view state (debug mode, measured bounds) into the documents,
+        // which marks a document changed as an edit does. As a canvas window keeps the flag through its first sync, the
+        // client keeps the flag of the server's document.
+        var flagged = session.CurrentSolution.UpdateChildren((Document d) => savedFlags.TryGetValue(d.FilePath, out var saved) ? d.WithIsSaved(saved) : d);
+        if (flagged != session.CurrentSolution)
+            await session.UpdateAsync(flagged, SolutionUpdateKind.UpdateUI, null, null, cancellationToken);
 
         // Check if any of the changed documents are roots that are not yet in the list of root documents
         foreach (var (filePath, state) in changedDocuments)
@@ -250,12 +273,12 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
         sessionManager.EditorControl.ShowDocument(document, ShowSpecialPatch.App);
     }
 
-    ElementDiff ToDiff(ElementDiffRaw rawDiff, string filePath)
+    ElementDiff ToDiff(ElementDiffRaw rawDiff, string filePath, Dictionary<string, uint> idMap)
     {
         VL.Model.Internal.Element? newElement = null;
         if (rawDiff.NewElementAsXml is not null)
         {
-            newElement = VL.Model.Internal.Element.DeserializeFrom<VL.Model.Internal.Element>(new StringReader(rawDiff.NewElementAsXml), filePath, null);
+            newElement = VL.Model.Internal.Element.DeserializeFrom<VL.Model.Internal.Element>(new StringReader(rawDiff.NewElementAsXml), filePath, idMap);
         }
         return new ElementDiff(rawDiff.Type, rawDiff.Path, newElement, rawDiff.ChangedProperties, rawDiff.NewChildOrder);
     }

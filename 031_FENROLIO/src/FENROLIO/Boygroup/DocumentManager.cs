@@ -48,7 +48,7 @@ namespace FENROLIO.Boygroup
             if (isServer)
             {
                 // Fires after a save operation done by runtime
-                Document.DocumentSaved += Document_DocumentDeserialized;
+                Document.DocumentSaved += Document_DocumentSaved;
             }
         }
 
@@ -86,7 +86,7 @@ namespace FENROLIO.Boygroup
         /// <summary>
         /// Returns the baseline document if it is part of the working directory
         /// </summary>
-        internal async ValueTask<Document?> GetOrLoadBaselineAsync(string filePath, string hash, IFileSystem fileSystem)
+        internal async ValueTask<Document?> GetOrLoadBaselineAsync(string filePath, string hash, IFileSystem fileSystem, Dictionary<string, uint>? idMap = null)
         {
             // Ignore files out of working dir or package dlls in working dir as they do not get changed
             if (!IsPartOfWorkingSet(filePath))
@@ -102,7 +102,7 @@ namespace FENROLIO.Boygroup
                     return null;
 
                 // Deserialize triggers handler of Document_Deserialized => calculates hash => adds to baselineDocuments
-                Document.DeserializeFrom(stream, filePath);
+                Document.DeserializeFrom(stream, filePath, idMap);
 
                 // The deserialize handler is expected to have stored this entry. If the file is
                 // not a .vl file, the indexer throws KeyNotFoundException.
@@ -145,6 +145,27 @@ namespace FENROLIO.Boygroup
                 return;
 
             HashAndUpdate(e.Document, e.Stream, filePath);
+        }
+
+        /// <summary>
+        /// The saved file is read back as the new baseline, as on load and as the clients read it: the document in memory
+        /// holds more than its file (debug modes, the bounds the view gives), which the diffs must carry as after a load.
+        /// Its elements keep their identities (as a document's reload does), so the diffs match them.
+        /// </summary>
+        private void Document_DocumentSaved(object sender, (Document Document, Stream Stream) e)
+        {
+            var filePath = (e.Stream as FileStream)?.Name ?? e.Document.FilePath;
+            if (!IsPartOfWorkingSet(filePath))
+                return;
+
+            var idMap = new Dictionary<string, uint>();
+            foreach (VL.Model.Internal.Element element in ImmutableObjectGraph.RecursiveTypeExtensions.GetSelfAndDescendents(e.Document))
+                if (element.SerializedId != null && !idMap.ContainsKey(element.SerializedId))
+                    idMap.Add(element.SerializedId, element.Identity);
+
+            e.Stream.Position = 0;
+            // Raises DocumentDeserialized, whose handler stores the baseline with its hash.
+            Document.DeserializeFrom(e.Stream, filePath, idMap);
         }
 
         private void HashAndUpdate(Document document, Stream stream, string filePath)
