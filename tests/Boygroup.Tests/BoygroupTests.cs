@@ -26,7 +26,7 @@ namespace Boygroup.Tests
     /// client made of the program's own client pieces as CreateClientAsync joins them: the server's file system mounted
     /// under \\127.0.0.1\boygroup\ in a VirtualFileSystem, and the BoygroupHub with a receiver of the server's commands.
     /// </summary>
-    public class BoygroupTests
+    public partial class BoygroupTests
     {
         const string DocumentFile = "AddAndCount.vl";
         const string Share = @"\\127.0.0.1\boygroup\";
