@@ -95,12 +95,13 @@ namespace VL.Model
             writer.WritePropertyRangeFlat("Tags", x.Tags);
         }
 
-        public static void ReadDocumentInfo(ObjectReader reader, out string authors, out string credits,
+        public static void ReadDocumentInfo(ObjectReader reader, out string summary, out string authors, out string credits,
             out Uri licenseUrl, out Uri projectUrl, TaggedInfo55 info = null)
         {
             info = info ?? reader.ReadProperty("Info", TaggedInfo55.Empty);
             if (info != TaggedInfo55.Empty)
             {
+                summary = info.Summary;
                 authors = info.Authors;
                 credits = info.Credits;
                 licenseUrl = info.LicenseUrl;
@@ -108,6 +109,7 @@ namespace VL.Model
             }
             else
             {
+                summary = reader.ReadProperty("Summary", default(string));
                 authors = reader.ReadProperty("Authors", default(string));
                 credits = reader.ReadProperty("Credits", default(string));
                 var s = reader.ReadProperty("LicenseUrl", default(string));
@@ -121,6 +123,7 @@ namespace VL.Model
 
         internal static void WriteDocumentInfo(this Internal.Document x, ObjectWriter writer)
         {
+            writer.WriteProperty("Summary", x.Summary);
             writer.WriteProperty("Authors", x.Authors);
             writer.WriteProperty("Credits", x.Credits);
             // Links are written as strings and read back with new Uri in ReadDocumentInfo.

@@ -505,7 +505,7 @@ namespace VL.Model.Internal
         /// </summary>
         public Document(ObjectReader reader) : base(reader)
         {
-            InfoHelpers.ReadDocumentInfo(reader, out authors, out credits, out licenseUrl, out projectUrl);
+            InfoHelpers.ReadDocumentInfo(reader, out summary, out authors, out credits, out licenseUrl, out projectUrl);
             filePath = reader.ReadProperty<string>("FilePath", null);
             version = GetVersion(reader);
             isSaved = true;
@@ -516,7 +516,7 @@ namespace VL.Model.Internal
         /// </summary>
         public Document(ObjectReader reader, string filePath) : base(reader)
         {
-            InfoHelpers.ReadDocumentInfo(reader, out authors, out credits, out licenseUrl, out projectUrl);
+            InfoHelpers.ReadDocumentInfo(reader, out summary, out authors, out credits, out licenseUrl, out projectUrl);
             this.filePath = filePath;
             version = GetVersion(reader);
             isSaved = true;
