@@ -702,6 +702,10 @@ namespace VL.UI.Forms
 
             ShowEditor(mainForm, documents, isFirstStart: needsDefaultLayout);
 
+            // The session skips a file of the command line that it cannot open (one that does not exist): say so.
+            foreach (var file in configuration.FilesToOpen.Except(documents.Select(d => d.FilePath), StringComparer.OrdinalIgnoreCase))
+                ReportException(new FileNotFoundException($"{file} could not be opened.", file));
+
             messageHandler!.MainForm = mainForm;
 
             // Auto reload as last thing to subscribe. That way we avoid reloading documents we just changed ourselves.
