@@ -13,7 +13,7 @@ namespace EditorJobs.Tests
     {
         /// <summary>
         /// Quad menu → Windows → Documentation, the document chosen (no canvas): a Summary typed for it reaches the model when
-        /// the canvas window is activated again, Save All writes it to the file and loading reads it back.
+        /// the (docked) window is closed, Save All writes it to the file and loading reads it back.
         /// </summary>
         [Fact]
         public void ADocumentSummaryTypedInTheDocumentationWindowIsSavedAndReadBack()
@@ -33,15 +33,14 @@ namespace EditorJobs.Tests
                 var box = panel.Controls.Find("Summary", true).Single().Controls.Find("TextBox", true).OfType<TextBox>().Single();
                 box.Focus();
                 box.Text = "Adds and counts.";
-                // Back to the canvas window: the documentation window is deactivated and writes the entries.
-                view.CanvasWindow.Activate();
-                Assert.True(await Until(() => e.Session.CurrentSolution.DocumentMap[e.Document].Summary == "Adds and counts."), "summary not in the document");
+                // The window is docked (never deactivated): closing it writes the entries.
+                documentation.Close();
+                Assert.True(await Until(() => sm.GetForm<DocumentationForm>() == null && sm.EditorControl.SelectedCanvasView == view), "documentation not closed");
+                Assert.Equal("Adds and counts.", e.Session.CurrentSolution.DocumentMap[e.Document].Summary);
                 ((MenuEntry)Item(quad, "Save All")).Click();
 
                 Assert.True(await Until(() => File.ReadAllText(e.Document).Contains("Adds and counts.")), "summary not saved");
                 Assert.Equal("Adds and counts.", e.Session.CurrentSolution.DocumentMap[e.Document].Reload().Summary);
-                documentation.Close();
-                Assert.True(await Until(() => sm.GetForm<DocumentationForm>() == null && sm.EditorControl.SelectedCanvasView == view), "documentation not closed");
             });
         }
     }

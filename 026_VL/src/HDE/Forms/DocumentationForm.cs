@@ -87,6 +87,8 @@ namespace VL.HDE.Forms
         private void DocumentationForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             FSession.SolutionUpdated -= InspectBySolutionUpdateAsync;
+            // Docked, the window is never deactivated: closing it writes the pending edits.
+            Save();
         }
 
         /// <summary>
