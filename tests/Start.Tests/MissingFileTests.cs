@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -9,7 +8,7 @@ namespace Start.Tests
 {
     /// <summary>
     /// `fenrolio missing.vl` in its own process (the start under test in StartTests keeps this process's one start):
-    /// the file that cannot be opened is reported (on stdout, as in the console window), the editor keeps running.
+    /// the file that cannot be opened is reported (in the console window and the log), the editor keeps running.
     /// </summary>
     public class MissingFileTests
     {
@@ -22,21 +21,21 @@ namespace Start.Tests
             var missing = Path.Combine(folder, "does_not_exist.vl");
             var exe = Path.Combine(Path.GetDirectoryName(typeof(MissingFileTests).Assembly.Location), "fenrolio.exe");
             var info = new ProcessStartInfo("mono", $"\"{exe}\" --no-splash --settings \"{Path.Combine(folder, "settings.xml")}\" --layout \"{Path.Combine(folder, "layout.xml")}\" " +
-                $"--user-packages-folder \"{Path.Combine(folder, "Packages")}\" --allowmultiple --noextensions \"{missing}\"")
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+                $"--user-packages-folder \"{Path.Combine(folder, "Packages")}\" --allowmultiple --noextensions --log \"{missing}\"")
+            { UseShellExecute = false };
+            // The console window takes over stdout; --log writes <home>/fenrolio/gamma/fenrolio_<time>.log.
+            info.EnvironmentVariables["HOME"] = folder;
 
-            var output = new StringBuilder();
-            using var reported = new ManualResetEventSlim();
-            using var process = new Process { StartInfo = info };
-            process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); if (e.Data?.Contains(missing + " could not be opened") == true) reported.Set(); };
-            process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-            process.Start();
-            process.BeginOutputReadLine();
-            process.BeginErrorReadLine();
+            using var process = Process.Start(info);
             try
             {
-                Assert.True(reported.Wait(TimeSpan.FromMinutes(2)), "not reported: " + output);
-                Assert.Contains("FileNotFoundException", output.ToString());
+                var log = "";
+                for (var end = DateTime.Now.AddMinutes(2); !log.Contains(missing + " could not be opened") && DateTime.Now < end; Thread.Sleep(500))
+                    foreach (var file in Directory.GetFiles(folder, "*.log", SearchOption.AllDirectories))
+                        using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                            log = reader.ReadToEnd();
+                Assert.True(log.Contains(missing + " could not be opened"), "not reported: " + log);
+                Assert.Contains("FileNotFoundException", log);
                 Assert.False(process.HasExited);
             }
             finally
