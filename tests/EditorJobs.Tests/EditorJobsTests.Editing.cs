@@ -64,7 +64,8 @@ namespace EditorJobs.Tests
         /// <summary>
         /// A "+" added with the node browser (Single), then document menu → Save As… to another file: the file holds the node's
         /// reference with the node's own kind (OperationNode, as a document has it), the document reloaded from it keeps that
-        /// kind, and the session compiles it at its new path (the Counter pad keeps its type).
+        /// kind, and the session compiles it at its new path (the Counter pad keeps its type), unchanged; the document menu's
+        /// Reload after it rereads the file with its dependencies resolved (mscorlib).
         /// </summary>
         [Fact]
         public void SaveAsOfAnEditedDocumentWritesTheNodesKindAndKeepsItCompiled()
@@ -100,22 +101,21 @@ namespace EditorJobs.Tests
 
                 // The session compiled the document at its new path: its pads keep their types.
                 var counter = view.Canvas.Pads.Single(p => p.Name == "Counter");
-                Assert.True(await Until(() => VL.Lang.Symbols.SymbolExtensions.GetDocSymbols(Current(e, view.Canvas.Document)) != null
+                Assert.True(await Until(() => VL.Lang.Symbols.SymbolExtensions.GetDocSymbols(Current(e, view.Canvas.Document))?.FilePath == copy
                     && !VL.Lang.PublicAPI.ElementHelpers.GetTooltip(view.Canvas.Pads.Single(p => p.Name == "Counter"), VL.Lang.Symbols.SymbolRendering.ElementPart.Undecided).Contains("No type")),
                     "not compiled: " + VL.Lang.PublicAPI.ElementHelpers.GetTooltip(view.Canvas.Pads.Single(p => p.Name == "Counter"), VL.Lang.Symbols.SymbolRendering.ElementPart.Undecided) + e.Output);
 
-                // Leaves the document at its file, as it was, for the other jobs: saved back there, the node deleted, saved.
+                Assert.False(provider.ActiveDocument.IsChanged, "changed after Save As");
+
+                // Saved back to its file, which then gets its first content again: Reload rereads it with its dependencies resolved.
                 System.IO.File.Delete(e.Document);
                 SaveDialogAnswers(e.Document);
                 ((MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, "Save As...")).Click();
                 Assert.True(await Until(() => view.Canvas.Document.FilePath == e.Document && provider.ActiveDocument?.FilePath == e.Document), "not saved back");
-                await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
-                Click(view, new PointF(500, 300));
-                Assert.True(await Until(() => view.SelectedNodes.SingleOrDefault()?.Model.Identity == added), "no selection");
-                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Delete")).Click();
-                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2 && provider.ActiveCanvas?.Nodes.Count() == 2), "not deleted");
-                ((MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, "Save")).Click();
-                Assert.True(await Until(() => System.IO.File.ReadAllText(e.Document).Split(new[] { "<Node " }, StringSplitOptions.None).Length == 4), "not saved");
+                System.IO.File.Copy(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(EditorHost).Assembly.Location), DocumentFile), e.Document, true);
+                ((MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, "Reload")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2 && provider.ActiveCanvas?.Nodes.Count() == 2), "not reloaded");
+                Assert.DoesNotContain(Current(e, view.Canvas.Document).Dependencies.OfType<VL.Model.PlatformDependency>(), d => string.IsNullOrEmpty(d.ResolvedAssemblyFile));
             });
         }
 

@@ -27,7 +27,8 @@ namespace VL.Core.Viewer
         public const int LabelHPadding = 4;
         public const int ItalicLabelHPadding = 3;
         public const float NodeLabelPadding = 4;
-        public const float NodeHeight = 20;
+        // The node height the documents hold (NodeView lays a node out at it and stores it on every re-layout).
+        public const float NodeHeight = 19;
         public const float NodeDoubleHeight = 2 * NodeHeight;
         public const float MinLabelWidth = 20;
         public const float MinEditorWidth = 20;

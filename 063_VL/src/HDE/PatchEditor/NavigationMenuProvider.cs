@@ -610,9 +610,9 @@ namespace VL.HDE.PatchEditor
 
         private void ReloadDocument(MenuEntry menuEntry)
         {
-            // Reload returns a new solution, which is made current so the editor sees the reloaded
-            // document.
-            Solution.GetDocument((DocumentId)menuEntry.Tag).Reload().Solution.MakeCurrent();
+            // Reload returns a new solution with the document reread from its file: its dependencies are unresolved
+            // there, so the session restores it (as the automatic reload does) before it becomes current.
+            Solution.GetDocument((DocumentId)menuEntry.Tag).Reload().Solution.RestoreAndMakeCurrent();
             OnUpdate?.Invoke();
         }
 
