@@ -236,9 +236,8 @@ namespace VL.HDE
                     }
                     else
                     {
-                        // Lets the current active document stay in front: a window with no dock state of its own
-                        // (a tool window such as the console) docks beside the documents, not among them
-                        docHost.Show(panel.EditorControl.DockPanel, docHost.ShowHint == DockState.Unknown ? DockState.DockRight : docHost.ShowHint);
+                        // Lets the current active document stay in front
+                        docHost.Show(panel.EditorControl.DockPanel);
                     }
                 }
             }

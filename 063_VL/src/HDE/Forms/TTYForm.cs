@@ -22,6 +22,8 @@ namespace VL.HDE.Forms
 			// Die Unterstützung für den Windows Form-Designer ist erforderlich.
 			//
 			InitializeComponent();
+			// Docks beside the patch, not over it among the documents.
+			ShowHint = WeifenLuo.WinFormsUI.Docking.DockState.DockRight;
 
 			// The banner is written before any caller can print, so it always heads the console
 			// output.
