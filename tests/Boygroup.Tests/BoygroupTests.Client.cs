@@ -47,6 +47,18 @@ namespace Boygroup.Tests
 
             static VLSession Session => SessionManager.Instance.Session;
 
+            static bool IsStarted()
+            {
+                try
+                {
+                    return Session.SynchronizationContext != null;
+                }
+                catch (InvalidOperationException)
+                {
+                    return false;
+                }
+            }
+
             public bool IsServing()
             {
                 if (failure != null)
@@ -72,18 +84,21 @@ namespace Boygroup.Tests
             }).Wait();
 
             /// <summary>The client's document of the server's file: its Counter pad's comment, whether it is saved, the canvas its window shows.</summary>
-            public string Shows(string document) => failure?.ToString() ?? OnSessionThread(Session, async () =>
+            public string Shows(string document) => failure?.ToString() ?? (!IsStarted() ? "not started" : OnSessionThread(Session, async () =>
             {
                 if (!Session.CurrentSolution.DocumentMap.TryGetValue(document, out var doc))
                     return "no document";
                 var window = SessionManager.Instance.EditorControl.CanvasWindows.FirstOrDefault(w => w.ViewModel.Document == document);
                 var comment = doc.GetDescendents().OfType<Pad>().First(p => p.Name == "Counter").Comment;
                 return $"comment={comment} saved={doc.IsSaved} canvas={window?.CanvasView?.Canvas.Identity}";
-            }).Result;
+            }).Result);
 
             public void Exit()
             {
-                if (!ended)
+                // (A start that has not come so far is waited for.)
+                for (var i = 0; i < 600 && !ended && !IsStarted(); i++)
+                    Thread.Sleep(50);
+                if (!ended && IsStarted())
                     Session.SynchronizationContext.Post(_ => SessionManager.Instance.ExitThread(), null);
                 // (Thread.Join across domains crashes Mono.)
                 for (var i = 0; i < 600 && !ended; i++)
