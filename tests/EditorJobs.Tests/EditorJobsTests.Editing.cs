@@ -12,12 +12,13 @@ namespace EditorJobs.Tests
     public partial class EditorJobsTests
     {
         /// <summary>
-        /// The selection menu (right click on a selected node) lists its Edit entries for the Int32 "+" (no pin group): Add/Remove
-        /// Input Pin ask the node's first pin group, Add/Remove Output Pin its last one (index -1); none is there, so they change
-        /// nothing.
+        /// The selection menu (right click on a selected node) lists its Edit entries. The Int32 "+" has an input group (two
+        /// inputs and an output of one type, its lifting): Add Input Pin adds "Input 3", Remove Input Pin then takes it away;
+        /// Add Output Pin asks its last pin group (index -1), an output group it lacks, and is disabled. A node with no pin group
+        /// at all (Negate [Decimal], one input, added with the node browser) can add neither.
         /// </summary>
         [Fact]
-        public void SelectionMenuListsTheEditEntriesOfANodeWithoutPinGroup()
+        public void SelectionMenuListsTheEditEntriesOfNodesWithAndWithoutPinGroup()
         {
             editor.Run(async e =>
             {
@@ -25,20 +26,39 @@ namespace EditorJobs.Tests
                 var provider = e.SessionManager.EditorControl.NavigationMenu.Provider;
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2 && provider.ActiveCanvas?.Nodes.Count() == 2), "patch not settled " + e.Output);
                 await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
-                Click(view, new PointF(210, 158));
-                Assert.True(await Until(() => view.SelectedNodes.SingleOrDefault()?.Model is VL.Model.Node n && n.Bounds.Position.X == 200), "no selection");
-
+                var names = new[] { "Add Input Pin", "Remove Input Pin", "Add Output Pin", "Remove Output Pin" };
+                VL.Model.Node Node(float x) => view.Canvas.Nodes.Single(n => n.Bounds.Position.X == x);
                 // The menu the right click shows for the selection (the canvas builds it as the selection changes).
-                var edit = view.ContextMenu.Provider.MenuEntries.Single(m => m.Name == "Edit");
-                var entries = edit.Entries.OfType<MenuEntry>().Where(m => m.Visible).ToDictionary(m => m.Name, m => (m, m.Enabled));
-                Assert.True(entries["Delete"].Enabled);
-                var pins = view.Canvas.Nodes.Single(n => n.Bounds.Position.X == 200).Pins.Count();
-                var swaps = 0;
-                e.Session.TargetCompilationUpdated += (s, a) => { swaps++; return Task.CompletedTask; };
-                foreach (var name in new[] { "Add Input Pin", "Remove Input Pin", "Add Output Pin", "Remove Output Pin" })
-                    entries[name].m.Click();
-                await Until(() => swaps > 0, 3);
-                Assert.Equal(pins, view.Canvas.Nodes.Single(n => n.Bounds.Position.X == 200).Pins.Count());
+                async Task<System.Collections.Generic.Dictionary<string, MenuEntry>> EditEntries(float x)
+                {
+                    Click(view, new PointF(600, 600));
+                    Click(view, new PointF(x + 10, Node(x).Bounds.Position.Y + 8));
+                    Assert.True(await Until(() => view.SelectedNodes.SingleOrDefault()?.Model is VL.Model.Node n && n.Bounds.Position.X == x), "no selection");
+                    var edit = view.ContextMenu.Provider.MenuEntries.Single(m => m.Name == "Edit");
+                    return edit.Entries.OfType<MenuEntry>().Where(m => m.Visible && names.Contains(m.Name)).ToDictionary(m => m.Name);
+                }
+
+                var entries = await EditEntries(200);
+                Assert.Equal((true, false), (entries["Add Input Pin"].Enabled, entries["Add Output Pin"].Enabled));
+                entries["Add Input Pin"].Click();
+                Assert.True(await Until(() => Node(200).Inputs.Any(p => p.Name == "Input 3")), "no pin added");
+                entries = await EditEntries(200);
+                entries["Remove Input Pin"].Click();
+                Assert.True(await Until(() => !Node(200).Inputs.Any(p => p.Name == "Input 3")), "pin not removed");
+
+                Click(view, new PointF(400, 150));
+                Click(view, new PointF(400, 150));
+                var browser = e.SessionManager.EditorControl.NodeBrowser;
+                Assert.True(await Until(() => browser.Visible));
+                Choose(browser, "Negate", "Negate");
+                Choose(browser, "Decimal", "Decimal [System]");
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 3), "no node: " + Diag(browser));
+                var added = view.Canvas.Nodes.Last();
+                entries = await EditEntries(added.Bounds.Position.X);
+                Assert.Equal((false, false), (entries["Add Input Pin"].Enabled, entries["Add Output Pin"].Enabled));
+                Assert.Single(added.Inputs);
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "added node not undone");
             });
         }
 

@@ -2063,7 +2063,9 @@ namespace VL.Model
                 // with this lifting are assumed to have at least two inputs.
                 pinDef = nodeDef.Inputs[1];
                 var pinGroupName = pinDef.GetPinGroupName();
-                node = node.AddPin(pinGroupName, pinDef.IsInput).ParentNode;
+                // The lifting takes the group's pins numbered on ("Input", "Input 2", then "Input 3").
+                var count = node.Pins.Count(p => p.IsInput == pinDef.IsInput && PatchAndDataflowHelpers.GetPinGroupName(p) == pinGroupName);
+                node = node.AddPin($"{pinGroupName} {count + 1}", pinDef.IsInput).ParentNode;
             }
 
             // Any added input moves the last apply pin to the final input index, so it stays at
