@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using VL.HDE.Forms;
 using VL.HDE.PatchEditor;
@@ -12,35 +13,46 @@ namespace EditorJobs.Tests
     public partial class EditorJobsTests
     {
         /// <summary>
-        /// Quad menu → Windows → Documentation, the document chosen (no canvas): a Summary typed for it reaches the model when
-        /// the (docked) window is closed, Save All writes it to the file and loading reads it back.
+        /// Quad menu → Windows → Documentation shows the patch's definition (Application): a Summary typed for it reaches the model
+        /// when the user shows the patch again (quad menu → Documents), which hides the docked window; so does one typed for the
+        /// document (chosen in the pulldown). Save All writes both to the file and loading reads them back.
         /// </summary>
         [Fact]
-        public void ADocumentSummaryTypedInTheDocumentationWindowIsSavedAndReadBack()
+        public void SummariesTypedInTheDocumentationWindowAreSavedAndReadBack()
         {
             editor.Run(async e =>
             {
                 var sm = e.SessionManager;
                 var view = e.TheCanvasView();
                 var quad = sm.EditorControl.NavigationMenu.Provider.QuadMenu;
-                ((MenuEntry)Item(Item(quad, "Windows"), "Documentation")).Click();
-                var documentation = sm.GetForm<DocumentationForm>();
-                var panel = documentation.Controls.Find("MainPanel", true).Single();
-                Assert.True(await Until(() => documentation.Visible && panel.Controls.Count == 1), "no documentation window");
-                ((ComboBox)documentation.Controls.Find("CanvasPulldown", true).Single()).SelectedIndex = 0;
-                Assert.True(await Until(() => panel.Controls.OfType<DocumentInfoControl>().Any()), "no document documentation");
+                VL.Model.Node Application(VL.Model.Document d) => d.AllTopLevelDefinitions.Single(n => n.Name == "Application");
+                async Task<DocumentationForm> Open<TInfo>()
+                {
+                    ((MenuEntry)Item(Item(quad, "Windows"), "Documentation")).Click();
+                    var documentation = sm.GetForm<DocumentationForm>();
+                    Assert.True(await Until(() => documentation.Visible && documentation.Controls.Find("MainPanel", true).Single().Controls.OfType<TInfo>().Any()), "no " + typeof(TInfo).Name);
+                    return documentation;
+                }
+                async Task TypeAndShowThePatch(DocumentationForm documentation, string summary)
+                {
+                    var box = documentation.Controls.Find("Summary", true).Single().Controls.Find("TextBox", true).OfType<TextBox>().Single();
+                    box.Focus();
+                    box.Text = summary;
+                    ((MenuEntry)Item(Item(quad, "Documents"), DocumentFile)).Click();
+                    Assert.True(await Until(() => !documentation.Visible && sm.EditorControl.SelectedCanvasView == view), "patch not shown again");
+                }
 
-                var box = panel.Controls.Find("Summary", true).Single().Controls.Find("TextBox", true).OfType<TextBox>().Single();
-                box.Focus();
-                box.Text = "Adds and counts.";
-                // The window is docked (never deactivated): closing it writes the entries.
-                documentation.Close();
-                Assert.True(await Until(() => sm.GetForm<DocumentationForm>() == null && sm.EditorControl.SelectedCanvasView == view), "documentation not closed");
+                await TypeAndShowThePatch(await Open<TaggedInfoControl>(), "Counts up.");
+                Assert.Equal("Counts up.", Application(e.Session.CurrentSolution.DocumentMap[e.Document]).Summary);
+                var documentation = await Open<TaggedInfoControl>();
+                ((ComboBox)documentation.Controls.Find("CanvasPulldown", true).Single()).SelectedIndex = 0;
+                await TypeAndShowThePatch(await Open<DocumentInfoControl>(), "Adds and counts.");
                 Assert.Equal("Adds and counts.", e.Session.CurrentSolution.DocumentMap[e.Document].Summary);
                 ((MenuEntry)Item(quad, "Save All")).Click();
 
-                Assert.True(await Until(() => File.ReadAllText(e.Document).Contains("Adds and counts.")), "summary not saved");
-                Assert.Equal("Adds and counts.", e.Session.CurrentSolution.DocumentMap[e.Document].Reload().Summary);
+                Assert.True(await Until(() => File.ReadAllText(e.Document).Contains("Adds and counts.")), "summaries not saved");
+                var reloaded = e.Session.CurrentSolution.DocumentMap[e.Document].Reload();
+                Assert.Equal(("Adds and counts.", "Counts up."), (reloaded.Summary, Application(reloaded).Summary));
             });
         }
     }

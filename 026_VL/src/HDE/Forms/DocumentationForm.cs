@@ -87,7 +87,7 @@ namespace VL.HDE.Forms
         private void DocumentationForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             FSession.SolutionUpdated -= InspectBySolutionUpdateAsync;
-            // Docked, the window is never deactivated: closing it writes the pending edits.
+            // Docked, the window is not deactivated: closing it writes the pending edits.
             Save();
         }
 
@@ -98,6 +98,16 @@ namespace VL.HDE.Forms
         void DocumentationForm_Deactivate(object sender, EventArgs e)
         {
             Save();
+        }
+
+        /// <summary>
+        /// Docked among the documents, the window is hidden when another document is shown (it is
+        /// not deactivated then): that writes the pending edits as well.
+        /// </summary>
+        void DocumentationForm_VisibleChanged(object sender, EventArgs e)
+        {
+            if (!Visible)
+                Save();
         }
 
         public void InspectByElement(VL.Model.Element elementToInspect)
@@ -577,6 +587,7 @@ namespace VL.HDE.Forms
             this.Name = "DocumentationForm";
             this.Text = "Documentation";
             this.Deactivate += new System.EventHandler(this.DocumentationForm_Deactivate);
+            this.VisibleChanged += new System.EventHandler(this.DocumentationForm_VisibleChanged);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.DocumentationForm_FormClosing);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
