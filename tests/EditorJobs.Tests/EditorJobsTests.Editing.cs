@@ -84,7 +84,7 @@ namespace EditorJobs.Tests
         /// <summary>
         /// A "+" added with the node browser (Single), then document menu → Save As… to another file: the file holds the node's
         /// reference with the node's own kind (OperationNode, as a document has it), the document reloaded from it keeps that
-        /// kind, and the session compiles it at its new path (the Counter pad keeps its type), unchanged; the document menu's
+        /// kind, and the session compiles it at its new path (the Counter pad keeps its type), unchanged, listed as recent; the document menu's
         /// Reload after it rereads the file with its dependencies resolved (mscorlib).
         /// </summary>
         [Fact]
@@ -126,6 +126,7 @@ namespace EditorJobs.Tests
                     "not compiled: " + VL.Lang.PublicAPI.ElementHelpers.GetTooltip(view.Canvas.Pads.Single(p => p.Name == "Counter"), VL.Lang.Symbols.SymbolRendering.ElementPart.Undecided) + e.Output);
 
                 Assert.False(provider.ActiveDocument.IsChanged, "changed after Save As");
+                Assert.Equal(copy, e.SessionManager.RecentDocuments.First().Path);
 
                 // Saved back to its file, which then gets its first content again: Reload rereads it with its dependencies resolved.
                 System.IO.File.Delete(e.Document);

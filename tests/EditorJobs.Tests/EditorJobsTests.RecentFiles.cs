@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using VL.Model;
 using Xunit;
 using static EditorJobs.Tests.EditorHost;
@@ -12,8 +9,8 @@ namespace EditorJobs.Tests
     public partial class EditorJobsTests
     {
         /// <summary>
-        /// The canvas window tab's "Save AddAndCount.vl" saves through the session, which records the document as recent:
-        /// RecentDocuments.txt in the user folder (the folder the installer makes, README) lists it for the next start.
+        /// The document menu's Save (the document button's menu) records the document as recent, as the session's own Save
+        /// does: RecentDocuments.txt in the user folder (the folder the installer makes, README) lists it for the next start.
         /// </summary>
         [Fact]
         public void SavingADocumentRecordsItAsRecent()
@@ -21,9 +18,9 @@ namespace EditorJobs.Tests
             editor.Run(async e =>
             {
                 Directory.CreateDirectory(VLSession.UserAppDataFolder);
-                var window = e.TheCanvasView().CanvasWindow;
-                var entries = (IEnumerable<ToolStripMenuItem>)window.GetType().GetMethod("GetTabContextMenuEntries", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
-                entries.Single(i => i.Text == "Save " + DocumentFile).PerformClick();
+                var provider = e.SessionManager.EditorControl.NavigationMenu.Provider;
+                Assert.True(await Until(() => provider.ActiveDocument?.FilePath == e.Document), "no active document");
+                ((VL.Lang.Menu.MenuEntry)Entry(provider.ActiveDocumentMenu.Entries, "Save")).Click();
 
                 Assert.Equal(e.Document, e.SessionManager.RecentDocuments.First().Path);
                 var file = Path.Combine(VLSession.UserAppDataFolder, "RecentDocuments.txt");

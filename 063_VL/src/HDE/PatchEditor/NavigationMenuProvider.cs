@@ -621,6 +621,8 @@ namespace VL.HDE.PatchEditor
         {
             // Saving changes no code, so the new solution is made current without compiling.
             Solution.GetDocument((DocumentId)menuEntry.Tag).Save().Solution.MakeCurrent(SolutionUpdateKind.DontCompile);
+            // Listed as recent, as the session's own Save and Save As do.
+            FSessionManager.AddToRecentDocuments(Solution.GetDocument((DocumentId)menuEntry.Tag).FilePath);
             OnUpdate?.Invoke();
         }
 
@@ -648,6 +650,7 @@ namespace VL.HDE.PatchEditor
                 // Unlike Save, the document is reread from its new path (ids, relative dependencies): the session restores
                 // and compiles it, as the session's own Save As does, so the running patch keeps its symbols and values.
                 solution.RestoreAndMakeCurrent();
+                FSessionManager.AddToRecentDocuments(sfd.FileName);
                 OnUpdate?.Invoke();
             }
         }
