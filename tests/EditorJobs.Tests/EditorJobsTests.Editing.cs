@@ -40,6 +40,11 @@ namespace EditorJobs.Tests
 
                 var entries = await EditEntries(200);
                 Assert.Equal((true, false), (entries["Add Input Pin"].Enabled, entries["Add Output Pin"].Enabled));
+                // As the menu shows, its Edit submenu draws with the menu's renderer (under Mono it keeps its own otherwise,
+                // which draws enabled entries dim and disabled ones bright).
+                view.ContextMenu.Show(view.GraphEditor, 0, 0);
+                Assert.Same(view.ContextMenu.Renderer, view.ContextMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Edit").DropDown.Renderer);
+                view.ContextMenu.Close();
                 entries["Add Input Pin"].Click();
                 Assert.True(await Until(() => Node(200).Inputs.Any(p => p.Name == "Input 3")), "no pin added");
                 entries = await EditEntries(200);

@@ -72,6 +72,8 @@ namespace VL.HDE.PatchEditor
             result.Enabled = menuEntry.Enabled;
             ((ToolStripDropDownMenu)result.DropDown).ShowImageMargin = false;
             ((ToolStripDropDownMenu)result.DropDown).ShowCheckMargin = false;
+            // Mono's submenus keep the renderer they were created with (.NET's follow their owner's)
+            result.DropDown.Renderer = Renderer;
             if (result.Enabled)
             {
                 result.ForeColor = Styles.Instance.Catalog(".font.node-font").Fill.Color.ToDrawingColor();
