@@ -14,8 +14,9 @@ namespace EditorJobs.Tests
     {
         /// <summary>
         /// Quad menu → Windows → Documentation shows the patch's definition (Application): a Summary typed for it reaches the model
-        /// when the user shows the patch again (quad menu → Documents), which hides the docked window; so does one typed for the
-        /// document (chosen in the pulldown). Save All writes both to the file and loading reads them back.
+        /// when the user shows the patch again (quad menu → Documents), which hides the docked window; one typed for the document
+        /// (chosen in the pulldown) when the quad menu's Save All is clicked with the window still showing. Save All writes both to
+        /// the file and loading reads them back.
         /// </summary>
         [Fact]
         public void SummariesTypedInTheDocumentationWindowAreSavedAndReadBack()
@@ -33,26 +34,23 @@ namespace EditorJobs.Tests
                     Assert.True(await Until(() => documentation.Visible && documentation.Controls.Find("MainPanel", true).Single().Controls.OfType<TInfo>().Any()), "no " + typeof(TInfo).Name);
                     return documentation;
                 }
-                async Task TypeAndShowThePatch(DocumentationForm documentation, string summary)
-                {
-                    var box = documentation.Controls.Find("Summary", true).Single().Controls.Find("TextBox", true).OfType<TextBox>().Single();
-                    box.Focus();
-                    box.Text = summary;
-                    ((MenuEntry)Item(Item(quad, "Documents"), DocumentFile)).Click();
-                    Assert.True(await Until(() => !documentation.Visible && sm.EditorControl.SelectedCanvasView == view), "patch not shown again");
-                }
+                TextBox Summary(DocumentationForm documentation) =>
+                    documentation.Controls.Find("Summary", true).Single().Controls.Find("TextBox", true).OfType<TextBox>().Single();
 
-                await TypeAndShowThePatch(await Open<TaggedInfoControl>(), "Counts up.");
-                Assert.Equal("Counts up.", Application(e.Session.CurrentSolution.DocumentMap[e.Document]).Summary);
                 var documentation = await Open<TaggedInfoControl>();
-                ((ComboBox)documentation.Controls.Find("CanvasPulldown", true).Single()).SelectedIndex = 0;
-                await TypeAndShowThePatch(await Open<DocumentInfoControl>(), "Adds and counts.");
-                Assert.Equal("Adds and counts.", e.Session.CurrentSolution.DocumentMap[e.Document].Summary);
+                Summary(documentation).Text = "Counts up.";
+                ((MenuEntry)Item(Item(quad, "Documents"), DocumentFile)).Click();
+                Assert.True(await Until(() => !documentation.Visible && sm.EditorControl.SelectedCanvasView == view), "patch not shown again");
+                Assert.Equal("Counts up.", Application(e.Session.CurrentSolution.DocumentMap[e.Document]).Summary);
+                ((ComboBox)(await Open<TaggedInfoControl>()).Controls.Find("CanvasPulldown", true).Single()).SelectedIndex = 0;
+                Summary(await Open<DocumentInfoControl>()).Text = "Adds and counts.";
                 ((MenuEntry)Item(quad, "Save All")).Click();
 
                 Assert.True(await Until(() => File.ReadAllText(e.Document).Contains("Adds and counts.")), "summaries not saved");
                 var reloaded = e.Session.CurrentSolution.DocumentMap[e.Document].Reload();
                 Assert.Equal(("Adds and counts.", "Counts up."), (reloaded.Summary, Application(reloaded).Summary));
+                sm.GetForm<DocumentationForm>().Close();
+                Assert.True(await Until(() => sm.EditorControl.SelectedCanvasView == view), "patch not shown again");
             });
         }
     }

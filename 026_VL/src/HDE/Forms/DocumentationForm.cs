@@ -204,7 +204,7 @@ namespace VL.HDE.Forms
             MainPanel.Controls.Clear();
         }
 
-        void Save()
+        internal void Save()
         {
             // Save the current content
             if (FDocControl != null)

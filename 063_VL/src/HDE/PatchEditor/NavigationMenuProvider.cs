@@ -237,6 +237,12 @@ namespace VL.HDE.PatchEditor
             }
         }
 
+        /// <summary>
+        /// What is typed in the documentation window goes into the model before saving: docked, the window is not
+        /// deactivated when the user turns to this menu.
+        /// </summary>
+        static void WriteDocumentation() => Application.OpenForms.OfType<VL.HDE.Forms.DocumentationForm>().FirstOrDefault()?.Save();
+
         private void AddQuadMenuEntries(MenuEntry menuEntry)
         {
             var newEntry = new MenuEntry(
@@ -254,12 +260,12 @@ namespace VL.HDE.PatchEditor
             menuEntry.AddEntry(new MenuEntry(
                 "Save Roots",
                 Shortcuts.SaveRoots,
-                (e) => Session.SaveRootDocuments()));
+                (e) => { WriteDocumentation(); Session.SaveRootDocuments(); }));
 
             menuEntry.AddEntry(new MenuEntry(
                 "Save All",
                 Shortcuts.SaveAll,
-                (e) => Session.SaveAllDocuments()));
+                (e) => { WriteDocumentation(); Session.SaveAllDocuments(); }));
 
             if (FPatchEditor.IsStandalone)
             {
