@@ -53,6 +53,8 @@ namespace VL.HDE.PatchEditor
 
         private SessionManager FSessionManager;
 
+        private readonly WindowManager FWindowManager;
+
         private bool FPreventFromMenuUpdate = false;
 
         private MenuEntry FQuadMenu;
@@ -92,6 +94,7 @@ namespace VL.HDE.PatchEditor
             ActiveCanvas = editorControl.SelectedCanvasView?.Canvas;
             FPatchEditor = editorControl;
             FSessionManager = sessionManager;
+            FWindowManager = windowManager;
             // The menus follow the canvas the editor shows; the session's shortcuts look up the menu entries here.
             FPatchEditor.SelectedCanvasChanged += PatchEditor_SelectedCanvasChanged;
             sessionManager.Commands.NavigationMenuProvider = this;
@@ -241,7 +244,7 @@ namespace VL.HDE.PatchEditor
         /// What is typed in the documentation window goes into the model before saving: docked, the window is not
         /// deactivated when the user turns to this menu.
         /// </summary>
-        static void WriteDocumentation() => Application.OpenForms.OfType<VL.HDE.Forms.DocumentationForm>().FirstOrDefault()?.Save();
+        void WriteDocumentation() => FWindowManager.Windows.OfType<VL.HDE.Forms.DocumentationForm>().FirstOrDefault()?.Save();
 
         private void AddQuadMenuEntries(MenuEntry menuEntry)
         {
