@@ -68,6 +68,34 @@ namespace EditorJobs.Tests
         }
 
         /// <summary>
+        /// The Int32 "+" (linked to the Counter pad above it) dragged 120 px to the right ends 120 px further right: the linked pad
+        /// aligns it only within the snapping magnet (pressed beyond the magnet of the pad, so the press itself does not snap).
+        /// The move is undone at the end.
+        /// </summary>
+        [Fact]
+        public void LinkedNodeDraggedSidewaysEndsWhereItWasDropped()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "patch not settled " + e.Output);
+                await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
+                var plus = view.Canvas.Nodes.Single(n => n.Bounds.Position.X == 200).Identity;
+                float X() => view.Canvas.Nodes.Single(n => n.Identity == plus).Bounds.Position.X;
+                var start = new PointF(216, 160);
+                Mouse(view, "MouseMove", new PointF(600, 600), MouseButtons.None, 0);
+                Mouse(view, "MouseMove", start, MouseButtons.None, 0);
+                Mouse(view, "MouseDown", start);
+                for (var dx = 10; dx <= 120; dx += 10)
+                    Mouse(view, "MouseMove", new PointF(start.X + dx, start.Y));
+                Mouse(view, "MouseUp", new PointF(start.X + 120, start.Y));
+                Assert.True(await Until(() => X() == 320, 5), "node at X " + X());
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                Assert.True(await Until(() => X() == 200), "move not undone");
+            });
+        }
+
+        /// <summary>
         /// Mono's save dialog (the one the document menu opens): types the path and presses its Save button once it shows.
         /// </summary>
         static void SaveDialogAnswers(string path)

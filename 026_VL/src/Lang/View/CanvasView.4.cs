@@ -154,10 +154,10 @@ namespace VL.Lang.View
                         if (tba.HorizontalAlignment == HorizontalAlignment.Center)
                         {
                             // SnapToThoseOnly, when it has entries, replaces the picked
-                            // connectables. Otherwise SnapToThose is added to the picks, so those
-                            // can be candidates even outside the magnet.
+                            // connectables, those within the magnet. Otherwise SnapToThose is added
+                            // to the picks, so those can be candidates even outside the magnet.
                             foreach (var c in Instance.SnapToThoseOnly.Any() 
-                                ? Instance.SnapToThoseOnly.Where(_ => true) : Instance.GetPickPath<IConnectable>(magnetRectangleInViewSpace, PickyReason.Alignment).Concat(Instance.SnapToThose.Where(_ => true)))
+                                ? Instance.SnapToThoseOnly.Where(c => magnetRectangle.Contains(c.Center)) : Instance.GetPickPath<IConnectable>(magnetRectangleInViewSpace, PickyReason.Alignment).Concat(Instance.SnapToThose.Where(_ => true)))
                             {
                                 if (!Instance.dontSnapTowards.Contains(c.DataHub.Identity))
                                 {
