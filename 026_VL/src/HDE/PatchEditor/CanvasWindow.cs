@@ -555,9 +555,10 @@ namespace VL.HDE.PatchEditor
             // Alt combinations are seen as well as plain keys.
             if (m.Msg == 0x100 || m.Msg == 0x0104)
             {
-                // Bit 30 of lParam is set when the key was already down, so auto-repeat is dropped
-                // and the canvas sees one KeyDown per physical press.
-                bool repeatedKeyPress = (((int)(m.LParam) >> 30) & 1) == 1;
+                // A key the canvas already holds down is auto-repeat, so it is dropped and the
+                // canvas sees one KeyDown per physical press (Mono sets bit 30 of lParam, the
+                // key's previous state, on every key down).
+                bool repeatedKeyPress = canvasView.KeyEventHandler.IsPressed((VL.Lib.IO.Keys)KeyData.KeyCode);
                 if (!repeatedKeyPress)
                 {
                     canvasView.KeyEventHandler.KeyDown(canvasView, KeyData.ToVKeyEventArgs());
