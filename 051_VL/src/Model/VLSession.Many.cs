@@ -1324,7 +1324,8 @@ namespace VL.Model
         internal VL.Model.Internal.Solution ApplyDiff(VL.Model.Internal.Solution @base, VL.Model.Internal.Solution local, VL.Model.Internal.Solution remote)
         {
             var remoteDiff = @base.Diff(remote);
-            return local.Apply(remoteDiff, false);
+            // The remote changes are the compiler's: they keep each document's saved flag, as in the compilation (a document saved meanwhile stays saved).
+            return local.Apply(remoteDiff, false).UpdateChildren(e => e is Internal.Document d && local.Children.FirstOrDefault(c => c.Identity == d.Identity) is Internal.Document l ? d.WithIsSaved(l.IsSaved) : e);
         }
 
         void UpdateRootDocuments(Solution solution)
