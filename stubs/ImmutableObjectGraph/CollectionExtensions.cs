@@ -2,14 +2,15 @@
 // of the generated immutable classes replace, extend and shrink their collection fields with these.
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 
 namespace ImmutableObjectGraph
 {
     public static class CollectionExtensions
     {
-        /// <summary>The same (empty) array with the given values, in their order.</summary>
+        /// <summary>The same (empty) array with the given values, in their order; the array itself when it holds them already.</summary>
         public static ImmutableArray<T> ResetContents<T>(this ImmutableArray<T> array, IEnumerable<T> values)
-            => ImmutableArray.CreateRange(values);
+            => !array.IsDefault && array.SequenceEqual(values) ? array : ImmutableArray.CreateRange(values);
 
         /// <summary>The set (same comparer) holding only the given values.</summary>
         public static ImmutableHashSet<T> ResetContents<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
