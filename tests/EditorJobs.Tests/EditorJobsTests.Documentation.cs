@@ -13,10 +13,11 @@ namespace EditorJobs.Tests
     public partial class EditorJobsTests
     {
         /// <summary>
-        /// Quad menu → Windows → Documentation shows the patch's definition (Application): a Summary typed for it reaches the model
-        /// when the user shows the patch again (quad menu → Documents), which hides the docked window; one typed for the document
-        /// (chosen in the pulldown) when the quad menu's Save All is clicked with the window still showing. Save All writes both to
-        /// the file and loading reads them back.
+        /// Quad menu → Windows → Documentation shows the patch's definition (Application): a Summary typed for the document (chosen
+        /// in the pulldown) reaches the model when the user shows the patch again (quad menu → Documents), which hides the docked
+        /// window; one typed for the Application (shown again) when the quad menu's Save All is clicked with the window still showing.
+        /// Save All writes both to the file and loading reads them back; the document stays saved when the compile of the written
+        /// entries ends after the save and when closing the window writes them once more.
         /// </summary>
         [Fact]
         public void SummariesTypedInTheDocumentationWindowAreSavedAndReadBack()
@@ -38,19 +39,23 @@ namespace EditorJobs.Tests
                     documentation.Controls.Find("Summary", true).Single().Controls.Find("TextBox", true).OfType<TextBox>().Single();
 
                 var documentation = await Open<TaggedInfoControl>();
-                Summary(documentation).Text = "Counts up.";
+                ((ComboBox)documentation.Controls.Find("CanvasPulldown", true).Single()).SelectedIndex = 0;
+                Summary(await Open<DocumentInfoControl>()).Text = "Adds and counts.";
                 ((MenuEntry)Item(Item(quad, "Documents"), DocumentFile)).Click();
                 Assert.True(await Until(() => !documentation.Visible && sm.EditorControl.SelectedCanvasView == view), "patch not shown again");
-                Assert.Equal("Counts up.", Application(e.Session.CurrentSolution.DocumentMap[e.Document]).Summary);
-                ((ComboBox)(await Open<TaggedInfoControl>()).Controls.Find("CanvasPulldown", true).Single()).SelectedIndex = 0;
-                Summary(await Open<DocumentInfoControl>()).Text = "Adds and counts.";
+                Assert.Equal("Adds and counts.", e.Session.CurrentSolution.DocumentMap[e.Document].Summary);
+                Summary(await Open<TaggedInfoControl>()).Text = "Counts up.";
                 ((MenuEntry)Item(quad, "Save All")).Click();
+                var compilation = e.Session.CurrentSolution.Compilation;
 
-                Assert.True(await Until(() => File.ReadAllText(e.Document).Contains("Adds and counts.")), "summaries not saved");
+                Assert.True(await Until(() => File.ReadAllText(e.Document).Contains("Counts up.")), "summaries not saved");
                 var reloaded = e.Session.CurrentSolution.DocumentMap[e.Document].Reload();
                 Assert.Equal(("Adds and counts.", "Counts up."), (reloaded.Summary, Application(reloaded).Summary));
+                Assert.True(await Until(() => e.Session.CurrentSolution.Compilation != compilation), "not compiled " + e.Output);
+                Assert.False(e.Session.CurrentSolution.DocumentMap[e.Document].IsChanged, "marked changed by the compile after Save All");
                 sm.GetForm<DocumentationForm>().Close();
                 Assert.True(await Until(() => sm.EditorControl.SelectedCanvasView == view), "patch not shown again");
+                Assert.False(e.Session.CurrentSolution.DocumentMap[e.Document].IsChanged, "marked changed by closing the window");
             });
         }
     }
