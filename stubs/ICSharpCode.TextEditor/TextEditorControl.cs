@@ -1,7 +1,9 @@
 // Stand-in for ICSharpCode.TextEditor's TextEditorControl (package not served): a RichTextBox that shows the text and
 // colours the keywords of the highlighting mode set with SetHighlighting (modes come from the .xshd files that
 // HighlightingManager's providers found; without one the text stays plain, as in the original).
+using System.Collections.Generic;
 using System.Drawing;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ICSharpCode.TextEditor.Document;
@@ -12,6 +14,7 @@ namespace ICSharpCode.TextEditor
     {
         readonly RichTextBox box;
         HighlightingMode mode;
+        string text = string.Empty;
 
         public TextEditorControl()
         {
@@ -29,10 +32,10 @@ namespace ICSharpCode.TextEditor
 
         public override string Text
         {
-            get => box.Text;
+            get => text;
             set
             {
-                box.Text = value ?? string.Empty;
+                text = value ?? string.Empty;
                 Highlight();
             }
         }
@@ -51,20 +54,34 @@ namespace ICSharpCode.TextEditor
             Highlight();
         }
 
+        // The text goes into the box once, as RTF with the keywords coloured: selecting each keyword would move the caret and
+        // scroll the box, and under Mono a scroll can wait for ever for an X event that the other message loop took.
         void Highlight()
         {
-            box.SelectAll();
-            box.SelectionColor = ForeColor;
+            var colors = new List<Color> { ForeColor };
+            var colorAt = new int[text.Length];
             if (mode != null)
             {
                 foreach (var group in mode.KeywordGroups)
-                    foreach (Match m in group.Pattern.Matches(box.Text))
-                    {
-                        box.Select(m.Index, m.Length);
-                        box.SelectionColor = group.Color;
-                    }
+                {
+                    colors.Add(group.Color);
+                    foreach (Match m in group.Pattern.Matches(text))
+                        for (int i = m.Index; i < m.Index + m.Length; i++)
+                            colorAt[i] = colors.Count - 1;
+                }
             }
-            box.Select(0, 0);
+            var rtf = new StringBuilder(@"{\rtf1{\colortbl;");
+            foreach (var c in colors)
+                rtf.Append($@"\red{c.R}\green{c.G}\blue{c.B};");
+            rtf.Append('}');
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (i == 0 || colorAt[i] != colorAt[i - 1])
+                    rtf.Append($@"\cf{colorAt[i] + 1} ");
+                var ch = text[i];
+                rtf.Append(ch == '\n' ? @"\par " : ch == '\\' || ch == '{' || ch == '}' ? "\\" + ch : ch > 127 ? $@"\u{(short)ch}?" : ch.ToString());
+            }
+            box.Rtf = rtf.Append('}').ToString();
         }
 
         internal void Repaint() => box.Invalidate();
