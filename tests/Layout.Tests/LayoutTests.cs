@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using VL.HDE.Forms;
 using VL.Lang.Menu;
 using VL.UI.Forms;
 using Xunit;
@@ -13,8 +14,8 @@ namespace Layout.Tests
 {
     /// <summary>
     /// The editor's next start, as Program.Main runs it (SessionManager on an STA thread), over the layout the previous one
-    /// wrote on closing: the document's canvas window and, in front of it among the documents, the export window of the
-    /// document (layout.xml, as the editor writes it, for AddAndCount.vl).
+    /// wrote on closing: the document's canvas window, the export window of the document and, in front of them among the
+    /// documents, the code viewer (layout.xml, as the editor writes it, for AddAndCount.vl).
     /// </summary>
     public class LayoutTests
     {
@@ -37,7 +38,7 @@ namespace Layout.Tests
         }
 
         [Fact]
-        public void TheNextStartShowsTheDocumentWithItsNavigationBarAndTheExportWindowNamesIt()
+        public void TheNextStartShowsTheDocumentWithItsNavigationBarTheExportWindowNamesItAndTheCodeViewerItsCode()
         {
             var folder = Path.Combine(Path.GetTempPath(), "Layout.Tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -51,7 +52,7 @@ namespace Layout.Tests
                 "--user-packages-folder", Path.Combine(folder, "Packages"), "--allowmultiple", "--noextensions", document };
 
             Exception failure = null;
-            bool navigationBar = false, exportWindowRestored = false, exportWindowAfterF10 = false;
+            bool navigationBar = false, exportWindowRestored = false, exportWindowAfterF10 = false, codeShown = false;
             string shown = null, navigation = null;
             var thread = new Thread(() =>
             {
@@ -74,6 +75,8 @@ namespace Layout.Tests
                             bool NamesTheDocument(AppExporterForm f) => f != null
                                 && Controls(f).OfType<Label>().Any(l => l.Text == document)
                                 && Controls(f).OfType<Button>().Any(b => b.Text == "Export" && b.Enabled);
+                            var code = Controls(sessionManager.GetForm<CodeViewerForm>()).OfType<RichTextBox>().Single();
+                            codeShown = await Until(() => code.Text.Contains("class AddAndCountApplication_P"));
                             exportWindowRestored = NamesTheDocument(sessionManager.GetForm<AppExporterForm>());
                             // Quad menu → Export current definition (F10)
                             var export = editor.NavigationMenu.Provider.QuadMenu.Entries.First(m => m.Name == "Export current definition");
@@ -104,6 +107,7 @@ namespace Layout.Tests
             Assert.True(navigationBar, $"navigation bar: {navigation}, active canvas of {shown}");
             Assert.True(exportWindowRestored, "the restored export window does not name the document");
             Assert.True(exportWindowAfterF10, "the export window (F10) does not name the document");
+            Assert.True(codeShown, "the restored code viewer does not show the code");
         }
     }
 }
