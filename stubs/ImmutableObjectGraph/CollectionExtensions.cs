@@ -12,9 +12,9 @@ namespace ImmutableObjectGraph
         public static ImmutableArray<T> ResetContents<T>(this ImmutableArray<T> array, IEnumerable<T> values)
             => !array.IsDefault && array.SequenceEqual(values) ? array : ImmutableArray.CreateRange(values);
 
-        /// <summary>The set (same comparer) holding only the given values.</summary>
+        /// <summary>The set (same comparer) holding only the given values; the set itself when it holds them already.</summary>
         public static ImmutableHashSet<T> ResetContents<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
-            => set.Clear().Union(values);
+            => set.SetEquals(values) ? set : set.Clear().Union(values);
 
         public static ImmutableHashSet<T> AddRange<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
             => set.Union(values);
