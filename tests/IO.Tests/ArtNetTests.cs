@@ -33,6 +33,8 @@ namespace IO.Tests
                     }
                 }
                 catch (ObjectDisposedException) { }
+                // Under Mono the receive pending when the client is disposed ends as "interrupted".
+                catch (SocketException) when (udp.Client == null) { }
             }
 
             public void Dispose() => udp.Dispose();
