@@ -448,6 +448,9 @@ namespace VL.Lang.Packages
 
                     // Each emit overwrites the dll and xml, plus the pdb in debug mode. A failed
                     // emit can still leave behind a file that was already created.
+                    // The old dll is removed first, not rewritten: Mono maps a loaded assembly from its file without
+                    // a lock, so another running editor that loaded it would crash on the rewritten bytes.
+                    File.Delete(output.FullName);
                     using (var outPeStream = File.Create(output.FullName))
                     using (var outPdbStream = debug ? File.Create(Path.ChangeExtension(output.FullName, ".pdb")) : null)
                     using (var outDocStream = File.Create(Path.ChangeExtension(output.FullName, ".xml")))
