@@ -10,11 +10,17 @@ namespace ImmutableObjectGraph
     {
         /// <summary>The same (empty) array with the given values, in their order; the array itself when it holds them already.</summary>
         public static ImmutableArray<T> ResetContents<T>(this ImmutableArray<T> array, IEnumerable<T> values)
-            => !array.IsDefault && array.SequenceEqual(values) ? array : ImmutableArray.CreateRange(values);
+        {
+            var items = ImmutableArray.CreateRange(values);
+            return !array.IsDefault && array.SequenceEqual(items) ? array : items;
+        }
 
         /// <summary>The set (same comparer) holding only the given values; the set itself when it holds them already.</summary>
         public static ImmutableHashSet<T> ResetContents<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
-            => set.SetEquals(values) ? set : set.Clear().Union(values);
+        {
+            var items = set.Clear().Union(values);
+            return set.SetEquals(items) ? set : items;
+        }
 
         public static ImmutableHashSet<T> AddRange<T>(this ImmutableHashSet<T> set, IEnumerable<T> values)
             => set.Union(values);
