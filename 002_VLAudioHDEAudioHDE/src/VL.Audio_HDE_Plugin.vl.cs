@@ -220,8 +220,8 @@ namespace _VL_Audio_HDE_.Audio.HDE
             // once, because the region's creator outputs null.
             var output_FLzzbYZKISBMMMPvv2IWvY = (VL.ImGui.Context)customRegion_yN7sK3VIkr3LtZtiaVvBoz.OutputValues[0];
             var loopVar_K1scG1Z0ikJNjahgyLKOKv = FFT_Values_In;
-            // The same constant colour feeds both link 1 and link 6 of the second region. In that
-            // region it is the plot style value on pin 4.
+            // The constant colour feeds link 1 of the second region. In that region it is the
+            // plot style value on pin 4.
             var loopVar_AFsNUdXleuQMfdt00DqV3o = (VL.Core.Optional<Stride.Core.Mathematics.Color4>)input_2vfgjhGl2mxPSsa2rQl8m8;
             // The eleventh theme colour is used as the plot style colour on pin 3 and as the label
             // colour for the frequency display.
@@ -260,7 +260,7 @@ namespace _VL_Audio_HDE_.Audio.HDE
             customRegion_J7ShuX5lUTzLy3yuz2tWls.AddIncomingLink(typeof(VL.Lib.Collections.Spread<float>), 5);
             customRegion_J7ShuX5lUTzLy3yuz2tWls.AddIncomingLink(typeof(Stride.Core.Mathematics.Color4), 6);
             customRegion_J7ShuX5lUTzLy3yuz2tWls.SetInputValues(System.Array.Empty<object>());
-            customRegion_J7ShuX5lUTzLy3yuz2tWls.SetIncomingLinkValues(new object[] {input_DVte595rnFjOpEUYPiLJCB, loopVar_AFsNUdXleuQMfdt00DqV3o, loopVar_ZrhRGy6TrpBORMO03c55cV, loopVar_3u3M5U2qZZYNZLcfj1DdiU, input_DVte595rnFjOpEUYPiLJCB, loopVar_K1scG1Z0ikJNjahgyLKOKv, loopVar_NFOLugXxc2GMYiJFTP82Pi});
+            customRegion_J7ShuX5lUTzLy3yuz2tWls.SetIncomingLinkValues(new object[] {input_DVte595rnFjOpEUYPiLJCB, loopVar_AFsNUdXleuQMfdt00DqV3o, loopVar_ZrhRGy6TrpBORMO03c55cV, loopVar_3u3M5U2qZZYNZLcfj1DdiU, input_DVte595rnFjOpEUYPiLJCB, loopVar_K1scG1Z0ikJNjahgyLKOKv, loopVar_ZrhRGy6TrpBORMO03c55cV});
             customRegion_J7ShuX5lUTzLy3yuz2tWls.EndChanges();
             customRegion_J7ShuX5lUTzLy3yuz2tWls.PatchUpdator = new VL.AppServices.CompilerServices.CustomRegion.RegionPatchUpdator(closure.UpdateRegion_ca547fe876bd4baaa929aa12954e6438);
             customRegion_J7ShuX5lUTzLy3yuz2tWls.PatchDisposer = new VL.AppServices.CompilerServices.CustomRegion.RegionPatchDisposer(closure.DisposeRegion_42a22b90ecff4d119b8c3034e64b9b2f);
