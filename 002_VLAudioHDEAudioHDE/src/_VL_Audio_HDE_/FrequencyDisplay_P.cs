@@ -143,7 +143,7 @@ namespace _VL_Audio_HDE_
                 float bt = bs;
                 // bu is the horizontal width of one spread slot. Example: a width of 800 with 400
                 // frequencies gives 2 per slot.
-                _CoreLibBasics_.Primitive.Float32._Operations_.OperatorDivide_Integer(br, bt, out float bu);
+                _CoreLibBasics_.Primitive.Float32._Operations_.OperatorDivide(br, bt, out float bu);
                 // The offset mouse X is divided by the slot width to get a fractional slot
                 // position. Example: mouse X 100.1 minus 0.1 gives 100, and 100 / 2 gives 50.0.
                 _CoreLibBasics_.Primitive.Float32._Operations_.OperatorDivide(bq, bu, out float bv);
