@@ -161,9 +161,9 @@ namespace VL.Core.Viewer
                 var patch = svg.Descendants(ns + "path").FirstOrDefault();
                 ns = patch.GetDefaultNamespace();
                 // Attribute.ToString() yields the form d="…", so skipping two characters and
-                // trimming quotes leaves the bare data, e.g. d="m0 0l4 4" becomes M0 0L4 4;
-                // uppercasing makes every command read as absolute.
-                var pathData = new string(patch.Attribute("d").ToString().Skip(2).ToArray()).ToUpper().Trim('"');
+                // trimming quotes leaves the bare data, e.g. d="m0 0l4 4" becomes m0 0l4 4;
+                // command case is kept, so relative commands stay relative.
+                var pathData = new string(patch.Attribute("d").ToString().Skip(2).ToArray()).Trim('"');
 
                 var pattern = SKPath.ParseSvgPathData(pathData);
                 handle = string.IsNullOrWhiteSpace(handle) ? filename : handle;
