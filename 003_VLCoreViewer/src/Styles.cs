@@ -241,7 +241,12 @@ namespace VL.Core.Viewer
 
 			// The cached directory is dropped first so the watcher follows a stylesheet that moved
 			// to another folder.
-			FWatcher.Path = StylesPath;
+			try
+			{
+				FWatcher.Path = StylesPath;
+			}
+			catch
+			{ }
 
             try
             {
@@ -268,6 +273,8 @@ namespace VL.Core.Viewer
                     stylesheet.AppendChild(rule);
 
                 FStylesheet = stylesheet;
+                FCatalog.Clear();
+                LoadDefault();
 
                 // Update DarkBackgrounds
                 DarkTitleBarClass.Enabled.Value = Catalog(".window-title-bar")?.Fill?.Color == SkiaSharp.SKColors.Black;
