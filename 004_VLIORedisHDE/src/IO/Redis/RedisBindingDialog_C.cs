@@ -678,11 +678,6 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
                         stateInput_52.Channel_(out global::VL.Lib.Reactive.IChannel<global::VL.Core.Optional<VL.IO.Redis.BindingDirection>> Channel_60);
                     var Channel_54 =
                         Channel_60;
-                    // Read after SetValue in the same frame, so BindingTypeValue is the value just
-                    // pushed, or whatever the channel holds at this point. The direction editor
-                    // below is drawn after this read.
-                    stateInput_52 =
-                        stateInput_52.Value(out _this.BindingTypeValue);
                     var stateInput_55 =
                         stateInput_50.KeyChannel;
                     var Key_56 =
@@ -727,8 +722,10 @@ namespace _VL_IO_Redis_HDE_.IO.Redis
                         false;
                     stateInput_66 =
                         stateInput_66.Update(co_690, Channel_54, Label_67, ImGuiStyle_68, Visible_69, Factory_70, MultiLine_71, out VL.ImGui.Context co_725, out System.Boolean Visible_To_Edit_75);
+                    stateInput_52 =
+                        stateInput_52.Value(out _this.BindingTypeValue);
                     // The key is read only after both the key and direction editors have updated.
-                    // So, unlike the direction, a change typed into the key field this frame is
+                    // So, like the direction, a change typed into the key field this frame is
                     // already included.
                     stateInput_55 =
                         stateInput_55.Value(out _this.KeyValue);
