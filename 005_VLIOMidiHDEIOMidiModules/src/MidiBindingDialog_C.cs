@@ -338,7 +338,8 @@ namespace _VL_IO_Midi_HDE_.IO.Midi.Modules
                     messageTypeProcess = messageTypeProcess.Value(out Optional<ChannelMessageType> selectedMessageType);
                     // Only message types that have an entry in dataLabels get a Data1 editor. The
                     // label is the editor caption, for example "Controller" for ControlChange.
-                    bool hasData1 = dataLabels.TryGetValue(selectedMessageType.Value, out string data1Label);
+                    string data1Label = null;
+                    bool hasData1 = selectedMessageType.HasValue && dataLabels.TryGetValue(selectedMessageType.Value, out data1Label);
 
                     var data1Process = state.__p_LSZz4CpAqgSOUupmVds4YO;
                     data1Process = data1Process.SetValue(linkedData1, "");
