@@ -32,6 +32,7 @@ public sealed class DockedWpfWindow : IDisposable
             // This must run before any SetText, which throws while no document path is set.
             _editor.SetVirtualDocumentPath("Document.cs");
             _form.SetWpfContentSafe(_editor);
+            _form.SetTitleSafe(_title);
         }
 
         // The title is only pushed when it changes, so a constant title costs nothing per frame. A
