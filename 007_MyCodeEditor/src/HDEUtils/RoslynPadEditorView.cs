@@ -76,11 +76,16 @@ public sealed class RoslynPadEditorView : WpfControl, IDisposable
     /// Every call opens a new document with a fresh source container, then replaces its whole text.
     /// It throws before anything is opened if no document path was set.
     /// </summary>
-    public async void SetText(string text)
+    public void SetText(string text)
     {
         if (string.IsNullOrWhiteSpace(_miniDocumentName))
             throw new InvalidOperationException("Please call SetVirtualDocumentPath(...) before loading text.");
 
+        _ = SetTextCoreAsync(text);
+    }
+
+    private async System.Threading.Tasks.Task SetTextCoreAsync(string text)
+    {
         var doc = new DocumentCreationArgs(
             SourceTextContainer: new SourceTextContainer(),
             WorkingDirectory: _workingDirectory,
@@ -107,6 +112,7 @@ public sealed class RoslynPadEditorView : WpfControl, IDisposable
     public void ApplyHostColors(System.Drawing.Color backColor, System.Drawing.Color foreColor)
     {
         Background = FromDrawingColor(backColor);
+        Foreground = FromDrawingColor(foreColor);
     }
 
     public void Dispose()
