@@ -167,7 +167,7 @@ public static class _Operations_
         // "/Settings/Driver" expects.
         var settingsChildrenBuilder = VL.Core.Utils.CollectionBuilders.GetBuilder<System.Xml.Linq.XElement>(settingsChildrenCache, 1);
         settingsChildrenBuilder.Add(driverElement);
-        _VL_Collections_.Collections.Spread._Operations_.FromValue<System.Xml.Linq.XElement>(settingsChildrenBuilder.Commit(), out var settingsChildren);
+        _VL_Collections_.Collections.Spread._Operations_.Cons<System.Xml.Linq.XElement>(settingsChildrenBuilder.Commit(), out var settingsChildren);
         var settingsText = "";
         var settingsAttributes = _VL_Collections_.Collections.Sequence._Operations_.CreateDefault<System.Xml.Linq.XAttribute>();
         _VL_Xml_.System.XML._Operations_.XElement_Join(settingsElementName, settingsText, settingsAttributes, settingsChildren, out var settingsElement);
