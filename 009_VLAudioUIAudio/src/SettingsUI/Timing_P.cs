@@ -261,7 +261,7 @@ namespace _VL_Audio_UI_.Audio.SettingsUI
             global::_CoreLibBasics_.Primitive.Float32._Operations_.OperatorMultiply(fontSize, __ClockRate__, out scaledFontSize);
             
             VL.Core.IVLNode timeLabelNode = this.__p_HfHOONWziAXPQzP12ExEXA;
-            VL.ImGui.Context timeLabelContext = null;
+            VL.ImGui.Context timeLabelContext = fontSizeContext;
             bool timeLabelFlag = true;
             VL.ImGui.IStyle timeLabelStyle = null;
             VL.Core.IVLPin[] timeLabelInputs = timeLabelNode.Inputs;
