@@ -45,22 +45,34 @@ namespace AudioUI.Tests
             Assert.Equal(12, rectangles.Count);
             Assert.Equal(new[] { false, true, false, true, false, false, true, false, true, false, true, false }, isBlack.ToArray());
 
-            // E (pitch 64), the third white key, plays at full volume in pure blue.
-            var keys = PlayPianoKeys_P.Create(NodeContext.Create(host));
-            keys.Update(Spread.Create(64), Spread.Create(1f), layout, new Color4(0, 0, 1, 1), out var layer);
+            // E (pitch 64), the third white key, plays at full volume in pure blue. Then C (pitch 60), the layout's
+            // lowest pitch, plays.
+            var e = rectangles[4];
+            var c = rectangles[0];
+            using (var bitmap = Play(layout, 64))
+            {
+                Assert.True(IsBlue(At(bitmap, e)), "E is highlighted");
+                Assert.False(IsBlue(At(bitmap, c)), "C is not");
+            }
+            using (var lowest = Play(layout, 60))
+                Assert.True(IsBlue(At(lowest, c)), "C is highlighted");
+        }
 
-            using var bitmap = new SKBitmap(200, 30);
+        SKBitmap Play(KeyboardLayout_C layout, params int[] pitches)
+        {
+            var keys = PlayPianoKeys_P.Create(NodeContext.Create(host));
+            keys.Update(Spread.Create(pitches), Spread.Create(pitches.Select(_ => 1f).ToArray()), layout, new Color4(0, 0, 1, 1), out var layer);
+            var bitmap = new SKBitmap(200, 30);
             using (var canvas = new SKCanvas(bitmap))
             {
                 canvas.Clear(SKColors.White);
                 canvas.Scale(100f);
                 layer.Render(CallerInfo.InRenderer(200, 30, canvas, null));
             }
-            var e = rectangles[4];
-            var c = rectangles[0];
-            Assert.True(IsBlue(bitmap.GetPixel((int)((e.X + e.Width / 2) * 100), (int)(e.Bottom * 100) - 3)), "E is highlighted");
-            Assert.False(IsBlue(bitmap.GetPixel((int)((c.X + c.Width / 2) * 100), (int)(c.Bottom * 100) - 3)), "C is not");
+            return bitmap;
         }
+
+        static SKColor At(SKBitmap bitmap, RectangleF key) => bitmap.GetPixel((int)((key.X + key.Width / 2) * 100), (int)(key.Bottom * 100) - 3);
 
         static bool IsBlue(SKColor p) => p.Blue > 150 && p.Red < 100 && p.Green < 100;
     }

@@ -111,12 +111,12 @@ namespace _VL_Audio_UI_.Audio.Utils
 					_CoreLibBasics_.Primitive.Float32._Operations_.OperatorGreater(_local_volume, _local_threshold, out bool _local_isAudible);
 					_CoreLibBasics_.Primitive.Integer32._Operations_.OperatorMinus(_local_pitch, _local_lowestPitch, out int _local_keyIndex);
 					int _local_zero = 0;
-					// The comparison is strictly greater than zero, so a pitch equal to the lowest
-					// pitch of the layout gets key index 0 and is not highlighted; only keys 1 to
+					// The comparison is greater than or equal to zero, so a pitch equal to the lowest
+					// pitch of the layout gets key index 0 and is highlighted; keys 0 to
 					// pitchRange-1 can light up.
-					_CoreLibBasics_.Primitive.Integer32._Operations_.OperatorGreaterThan(_local_keyIndex, _local_zero, out bool _local_aboveLowest);
+					bool _local_aboveLowest = _local_keyIndex >= _local_zero;
 					// Key index must be below the pitch range, so with lowest pitch 21 and range
-					// 88, pitches 22 to 108 pass this check and 109 does not.
+					// 88, pitches 21 to 108 pass both checks and 109 does not.
 					_CoreLibBasics_.Primitive.Integer32._Operations_.OperatorLessThan(_local_keyIndex, _local_pitchRange, out bool _local_belowHighest);
 					_CoreLibBasics_.Primitive.Boolean._Operations_.AND(_local_isAudible, _local_aboveLowest, out bool _local_isVisible);
 					_CoreLibBasics_.Primitive.Boolean._Operations_.AND(_local_isVisible, _local_belowHighest, out _local_isVisible);
