@@ -270,7 +270,7 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
         {
             switch (key)
             {
-                case "__p_CWpd13sO4hhKOghk2Rc3wr":
+                case "__p_CWsv70jF7npQEzlf8Gb7rc":
                 {
                     return __p_CWsv70jF7npQEzlf8Gb7rc;
                 }
@@ -278,7 +278,7 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
                 {
                     return __p_QFUdoF1ATHVOe1BgKVnpFS;
                 }
-                case "__p_A4QtSIGRWt9GSYqrSYBnkp":
+                case "__p_A4IcOMSOSy1QHIelCLVirt":
                 {
                     return __p_A4IcOMSOSy1QHIelCLVirt;
                 }
