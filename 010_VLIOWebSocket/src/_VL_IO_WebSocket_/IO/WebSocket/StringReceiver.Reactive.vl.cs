@@ -259,6 +259,7 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
                 {
                     return __p_UiEICrXzGuUNjCzHbFuBNH;
                 }
+                case "__p_RFGeBbp9kJHMxDuHxDdi5W":
                 case "__p_RFOuJnc1wOCLdLtKqIda1W":
                 {
                     return __p_RFGeBbp9kJHMxDuHxDdi5W;
