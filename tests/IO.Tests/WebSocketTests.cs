@@ -60,6 +60,20 @@ namespace IO.Tests
         }
 
         [Fact]
+        public void ServerSendsNothingBeforeItRuns()
+        {
+            using (var host = new TestHost())
+            using (host.MakeCurrent())
+            {
+                host.InitializeAssembly(typeof(WebSocketServer_C).Assembly);
+                var server = WebSocketServer_C.Create(NodeContext.Create(host, "Q3MKfK04xKfPYa5St0vmZn"));
+                // Applied before the first Update: there is no server to send with yet.
+                server = server.SendString("127.0.0.1:6666", "hello", Utf8, default, true);
+                ((System.IDisposable)server).Dispose();
+            }
+        }
+
+        [Fact]
         public void UnreachableServerIsReportedByTheClientsLog()
         {
             var log = new LogLines();

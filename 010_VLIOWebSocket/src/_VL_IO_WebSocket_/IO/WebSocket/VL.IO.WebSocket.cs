@@ -314,7 +314,10 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
                         var ipPort = connectedClient.IpPort;
                         // This uses the indexer rather than Add, so a reconnect from the same
                         // IpPort replaces the old Guid instead of throwing on the duplicate key.
-                        clients[ipPort] = guid;
+                        lock (clients)
+                        {
+                            clients[ipPort] = guid;
+                        }
                         return System.Tuple.Create<object, WatsonWebsocket.ConnectionEventArgs>(connectState, connectArgs);
                     }
                 });
@@ -342,7 +345,10 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
                         var ipPort = disconnectedClient.IpPort;
                         // Remove on an address that is not present does nothing, so a disconnect
                         // without a matching connect is harmless.
-                        clients.Remove(ipPort);
+                        lock (clients)
+                        {
+                            clients.Remove(ipPort);
+                        }
                         return System.Tuple.Create<object, WatsonWebsocket.DisconnectionEventArgs>(disconnectState, disconnectArgs);
                     }
                 });
@@ -455,7 +461,11 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
             var client = Client_In;
             // The client is looked up by the IpPort string that the connect handler stored. The
             // lookup's result flag is not checked.
-            clients.TryGetValue(client, out System.Guid clientGuid);
+            System.Guid clientGuid;
+            lock (clients)
+            {
+                clients.TryGetValue(client, out clientGuid);
+            }
             
             var cache = this.__cache_UMLirLGyhGbMD8kAJZrYw9;
             if (cache is null)
@@ -520,7 +530,7 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
             
             var messageType = Message_Type_In;
             var cancellationToken = Cancellation_Token_In;
-            var asyncResult = server.SendAsync(clientGuid, segment, messageType, cancellationToken);
+            var asyncResult = server != null ? server.SendAsync(clientGuid, segment, messageType, cancellationToken) : System.Threading.Tasks.Task.FromResult(false);
             // The possibly grown buffer is kept for the next send. When the byte-array path is
             // taken, the stored buffer is left as it was.
             this.SendBuffer = newSendBuffer;
