@@ -60,16 +60,19 @@ namespace IO.Tests
         }
 
         [Fact]
-        public void ServerSendsNothingBeforeItRuns()
+        public void ServerAndClientSendNothingBeforeTheyRun()
         {
             using (var host = new TestHost())
             using (host.MakeCurrent())
             {
                 host.InitializeAssembly(typeof(WebSocketServer_C).Assembly);
+                // Applied before the first Update: there is no server or client to send with yet.
                 var server = WebSocketServer_C.Create(NodeContext.Create(host, "Q3MKfK04xKfPYa5St0vmZn"));
-                // Applied before the first Update: there is no server to send with yet.
                 server = server.SendString("127.0.0.1:6666", "hello", Utf8, default, true);
                 ((System.IDisposable)server).Dispose();
+                var client = WebSocketClient_C.Create(NodeContext.Create(host, "Q3MKfK04xKfPYa5St0vmZn"));
+                client = client.SendString("hello", Utf8, default, true);
+                ((System.IDisposable)client).Dispose();
             }
         }
 

@@ -332,7 +332,7 @@ namespace _VL_IO_WebSocket_.IO.WebSocket
             var _TempVar_33 = _TempVar_30.Outputs.Item1;
             _TempVar_29 = Message_Type_In;
             _TempVar_31 = Cancellation_Token_In;
-            var _TempVar_17 = _TempVar_33.SendAsync(_TempVar_18, _TempVar_29, _TempVar_31);
+            var _TempVar_17 = _TempVar_33 != null ? _TempVar_33.SendAsync(_TempVar_18, _TempVar_29, _TempVar_31) : System.Threading.Tasks.Task.FromResult(false);
             // The possibly grown buffer is kept for the next send. The returned task may still
             // read from it, so a later send reusing the buffer overwrites the same memory.
             this.SendBuffer = _TempVar_21;
