@@ -86,15 +86,15 @@ namespace _VL_IO_TUIO_.IO.TUIO
             // by zero then gives infinity or NaN in both outputs rather than throwing.
             _CoreLibBasics_.ThreeD.Vector3._Operations_.OperatorDivide_Scale(angleDiff, deltaTimeSingle, out movementPerSecond);
             float distPerSecond;
-            // Only the X component goes on to the acceleration, so Angle Acceleration is a scalar
-            // even though Angle Velocity is a full Vector3.
-            _CoreLibBasics_.ThreeD.Vector3._Operations_.X(movementPerSecond, out distPerSecond);
+            // Only the length of the velocity goes on to the acceleration, so Angle Acceleration is
+            // a scalar even though Angle Velocity is a full Vector3.
+            distPerSecond = movementPerSecond.Length();
             var lastDistPerSecondState = VelocityDifference;
             
             float lastMovementPerSecond;
             lastDistPerSecondState = lastDistPerSecondState.Update<__AdaptiveImplementations__AZ908mWZ2z6L9D48TsQ9JW>(distPerSecond, out lastMovementPerSecond);
             float acceleration;
-            // The X velocity change is divided by the same frame time delta. For example, a
+            // The speed change is divided by the same frame time delta. For example, a
             // velocity change of 1 over a delta of 0.5 gives an acceleration of 2.
             _CoreLibBasics_.Primitive.Float32._Operations_.OperatorDivide_Scale(lastMovementPerSecond, deltaTimeSingle, out acceleration);
 
