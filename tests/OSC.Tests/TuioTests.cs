@@ -81,5 +81,16 @@ namespace OSC.Tests
                 client.Dispose();
             }
         }
+
+        [Fact]
+        public void ThreeDPointsMapTheirZAxisToo()
+        {
+            // TUIO coordinates run from 0 to 1 on every axis, the patch's from -1 to 1.
+            _VL_IO_TUIO_.IO.TUIO._Operations_.FromTUIOPoint__3D(new Vector3(0.5f, 0.25f, 0.75f), new Vector3(-1), new Vector3(1), out var fromTuio);
+            Assert.Equal(new Vector3(0, -0.5f, 0.5f), fromTuio);
+
+            _VL_IO_TUIO_.IO.TUIO._Operations_.ToTUIOPoint__3D(new Vector3(0, -0.5f, 0.5f), new Vector3(-1), new Vector3(1), out var toTuio);
+            Assert.Equal(new Vector3(0.5f, 0.25f, 0.75f), toTuio);
+        }
     }
 }
