@@ -160,6 +160,7 @@ namespace _VL_Stride_Extensions_.Stride.Graphics
                                     // and Staging usage.
                                     var data = source.GetDataAsImage(commandList);
                                     var staging = Texture.New(graphicsDevice, data, StagingFlags, StagingUsage);
+                                    data.Dispose();
                                     // The staging texture holds a single slice, so its subresource
                                     // uses slice 0 and the current mip. The target subresource
                                     // uses the slice reserved for this input texture.
@@ -181,7 +182,7 @@ namespace _VL_Stride_Extensions_.Stride.Graphics
                                     // The subresource is mapped before the copy and unmapped after
                                     // it. Every MapSubresource here is paired with
                                     // UnmapSubresource on the same mapped box.
-                                    var mapped = commandList.MapSubresource(source, sourceSubresource, default(MapMode), false, 0, 0);
+                                    var mapped = commandList.MapSubresource(newStaging ?? source, sourceSubresource, MapMode.Read, false, 0, 0);
                                     var mappedResource = mapped.Resource;
                                     // castTarget and castSucceeded are declared outside both
                                     // loops, so each cast overwrites the value left by the
@@ -192,7 +193,9 @@ namespace _VL_Stride_Extensions_.Stride.Graphics
                                 }
 
                                 // Only the staging texture from the latest mip pass is held here.
-                                // It is released by the Dispose call once the mip loop ends.
+                                // The previous one is released first, and the last is released
+                                // by the Dispose call once the mip loop ends.
+                                global::Stride.Core.Utilities.Dispose<Texture>(ref stagingTexture);
                                 stagingTexture = newStaging;
                             }
 
