@@ -18,6 +18,7 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
         int ArraySize = 1;
         TextureDimension Dimension = TextureDimension.Texture2D;
         bool ApplyGPU = true;
+        Texture lastOut;
 
         GraphicsDevice_V0mXf77TurpOVQNzgviejb GraphicsDevice;
         GraphicsContext_LZGVLOdpi83QS6XklGOZVK GraphicsContext;
@@ -40,6 +41,8 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
 
 
             // Out stays null when In is empty or no texture matches.
+            lastOut?.Dispose();
+            lastOut = null;
             Out = null;
             int i = 0;
             foreach (Texture texture in In)
@@ -58,7 +61,7 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
                     var loopTexCurr = texture;
                     var loopTexDest = Out;
                     var loopCurr = i;
-                    for (int mip = 0; mip < descCurr.MipLevels; mip++)
+                    for (int mip = 0; mip < Math.Min(descCurr.MipLevels, loopTexDest.MipLevels); mip++)
                     {
                         var loopMip = mip;
                         var arraySlice = 0;//is Always 0, as we are Copy from a single texture
@@ -83,6 +86,7 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
                 // Advances for skipped textures too, keeping slice index equal to input index.
                 i++;
             }
+            lastOut = Out;
 
 
         }
@@ -91,6 +95,8 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
         {
             CompilationHelper.SafeDispose(GraphicsDevice);
             CompilationHelper.SafeDispose(GraphicsContext);
+            lastOut?.Dispose();
+            lastOut = null;
         }
 
     }
