@@ -177,6 +177,7 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
                 if (Load_In)
                 {
                     global::Stride.Core.Utilities.Dispose<global::Stride.Graphics.Texture>(ref(BackBuffer));
+                    _VL_Reactive_.Reactive.HoldLatest._Operations_.Update_H<global::Stride.Graphics.Texture>(__p_O4DqQbo7dCKLl88djm4qqm_3, fIn_Result, true, ref(__p_O4DqQbo7dCKLl88djm4qqm_3));
                     aCopy_6 = default(global::Stride.Graphics.Texture);
                 }
                 else
