@@ -130,6 +130,7 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
                 if (valueIsAssigned && anyChanged && inputIsAssigned)
                 {
                     var valueDescription = Value_In.Description;
+                    var inputDescription = Input_In.Description;
                     // Only a single 2D texture (ArraySize 1) is accepted as the source; anything
                     // else is silently skipped and the input is passed through untouched.
                     var valueFits = valueDescription.Dimension == ExpectedDimension && valueDescription.ArraySize == ExpectedArraySize;
@@ -138,10 +139,10 @@ namespace _VL_Stride_Extensions_.Stride.Graphics.Texture.TextureArray
                     var slice = Integer32Extensions.ZMOD(Index_In, Input_In.Description.ArraySize);
                     if (valueFits)
                     {
-                        // Mip count comes from the source; the target needs at least as many
-                        // levels and a matching size and format per level, or the copy region does
-                        // not fit.
-                        var mipLevels = valueDescription.MipLevels;
+                        // Mip count is the smaller of source and target, so every target
+                        // subresource stays inside the slice; each level still needs a fitting
+                        // size and format, or the copy region does not fit.
+                        var mipLevels = Math.Min(valueDescription.MipLevels, inputDescription.MipLevels);
                         for (int mipLevel = 0; mipLevel < mipLevels; mipLevel++)
                         {
                             // Source array slice is always 0 because it has exactly one slice.
