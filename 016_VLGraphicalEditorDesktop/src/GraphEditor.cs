@@ -99,15 +99,15 @@ namespace VL.GraphicalEditor.Desktop
         bool FInvalidated;
 
         /// <summary>
-        /// Only records a pending change, and OnPaint clears the flag. This hides
-        /// Control.Invalidate, so calls made through a GraphEditor reference do not ask Windows for
-        /// a paint.
+        /// Records a pending change and asks Windows for a paint once, and OnPaint clears the flag.
+        /// This hides Control.Invalidate for calls made through a GraphEditor reference.
         /// </summary>
         public void Invalidate()
         {
             if (!FInvalidated)
             {
                 FInvalidated = true;
+                base.Invalidate();
             }
         }
         protected override void OnPaint(PaintEventArgs e)
@@ -649,7 +649,7 @@ namespace VL.GraphicalEditor.Desktop
 
             if (children != null)
             {
-                GraphicsState state = graphics.Save();
+                System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
                 graphics.TranslateTransform(position.X, position.Y);
                 foreach (var child in children)
                 {
@@ -668,6 +668,7 @@ namespace VL.GraphicalEditor.Desktop
             var g = (GraphElement)item;
             Children.Add(g);
             g.parent = this;
+            g.InvalidateGlobalPosition();
             Invalidate();
         }
 
