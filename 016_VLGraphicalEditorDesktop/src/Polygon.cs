@@ -130,7 +130,6 @@ namespace VL.GraphicalEditor.Desktop
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             if (isClosed)
             {
-                graphics.TranslateTransform(Position.X, Position.Y);
                 if (Pen != null)
                     graphics.DrawPolygon(Pen, points);
                 if (Brush != null)
