@@ -91,7 +91,7 @@ namespace VL.HDE
             if (HorizontalAlignment == StringAlignment.Center)
                 xtext = (int)InteractionRect.Center.X;
             if (HorizontalAlignment == StringAlignment.Far)
-                xtext -= 4;
+                xtext = (int)InteractionRect.Right - 4;
             // Centres the label on CustomLabelPosY, measured from the top, or on half the height.
             // For example, height 20 with font size 12 gives 10 - 6 = 4, so text is drawn at Y +
             // 14.
@@ -100,6 +100,8 @@ namespace VL.HDE
             using var brush = DrawingHelpers.CreateBrush(FontColor);
             if (HorizontalAlignment == StringAlignment.Center)
                 brush.TextAlign = SKTextAlign.Center;
+            if (HorizontalAlignment == StringAlignment.Far)
+                brush.TextAlign = SKTextAlign.Right;
             DrawingHelpers.DrawText(safeCanvas, InteractionRect, xtext, InteractionRect.Y + heightOffset + 10,
                 new DrawingHelpers.TextSpan(Label, brush, Italic ? this.ItalicFont : Font).YieldReturn());
         }
