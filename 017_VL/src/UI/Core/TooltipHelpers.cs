@@ -91,6 +91,7 @@ namespace VL.UI.Core
                         if (viewerInstance is not null)
                         {
                             int x = 0;
+                            var uiContext = SynchronizationContext.Current;
                             // If any update throws, the sequence switches to the caller's
                             // fallback. Without one, the fallback string is written to the tooltip
                             // text on every slow tick.
@@ -108,7 +109,7 @@ namespace VL.UI.Core
                                     return w;
                                 }
                             })
-                            .Catch<object, Exception>(e => fallbackStrategy ?? slowTick.Select(_ => fallbackString).Do(v => VL.HDE.Tooltip.Instance.Text = v))
+                            .Catch<object, Exception>(e => fallbackStrategy ?? slowTick.ObserveOn(uiContext).Select(_ => fallbackString).Do(v => VL.HDE.Tooltip.Instance.Text = v))
                             .Finally(() =>
                             {
                                 // Runs on completion, error or unsubscribe. Exceptions are
