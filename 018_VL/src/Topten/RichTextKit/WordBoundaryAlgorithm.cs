@@ -82,7 +82,7 @@ namespace Topten.RichTextKit
             }
 
             // Always include last position unless empty string.
-            if (!inWord && codePoints.Length > 0)
+            if (codePoints.Length > 0)
             {
                 yield return codePoints.Length;
             }
