@@ -572,11 +572,10 @@ namespace VL.GraphicalEditor.Skia
 
         public void ZoomTo(float zoom, PointF target)
         {
-            var currMatrix = Camera!.ViewMatrix;
-            // The diagonal is replaced by zoom and the translation is reset to 0, so target is not
-            // used and any pan is lost.
-            var scaleIndepMatrix = new Matrix(zoom, currMatrix.Elements[1], currMatrix.Elements[2], zoom, 0, 0);
-            Camera.ViewMatrix = scaleIndepMatrix;
+            // The target is mapped into view space like in ZoomCamera and the view is scaled around
+            // it to reach zoom, so the current pan is kept.
+            var center = Camera!.LocalToView(target);
+            Camera.ScaleViewBy(zoom / ZoomFactor, center.X, center.Y);
             CameraChanged?.Invoke(this, EventArgs.Empty);
             Invalidate();
         }
