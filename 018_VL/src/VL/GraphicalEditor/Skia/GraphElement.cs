@@ -426,6 +426,7 @@ namespace VL.GraphicalEditor.Skia
             var e = (GraphElement)item;
             this.Children.Add(e);
             e.FParent = this;
+            e.InvalidateGlobalPosition();
             Invalidate();
         }
 
@@ -434,6 +435,7 @@ namespace VL.GraphicalEditor.Skia
             foreach (var c in this.Children)
             {
                 c.FParent = null;
+                c.InvalidateGlobalPosition();
             }
             this.Children.Clear();
             Invalidate();
@@ -473,6 +475,7 @@ namespace VL.GraphicalEditor.Skia
             var e = (GraphElement)item;
             // The parent link is cleared even when the item is not in this list.
             e.FParent = null;
+            e.InvalidateGlobalPosition();
             Invalidate();
             return this.Children.Remove(e);
         }
