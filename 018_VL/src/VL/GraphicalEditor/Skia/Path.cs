@@ -27,8 +27,8 @@ namespace VL.GraphicalEditor.Skia
         {
             get
             {
-                // Bounds is computed from the points once and then cached. AddRects and Reset do
-                // not clear the cache, so bounds found before later changes stay in use.
+                // Bounds is computed from the points once and then cached. AddRects and Reset
+                // clear the cache, so the next read reflects the current path.
                 if (!FBounds.HasValue)
                     FBounds = FPath.Points.Select(p => p.ToDrawingPoint()).GetBounds();
                 return FBounds.Value;
@@ -80,6 +80,7 @@ namespace VL.GraphicalEditor.Skia
 
         public void AddRects(IEnumerable<RectangleF> rects)
         {
+            FBounds = null;
             foreach (var r in rects)
             {
                 FPath.AddRect(r.ToSKRect());
@@ -89,6 +90,7 @@ namespace VL.GraphicalEditor.Skia
         public void Reset()
         {
             FPath.Reset();
+            FBounds = null;
         }
     }
 }
