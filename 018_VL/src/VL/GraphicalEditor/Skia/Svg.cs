@@ -102,6 +102,7 @@ namespace VL.GraphicalEditor.Skia
             if (FHasStroke)
             {
                 // The stroke pass draws the picture again over the fill with the stroke paint.
+                FStrokePaint.ColorFilter = SKColorFilter.CreateBlendMode(FStrokePaint.Color, SKBlendMode.SrcIn);
                 canvas.DrawPicture(FSvg.Picture, ref matrix, FStrokePaint);
             }
         }
