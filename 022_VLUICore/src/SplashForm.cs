@@ -70,10 +70,10 @@ namespace VL.UI.Core
 
             var x = rect.X + (rect.Width / 2) - (this.Width / 2);
             var y = rect.Y + (rect.Height / 2) - (this.Height / 2);
-            // Puts the form one form-width right of the centre of the screen under the cursor;
+            // Centres the form on the screen under the cursor;
             // e.g. a 1920-wide screen at x 0 and a 512-wide form give centre x 704 and final x
-            // 1216.
-            this.Location = new Point(x + this.Width, y);
+            // 704.
+            this.Location = new Point(x, y);
             VersionString = VL.Core.VersionUtils.FullVersionString;
 
             IsPreview = VL.Core.VersionUtils.IsPreview;
