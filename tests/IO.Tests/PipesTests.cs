@@ -58,5 +58,40 @@ namespace IO.Tests
                 }
             }
         }
+
+        [Fact]
+        public void DisablingTheClientDisconnectsIt()
+        {
+            using (var host = new TestHost())
+            using (host.MakeCurrent())
+            {
+                host.InitializeAssembly(typeof(NamedPipeClient_C).Assembly);
+                var context = NodeContext.Create(host, "L3EMmzJBycQLG1OUIr10yA");
+                var pipeName = "fenrolio-test-" + Guid.NewGuid().ToString("N");
+                var server = NamedPipeServer_C.Create(context.CreateSubContext("Test", "Server"));
+                var client = NamedPipeClient_C.Create(context.CreateSubContext("Test", "Client"));
+                try
+                {
+                    bool serverConnected = false, clientConnected = false;
+                    void Frame(bool clientEnabled)
+                    {
+                        server = server.Update(pipeName, PipeDirection.InOut, 512, true, out _, out _, out _, out serverConnected);
+                        client = client.Update(".", pipeName, PipeDirection.Out, 512, 5000, clientEnabled, out _, out _, out _, out clientConnected);
+                    }
+
+                    Assert.True(Frames.RunUntil(() => { Frame(true); return serverConnected && clientConnected; }));
+
+                    Frame(false);
+                    Assert.False(clientConnected);
+                    Frame(false);
+                    Assert.False(clientConnected);
+                }
+                finally
+                {
+                    ((IDisposable)client).Dispose();
+                    server.Dispose();
+                }
+            }
+        }
     }
 }

@@ -147,10 +147,11 @@ namespace _VL_IO_Pipes_.IO.Pipes
             NamedPipeClientStream connectedClient;
             IObservable<Unit> connectionTask;
             // Each true frame runs the region once, which builds a new NamedPipeClientStream and
-            // starts a new ConnectAsync. The stream from the previous connect is not disposed
-            // here.
+            // starts a new ConnectAsync. The stream from the previous connect is disposed
+            // first.
             if (connect)
             {
+                client?.Dispose();
                 // The Try node and its region are created lazily on the first connect and then
                 // reused across connects through __if_NcNTMOIyK3aNk9dcd2HENB.
                 if (ifState == null)
@@ -198,10 +199,12 @@ namespace _VL_IO_Pipes_.IO.Pipes
             }
 
             // Turning Enabled off disposes the reader and clears Client. This runs after the
-            // connect branch, so connectedClient still refers to the old stream for the rest of
-            // this frame.
+            // connect branch, so connectedClient is reset to the cleared Client afterwards.
             if (enabledFalling)
+            {
                 Close();
+                connectedClient = Client;
+            }
 
             // A failed or timed-out ConnectAsync is routed to connectErrors instead of faulting
             // the graph. Connected only fires on success.
@@ -309,6 +312,7 @@ namespace _VL_IO_Pipes_.IO.Pipes
             region.PatchCreator = new RegionPatchCreator(closeRegion.CreatePatch);
 
             __p_VdwCJPX6TD6LNrgWRytcl9 = __p_VdwCJPX6TD6LNrgWRytcl9.Update(region);
+            Client?.Dispose();
             Client = (NamedPipeClientStream)region.OutputValues[0];
             return this;
         }
