@@ -167,9 +167,9 @@ namespace _VL_IO_Pipes_.IO.Pipes
                             using (__GetAppHost__().MakeCurrentIfNone())
                             {
                                 SpreadBuilder<byte> builder_74;
-                                // A read of zero bytes appends nothing, but the message-complete
-                                // check and the post of the next read still run, so the loop keeps
-                                // going.
+                                // A read of zero bytes appends nothing and returns before the
+                                // message-complete check and the post of the next read, so the
+                                // loop ends.
                                 if (bytesRead_44 > 0)
                                 {
                                     // The byte array is reused for every read, so only the first
@@ -181,6 +181,7 @@ namespace _VL_IO_Pipes_.IO.Pipes
                                 else
                                 {
                                     builder_74 = spread_56;
+                                    return;
                                 }
 
                                 SpreadBuilder<byte> nextBuilder_74;
