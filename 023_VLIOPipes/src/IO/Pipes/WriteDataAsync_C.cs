@@ -217,6 +217,10 @@ namespace _VL_IO_Pipes_.IO.Pipes
                 // write is passed Cancellation_Token, which comes from this source. A Post made in
                 // the same Update still counts as accepted even when its write is then cancelled.
                 cancelSource.Cancel();
+                // A fresh source and token let the blocks and writes run again once a stream is
+                // assigned later.
+                CTSource = new global::System.Threading.CancellationTokenSource();
+                Cancellation_Token = CTSource.Token;
             }
             
             Sent_Out = Sent_Out_Local;
