@@ -594,19 +594,19 @@ namespace VL.HDE.PatchEditor
                         string initString = String.Empty;
                         if (canvasView.SelectedNodes.OfType<PadView>().Count() == 1)
                         {
-                            initString = (canvasView.SelectedNodes.First() as PadView).Pad.Name;
+                            initString = canvasView.SelectedNodes.OfType<PadView>().First().Pad.Name;
                         }
                         else if (canvasView.SelectedNodes.OfType<ControlPointView>().Count() == 1)
                         {
-                            initString = (canvasView.SelectedNodes.First() as ControlPointView).ControlPoint.Name;
+                            initString = canvasView.SelectedNodes.OfType<ControlPointView>().First().ControlPoint.Name;
                         }
                         else if (canvasView.SelectedNodes.OfType<NodeView>().Count() == 1)
                         {
-                            initString = (canvasView.SelectedNodes.First() as NodeView).Node.Name.ToString();
+                            initString = canvasView.SelectedNodes.OfType<NodeView>().First().Node.Name.ToString();
                         }
                         else if (canvasView.SelectedNodes.OfType<RegionView>().Count() == 1)
                         {
-                            initString = (canvasView.SelectedNodes.First() as RegionView).Region.Name.ToString();
+                            initString = canvasView.SelectedNodes.OfType<RegionView>().First().Region.Name.ToString();
                         }
                         FinderControl.SearchFor(initString);
                     }
