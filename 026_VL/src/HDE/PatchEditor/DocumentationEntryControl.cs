@@ -95,9 +95,9 @@ namespace VL.HDE.PatchEditor
                   //if auto complete is requested, set the auto complete list
                   if (autoCompleteList != null)
                   {
-                        // Both lists get the same words; TextBoxAC lowers the typed prefix but
-                        // compares it against the second list as given.
-                        TextBox.SetAutoCompletion(autoCompleteList.ToList(), autoCompleteList.ToList());
+                        // Both lists get the same words; TextBoxAC lowers the typed prefix and
+                        // compares it against the second list, which is lowered to match.
+                        TextBox.SetAutoCompletion(autoCompleteList.ToList(), autoCompleteList.Select(w => w.ToLower()).ToList());
                   }
                   
                   //init by showing the default text
