@@ -294,7 +294,8 @@ namespace VL.HDE.PatchEditor
                 return;
 
             var nodeInHelpPatch = new HelpPatchResolver(Session.PackageProvider, node.GetScope()).FindEquivalentNodeInPatch(node, SelectedCanvasView.Canvas);
-            var helpPatchNodeView = SelectedCanvasView.ModelToViewMap[nodeInHelpPatch];
+            if (nodeInHelpPatch is null || SelectedCanvasView.ModelToViewMap.ValueOrDefault(nodeInHelpPatch) is not { } helpPatchNodeView)
+                return;
             var elementPos = new PointF(helpPatchNodeView.Position.X + helpPatchNodeView.Size.Width + VC.LabelHPadding, helpPatchNodeView.Position.Y);
             var style = Styles.Instance.Catalog(".helpbubble");
 
