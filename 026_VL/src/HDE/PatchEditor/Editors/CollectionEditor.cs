@@ -583,7 +583,7 @@ namespace VL.HDE.PatchEditor.Editors
 
                     var counterPos = -FMinusButton.Size.Height - VC.LabelOffset - FAddCountEditor.Height - FPlusAboveButton.Height - VC.LabelOffset;
                     if (FMinusButton.Visible)
-                        FMinusButton.Position = new PointF(FEditors[FMouseSlice].Position.X + entryWidth / 2 - FMinusButton.Width / 2, counterPos);
+                        FMinusButton.Position = new PointF(FEditors[FMouseSlice].Body.Parent.Position.X + entryWidth / 2 - FMinusButton.Width / 2, counterPos);
                     else
                         FMinusButton.Position = new PointF(offset + willWidth / 2 - FMinusButton.Height / 2, counterPos);
 
