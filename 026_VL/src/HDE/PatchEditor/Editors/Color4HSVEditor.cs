@@ -148,12 +148,11 @@ namespace VL.HDE.PatchEditor.Editors
                 float tG = 0f;
                 float tB = 0f;
                 float tA = 0f;
-                // Each part still goes through TryParseFloat, which drops its first two
-                // characters.
-                if (TryParseFloat(values[0], out tR) &&
-                TryParseFloat(values[1], out tG) &&
-                TryParseFloat(values[2], out tB) &&
-                TryParseFloat(values[3], out tA))
+                // Tags are already removed by Split, so each part is parsed as it is.
+                if (UserInputParsing.TryParseFloat(values[0], out tR) &&
+                UserInputParsing.TryParseFloat(values[1], out tG) &&
+                UserInputParsing.TryParseFloat(values[2], out tB) &&
+                UserInputParsing.TryParseFloat(values[3], out tA))
                 {
                     tmpColor.R = tR;
                     tmpColor.G = tG;
