@@ -54,7 +54,7 @@ namespace VL.HDE.PatchEditor.Editors
             }
 
             // Mapping onto the same range with Clamp only clamps the result into Minimum..Maximum.
-            return FromDouble(VLMath.Map(ToLong(Value) + (float)(steps * StepSize), Minimum, Maximum, Minimum, Maximum, MapMode.Clamp));
+            return FromLong((long)Math.Round(VLMath.Map(ToLong(Value) + (float)(steps * StepSize), Minimum, Maximum, Minimum, Maximum, MapMode.Clamp)));
         }
 
         protected override float SliderPosition(float sliderMax)
@@ -303,7 +303,7 @@ namespace VL.HDE.PatchEditor.Editors
 
         protected override ulong FromLong(long value)
         {
-            return (ulong)value;
+            return (ulong)Math.Max(value, 0L);
         }
 
         protected override long ToLong(ulong value)
