@@ -119,7 +119,7 @@ namespace VL.HDE.PatchEditor.Editors
                                 System.Windows.Forms.Cursor.Position = cursorPos;
                                 moved = true;
                             }
-                            else if (cursorPos.X <= screen.Left + 1)
+                            else if (cursorPos.X <= screen.Left)
                             {
                                 cursorPos = new Point(screen.Left + screen.Width - 2, cursorPos.Y);
                                 System.Windows.Forms.Cursor.Position = cursorPos;
