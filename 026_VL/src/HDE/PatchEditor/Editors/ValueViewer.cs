@@ -109,6 +109,7 @@ namespace VL.HDE.PatchEditor.Editors
         public override void Dispose()
         {
             base.Dispose();
+            FSubscription.Dispose();
             // Unhooks the render handler so the element no longer calls into this disposed viewer.
             FElement.OnRender -= FElement_OnRender;
         }
@@ -146,6 +147,7 @@ namespace VL.HDE.PatchEditor.Editors
 
                     // Update it
                     viewerInstance.Update(liveElement, context, out var viewSpec);
+                    if (viewSpec is null) { Layer = null; onUpdate(); return; }
 
                     // Measure the maximum size, layout
                     viewSpec.Measure(Stride.Core.Mathematics.Vector2.Zero, new Stride.Core.Mathematics.Vector2(Width * 0.01f, Height * 0.01f), out var measures);
