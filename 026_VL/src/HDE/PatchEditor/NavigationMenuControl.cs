@@ -713,7 +713,7 @@ namespace VL.HDE.PatchEditor
             // Children are built only when the submenu opens, which keeps large menu trees cheap
             // to build.
             menuItem.DropDownOpening += HandleMenuDropDownOpening;
-            menuItem.Height = Math.Max(menuItem.Height, 300);
+            menuItem.Height = Math.Max(menuItem.Height, menuItem.GetPreferredSize(Size.Empty).Height);
             return menuItem;
         }
 
