@@ -70,6 +70,7 @@ namespace VL.HDE.PatchEditor
             result.ShortcutKeys = menuEntry.ShortcutKeys.ToNative();
             result.Tag = menuEntry;
             result.Enabled = menuEntry.Enabled;
+            result.Checked = menuEntry.Checked == true;
             ((ToolStripDropDownMenu)result.DropDown).ShowImageMargin = false;
             ((ToolStripDropDownMenu)result.DropDown).ShowCheckMargin = false;
             // Mono's submenus keep the renderer they were created with (.NET's follow their owner's)
