@@ -199,6 +199,8 @@ namespace VL.HDE.PatchEditor
                   {
                         // Moves back one character so the typed prefix lines up with the start of
                         // the selected suffix.
+                        if (selStart < 1 || selStart - 1 > possibleCompletions[currentCompletion].Length)
+                              return;
                         selStart--;
                         tag = Text.Substring(0, selStart);
                         autocompleting = true;
