@@ -123,6 +123,9 @@ namespace VL.HDE.SymbolBrowsers
                 if (typeInfo == null)
                     if (choice is NugetChoice nc)
                         typeInfo = VL.Lang.Packages.PackageHelpers.GetInfoString(nc.Package);
+
+                if (typeInfo != null)
+                    return this.ShowTooltip(interactionArgs.Point, typeInfo, interactionArgs.Alignment, true, interactionArgs.MaxWidth);
             }
             return HideTooltip();
         }
