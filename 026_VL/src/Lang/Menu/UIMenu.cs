@@ -118,13 +118,13 @@ namespace VL.Lang.Menu
         {
             get
             {
-                // Reading this also runs the same expand callback, once, the first time the
-                // context list is missing.
+                // Reading this, the first time the context list is missing, also runs the same
+                // expand callback through Entries, unless the main list was already built.
                 if (this.FContextEntries == null)
                 {
                     this.FContextEntries = new List<IMenuEntry>();
 
-                    this.ExpandCB?.Invoke(this);
+                    _ = this.Entries;
                 }
                     
                 return this.FContextEntries;
