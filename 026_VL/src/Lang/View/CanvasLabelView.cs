@@ -70,7 +70,7 @@ namespace VL.Lang.View
 
                 // Only labels attached directly to the solid root are moved, to sit one label
                 // height (30) above the canvas position.
-                if (Body.Parent == CanvasEditor.SolidRoot)
+                if (Canvas != null && Body.Parent == CanvasEditor.SolidRoot)
                 {
                     Position = Canvas.Position.Minus(new PointF(0, CHeight));
                 }
