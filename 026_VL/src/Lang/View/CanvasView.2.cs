@@ -24,8 +24,7 @@ namespace VL.Lang.View
     {
         void HandleCategoryLabelChanged(Symbols.Category newCategory, bool addToHistory)
         {
-            // If the canvas type matches none of the cases, this stays null and is passed on to
-            // SyncViewAndModel.
+            // If the canvas type matches none of the cases, this stays null and nothing is synced.
             VL.Model.Solution propagatedSolution = null;
             if (Canvas?.CanvasType is { } ct)
             {
@@ -47,6 +46,9 @@ namespace VL.Lang.View
                     propagatedSolution = Canvas.WithCategory(newCategory).Solution;
                 }
             }
+
+            if (propagatedSolution == null)
+                return;
 
             // Store the settings to model/add renamed partials
             propagatedSolution = CanvasView.SyncViewAndModel(propagatedSolution);
