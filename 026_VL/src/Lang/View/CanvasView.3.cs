@@ -414,10 +414,10 @@ namespace VL.Lang.View
                                 // click position.
                                 int defaultSize = 200;
                                 var overlay = args.Patch.AddOverlay(new Rectangle2((Point2)worldLocation, new Size2(defaultSize, defaultSize)), canvas, false, args.Name);
-                                // Unlike the other branches, the overlay becomes current without a
-                                // view sync. The label edit below still expects its view to be in
-                                // the map.
-                                overlay.Solution.MakeCurrent();
+                                // Like the other branches, the overlay's solution is synchronized
+                                // with the views before it becomes current. The label edit below
+                                // expects its view to be in the map.
+                                SyncViewAndModel(overlay.Solution, true, true).MakeCurrent();
                                 (CanvasView.ModelToViewMap[overlay.Identity] as OverlayView).EditLabel();
                             }
                         }
