@@ -413,10 +413,9 @@ namespace VL.Lang.View
                 var valueBoxSettings = args.ValueBoxSettings;
 
                 bool nameIsDefaultOrEmpty = string.IsNullOrWhiteSpace(name);
-                // For pins, only the default names count as replaceable, so a blank pin name is
-                // left alone here.
+                // For pins, the default names count as replaceable as well as a blank name.
                 if (args.Kind.HasFlag(ElementKind.Pin))
-                    nameIsDefaultOrEmpty = name == "Input" || name == "Output";
+                    nameIsDefaultOrEmpty = nameIsDefaultOrEmpty || name == "Input" || name == "Output";
 
                 var inheritedName = FinishConnectionMouseHandler.FindNameUpOrDownStream(FSinkToSource, FStartHub.DataHub);
                 if (!string.IsNullOrWhiteSpace(inheritedName))
