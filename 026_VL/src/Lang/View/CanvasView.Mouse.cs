@@ -406,6 +406,7 @@ namespace VL.Lang.View
                     {
                         // Tick is attached after Start. This still works because Windows Forms
                         // timers fire on the UI thread only after this handler returns.
+                        DiscardTimer();
                         FTimer = new System.Windows.Forms.Timer() { Interval = tooltipDelay };
                         FTimer.Start();
                         FTimer.Tick += (s, e) =>
@@ -442,6 +443,7 @@ namespace VL.Lang.View
                                 var tooltipDelay = VL.UI.Core.SettingsManager.Settings.TooltipStdDelayInMilliSeconds.Value;
                                 if (tooltipDelay > 0)
                                 {
+                                    DiscardTimer();
                                     FTimer = new System.Windows.Forms.Timer() { Interval = tooltipDelay };
                                     FTimer.Start();
                                     FTimer.Tick += (s, e) =>
