@@ -96,6 +96,51 @@ namespace EditorJobs.Tests
         }
 
         /// <summary>
+        /// The Int32 "+" dragged with Shift held keeps to the drag's main direction (sideways), and once Shift is let go it
+        /// follows the pointer on both axes again: dropped 130 px left and 70 px down of the press, it ends there. The move is
+        /// undone at the end.
+        /// </summary>
+        [Fact]
+        public void NodeDraggedWithShiftFollowsThePointerAgainOnceShiftIsLetGo()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "patch not settled " + e.Output);
+                await Task.Delay(VL.Core.Viewer.VC.DoubleClickTime);
+                var plus = view.Canvas.Nodes.Single(n => n.Bounds.Position.X == 200).Identity;
+                (float X, float Y) P() { var p = view.Canvas.Nodes.Single(n => n.Identity == plus).Bounds.Position; return (p.X, p.Y); }
+                var y = P().Y;
+                var start = new PointF(216, 160);
+                Mouse(view, "MouseMove", new PointF(600, 600), MouseButtons.None, 0);
+                Mouse(view, "MouseMove", start, MouseButtons.None, 0);
+                Mouse(view, "MouseDown", start);
+                for (var d = 10; d <= 60; d += 10)
+                    ShiftMove(view, new PointF(start.X - 2 * d, start.Y + d));
+                Assert.True(await Until(() => P() == (80, y), 5), "shifted node at " + P());
+                Mouse(view, "MouseMove", new PointF(start.X - 130, start.Y + 70));
+                Mouse(view, "MouseUp", new PointF(start.X - 130, start.Y + 70));
+                Assert.True(await Until(() => P() == (70, y + 70), 5), "node at " + P() + ", was at Y " + y);
+                ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                Assert.True(await Until(() => P() == (200, y)), "move not undone");
+            });
+        }
+
+        /// <summary>A drag move with Shift held: the canvas reads Shift from the keyboard into the event it hands on.</summary>
+        static void ShiftMove(CanvasView view, PointF world)
+        {
+            System.Threading.Thread.Sleep(20);
+            var bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+            var p = view.ToViewSpace(new System.Drawing.PointF(world.X, world.Y));
+            var camera = Get(view.GraphEditor, "Camera");
+            var localToView = camera.GetType().GetMethod("LocalToView", bf);
+            var args = VL.Core.Viewer.Extensions.ToVMouseEventArgs(new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(p.X), (int)Math.Round(p.Y), 0),
+                view.GraphEditor, q => (System.Drawing.PointF)localToView.Invoke(camera, new object[] { q }));
+            args.ShiftKey = true;
+            typeof(CanvasView).GetMethod("HandleMouseMove", bf).Invoke(view, new object[] { view.GraphEditor, args });
+        }
+
+        /// <summary>
         /// Mono's save dialog (the one the document menu opens): types the path and presses its Save button once it shows.
         /// </summary>
         static void SaveDialogAnswers(string path)

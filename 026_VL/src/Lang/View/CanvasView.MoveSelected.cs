@@ -36,14 +36,15 @@ namespace VL.Lang.View
                 // elements from their initial positions and rounding does not add up.
                 FAccumulatedDelta = FAccumulatedDelta.Plus(d);
 
+                var moveDelta = FAccumulatedDelta;
                 //switch off both directions based on dominant one
                 if (arg.ShiftKey)
                 {
                     // With Shift held the smaller axis of the total offset is zeroed, which locks
                     // the move to the dominant direction; a tie keeps X and drops Y.
-                    if (Math.Abs(FAccumulatedDelta.X) > Math.Abs(FAccumulatedDelta.Y))
-                        FAccumulatedDelta.Y = 0;
-                    else FAccumulatedDelta.X = 0;
+                    if (Math.Abs(moveDelta.X) > Math.Abs(moveDelta.Y))
+                        moveDelta.Y = 0;
+                    else moveDelta.X = 0;
                 }
 
                 // The drop target changes only while Ctrl or Space is held; otherwise the last
@@ -68,7 +69,7 @@ namespace VL.Lang.View
 
                 if (FElements.Any())
                 {
-                    FAccumulator = FElements.MoveBy(FAccumulatedDelta, Instance.Canvas); //moving accoiding to canvas scale
+                    FAccumulator = FElements.MoveBy(moveDelta, Instance.Canvas); //moving accoiding to canvas scale
                 }
 
                 // The view is synced on each drag step, and the accumulator is then mapped into
