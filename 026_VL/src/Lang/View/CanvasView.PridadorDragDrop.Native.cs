@@ -176,7 +176,14 @@ namespace VL.Lang.View
                         FCode = FCode.Replace(@"COMMENT", escaped);
                     }
 
-                    SetDragDropImportsPreview(FCode);
+                    try
+                    {
+                        SetDragDropImportsPreview(FCode);
+                    }
+                    catch (Exception)
+                    {
+                        ClearDragDropImportsPreview();
+                    }
                     FDragDropEffects = e.Effect;
 
                     return true;
