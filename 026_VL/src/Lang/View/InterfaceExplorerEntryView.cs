@@ -114,9 +114,8 @@ namespace VL.Lang.View
 
         protected override void DoUpdateShapeAndStructure()
         {
-            // Assumes AddButton has already run; with no remove button, FRemoveButton is null and
-            // this throws.
-            FLabel.Position = new PointF(FRemoveButton.Width + CXGap, FLabel.Position.Y);
+            // With no remove button, the label starts at the left edge.
+            FLabel.Position = new PointF((FRemoveButton?.Width ?? 0) + CXGap, FLabel.Position.Y);
         }
     }
 }
