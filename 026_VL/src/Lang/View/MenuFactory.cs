@@ -1870,7 +1870,7 @@ namespace VL.Lang.View
 
         void ChangePrecision(MenuEntry obj)
         {
-            var selectedPads = CurrentSelectionViews.OfType<PadView>().Where(pv => IsFloatType(pv.Editor.InnerMostEditor().InnerType))
+            var selectedPads = CurrentSelectionViews.OfType<PadView>().Where(pv => pv.HasEditor && IsFloatType(pv.Editor.InnerMostEditor().InnerType))
                 .Select(pv => pv.Model as Element);
 
             if (selectedPads.Any())
