@@ -374,13 +374,13 @@ namespace VL.Lang.View
         private void StyleButton_Clicked(object sender, VMouseEventArgs e)
         {
             // Setting the palette toggle off here does not by itself remove the swatches. They are
-            // cleared on the next SetSubViewsVisibility, once the palette button is no longer
-            // visible.
+            // cleared below, once the picked index has been read.
             FPaletteButton.Value = false;
 
             // The swatch index in FStyleButtons equals the frame style number, because the buttons
             // are added in order 0..FramesCount-1.
             var i = FStyleButtons.IndexOf(sender as StringButton);
+            ClearStyleButtons();
             var s = Overlay.WithColorIndex(i).Solution;
             s.MakeCurrent();
         }
