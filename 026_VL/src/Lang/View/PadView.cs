@@ -799,7 +799,7 @@ namespace VL.Lang.View
                 var value = Pad.ValueBoxSettings?.GetValueOrDefault(prop.Name.ToLower()) ?? prop.GetValue(parentEditor);
 
                 // Conversion for int to enum as Type.GetTypeCode(prop.PropertyType) will return Int32
-                object convertedValue = Convert.ChangeType(value, prop.PropertyType);
+                object convertedValue = prop.PropertyType.IsEnum ? Enum.ToObject(prop.PropertyType, value) : Convert.ChangeType(value, prop.PropertyType);
 
 				var editor = EditorFactory.GetEditor(CanvasView, this, convertedValue, prop.PropertyType);
 
