@@ -197,7 +197,8 @@ namespace VL.Lang.View.PatchEditor.Finder
         void ResultBox_MouseClick(object sender, MouseEventArgs e)
         {
             // SelectedIndex indexes the sequence as it was bound.
-            this.ReferenceSelected?.Invoke(FReferences.ToArray()[ResultBox.SelectedIndex]);
+            if (ResultBox.SelectedIndex >= 0)
+                this.ReferenceSelected?.Invoke(FReferences.ToArray()[ResultBox.SelectedIndex]);
 
             // A pinned popup stays open for several picks; otherwise it closes after one.
             if (!PinCheckbox.Checked)
