@@ -235,6 +235,7 @@ namespace VL.Lang.View.PatchEditor.Finder
             else
                 e.Graphics.FillRectangle(normalStyle.Brush(), e.Bounds);
 
+            if (e.Index < 0) return;
             var result = ResultBox.Items[e.Index] as SymbolSearchResult;
             if (result == null) return;
 
