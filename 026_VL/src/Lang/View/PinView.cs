@@ -390,6 +390,7 @@ namespace VL.Lang.View
 
                     // An empty or unparsable text clears the constraint, as the cast then yields
                     // null.
+                    var pin = pinGetter();
                     var newPin = pin.WithBorderControlPointConstraint(constraint?.FromClosedTypeString() as TypeReference);
                     var solution = CanvasView.SyncViewAndModel(newPin.Solution);
                     if (e.AddToHistory)
