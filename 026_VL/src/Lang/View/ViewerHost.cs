@@ -113,7 +113,7 @@ sealed class ViewerHost : VL.AppServices.AppHostBase
     {
         // The scope is rebuilt only when the compilation instance changes, since rebuilding it is
         // costly per call.
-        if (lastCompilation != compilation)
+        if (compilation != null && lastCompilation != compilation)
         {
             lastCompilation = compilation;
             using (MakeCurrent())
