@@ -255,9 +255,9 @@ namespace VL.Model
                 (var _, var pinDef, _, _) = new ConnectableNodeQuery(node.GetDocSymbols(), sinkType, false)
                                                             .GetResult((node.GetSymbol() as INodeSymbol)?.NodeDefinition ?? Dummy.OperationDefinitionSymbol, allowInvalidConnection: false);
 
-                // pinDef[0] is read without a length check; pins are matched by definition name
+                // pinDef[0] is read only when present; pins are matched by definition name
                 // only.
-                outputPin = node.Outputs.FirstOrDefault(p => (p.GetSymbol() as IPinSymbol)?.Definition?.Name == pinDef[0].Name);
+                outputPin = node.Outputs.FirstOrDefault(p => pinDef.Length > 0 && (p.GetSymbol() as IPinSymbol)?.Definition?.Name == pinDef[0].Name);
                 if (outputPin != null)
                 {
                     var currentSolution = link.ParentDefinition;
@@ -274,7 +274,7 @@ namespace VL.Model
                 (var _, var pinDef, _, _) = new ConnectableNodeQuery(node.GetDocSymbols(), sourceType, true)
                                                             .GetResult((node.GetSymbol() as INodeSymbol)?.NodeDefinition ?? Dummy.OperationDefinitionSymbol, allowInvalidConnection: false);
 
-                var pinToConnect = node.Inputs.FirstOrDefault(p => (p.GetSymbol() as IPinSymbol)?.Definition?.Name == pinDef[0].Name);
+                var pinToConnect = node.Inputs.FirstOrDefault(p => pinDef.Length > 0 && (p.GetSymbol() as IPinSymbol)?.Definition?.Name == pinDef[0].Name);
                 if (pinToConnect != null)
                 {
                     var currentSolution = link.ParentDefinition;
