@@ -359,7 +359,7 @@ namespace VL.UI.Forms
                     = palette.ToolWindowCaptionButtonPressed.Border
                     = palette.ToolWindowCaptionButtonInactiveHovered.Background
                     = palette.ToolWindowCaptionButtonInactiveHovered.Border
-                    = Color.Red;
+                    = styles.NodeSelected.Fill.Color.ToDrawingColor();
 
                 // Auto-hide strips sit on the patch fill. The border comes from the pin bar fill,
                 // and hovering switches the border to the accent stroke.
