@@ -102,21 +102,21 @@ namespace VL.UI.Forms.PatchEditor.Commands
             {
                 return cp.With(
                     bounds: bounds,
-                    explicitBounds: cp.ExplicitBounds.HasValue ? bounds : default
+                    explicitBounds: cp.ExplicitBounds.HasValue ? (Rectangle2?)bounds : null
                 );
             }
             else if (e is Pad p)
             {
                 return p.With(
                     bounds: bounds,
-                    explicitBounds: p.ExplicitBounds.HasValue ? bounds : default
+                    explicitBounds: p.ExplicitBounds.HasValue ? (Rectangle2?)bounds : null
                 );
             }
             else if (e is Node n)
             {
                 return n.With(
                     bounds: bounds,
-                    explicitBounds: n.ExplicitBounds.HasValue ? bounds : default
+                    explicitBounds: n.ExplicitBounds.HasValue ? (Rectangle2?)bounds : null
                 );
             }
             return e;
