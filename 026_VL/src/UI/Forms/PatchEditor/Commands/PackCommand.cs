@@ -482,7 +482,7 @@ namespace VL.UI.Forms.PatchEditor.Commands
             // -- link is the new reference link:
             ModelLink refLink = newPatch.Children.OfType<ModelLink>().FirstOrDefault(l => l.IsReference && l.SinkId == link.SourceId);
             // Is an unnamed reference => Adding link to newNodeApp
-            if (refLink == null)
+            if (refLink != null)
             {
                 Func<ModelLink, bool> existRefLink = l => l.IsReference && l.SourceId == refLink.SourceId;
                 UIError.Throw(newPatch.Children.OfType<ModelLink>().Any(existRefLink),
