@@ -76,8 +76,9 @@ namespace VL.UI.Forms
                 // but too dangerous in the editor case
                 Application.OnThreadException(ex);
                 // Any exception from the step or from pumping messages pauses the runtime once it
-                // has been reported.
-                SwitchMode(RunMode.Paused);
+                // has been reported, if the pause-on-error setting is on.
+                if (ShouldPauseOnError)
+                    SwitchMode(RunMode.Paused);
             }
         }
 
