@@ -8,7 +8,7 @@ namespace VL.UI.Frames
 	{
 		public Image CaptureScreen()
 		{
-			return CaptureWindow(User32.GetDesktopWindow());
+			return CaptureWindow(User32.GetDesktopWindow(), false);
 		}
 
 		public Image CaptureWindow(IntPtr handle, bool removeBorders = true, Rectangle? subrect = null, bool addCursor = true, Point? cursorPos = null)
