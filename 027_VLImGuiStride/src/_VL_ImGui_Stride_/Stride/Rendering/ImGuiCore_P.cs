@@ -102,9 +102,8 @@ namespace _VL_ImGui_Stride_.Stride.Rendering
         [return: global::VL.Core.Import.PinAttribute(IsState=true)]
         public _VL_ImGui_Stride_.Stride.Rendering.ImGuiCore_P Dispose_()
         {
-            // This throws NullReferenceException for a default-created instance, because Instance
-            // is null there.
-            Instance.Dispose();
+            // This is a no-op for a default-created instance, because Instance is null there.
+            Instance?.Dispose();
             return this;
         }
         
