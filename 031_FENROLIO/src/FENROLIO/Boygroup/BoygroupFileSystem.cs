@@ -223,11 +223,11 @@ internal class BoygroupFileSystem : IFileSystem
                 writeChannel.Writer.Complete();
 
                 // Blocks the caller up to 5 seconds; on timeout the upload keeps running.
-                if (Task.WaitAny([writeWorker, Task.Delay(TimeSpan.FromSeconds(5))]) != 0)
-                    throw new TimeoutException("File upload did not complete within 5 seconds");
-
-                // Propagate any exception from the worker
-                writeWorker.GetAwaiter().GetResult();
+                if (Task.WaitAny([writeWorker, Task.Delay(TimeSpan.FromSeconds(5))]) == 0)
+                {
+                    // Propagate any exception from the worker
+                    writeWorker.GetAwaiter().GetResult();
+                }
             }
 
             base.Dispose(disposing);
