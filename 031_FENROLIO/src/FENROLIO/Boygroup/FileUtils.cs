@@ -18,7 +18,7 @@ public static class FileUtils
         foreach (var dll in dlls)
         {
             var bytes = File.ReadAllBytes(dll);
-            hash.Add(bytes);
+            foreach (var b in bytes) hash.Add(b);
         }
         return hash.ToHashCode();
     }
