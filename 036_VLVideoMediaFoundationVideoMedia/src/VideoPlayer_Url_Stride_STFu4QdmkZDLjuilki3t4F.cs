@@ -70,8 +70,8 @@ namespace _VL_Video_MediaFoundation_.Video.MediaFoundation
             {
                 // The player is disposed first, and the finally block still releases the AsTexture
                 // node if this throws. On a node built by CreateDefault, VideoPlayer is null, so
-                // this call throws before the finally runs.
-                VideoPlayer.Dispose();
+                // no player is disposed.
+                VideoPlayer?.Dispose();
                 ;
                 return this;
             }
