@@ -44,9 +44,9 @@ namespace VL.HDE.SymbolBrowsers
             var stickyChoice = nodeRef.Choices.SingleOrDefault(c => c.Fixed);
             if (stickyChoice == null && node != null && node.ApplicationKinds.Any())
             {
-                // Single throws when the definition has more than one application kind; only a
-                // definition with exactly one kind gets a choice inserted.
-                stickyChoice = node.ApplicationKinds.Single().GetStickyChoice();
+                // The last application kind of the definition decides which choice gets
+                // inserted.
+                stickyChoice = node.ApplicationKinds.Last().GetStickyChoice();
                 // The fixed choice goes in at index 0, ahead of any existing choices.
                 nodeRef.InsertChoice(0, stickyChoice);
             }
