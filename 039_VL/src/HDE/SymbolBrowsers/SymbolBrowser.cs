@@ -726,7 +726,11 @@ namespace VL.HDE.SymbolBrowsers
                         t = myParent;
                     }
                     else
+                    {
                         t.IsGlobal = true;
+                        refinableCategories = CreateSymbol(outerC, Scope, symbolSource).Candidates;
+                        break;
+                    }
 
                     refinableCategories = CreateSymbol(outerC, Scope, symbolSource).Candidates;
                 }
