@@ -140,8 +140,8 @@ class TestNewAPI
                 {
                     // Sample code to show the usage of inlets
 
-                    region.RetrieveInput(inputSplicer0, this, out float innerInput0); 
-                    region.RetrieveInput(inputSplicer1, this, out string innerInput1); 
+                    region.RetrieveInput(inputSplicer0, this, out object? innerInput0); 
+                    region.RetrieveInput(inputSplicer1, this, out object? innerInput1); 
 
                     region.AcknowledgeOutput(outputCp, this, 1f);
 
