@@ -187,9 +187,11 @@ public class CacheManager<TInputs, TOutputs> : IDisposable, ICacheManager, ISwap
 
     static IEnumerable<Type> GetValueTupleTypes(Type type)
     {
-        foreach (var item in type.GenericTypeArguments!)
+        var args = type.GenericTypeArguments!;
+        for (int i = 0; i < args.Length; i++)
         {
-            if (typeof(ITuple).IsAssignableFrom(item))
+            var item = args[i];
+            if (i == 7 && typeof(ITuple).IsAssignableFrom(item))
             {
                 foreach (var nested in GetValueTupleTypes(item))
                     yield return nested;
