@@ -175,7 +175,7 @@ namespace VL.AppServices.Hotswap
             foreach (var item in input)
             {
                 var disguise = CompilationHelper.TryDisguiseInputMaybeAnything<TResult>(item);
-                if (disguise.Value is TResult result)
+                if (disguise.HasValue && disguise.Value is TResult result)
                 {
                     yield return result;
                 }
