@@ -36,7 +36,7 @@ namespace VL.AppServices.Logging
 
         public override void WriteLine(string message)
         {
-            _stdOutput.Write(message);
+            _stdOutput.WriteLine(message);
 
             var builder = _builder.Value;
             builder.AppendLine(message);
