@@ -63,7 +63,7 @@ namespace Windows.Win32.Graphics.Direct3D11
             {
                 fixed (global::System.Guid* guidLocal = &guid)
                 {
-                    this.GetPrivateData(guidLocal, pDataSizeLocal, pData);
+                    this.GetPrivateData(guidLocal, pDataSizeLocal, pData).ThrowOnFailure();
                 }
             }
         }
