@@ -37,10 +37,9 @@ namespace VL.HDE
 
         public void Dispose()
         {
-            // Clearing the fields only drops the references. The subscriptions made in the setters
-            // stay alive unless the properties are set to null before this call.
-            FMouseNotifications = null;
-            FKeyNotifications = null;
+            // Setting the properties to null disposes the subscriptions made in the setters.
+            MouseNotifications = null;
+            KeyNotifications = null;
         }
 
         public IEnumerable<IInteractionRect> InteractionAreas
