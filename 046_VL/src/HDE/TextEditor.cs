@@ -86,9 +86,10 @@ namespace VL.HDE
             {
                 if (e.KeyCode == Keys.Back)
                 {
-                    // Removes the last character. Text must not be null here. An empty string
+                    // Removes the last character. A null Text is left as it is. An empty string
                     // stays empty because Take of -1 yields nothing.
-                    Text = new string(Text.Take(Text.Length - 1).ToArray());
+                    if (Text != null)
+                        Text = new string(Text.Take(Text.Length - 1).ToArray());
                     e.Handled = true;
                 }
                 else if (e.KeyCode == Keys.Return)
