@@ -111,7 +111,8 @@ namespace VL.HDE
 
                 layer = value;
 
-                (spaceLayer as VL.Skia.SetSpaceUpstream2).Update(value as VL.Skia.ILayer, out _, VL.Skia.CommonSpace.DIPTopLeft);
+                if (spaceLayer != null)
+                    (spaceLayer as VL.Skia.SetSpaceUpstream2).Update(value as VL.Skia.ILayer, out _, VL.Skia.CommonSpace.DIPTopLeft);
 
                 if (Visible)
                     ShowTooltip(Owner, false);
