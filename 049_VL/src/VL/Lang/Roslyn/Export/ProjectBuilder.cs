@@ -456,7 +456,7 @@ namespace VL.Lang.Roslyn.Export
             foreach (var name in ProjectUtils.MsBuildEnvVariableNames)
                 processInfo.Environment[name] = null;
 
-            var process = new Process
+            using var process = new Process
             {
                 StartInfo = processInfo
             };
@@ -483,6 +483,14 @@ namespace VL.Lang.Roslyn.Export
             }
             catch (OperationCanceledException)
             {
+                try
+                {
+                    process.Kill(entireProcessTree: true);
+                }
+                catch (Exception)
+                {
+                    // The process may already have exited.
+                }
                 throw;
             }
             catch (Exception e)
