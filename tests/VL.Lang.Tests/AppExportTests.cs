@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using VL.Lang.Export;
 using Xunit;
@@ -35,6 +36,9 @@ namespace VL.Lang.Tests
             Assert.True(File.Exists(exe));
             // The options were stored next to the document.
             Assert.True(File.Exists(exporter.PropsFile));
+            // The generated solution names each project by the braced GUID its configuration lines use.
+            var sln = File.ReadAllLines(Directory.GetFiles(Path.Combine(options.OutputDirectory, "src"), "*.sln").Single());
+            Assert.All(sln.Where(l => l.StartsWith("Project(")), l => Assert.Matches(@", ""\{[0-9A-F-]{36}\}""$", l));
 
             // The app's host creates the patch's Application and updates it each frame in its window (under Xvfb here);
             // an exception in Create or Update would end the process.

@@ -275,7 +275,7 @@ namespace VL.Lang.Roslyn.Export
                     projectTypeGuid,
                     Path.GetFileNameWithoutExtension(projectPath),
                     PathUtils.GetRelativePath(outputDirectory, projectPath),
-                    GetProjectGuid(projectPath));
+                    "{" + GetProjectGuid(projectPath) + "}");
                 w.WriteLine("EndProject");
             }
 
