@@ -242,7 +242,12 @@ namespace _VL_Audio_HDE_.Audio.HDE
             // When the model is not a BufferWidget_R, the cast yields the null fallback, and
             // isBufferWidget is false.
             _CoreLibBasics_.Primitive.Object._Operations_.CastAs<BufferWidget_R>((object)model, fallbackWidget, out var bufferWidget, out var isBufferWidget);
-            bufferWidget.Split(out var buffer);
+            var buffer = _VL_Audio_.Audio.@Buffers.@Buffer_C.CreateDefault();
+            if (isBufferWidget)
+            {
+                bufferWidget.Split(out var widgetBuffer);
+                buffer = widgetBuffer;
+            }
             // The buffer is taken from the model here, not in SetModel or Update. A model set
             // after the last Measure is not drawn until Measure runs again.
             __slot_ATSiWQwtGpxPoNLK9edFRE = buffer;
