@@ -147,7 +147,7 @@ namespace VL.Lang
                     {
                         // The cref text is kept verbatim, so <see cref="T:System.String"/> becomes
                         // "T:System.String".
-                        el.ReplaceWith(el.Attribute("cref").Value);
+                        el.ReplaceWith((string)el.Attribute("cref") ?? (string)el.Attribute("langword") ?? el.Value);
                     }
                     foreach (XElement el in summary.Elements("paramref").ToList())
                     {
