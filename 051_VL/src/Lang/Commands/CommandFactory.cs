@@ -27,6 +27,9 @@ namespace VL.Lang.Commands
                     cmd.Append(command);
                 }
             }
+            // Renames collected by the builder for pads whose names clash on the target layer.
+            if (!builder.Cmd.IsEmpty)
+                cmd.Append(builder.Cmd);
             return cmd;
         }
 
