@@ -41,7 +41,8 @@ namespace VL.Lang.Commands
                 {
                     var uniqueNameProvider = new UniqueNameProvider();
 
-                    var outgoingHubs = CommandHelper.GetOutgoingLinks(selectedPatchCasts).Select(l => l.Source).Distinct();
+                    var outgoingLinks = CommandHelper.GetOutgoingLinks(selectedPatchCasts).ToList();
+                    var outgoingHubs = outgoingLinks.Select(l => l.Source).Distinct();
                     foreach (var pc in outgoingHubs)
                     {
                         var patchCast = pc.PatchCast;
@@ -73,7 +74,7 @@ namespace VL.Lang.Commands
                                 // commands, so only the outer body's link additions are undoable.
                                 var pin = new VLPin(pad.Name, false);
                                 region.Outputs.Add(pin);
-                                foreach (var outLink in pc.Links)
+                                foreach (var outLink in pc.Links.Where(l => outgoingLinks.Contains(l)))
                                 {
                                     var targetPad = outLink.Sink;
                                     if (targetPad != null)
