@@ -116,8 +116,8 @@ namespace VL.Lang.Compiler
     {
         /// <summary>
         /// Returns true when a type parameter can reach itself through the type variables of its
-        /// baked constraints. The set records the parameters visited so far, so a cycle ends the
-        /// recursion.
+        /// baked constraints. The set records the parameters on the current path, so a cycle ends
+        /// the recursion.
         /// </summary>
         public static bool TypeParameterDependsOnItself(this Symbols.TypeParameter parameter, HashSet<Symbols.TypeParameter> set = null)
         {
@@ -125,9 +125,11 @@ namespace VL.Lang.Compiler
             if (set.Add(parameter) == false)
                 return true; // We went in a loop, so it's always depending on itself
 
-            return parameter.TypeConstraints.SaveEnumerable()
+            var result = parameter.TypeConstraints.SaveEnumerable()
                 .SelectMany(c => c.GetConcreteTypeWhenBaked().GetAllTypeVars(false, null))
                 .Any(typevar => typevar.TypeParameterDependsOnItself(set));
+            set.Remove(parameter);
+            return result;
         }
 
         // Simplified version of AddMeaningFullConstraint
