@@ -655,7 +655,7 @@ namespace VL.Lang.Compiler
             }
 
             // Interface operations of all instantiated types
-            foreach (var typeInstance in TypeTemplates.SelectMany(t => t.Instances).Concat(TypeInstances))
+            foreach (var typeInstance in TypeTemplates.SelectMany(t => t.Instances).Concat(TypeInstances).ToList())
             {
                 foreach (var operation in typeInstance.ClosedType.OperationDefinitions)
                 {
@@ -1590,7 +1590,7 @@ namespace VL.Lang.Compiler
 
                     patch.Constants.AddRange(copiedSymbols.OfType<Backend.Constant>());
                     patch.Inlets.AddRange(copiedSymbols.OfType<Backend.AccumulatorPad>().Where(p => p.IsSource));
-                    patch.Outlets.AddRange(copiedSymbols.OfType<Backend.AccumulatorPad>().Where(p => p.IsSource));
+                    patch.Outlets.AddRange(copiedSymbols.OfType<Backend.AccumulatorPad>().Where(p => !p.IsSource));
                     patch.Nodes.AddRange(copiedSymbols.OfType<Backend.Node>());
 
                     // Walk the new Patch to introduce all the new connections
