@@ -437,9 +437,9 @@ namespace VL.Lang.Compiler
             var other = otherType as TypeParameter;
             if (other != null)
             {
-                if (typeParameter.MustBeValueType && other.MustBeReferenceType)
+                if ((typeParameter.MustBeValueType && other.MustBeReferenceType) || (typeParameter.MustBeReferenceType && other.MustBeValueType))
                 {
-                    ReportInvalidConstraints(responsibleConstraints, string.Format("Type inference error 9: {0} must be a value type, but {1} must be a reference type", typeParameter, other), MessageSeverity.Error);
+                    ReportInvalidConstraints(responsibleConstraints, string.Format("Type inference error 9: {0} must be a value type, but {1} must be a reference type", typeParameter.MustBeValueType ? typeParameter : other, typeParameter.MustBeValueType ? other : typeParameter), MessageSeverity.Error);
                     return false;
                 }
 
