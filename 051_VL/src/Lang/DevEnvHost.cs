@@ -193,8 +193,9 @@ namespace VL.Lang
 
         protected override void Dispose(bool disposing)
         {
-            // Only clears the static reference; base disposal is not invoked here.
+            // Clears the static reference, then runs base disposal.
             Instance = null;
+            base.Dispose(disposing);
         }
     }
 }
