@@ -24,29 +24,26 @@ namespace VL.Lang
             var exceptionStack = new Stack<Node<Exception>>();
 
             var depth = 0;
-            if (includeCurrent)
-            {
-                exceptionStack.Push(new Node<Exception>(exception, depth));
-            }
+            exceptionStack.Push(new Node<Exception>(exception, depth));
 
             while (exceptionStack.Any())
             {
                 var current = exceptionStack.Pop();
-                yield return current;
+                if (includeCurrent || current.Depth > 0)
+                {
+                    yield return current;
+                }
 
                 if (current.Value is AggregateException aggregateException)
                 {
-                    depth++;
                     foreach (var innerException in aggregateException.InnerExceptions)
                     {
-                        exceptionStack.Push(new Node<Exception>(innerException, depth + 1));
+                        exceptionStack.Push(new Node<Exception>(innerException, current.Depth + 1));
                     }
                 }
                 else if (current.Value.InnerException != null)
                 {
-                    depth++;
-                    exceptionStack.Push(new Node<Exception>(current.Value.InnerException, depth));
-                    depth--;
+                    exceptionStack.Push(new Node<Exception>(current.Value.InnerException, current.Depth + 1));
                 }
             }
         }
