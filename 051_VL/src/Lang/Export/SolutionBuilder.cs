@@ -249,7 +249,7 @@ namespace VL.Lang.Export
             foreach (var project in projectReferences)
             {
                 // Manually add all C# projects.
-                output.WriteLine("Project(\"{0}\") = \"{1}\", \"{2}\", \"{3}\"", vsSolutionFolderTypeGuid, Path.GetFileNameWithoutExtension(project), PathUtils.GetRelativePath(outputDirectory, project), GetProjectGuid(project));
+                output.WriteLine("Project(\"{0}\") = \"{1}\", \"{2}\", \"{{{3}}}\"", vsSolutionFolderTypeGuid, Path.GetFileNameWithoutExtension(project), PathUtils.GetRelativePath(outputDirectory, project), GetProjectGuid(project));
                 output.WriteLine("EndProject");
             }
 
