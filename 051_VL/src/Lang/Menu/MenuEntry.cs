@@ -21,6 +21,7 @@ namespace VL.Lang.Menu
         private Action<MenuEntry> ClickCB;
         private List<IMenuEntry> FEntries;
         private List<IMenuEntry> FContextEntries;
+        private bool FExpanded;
 
         /// <summary>
         /// A check-only entry. ShortcutKeys stays Keys.None, Enabled is true, and Click does
@@ -96,7 +97,11 @@ namespace VL.Lang.Menu
                 if (FEntries == null)
                 {
                     FEntries = new List<IMenuEntry>();
-                    ExpandCB?.Invoke(this);
+                    if (!FExpanded)
+                    {
+                        FExpanded = true;
+                        ExpandCB?.Invoke(this);
+                    }
                 }
                 return FEntries;
             }
@@ -106,12 +111,16 @@ namespace VL.Lang.Menu
         {
             get
             {
-                // ExpandCB serves both lists, so it can run twice, once when each list is first
-                // read. Each run can add to either list.
+                // ExpandCB serves both lists and runs at most once, when the first list is
+                // read. The run can add to either list.
                 if (FContextEntries == null)
                 {
                     FContextEntries = new List<IMenuEntry>();
-                    ExpandCB?.Invoke(this);
+                    if (!FExpanded)
+                    {
+                        FExpanded = true;
+                        ExpandCB?.Invoke(this);
+                    }
                 }
                 return FContextEntries;
             }
