@@ -103,9 +103,9 @@ namespace VL.Lang.Model
         public IEnumerable<VLPatchCast> AllPatchCasts => ChildPatchCasts.Concat(Regions.SelectMany(r => r.Body.AllPatchCasts));
         public IEnumerable<VLPin> AllPins => ChildPins.Concat(Regions.SelectMany(r => r.Body.AllPins));
         public IEnumerable<VLLink> AllLinks => Links.Concat<VLLink>(Regions.SelectMany(r => r.Body.AllLinks));
-        public IEnumerable<IVLDataHub> AllDataHubs => ChildDataHubs.Concat(Regions.SelectMany(r => r.Body.ChildDataHubs));
+        public IEnumerable<IVLDataHub> AllDataHubs => ChildDataHubs.Concat(Regions.SelectMany(r => r.Body.AllDataHubs));
         public IEnumerable<VLNodeApplication> AllNodeApplications => NodeApplications.Concat(Regions.SelectMany(r => r.Body.AllNodeApplications));
-        public IEnumerable<VLCodeElement> AllCodeElements => ChildCodeElements.Concat(Regions.SelectMany(r => r.Body.ChildCodeElements));
+        public IEnumerable<VLCodeElement> AllCodeElements => ChildCodeElements.Concat(Regions.SelectMany(r => r.Body.AllCodeElements));
 
         // only the child regions
         public IEnumerable<VLRegion> ChildRegions => Regions;
