@@ -319,7 +319,7 @@ namespace VL.Lang.Model
         public ChoiceKind Kind
         {
             get => MainChoice.Kind;
-            set => MainChoice = new Choice(value, Name);
+            set => MainChoice = new Choice(value, NameAndVersion);
         }
 
         public string Label => MainChoice.Label;
@@ -477,9 +477,9 @@ namespace VL.Lang.Model
         }
 
         /// <summary>
-        /// Null for a null symbol, but a symbol without a parent category throws here.
+        /// Null for a null symbol or a symbol without a parent category.
         /// </summary>
-        public static string GetCategoryFullName(ICategorizableSymbol s) => s?.ParentCategory.FullName;
+        public static string GetCategoryFullName(ICategorizableSymbol s) => s?.ParentCategory?.FullName;
 
         public void SetLastKnownSymbol(ICategorizableSymbol s)
         {
