@@ -117,6 +117,10 @@ namespace VL.Lang.Model
                         {
                             relPath = relPath.Replace('/', Path.DirectorySeparatorChar);
                         }
+                        else
+                        {
+                            relPath = relPath.Replace('\\', Path.DirectorySeparatorChar);
+                        }
 
                         // e.g. location "./lib/a.vl" in a document at /p/doc.vl resolves to
                         // /p/lib/a.vl.
