@@ -19,7 +19,7 @@ namespace VL.Lang.Model
             if (package != null)
                 _package = new Lazy<IPackage>(() => package);
             else
-                _package = new Lazy<IPackage>(() => AssemblyLoader.Repository.FindPackage(packageId));
+                _package = new Lazy<IPackage>(() => version != null ? AssemblyLoader.Repository.FindPackage(packageId, version) : AssemblyLoader.Repository.FindPackage(packageId));
         }
 
         public string PackageId { get; }
