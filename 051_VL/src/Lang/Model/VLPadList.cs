@@ -30,8 +30,8 @@ namespace VL.Lang.Model
             item.Position.ValueChanged += Position_ValueChanged;
 
             // We only have to sort if the last element we added is larger than this one
-            var other = base[base.Count - 1];
-            if (item.Position.Value.X < other.Position.Value.X)
+            var other = base.Count > 1 ? base[base.Count - 2] : item;
+            if (FSortByXPos && item.Position.Value.X < other.Position.Value.X)
                 base.Sort(Compare);
         }
 
