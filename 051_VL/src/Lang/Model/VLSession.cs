@@ -609,8 +609,9 @@ namespace VL.Lang.Model
 
         public VLDocument CreateDocumentFromFile(string filename)
         {
-            // Reads FServiceProvider directly rather than the ServiceProvider property. It is null
-            // until ServiceProvider has been accessed at least once.
+            // Reads the ServiceProvider property first so the lazily built FServiceProvider exists
+            // before it is used.
+            var serviceProvider = this.ServiceProvider;
             var serializer = FServiceProvider.GetService<Serializer>();
             return VLDocument.FromFile(Path.GetFullPath(filename), serializer, this.SymbolHost);
         }
