@@ -276,7 +276,7 @@ namespace VL.Lang
             {
                 return new LibraryDependency()
                 {
-                    LibraryRange = new LibraryRange(GetProjectPath(id), LibraryDependencyTarget.Package)
+                    LibraryRange = new LibraryRange(GetProjectPath(id), LibraryDependencyTarget.ExternalProject)
                 };
             }
 
