@@ -62,10 +62,9 @@ namespace VL.Lang.Packages
                         {
                             if (string.Equals(assemblyName.Name, Path.GetFileNameWithoutExtension(asset), StringComparison.OrdinalIgnoreCase))
                             {
-                                // This indexer is used where the compile and native paths use
-                                // ValueOrDefault, so a library absent from the repository throws
-                                // here rather than returning null.
-                                var package = repository.Packages[lib.Name];
+                                // As in the compile and native paths, a library absent from the
+                                // repository yields null here.
+                                var package = repository.Packages.ValueOrDefault(lib.Name);
                                 // A locally developed package takes precedence over the one
                                 // recorded for this library.
                                 var localPackage = packageProvider.LocalPackages.ValueOrDefault(lib.Name) ?? package;
@@ -75,7 +74,7 @@ namespace VL.Lang.Packages
                                 // The runtime resolver only knows the deployed layout, so it is
                                 // consulted only when the chosen package has the same version as
                                 // the recorded one.
-                                if (localPackage?.Version == package.Version)
+                                if (localPackage?.Version == package?.Version)
                                 {
                                     // Exact version match - use the .NET runtime resolver
                                     var path = AssemblyDependencyResolver?.ResolveAssemblyToPath(assemblyName);
