@@ -99,12 +99,12 @@ namespace VL.Lang.Platforms.CIL
                 case "op_Multiply":
                 case "op_RightShift":
                 case "op_Subtraction":
+                case "op_Exponentiation":
                     parameters.AddRange(GetOperatorParameters(2));
                     break;
                 // unary
                 case "op_Decrement":
                 case "op_Explicit":
-                case "op_Exponentiation":
                 case "op_LogicalNot":
                 case "op_Implicit":
                 case "op_Increment":
@@ -138,10 +138,12 @@ namespace VL.Lang.Platforms.CIL
                     switch (containingType.TypeCode)
                     {
                         case PrimitiveTypeCode.Float32:
-                        case PrimitiveTypeCode.Float64:
-                            // Float32 and Float64 both get a float constant of 1.0 here, even when
-                            // the containing type is Float64.
+                            // Float32 gets a float constant of 1.0 and Float64 a double constant
+                            // of 1.0, matching the containing type.
                             def = 1.0F;
+                            break;
+                        case PrimitiveTypeCode.Float64:
+                            def = 1.0;
                             break;
                         case PrimitiveTypeCode.Char:
                         case PrimitiveTypeCode.Int8:
