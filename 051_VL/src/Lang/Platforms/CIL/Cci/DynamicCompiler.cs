@@ -221,7 +221,6 @@ namespace VL.Lang.Platforms.CIL.Cci
             // Create a new unit for this runtime compilation
             var unitName = Host.NameTable.GetNameFor("dynamic" + generation++);
             var unit = new Assembly() { Name = unitName };
-            Host.RegisterAsLatest(unit);
             var unitNs = new RootUnitNamespace()
             {
                 Unit = unit,
@@ -235,9 +234,6 @@ namespace VL.Lang.Platforms.CIL.Cci
             var typesToCompile = new List<ConcreteType>();
             if (FPreviousCompilation != null)
             {
-                // Remove old unit
-                Host.RemoveUnit(FPreviousCompilation.Assembly.AssemblyIdentity);
-
                 // Copy definitions from the previous compilation
                 CciMapper previousMapper = FPreviousCompilation.CciMapper;
                 var collector = new TypeAndOperationCollector(previousMapper, cciMapper);
@@ -270,6 +266,13 @@ namespace VL.Lang.Platforms.CIL.Cci
             // stays unchanged, so the next call still reuses from it.
             if (ct.IsCancellationRequested)
                 return FPreviousCompilation;
+
+            Host.RegisterAsLatest(unit);
+            if (FPreviousCompilation != null)
+            {
+                // Remove old unit
+                Host.RemoveUnit(FPreviousCompilation.Assembly.AssemblyIdentity);
+            }
 
             // Registering again after the old unit was removed keeps this unit as the latest one.
             Host.RegisterAsLatest(unit); // We need to register the "compilation" unit (required for internal and static nodes) 
