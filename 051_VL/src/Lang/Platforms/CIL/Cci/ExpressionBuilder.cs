@@ -195,12 +195,12 @@ namespace VL.Lang.Platforms.CIL.Cci
                         Target = voidResult.Target(Host.InternFactory),
                         Type = voidResult.Type
                     };
-                    statements.Add(assign);
+                    statements.Add(new ExpressionStatement() { Expression = assign });
                 }
             }
             else
             {
-                statements.Add(ctExpression);
+                statements.Add(new ExpressionStatement() { Expression = ctExpression });
             }
 
             // The block carries no trailing expression, so it produces no value.
@@ -488,7 +488,7 @@ namespace VL.Lang.Platforms.CIL.Cci
                         // B).
                         var createMethod = GetTupleCreateMethod(outputTypes);
                         var args = outputTypes.Select(t => GetDefaultValueExpression(t)).ToList<IExpression>();
-                        block.Statements.Add(new ExpressionStatement()
+                        block.Statements.Add(new ReturnStatement()
                         {
                             Expression = new MethodCall()
                             {
