@@ -299,7 +299,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             var definition = node.NodeDefinition.UninstantiateAndUnforward()?.Unscope();
 
             // The node might get compiled by its enclosing region
-            var region = definition as RegionHost ?? definition.Parent as RegionHost;
+            var region = definition as RegionHost ?? definition?.Parent as RegionHost;
             if (region != null)
                 region.Compile(this, subPatch, node, statements);
             else
