@@ -1323,6 +1323,8 @@ namespace VL.Lang.Platforms.CIL.Cci
                                 var arguments = new List<IExpression>((int)ctor.ParameterCount);
                                 // NodeContext
                                 arguments.Add(expressionBuilder.GetDefaultValueExpression(patchBuilder.Host.NodeContextType));
+                                // Identity
+                                arguments.Add(expressionBuilder.GetDefaultValueExpression(patchBuilder.Host.VLObjectIdentityField.Type));
 
                                 var index = 0;
                                 // Constructor parameters after the first two pair up with the
