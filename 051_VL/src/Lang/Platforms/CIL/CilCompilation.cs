@@ -507,9 +507,9 @@ namespace VL.Lang.Platforms.CIL
                 return false;
 
             if (CollectNeededPatchedDefinitions(definition.CreateValue, set, seenDefinitions, invalidSet, token))
-                return Invalidate(definition, set);
+                return Invalidate(definition, invalidSet);
             if (CollectNeededPatchedDefinitions(definition.DefaultValue, set, seenDefinitions, invalidSet, token))
-                return Invalidate(definition, set);
+                return Invalidate(definition, invalidSet);
 
             foreach (var arg in definition.Arguments.OfType<IConcreteTypeSymbol>())
             {
@@ -874,10 +874,12 @@ namespace VL.Lang.Platforms.CIL
                                          ITypeReference fallbackType)
         {
             var unscoped = typeSymbol.Unforward().Unscope();
-            // The cache key is the unscoped, unforwarded symbol alone. The parameter map and
-            // fallback of the first call decide the cached value for that symbol.
-            return ImmutableInterlocked.GetOrAdd(ref FVlToCciTypeMap, unscoped,
-                k => MapVlTypeToCciType(k, parameterMap, fallbackType));
+            // The cache key is the unscoped, unforwarded symbol alone, so only calls with an empty
+            // parameter map and the default fallback are cached.
+            if ((parameterMap == null || parameterMap.Count == 0) && fallbackType == CciHost.PlatformType.SystemObject)
+                return ImmutableInterlocked.GetOrAdd(ref FVlToCciTypeMap, unscoped,
+                    k => MapVlTypeToCciType(k, parameterMap, fallbackType));
+            return MapVlTypeToCciType(unscoped, parameterMap, fallbackType);
         }
 
         private ITypeReference MapVlTypeToCciType(ITypeSymbol typeSymbol,
@@ -1890,9 +1892,9 @@ namespace VL.Lang.Platforms.CIL
                 assignInstance = LinqExpression.Assign(newInstance, LinqExpression.Default(typeof(object)));
 
             IEnumerable<LinqExpression> outputs = EnumerableEx.Return<LinqExpression>(newInstance);
-            // The return value becomes a separate output only for non-immutable types. For
-            // immutable types a non-void return is not passed back unless it is the new instance.
-            if (!declaringType.IsImmutableType() && mainMethodInfo.ReturnType != typeof(void))
+            // A non-void return value becomes a separate output unless it is the new instance of
+            // an immutable type.
+            if (!(declaringType.IsImmutableType() && mainMethodInfo.ReturnType.Equals(declaringType)) && mainMethodInfo.ReturnType != typeof(void))
             {
                 var returnValue = LinqExpression.Variable(typeof(object), "returnValue");
                 variables.Add(returnValue);
