@@ -321,8 +321,8 @@ namespace VL.Lang.Platforms.CIL
 
         /// <summary>
         /// The global container and its nested types are listed first, then map values with their
-        /// nested types. Because Expand already walks nested types, any nested type that is also a
-        /// map value can appear more than once.
+        /// nested types. Because Expand already walks nested types, nested types that are also map
+        /// values are skipped as roots so that each type appears once.
         /// </summary>
         IEnumerable<INamedTypeDefinition> IModule.GetAllTypes()
         {
@@ -336,7 +336,7 @@ namespace VL.Lang.Platforms.CIL
                 }
             }
 
-            foreach (var type in FDefinitionMap.Values.OfType<INamedTypeDefinition>().Expand(t => t.NestedTypes))
+            foreach (var type in FDefinitionMap.Values.OfType<INamedTypeDefinition>().Where(t => !(t is INestedTypeDefinition)).Expand(t => t.NestedTypes))
             {
                 yield return type;
             }
