@@ -62,9 +62,9 @@ namespace VL.Lang.Platforms.CIL
                 var v = Marshal(value);
                 field.SetValue(null, v);
 
-                // The declaring type's Debug flag is turned on after the write. This assumes every
-                // type holding such a field also declares a public static Debug field.
-                field.DeclaringType.GetField("Debug", BindingFlags.Static | BindingFlags.Public).SetValue(null, true);
+                // The declaring type's Debug flag is turned on after the write. Types without a
+                // public static Debug field are left as they are.
+                field.DeclaringType.GetField("Debug", BindingFlags.Static | BindingFlags.Public)?.SetValue(null, true);
             }
         }
 
