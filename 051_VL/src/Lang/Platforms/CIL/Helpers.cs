@@ -140,9 +140,9 @@ namespace VL.Lang.Platforms.CIL
             INameTable nameTable,
             TypeMemberVisibility visibility)
         {
-            // Visibility is treated as a bit mask: a member matches when its visibility contains
-            // every bit of the requested value.
-            return type.GetMatchingMembers(m => (m.Visibility & visibility) == visibility);
+            // Visibility values are plain values: a member matches when its visibility equals
+            // the requested value.
+            return type.GetMatchingMembers(m => m.Visibility == visibility);
         }
 
         public static IFieldDefinition CreateEvent(
