@@ -66,7 +66,7 @@ namespace VL.Lang.Platforms.CIL
                 return rsp;
 
             var configurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            if (configurationFile == null)
+            if (configurationFile == null || !File.Exists(configurationFile))
                 return null;
 
             return XElement.Load(configurationFile)
