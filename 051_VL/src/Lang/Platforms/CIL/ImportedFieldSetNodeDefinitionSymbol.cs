@@ -9,7 +9,7 @@ namespace VL.Lang.Platforms.CIL
 {
     /// <summary>
     /// Node that assigns an imported field: inputs are the instance (for non-static fields) and
-    /// "Value", output is the instance again unless the containing type is immutable.
+    /// "Value", output is the instance again (for non-static fields).
     /// </summary>
     sealed class ImportedFieldSetNodeDefinitionSymbol : ImportedNodeDefinitionSymbol, IOperationDefinitionSymbol
     {
@@ -60,8 +60,8 @@ namespace VL.Lang.Platforms.CIL
 
         protected override IEnumerable<IPinDefinitionSymbol> CreateOutputs()
         {
-            // Immutable types get no instance output, so the node only writes and returns nothing.
-            if (!Definition.IsStatic && !ContainingType.IsImmutableDefinition)
+            // Immutable types also get an instance output, so the written copy is returned.
+            if (!Definition.IsStatic)
                 yield return CreateThisPin(isInput: false);
         }
 
