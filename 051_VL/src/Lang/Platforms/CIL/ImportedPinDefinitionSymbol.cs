@@ -63,7 +63,7 @@ namespace VL.Lang.Platforms.CIL
 
         public override T Dispatch<T>(ISymbolVisitor<T> visitor) => visitor.Visit((IPinDefinitionSymbol)this);
 
-        Lazy<string> _summary;
+        string _summary;
         /// <summary>
         /// The summary is cached lazily, so documentation is looked up at most once per pin in the
         /// common case.
