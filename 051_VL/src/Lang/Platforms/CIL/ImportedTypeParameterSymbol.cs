@@ -105,7 +105,7 @@ namespace VL.Lang.Platforms.CIL
 
         protected override CategoryAndSmell GetCategory()
         {
-            return ContainingType.DefaultCategoryForNodes;
+            return ContainingType?.DefaultCategoryForNodes ?? CategoryAndSmell.Root;
         }
     }
 
