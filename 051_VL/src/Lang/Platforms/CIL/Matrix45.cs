@@ -62,7 +62,7 @@ namespace VL.Lang.Platforms.CIL
 
             var setter = new BuiltInMethodDefinition(Host, this, Host.NameTable.GetNameFor("set_Item"), Host.PlatformType.SystemVoid, null);
             for (int i = 0; i < Rank; i++)
-                setter.AddParameter(new MC.ParameterDefinition() { ContainingSignature = getter, Index = (ushort)i, Name = Host.NameTable.GetNameFor(string.Format("index{0}", i+1)), Type = Host.PlatformType.SystemInt32 });
+                setter.AddParameter(new MC.ParameterDefinition() { ContainingSignature = setter, Index = (ushort)i, Name = Host.NameTable.GetNameFor(string.Format("index{0}", i+1)), Type = Host.PlatformType.SystemInt32 });
 
             // The value parameter comes last, after every index, so its Index is the current
             // ParameterCount; for rank 2 that is 2, giving set_Item(index1, index2, value).
