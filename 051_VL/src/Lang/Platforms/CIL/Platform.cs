@@ -274,6 +274,8 @@ namespace VL.Lang.Platforms.CIL
                 // A nested type inside a generic outer type is specialized through the resolved
                 // outer type, so its members see the outer type's arguments.
                 var specializedContainingType = GetCompileTimeConstantCciType(specializedNestedType.ContainingType);
+                if (specializedContainingType == null)
+                    return null;
                 var unspecializedNestedType = GetCompileTimeConstantCciType(specializedNestedType.Definition).ResolvedType as INestedTypeDefinition;
                 if (specializedContainingType.ResolvedType is GenericTypeInstance g)
                 {
