@@ -418,10 +418,10 @@ namespace VL.Lang.Platforms.CIL
             foreach (var opName in processNodeAttribute.Operations)
             {
                 Symbols.OperationDefinition op;
-                // Operation names are lowercased before being compared, so the names listed in the
-                // attribute must already be lowercase to match. Names that match nothing are
+                // Operation names and the names listed in the attribute are both lowercased before
+                // being compared, so the match ignores case. Names that match nothing are
                 // silently dropped.
-                op = exportedType.OperationDefinitions.FirstOrDefault(o => o.Name.ToLower() == opName);
+                op = exportedType.OperationDefinitions.FirstOrDefault(o => o.Name.ToLower() == opName.ToLower());
                 if (op != null)
                     yield return op;
             }
