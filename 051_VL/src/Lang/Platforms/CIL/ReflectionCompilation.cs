@@ -1170,6 +1170,8 @@ namespace VL.Lang.Platforms.CIL
             /// </summary>
             object IStateRestorer.Restore(object value, System.Type compileTimeType)
             {
+                if (value == null)
+                    return null;
                 var newCompileType = (ConcreteType)this.Compilation.GetMarshalingType(compileTimeType);
                 return MarshalNew(Restore(MarshalOld(value), newCompileType));
             }
