@@ -205,8 +205,8 @@ namespace VL.Lang.Platforms.CIL
 
         public INodeDefinitionSymbol Instantiate(INodePlugin plugin)
         {
-            // The cast throws if the given plugin is not a region plugin.
-            return new RegionHost(FSymbolSource, (IRegionPlugin)plugin);
+            // Plain node plugins are wrapped as well; region members fall back to defaults.
+            return new RegionHost(FSymbolSource, plugin);
         }
         
         public virtual IEnumerable<IElement> Expand(IScope scope, IPatch patch, INode node, Wiring wiring)
@@ -221,10 +221,10 @@ namespace VL.Lang.Platforms.CIL
         {
             if (FPlugin is IDelegatesToOtherPlugin delegatesPlugin)
             {
-                // The cast throws if the delegated plugin is not a region plugin. Returning the
+                // The delegated plugin may be a region or a plain node plugin. Returning the
                 // same instance means no delegation happened, so the check falls through to the
                 // other delegation kind and then to this host.
-                var newPlugin = (IRegionPlugin)delegatesPlugin.DelegateTo(this, scope, node, expandingNodeDefinition);
+                var newPlugin = (INodePlugin)delegatesPlugin.DelegateTo(this, scope, node, expandingNodeDefinition);
                 if (!ReferenceEquals(newPlugin, delegatesPlugin))
                 {
                     return new RegionHost(FSymbolSource, newPlugin);
