@@ -55,10 +55,18 @@ namespace VL.Lang.Platforms.CIL.Runtime
             using (var cts = System.Threading.CancellationTokenSource.CreateLinkedTokenSource(token, timeout.Token))
                 pauseLock = RuntimeGraph.Pause(cts.Token);
 
-            RuntimeGraph.OnSwapping(Compilation.SystemFactory);
-            RuntimeGraph.OnSwapping(Compilation.UserFactory);
+            try
+            {
+                RuntimeGraph.OnSwapping(Compilation.SystemFactory);
+                RuntimeGraph.OnSwapping(Compilation.UserFactory);
 
-            Compilation.CallStaticEntryPoints();
+                Compilation.CallStaticEntryPoints();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         private static void BuildTypeMap(Dictionary<Type, Type> typeMap, IEnumerable<IEmittedTypeDefinition> previous, IEnumerable<IEmittedTypeDefinition> current)
