@@ -236,6 +236,8 @@ namespace VL.Lang.Platforms.CIL
             // Loads the latest compilation before the first tick, so starting never steps stale
             // code.
             HotSwap(new TargetCompilationUpdateEventArgs(CancellationToken.None, null, FPlatform.LatestCompilation));
+            if (FMode == RunMode.Stopped)
+                return;
             // Subscribed only while the timer exists; StopTimer unsubscribes, so no hot swaps
             // happen while paused or stopped.
             FPlatform.CompilationUpdated += FPlatform_CompilationUpdated;
