@@ -625,13 +625,13 @@ namespace VL.Lang.Platforms.CIL
             }
             if (memberType == MemberType.PropertySetter)            // member instance is IMethodDefinition
             {
-                // A setter always outputs the instance so that changes can be chained, while
-                // getters output it only for mutable types.
-                hasStateOutput = true;
+                // A non-static setter always outputs the instance so that changes can be chained,
+                // while non-static getters output it only for mutable types.
+                hasStateOutput = !member.IsStatic;
             }
             if (memberType == MemberType.PropertyGetter)
             {
-                hasStateOutput = !containingType.IsImmutableDefinition;
+                hasStateOutput = !member.IsStatic && !containingType.IsImmutableDefinition;
             }
 
             // Immutable types never return themselves
