@@ -135,7 +135,7 @@ namespace VL.Lang.Platforms.CIL
 
         /// <summary>
         /// True only when every public member became an operation and every base interface is
-        /// itself fully imported; the result is computed once and cached.
+        /// itself fully imported; only a true result is cached, a false one is recomputed on the next query.
         /// </summary>
         public bool IsFullyImported
             => InterlockedHelper.CacheNoLock(ref _isFullyImported, () =>
@@ -148,14 +148,14 @@ namespace VL.Lang.Platforms.CIL
                 foreach (var baseInterface in Definition.GetInheritedInterfaces())
                 {
                     var baseSymbol = Importer.GetImportedTypeSymbol(baseInterface.UninstantiateAndUnspecialize()) as ImportedInterfaceTypeSymbol;
-                    // A base interface not yet imported yields false, which stays cached even once
-                    // the base is imported later.
+                    // A base interface not yet imported yields false, which is not kept so a later
+                    // query checks again once the base is imported.
                     if (baseSymbol == null || !baseSymbol.IsFullyImported)
                         return false;
                 }
 
                 return true;
-            });
+            }) || (_isFullyImported = null) != null;
         bool? _isFullyImported;
 
 
