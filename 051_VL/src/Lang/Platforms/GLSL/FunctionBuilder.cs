@@ -461,10 +461,23 @@ namespace VL.Lang.Platforms.GLSL
             var inputSourceMap = new Dictionary<Pin, Ast.Expression>();
             var arrayMap = new Dictionary<Pin, Ast.Expression>();
 
+            // Each accumulator pairs an input pin with an output pin in order; both map to the
+            // output local, which is initialized from the input before the loop.
+            var accumulatorOutputs = inlets.Where(o => o.PadType == VLPadType.Accumulator).Select(o => o.RelatedPin);
+            foreach (var pair in pads.Where(p => p.PadType == VLPadType.Accumulator)
+                    .Zip(accumulatorOutputs, (p, o) => Tuple.Create(p.RelatedPin, o)))
+            {
+                var accumulator = FBlockBuilder.GetBoundExpression(pair.Item2);
+                var initialization = new Ast.Assignment(accumulator, Compile(pair.Item1));
+                FBlockBuilder.AppendStatement(new Ast.ExpressionStatement(initialization));
+                inputSourceMap[pair.Item1] = accumulator;
+                inputSourceMap[pair.Item2] = accumulator;
+            }
+
             foreach (var pin in pins)
             {
-                // inputSourceMap is empty at this point, so every non-state output pin is added to
-                // arrayMap; a duplicate pin would make Add throw.
+                // Every non-state output pin that is not an accumulator is added to arrayMap; a
+                // duplicate pin would make Add throw.
                 if (inputSourceMap.ContainsKey(pin))
                 {
                     continue;
@@ -490,8 +503,7 @@ namespace VL.Lang.Platforms.GLSL
                 }
                 else if (pad.PadType == VLPadType.Accumulator)
                 {
-                    // Accumulator pads read from inputSourceMap, which is never filled here, so
-                    // this lookup throws KeyNotFoundException for any accumulator pad.
+                    // Accumulator pads read the accumulator local from inputSourceMap.
                     boundExpression = inputSourceMap[pin];
                 }
                 else if (pin.Connections.Any())
@@ -530,9 +542,8 @@ namespace VL.Lang.Platforms.GLSL
                 }
                 else
                 {
-                    // Outlets whose pin was not collected into arrayMap fall back to
-                    // inputSourceMap, which is empty, so such an outlet throws
-                    // KeyNotFoundException.
+                    // Outlets whose pin was not collected into arrayMap are accumulators and
+                    // write to their local in inputSourceMap.
                     outputLocation = inputSourceMap[pin];
                 }
                 var assignment = new Ast.Assignment(outputLocation, Compile(inlet));
