@@ -172,9 +172,8 @@ namespace VL.Lang.Platforms.GLSL
             switch (u.NodeType)
             {
                 case ExpressionType.Negate:
-                    // Negate is written as the bitwise complement operator, not as arithmetic
-                    // minus.
-                    Write("~");
+                    // Negate is written as arithmetic minus.
+                    Write("-");
                     break;
                 case ExpressionType.Not:
                     Write("!");
@@ -400,7 +399,10 @@ namespace VL.Lang.Platforms.GLSL
             {
                 // Invariant culture keeps the decimal point a dot regardless of the machine's
                 // locale.
-                Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", c.Value) + "f");
+                var s = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", c.Value);
+                if (s.IndexOf('.') < 0 && s.IndexOf('E') < 0 && s.IndexOf('e') < 0)
+                    s += ".0";
+                Write(s + "f");
             }
             else if (c.Type == FPlatformTypes.Vec2)
             {
@@ -421,10 +423,13 @@ namespace VL.Lang.Platforms.GLSL
                 var v = (SharpDX.Vector4)c.Value;
                 Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "vec4({0}, {1}, {2}, {3})", v.X, v.Y, v.Z, v.W));
             }
+            else if (c.Value is bool)
+            {
+                Write((bool)c.Value ? "true" : "false");
+            }
             else
             {
-                // Other constants such as int or bool use their invariant ToString text, so a bool
-                // prints as True or False.
+                // Other constants such as int use their invariant ToString text.
                 Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", c.Value));
             }
         }
@@ -450,9 +455,8 @@ namespace VL.Lang.Platforms.GLSL
             bool first = true;
             foreach (var statement in statements)
             {
-                // Declarations after the first get this comma and then another one below,
-                // producing a doubled separator.
-                if (!first)
+                // Declarations after the first write their comma below.
+                if (!first && !(statement is LocalDeclarationStatement))
                     Write(", ");
 
                 var exprStatement = statement as ExpressionStatement;
