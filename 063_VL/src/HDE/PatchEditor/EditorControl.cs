@@ -1054,13 +1054,13 @@ namespace VL.HDE.PatchEditor
                             // of the first matching kind. With no single match of any of these
                             // kinds it opens with an empty string.
                             if (this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.PadView>().Count() == 1)
-                                str = (this.SelectedCanvasView.SelectedNodes.First() as VL.Lang.View.PadView).Pad.Name;
+                                str = this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.PadView>().First().Pad.Name;
                             else if (this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.ControlPointView>().Count() == 1)
-                                str = (this.SelectedCanvasView.SelectedNodes.First() as VL.Lang.View.ControlPointView).ControlPoint.Name;
+                                str = this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.ControlPointView>().First().ControlPoint.Name;
                             else if (this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.NodeView>().Count() == 1)
-                                str = (this.SelectedCanvasView.SelectedNodes.First() as VL.Lang.View.NodeView).Node.Name.ToString();
+                                str = this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.NodeView>().First().Node.Name.ToString();
                             else if (this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.RegionView>().Count() == 1)
-                                str = (this.SelectedCanvasView.SelectedNodes.First() as VL.Lang.View.RegionView).Region.Name.ToString();
+                                str = this.SelectedCanvasView.SelectedNodes.OfType<VL.Lang.View.RegionView>().First().Region.Name.ToString();
 
                             FinderControl.SearchFor(str);
                         }
