@@ -57,7 +57,7 @@ namespace VL.HDE.PatchEditor
             AdaptResetVisibility();
 
             if (autoCompleteList is object)
-                TextBox.SetAutoCompletion(autoCompleteList.ToList(), autoCompleteList.ToList());
+                TextBox.SetAutoCompletion(autoCompleteList.ToList(), autoCompleteList.Select(w => w.ToLower()).ToList());
 
             if (string.IsNullOrWhiteSpace(TextBox.Text))
                 TextBox.Text = FDefaultText;
