@@ -142,6 +142,7 @@ namespace VL.HDE.PatchEditor
                 {
                     // With no separator the caret is stepped back one, and the prefix is rebuilt
                     // from the chosen match past that length.
+                    if (carret < 1 || carret - 1 > possibleCompletions[currentCompletion].Length) { return; }
                     carret--;
                     text = Text.Substring(0, carret);
                     autocompleting = true;
