@@ -58,6 +58,7 @@ namespace VL.HDE.PatchEditor
             tsi.ShortcutKeys = menuEntry.ShortcutKeys;
             tsi.Tag = menuEntry;
             tsi.Enabled = menuEntry.Enabled;
+            tsi.Checked = menuEntry.Checked == true;
 
             // But remove the image margin.
             var menu = tsi.DropDown as ToolStripDropDownMenu;
