@@ -127,12 +127,14 @@ namespace VL.HDE.SymbolBrowsers
                     }
                 }
 
-                // The package info string is computed but not used, so the tooltip is still hidden
-                // for package choices.
+                // Package choices show the package info string.
                 if (res == null && choice is NugetChoice nuget)
                 {
                     res = nuget.Package.GetInfoString();
                 }
+
+                if (res != null)
+                    return ShowTooltip(interactionArgs.Point, res, interactionArgs.Alignment, true, interactionArgs.MaxWidth);
             }
             return HideTooltip();
         }
