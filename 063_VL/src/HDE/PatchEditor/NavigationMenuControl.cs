@@ -873,7 +873,7 @@ namespace VL.HDE.PatchEditor
 
             btn.DropDownOpening += HandleMenuDropDownOpening;
 
-            btn.Height = Math.Max(btn.Height, 300);
+            btn.Height = Math.Max(btn.Height, btn.GetPreferredSize(Size.Empty).Height);
 
             return btn;
         }
