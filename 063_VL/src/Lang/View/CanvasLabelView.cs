@@ -52,7 +52,7 @@ namespace VL.Lang.View
 
 				// Only when attached to the solid root does the label follow the canvas, placed
 				// CHeight (30) above its top left.
-				if (Body.Parent == this.CanvasEditor.SolidRoot)
+				if (Canvas != null && Body.Parent == this.CanvasEditor.SolidRoot)
 				{
 					Position = ((System.Drawing.PointF)Canvas.Position).Minus(new System.Drawing.PointF(0, CHeight));
 				}
