@@ -268,8 +268,9 @@ namespace VL.Lang.View
                     var delay = Settings.Default.TooltipStdDelayInMilliSeconds;
                     if (delay > 0)
                     {
-                        // The timer is replaced without discarding an earlier one. DiscardTimer in
-                        // the tick handler stops it, so it fires only once.
+                        // An earlier timer is discarded first, and DiscardTimer in the tick handler
+                        // stops this one, so it fires only once.
+                        DiscardTimer();
                         FTimer = new Timer() { Interval = delay };
                         FTimer.Start();
                         FTimer.Tick += (s, e) =>
@@ -303,6 +304,7 @@ namespace VL.Lang.View
                             var delay = Settings.Default.TooltipStdDelayInMilliSeconds;
                             if (delay > 0)
                             {
+                                DiscardTimer();
                                 FTimer = new Timer() { Interval = delay };
                                 FTimer.Start();
                                 FTimer.Tick += (s, e) =>
