@@ -26,17 +26,18 @@ namespace VL.Lang.View
                 FAccumulatedDelta = FAccumulatedDelta.Plus(dp);
 
                 // Shift locks the drag to the dominant axis of the total movement, not of this
-                // event's delta. A total of (30, -10) becomes (30, 0). On a tie the X part is
-                // dropped.
+                // event's delta. A total of (30, -10) moves by (30, 0). On a tie the X part is
+                // dropped. The total itself is kept, so releasing Shift follows the mouse again.
+                var moveDelta = FAccumulatedDelta;
                 if (arg.ShiftKey)
                 {
-                    if (Math.Abs(FAccumulatedDelta.X) > Math.Abs(FAccumulatedDelta.Y))
+                    if (Math.Abs(moveDelta.X) > Math.Abs(moveDelta.Y))
                     {
-                        FAccumulatedDelta.Y = 0;
+                        moveDelta.Y = 0;
                     }
                     else
                     {
-                        FAccumulatedDelta.X = 0;
+                        moveDelta.X = 0;
                     }
                 }
 
@@ -68,7 +69,7 @@ namespace VL.Lang.View
                     // Each drag event moves the elements by the full accumulated offset, so
                     // FAccumulatedDelta must keep growing from drag start and never be reset per
                     // event.
-                    FAccumulator = FElements.MoveBy(FAccumulatedDelta, Instance.Canvas);
+                    FAccumulator = FElements.MoveBy(moveDelta, Instance.Canvas);
                 }
 
                 // We need the new snapshot to update some properties
