@@ -657,10 +657,10 @@ namespace VL.Lang.View
 
                 if (args.Kind.HasFlag(VL.Model.ElementKind.Pin))
                 {
-                    // For pins, the label is only edited afterwards when the browser returned the
-                    // generic "Input" or "Output" name, so a name the user typed in the browser is
+                    // For pins, the label is also edited afterwards when the browser returned the
+                    // generic "Input" or "Output" name; a name the user typed in the browser is
                     // kept as is.
-                    editNameAfterCreation = name == "Input" || name == "Output";
+                    editNameAfterCreation = editNameAfterCreation || name == "Input" || name == "Output";
 
                 }
 
