@@ -166,8 +166,8 @@ namespace VL.Lang.View
         protected override void DoUpdateShapeAndStructure()
         {
             // Shifts the label right by the remove button's width, so the button sits at the left;
-            // this dereferences FRemoveButton, so AddButton must have run before a shape update.
-            FLabel.Position = new PointF(this.FRemoveButton.Width + 0, FLabel.Position.Y);
+            // with no remove button, the label starts at the left edge.
+            FLabel.Position = new PointF((this.FRemoveButton?.Width ?? 0) + 0, FLabel.Position.Y);
         }
     }
 }
