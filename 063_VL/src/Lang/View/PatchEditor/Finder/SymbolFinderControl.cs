@@ -204,6 +204,7 @@ namespace VL.Lang.View.PatchEditor.Finder
             else
                 e.Graphics.FillRectangle(finder.Fill, e.Bounds);
 
+            if (e.Index < 0) return;
             var item = (SymbolSearchResult)ResultBox.Items[e.Index];
             // The font is rebuilt at DIP-scaled size on every draw and disposed right away, so no
             // GDI font outlives the call.
