@@ -603,6 +603,8 @@ namespace VL.HDE.SymbolBrowsers
                     else
                     {
                         last.IsGlobal = true;
+                        candidates = resolver.GetCandidates(deepestRef);
+                        break;
                     }
                     candidates = resolver.GetCandidates(deepestRef);
                 }

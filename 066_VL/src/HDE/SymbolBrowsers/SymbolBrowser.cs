@@ -728,8 +728,8 @@ namespace VL.HDE.SymbolBrowsers
                 var category = p;
                 var candidates = c.CreateSymbol(Scope, symbolSource).Candidates;
                 // Widens the category reference outward through its parents until it names a
-                // single symbol. At the root it is marked global instead. A reference that stays
-                // ambiguous after being global would keep this loop running.
+                // single symbol. At the root it is marked global instead, and the loop ends there
+                // even if the reference stays ambiguous.
                 while (candidates.Many())
                 {
                     if (category.ParentCategory != null)
@@ -740,7 +740,11 @@ namespace VL.HDE.SymbolBrowsers
                         lastC = lastC2;
                     }
                     else
+                    {
                         lastC.IsGlobal = true;
+                        candidates = c.CreateSymbol(Scope, symbolSource).Candidates;
+                        break;
+                    }
                     candidates = c.CreateSymbol(Scope, symbolSource).Candidates;
                 }
 
