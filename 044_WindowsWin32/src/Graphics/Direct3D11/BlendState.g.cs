@@ -54,7 +54,7 @@ namespace Windows.Win32.Graphics.Direct3D11
 		{
 			fixed (uint* _pDataSize = &pDataSize)
 			fixed (global::System.Guid* _guid = &guid)
-				GetPrivateData(_guid, _pDataSize, pData);
+				GetPrivateData(_guid, _pDataSize, pData).ThrowOnFailure();
 		}
 
 		[global::System.Runtime.InteropServices.UnmanagedCallersOnly(CallConvs = new global::System.Type[] { typeof(global::System.Runtime.CompilerServices.CallConvStdcall) })]
@@ -234,7 +234,7 @@ namespace Windows.Win32.Graphics.Direct3D11
 		{
 			fixed (uint* _pDataSize = &pDataSize)
 			fixed (global::System.Guid* _guid = &guid)
-				GetPrivateData(_guid, _pDataSize, pData);
+				GetPrivateData(_guid, _pDataSize, pData).ThrowOnFailure();
 		}
 
 		[global::System.Runtime.InteropServices.UnmanagedCallersOnly(CallConvs = new global::System.Type[] { typeof(global::System.Runtime.CompilerServices.CallConvStdcall) })]

@@ -788,7 +788,7 @@ namespace Windows.Win32.Graphics.Direct3D11
 			{
 				fixed (global::System.Guid* guid2 = &guid)
 				{
-					GetPrivateData((global::System.Guid*)guid2, pDataSize2, pData);
+					GetPrivateData((global::System.Guid*)guid2, pDataSize2, pData).ThrowOnFailure();
 				}
 			}
 		}

@@ -1084,7 +1084,7 @@ internal unsafe partial struct ID3D11Device1 : IVTable<ID3D11Device1, ID3D11Devi
         fixed (uint* _pDataSize = &pDataSize)
         fixed (Guid* _guid = &guid)
         {
-            GetPrivateData(_guid, _pDataSize, pData);
+            GetPrivateData(_guid, _pDataSize, pData).ThrowOnFailure();
         }
     }
 

@@ -743,7 +743,7 @@ namespace Windows.Win32.Graphics.Direct3D11
             fixed (uint* pDataSize2 = &pDataSize)
             fixed (Guid* guid2 = &guid)
             {
-                this.GetPrivateData(guid2, pDataSize2, pData);
+                this.GetPrivateData(guid2, pDataSize2, pData).ThrowOnFailure();
             }
         }
 

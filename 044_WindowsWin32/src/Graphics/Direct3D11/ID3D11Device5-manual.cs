@@ -882,7 +882,7 @@ internal unsafe partial struct ID3D11Device5 : IVTable<ID3D11Device5, ID3D11Devi
         fixed (uint* _pDataSize_local = &pDataSize)
         fixed (Guid* _guid_local = &guid)
         {
-            GetPrivateData(_guid_local, _pDataSize_local, pData);
+            GetPrivateData(_guid_local, _pDataSize_local, pData).ThrowOnFailure();
         }
     }
 

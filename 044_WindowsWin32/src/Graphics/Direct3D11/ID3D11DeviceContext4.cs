@@ -52,7 +52,7 @@ internal unsafe partial struct ID3D11DeviceContext4 : IVTable<ID3D11DeviceContex
 		fixed (Guid* pguid = &guid)
 		fixed (uint* ppDataSize = &pDataSize)
 		{
-			GetPrivateData(pguid, ppDataSize, pData);
+			GetPrivateData(pguid, ppDataSize, pData).ThrowOnFailure();
 		}
 	}
 

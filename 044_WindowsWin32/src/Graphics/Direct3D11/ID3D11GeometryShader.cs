@@ -54,7 +54,7 @@ namespace Windows.Win32.Graphics.Direct3D11
 			{
 				fixed (Guid* ptr2 = &guid)
 				{
-					this.GetPrivateData(ptr2, ptr, pData);
+					this.GetPrivateData(ptr2, ptr, pData).ThrowOnFailure();
 				}
 			}
 		}

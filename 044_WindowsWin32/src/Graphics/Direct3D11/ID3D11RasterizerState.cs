@@ -64,7 +64,7 @@ internal unsafe partial struct ID3D11RasterizerState : IVTable<ID3D11RasterizerS
         {
             fixed (global::System.Guid* guidLocal = &guid)
             {
-                this.GetPrivateData(guidLocal, pDataSizeLocal, pData);
+                this.GetPrivateData(guidLocal, pDataSizeLocal, pData).ThrowOnFailure();
             }
         }
     }

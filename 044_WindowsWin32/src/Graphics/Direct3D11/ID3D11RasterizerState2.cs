@@ -243,7 +243,7 @@ internal unsafe partial struct ID3D11RasterizerState2 : IVTable<ID3D11Rasterizer
     {
         fixed (uint* _pDataSize_local = &pDataSize)
         fixed (Guid* _guid_local = &guid)
-            this.GetPrivateData(_guid_local, _pDataSize_local, pData);
+            this.GetPrivateData(_guid_local, _pDataSize_local, pData).ThrowOnFailure();
     }
 
     [global::System.Runtime.CompilerServices.OverloadResolutionPriority(1)]

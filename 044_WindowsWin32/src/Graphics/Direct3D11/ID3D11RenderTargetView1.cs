@@ -53,7 +53,7 @@ namespace Windows.Win32.Graphics.Direct3D11
       fixed (uint* pDataSize1 = &pDataSize)
       {
         fixed (Guid* guid1 = &guid)
-          this.GetPrivateData(guid1, pDataSize1, pData);
+          this.GetPrivateData(guid1, pDataSize1, pData).ThrowOnFailure();
       }
     }
 

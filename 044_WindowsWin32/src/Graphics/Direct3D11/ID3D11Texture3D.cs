@@ -54,7 +54,7 @@ namespace Windows.Win32.Graphics.Direct3D11
             fixed (uint* ppDataSize = &pDataSize)
             fixed (global::System.Guid* pguid = &guid)
             {
-                this.GetPrivateData(pguid, ppDataSize, pData);
+                this.GetPrivateData(pguid, ppDataSize, pData).ThrowOnFailure();
             }
         }
 

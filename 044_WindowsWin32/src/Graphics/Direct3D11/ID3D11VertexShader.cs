@@ -49,7 +49,7 @@ namespace Windows.Win32.Graphics.Direct3D11
 			{
 				fixed (Guid* pinned = &guid)
 				{
-					GetPrivateData(pinned, pDataSize2, pData);
+					GetPrivateData(pinned, pDataSize2, pData).ThrowOnFailure();
 				}
 			}
 		}

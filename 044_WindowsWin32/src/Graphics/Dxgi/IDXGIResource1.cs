@@ -103,7 +103,7 @@ namespace Windows.Win32.Graphics.Dxgi
         {
             fixed (uint* pDataSizeLocal = &pDataSize)
             fixed (Guid* NameLocal = &Name)
-                this.GetPrivateData(NameLocal, pDataSizeLocal, pData);
+                this.GetPrivateData(NameLocal, pDataSizeLocal, pData).ThrowOnFailure();
         }
         /// <summary>The managed function that is called from unmanaged code through <see cref="IDXGIResource1.ResourceVtable.GetPrivateDataFn"/></summary>
         [UnmanagedCallersOnly(CallConvs = new global::System.Type[] { typeof(CallConvStdcall) })]

@@ -89,7 +89,7 @@ internal unsafe partial struct IDXGISurface1 : IVTable<IDXGISurface1, IDXGISurfa
         {
             fixed (Guid* nameLocal = &Name)
             {
-                this.GetPrivateData(nameLocal, dataSizeLocal, pData);
+                this.GetPrivateData(nameLocal, dataSizeLocal, pData).ThrowOnFailure();
             }
         }
     }

@@ -90,7 +90,7 @@ internal unsafe partial struct IDXGISurface2 : IVTable<IDXGISurface2, IDXGISurfa
         {
             fixed (Guid* nameLocal = &Name)
             {
-                this.GetPrivateData(nameLocal, pDataSizeLocal, pData);
+                this.GetPrivateData(nameLocal, pDataSizeLocal, pData).ThrowOnFailure();
             }
         }
     }
