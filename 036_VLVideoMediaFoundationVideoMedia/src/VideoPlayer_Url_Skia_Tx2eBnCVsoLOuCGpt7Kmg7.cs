@@ -69,8 +69,8 @@ namespace _VL_Video_MediaFoundation_.Video.MediaFoundation
             {
                 // The player is disposed before the image node, and the finally block makes sure
                 // the image node is released even when this throws. On a node built by
-                // CreateDefault, VideoPlayer is null, so this call throws.
-                VideoPlayer.Dispose();
+                // CreateDefault, VideoPlayer is null, so no player is disposed.
+                VideoPlayer?.Dispose();
                 ;
                 return this;
             }
