@@ -117,9 +117,11 @@ namespace _VL_Audio_HDE_.Audio.HDE
             // the model is only picked up here, so Update draws whatever buffer the last Measure
             // found.
             _CoreLibBasics_.Primitive.Object._Operations_.CastAs<BufferWidget_R>(__block2__, __block7__, out __block8__, out __block9__);
-            _VL_Audio_.Audio.Buffers.Buffer_C __block10__;
-            // Split is called on the cast result whether or not the cast succeeded.
-            __block8__.Split(out __block10__);
+            _VL_Audio_.Audio.Buffers.Buffer_C __block10__ = _VL_Audio_.Audio.Buffers.Buffer_C.CreateDefault();
+            // Split is called on the cast result only when the cast succeeded; otherwise the
+            // empty default buffer is drawn.
+            if (__block9__)
+                __block8__.Split(out __block10__);
             // Update reads this slot, so Measure has to run before Update for a model change to
             // show in the drawing.
             this.__slot_ATSiWQwtGpxPoNLK9edFRE = __block10__;
