@@ -10,8 +10,8 @@ namespace VL.Lang
     public static class UnificationHelpers
     {
        /// <summary>
-       /// Walks the constraints of the parameter depth-first; the shared set holds every parameter
-       /// already visited, so meeting one again reports a dependency and also ends recursion on
+       /// Walks the constraints of the parameter depth-first; the set holds the parameters on the
+       /// current path, so meeting one again reports a dependency and also ends recursion on
        /// cycles.
        /// </summary>
        public static bool TypeParameterDependsOnItself(this ITypeParameterSymbol parameter, HashSet<ITypeParameterSymbol> set = null)
@@ -20,9 +20,11 @@ namespace VL.Lang
             if (!set.Add(parameter))
                 return true;
 
-            return parameter.TypeConstraints
+            var result = parameter.TypeConstraints
                 .SelectMany(c => c.GetConcreteTypeWhenBaked().GetAllTypeVars(recurseIntoConstraints: false))
                 .Any(typevar => typevar.TypeParameterDependsOnItself(set));
+            set.Remove(parameter);
+            return result;
         }
 
         /// <summary>
