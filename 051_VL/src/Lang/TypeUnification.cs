@@ -552,9 +552,9 @@ namespace VL.Lang
             var otherTypeVar = other as ITypeParameterSymbol;
             if (otherTypeVar != null)
             {
-                if (tPar.MustBeValueType && otherTypeVar.MustBeReferenceType)
+                if ((tPar.MustBeValueType && otherTypeVar.MustBeReferenceType) || (tPar.MustBeReferenceType && otherTypeVar.MustBeValueType))
                 {
-                    ReportInvalidConstraints(responsibleConstraints, "Type inference error 9: " + tPar + " must be a value type, but " + otherTypeVar + " must be a reference type", MessageSeverity.Error);
+                    ReportInvalidConstraints(responsibleConstraints, "Type inference error 9: " + (tPar.MustBeValueType ? tPar : otherTypeVar) + " must be a value type, but " + (tPar.MustBeValueType ? otherTypeVar : tPar) + " must be a reference type", MessageSeverity.Error);
                     return false;
                 }
 
