@@ -229,9 +229,9 @@ namespace VL.Model
         }
 
         /// <summary>
-        /// A null symbol gives null; a symbol with a null ParentCategory still throws.
+        /// A null symbol or a symbol with a null ParentCategory gives null.
         /// </summary>
-        public static string GetCategoryFullName(ICategorizableSymbol s) => s?.ParentCategory.FullName;
+        public static string GetCategoryFullName(ICategorizableSymbol s) => s?.ParentCategory?.FullName;
 
         public void SetLastKnownSymbol(ICategorizableSymbol s)
         {
