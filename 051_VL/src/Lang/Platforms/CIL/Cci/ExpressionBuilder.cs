@@ -433,9 +433,9 @@ namespace VL.Lang.Platforms.CIL.Cci
                     // Mutable patched types are built through their single constructor. Single
                     // throws if there are several.
                     var ctor = typeRef.ResolvedType.Methods.Single(m => m.IsConstructor);
-                    // The constructor takes a node context first, then one default value per
-                    // instance field, in field declaration order.
-                    var args = concreteType.Fields.Where(f => !f.IsStatic).Select(f => GetDefaultValueExpression(f.Type)).StartWith(GetDefaultValueExpression(Host.NodeContextType));
+                    // The constructor takes a node context and an identity first, then one default
+                    // value per instance field, in field declaration order.
+                    var args = concreteType.Fields.Where(f => !f.IsStatic).Select(f => GetDefaultValueExpression(f.Type)).StartWith(GetDefaultValueExpression(Host.NodeContextType), GetDefaultValueExpression(Host.VLObjectIdentityField.Type));
                     return GetExpression(ctor, args);
                 }
             }
