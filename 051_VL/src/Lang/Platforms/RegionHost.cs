@@ -298,9 +298,8 @@ namespace VL.Lang.Platforms
         {
             if (FPlugin is IDelegatesToOtherPlugin dp)
             {
-                // The cast assumes a delegating plugin always returns a region plugin; anything
-                // else throws here.
-                var newPlugin = (IRegionPlugin)dp.DelegateTo(this, scope, node, expandingNodeDefinition);
+                // The delegated plugin may be a region or a plain node plugin; both are hosted.
+                var newPlugin = dp.DelegateTo(this, scope, node, expandingNodeDefinition);
                 // A new host is only built when the plugin actually delegated to a different
                 // instance.
                 if (object.ReferenceEquals(newPlugin, dp) == false)
