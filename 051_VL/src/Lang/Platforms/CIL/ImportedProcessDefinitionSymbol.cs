@@ -97,11 +97,11 @@ namespace VL.Lang.Platforms.CIL
 
             foreach (var opName in NodeAttribute.Operations)
             {
-                // The operation name is lowercased before comparing, so the attribute names must
-                // already be lowercase to match. Unused operations are skipped, and a name with no
+                // The operation name and the attribute name are both lowercased before comparing,
+                // so the match ignores case. Unused operations are skipped, and a name with no
                 // match is silently dropped.
                 var operation = operations
-                    .FirstOrDefault(o => o.Name.NamePart.ToLower() == opName && !o.IsUnused);
+                    .FirstOrDefault(o => o.Name.NamePart.ToLower() == opName.ToLower() && !o.IsUnused);
                 if (operation != null)
                     yield return operation;
             }
