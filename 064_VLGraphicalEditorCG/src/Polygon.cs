@@ -114,7 +114,6 @@ namespace VL.GraphicalEditor.CG
                 graphics.SaveState();
                 try
                 {
-                    graphics.Translate(this.Position.X, this.Position.Y);
                     if (penColor != null)
                     {
                         graphics.SetColor(penColor);
