@@ -45,11 +45,11 @@ namespace AudioUI.Tests
             Assert.Equal(12, rectangles.Count);
             Assert.Equal(new[] { false, true, false, true, false, false, true, false, true, false, true, false }, isBlack.ToArray());
 
-            // E (pitch 64), the third white key, plays at full volume in pure blue. Then C (pitch 60), the layout's
-            // lowest pitch, plays.
+            // E (pitch 64), the third white key, plays at full volume in pure blue; so does 72, one above the layout,
+            // which lights no key. Then C (pitch 60), the layout's lowest pitch, plays.
             var e = rectangles[4];
             var c = rectangles[0];
-            using (var bitmap = Play(layout, 64))
+            using (var bitmap = Play(layout, 64, 72))
             {
                 Assert.True(IsBlue(At(bitmap, e)), "E is highlighted");
                 Assert.False(IsBlue(At(bitmap, c)), "C is not");

@@ -115,9 +115,10 @@ namespace _VL_Audio_UI_.Audio.Utils
 					// pitch of the layout gets key index 0 and is highlighted; keys 0 to
 					// pitchRange-1 can light up.
 					bool _local_aboveLowest = _local_keyIndex >= _local_zero;
-					// Key index must be below the pitch range, so with lowest pitch 21 and range
-					// 88, pitches 21 to 108 pass both checks and 109 does not.
-					_CoreLibBasics_.Primitive.Integer32._Operations_.OperatorLessThan(_local_keyIndex, _local_pitchRange, out bool _local_belowHighest);
+					// The pitch must be below the layout's last note pitch (its lowest pitch plus its
+					// key count), so with lowest pitch 21 and 88 keys, pitches 21 to 108 pass both
+					// checks and 109 does not.
+					_CoreLibBasics_.Primitive.Integer32._Operations_.OperatorLessThan(_local_pitch, _local_pitchRange, out bool _local_belowHighest);
 					_CoreLibBasics_.Primitive.Boolean._Operations_.AND(_local_isAudible, _local_aboveLowest, out bool _local_isVisible);
 					_CoreLibBasics_.Primitive.Boolean._Operations_.AND(_local_isVisible, _local_belowHighest, out _local_isVisible);
 					// Per-slice state holds the rectangle and colour nodes for one played note; it

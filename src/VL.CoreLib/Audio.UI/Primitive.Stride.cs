@@ -20,7 +20,7 @@ namespace _CoreLibBasics_.Primitive.Integer32
 {
     public static partial class _Operations_
     {
-        public static void OperatorLessThan(int Input, int Input_2, out bool Result) => Result = Input <= Input_2;
+        public static void OperatorLessThan(int Input, int Input_2, out bool Result) => Result = Input < Input_2;
 
         /// <summary>The number written by the .NET format string (invariant culture), e.g. "D4" gives 0042.</summary>
         public static void ToString_Format(int Input, string Format, out string Output) => Output = Input.ToString(Format, CultureInfo.InvariantCulture);
