@@ -195,12 +195,12 @@ namespace VL.Lang.Platforms.CIL.Cci
                         Target = voidResult.Target(Host.InternFactory),
                         Type = voidResult.Type
                     };
-                    statements.Add(assign);
+                    statements.Add(new ExpressionStatement() { Expression = assign });
                 }
             }
             else
             {
-                statements.Add(ctExpression);
+                statements.Add(new ExpressionStatement() { Expression = ctExpression });
             }
 
             // The block carries no trailing expression, so it produces no value.
@@ -433,9 +433,9 @@ namespace VL.Lang.Platforms.CIL.Cci
                     // Mutable patched types are built through their single constructor. Single
                     // throws if there are several.
                     var ctor = typeRef.ResolvedType.Methods.Single(m => m.IsConstructor);
-                    // The constructor takes a node context first, then one default value per
-                    // instance field, in field declaration order.
-                    var args = concreteType.Fields.Where(f => !f.IsStatic).Select(f => GetDefaultValueExpression(f.Type)).StartWith(GetDefaultValueExpression(Host.NodeContextType));
+                    // The constructor takes a node context and an identity first, then one default
+                    // value per instance field, in field declaration order.
+                    var args = concreteType.Fields.Where(f => !f.IsStatic).Select(f => GetDefaultValueExpression(f.Type)).StartWith(GetDefaultValueExpression(Host.NodeContextType), GetDefaultValueExpression(Host.VLObjectIdentityField.Type));
                     return GetExpression(ctor, args);
                 }
             }
@@ -488,7 +488,7 @@ namespace VL.Lang.Platforms.CIL.Cci
                         // B).
                         var createMethod = GetTupleCreateMethod(outputTypes);
                         var args = outputTypes.Select(t => GetDefaultValueExpression(t)).ToList<IExpression>();
-                        block.Statements.Add(new ExpressionStatement()
+                        block.Statements.Add(new ReturnStatement()
                         {
                             Expression = new MethodCall()
                             {
