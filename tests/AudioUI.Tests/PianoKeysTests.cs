@@ -61,7 +61,7 @@ namespace AudioUI.Tests
         SKBitmap Play(KeyboardLayout_C layout, params int[] pitches)
         {
             var keys = PlayPianoKeys_P.Create(NodeContext.Create(host));
-            keys.Update(Spread.Create(pitches), Spread.Create(pitches.Select(_ => 1f).ToArray()), layout, new Color4(0, 0, 1, 1), out var layer);
+            keys.Update(Spread.Create(pitches), Spread.Create(1f), layout, new Color4(0, 0, 1, 1), out var layer);
             var bitmap = new SKBitmap(200, 30);
             using (var canvas = new SKCanvas(bitmap))
             {

@@ -611,7 +611,7 @@ namespace VL.Lang.Model
         {
             // Reads the ServiceProvider property first so the lazily built FServiceProvider exists
             // before it is used.
-            var serviceProvider = this.ServiceProvider;
+            _ = this.ServiceProvider;
             var serializer = FServiceProvider.GetService<Serializer>();
             return VLDocument.FromFile(Path.GetFullPath(filename), serializer, this.SymbolHost);
         }
