@@ -18,6 +18,7 @@ namespace IO.Tests
         {
             readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
             public readonly Subject<Datagram> Datagrams = new Subject<Datagram>();
+            volatile bool disposed;
             public int Port => ((IPEndPoint)udp.Client.LocalEndPoint).Port;
 
             public UdpReceiver() { Receive(); }
@@ -33,11 +34,16 @@ namespace IO.Tests
                     }
                 }
                 catch (ObjectDisposedException) { }
-                // Under Mono the receive pending when the client is disposed ends as "interrupted".
-                catch (SocketException) when (udp.Client == null) { }
+                // Under Mono the receive pending when the client is disposed ends as "interrupted", at times before
+                // Dispose has cleared the client's socket.
+                catch (SocketException) when (disposed) { }
             }
 
-            public void Dispose() => udp.Dispose();
+            public void Dispose()
+            {
+                disposed = true;
+                udp.Dispose();
+            }
         }
 
         [Fact]
