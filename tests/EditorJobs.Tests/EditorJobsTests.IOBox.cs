@@ -59,12 +59,17 @@ namespace EditorJobs.Tests
                 Cursor.Position = new System.Drawing.Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
 
                 // The running patch takes the raised value and keeps it once the edit is in the document: its Counter steps by the
-                // IOBox's value from frame to frame (checked again a second later). It is read once a frame is done: at a frame's
-                // start a restarted instance has no app yet, and a failing frame observer keeps the frame from stepping.
+                // IOBox's value from frame to frame (checked again a second later). It is read once a frame is done, and only from
+                // an instance that has its app: a restarted instance gets it in its step, which a frame skips when it rethrows a
+                // reported exception. A failing frame observer keeps that frame and every later one from stepping.
                 var value = 0;
                 var counters = new System.Collections.Concurrent.ConcurrentStack<int>();
                 bool StepsByTheValue() => Editor()?.Value is int v && (value = v) > 1 && counters.Take(3).ToArray() is var c && c.Length == 3 && c[0] - c[1] == v && c[1] - c[2] == v;
-                using (runtime.CompletedFrames.Subscribe(_ => counters.Push((int)runtime.ImplicitEntryPointInstances.Single().App.ReadProperty("Counter"))))
+                using (runtime.CompletedFrames.Subscribe(_ =>
+                {
+                    if (runtime.ImplicitEntryPointInstances.SingleOrDefault()?.App is { } app)
+                        counters.Push((int)app.ReadProperty("Counter"));
+                }))
                 {
                     Assert.True(await Until(StepsByTheValue), "the Counter steps " + string.Join(",", counters.Take(5)) + ", the IOBox holds " + value);
                     await Task.Delay(1000);
