@@ -497,9 +497,9 @@ namespace VL.Lang.Platforms.GLSL
                     }
 
                 }
-                // Nodes.Add throws on a duplicate key. Two node elements that resolve to the same
-                // existing node stop registration at the second one.
-                Nodes.Add(node, FFunctions.Where(f => f.Name == functionName).ToArray());
+                // Two node elements that resolve to the same existing node store the overload list
+                // once more under the same key.
+                Nodes[node] = FFunctions.Where(f => f.Name == functionName).ToArray();
             }
         }
 
