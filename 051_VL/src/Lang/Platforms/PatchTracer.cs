@@ -63,10 +63,10 @@ namespace VL.Lang.Platforms
 
         public static IObservable<PatchNotification> ListenTo(IElement element, string fragmentName, ElementPart elementPart)
         {
-            // A non-Element or an element without a patch leaves patch null, and reading Identity
-            // then throws before any branch runs.
+            // A non-Element or an element without a patch leaves patch null, and patchId is then
+            // null as well.
             var patch = (element as Element)?.SelfOrDefinitionOrDocumentPatch;
-            var patchId = patch.Identity;
+            var patchId = patch?.Identity;
 
             if (element is ControlPoint cp)
             {
