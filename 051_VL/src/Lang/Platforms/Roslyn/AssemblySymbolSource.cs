@@ -93,9 +93,9 @@ namespace VL.Lang.Platforms.Roslyn
 
             RawAssembly = assembly;
             IsStemmingFromProject = isStemmingFromProject;
-            // FilePath reads the filePath field, which is assigned only at the end of the
-            // constructor. At this point it therefore falls back to MetadataReference.FilePath,
-            // even if an explicit filePath was passed in.
+            // FilePath reads the filePath field, which is assigned here so that an explicit
+            // filePath takes precedence over MetadataReference.FilePath.
+            this.filePath = filePath;
             IsCompilerGenerated = FilePath != null && FilePath.EndsWith(".vl.dll");
             // This check comes after registration in s_loadedAssemblies, so a source rejected here
             // still occupies its name in the static dictionary.
@@ -405,12 +405,21 @@ namespace VL.Lang.Platforms.Roslyn
                         // Nested types first resolve their containing type through the same cache,
                         // so the parent chain matches the one used for top-level lookups.
                         var parent = type.ContainingType != null
-                            ? GetTypeSymbol(type.ContainingType.MetadataName)
+                            ? GetTypeSymbol(GetFullMetadataName(type.ContainingType))
                             : null;
                         return new ImportedConcreteTypeSymbol(this, parent, type);
                     }
                     return null;
                 });
+        }
+
+        private static string GetFullMetadataName(INamedTypeSymbol t)
+        {
+            if (t.ContainingType != null)
+                return GetFullMetadataName(t.ContainingType) + "+" + t.MetadataName;
+            if (t.ContainingNamespace == null || t.ContainingNamespace.IsGlobalNamespace)
+                return t.MetadataName;
+            return t.ContainingNamespace.ToDisplayString() + "." + t.MetadataName;
         }
 
         /// <summary>
