@@ -283,7 +283,7 @@ namespace VL.Lang.Platforms.Roslyn
                 .SelectMany(t => t.OperationDefinitions.Select(o => (o, o.UninstantiateAndUnspecialize() as ImportedOperationDefinitionSymbol))
 
                     // Filter the methods from both the process attribute and the base class
-                    .Where(x => x.Item2 is not null && !IsDispose(x.Item2) && FilterMethod(x.Item2, x.Item2.ContainingType.ProcessNodeAttribute ?? attribute)))
+                    .Where(x => x.Item2 is not null && !IsDispose(x.Item2) && (x.Item2.IsStatic && IsFactoryMethod(x.Item2.Symbol) || FilterMethod(x.Item2, x.Item2.ContainingType.ProcessNodeAttribute ?? attribute))))
 
                 // Only keep the latest overrides
                 .GroupBy(x => x.Item2.Name)
@@ -304,7 +304,7 @@ namespace VL.Lang.Platforms.Roslyn
             var getters = operations.Where(x => x.Item2 is ImportedPropertyOperationDefinitionSymbol { IsGetter: true });
 
             // Only keep regular methods here for now
-            var methods = operations.Where(x => x.Item2.MemberType == MemberType.Method);
+            var methods = operations.Where(x => x.Item2.MemberType == MemberType.Method && !x.Item2.IsStatic);
 
             // Sort all operations - the factory first, then setters, methods and getters ordered by their fragment order
             var sortedOperations = setters
