@@ -33,6 +33,10 @@ namespace VL.Lang.Platforms.Roslyn.EmitExample
         struct __AdaptiveImplementations2__<AdC, T> : IAdaptiveScale<T, float>, IAdaptivePlus<T>, IAdaptiveMinus<float>, IAdaptiveOne<float>
             where AdC : struct, IAdaptiveScale<T, float>, IAdaptivePlus<T>
         {
+            public static T Plus(T a, T b) => AdC.Plus(a, b);
+
+            public static T Scale(T a, float s) => AdC.Scale(a, s);
+
             public static float Minus(float a, float b) => a - b;
 
             public static float One() => 1f;
