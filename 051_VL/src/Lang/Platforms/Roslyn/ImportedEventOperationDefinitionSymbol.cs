@@ -117,8 +117,8 @@ namespace VL.Lang.Platforms.Roslyn
 
             VL.Lang.Symbols.ITypeSymbol argumentType = null;
             // concreteType comes from an "as" cast, so a type that does not resolve to
-            // IConcreteTypeSymbol is not handled here.
-            if (eventHandler.Equals(concreteType) || eventHandlerT.Equals(concreteType.Definition))
+            // IConcreteTypeSymbol falls through to the Invoke signature below.
+            if (eventHandler.Equals(concreteType) || eventHandlerT.Equals(concreteType?.Definition))
             {
                 argumentType = concreteType.Arguments.FirstOrDefault() ?? Dummy.TypeSymbol;
             }
