@@ -87,10 +87,10 @@ namespace VL.Lang.Platforms.Roslyn
                     var typeExpr = nameGenerator.GetTypeExpression(item.OuterType);
                     var itemExpr = nameGenerator.GetTypeExpression(item.InnerType);
 
-                    // An accumulator input names itself as its counterpart, using its own element
-                    // id. Every other input gets null.
-                    var counterPartExpr = item.IsAccumulator
-                        ? SyntaxFactoryUtils.LiteralExpression(idExpr)
+                    // An accumulator input names its paired output as its counterpart, using that
+                    // output's element id. Every other input gets null.
+                    var counterPartExpr = item.IsAccumulator && item.CounterPart != null
+                        ? SyntaxFactoryUtils.LiteralExpression(item.CounterPart.UniqueId.ElementId)
                         : SyntaxFactoryUtils.NullLiteralExpression();
 
                     builder.AppendContent($"public static readonly {inputDescriptionType} cp_{idExpr} = new("
