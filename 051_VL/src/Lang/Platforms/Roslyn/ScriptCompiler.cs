@@ -89,8 +89,8 @@ namespace VL.Lang.Platforms.Roslyn
                 stream.Position = 0;
                 var metadataReference = MetadataReference.CreateFromStream(stream, filePath: ScriptFile);
                 platform.RegisterMetadataReference(assemblyIdentity, metadataReference);
-                // GetBuffer may return a buffer longer than the written data.
-                var assembly = Assembly.Load(stream.GetBuffer(), pdb.GetBuffer());
+                // ToArray copies only the written data, unlike GetBuffer.
+                var assembly = Assembly.Load(stream.ToArray(), pdb.ToArray());
                 platform.InteractiveAssemblyLoader.RegisterDependency(assembly);
 
                 LatestCompilation = platform.GetAssemblySymbolSource(assemblyIdentity, assembly, ScriptFile);
