@@ -342,11 +342,13 @@ namespace VL.Lang.Platforms.Roslyn
                 case Accessibility.Private:
                     builder.AppendContent("private ");
                     break;
-                // ProtectedAndInternal is written as "protected internal", which is the C#
-                // spelling for ProtectedOrInternal. ProtectedOrInternal and NotApplicable emit
-                // nothing, so the default NotApplicable leaves the member without an access
-                // keyword.
+                // ProtectedAndInternal is written as "private protected" and ProtectedOrInternal
+                // as "protected internal". NotApplicable emits nothing, so the default
+                // NotApplicable leaves the member without an access keyword.
                 case Accessibility.ProtectedAndInternal:
+                    builder.AppendContent("private protected ");
+                    break;
+                case Accessibility.ProtectedOrInternal:
                     builder.AppendContent("protected internal ");
                     break;
                 case Accessibility.Protected:
@@ -812,8 +814,8 @@ namespace VL.Lang.Platforms.Roslyn
 
         public static IndentingStringBuilder AppendLiteral(this IndentingStringBuilder builder, char value)
         {
-            // Only the quote and the backslash are escaped. Any other char, including control
-            // characters such as a newline, is written raw between the quotes.
+            // The quote and the backslash are escaped, and control characters and line
+            // separators are written as \u escapes. Any other char is written raw between the quotes.
             if (value == '\'')
             {
                 return builder.AppendContent("'\\\''");
@@ -822,6 +824,11 @@ namespace VL.Lang.Platforms.Roslyn
             if (value == '\\')
             {
                 return builder.AppendContent("'\\\\'");
+            }
+
+            if (char.IsControl(value) || value == '\u2028' || value == '\u2029')
+            {
+                return builder.AppendContent("'\\u" + ((int)value).ToString("X4") + "'");
             }
 
             return builder.AppendContent($"'{value}'");
@@ -901,11 +908,11 @@ namespace VL.Lang.Platforms.Roslyn
 
         public static SourceText ToSourceText(this StringBuilder builder)
         {
-            // UTF-8 needs at most three bytes per UTF-16 char, so Length * 2 is not a strict bound
-            // for every input. The MemoryStream over a rented array cannot grow, so output past
-            // the rented size throws NotSupportedException. ArrayPool may hand back a larger array
-            // than requested, which gives some slack.
-            var buffer = ArrayPool<byte>.Shared.Rent(builder.Length * 2);
+            // UTF-8 needs at most three bytes per UTF-16 char, and GetMaxByteCount also leaves
+            // room for the three-byte preamble. The MemoryStream over a rented array cannot grow,
+            // so the rented size must cover all output. ArrayPool may hand back a larger array
+            // than requested.
+            var buffer = ArrayPool<byte>.Shared.Rent(System.Text.Encoding.UTF8.GetMaxByteCount(builder.Length));
 
             try
             {
