@@ -201,7 +201,7 @@ namespace VL.Lang.Platforms.Roslyn
                     }
                     foreach (var output in operation.GetOutputs())
                     {
-                        arguments.Append(nameGenerator.CachedIdentifierName(output.MetadataName));
+                        arguments.Append(SyntaxFactoryUtils.Argument(RefKind.Out, nameGenerator.CachedIdentifierName(output.MetadataName)));
                     }
                 }
                 SyntaxFactoryUtils.AppendSemicolonAndNewLine(builder);
