@@ -1506,7 +1506,7 @@ namespace VL.Lang.Platforms.Roslyn
         {
             foreach (var p in type.Parameters)
             {
-                yield return (string)p.Name;
+                yield return p.MetadataName;
             }
 
             // Hotswap support - types get a parameter bound to an adaptive interface.
