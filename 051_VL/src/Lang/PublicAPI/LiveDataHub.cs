@@ -142,7 +142,7 @@ namespace VL.Lang.PublicAPI
                                     this.Element.MakeCurrent(s => s.CurrentSolution.GetNewElement(Element).WithClrValue(v));
                                 })
                                 .Throttle(TimeSpan.FromMilliseconds(250))
-                                .SubscribeOn(session.SynchronizationContext)
+                                .ObserveOn(session.SynchronizationContext)
                                 .Subscribe(v => this.Commit());
                 channel.AddComponent(d2);
                 return channel;
