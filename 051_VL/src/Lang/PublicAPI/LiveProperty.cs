@@ -106,7 +106,7 @@ namespace VL.Lang.PublicAPI
         {
             get
             {
-                TypeSymbol = ((Slot.GetSymbol() as ISlotSymbol)).Type;
+                TypeSymbol = ((Slot.GetSymbol() as ISlotSymbol))?.Type;
                 return typeSymbol;
             }
             set
