@@ -30,11 +30,10 @@ namespace VL.Lang.Serialization
 
         public PointF Deserialize(XElement data, System.Type type, Serializer serializer)
         {
-            // float.Parse uses the current culture, while the attributes are written with
-            // XAttribute's invariant formatting, so a culture with a comma decimal separator can
-            // misread "1.5".
-            var x = float.Parse( data.Attribute("x").Value );
-            var y = float.Parse( data.Attribute("y").Value );
+            // The attributes are written with XAttribute's invariant formatting, so they are
+            // parsed with the invariant culture as well.
+            var x = float.Parse( data.Attribute("x").Value, System.Globalization.CultureInfo.InvariantCulture );
+            var y = float.Parse( data.Attribute("y").Value, System.Globalization.CultureInfo.InvariantCulture );
             return new PointF(x,y);
         }
     }
