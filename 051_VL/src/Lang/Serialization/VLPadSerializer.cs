@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using System.Globalization;
 
 using VL.Core;
 using VL.Core.Serialization;
@@ -31,10 +32,10 @@ namespace VL.Lang.Serialization
         {
             var p = new PointF();
             var pre = x.Element("POSITION");
-            // Convert.ToSingle uses the current culture, so the same comma separator issue as with
-            // float.Parse applies; a missing POSITION element throws.
-            p.X = Convert.ToSingle(pre.Attribute("x").Value);
-            p.Y = Convert.ToSingle(pre.Attribute("y").Value);
+            // Values are read with the invariant culture, matching how they are written; a missing
+            // POSITION element throws.
+            p.X = Convert.ToSingle(pre.Attribute("x").Value, CultureInfo.InvariantCulture);
+            p.Y = Convert.ToSingle(pre.Attribute("y").Value, CultureInfo.InvariantCulture);
             return p;
         }
 
@@ -57,8 +58,8 @@ namespace VL.Lang.Serialization
             var pre = x.Element("SIZE");
             if (pre != null)
             {
-                p.Width = Convert.ToSingle(pre.Attribute("width").Value);
-                p.Height = Convert.ToSingle(pre.Attribute("height").Value);
+                p.Width = Convert.ToSingle(pre.Attribute("width").Value, CultureInfo.InvariantCulture);
+                p.Height = Convert.ToSingle(pre.Attribute("height").Value, CultureInfo.InvariantCulture);
             }
 
             return p;

@@ -33,8 +33,8 @@ namespace VL.Lang.Serialization
             var sizeE = data.Element("SIZE");
             // Region size is read from x and y attributes, unlike SetSize, which writes width and
             // height; a missing SIZE element throws.
-            size.Width = Convert.ToSingle(sizeE.Attribute("x").Value);
-            size.Height = Convert.ToSingle(sizeE.Attribute("y").Value);
+            size.Width = Convert.ToSingle(sizeE.Attribute("x").Value, System.Globalization.CultureInfo.InvariantCulture);
+            size.Height = Convert.ToSingle(sizeE.Attribute("y").Value, System.Globalization.CultureInfo.InvariantCulture);
 
             var bodyElement = data.Element("BODY");
             VLBody body = serializer.Deserialize<VLBody>(bodyElement);
