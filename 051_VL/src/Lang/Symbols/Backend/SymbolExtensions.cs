@@ -72,20 +72,20 @@ namespace VL.Lang.Symbols.Backend
         }
 
         /// <summary>
-        /// Parameter and related outlets are yielded again by the final Concat of all outlets, so
-        /// those pads appear twice. Callers that count sinks see the duplicates.
+        /// Parameter and related outlets are yielded first; the final Concat adds only the remaining
+        /// outlets, so each pad appears once.
         /// </summary>
         public static IEnumerable<PatchSymbol> Sinks(this Patch patch)
         {
-            return patch.Nodes.Where(n => n.IsSink).Concat<PatchSymbol>(patch.Outlets.OfType<ParameterPad>()).Concat<PatchSymbol>(patch.Outlets.OfType<RelatedPad>()).Concat<PatchSymbol>(patch.Outlets);
+            return patch.Nodes.Where(n => n.IsSink).Concat<PatchSymbol>(patch.Outlets.OfType<ParameterPad>()).Concat<PatchSymbol>(patch.Outlets.OfType<RelatedPad>()).Concat<PatchSymbol>(patch.Outlets.Where(p => !(p is ParameterPad || p is RelatedPad)));
         }
 
         // Can return a constant, an inlet or a state
         public static IEnumerable<PatchSymbol> Sources(this Patch patch)
         {
-            // Same pattern as Sinks: related and parameter inlets show up both on their own and
-            // again in the full inlet list.
-            return patch.Nodes.Where(n => n.IsSource).Concat<PatchSymbol>(patch.Inlets.OfType<RelatedPad>()).Concat<PatchSymbol>(patch.Constants).Concat<PatchSymbol>(patch.Inlets.OfType<ParameterPad>()).Concat<PatchSymbol>(patch.Inlets);
+            // Same pattern as Sinks: related and parameter inlets show up on their own, and the
+            // final list adds only the remaining inlets.
+            return patch.Nodes.Where(n => n.IsSource).Concat<PatchSymbol>(patch.Inlets.OfType<RelatedPad>()).Concat<PatchSymbol>(patch.Constants).Concat<PatchSymbol>(patch.Inlets.OfType<ParameterPad>()).Concat<PatchSymbol>(patch.Inlets.Where(p => !(p is ParameterPad || p is RelatedPad)));
         }
 
         public static IEnumerable<DataHub> SinkHubs(this Patch patch)
