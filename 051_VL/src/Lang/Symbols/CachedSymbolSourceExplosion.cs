@@ -29,7 +29,7 @@ namespace VL.Lang.Symbols
         VL.Model.IResolver FResolver;
         public VL.Model.IResolver Resolver => VL.Model.InterlockedHelper.CacheNoLock(ref FResolver, () => new SymbolCacheForTemporarySink(this));
 
-        internal ImmutableArray<ICategorizableSymbol> ExplodedSymbols => VL.Model.InterlockedHelper.CacheNoLock(ref FExplodedSymbols, explode);
+        internal ImmutableArray<ICategorizableSymbol> ExplodedSymbols => VL.Model.InterlockedHelper.CacheNoLock(ref FExplodedSymbols, () => explode().ToImmutableArray());
 
         private IEnumerable<ICategorizableSymbol> explode()
         {
