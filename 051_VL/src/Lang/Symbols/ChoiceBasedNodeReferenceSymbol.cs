@@ -108,10 +108,10 @@ namespace VL.Lang.Symbols
         public override ChoiceBasedReference UpdatedReference => InterlockedHelper.CacheNoLock(ref FUpdatedReference, () =>
             {
                 var bestCandidate = ExactCandidates.SingleOrDefaultIfNoneOrMany();
-                // Both arguments are the file the candidate was found via. The cached value is
+                // The arguments are the file defining the candidate and the file it was found via. The cached value is
                 // null unless exactly one exact candidate exists.
                 if (!bestCandidate.IsDefault)
-                    return GetUpdatedReference(bestCandidate.FoundVia?.FileNameWithExtension, bestCandidate.FoundVia?.FileNameWithExtension);
+                    return GetUpdatedReference(bestCandidate.Symbol.SymbolSource?.FileNameWithExtension, bestCandidate.FoundVia?.FileNameWithExtension);
                 return null;
             });
 
@@ -225,13 +225,13 @@ namespace VL.Lang.Symbols
                 var kind = (result ?? Model).Kind;
 
                 // Only a reference whose kind has neither operation nor process flag and is no
-                // region gets those bits from the resolved node. The result is rebuilt from Model,
-                // so the base result is replaced in this case.
+                // region gets those bits from the resolved node. The result is a copy of the base
+                // result, or of Model when the base gave none.
                 if (!kind.HasFlagFast(ElementKind.OperationFlag) &&
                     !kind.HasFlagFast(ElementKind.ProcessFlag) &&
                     !kind.IsAnyRegion())
                 {
-                    result = Model.Clone() as ChoiceBasedNodeReference;
+                    result = (result ?? Model).Clone() as ChoiceBasedNodeReference;
                     result.MainChoice.Kind |= ResolvedSymbol.Kind & ElementKind.OperationOrProcessMask;
                 }
             }

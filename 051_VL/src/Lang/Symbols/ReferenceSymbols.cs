@@ -456,7 +456,7 @@ namespace VL.Lang.Symbols
 
                     var candidate = DefinitionCandidates.SingleOrDefaultIfNoneOrMany();
                     if (!candidate.IsDefault)
-                        return GetUpdatedReference(candidate.FoundVia?.FileNameWithExtension, candidate.FoundVia?.FileNameWithExtension);
+                        return GetUpdatedReference(candidate.Symbol.SymbolSource?.FileNameWithExtension, candidate.FoundVia?.FileNameWithExtension);
                     return null;
                 });
             }
