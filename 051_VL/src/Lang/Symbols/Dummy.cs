@@ -19,8 +19,8 @@ namespace VL.Lang.Symbols
         public static readonly IPinSymbol PinSymbol = new DummyPinSymbol();
 
         /// <summary>
-        /// Several other placeholders point back to this field, such as pin containing node, node
-        /// definition and ImplementationOf. It is declared before them so they see it set when they
+        /// Several other placeholders point back to this field, such as pin containing node and node
+        /// definition. It is declared before them so they see it set when they
         /// read it.
         /// </summary>
         public static readonly IOperationDefinitionSymbol OperationDefinitionSymbol = new DummyOperationDefinitionSymbol();
@@ -410,10 +410,10 @@ namespace VL.Lang.Symbols
         sealed class DummyOperationDefinitionSymbol : DummyNodeDefinitionSymbol, IOperationDefinitionSymbol
         {
             /// <summary>
-            /// Points at itself. A loop that follows ImplementationOf until it reaches null will
-            /// never end on this placeholder.
+            /// Implements nothing, so a loop that follows ImplementationOf until it reaches null
+            /// ends on this placeholder.
             /// </summary>
-            public IOperationDefinitionSymbol? ImplementationOf => OperationDefinitionSymbol;
+            public IOperationDefinitionSymbol? ImplementationOf => null;
 
             public bool IsAbstract => false;
 
