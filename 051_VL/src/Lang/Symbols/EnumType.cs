@@ -67,13 +67,14 @@ namespace VL.Lang.Symbols
 
         public void WrapSystemEnum(System.Type eno)
         {
-            // Entries are numbered by declaration order in Enum.GetNames, not by the CLR enum's
-            // underlying values; an enum with values 1 and 5 gets entries 0 and 1.
+            // Entries are indexed in the order of Enum.GetNames and carry the CLR enum's
+            // underlying values; an enum with values 1 and 5 gets entries with values 1 and 5.
             var entries = new List<EnumEntry>();
             var names = Enum.GetNames(eno);
+            var values = Enum.GetValues(eno);
             for (int i = 0; i < names.Length; i++)
             {
-                entries.Add(new EnumEntry(names[i], i, new PrimitiveValue(SymbolHost.GSymbolHost.Integer32, i)));
+                entries.Add(new EnumEntry(names[i], i, new PrimitiveValue(SymbolHost.GSymbolHost.Integer32, unchecked((int)Convert.ToInt64(values.GetValue(i))))));
             }
             Entries = entries;
         }
