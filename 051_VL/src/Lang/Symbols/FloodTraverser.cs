@@ -459,7 +459,7 @@ namespace VL.Lang.Symbols
                 }
             }
 
-            return false;
+            return true;
         }
     }
 }
