@@ -186,7 +186,7 @@ namespace VL.Lang.Symbols
                 if (matcher(symbol.Name.FullName))
                     return true;
 
-                return symbol is ITaggedInfo ti && ti.Tags.Any(matcher);
+                return symbol is ITaggedInfo ti && !ti.Tags.IsDefault && ti.Tags.Any(matcher);
             }
         }
 

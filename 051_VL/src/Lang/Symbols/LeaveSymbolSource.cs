@@ -217,8 +217,8 @@ namespace VL.Lang.Symbols
                     if (!f.Symbol.Name.FullName.Contains(name, StringComparison.OrdinalIgnoreCase))
                     {
                         // The tag check only applies when Tags is an ImmutableArray; a default
-                        // (uninitialized) array does not match the pattern, so it is skipped.
-                        if (f.Symbol is ITaggedInfo { Tags: ImmutableArray<string> ts } && ts.Any(t => t.Contains(name, StringComparison.OrdinalIgnoreCase)))
+                        // (uninitialized) array is skipped.
+                        if (f.Symbol is ITaggedInfo { Tags: ImmutableArray<string> ts } && !ts.IsDefault && ts.Any(t => t.Contains(name, StringComparison.OrdinalIgnoreCase)))
                         {
                             // Keep
                         }
