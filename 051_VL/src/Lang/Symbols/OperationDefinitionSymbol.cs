@@ -83,6 +83,7 @@ namespace VL.Lang.Symbols
                 // Application kinds depend on the new pins, so the cache is reset and recomputed
                 // on next access.
                 _FApplicationKinds = default;
+                _FSymbols = default;
                 if (item.AreTypeParametersAllowed)
                 {
                     // Explicit type parameters win only for operations not bound to a type;
