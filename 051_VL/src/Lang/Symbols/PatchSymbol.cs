@@ -1755,6 +1755,9 @@ namespace VL.Lang.Symbols
                             }
                         }
 
+                        if (patch == null)
+                            continue;
+
                         patchesBuilder.Value.Add(patch);
                         SetupPatchInterface(patch, description, true, context, symbolsBuilder);
                     }
