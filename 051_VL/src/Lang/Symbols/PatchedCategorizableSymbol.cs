@@ -135,7 +135,7 @@ namespace VL.Lang.Symbols
         {
             // Child nodes inherit the smell except Obsolete, so nodes inside an obsolete
             // definition are not themselves obsolete.
-            return Category.GetCategoryAndSmell(Name, ParentCategory, Smell & ~SymbolSmell.Obsolete);
+            return Category.GetCategoryAndSmell(Name, ParentCategory, Smell & ~SymbolSmell.IsObsolete);
         }
 
         protected sealed override bool GetIsUnused() => false;
