@@ -775,7 +775,7 @@ namespace VL.Lang.Symbols
             foreach (var p in patch.Patches)
             {
                 var operation = OperationDefinitions.FirstOrDefault(x => IsSamePatch(x.Element as IPatch, p.Element))
-                    ?? new LayerOperationDefinitionSymbol(this, patch.Element, p.Element, true);
+                    ?? new LayerOperationDefinitionSymbol(this, patch.Element, p.Element, IsFlexibleContainer);
                 builder.Add(operation);
                 if (operation is LayerOperationDefinitionSymbol layerOperation)
                     layerOperation.InitFrom(item, p, patch);
