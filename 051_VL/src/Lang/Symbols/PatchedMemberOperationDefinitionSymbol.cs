@@ -122,7 +122,9 @@ namespace VL.Lang.Symbols
             // operations take the state as their first input.
             if (!IsACreate)
             {
-                yield return new PatchedStatePinDefinitionSymbol(this, ElementKind.StateInputPin);
+                var statePin = new PatchedStatePinDefinitionSymbol(this, ElementKind.StateInputPin);
+                usedNames.Add(statePin.Name);
+                yield return statePin;
             }
 
             // Duplicate names are dropped with the first occurrence kept, so the state pin and
