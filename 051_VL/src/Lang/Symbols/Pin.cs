@@ -241,9 +241,9 @@ namespace VL.Lang.Symbols
         }
 
         /// <summary>
-        /// Creates the application-side pin; Copy sets Definition to this pin's definition, so it
-        /// is overwritten afterwards to point at this pin, and state pins take the defining
-        /// operation's containing type.
+        /// Creates the application-side pin; Copy sets Definition and Owner from this pin, so they
+        /// are overwritten afterwards to point at this pin and the application, and state pins take
+        /// the defining operation's containing type.
         /// </summary>
         internal Pin Instantiate(OperationApplication owner, IEnumerable<TypeMapping> typeMappings)
         {
@@ -253,6 +253,7 @@ namespace VL.Lang.Symbols
                 ? owner.Definition.ContainingType
                 : this.Type.CreateCloneBySubstitution(typeMappings);
             result.Definition = this;
+            result.Owner = owner;
       
             return result;
         }
