@@ -394,7 +394,7 @@ namespace VL.Lang.Symbols
 
         /// <summary>
         /// Routes a symbol's double dispatch back to the typed Traverse overloads. A Type has no
-        /// typed overload and goes to Traverse(Symbol), which dispatches it again.
+        /// typed overload and goes straight to TraverseChildren(Symbol).
         /// </summary>
         class Dispatcher : IPatchVisitor<bool>
         {
@@ -416,7 +416,7 @@ namespace VL.Lang.Symbols
             public bool Visit(Region region) => Traverser.Traverse(region);
             public bool Visit(Patch patch) => Traverser.Traverse(patch);
             public bool Visit(Layer layer) => Traverser.Traverse(layer);
-            public bool Visit(Type type) => Traverser.Traverse(type as Symbol);
+            public bool Visit(Type type) => Traverser.TraverseChildren(type as Symbol);
             public bool Visit(ProductTypeField productTypeField) => Traverser.Traverse(productTypeField);
         }
     }
