@@ -196,7 +196,8 @@ namespace VL.Lang.Symbols
                 Name = Name,
                 ContainingType = specializedOwner,
                 UnspecializedVersion = this,
-                HiddenForGUI = this.HiddenForGUI
+                HiddenForGUI = this.HiddenForGUI,
+                IsStatic = this.IsStatic
             };
             return res;
         }
