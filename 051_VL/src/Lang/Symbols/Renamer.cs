@@ -403,7 +403,7 @@ namespace VL.Lang.Symbols
                                     continue;
                                 }
                             }
-                            if (choice is CategoryReference catRef && oldNode.Kind.IsAnyTypeDefinition())
+                            if (choice is CategoryReference catRef && oldNode.Kind.IsAnyNodeDefinition())
                             {
                                 var oldNodeCategory = oldNode.Category;
                                 var newNodeCategory = newNode.Category;
