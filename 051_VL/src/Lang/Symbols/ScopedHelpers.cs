@@ -222,7 +222,7 @@ namespace VL.Lang.Symbols
 
         public new IOperationDefinitionSymbol Unscoped => FUnscoped as IOperationDefinitionSymbol;
 
-        public IOperationDefinitionSymbol ImplementationOf => Unscoped.ImplementationOf.Scoped(DocSymbols, UseDocSymbolsAsSource);
+        public IOperationDefinitionSymbol ImplementationOf => Unscoped.ImplementationOf?.Scoped(DocSymbols, UseDocSymbolsAsSource);
 
         public bool IsAbstract => Unscoped.IsAbstract;
 
