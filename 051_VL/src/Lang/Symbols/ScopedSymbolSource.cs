@@ -69,7 +69,7 @@ namespace VL.Lang.Symbols
             }
         }
 
-        public ISymbolSource SymbolSourceForCategoryOrDefault(string category) => symbolSource.SymbolSourceForCategoryOrDefault(category).Scoped(document);
+        public ISymbolSource SymbolSourceForCategoryOrDefault(string category) => symbolSource.SymbolSourceForCategoryOrDefault(category)?.Scoped(document);
 
         /// <summary>
         /// When no source matches the path, this returns null instead of a scoped wrapper.
