@@ -745,7 +745,7 @@ namespace VL.Lang.Symbols
 
             // ToBeIncludedParents of 0 or below (ParameterRendering, ConcreteTypeRendering)
             // suppresses the category entirely; Int32.MaxValue effectively shows the full chain.
-            bool showParent = r.ToBeIncludedParents > 0 && category.Category != null && category.Category != Category.Root;
+            bool showParent = r.ToBeIncludedParents > 0 && category?.Category != null && category.Category != Category.Root;
 
             if (r.ParentsFirst && showParent)
             {
