@@ -192,7 +192,7 @@ namespace VL.Lang.Symbols
                             return new DocumentDependencySymbol(this, d);
                         }).Invoke()
                     };
-                }))
+                }).Where(d => d is not null))
                 : FDependencies;
 
         public Dictionary<uint, ISymbol> GetSymbolMap()
@@ -274,9 +274,8 @@ namespace VL.Lang.Symbols
 
         public bool HasMissingDependency<TDependency>() where TDependency : IDependencySymbol
         {
-            // The type argument is not used in the filter, so this reports any unresolvable
-            // dependency, whatever its type.
-            return Dependencies.Any(d => !d.IsResolvable);
+            // Only dependencies of the requested type are considered.
+            return Dependencies.Any(d => d is TDependency && !d.IsResolvable);
         }
 
         /// <summary>
