@@ -175,7 +175,7 @@ namespace VL.Lang.Symbols
                     var un = value as System.Collections.ICollection;
                     sb.Append($"[{un.Count}]");
                     sb.Append(" " + elemType.ToString());
-                    if (un.Count > 0) 
+                    if (un.Count > 0 && recursionLimit > 0)
                     {
                         sb.Append("\n");
                         try
