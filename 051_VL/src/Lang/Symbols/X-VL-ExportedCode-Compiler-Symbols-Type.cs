@@ -180,7 +180,7 @@ namespace VL.Lang.Symbols
         #endregion
         
         /// <summary>
-        /// MustBeReferenceType and TypeConstraints are not copied here.
+        /// TypeConstraints are not copied here.
         /// </summary>
         internal void Copy(TypeParameter typeParameter)
         {
@@ -189,6 +189,7 @@ namespace VL.Lang.Symbols
             this.IsContraVariant = typeParameter.IsContraVariant;
             this.MustBeImmutable = typeParameter.MustBeImmutable;
             this.MustBeValueType = typeParameter.MustBeValueType;
+            this.MustBeReferenceType = typeParameter.MustBeReferenceType;
         }
         
         public override VL.Lang.Symbols.Type Substitute(VL.Lang.Symbols.Type from, VL.Lang.Symbols.Type to, out bool wasSubstituted)
