@@ -104,7 +104,7 @@ namespace VL.Lang
                 if (argument is ITypeParameterSymbol || otherArgument is ITypeParameterSymbol)
                 {
                     // Handle a source argument (concreteType.Arguments) that could be a typevar
-                    TypeConstraint.AddByConstraints(allConstraints, argument, otherArgument, true, responsibleConstraints);
+                    TypeConstraint.AddByConstraints(constraints, argument, otherArgument, true, responsibleConstraints);
                 }
                 else
                 {
@@ -170,23 +170,23 @@ namespace VL.Lang
                             // Possible Result: MustBeEqual = false, because it generates an Unbaked Typevar. (might be fixed with Bake-Approach)
                             // This is only the case currently
                             if (con.IsValueType)
-                                TypeConstraint.AddByConstraints(allConstraints, source, sink, true, responibleConstraints);
+                                TypeConstraint.AddByConstraints(constraints, source, sink, true, responibleConstraints);
 
                             // Result: MustBeEqual = true. all the rest are references.
                             else
-                                TypeConstraint.AddByConstraints(allConstraints, source, sink, false, responibleConstraints);
+                                TypeConstraint.AddByConstraints(constraints, source, sink, false, responibleConstraints);
                         }
 
                         // Result: MustBeEqual = true, because it is only a placeholder
                         else
-                            TypeConstraint.AddByConstraints(allConstraints, source, sink, true, responibleConstraints);
+                            TypeConstraint.AddByConstraints(constraints, source, sink, true, responibleConstraints);
 
                     }
                     else
                     {
                         // An invariant parameter demands that both arguments be identical, so the
                         // constraint is always added with MustBeEqual set.
-                        TypeConstraint.AddByConstraints(allConstraints, argument, otherArgument, true, responibleConstraints);
+                        TypeConstraint.AddByConstraints(constraints, argument, otherArgument, true, responibleConstraints);
                     }
                 }
                 else if (parameter.IsCoVariant || parameter.IsContraVariant)
