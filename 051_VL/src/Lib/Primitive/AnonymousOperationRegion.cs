@@ -42,7 +42,7 @@ namespace VL.Lib.Primitive
         public override IEnumerable<TypeConstraint> GetConstraints(IBuildContext buildContext, INodeSymbol node)
         {
             var output = node.Outputs.FirstOrDefault();
-            if (output == node) yield break; // We're inside our formal node :/ 
+            if (output == null) yield break; // We're inside our formal node :/ 
             // A node without a PatchSymbol body adds no constraint, so its output type stays open.
             var patch = node.Patches.FirstOrDefault() as VL.Lang.Symbols.PatchSymbol;
             if (patch == null)
