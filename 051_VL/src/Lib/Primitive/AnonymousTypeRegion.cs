@@ -82,7 +82,7 @@ namespace VL.Lib.Primitive
             {
                 // Outputs are matched to sub patches by name. An output with no sub patch of that
                 // name yields no constraint.
-                var subPatch = patch.Patches.FirstOrDefault(p => p.Name == delegateOutput.Name) as PatchSymbol;
+                var subPatch = patch?.Patches.FirstOrDefault(p => p.Name == delegateOutput.Name) as PatchSymbol;
                 if (subPatch != null)
                 {
                     // The inferred delegate type is also stored on the sub patch, so inference
