@@ -35,9 +35,9 @@ namespace VL.Model
 
         public NodeFragment WithNameOfOperation(NameAndVersion value)
         {
-            // The green node holds the data. CreateRed wraps the changed copy in a new red
-            // element, so this instance is left untouched.
-            return (NodeFragment)Green.WithNameOfOperation(value).CreateRed();
+            // The green node holds the data. WithGreen puts the changed copy in place of this
+            // element in the tree, so this instance is left untouched.
+            return this.WithGreen(Green.WithNameOfOperation(value));
         }
         #endregion
     }
