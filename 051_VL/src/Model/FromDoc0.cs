@@ -897,7 +897,7 @@ namespace VL.Model
         }
 
         /// <summary>
-        /// Links whose source or sink has a mapped replacement become new links. Bend points become
+        /// Links whose source and sink both have a mapped replacement become new links. Bend points become
         /// control points offset from the guessed source position, and links crossing layers are
         /// split at their implicit pad.
         /// </summary>
@@ -912,9 +912,9 @@ namespace VL.Model
                 {
                     dataHubMap.TryGetValue(l.Source, out var source);
                     dataHubMap.TryGetValue(l.Sink, out var sink);
-                    // Both ends are read below even though only one is checked, so a link with
-                    // just one end mapped throws.
-                    if (source != null || sink != null)
+                    // Both ends are read below, so a link is converted only when both ends are
+                    // mapped.
+                    if (source != null && sink != null)
                     {
                         var dataHubIds = ImmutableArray.CreateBuilder<uint>();
                         dataHubIds.Add(source.DataHub.Identity);
@@ -1405,6 +1405,7 @@ namespace VL.Model
 
         Element aht(VL.Lang.Model.VLPin p)
         {
+            dataHubMap.Remove(p);
             var elem = CreatePin(p);
             return elem;
         }
