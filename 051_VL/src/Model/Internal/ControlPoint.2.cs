@@ -496,11 +496,9 @@ namespace VL.Model.Internal
 
         private ControlPoint WithFactory(Optional<string> serializedId = default(Optional<string>), Optional<uint> mergeId = default(Optional<uint>), Optional<uint> touchCount = default(Optional<uint>), Optional<ImmutableArray<AttributeData>> attributes = default(Optional<ImmutableArray<AttributeData>>), Optional<ITypeSymbolReference> typeAnnotation = default(Optional<ITypeSymbolReference>), Optional<string> comment = default(Optional<string>), Optional<Rectangle2> bounds = default(Optional<Rectangle2>), Optional<string> name = default(Optional<string>), Optional<VL.Model.Alignment> alignment = default(Optional<VL.Model.Alignment>), Optional<Rectangle2?> explicitBounds = default(Optional<Rectangle2?>), Optional<uint> identity = default(Optional<uint>))
         {
-            // A new instance is built only when some given value differs from the current one. The
-            // exception is a defined alignment or explicitBounds: these always give a new
-            // instance, even when equal. Example: With(name: Name) returns this, but
-            // With(alignment: Alignment) returns a copy.
-            if ((identity.IsDefined && identity.Value != this.Identity) || (serializedId.IsDefined && serializedId.Value != this.SerializedId) || (mergeId.IsDefined && mergeId.Value != this.MergeId) || (touchCount.IsDefined && touchCount.Value != this.TouchCount) || (attributes.IsDefined && attributes.Value != this.Attributes) || (typeAnnotation.IsDefined && typeAnnotation.Value != this.TypeAnnotation) || (comment.IsDefined && comment.Value != this.Comment) || (bounds.IsDefined && bounds.Value != this.Bounds) || (name.IsDefined && name.Value != this.Name) || (alignment.IsDefined || explicitBounds.IsDefined))
+            // A new instance is built only when some given value differs from the current one.
+            // Example: With(name: Name) and With(alignment: Alignment) both return this.
+            if ((identity.IsDefined && identity.Value != this.Identity) || (serializedId.IsDefined && serializedId.Value != this.SerializedId) || (mergeId.IsDefined && mergeId.Value != this.MergeId) || (touchCount.IsDefined && touchCount.Value != this.TouchCount) || (attributes.IsDefined && attributes.Value != this.Attributes) || (typeAnnotation.IsDefined && typeAnnotation.Value != this.TypeAnnotation) || (comment.IsDefined && comment.Value != this.Comment) || (bounds.IsDefined && bounds.Value != this.Bounds) || (name.IsDefined && name.Value != this.Name) || (alignment.IsDefined && alignment.Value != this.Alignment) || (explicitBounds.IsDefined && explicitBounds.Value != this.ExplicitBounds))
             {
                 // Undefined values are copied from this instance, and validation runs, so every
                 // copy made here passes EnsureSerializedId.
