@@ -173,8 +173,7 @@ namespace VL.Model.Internal
         /// This applies one undo or redo step. The base class handles shared fields first. Then
         /// only the properties flagged in the diff are copied from Before when going backward, or
         /// from After when going forward. Each WithX call returns the same instance when the value
-        /// already matches, so unflagged properties are never touched. Aspects and HelpFocus have
-        /// no branch here, though DiffProperties does flag them.
+        /// already matches, so unflagged properties are never touched.
         /// </summary>
         internal override Element ApplyInternal(Diff diff, bool backward)
         {
@@ -205,6 +204,10 @@ namespace VL.Model.Internal
                     element = element.WithInterfaces(to.Interfaces);
                 if (flags.HasFlag(ElementChangedProperties.ForwardAllNodesOfTypeDefinition))
                     element = element.WithForwardAllNodesOfTypeDefinition(to.ForwardAllNodesOfTypeDefinition);
+                if (flags.HasFlag(ElementChangedProperties.Aspects))
+                    element = element.WithAspects(to.Aspects);
+                if (flags.HasFlag(ElementChangedProperties.HelpFocus))
+                    element = element.WithHelpFocus(to.HelpFocus);
             }
             return element;
         }
