@@ -386,6 +386,7 @@ namespace VL.Model.Internal
         {
             template.Attributes = ImmutableArray<AttributeData>.Empty;
             template.Children = ImmutableArray<Element>.Empty;
+            template.Tags = ImmutableArray<string>.Empty;
         }
         
         /// <summary>
