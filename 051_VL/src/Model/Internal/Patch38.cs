@@ -870,6 +870,7 @@ namespace VL.Model.Internal
         {
             template.Attributes = System.Collections.Immutable.ImmutableArray<AttributeData>.Empty;
             template.Children = System.Collections.Immutable.ImmutableArray<Element>.Empty;
+            template.Tags = System.Collections.Immutable.ImmutableArray<string>.Empty;
             template.Info = TaggedInfo55.Empty;
             template.ParticipatingElements = System.Collections.Immutable.ImmutableHashSet<uint>.Empty;
             template.Interfaces = System.Collections.Immutable.ImmutableArray<TypeReference>.Empty;

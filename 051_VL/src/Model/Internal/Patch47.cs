@@ -658,6 +658,7 @@ namespace VL.Model.Internal
             template.Info = TaggedInfo55.Empty;
             template.ParticipatingElements = ImmutableHashSet<uint>.Empty;
             template.Interfaces = ImmutableArray<TypeReference>.Empty;
+            template.Tags = ImmutableArray<string>.Empty;
             template.SortPinsByX = true;
         }
 

@@ -1348,9 +1348,10 @@ namespace VL.Model.Internal
 		{
 			template.Attributes = ImmutableArray<AttributeData>.Empty;
 			template.Children = ImmutableArray<Element>.Empty;
+			template.Tags = ImmutableArray<string>.Empty;
 			template.Interfaces = ImmutableArray<TypeReference>.Empty;
 			template.NodeReference = ChoiceBasedNodeReference.SolutionRef;
-			// Defaults: no attributes, children, interfaces or package ids, and a SolutionRef node
+			// Defaults: no attributes, children, tags, interfaces or package ids, and a SolutionRef node
 			// reference. All other fields keep their default values, for example null strings and
 			// a null resolver.
 			template.PackageIds = ImmutableHashSet<string>.Empty;
