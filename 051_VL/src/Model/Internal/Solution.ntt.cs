@@ -590,7 +590,7 @@ namespace VL.Model.Internal
 
             // Documents that were not children before are appended in dictionary enumeration
             // order.
-            return result.AddChildren(loadTasks.Values.Select(t => t.Result));
+            return result.AddChildren(loadTasks.Values.Select(t => t.Result).Where(d => d != null));
         }
 
         #region CreatedByFactory
