@@ -318,7 +318,7 @@ namespace VL.Model
                 return nodeAfter;
             // The old definition is read from this node, not from nodeAfter, so it reflects the
             // reference as it was before the change.
-            var nodeDefBefore = (GetSymbol() as INodeSymbol).NodeDefinition;
+            var nodeDefBefore = (GetSymbol() as INodeSymbol)?.NodeDefinition;
             if (nodeDefBefore == null || nodeDefBefore.IsUnused)
                 return nodeAfter;
 
