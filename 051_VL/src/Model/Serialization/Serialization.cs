@@ -57,7 +57,7 @@ namespace VL.Model.Serialization
             readerMap.TryAdd(typeof(ITypeSymbolReference), r => new TypeReference(r));
 
             // Path is read and written as its string form.
-            readerMap.TryAdd(typeof(Path), r => (string)r.ReadString());
+            readerMap.TryAdd(typeof(Path), r => (Path)r.ReadString());
             wmb.Add(typeof(Path), (w, v) => w.Write((string)(v as Path)));
 
             writerMap = wmb.ToImmutable();
