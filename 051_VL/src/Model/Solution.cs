@@ -264,8 +264,9 @@ namespace VL.Model
             IProgress<LoadMessage> progress = null
         )
         {
+            var solution = packages != null ? WithPackageIds(PackageIds.Union(packages)) : this;
             // Update the lock files (create a new one if needed etc.)
-            return await RestoreAsync(editorExtensionsEnabled, filePaths, token, progress);
+            return await solution.RestoreAsync(editorExtensionsEnabled, filePaths, token, progress);
         }
 
         public async Task<Document> NewDocumentAsync(string filePath, bool editorExtensionsEnabled = false, CancellationToken token = default(CancellationToken), IProgress<LoadMessage> progress = null)
