@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using Microsoft.CSharp.RuntimeBinder;
 using VL.Lang.Symbols;
 
 namespace VL.Model
@@ -30,8 +31,9 @@ namespace VL.Model
         public static IEnumerable<Node> GetUsedDefinitions(this Element element)
         {
             // Dispatch happens at runtime on the element's concrete type, so a Node or Patch
-            // reaches its own overload; any other element type fails with a binder exception
-            // because no matching overload exists.
+            // reaches its own overload; any other element type fails with a binder exception.
+            if (!(element is Node) && !(element is Patch))
+                throw new RuntimeBinderException($"No GetUsedDefinitions overload for {element?.GetType()}");
             return GetUsedDefinitions((dynamic)element);
         }
         internal static IEnumerable<Node> GetUsedByDefinitions(this Node node, IEnumerable<IDefinitionSymbol> allDefinitions)
@@ -126,6 +128,8 @@ namespace VL.Model
         public static IEnumerable<Node> GetUsedByDefinitions(this Element element, IEnumerable<IDefinitionSymbol> allDefinitions)
         {
             // Runtime dispatch picks the Node or Patch overload by the element's concrete type.
+            if (!(element is Node) && !(element is Patch))
+                throw new RuntimeBinderException($"No GetUsedByDefinitions overload for {element?.GetType()}");
             return GetUsedByDefinitions((dynamic)element, allDefinitions);
         }
 
