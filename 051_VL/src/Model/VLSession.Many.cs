@@ -225,6 +225,7 @@ namespace VL.Model
                     if (dependency.PackageResolveError != null)
                     {
                         var resolvedDependency = dependency.WithPackageResolveError(null);
+                        newDoc = solution.GetNewElement(doc);
                         solution = newDoc.ReplaceDescendent(resolvedDependency).Solution;
                     }
                 }
