@@ -58,7 +58,7 @@ namespace VL.Serialization
             builderR.Add(typeof(ITypeSymbolReference), reader => new TypeReference(reader));
 
             // Path (serialized as string)
-            builderR.Add(typeof(VL.Lib.IO.Path), reader => reader.ReadString());
+            builderR.Add(typeof(VL.Lib.IO.Path), reader => (VL.Lib.IO.Path)reader.ReadString());
             // When the instance is not a Path, it is passed on as null.
             builderW.Add(typeof(VL.Lib.IO.Path), (writer, instance) => writer.Write(instance as VL.Lib.IO.Path));
 
