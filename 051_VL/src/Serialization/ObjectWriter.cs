@@ -218,14 +218,14 @@ namespace VL.Serialization
             where TEnumerable : IEnumerable<TItem>
         {
             if (values != null && values.Any())
-                this.WriteProperty(propertyName, values, (w, v) => w.WriteRange(values));
+                this.WriteProperty(propertyName, values, (w, v) => w.WriteRange(values), null);
         }
 
         public virtual void WritePropertyRangeFlat<TEnumerable, TItem>(string propertyName, TEnumerable values)
             where TEnumerable : IEnumerable<TItem>
         {
             if (values != null && values.Any())
-                this.WriteFlat(values, (w, v) => this.WriteProperty(propertyName, values, (ww, vv) => w.WriteRange(values)));
+                this.WriteFlat(values, (w, v) => this.WriteProperty(propertyName, values, (ww, vv) => w.WriteRange(values), null));
         }
     }
 
