@@ -32,7 +32,7 @@ namespace VL.TypeImporter
 		/// </summary>
 		public bool ShouldSerializePinDirection()
 		{
-			return this.PinDirection != TIParameterDirection.Input;
+			return this.PinDirection != TIParameterDirection.In;
 		}
 	}
 }
