@@ -96,6 +96,8 @@ namespace MyCodeEditor.HDEUtils
             // Brushes are built on the calling thread and then used on the UI thread.
             var bgBrush = new System.Windows.Media.SolidColorBrush(bg);
             var fgBrush = new System.Windows.Media.SolidColorBrush(fg);
+            bgBrush.Freeze();
+            fgBrush.Freeze();
 
             if (!Dispatcher.CheckAccess())
             {
