@@ -242,7 +242,7 @@ namespace _VL_Devices_TICMStepper_.Main.Internal
             {
                 global::System.String value_61 = __slot_CsB2xgJgXt3LINn8diUkhM;
                 global::System.String obj_61 = VL.Lib.Primitive.Object.ObjectHelpers.ToString((object)Velocity_In);
-                // For example 3 gives "-v 3", a velocity of 3 microsteps per 10000 seconds.
+                // For example 3 gives "--velocity 3", a velocity of 3 microsteps per 10000 seconds.
                 global::System.String obj_33 = VL.Lib.Primitive.StringExtensions.Plus(value_61, obj_61);
                 this.Arguments = obj_33;
                 // Kept in its own field alongside Arguments, like Position.
@@ -471,7 +471,7 @@ namespace _VL_Devices_TICMStepper_.Main.Internal
                 __slot_GC5pK3D6LnoQb4zqW4iGPT = @"--deenergize --pause-on-error";
                 // Resume is sent with each position so a target is accepted after a halt or error.
                 __slot_QQLdUQN5mNFMlZtNgrLjlM = @"--resume --pause-on-error --position ";
-                __slot_CsB2xgJgXt3LINn8diUkhM = @"-v ";
+                __slot_CsB2xgJgXt3LINn8diUkhM = @"--velocity ";
                 {
                     // The default path is deserialized from its stored text with the same ids as
                     // the SetPath default.
