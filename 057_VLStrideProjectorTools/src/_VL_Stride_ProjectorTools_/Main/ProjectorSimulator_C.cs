@@ -564,9 +564,9 @@ namespace _VL_Stride_ProjectorTools_.Main
                 	x_4 = 1f / Throw_Ratio_In;
                 	x_5 = x_3 * x_4;
                 	// Multiplying x_5 back by aspect leaves 1 / throw ratio. The horizontal
-                	// translation is therefore YFac / throw, independent of far plane.
+                	// translation is therefore YFac / throw, scaled by far plane like the vertical.
                 	y = x_5 * Aspect_Ratio_In;
-                	y_2 = YFac * y;
+                	y_2 = YFac * y * Far_Plane_In;
                 	// The vertical translation is scaled by far plane as well as by x_5. With
                 	// vertical centre 0.5, aspect 1, throw 1 and far plane 2 the light moves up by
                 	// 1.0.
