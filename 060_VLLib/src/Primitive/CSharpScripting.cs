@@ -125,6 +125,8 @@ namespace VL.Lib.Primitive
             {
                 // On compile failure the node keeps its current definition.
                 assembly.Dispose();
+                FCompilations.Remove(node);
+                FCompilations.Add(node, messages);
                 return host.CurrentDefinition;
             }
 
@@ -132,6 +134,8 @@ namespace VL.Lib.Primitive
             if (platform == null)
             {
                 messages.Add(new Message(docSymbol.Document, node, MessageSeverity.Error, $"Region doesn't work with currently set backend."));
+                FCompilations.Remove(node);
+                FCompilations.Add(node, messages);
                 return host.CurrentDefinition;
             }
             var assemblyIdentity = new AssemblyIdentity(compilation.AssemblyName);
