@@ -256,7 +256,7 @@ namespace VL.Lib.Primitive
 
                 // When unchanged, inputs and flags are still passed on so the dispose setting is
                 // current, while state and outputs are kept.
-                unchangedStatements.Value.Add(SyntaxFactory.ExpressionStatement(SyntaxFactoryUtils.InvocationExpression(
+                unchangedStatements.Value.Add(SyntaxFactoryUtils.AssignmentStatement(managerIdentifier, SyntaxFactoryUtils.InvocationExpression(
                     SyntaxFactoryUtils.MemberAccessExpression(managerIdentifier, methodName),
                     SyntaxFactory.Argument(inputsExpr),
                     SyntaxFactory.Argument(copyOnWriteExpr),

@@ -250,8 +250,8 @@ namespace VL.Lib.Primitive
                 SyntaxFactoryUtils.Argument(createState_State),
                 SyntaxFactoryUtils.Argument(outputsRef)));
 
-            // Otherwise only update the manager
-            noThenStatements.Value.AppendExpressionStatement(SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(manager, updateName),
+            // Otherwise only update the manager; under copy-on-write a changed flag gives a new one
+            noThenStatements.Value.AppendAssignmentStatement(manager, SyntaxFactoryUtils.InvocationExpression(SyntaxFactoryUtils.MemberAccessExpression(manager, updateName),
                SyntaxFactoryUtils.Argument(inputsRef),
                SyntaxFactoryUtils.Argument(IsImmutable),
                SyntaxFactoryUtils.Argument(disposeInputExpression)));
