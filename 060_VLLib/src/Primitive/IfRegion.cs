@@ -151,12 +151,16 @@ namespace VL.Lib.Primitive
                         ifStatements.Value.AddRange(thenStatements.Value);
 
 
-                        // The state is written back to its slot only if compiling Create or Then
-                        // left assignments pending; otherwise the instance read from the slot
-                        // stays as it is.
+                        // The state is written back to its slot, updated if compiling Create or Then
+                        // left assignments pending; otherwise the instance itself is written back,
+                        // so a newly created one is kept.
                         if (stateOnHeap.HasPendingAssignments)
                         {
                             compiler.WriteSlot(ifStatements.Value, stateSlot, stateOnHeap.UpdateInstance(ifStatements.Value));
+                        }
+                        else
+                        {
+                            compiler.WriteSlot(ifStatements.Value, stateSlot, stateOnHeap.Instance);
                         }
                     }
                     else

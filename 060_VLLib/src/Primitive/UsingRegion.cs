@@ -158,9 +158,12 @@ namespace VL.Lib.Primitive
 
                 bodyStatementsUsing.Value.AddRange(bodyStatementsUpdate.Value);
 
-                // The slot is written back only when scope members were assigned during this run.
+                // The slot is written back, updated when scope members were assigned during this
+                // run; otherwise the instance itself, so a newly created one is kept.
                 if (scope.HasPendingAssignments)
                     compiler.WriteSlot(bodyStatementsUsing.Value, slot, scope.UpdateInstance(bodyStatementsUsing.Value));
+                else
+                    compiler.WriteSlot(bodyStatementsUsing.Value, slot, scope.Instance);
             }
             else
             {
