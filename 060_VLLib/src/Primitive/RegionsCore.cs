@@ -218,6 +218,9 @@ namespace VL.Lib.Primitive
             var platformTypes = ((PatchedSymbol)node.DocSymbols).PlatformTypes;
 
             var anonymousTypePatchSymbol = node.Patches.FirstOrDefault();
+            if (anonymousTypePatchSymbol is null)
+                yield break;
+
             foreach (var delegateOutput in node.Outputs)
             {
                 // Create typed deleget function type for output
