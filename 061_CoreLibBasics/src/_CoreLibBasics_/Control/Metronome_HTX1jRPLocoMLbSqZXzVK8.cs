@@ -188,9 +188,10 @@ namespace _CoreLibBasics_.Control
             SPH_RESwCzqU3iTMc4Ig82Av03<Single> __Set;
             if (__MobiusProcessed__14)
             {
-                // The period is written only on frames where Bang_In is true. Between taps, the
+                // The period is written only on frames where Bang_In is true and the tap count is
+                // not zero. Between taps, the
                 // last stored period is held even as the ratio above keeps changing.
-                SPH_RESwCzqU3iTMc4Ig82Av03<Single> __MobiusDisposableOriginated__4 = __slot_IkiBo9WXnEmLTdiFlAH8PT.SetValue(__Divide0, Bang_In);
+                SPH_RESwCzqU3iTMc4Ig82Av03<Single> __MobiusDisposableOriginated__4 = __slot_IkiBo9WXnEmLTdiFlAH8PT.SetValue(__Divide0, Bang_In && Value_Out3 != 0F);
 
                 __Set = __MobiusDisposableOriginated__4;
             }
