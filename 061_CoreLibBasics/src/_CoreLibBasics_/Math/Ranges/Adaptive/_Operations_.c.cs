@@ -54,9 +54,9 @@ public static class _Operations_
 		var witness = default(TWitness);
 		Range_In.Split(out T minimum, out T maximum);
 		witness.CreateDefault(out T defaultValue);
-		// The return value of ConstrainTypes is discarded and the input is returned unchanged.
+		// ConstrainTypes only ties the types together; the input is clamped to the range.
 		VL.Lib.Primitive.TypeHelpers.TypeHelpers.ConstrainTypes<T>(Input_In, minimum, maximum, defaultValue);
-		return Input_In;
+		return Clamp<T>(Input_In, minimum, maximum);
 	}
 
 	public static T Clamp_UnitRange<T>(T Input_In)
