@@ -119,6 +119,10 @@ namespace _CoreLibBasics_.System
                 {
                 }
 
+                lock (_exitLock)
+                {
+                    _exitReceived = false;
+                }
                 Is_Running = Process.Start();
                 PID = Process.Id;
 
