@@ -283,9 +283,9 @@ namespace _CoreLibBasics_.System
                             // outside the single-item list. The switch then supplies the witness
                             // default string instead of the value.
                             var Option_Value = _CoreLibBasics_.Control._Operations_.Switch<__WITNESS__, string>(Selector, Inputs);
-                            // ImmutableDictionary.Add throws on a key already present with a
-                            // different value, so "-a 1 -a 2" fails the parse.
-                            New_Options = Options.Add(Key, Option_Value);
+                            // ImmutableDictionary.SetItem replaces a value already present for
+                            // the key, so "-a 1 -a 2" keeps -a=2.
+                            New_Options = Options.SetItem(Key, Option_Value);
 
                             // A consumed value is skipped. An option followed by another option
                             // advances only one step so the next option is read as a key.
