@@ -91,8 +91,8 @@ namespace _CoreLibBasics_
             public MainLoop_FTrgnFXaV2fQak1QZOwgTd SetWaitAccuracy(double Wait_Accuracy_In)
             {
                 var c = Frame_Clock;
-                // The value is written to DesiredTimeDifference and not to WaitAccuracy.
-                c.DesiredTimeDifference = Wait_Accuracy_In;
+                // The value is given in milliseconds and stored in seconds, mirroring GetWaitAccuracy.
+                c.WaitAccuracy = Wait_Accuracy_In / __slot_MushmPYX3WpMFyTsc95IJk;
                 return this;
             }
 
