@@ -138,7 +138,7 @@ namespace _VL_Animation_.Animation
             var node_context_15298 = this.__slot_CAYupLWSx9POHqrxtQWUhn;
             var node_context_15283 = this.__slot_15283;
             var node_context_15277 = this.__slot_AnQ6aqk9RSTPz9gEWpb0wV;
-            // The reader's loading and progress outputs are not used further in this method.
+            // The reader's loading and progress outputs are reported as the node's loading outputs.
             var update_15277 = node_context_15277.Update(@File_Path_In, @Load_In, out var output_Data_Out_23, out var output_IsLoading_Out_24, out var output_Progress_Out_25);
             System.Func<System.Object, System.Xml.Linq.XElement, System.Tuple<System.Object, VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>>> pin_outputFunc_15283 =
             (@state_13, @Input_1_In_14) =>
@@ -185,15 +185,13 @@ namespace _VL_Animation_.Animation
             (@state_32, @Input_1_In_33) =>
             {
               System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<float, @T>> enumerableInput = @Input_1_In_33;
-              // Recorded samples are keyed by their float time. ToImmutableDictionary throws if
-              // two samples share a time but hold different values, so a recording with such
-              // duplicates cannot be saved this way. The saved form does not keep sample order.
-              var immutableDictionary = System.Collections.Immutable.ImmutableDictionary.ToImmutableDictionary(enumerableInput);
+              // Recorded samples are saved as the same ordered spread that the load path reads,
+              // so sample order and samples sharing a time are kept.
               var array = false;
             	var factory = __Factory8;
-                // array is false, so the dictionary is serialized as a single element rather than
+                // array is false, so the spread is serialized as a single element rather than
                 // as an array. The result is the XElement passed to the writer.
-                var serialized = VL.Core.Serialization.Serialize<System.Collections.Immutable.ImmutableDictionary<float, @T>>(factory, immutableDictionary, array);
+                var serialized = VL.Core.Serialization.Serialize<VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>>(factory, @Input_1_In_33, array);
               return System.Tuple.Create(@state_32, serialized);
             }
             ;
@@ -215,8 +213,8 @@ namespace _VL_Animation_.Animation
             @Value_Out = output_Value_Out_32;
             @Duration_Out = output_Speed_Out_34;
             @Position_Out = output_Time_Out_35;
-            @Loading_Completed_Out = output_Progress_Out_37;
-            @Loading_Progress_Out = output_IsWriting_Out_36;
+            @Loading_Completed_Out = output_Progress_Out_25;
+            @Loading_Progress_Out = output_IsLoading_Out_24;
             return __With__(node_context_15283,
             node_context_15315,
             update_15277,

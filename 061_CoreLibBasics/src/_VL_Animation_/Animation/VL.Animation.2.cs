@@ -179,16 +179,13 @@ namespace _VL_Animation_.Animation
 			{
 				IEnumerable< KeyValuePair<float, T1> > __IEnumerable_2dd76efd0f0d401e82cf12facaa00b48 = default(IEnumerable< KeyValuePair<float, T1> >);
 				__IEnumerable_2dd76efd0f0d401e82cf12facaa00b48 = Input_1_In_33;
-				// ToImmutableDictionary throws ArgumentException if two samples share the same
-				// float timestamp, so a recording saved this way must hold unique times. The
-				// dictionary also keeps no insertion order; timestamps are the only ordering
-				// information written.
-				ImmutableDictionary<float, T1> __item_a5634d6c1912479f8c13c72f8fcbf49e = System.Collections.Immutable.ImmutableDictionary.ToImmutableDictionary<float, T1>(__IEnumerable_2dd76efd0f0d401e82cf12facaa00b48);
+				// Recorded samples are saved as the same ordered spread that the load path reads,
+				// so sample order and samples sharing a time are kept.
 				bool __item_85f04da006cd4321aa60bf8c723ea04d = false;
 				VL.Core.IVLFactory __factory_43278b6035154d418dd524831d4f38f7 = __Factory8;
 				// Uses its own factory, separate from the one used for reading, so serialization
 				// and deserialization do not share factory state.
-				XElement __item_43278b6035154d418dd524831d4f38f7 = global::VL.Core.Serialization.Serialize<System.Collections.Immutable.ImmutableDictionary<float, T1>>(__factory_43278b6035154d418dd524831d4f38f7, __item_a5634d6c1912479f8c13c72f8fcbf49e, __item_85f04da006cd4321aa60bf8c723ea04d);
+				XElement __item_43278b6035154d418dd524831d4f38f7 = global::VL.Core.Serialization.Serialize<Spread< KeyValuePair<float, T1> >>(__factory_43278b6035154d418dd524831d4f38f7, Input_1_In_33, __item_85f04da006cd4321aa60bf8c723ea04d);
 				return global::System.Tuple.Create<object, global::System.Xml.Linq.XElement>(state_32, __item_43278b6035154d418dd524831d4f38f7);
 			};
 			bool __item_c225b6d0c4e84eaf8236e9ad0e652b09 = false;
