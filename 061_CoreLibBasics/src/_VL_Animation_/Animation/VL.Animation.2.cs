@@ -199,8 +199,8 @@ namespace _VL_Animation_.Animation
 			Value_Out = __item_093ed603cebf440da1769a66a6627cb8;
 			Duration_Out = __item_f5b87fa2f4e44ccab59c1cfce7f52ca3;
 			Position_Out = __item_81059ee3d98341ecae08a39d90b05e76;
-			Loading_Completed_Out = __output_f4b9a272440d43d99a2c3ec061ff6983;
-			Loading_Progress_Out = __output_150436340d854f91a955108fe08e0f52;
+			Loading_Completed_Out = __output_2bc66efce84f4511bcb955e902b1bea7;
+			Loading_Progress_Out = __output_b6d4c9374e844406897d5fffca5c7718;
 			// The rebuilt instance carries the sub-node states returned this frame. In an
 			// immutable context it may differ from this.
 			return __With__(__node_16722, __node_16781, __output_1712f9f0594042d9ae04e3192045fc84, __output_1e2a60f7bf1e4b9999ff086806bd9bf2, __output_5ed2f881b08a42e598a9a9326772cd1d, __output_83f37431cd624fe4b809d1255b5ce6ce, __node_16761);
