@@ -113,7 +113,7 @@ namespace _VL_Artnet_.IO.ArtNet {
                 Input_17 = "";
                 bool Output_18 = default(bool);
                 // Only packets whose header carries the same opcode text as the sender reach
-                // decoding; others yield an empty spread.
+                // decoding; others yield a copy of the current buffer.
                 Output_18 = _VL_Artnet_.IO.ArtNet.Advanced._Operations_.IsOpcode<VL.Lib.Collections.Spread<byte>>(PacketBuffer: Input_14, Opcode: Input_16, Operator: Input_17);
                 VL.Lib.Collections.Spread<float> VL_SelectionGeneric_Result = default(VL.Lib.Collections.Spread<float>);
                 VL.Lib.Collections.SpreadBuilder<float> VL_SelectionGeneric_Result0 = default(VL.Lib.Collections.SpreadBuilder<float>);
@@ -169,10 +169,10 @@ namespace _VL_Artnet_.IO.ArtNet {
                 else {
                     VL.Lib.Collections.Spread<float> Output_16 = default(VL.Lib.Collections.Spread<float>);
                     VL.Lib.Collections.SpreadBuilder<float> Output_14 = default(VL.Lib.Collections.SpreadBuilder<float>);
-                    // Non-matching packets emit an empty spread, which replaces the held latest
-                    // values until the next matching packet.
+                    // Non-matching packets emit a copy of the current buffer, so the held latest
+                    // values stay intact until the next matching packet.
                     Output_14 = _VL_Collections_.Collections.Builder.SpreadBuilder.Advanced._Operations_.CreateDefault<float>();
-                    Output_16 = Output_14.ToSpread();
+                    Output_16 = DMX.ToSpread();
                     VL_SelectionGeneric_Result = Output_16;
                 }
                 return System.Tuple.Create(Arg_0_In_10, VL_SelectionGeneric_Result);
