@@ -217,9 +217,9 @@ namespace _VL_Bezier_Cubic_.Math.BezierPatch
 
                     float outerPosition = (float)outerIndex / outerDivisor;
                     _VL_Bezier_Cubic_.Math.BezierSegment.BezierSegment_R<Vector3> segment = Sample<_Operations_.__WITNESS__, Vector3>(Bezier_In, outerPosition);
-                    // Previous starts at the default vector, so the first tangent in each row is
-                    // the first point minus that value, not a real difference between neighbours.
-                    Vector3 previous = _CoreLibBasics_._3D.Vector3._Operations_.CreateDefault();
+                    // Previous starts at the point one step before the row start, extrapolated on
+                    // the segment, so the first tangent is a real difference between neighbours.
+                    Vector3 previous = _VL_Bezier_Cubic_.Math.BezierSegment._Operations_.Sample<_Operations_.__WITNESS__, Vector3>(segment, -1f / innerDivisor);
                     // The builders are seeded with last call's spreads for this row, so an
                     // unchanged result can reuse them.
                     var pointsBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Vector3>(repeatState.__splicer_Output_13336, 16);
@@ -234,7 +234,7 @@ namespace _VL_Bezier_Cubic_.Math.BezierPatch
                             Vector3 point = _VL_Bezier_Cubic_.Math.BezierSegment._Operations_.Sample<_Operations_.__WITNESS__, Vector3>(segment, innerPosition);
                             Vector3 tangent;
                             // Backward difference along the row. The tangent at index i is
-                            // point[i] - point[i-1], except at i = 0 as noted above.
+                            // point[i] - point[i-1], with the extrapolated point used at i = 0.
                             Vector3.Subtract(ref point, ref previous, out tangent);
                             pointsBuilder.Add(point);
                             tangentsBuilder.Add(tangent);
