@@ -188,11 +188,11 @@ namespace _VL_Bezier_Cubic_.Math.BezierPatch
             // The positions are outerIndex / (Outer - 1), so with the extra row they run past 1.
             // For Outer = 4 they are 0, 1/3, 2/3, 1 and 4/3. The last value only feeds the
             // cotangents of the row before it.
-            float outerDivisor = Outer_In - one;
+            float outerDivisor = Outer_In > one ? Outer_In - one : one;
             // Inner positions are innerIndex / (Inner - 1), from 0 to exactly 1. For Inner = 3
-            // they are 0, 0.5 and 1. With Inner = 1 the float division is 0/0, which gives NaN.
-            // With Outer = 1 the outer positions are NaN or infinity.
-            float innerDivisor = Inner_In - one;
+            // they are 0, 0.5 and 1. A count of 1 divides by 1, so Inner = 1 samples the row
+            // start and Outer = 1 gives the outer positions 0 and 1.
+            float innerDivisor = Inner_In > one ? Inner_In - one : one;
 
             // Per-iteration state is kept across calls so each row's builders can start from the
             // spreads built for that row last time.

@@ -743,7 +743,7 @@ public static class _Operations_{
         
         // Converted to float so the division below is not integer division, which would round
         // every t except the last down to 0.
-        float denominator_00014136 = denominator_14137;
+        float denominator_00014136 = denominator_14137 > 0 ? denominator_14137 : 1;
         
         
         var spreadBuilder_14150 = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<T>((Spread<T>)null, 16);
