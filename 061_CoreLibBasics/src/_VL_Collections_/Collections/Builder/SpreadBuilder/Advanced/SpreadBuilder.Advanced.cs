@@ -292,7 +292,7 @@ namespace _VL_Collections_.Collections.Builder.SpreadBuilder.Advanced
             var @result = new VL.Lib.Collections.SpreadBuilder<byte>(1);
             #region Body
 
-            @result[0] = referenceArray[Value_In ? 0 : 1];
+            @result.Add(referenceArray[Value_In ? 0 : 1]);
 
             #endregion
             return @result;
@@ -487,7 +487,7 @@ namespace _VL_Collections_.Collections.Builder.SpreadBuilder.Advanced
                 #region Body
 
                 var bytes = IntegerConversions.ToByte(Value_In);
-                @result[0] = bytes;
+                @result.Add(bytes);
                 
                 #endregion
                 return @result;
