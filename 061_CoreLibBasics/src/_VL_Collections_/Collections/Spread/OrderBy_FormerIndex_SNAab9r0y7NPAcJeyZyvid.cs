@@ -116,7 +116,7 @@ namespace _VL_Collections_.Collections.Spread
                     System.Collections.Generic.KeyValuePair<T1, int> BUILTIN_EnumerableNodes_OrderBy_T2_v7zN14QUj40_10 = FS_InEach_Element_T2v7zN14QUj4019;
                     T4 BUILTIN_OperationFunction_Split_OrderBy_FormerIndex_SystemGenericIEnumerable_avgGxDiisWG21;
                     T3 BUILTIN_IfExpression_var_return_value;
-                    BUILTIN_OperationFunction_Split_OrderBy_FormerIndex_SystemGenericIEnumerable_avgGxDiisWG21 = global::_VL_Collections_.Collections.Common.KeyValuePair._Operations_.Split<T4, T3>(default(System.Collections.Generic.KeyValuePair<T4, T3>), out BUILTIN_IfExpression_var_return_value);
+                    BUILTIN_OperationFunction_Split_OrderBy_FormerIndex_SystemGenericIEnumerable_avgGxDiisWG21 = global::_VL_Collections_.Collections.Common.KeyValuePair._Operations_.Split<T4, T3>(new System.Collections.Generic.KeyValuePair<T4, T3>((T4)(object)BUILTIN_EnumerableNodes_OrderBy_T2_v7zN14QUj40_10.Key, (T3)(object)BUILTIN_EnumerableNodes_OrderBy_T2_v7zN14QUj40_10.Value), out BUILTIN_IfExpression_var_return_value);
                     BUILTIN_SpreadBuilder_Create_System_Collections_Generic_List_tNlvYZFgler.Add(BUILTIN_OperationFunction_Split_OrderBy_FormerIndex_SystemGenericIEnumerable_avgGxDiisWG21);
                     BUILTIN_SpreadBuilder_Create_System_Collections_Generic_List_2p7z9u5UpRZ.Add(BUILTIN_IfExpression_var_return_value);
                     BUILTIN_AddRange_Collection_Count_T2++;
