@@ -232,12 +232,11 @@ namespace _VL_Collections_.Collections.Spread
                         T environment_6BEA39E8_0F18_46A5_9F89_603F52C2EB5D;
                         __witness__.CreateDefault(out environment_6BEA39E8_0F18_46A5_9F89_603F52C2EB5D);
                         var nextIndex = VL.Lib.Primitive.Integer32Extensions.Inc(intValue);
-                        // The upper neighbour is fetched through GetSlice, with a freshly created
-                        // default as the fallback value. The lower entry, by contrast, is indexed
-                        // directly. At the last position the weight is 0, so the upper neighbour
-                        // contributes nothing there.
+                        // Both neighbours are fetched through GetSlice, with a freshly created
+                        // default as the fallback value. At the last position the weight is 0, so
+                        // the upper neighbour contributes nothing there.
                         var slice = VL.Lib.Collections.SpreadNodes.GetSlice(Input_In, environment_6BEA39E8_0F18_46A5_9F89_603F52C2EB5D, nextIndex);
-                        var spread_First266af731a4449a6ab5d7ef68dbb32b8 = Input_In[intValue];
+                        var spread_First266af731a4449a6ab5d7ef68dbb32b8 = VL.Lib.Collections.SpreadNodes.GetSlice(Input_In, environment_6BEA39E8_0F18_46A5_9F89_603F52C2EB5D, intValue);
                         // Blends with the type's own lerp supplied by the witness, moving from the
                         // lower entry toward the upper one by the fractional weight.
                         var Output_37FCA2DD_2B53_40EC_AB28_6B3D9C6C41CC = __witness__.Lerp(spread_First266af731a4449a6ab5d7ef68dbb32b8, slice, fracValue);
