@@ -139,7 +139,7 @@ namespace _VL_Collections_.Collections.Spread
         }
         
         /// <summary>
-        /// Created outside a node context. The pairing delegate starts as null here.
+        /// Created outside a node context. The pairing delegate is the same as in Create.
         /// </summary>
         [CreateDefault()]
         public static OrderBy_FormerIndex_SNAab9r0y7NPAcJeyZyvid<T4, T3, T1> CreateDefault<TWitness>() where TWitness : struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<VL.Lib.Collections.Spread<T4>>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<VL.Lib.Collections.Spread<T3>>
@@ -149,7 +149,7 @@ namespace _VL_Collections_.Collections.Spread
             FORMAL_Witness.CreateDefault(out BUILTIN_Spread_93083);
             VL.Lib.Collections.Spread<T3> BUILTIN_Spread_93084;
             FORMAL_Witness.CreateDefault(out BUILTIN_Spread_93084);
-            return new OrderBy_FormerIndex_SNAab9r0y7NPAcJeyZyvid<T4, T3, T1>(global::VL.Core.NodeContext.Default, NewIdentity(), null, BUILTIN_Spread_93083, BUILTIN_Spread_93084);
+            return new OrderBy_FormerIndex_SNAab9r0y7NPAcJeyZyvid<T4, T3, T1>(global::VL.Core.NodeContext.Default, NewIdentity(), new System.Func<T1, int, System.Collections.Generic.KeyValuePair<T1, int>>((T1 Arg_1_In_3, int Arg_2_In_4) => new System.Collections.Generic.KeyValuePair<T1, int>(Arg_1_In_3, Arg_2_In_4)), BUILTIN_Spread_93083, BUILTIN_Spread_93084);
         }
     }
     

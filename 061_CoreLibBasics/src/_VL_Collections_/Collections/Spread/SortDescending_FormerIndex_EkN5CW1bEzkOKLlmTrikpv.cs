@@ -143,7 +143,7 @@ namespace _VL_Collections_.Collections.Spread
         }
         
         /// <summary>
-        /// Created outside a node context. The delegate slots start as null here.
+        /// Created outside a node context. The delegate slots get the same pairing and key delegates as in Create.
         /// </summary>
         [CreateDefault()]
         public static SortDescending_FormerIndex_EkN5CW1bEzkOKLlmTrikpv<T1> CreateDefault<TWitness>() where TWitness : struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<VL.Lib.Collections.Spread<T1>>
@@ -151,7 +151,7 @@ namespace _VL_Collections_.Collections.Spread
             TWitness FORMAL_Witness =  new TWitness();
             VL.Lib.Collections.Spread<T1> BUILTIN_Spread_92998;
             FORMAL_Witness.CreateDefault(out BUILTIN_Spread_92998);
-            return new SortDescending_FormerIndex_EkN5CW1bEzkOKLlmTrikpv<T1>(global::VL.Core.NodeContext.Default, NewIdentity(), null, null, BUILTIN_Spread_92998, global::_Operations_.CreateDefault<int>());
+            return new SortDescending_FormerIndex_EkN5CW1bEzkOKLlmTrikpv<T1>(global::VL.Core.NodeContext.Default, NewIdentity(), new System.Func<T1, int, System.Collections.Generic.KeyValuePair<T1, int>>((T1 Arg_1_In_4, int Arg_2_In_5) => new System.Collections.Generic.KeyValuePair<T1, int>(Arg_1_In_4, Arg_2_In_5)), new System.Func<System.Collections.Generic.KeyValuePair<T1, int>, T1>((System.Collections.Generic.KeyValuePair<T1, int> Arg_In_1) => Arg_In_1.Key), BUILTIN_Spread_92998, global::_Operations_.CreateDefault<int>());
         }
     }
     

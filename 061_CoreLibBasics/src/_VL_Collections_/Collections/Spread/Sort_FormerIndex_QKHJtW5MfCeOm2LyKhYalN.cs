@@ -147,7 +147,7 @@ namespace _VL_Collections_.Collections.Spread
         }
         
         /// <summary>
-        /// Created outside a node context. The delegate slots start as null here.
+        /// Created outside a node context. The delegate slots get the same key and pairing delegates as in Create.
         /// </summary>
         [CreateDefault()]
         public static Sort_FormerIndex_QKHJtW5MfCeOm2LyKhYalN<T1> CreateDefault<TWitness>() where TWitness : struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<VL.Lib.Collections.Spread<T1>>
@@ -155,7 +155,7 @@ namespace _VL_Collections_.Collections.Spread
             TWitness FORMAL_Witness =  new TWitness();
             VL.Lib.Collections.Spread<T1> BUILTIN_Spread_92913;
             FORMAL_Witness.CreateDefault(out BUILTIN_Spread_92913);
-            return new Sort_FormerIndex_QKHJtW5MfCeOm2LyKhYalN<T1>(global::VL.Core.NodeContext.Default, NewIdentity(), null, null, BUILTIN_Spread_92913, global::_Operations_.CreateDefault<int>());
+            return new Sort_FormerIndex_QKHJtW5MfCeOm2LyKhYalN<T1>(global::VL.Core.NodeContext.Default, NewIdentity(), new System.Func<System.Collections.Generic.KeyValuePair<T1, int>, T1>((System.Collections.Generic.KeyValuePair<T1, int> Arg_In_1) => Arg_In_1.Key), new System.Func<T1, int, System.Collections.Generic.KeyValuePair<T1, int>>((T1 Arg_1_In_5, int Arg_2_In_6) => new System.Collections.Generic.KeyValuePair<T1, int>(Arg_1_In_5, Arg_2_In_6)), BUILTIN_Spread_92913, global::_Operations_.CreateDefault<int>());
         }
     }
     

@@ -136,9 +136,8 @@ namespace _VL_Collections_.Collections.Spread
         }
 
         /// <summary>
-        /// Default instance without a node context and without a pairing function. Update reads the
-        /// pairing function from the slot, so this instance needs one set through __With__ or
-        /// Create before it can order anything.
+        /// Default instance without a node context, with the same pairing function as Create, which
+        /// Update reads from the slot.
         /// </summary>
         [VL.Core.CompilerServices.CreateDefault]
         public static OrderByDescending_FormerIndex_RU0h3y9oSF9Nmb7djv4eij<T4, T3, T1> CreateDefault<TWitness>() where TWitness : struct, IAdaptiveCreateDefault<VL.Lib.Collections.Spread<T4>>, IAdaptiveCreateDefault<VL.Lib.Collections.Spread<T3>>
@@ -149,7 +148,7 @@ namespace _VL_Collections_.Collections.Spread
             witness.CreateDefault(out Indices_Out_1);
             VL.Lib.Collections.Spread<T4> Output_Out_2;
             witness.CreateDefault(out Output_Out_2);
-            return new OrderByDescending_FormerIndex_RU0h3y9oSF9Nmb7djv4eij<T4, T3, T1>(VL.Core.NodeContext.Default, VL.Core.VLObject.NewIdentity(), null, Output_Out_2, Indices_Out_1);
+            return new OrderByDescending_FormerIndex_RU0h3y9oSF9Nmb7djv4eij<T4, T3, T1>(VL.Core.NodeContext.Default, VL.Core.VLObject.NewIdentity(), (T1 Arg_1_In_2, int Arg_2_In_3) => new System.Collections.Generic.KeyValuePair<T1, int>(Arg_1_In_2, Arg_2_In_3), Output_Out_2, Indices_Out_1);
         }
     }
 
