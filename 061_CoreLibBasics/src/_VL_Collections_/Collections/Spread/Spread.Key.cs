@@ -113,7 +113,7 @@ namespace _VL_Collections_.Collections.Spread
                 foreach (var pair in ordered)
                 {
                     T3 index;
-                    T4 item = _VL_Collections_.Collections.Common.KeyValuePair._Operations_.Split<T4, T3>(default(System.Collections.Generic.KeyValuePair<T4, T3>), out index);
+                    T4 item = _VL_Collections_.Collections.Common.KeyValuePair._Operations_.Split<T4, T3>(new System.Collections.Generic.KeyValuePair<T4, T3>((T4)(object)pair.Key, (T3)(object)pair.Value), out index);
                     __builder__93174.Add(item);
                     __builder__93175.Add(index);
                 }
