@@ -437,9 +437,9 @@ namespace _VL_CoreLib_IO_.IO.Net.Advanced
             /* Prepare */
             int HexadecimalCharLength = /* Constant Config */ 2;
 
-            // The separator is read at index 2, right after the first two hex digits, so the input
-            // must be at least 3 characters long or this indexing throws.
-            var separatorChar = MAC_Address_In[HexadecimalCharLength];
+            // The separator is read at index 2, right after the first two hex digits; a shorter
+            // input takes '0', is handled as having no separator and is reported through Valid_Out.
+            var separatorChar = MAC_Address_In.Length > HexadecimalCharLength ? MAC_Address_In[HexadecimalCharLength] : '0';
             var separator = char.ToString(separatorChar);
             var str = VL.Lib.Primitive.StringExtensions.Plus(separator, "0");
             System.Byte parsedSeparator;
