@@ -177,11 +177,11 @@ namespace _VL_CoreLib_IO_.IO.Net
             });
             var step = new Func<PingStepState, CancellationToken, Tuple<PingStepState, Tuple<bool, string, int>>>((state, cancellationToken) =>
             {
-                // Timeout passed to Ping.Send: Period 5 gives Floor(4) = 4, Period 2.5 gives 1. A
-                // Period of 1 gives 0, and below 1 the value is negative, which Ping.Send rejects
-                // with ArgumentOutOfRangeException.
+                // Timeout passed to Ping.Send in milliseconds: Period 5 gives Floor(4000) = 4000,
+                // Period 2.5 gives 1500. A Period of 1 gives 0, and below 1 the value is negative,
+                // which Ping.Send rejects with ArgumentOutOfRangeException.
                 var timeoutSeconds = Period_In - 1f;
-                var timeout = VL.Lib.Primitive.Float32Extensions.Floor(timeoutSeconds);
+                var timeout = VL.Lib.Primitive.Float32Extensions.Floor(timeoutSeconds * 1000f);
                 var createSendState = new Func<PingSendState>(() =>
                 {
                     return new PingSendState(Context, VLObject.NewIdentity());
