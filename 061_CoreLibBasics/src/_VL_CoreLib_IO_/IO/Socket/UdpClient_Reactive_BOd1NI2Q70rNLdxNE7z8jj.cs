@@ -130,6 +130,7 @@ namespace _VL_CoreLib_IO_.IO.Socket
 		void IDisposable.Dispose()
 		{
 			CompilationHelper.SafeDispose((IDisposable)this.__slot_TLgwe5NKBWNPAkJvlcPOr1);
+			CompilationHelper.SafeDispose((IDisposable)this.__slot_TguivbMwTaNN20J21xPiGt);
 		}
 
 	}
