@@ -128,11 +128,12 @@ namespace _VL_CoreLib_IO_.IO.Socket
 		}
 
 		/// <summary>
-		/// Only the receiver is disposed here; the socket, address and end point slots are not.
+		/// The receiver and the socket are disposed here; the address and end point slots are not.
 		/// </summary>
 		void global::System.IDisposable.Dispose()
 		{
 			global::VL.Core.CompilationHelper.SafeDispose(this.__slot_C2cnyAX5LKHN6uuK4rd3s6);
+			global::VL.Core.CompilationHelper.SafeDispose(this.__slot_Pxl8heoJaRPO0RLVOkvvdA);
 		}
 
 		[global::VL.Core.ElementAttribute(TracingId = 25412u, PersistentId = "BRzjXAu5UjnMIUxvIzebVI")]
