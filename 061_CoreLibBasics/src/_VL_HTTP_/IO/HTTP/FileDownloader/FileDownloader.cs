@@ -215,6 +215,8 @@ namespace _VL_HTTP_.IO.HTTP
             // On a start frame the previous observable and token source are passed to the cache
             // region with the start flag; on other frames they are carried over unchanged.
             var cachedObservable = VL.Lib.Primitive.IDisposableUtils.TryDisposeCacheRegion<IObservable<System.Reactive.Unit>>(DownloadObservable, startDownload, CacheForceDispose);
+            if (startDownload && CancellationSource != null)
+                CancellationSource.Cancel();
             var cachedSource = VL.Lib.Primitive.IDisposableUtils.TryDisposeCacheRegion<CancellationTokenSource>(CancellationSource, startDownload, CacheForceDispose);
 
             IObservable<System.Reactive.Unit> download;
