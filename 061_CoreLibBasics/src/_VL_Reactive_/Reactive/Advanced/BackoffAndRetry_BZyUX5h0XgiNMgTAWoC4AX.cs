@@ -112,9 +112,9 @@ namespace _VL_Reactive_.Reactive.Advanced
             }
 
             Result_Out = (IObservable<T1>)(Result);
-            // Changed reflects only the source input. A change in delay alone yields a new Result
-            // but reports false.
-            Changed_Out = __slot_Hq8uHRhrkSEOaImf4QMDrF__Changed;
+            // Changed reflects both the source and the delay input, matching when a new Result
+            // is built.
+            Changed_Out = Order;
             
             // Result is stored so that unchanged frames can return the same instance.
             var node_clone = node.__With__(__slot_Hq8uHRhrkSEOaImf4QMDrF, __slot_NbbrTH4FSBEQKJP52y7N9o, Result);
