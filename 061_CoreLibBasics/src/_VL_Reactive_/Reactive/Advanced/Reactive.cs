@@ -168,10 +168,11 @@ namespace _VL_Reactive_.Reactive.Advanced
         }
 
         /// <summary>
-        /// Disposes nothing itself. The Switch is released by the switch factory's own Dispose.
+        /// Disposes the owned switch factory. The Switch is released by the switch factory's own Dispose.
         /// </summary>
         void IDisposable.Dispose()
         {
+            VL.Core.CompilationHelper.SafeDispose(SwitchFactory);
         }
     }
 }
@@ -314,6 +315,7 @@ namespace _VL_Reactive_.Reactive.Advanced
 
         void IDisposable.Dispose()
         {
+            VL.Core.CompilationHelper.SafeDispose(SwitchFactory);
         }
     }
 }
