@@ -101,9 +101,9 @@ namespace _VL_Reactive_.Reactive.Advanced
                 var _____12_Serial_Disposable_Input = Input;
 
                 // Retry resubscribes on every error without limit, and Subscribe with no handlers
-                // only keeps the stream running. A source that fails synchronously will
-                // resubscribe immediately and keep doing so.
-                var _____12_Subscribe_1_Result = _____12_Serial_Disposable_Input.Retry().Subscribe();
+                // only keeps the stream running. Subscribing happens on the thread pool, so a
+                // source that fails synchronously is retried there and not inside Update.
+                var _____12_Subscribe_1_Result = _____12_Serial_Disposable_Input.SubscribeOn(System.Reactive.Concurrency.Scheduler.Default).Retry().Subscribe();
                 var _____12_Serial_Disposable_Result_Assigned = true;
 
                 if (_____12_Serial_Disposable_Result_Assigned)
