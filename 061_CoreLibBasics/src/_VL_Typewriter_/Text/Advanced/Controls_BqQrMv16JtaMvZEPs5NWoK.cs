@@ -444,14 +444,14 @@ namespace _VL_Typewriter_.Text.Advanced
 		}
 		
 		/// <summary>
-		/// Runs one Update with a default notification and discards the commands. This yields no
-		/// commands, and the stored key name becomes "".
+		/// Runs the node with a default notification, which is null, so Update is skipped. This
+		/// yields no commands, and the stored key name becomes "".
 		/// </summary>
 		public static Controls_BqQrMv16JtaMvZEPs5NWoK __RunControls(Controls_BqQrMv16JtaMvZEPs5NWoK Input_In)
 		{
 			VL.Lib.IO.Notifications.KeyNotification v361 = default(VL.Lib.IO.Notifications.KeyNotification);
 			VL.Lib.Collections.Spread<ControlData_R> v364 = default(VL.Lib.Collections.Spread<ControlData_R>);
-			var v362 = Input_In.Update(v361, out v364);
+			var v362 = v361 != null ? Input_In.Update(v361, out v364) : Input_In.__With__("", Input_In.BackPressed, Input_In.DeletePressed);
 			return v362;
 		}
 		
