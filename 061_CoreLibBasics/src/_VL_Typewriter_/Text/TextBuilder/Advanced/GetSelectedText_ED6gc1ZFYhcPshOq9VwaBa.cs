@@ -39,11 +39,11 @@ namespace _VL_Typewriter_.Text.TextBuilder.Advanced
             public VL.Lib.Collections.Spread<string> __splicer__20032;
 
             /// <summary>
-            /// The branch state is always built with a mutable context, whatever the context passed
-            /// in.
+            /// The branch state is built with the context passed in, so it keeps that context's
+            /// immutability.
             /// </summary>
             public If_1(VL.Core.NodeContext context, uint identity, ToSelectedPositions_JgRboguKCyYPJs9wQyayn6 __slot_NrIIHrpisf3OSxz4gc8ZYN, VL.Lib.Collections.Spread<string> __splicer__20032)
-                : base(context.WithIsImmutable(false), identity)
+                : base(context, identity)
             {
                 this.__slot_NrIIHrpisf3OSxz4gc8ZYN = __slot_NrIIHrpisf3OSxz4gc8ZYN;
                 this.__splicer__20032 = __splicer__20032;
