@@ -40,8 +40,13 @@ namespace _VL_Xml_.System.XML
         public static T1 XPathGetValue<TWitness, T2, T1>(T2 Input_In, string Path_In, out bool Success_Out) where TWitness:struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<T1>, _CoreLibBasics_.System.Conversion.Adaptive.IAdaptiveTryParse<T1> where T2:global::System.Xml.Linq.XNode
         {
             var witness = new TWitness();
-            // Unlike XPathSelectElements, the path is passed straight through with no
-            // blank-expression guard.
+            // Like XPathSelectElements, a blank path never reaches the XPath parser.
+            if (string.IsNullOrWhiteSpace(Path_In))
+            {
+                witness.CreateDefault(out var defaultValue);
+                Success_Out = false;
+                return defaultValue;
+            }
             var element = Input_In.XPathSelectElement(Path_In);
             var value = _VL_Xml_.System.XML.XElement._Operations_.GetValue<TWitness, T1>(element, out var success);
             Success_Out = success;
