@@ -124,9 +124,11 @@ namespace ConsoleWidget
 
             if (e.KeyChar == 13)
             {
-                // After Enter the caret is on a new empty last line, so the entered text is the
-                // second-to-last line.
-                string line = this.TextBox.Lines[FRichTextBox.Lines.Length - 2];
+                // KeyPress fires before the newline is inserted, so the entered text is the line
+                // holding the caret.
+                int lineIndex = this.TextBox.GetLineFromCharIndex(this.TextBox.SelectionStart);
+                string[] lines = this.TextBox.Lines;
+                string line = lineIndex >= 0 && lineIndex < lines.Length ? lines[lineIndex] : string.Empty;
                 OnNewLine(line);
                 this.TextBox.ScrollToCaret();
             }
