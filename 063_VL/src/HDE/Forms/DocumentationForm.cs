@@ -154,7 +154,7 @@ namespace VL.HDE.Forms
                     elementToInspect = FSession.CurrentSolution.GetDocument((uint)documentId).Canvas;
             }
 
-            if (elementToInspect != null && elementToInspect.Identity != FInspectedElement.Identity)
+            if (elementToInspect != null && elementToInspect.Identity != FInspectedElement?.Identity)
                 Save();
 
             Inspect(elementToInspect);
@@ -170,7 +170,7 @@ namespace VL.HDE.Forms
                 {
                     // The element is looked up again by identity in the new solution, so a stale
                     // model instance isn't kept.
-                    Inspect(FSession.CurrentSolution.GetDescendent(FInspectedElement.Identity));
+                    Inspect(FInspectedElement != null ? FSession.CurrentSolution.GetDescendent(FInspectedElement.Identity) : null);
                 }));
             }
         }
