@@ -81,7 +81,7 @@ namespace VL.HDE.PatchEditor.Editors
 
             TextBox.LostFocus += TextBoxLostFocus;
             TextBox.TextChanged += TextBox_TextChanged;
-            if (color.A == 1)
+            if (color.A == 255)
             {
                 TextBox.BackColor = Color.FromArgb(color.R, color.G, color.B);
             }
