@@ -101,6 +101,7 @@ namespace VL.HDE.PatchEditor.Editors
         public void MoveSelectionUp()
         {
             // Stops at the first item.
+            if (ListBox.Items.Count == 0) return;
             ListBox.SelectedIndex = Math.Max(0, ListBox.SelectedIndex - 1);
         }
 
