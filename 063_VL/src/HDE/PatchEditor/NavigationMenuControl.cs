@@ -203,11 +203,10 @@ namespace VL.HDE.PatchEditor
                 // preferred, otherwise the first remaining tab is used.
                 if (canvasId == FProvider.ActiveCanvas?.Identity)
                 {
-                    var allCanvases = PatchToolStrip.Items.OfType<ToolStripButton>().Select(t => GetCanvas(t.Tag)).Memoize();
-                    // GetCanvas(canvasId) is called after the tab was removed and needs the canvas
-                    // to still be in the solution. For tabs removed because the canvas vanished,
-                    // the active canvas is the one being closed.
-                    var toActivateCanvas = allCanvases.FirstOrDefault(c => c.Document == GetCanvas(canvasId).Document);
+                    var allCanvases = PatchToolStrip.Items.OfType<ToolStripButton>().Select(t => GetCanvas(t.Tag)).Where(c => c != null).Memoize();
+                    // GetCanvas(canvasId) is called after the tab was removed and is null when the
+                    // canvas has left the solution; then no document is preferred.
+                    var toActivateCanvas = allCanvases.FirstOrDefault(c => c.Document == GetCanvas(canvasId)?.Document);
 
                     if (toActivateCanvas == null)
                     {
@@ -253,9 +252,8 @@ namespace VL.HDE.PatchEditor
 
         public void SetActiveCanvas(Canvas canvas, Node focusedNode = null, bool addToHistory = true)
         {
-            // This lookup runs before the null check below, so a null canvas fails here and never
-            // reaches that check.
-            if (!PatchToolStrip.Items.OfType<ToolStripButton>().Select(t => GetCanvas(t.Tag).Identity).Contains(canvas.Identity))
+            // This lookup skips a null canvas and tabs whose canvas has left the solution.
+            if (canvas != null && !PatchToolStrip.Items.OfType<ToolStripButton>().Select(t => GetCanvas(t.Tag)).Where(c => c != null).Select(c => c.Identity).Contains(canvas.Identity))
             {
                 AddPatchTab(canvas);
             }
@@ -493,6 +491,7 @@ namespace VL.HDE.PatchEditor
                 (this.FRenameParent as ToolStripDropDownMenu).AutoClose = true;
             }
             this.FRenameTextBox.LostFocus -= FRenameTextBox_LostFocus;
+            this.FRenameTextBox.KeyUp -= FRenameTextBox_KeyUp;
             DoRename();
             this.ExitRename();
         }
@@ -501,9 +500,11 @@ namespace VL.HDE.PatchEditor
         {
             var newName = this.FRenameTextBox.Text;
 
-            // The tag holds a uint in both rename paths here. A tag holding a non-uint object, as
-            // the menu double-click sets, would fail this unboxing cast.
-            var element = FProvider.Solution.GetDescendent((ElementId) (uint) this.FRenameTextBox.Tag);
+            // The tab rename stores a uint in the tag, while the menu double-click stores the
+            // element itself, which is looked up again by its identity.
+            var element = this.FRenameTextBox.Tag is Element taggedElement
+                ? FProvider.Solution.GetDescendent(taggedElement.Identity)
+                : FProvider.Solution.GetDescendent((ElementId) (uint) this.FRenameTextBox.Tag);
 
 
             if (element is Document || element is DocumentDependency)
