@@ -862,17 +862,16 @@ namespace VL.HDE.PatchEditor
             // The Remove action works on the parent menu's checked entries, not only on this one.
             menuEntry.AddContextEntry(new MenuEntry("Remove", Keys.None, RemoveIDItem, () => allowRemove) { Tag = parentMenu });
 
-            // document is dereferenced here even when it is null, so a null document throws at
-            // this point even though the block above checks for it.
+            // A null document leaves the tags of the following entries empty.
             menuEntry.AddContextEntry(new MenuEntry(
                 "Save",
                 document == ActiveDocument ? Shortcuts.SaveDocument : Keys.None, SaveDocument)
-            { Tag = document.Identity });
+            { Tag = document?.Identity });
             menuEntry.AddContextEntry(new MenuEntry(
                 "Save As...",
                 document == ActiveDocument ? Shortcuts.SaveDocumentAs : Keys.None,
                 SaveDocumentAs, () => allowRemove)
-            { Tag = document.Identity });
+            { Tag = document?.Identity });
             menuEntry.AddContextEntry(new MenuSeparator());
             menuEntry.AddContextEntry(new MenuEntry(
                 "Explore",
@@ -1106,12 +1105,13 @@ namespace VL.HDE.PatchEditor
         private string TrimSummary(string summary)
         {
             // Summaries shorter than 100 characters are returned unchanged. Longer ones have their
-            // line breaks turned into spaces and are cut to 100 characters plus "...".
+            // line breaks turned into spaces and, if still 100 characters or more, are cut to 100
+            // characters plus "...".
             if (summary == null || summary.Length < 100)
                 return summary;
 
             summary = Regex.Replace(summary, @"\r\n?|\n", " ");
-            return summary.Substring(0, 100) + "...";
+            return summary.Length < 100 ? summary : summary.Substring(0, 100) + "...";
         }
 
         private void AddFileDependencies(MenuEntry menuEntry)
@@ -1121,13 +1121,13 @@ namespace VL.HDE.PatchEditor
 
             var addExistingEntry = new MenuEntry(
                 "Add Existing...",
-                docId == ActiveDocument.Identity ? Shortcuts.AddDependency : Keys.None,
+                docId == ActiveDocument?.Identity ? Shortcuts.AddDependency : Keys.None,
                 AddExistingDependency)
             { Tag = docId };
 
             var addGacEntry = new MenuEntry(
                 "Add .NET Framework Assembly",
-                docId == ActiveDocument.Identity ? Shortcuts.AddGACDependency : Keys.None,
+                docId == ActiveDocument?.Identity ? Shortcuts.AddGACDependency : Keys.None,
                 AddGACDependency)
             { Tag = docId };
 
