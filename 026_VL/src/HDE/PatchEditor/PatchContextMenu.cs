@@ -121,7 +121,8 @@ namespace VL.HDE.PatchEditor
             if (!menuEntry.Enabled)
                 return;
 
-            menuEntry.Checked = item.Checked;
+            if (menuEntry.Checked.HasValue)
+                menuEntry.Checked = item.Checked;
             menuEntry.Click();
         }
 

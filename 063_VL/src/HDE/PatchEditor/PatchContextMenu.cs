@@ -108,7 +108,8 @@ namespace VL.HDE.PatchEditor
             // Disabled entries are ignored even if WinForms still raises the click.
             if (node.Enabled)
             {
-                node.Checked = menuItem.Checked;
+                if (node.Checked.HasValue)
+                    node.Checked = menuItem.Checked;
                 node.Click();
             }
         }

@@ -156,7 +156,8 @@ namespace VL.Lang.Menu
             if (entry.Enabled)
             {
             	// Copies the toggled check state back to the entry before running its action.
-            	entry.Checked = item.Checked;
+            	if (entry.Checked.HasValue)
+            		entry.Checked = item.Checked;
             	entry.Click();
             	
             	// Hides only while visible; OnHideMenu must be assigned or this throws.
