@@ -490,12 +490,11 @@ namespace VL.Lang.View
                 var startSubPatches = topPatchSymbol.GetSubPatchesUsingTheSymbol(startSymbol).Memoize();
                 var endSubPatches = topPatchSymbol.GetSubPatchesUsingTheSymbol(endSymbol).Memoize();
 
-                // True when both hubs are used somewhere and the start hub is used by at least one
-                // sub-patch that the end hub is not used by. Memoize keeps each sequence from
-                // being computed more than once.
+                // True when both hubs are used somewhere and no sub-patch uses both. Memoize keeps
+                // each sequence from being computed more than once.
                 return startSubPatches.Any() &&
                        endSubPatches.Any() &&
-                       startSubPatches.Except(endSubPatches).Any();    // Only if other than the end pins
+                       !startSubPatches.Intersect(endSubPatches).Any();    // Only if no patch shares them
             }
 
             private static Patch GetTopPatch(DataHub startHub, DataHub endHub)

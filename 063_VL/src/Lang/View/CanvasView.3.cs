@@ -431,7 +431,7 @@ namespace VL.Lang.View
 
             public override IMouseEventHandler MouseUp(VMouseEventArgs arg)
             {
-                FRuntimeSubscription.Dispose();
+                FRuntimeSubscription?.Dispose();
 
                 var startedDrag = false;
                 DataHub pin = null;
@@ -703,7 +703,7 @@ namespace VL.Lang.View
                 if (symbol2 == null)
                     return false;
 
-                // Memoize lets each sequence be enumerated several times (Any and Except) without
+                // Memoize lets each sequence be enumerated several times (Any and Intersect) without
                 // running the lookup again.
                 var symbol1Patches = patchSymbol.GetSubPatchesUsingTheSymbol(symbol1).Memoize();
                 var symbol2Patches = patchSymbol.GetSubPatchesUsingTheSymbol(symbol2).Memoize();
@@ -711,7 +711,7 @@ namespace VL.Lang.View
                 // Check if both nodes belong to a different symbol and if there are any patches using
                 // both symbols. Only if those symbols are different and there is not a single matching 
                 // patch this means the connection between thoese symbols does not make any sense.
-                return symbol1Patches.Any() && symbol2Patches.Any() && symbol1Patches.Except(symbol2Patches).Any();
+                return symbol1Patches.Any() && symbol2Patches.Any() && !symbol1Patches.Intersect(symbol2Patches).Any();
             }
 
             private static Patch GetTopPatch(DataHub startHub, DataHub endHub)
