@@ -65,7 +65,7 @@ namespace VL.Lang.View
                         FCurrentSolution = Instance.SyncViewAndModel(dummyLink.Solution, true);
 
                         FTempLink = dummyLink.GetFrom(FCurrentSolution);
-                        FTempMousePosControlPoint = FTempMousePosControlPoint.GetFrom(dummyLink.ParentDefinition);
+                        FTempMousePosControlPoint = FTempMousePosControlPoint.GetFrom(FCurrentSolution);
                         ConnectionStateHub = ClickedDataHub.GetFrom(FTempLink.ParentDefinition);
 
                         Instance.Invalidate(false);
