@@ -92,8 +92,7 @@ namespace VL.Lang.View
                     Invalidate(true);
 
                 // Call this even if nothing changed. This view might have another parent now.
-                if (newValue?.ChangedSince(oldValue) == true || value != oldValue)
-                    SetModel(oldValue, value);
+                SetModel(oldValue, value);
             }
         }
 
