@@ -175,17 +175,20 @@ namespace VL.Lang.View
                 if (patch != null && patch.PatchTopo.IsVisible())
                 {
 
-                    // InterfaceEntries
-                    InterfaceContainer.Entries = Node.Interfaces.CustomRestoreViews(
-                        InterfaceContainer.Entries,
-                        (m, v) => v.EntryModel == m,
-                        m => GetInterfaceEntry(m)).ToSpread();
-                    // SlotEntries
-                    patch.Slots.RestoreViews(
-                        ref SlotContainer.Entries,
-                        m => GetSlotEntry(m),
-                        v => v.EntryModel as Slot,
-                        (v, m) => v.EntryModel = m);
+                    if (InterfaceContainer != null && SlotContainer != null)
+                    {
+                        // InterfaceEntries
+                        InterfaceContainer.Entries = Node.Interfaces.CustomRestoreViews(
+                            InterfaceContainer.Entries,
+                            (m, v) => v.EntryModel == m,
+                            m => GetInterfaceEntry(m)).ToSpread();
+                        // SlotEntries
+                        patch.Slots.RestoreViews(
+                            ref SlotContainer.Entries,
+                            m => GetSlotEntry(m),
+                            v => v.EntryModel as Slot,
+                            (v, m) => v.EntryModel = m);
+                    }
 
                     // MemberEntries
                     if (MemberContainer != null)
@@ -203,7 +206,7 @@ namespace VL.Lang.View
                     var process = patch.ProcessDefinition;
                     // A patch without a process definition leaves the Order container empty and
                     // without a model.
-                    if (process != null)
+                    if (process != null && ProcessContainer != null)
                     {
                         process.Fragments.RestoreViews(
                             ref ProcessContainer.Entries,
