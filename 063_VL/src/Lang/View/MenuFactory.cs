@@ -168,11 +168,11 @@ namespace VL.Lang.View
             // These hidden entries exist only to bind their shortcuts. They are enabled only while
             // a node is selected.
             yield return new MenuEntry("Search MSDN", Shortcuts.SearchMSDN, SearchMSDN, 
-                () => CurrentSelection.Cast<Node>().Any()) { 
+                () => CurrentSelection.OfType<Node>().Any()) { 
                 Visible = false };
 
             yield return new MenuEntry("Help", Shortcuts.Help, OpenHelpPatch, 
-                () => CurrentSelection.Cast<Node>().Any()) { 
+                () => CurrentSelection.OfType<Node>().Any()) { 
                 Visible = false };
         }
 
@@ -421,6 +421,7 @@ namespace VL.Lang.View
                 // The replaced hub is removed from the solution that already contains the pad.
                 solution = newPad.Solution.RemoveDescendent(dataHub.Identity);
                 var pdMenuEntry = new MenuEntry($"Pad: {newPad.Name}", Keys.None, e => solution.MakeCurrent(), () => solution != dataHub.Solution);
+                yield return pdMenuEntry;
             }
 
             if (pad != null)
@@ -836,8 +837,10 @@ namespace VL.Lang.View
             yield return new MenuEntry(vlLinks.First().IsReference ? "Show" : "Hide", Shortcuts.ToggleHideLink, _ =>
             {
                 var hiddenState = !vlLinks.First().IsReference;
+                Solution solution = null;
                 foreach (var link in vlLinks)
-                    link.WithIsHidden(hiddenState).Solution.MakeCurrent();
+                    solution = (solution == null ? link : link.GetFrom(solution)).WithIsHidden(hiddenState).Solution;
+                solution?.MakeCurrent();
             });
 
             // Replace Source
