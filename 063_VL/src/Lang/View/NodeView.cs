@@ -382,7 +382,7 @@ namespace VL.Lang.View
             {
                 var lBounds = base.Bounds;
                 // The node's extent includes the pin bars above and below the body.
-                return new RectangleF(lBounds.X, lBounds.Y - PinBarIn.Height, lBounds.Width, lBounds.Height + PinBarOut.Height);
+                return new RectangleF(lBounds.X, lBounds.Y - PinBarIn.Height, lBounds.Width, lBounds.Height + PinBarIn.Height + PinBarOut.Height);
             }
         }
 
