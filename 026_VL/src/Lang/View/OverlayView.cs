@@ -414,7 +414,7 @@ namespace VL.Lang.View
             BeforeRecording();
             // The countdown is 3 ticks of 1000 ms, so recording begins about 3 seconds after the
             // click. The indicator shows 3, 2, 1.
-            FTimer = new Timer { Interval = 1000 };
+            FTimer = new Timer { Interval = 1000, SynchronizingObject = CanvasView.GraphEditor };
             FTimer.Elapsed += FTimer_Elapsed;
             FRecordDelayIndicator.Visible = true;
             FCountdown = 3;
@@ -443,11 +443,13 @@ namespace VL.Lang.View
             FTimer = null;
         }
         /// <summary>
-        /// This runs on a System.Timers thread pool thread, not the UI thread, once per second
-        /// until the countdown reaches zero.
+        /// This runs on the UI thread, through the canvas control, once per second until the
+        /// countdown reaches zero. A tick queued before the countdown was torn down is ignored.
         /// </summary>
         private void FTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (sender != FTimer)
+                return;
             FCountdown--;
             if (FCountdown == 0)
             {

@@ -38,6 +38,7 @@ namespace VL.Lang.View
         string FLastGIFPath;
         int FBorderWidth;
         private System.Timers.Timer FTimer;
+        private System.Threading.SynchronizationContext FUIContext;
         private int FCountdown;
         private bool FRecording;
         private bool FGrabHovered;
@@ -397,6 +398,7 @@ namespace VL.Lang.View
         {
             BeforeRecording();
 
+            FUIContext = System.Threading.SynchronizationContext.Current;
             FTimer = new System.Timers.Timer()
             {
                 Interval = 1000
@@ -433,6 +435,15 @@ namespace VL.Lang.View
         /// </summary>
         void FTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
+            // Ticks are handed over to the UI thread so they run in order with clicks.
+            if (e != null && FUIContext != null)
+            {
+                FUIContext.Post(_ => FTimer_Elapsed(sender, null), null);
+                return;
+            }
+            // A tick from a countdown that has already been torn down is ignored.
+            if (sender != FTimer)
+                return;
             FCountdown--;
             if (FCountdown == 0)
             {
@@ -586,7 +597,7 @@ namespace VL.Lang.View
             FMoveRect.Position = new System.Drawing.PointF(0, RectBody.Size.Height);
             FSnapButton.Position = new System.Drawing.PointF(FMoveRect.Size.Width, 0);
             FRecordButton.Position = new System.Drawing.PointF(FMoveRect.Size.Width + FSnapButton.Width, 0);
-            FRecordButton.Value = FRecordButton.State ? Icons.Record : Icons.Recording;
+            FRecordButton.Value = FRecordButton.State ? Icons.Recording : Icons.Record;
             FRecordDelayIndicator.Position = new System.Drawing.PointF(0, FRecordButton.Height);
             FUseCursor.Position = new System.Drawing.PointF(FMoveRect.Size.Width + FSnapButton.Width + FRecordButton.Width, 0);
             FUseCursor.State = Overlay.CursorStyle == CursorStyle.ShowAndUseCursor;
