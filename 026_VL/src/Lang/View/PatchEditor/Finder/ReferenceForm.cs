@@ -214,10 +214,13 @@ namespace VL.Lang.View.PatchEditor.Finder
             var normalStyle = Styles.Instance.Catalog(".finder");
             var normalStyleSelected = Styles.Instance.Catalog(".finder-selection");
 
-            if (e.State == DrawItemState.HotLight) //Hot state
+            if ((e.State & DrawItemState.Selected) == DrawItemState.Selected) //Selected state
                 e.Graphics.FillRectangle(normalStyleSelected.Brush(), e.Bounds);
             else
                 e.Graphics.FillRectangle(normalStyle.Brush(), e.Bounds);
+
+            if (e.Index >= 0 && e.Index < ResultBox.Items.Count && ResultBox.Items[e.Index] is Reference reference)
+                TextRenderer.DrawText(e.Graphics, reference.Label, e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         }
 
         /// <summary>

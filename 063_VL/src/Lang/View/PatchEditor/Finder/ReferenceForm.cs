@@ -174,10 +174,13 @@ namespace VL.Lang.View.PatchEditor.Finder
             var finder = Core.Viewer.Styles.Catalog(".finder");
             var selection = Core.Viewer.Styles.Catalog(".finder-selection");
 
-            if (e.State == DrawItemState.HotLight)
+            if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
                 e.Graphics.FillRectangle(selection.Fill, e.Bounds);
             else
                 e.Graphics.FillRectangle(finder.Fill, e.Bounds);
+
+            if (e.Index >= 0 && e.Index < ResultBox.Items.Count && ResultBox.Items[e.Index] is Reference reference)
+                TextRenderer.DrawText(e.Graphics, reference.Label, e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
         }
 
         private void PinCheckbox_CheckedChanged(object sender, EventArgs e)
