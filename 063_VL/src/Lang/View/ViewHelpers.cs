@@ -218,7 +218,7 @@ namespace VL.Lang.View
                 {
                     (viewerInstance as IDisposable)?.Dispose();
                 })
-                .Subscribe();
+                .Subscribe(_ => { }, _ => { });
         }
 
         sealed class OnTheFlyHub : IVLHub
