@@ -309,7 +309,7 @@ namespace _FENROLIO_Raw_.FENROLIO.Raw
                     var tmp193 = reader_Prefix_In.Read();
                     var tmp194 = reader_Postfix_In.Read();
                     
-                    result = _Operations_.FrameBytes(tmp192, tmp193, tmp194);
+                    result = _Operations_.FrameBytes(tmp193, tmp192, tmp194);
                     writer_Output_Out.Write(result);
                 }
                 else
@@ -329,9 +329,9 @@ namespace _FENROLIO_Raw_.FENROLIO.Raw
                             
                             for (int i = 0; i < blockSize; i++)
                             {
-                                // Arguments are taken by region, matching FrameBytes(input,
-                                // prefix, postfix).
-                                result = _Operations_.FrameBytes(tmp186[i], tmp186[i + 1024], tmp186[i + 2048]);
+                                // Arguments are taken by region, matching FrameBytes(prefix,
+                                // input, postfix).
+                                result = _Operations_.FrameBytes(tmp186[i + 1024], tmp186[i], tmp186[i + 2048]);
                                 tmp186[i + 3072] = result;
                             }
                             writer_Output_Out.Write(tmp186, 3072, blockSize);
