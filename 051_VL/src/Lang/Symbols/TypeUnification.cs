@@ -932,11 +932,11 @@ namespace VL.Lang.Symbols
             var tp = typeParameter;
             if (otherType is ITypeParameterSymbol otherTypeParameter)
             {
-                if (typeParameter.MustBeValueType && otherTypeParameter.MustBeReferenceType)
+                if ((typeParameter.MustBeValueType && otherTypeParameter.MustBeReferenceType) || (typeParameter.MustBeReferenceType && otherTypeParameter.MustBeValueType))
                 {
                     ReportInvalidConstraints(
                         responsibleConstraints,
-                        () => string.Format("{0} must be a value type, but {1} must be a reference type", LookupForMessage(tp), LookupForMessage(otherTypeParameter)),
+                        () => string.Format("{0} must be a value type, but {1} must be a reference type", LookupForMessage(tp.MustBeValueType ? tp : otherTypeParameter), LookupForMessage(tp.MustBeValueType ? otherTypeParameter : tp)),
                         () => "",
                         () => "");
                     return false;
