@@ -84,6 +84,41 @@ namespace VL.Lang.Tests
             Assert.StartsWith("Cycle detected", error.What);
         });
 
+        // Generated code
+
+        [Fact]
+        public void ANewlineCharAsAPinValueCompilesAndRuns() => PumpContext.Run(async () =>
+        {
+            // Upper = Char.ToUpperInvariant of a newline given as the pin's value
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile, text => text
+                .Replace("ParticipatingElements=\"LI5VZZiLHZk1kikZ9NFqTY,LxdNeqTg9k3VXkA7ApZVFF\"",
+                         "ParticipatingElements=\"LI5VZZiLHZk1kikZ9NFqTY,LxdNeqTg9k3VXkA7ApZVFF,LCharNodeAAAAAAAAAAAAAA\"")
+                .Replace("        </Canvas>", @"          <Node Bounds=""400,150,25,19"" Id=""LCharNodeAAAAAAAAAAAAAA"">
+            <p:NodeReference LastCategoryFullName=""System.Char"" LastDependency=""mscorlib"">
+              <Choice Kind=""OperationNode"" Name=""ToUpperInvariant"" />
+              <FullNameCategoryReference ID=""System.Char"" />
+            </p:NodeReference>
+            <Pin Id=""LCharInputAAAAAAAAAAAAA"" Name=""C"" Kind=""InputPin"" DefaultValue=""&#xA;"" />
+            <Pin Id=""LCharOutputAAAAAAAAAAAA"" Name=""Output"" Kind=""OutputPin"" />
+          </Node>
+          <Pad Id=""LCharPadAAAAAAAAAAAAAAA"" SlotId=""LCharSlotAAAAAAAAAAAAAA"" Bounds=""400,200,35,15"" />
+        </Canvas>")
+                .Replace("        <ProcessDefinition", @"        <Slot Id=""LCharSlotAAAAAAAAAAAAAA"" Name=""Upper"" />
+        <ProcessDefinition")
+                .Replace("      </Patch>\n    </Node>", @"        <Link Id=""LCharLinkAAAAAAAAAAAAAA"" Ids=""LCharOutputAAAAAAAAAAAA,LCharPadAAAAAAAAAAAAAAA"" />
+      </Patch>
+    </Node>"));
+            await host.Session.LoadDocumentAsync(path);
+
+            host.Run(frames: 1);
+
+            Assert.Empty(host.Session.Exceptions);
+            Assert.Empty(Errors(host));
+            var instance = Assert.Single(host.Runtime.ImplicitEntryPointInstances);
+            Assert.Equal('\n', instance.App.ReadProperty("Upper"));
+        });
+
         // References
 
         [Fact]
