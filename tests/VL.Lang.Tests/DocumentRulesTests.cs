@@ -141,6 +141,22 @@ namespace VL.Lang.Tests
             Assert.Contains(master.ActualNodes, n => n.SerializedId == IntAddNode);
         });
 
+        [Fact]
+        public void ANodeJustPlacedTakesANewReferenceBeforeItIsCompiled() => PumpContext.Run(async () =>
+        {
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile);
+            var document = await host.Session.LoadDocumentAsync(path);
+            var master = document.Patch.Children.OfType<Node>().Single().Children.OfType<Patch>().First();
+            var intAdd = master.ActualNodes.Single(n => n.SerializedId == IntAddNode);
+            var floatAdd = master.ActualNodes.Single(n => n.Pins.Any(p => p.SerializedId == FloatAddInput));
+            var placed = master.AddNode(new System.Drawing.PointF(400, 400), intAdd.NodeReference);
+
+            var changed = placed.WithNodeReference(floatAdd.NodeReference);
+
+            Assert.Equal(floatAdd.NodeReference, changed.NodeReference);
+        });
+
         // Loading
 
         [Fact]
