@@ -172,6 +172,24 @@ namespace VL.Lang.Tests
             Assert.Single(host.Session.CurrentSolution.Documents, d => d.FilePath == path);
         });
 
+        // Merging
+
+        [Fact]
+        public void AMergedChangeOfANodesHelpFocusIsKept() => PumpContext.Run(async () =>
+        {
+            // As the session merges the compilation's changes into the current solution
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile);
+            var document = await host.Session.LoadDocumentAsync(path);
+            var application = document.Patch.Children.OfType<Node>().Single();
+            var @base = host.Session.CurrentSolution;
+            var remote = application.WithHelpFocus(HelpPriority.Custom).Solution;
+
+            var merged = @base.WithGreen(host.Session.ApplyDiff(@base.Green, @base.Green, remote.Green));
+
+            Assert.Equal(HelpPriority.Custom, merged.GetNewElement(application).HelpFocus);
+        });
+
         // Document ids
 
         [Fact]
