@@ -40,5 +40,14 @@ namespace CoreLib.Tests
             Assert.Equal(new[] { 1 }, kept);
             Assert.False(notEmpty);
         }
+
+        [Fact]
+        public void SpreadBuilder_FromBooleanAndFromInt8_HoldOneByte()
+        {
+            var fromTrue = _VL_Collections_.Collections.Builder.SpreadBuilder.Advanced._Operations_.FromBoolean(true);
+            var fromInt8 = _VL_Collections_.Collections.Builder.SpreadBuilder.Advanced._Operations_.FromInt8(-1);
+            Assert.Equal(new byte[] { 1 }, fromTrue);
+            Assert.Equal(new byte[] { 255 }, fromInt8);
+        }
     }
 }
