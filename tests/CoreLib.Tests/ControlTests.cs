@@ -103,5 +103,15 @@ namespace CoreLib.Tests
             Assert.False(up2);
             Assert.True(down3);
         }
+
+        [Fact]
+        public void Metronome_FirstTapKeepsANumberAsPeriod()
+        {
+            var metronome = Metronome_HTX1jRPLocoMLbSqZXzVK8.Create(Context(9));
+            metronome.Update(true, 1f, out _, out var position, out var period, out var recording);
+            Assert.True(recording);
+            Assert.False(float.IsNaN(period));
+            Assert.False(float.IsNaN(position));
+        }
     }
 }
