@@ -103,5 +103,19 @@ namespace CoreLib.Tests
             Assert.Equal(new[] { "hello" }, lines);
             Assert.True(readyAfter);
         }
+
+        [Fact]
+        public void Executor_ReportsTheNewRunAfterThePreviousRunExited()
+        {
+            using (var executor = new _CoreLibBasics_.System.Executor())
+            {
+                executor.Update("/bin/sh", "-c \"exit 0\"", "/tmp", 0, true, out _, out _, out _, out _, out _);
+                Thread.Sleep(1000);
+                executor.Update("/bin/sh", "-c \"sleep 5\"", "/tmp", 0, true, out _, out _, out var id, out _, out var running);
+                executor.Process.Kill();
+                Assert.True(running);
+                Assert.True(id > 0);
+            }
+        }
     }
 }
