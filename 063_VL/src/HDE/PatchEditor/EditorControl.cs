@@ -556,7 +556,7 @@ namespace VL.HDE.PatchEditor
             var filepath = GetFilenameFromSelectedCanvas(".gif");
             await Task.Run(() =>
             {
-                FRecorder.SaveGIFAsync(filepath, 
+                return FRecorder.SaveGIFAsync(filepath, 
                     FENROLIO.Utils.Imaging.PaletteType.Optimal, 
                     FENROLIO.Utils.Imaging.DitherType.SierraLite, 
                     256); // Max 256 colors is a GIF limitation
