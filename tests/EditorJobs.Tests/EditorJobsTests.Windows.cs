@@ -41,6 +41,18 @@ namespace EditorJobs.Tests
                 Assert.True(await Until(() => console.ConsoleTextBox.TextBox.Text.Contains("windows job: a reported error")),
                     "console shows: " + console.ConsoleTextBox.TextBox.Text);
 
+                // Backspace clears the console box; a line typed there is passed on when Enter is pressed.
+                var box = console.ConsoleTextBox;
+                string entered = null;
+                box.OnNewLine = s => entered = s;
+                var keyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic);
+                keyPress.Invoke(box.TextBox, new object[] { new KeyPressEventArgs('\b') });
+                box.TextBox.AppendText("1 + 2");
+                box.TextBox.SelectionStart = box.TextBox.TextLength;
+                keyPress.Invoke(box.TextBox, new object[] { new KeyPressEventArgs('\r') });
+                box.OnNewLine = s => { };
+                Assert.Equal("1 + 2", entered);
+
                 console.Close();
                 Assert.True(await Until(() => !sm.IsConsoleVisible && sm.EditorControl.SelectedCanvasView == view), "console not closed");
 
