@@ -46,6 +46,27 @@ namespace Apps.Tests
         }
 
         [Fact]
+        public void VelocitySendsTicCmdsVelocityOption()
+        {
+            var log = Path.GetTempFileName();
+            var ticcmd = FakeTicCmd("echo \"$@\" >> " + log);
+            var frames = 0;
+            WindowsFormsAppHost host = null;
+            host = new WindowsFormsAppHost(
+                c => TICMStepper.Create(c).Path(new VL.Lib.IO.Path(ticcmd)),
+                s =>
+                {
+                    var stepper = ((TICMStepper)s).Velocity(frames == 0, 3);
+                    if (File.ReadAllText(log).Contains("velocity") || ++frames > 150)
+                        host.Exit();
+                    return stepper;
+                });
+            using (host)
+                host.Run();
+            Assert.Contains("--velocity 3", File.ReadAllLines(log));
+        }
+
+        [Fact]
         public void ReportsWhatTicCmdWritesToStandardError()
         {
             var (output, error) = RunStepper(FakeTicCmd("echo \"no device\" >&2; exit 1"));
