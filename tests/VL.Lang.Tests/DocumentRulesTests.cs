@@ -157,6 +157,21 @@ namespace VL.Lang.Tests
             Assert.Equal(floatAdd.NodeReference, changed.NodeReference);
         });
 
+        [Fact]
+        public void ADocumentDependencyOnAFileThatIsNoDocumentIsLeftOut() => PumpContext.Run(async () =>
+        {
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile, text => text.Replace(
+                @"<PlatformDependency ",
+                @"<DocumentDependency Id=""LQ8aQwVnbn5OrbQ3nYwSOk"" Location=""./Notes.txt"" />
+  <PlatformDependency "));
+
+            await host.Session.LoadDocumentAsync(path);
+
+            Assert.Empty(host.Session.Exceptions);
+            Assert.DoesNotContain(null, host.Session.LatestCompilation.GetDocSymbols(path).Dependencies);
+        });
+
         // Loading
 
         [Fact]
