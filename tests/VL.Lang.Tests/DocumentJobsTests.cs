@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -123,6 +124,14 @@ namespace VL.Lang.Tests
                 Assert.Equal(7f, instance.App.ReadProperty("Sum"));
             }
         });
+
+        [Fact]
+        public void ALiveValueIsRenderedNoDeeperThanItsRecursionLimit()
+        {
+            var lists = new List<object> { new List<object> { new List<object> { 1 } } };
+
+            Assert.Equal("[1] System.Object\n[1] System.Object\n[1] System.Object", lists.Render(recursionLimit: 2));
+        }
 
         static string WithoutDocumentId(XDocument document)
         {
