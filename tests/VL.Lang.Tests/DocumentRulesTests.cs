@@ -84,6 +84,41 @@ namespace VL.Lang.Tests
             Assert.StartsWith("Cycle detected", error.What);
         });
 
+        // Generated code
+
+        [Fact]
+        public void ANewlineCharAsAPinValueCompilesAndRuns() => PumpContext.Run(async () =>
+        {
+            // Upper = Char.ToUpperInvariant of a newline given as the pin's value
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile, text => text
+                .Replace("ParticipatingElements=\"LI5VZZiLHZk1kikZ9NFqTY,LxdNeqTg9k3VXkA7ApZVFF\"",
+                         "ParticipatingElements=\"LI5VZZiLHZk1kikZ9NFqTY,LxdNeqTg9k3VXkA7ApZVFF,LCharNodeAAAAAAAAAAAAAA\"")
+                .Replace("        </Canvas>", @"          <Node Bounds=""400,150,25,19"" Id=""LCharNodeAAAAAAAAAAAAAA"">
+            <p:NodeReference LastCategoryFullName=""System.Char"" LastDependency=""mscorlib"">
+              <Choice Kind=""OperationNode"" Name=""ToUpperInvariant"" />
+              <FullNameCategoryReference ID=""System.Char"" />
+            </p:NodeReference>
+            <Pin Id=""LCharInputAAAAAAAAAAAAA"" Name=""C"" Kind=""InputPin"" DefaultValue=""&#xA;"" />
+            <Pin Id=""LCharOutputAAAAAAAAAAAA"" Name=""Output"" Kind=""OutputPin"" />
+          </Node>
+          <Pad Id=""LCharPadAAAAAAAAAAAAAAA"" SlotId=""LCharSlotAAAAAAAAAAAAAA"" Bounds=""400,200,35,15"" />
+        </Canvas>")
+                .Replace("        <ProcessDefinition", @"        <Slot Id=""LCharSlotAAAAAAAAAAAAAA"" Name=""Upper"" />
+        <ProcessDefinition")
+                .Replace("      </Patch>\n    </Node>", @"        <Link Id=""LCharLinkAAAAAAAAAAAAAA"" Ids=""LCharOutputAAAAAAAAAAAA,LCharPadAAAAAAAAAAAAAAA"" />
+      </Patch>
+    </Node>"));
+            await host.Session.LoadDocumentAsync(path);
+
+            host.Run(frames: 1);
+
+            Assert.Empty(host.Session.Exceptions);
+            Assert.Empty(Errors(host));
+            var instance = Assert.Single(host.Runtime.ImplicitEntryPointInstances);
+            Assert.Equal('\n', instance.App.ReadProperty("Upper"));
+        });
+
         // References
 
         [Fact]
@@ -106,6 +141,37 @@ namespace VL.Lang.Tests
             Assert.Contains(master.ActualNodes, n => n.SerializedId == IntAddNode);
         });
 
+        [Fact]
+        public void ANodeJustPlacedTakesANewReferenceBeforeItIsCompiled() => PumpContext.Run(async () =>
+        {
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile);
+            var document = await host.Session.LoadDocumentAsync(path);
+            var master = document.Patch.Children.OfType<Node>().Single().Children.OfType<Patch>().First();
+            var intAdd = master.ActualNodes.Single(n => n.SerializedId == IntAddNode);
+            var floatAdd = master.ActualNodes.Single(n => n.Pins.Any(p => p.SerializedId == FloatAddInput));
+            var placed = master.AddNode(new System.Drawing.PointF(400, 400), intAdd.NodeReference);
+
+            var changed = placed.WithNodeReference(floatAdd.NodeReference);
+
+            Assert.Equal(floatAdd.NodeReference, changed.NodeReference);
+        });
+
+        [Fact]
+        public void ADocumentDependencyOnAFileThatIsNoDocumentIsLeftOut() => PumpContext.Run(async () =>
+        {
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile, text => text.Replace(
+                @"<PlatformDependency ",
+                @"<DocumentDependency Id=""LQ8aQwVnbn5OrbQ3nYwSOk"" Location=""./Notes.txt"" />
+  <PlatformDependency "));
+
+            await host.Session.LoadDocumentAsync(path);
+
+            Assert.Empty(host.Session.Exceptions);
+            Assert.DoesNotContain(null, host.Session.LatestCompilation.GetDocSymbols(path).Dependencies);
+        });
+
         // Loading
 
         [Fact]
@@ -119,6 +185,24 @@ namespace VL.Lang.Tests
 
             Assert.Equal(first.Identity, second.Identity);
             Assert.Single(host.Session.CurrentSolution.Documents, d => d.FilePath == path);
+        });
+
+        // Merging
+
+        [Fact]
+        public void AMergedChangeOfANodesHelpFocusIsKept() => PumpContext.Run(async () =>
+        {
+            // As the session merges the compilation's changes into the current solution
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile);
+            var document = await host.Session.LoadDocumentAsync(path);
+            var application = document.Patch.Children.OfType<Node>().Single();
+            var @base = host.Session.CurrentSolution;
+            var remote = application.WithHelpFocus(HelpPriority.Custom).Solution;
+
+            var merged = @base.WithGreen(host.Session.ApplyDiff(@base.Green, @base.Green, remote.Green));
+
+            Assert.Equal(HelpPriority.Custom, merged.GetNewElement(application).HelpFocus);
         });
 
         // Document ids

@@ -179,16 +179,13 @@ namespace _VL_Animation_.Animation
 			{
 				IEnumerable< KeyValuePair<float, T1> > __IEnumerable_2dd76efd0f0d401e82cf12facaa00b48 = default(IEnumerable< KeyValuePair<float, T1> >);
 				__IEnumerable_2dd76efd0f0d401e82cf12facaa00b48 = Input_1_In_33;
-				// ToImmutableDictionary throws ArgumentException if two samples share the same
-				// float timestamp, so a recording saved this way must hold unique times. The
-				// dictionary also keeps no insertion order; timestamps are the only ordering
-				// information written.
-				ImmutableDictionary<float, T1> __item_a5634d6c1912479f8c13c72f8fcbf49e = System.Collections.Immutable.ImmutableDictionary.ToImmutableDictionary<float, T1>(__IEnumerable_2dd76efd0f0d401e82cf12facaa00b48);
+				// Recorded samples are saved as the same ordered spread that the load path reads,
+				// so sample order and samples sharing a time are kept.
 				bool __item_85f04da006cd4321aa60bf8c723ea04d = false;
 				VL.Core.IVLFactory __factory_43278b6035154d418dd524831d4f38f7 = __Factory8;
 				// Uses its own factory, separate from the one used for reading, so serialization
 				// and deserialization do not share factory state.
-				XElement __item_43278b6035154d418dd524831d4f38f7 = global::VL.Core.Serialization.Serialize<System.Collections.Immutable.ImmutableDictionary<float, T1>>(__factory_43278b6035154d418dd524831d4f38f7, __item_a5634d6c1912479f8c13c72f8fcbf49e, __item_85f04da006cd4321aa60bf8c723ea04d);
+				XElement __item_43278b6035154d418dd524831d4f38f7 = global::VL.Core.Serialization.Serialize<Spread< KeyValuePair<float, T1> >>(__factory_43278b6035154d418dd524831d4f38f7, Input_1_In_33, __item_85f04da006cd4321aa60bf8c723ea04d);
 				return global::System.Tuple.Create<object, global::System.Xml.Linq.XElement>(state_32, __item_43278b6035154d418dd524831d4f38f7);
 			};
 			bool __item_c225b6d0c4e84eaf8236e9ad0e652b09 = false;
@@ -202,8 +199,8 @@ namespace _VL_Animation_.Animation
 			Value_Out = __item_093ed603cebf440da1769a66a6627cb8;
 			Duration_Out = __item_f5b87fa2f4e44ccab59c1cfce7f52ca3;
 			Position_Out = __item_81059ee3d98341ecae08a39d90b05e76;
-			Loading_Completed_Out = __output_f4b9a272440d43d99a2c3ec061ff6983;
-			Loading_Progress_Out = __output_150436340d854f91a955108fe08e0f52;
+			Loading_Completed_Out = __output_2bc66efce84f4511bcb955e902b1bea7;
+			Loading_Progress_Out = __output_b6d4c9374e844406897d5fffca5c7718;
 			// The rebuilt instance carries the sub-node states returned this frame. In an
 			// immutable context it may differ from this.
 			return __With__(__node_16722, __node_16781, __output_1712f9f0594042d9ae04e3192045fc84, __output_1e2a60f7bf1e4b9999ff086806bd9bf2, __output_5ed2f881b08a42e598a9a9326772cd1d, __output_83f37431cd624fe4b809d1255b5ce6ce, __node_16761);

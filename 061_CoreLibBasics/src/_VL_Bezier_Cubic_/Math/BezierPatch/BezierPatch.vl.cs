@@ -188,11 +188,11 @@ namespace _VL_Bezier_Cubic_.Math.BezierPatch
             // The positions are outerIndex / (Outer - 1), so with the extra row they run past 1.
             // For Outer = 4 they are 0, 1/3, 2/3, 1 and 4/3. The last value only feeds the
             // cotangents of the row before it.
-            float outerDivisor = Outer_In - one;
+            float outerDivisor = Outer_In > one ? Outer_In - one : one;
             // Inner positions are innerIndex / (Inner - 1), from 0 to exactly 1. For Inner = 3
-            // they are 0, 0.5 and 1. With Inner = 1 the float division is 0/0, which gives NaN.
-            // With Outer = 1 the outer positions are NaN or infinity.
-            float innerDivisor = Inner_In - one;
+            // they are 0, 0.5 and 1. A count of 1 divides by 1, so Inner = 1 samples the row
+            // start and Outer = 1 gives the outer positions 0 and 1.
+            float innerDivisor = Inner_In > one ? Inner_In - one : one;
 
             // Per-iteration state is kept across calls so each row's builders can start from the
             // spreads built for that row last time.
@@ -217,9 +217,9 @@ namespace _VL_Bezier_Cubic_.Math.BezierPatch
 
                     float outerPosition = (float)outerIndex / outerDivisor;
                     _VL_Bezier_Cubic_.Math.BezierSegment.BezierSegment_R<Vector3> segment = Sample<_Operations_.__WITNESS__, Vector3>(Bezier_In, outerPosition);
-                    // Previous starts at the default vector, so the first tangent in each row is
-                    // the first point minus that value, not a real difference between neighbours.
-                    Vector3 previous = _CoreLibBasics_._3D.Vector3._Operations_.CreateDefault();
+                    // Previous starts at the point one step before the row start, extrapolated on
+                    // the segment, so the first tangent is a real difference between neighbours.
+                    Vector3 previous = _VL_Bezier_Cubic_.Math.BezierSegment._Operations_.Sample<_Operations_.__WITNESS__, Vector3>(segment, -1f / innerDivisor);
                     // The builders are seeded with last call's spreads for this row, so an
                     // unchanged result can reuse them.
                     var pointsBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Vector3>(repeatState.__splicer_Output_13336, 16);
@@ -234,7 +234,7 @@ namespace _VL_Bezier_Cubic_.Math.BezierPatch
                             Vector3 point = _VL_Bezier_Cubic_.Math.BezierSegment._Operations_.Sample<_Operations_.__WITNESS__, Vector3>(segment, innerPosition);
                             Vector3 tangent;
                             // Backward difference along the row. The tangent at index i is
-                            // point[i] - point[i-1], except at i = 0 as noted above.
+                            // point[i] - point[i-1], with the extrapolated point used at i = 0.
                             Vector3.Subtract(ref point, ref previous, out tangent);
                             pointsBuilder.Add(point);
                             tangentsBuilder.Add(tangent);
