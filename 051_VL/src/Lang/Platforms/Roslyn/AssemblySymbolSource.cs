@@ -405,21 +405,12 @@ namespace VL.Lang.Platforms.Roslyn
                         // Nested types first resolve their containing type through the same cache,
                         // so the parent chain matches the one used for top-level lookups.
                         var parent = type.ContainingType != null
-                            ? GetTypeSymbol(GetFullMetadataName(type.ContainingType))
+                            ? GetTypeSymbol(type.ContainingType.GetFullMetadataName())
                             : null;
                         return new ImportedConcreteTypeSymbol(this, parent, type);
                     }
                     return null;
                 });
-        }
-
-        private static string GetFullMetadataName(INamedTypeSymbol t)
-        {
-            if (t.ContainingType != null)
-                return GetFullMetadataName(t.ContainingType) + "+" + t.MetadataName;
-            if (t.ContainingNamespace == null || t.ContainingNamespace.IsGlobalNamespace)
-                return t.MetadataName;
-            return t.ContainingNamespace.ToDisplayString() + "." + t.MetadataName;
         }
 
         /// <summary>
