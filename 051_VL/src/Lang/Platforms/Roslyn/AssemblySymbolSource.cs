@@ -204,7 +204,6 @@ namespace VL.Lang.Platforms.Roslyn
                         }
                     });
             }, LazyThreadSafetyMode.ExecutionAndPublication);
-            this.filePath = filePath;
         }
 
         internal SymbolSourceProvider SymbolSourceProvider { get; }
