@@ -132,14 +132,14 @@ namespace _VL_Animation_.Animation
         public Recorder_QCyUM9b0UOjLhRjcdjQMmm<@T, @TClock> Update<@TWitness>(@T @Value_In, bool @Clear_In, float @Speed_In, bool @Seek_In, float @Seek_Time_In, bool @Record_In, bool @Play_In, VL.Lib.IO.Path @File_Path_In, bool @Save_In, bool @Load_In, out @T @Value_Out, out float @Duration_Out, out float @Position_Out, out bool @Loading_Completed_Out, out bool @Loading_Progress_Out) where @TWitness : struct, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<float>, _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorLessThan<float>, _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorGreaterThan<float>, _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorGreater<float>, _CoreLibBasics_.Math.Adaptive.IAdaptiveOperatorLess<float>, _CoreLibBasics_.Primitive.Advanced.Adaptive.IAdaptiveCreateDefault<System.Collections.Generic.KeyValuePair<float, @T>>, _CoreLibBasics_.Math.Adaptive.IAdaptiveLerp<@T>
         {
             var ___identity_witness = new @TWitness();
-            var node_context_15315 = this.__slot_15315;
-            var node_context_15306 = this.__slot_PbylKAbWHZaP9i72RB6848;
-            var node_context_15263 = this.__slot_LcZvYUPYYf3PUIzcPdjpOk;
-            var node_context_15298 = this.__slot_CAYupLWSx9POHqrxtQWUhn;
-            var node_context_15283 = this.__slot_15283;
-            var node_context_15277 = this.__slot_AnQ6aqk9RSTPz9gEWpb0wV;
+            var for_each_15315 = this.__slot_15315;
+            var to_observable_15306 = this.__slot_PbylKAbWHZaP9i72RB6848;
+            var sequencer_15263 = this.__slot_LcZvYUPYYf3PUIzcPdjpOk;
+            var hold_latest_15298 = this.__slot_CAYupLWSx9POHqrxtQWUhn;
+            var for_each_15283 = this.__slot_15283;
+            var xmlreader_15277 = this.__slot_AnQ6aqk9RSTPz9gEWpb0wV;
             // The reader's loading and progress outputs are reported as the node's loading outputs.
-            var update_15277 = node_context_15277.Update(@File_Path_In, @Load_In, out var output_Data_Out_23, out var output_IsLoading_Out_24, out var output_Progress_Out_25);
+            var update_15277 = xmlreader_15277.Update(@File_Path_In, @Load_In, out var output_Data_Out_23, out var output_IsLoading_Out_24, out var output_On_Completed_Out_25);
             System.Func<System.Object, System.Xml.Linq.XElement, System.Tuple<System.Object, VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>>> pin_outputFunc_15283 =
             (@state_13, @Input_1_In_14) =>
             {
@@ -157,7 +157,7 @@ namespace _VL_Animation_.Animation
               return new System.Object();
             }
             ;
-            var Output_Observable_23 = node_context_15283.Update(output_Data_Out_23,
+            var Output_Observable_23 = for_each_15283.Update(output_Data_Out_23,
               false,
               pin___initialState_15283,
               pin_outputFunc_15283);
@@ -168,19 +168,19 @@ namespace _VL_Animation_.Animation
             if (pin_isLatestData_15298)
             {
               var pin_Input_29 = false;
-              node_context_15298.Update(Output_Observable_23, pin_Input_29);
+              hold_latest_15298.Update(Output_Observable_23, pin_Input_29);
             }
             
-            node_context_15298.GetData(out var output_Data_30, out var output_IsNew_31);
+            hold_latest_15298.GetData(out var output_Data_30, out var output_IsNew_31);
             // output_IsNew_31 is true only on the frame a loaded spread arrives. That lets the
             // sequencer take over a file's recording once, instead of overwriting live recording
             // every frame with the held value.
-            var update_15263 = node_context_15263.Update<@TWitness>(@Value_In, output_Data_30, output_IsNew_31, @Clear_In, @Speed_In, @Seek_In, @Seek_Time_In, @Record_In, @Play_In, out var output_Value_Out_32, out var output_Values_Out_33, out var output_Speed_Out_34, out var output_Time_Out_35);
+            var update_15263 = sequencer_15263.Update<@TWitness>(@Value_In, output_Data_30, output_IsNew_31, @Clear_In, @Speed_In, @Seek_In, @Seek_Time_In, @Record_In, @Play_In, out var output_Value_Out_32, out var output_Values_Out_33, out var output_Duration_Out_34, out var output_Time_Out_35);
             // Emits the current recording only while Save_In is true. The spread is pushed into
             // the serialize-and-write chain, so holding Save for several frames can emit several
             // times.
-            var update_15306 = ((VL.Lib.Reactive.ToObservableBase<VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>, VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>>)node_context_15306).Update(output_Values_Out_33, @Save_In);
-            var node_context_15310 = this.__slot_Eh1r2tQAYjKMcOt1xxj1rt;
+            var update_15306 = ((VL.Lib.Reactive.ToObservableBase<VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>, VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>>)to_observable_15306).Update(output_Values_Out_33, @Save_In);
+            var xmlwriter_15310 = this.__slot_Eh1r2tQAYjKMcOt1xxj1rt;
             System.Func<System.Object, VL.Lib.Collections.Spread<System.Collections.Generic.KeyValuePair<float, @T>>, System.Tuple<System.Object, System.Xml.Linq.XElement>> pin_outputFunc_15315 =
             (@state_32, @Input_1_In_33) =>
             {
@@ -203,25 +203,25 @@ namespace _VL_Animation_.Animation
             ;
             // The false argument is passed the same way as for the load-side ForEach.
             // Serialization runs per emitted spread, not per frame.
-            var Output_Observable_28 = node_context_15315.Update(update_15306,
+            var Output_Observable_28 = for_each_15315.Update(update_15306,
               false,
               pin___initialState_15315,
               pin_outputFunc_15315);
             // The same File_Path_In is used for reading and writing. Saving and loading in one
             // frame both act on that path.
-            var update_15310 = node_context_15310.Update(@File_Path_In, Output_Observable_28, out var output_IsWriting_Out_36, out var output_Progress_Out_37);
+            var update_15310 = xmlwriter_15310.Update(@File_Path_In, Output_Observable_28, out var output_IsWriting_Out_36, out var output_OnCompleted_Out_37);
             @Value_Out = output_Value_Out_32;
-            @Duration_Out = output_Speed_Out_34;
+            @Duration_Out = output_Duration_Out_34;
             @Position_Out = output_Time_Out_35;
-            @Loading_Completed_Out = output_Progress_Out_25;
+            @Loading_Completed_Out = output_On_Completed_Out_25;
             @Loading_Progress_Out = output_IsLoading_Out_24;
-            return __With__(node_context_15283,
-            node_context_15315,
+            return __With__(for_each_15283,
+            for_each_15315,
             update_15277,
-            node_context_15298,
+            hold_latest_15298,
             update_15310,
             update_15263,
-            node_context_15306);
+            to_observable_15306);
         }
         
         /// <summary>
