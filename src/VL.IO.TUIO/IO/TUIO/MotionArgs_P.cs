@@ -1,7 +1,7 @@
 // Written for the build: the half of the partial MotionArgs_P<T> (012 MotionArgs.vl.cs) that the
 // part lacks: __Create__, __CreateDefault__ and Update, from its callers (the cursor, object and
 // blob nodes: Update<Ad>(position, out velocity, out acceleration)) and its fields. Motion is
-// measured per update ("speeds are in normalized units per update", TUIO.vl.2.cs).
+// measured per update ("speeds are in normalized units per update", TuioBlob3DAndApplication.cs).
 using VL.Core;
 
 namespace _VL_IO_TUIO_.IO.TUIO
