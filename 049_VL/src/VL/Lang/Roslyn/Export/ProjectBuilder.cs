@@ -191,7 +191,7 @@ namespace VL.Lang.Roslyn.Export
                 propertyGroupElement.AddProperty("OutputType", ExportOptions.OutputType.ToString());
 
                 if (!ExportOptions.RuntimeIdentifier.IsDefault)
-                    propertyGroupElement.AddProperty("RuntimeIdentifier", (string)ExportOptions.RuntimeIdentifier);
+                    propertyGroupElement.AddProperty("RuntimeIdentifier", ExportOptions.RuntimeIdentifier);
 
                 propertyGroupElement.AddProperty("PublishDir", ExeOutputPath);
                 // Keeps the build output directory free of framework and runtime subfolders.
