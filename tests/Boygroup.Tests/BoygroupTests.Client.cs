@@ -120,7 +120,7 @@ namespace Boygroup.Tests
         }
 
         /// <summary>
-        /// Issue 25: a client (fenrolio --client) shows the server's document unchanged, follows an edit, a save and an edit
+        /// A client (fenrolio --client) shows the server's document unchanged, follows an edit, a save and an edit
         /// after the save, in the same canvas window, and is unchanged after the server's save as the server is.
         /// </summary>
         [Fact]

@@ -15,7 +15,7 @@ namespace EditorJobs.Tests
             menu.Entries.FirstOrDefault(e => e.Name == name) ?? menu.Entries.Select(e => Find(e, name)).FirstOrDefault(e => e != null);
 
         /// <summary>
-        /// Issue 25: the document's export folder (stored beside it) lies under a regular file, so it cannot be made. Quad
+        /// The document's export folder (stored beside it) lies under a regular file, so it cannot be made. Quad
         /// menu → Export current definition (F10) → Export: the window shows "Export failed" with the reason, and the
         /// exporter's progress messages reported before the failure do not cover it.
         /// </summary>

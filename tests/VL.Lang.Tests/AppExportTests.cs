@@ -8,7 +8,7 @@ using Xunit;
 namespace VL.Lang.Tests
 {
     /// <summary>
-    /// Issue 7's export job on AddAndCount.vl, through the exporter the editor's AppExporterForm drives (051's
+    /// The export job on AddAndCount.vl, through the exporter the editor's AppExporterForm drives (051's
     /// AppExporter: read the options, export = generate the C# solution and dotnet publish its entry project).
     /// </summary>
     [Collection(SessionHost.Collection)]

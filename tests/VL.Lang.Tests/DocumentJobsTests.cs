@@ -10,7 +10,7 @@ using Xunit;
 namespace VL.Lang.Tests
 {
     /// <summary>
-    /// Issue 4's jobs on AddAndCount.vl (a process "Application" whose Update adds 2.5 + 4.5 into the pad Sum and
+    /// The document jobs on AddAndCount.vl (a process "Application" whose Update adds 2.5 + 4.5 into the pad Sum and
     /// adds 1 to the pad Counter each frame), through the session as the editor drives it.
     /// </summary>
     [Collection(SessionHost.Collection)]
