@@ -108,7 +108,6 @@ namespace Boygroup.Tests
 
         static Fenrolio StartInDomain(string name, string[] args)
         {
-            var setup = AppDomain.CurrentDomain.SetupInformation;
             var domain = AppDomain.CreateDomain(name, null, new AppDomainSetup
             {
                 ApplicationBase = Path.GetDirectoryName(typeof(BoygroupTests).Assembly.Location),
