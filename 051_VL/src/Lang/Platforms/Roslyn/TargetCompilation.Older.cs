@@ -1,5 +1,6 @@
 // The first commit's TargetCompilation.cs as it stood, kept aside: its CompileProject local function and GenerateSource
-// body are the older generation of the source baking that TargetCompilation.3's SourceBakeContext now does.
+// body are the older generation of the source baking that SourceBakeContext (TargetCompilation.SourceBaking.cs,
+// TargetCompilation.InitializerAndInterfaces.cs) now does.
 // Left out of the build (051_VL/VL.Lang.csproj); TargetCompilation.cs holds the joined current shape.
 using System;
 using System.Collections.Generic;

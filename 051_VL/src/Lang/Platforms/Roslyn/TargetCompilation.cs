@@ -93,7 +93,7 @@ namespace VL.Lang.Platforms.Roslyn
             Options = options;
         }
 
-		// State of one InitializeAsync run that CompileAsync/Compile (TargetCompilation.7.cs) share.
+		// State of one InitializeAsync run that CompileAsync/Compile (TargetCompilation.Compile.cs) share.
 		EmittedAssemblyStore assemblyStore, previousAssemblyStore;
 		RuntimeMetadataReferenceResolver metadataReferenceResolver;
 		int compiledCount, totalCount;
