@@ -114,11 +114,11 @@ namespace VL.Lang.Platforms.Roslyn
                 }
             }
 
-            var statement = SyntaxFactoryUtils.Argument(app);
-            var affChecker = SyntaxFactoryUtils.MemberAccessExpression("base", "Configure");
+            var appHostArgument = SyntaxFactoryUtils.Argument(app);
+            var baseConfigure = SyntaxFactoryUtils.MemberAccessExpression("base", "Configure");
             // Entry points are wired to the app host's factory before the base configuration runs
             // on the host.
-            SyntaxFactoryUtils.AppendInvocation(builder, affChecker, statement);
+            SyntaxFactoryUtils.AppendInvocation(builder, baseConfigure, appHostArgument);
             SyntaxFactoryUtils.AppendSemicolonAndNewLine(builder);
         }
 
@@ -167,7 +167,7 @@ namespace VL.Lang.Platforms.Roslyn
 
             void EmitBoundOperationsWithCategory(IndentingStringBuilder builder, ThreadNameSyntaxGenerator nameGenerator, IEnumerable<DefinitionBuildRequest> definitions)
             {
-                var a = new CodeGenerator()
+                var codeGenerator = new CodeGenerator()
                 {
                     nameGenerator = nameGenerator,
                     builder = builder,
@@ -185,13 +185,13 @@ namespace VL.Lang.Platforms.Roslyn
                     var definition = defRequest.Definition;
                     if (definition is IConcreteTypeSymbol concreteType && concreteType.IsPatched)
                     {
-                        SyntaxFactoryUtils.AppendAnnotation(a.builder, definition);
+                        SyntaxFactoryUtils.AppendAnnotation(codeGenerator.builder, definition);
                         var state = defRequest.Patch;
                         // Debug code is never emitted for export builds.
                         var isDebug = state.IsDebug && !vlObjectFlavour.IsExport();
                         // The instance type is only resolved when the type has node parameters;
                         // otherwise it stays null.
-                        var instanceType = concreteType.NodeParameters.Any() ? a.HandleType(concreteType.GetInstanceType()) : null;
+                        var instanceType = concreteType.NodeParameters.Any() ? codeGenerator.HandleType(concreteType.GetInstanceType()) : null;
                         // Indirection is only used outside export, and only for types that ask for
                         // it.
                         var emitWithIndirection = !vlObjectFlavour.IsExport() && concreteType.HasIndirectionInTargetCode;
@@ -203,19 +203,19 @@ namespace VL.Lang.Platforms.Roslyn
                         {
                             if (concreteType.IsInterface)
                             {
-                                a.EmitInterfaceType(concreteType);
+                                codeGenerator.EmitInterfaceType(concreteType);
                             }
                             else
                             {
                                 // Emit nested _API type
                                 if (concreteType.NodeParameters.Any())
-                                    a.EmitType(concreteType, state, isDebug, emitWithIndirection);
+                                    codeGenerator.EmitType(concreteType, state, isDebug, emitWithIndirection);
 
                                 // Emit indirection handle
                                 if (emitWithIndirection)
                                 {
-                                    a.AppendAdaptiveInterfaceDeclaration(concreteType);
-                                    a.EmitExportType(concreteType, instanceType!);
+                                    codeGenerator.AppendAdaptiveInterfaceDeclaration(concreteType);
+                                    codeGenerator.EmitExportType(concreteType, instanceType!);
                                 }
                             }
                         }
@@ -225,8 +225,8 @@ namespace VL.Lang.Platforms.Roslyn
                         if (!concreteType.IsInterface)
                         {
                             if (emitWithIndirection)
-                                a.EmitProgram(concreteType, state, isDebug, isIncremental: !defRequest.IsNew);
-                            else a.EmitClass(concreteType, state, isDebug, instanceType);
+                                codeGenerator.EmitProgram(concreteType, state, isDebug, isIncremental: !defRequest.IsNew);
+                            else codeGenerator.EmitClass(concreteType, state, isDebug, instanceType);
                         }
                     }
                 }
@@ -262,14 +262,14 @@ namespace VL.Lang.Platforms.Roslyn
                         buildRequest.AdHocClasses.Add(adHoc);
                     }
 
-                    a.AppendPublicVLObjectProgramDeclaration(adHoc);
+                    codeGenerator.AppendPublicVLObjectProgramDeclaration(adHoc);
                 }
 
                 foreach (var leave in regionDefinitions.Where(o => o.IsAdaptiveLeave))
                 {
                     token.ThrowIfCancellationRequested();
 
-                    a.AppendAdaptiveInterfaceDeclarations(leave);
+                    codeGenerator.AppendAdaptiveInterfaceDeclarations(leave);
                 }
             }
         }
