@@ -590,7 +590,7 @@ namespace VL.Lang.Packages
                         if (p.Contains("/.vs/"))
                             continue;
 
-                        // Ignore lib-assemblies that have the wrong platform or architecture, see #4481
+                        // Ignore lib-assemblies that have the wrong platform or architecture
                         if (p.StartsWith("lib/") && p.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) && AssemblyUtils.IsAssemblyFile(filePath))
                         {
                             // lib assemblies whose identity can't be read are skipped rather than
