@@ -46,8 +46,7 @@ namespace VL.Lang
                     // Package sources are stored relative to the package file, so they are
                     // combined with its folder before taking the directory.
                     var sourceFilePath = Path.GetDirectoryName(package.FilePath);
-                    var documentFilePath = Path.GetDirectoryName(Path.Combine(sourceFilePath, source));
-                    return documentFilePath;
+                    return Path.GetDirectoryName(Path.Combine(sourceFilePath, source));
                 }
             }
 

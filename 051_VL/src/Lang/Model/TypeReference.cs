@@ -311,8 +311,7 @@ namespace VL.Lang.Model
                 // A null reference renders as an empty string rather than throwing.
                 return "";
             }
-            var result = closedType.CompactRendering;
-            return result;
+            return closedType.CompactRendering;
         }
 
         public static string ToClosedTypeString(this IConcreteTypeSymbol type)

@@ -90,8 +90,7 @@ namespace VL.Lang.Model
             var srcPos = Source.PatchCast.Position.Value;
             var dstPos = Sink.PatchCast.Position.Value;
 
-            var val = (int) Math.Abs(srcPos.Minus(dstPos).Y);
-            return val;
+            return (int) Math.Abs(srcPos.Minus(dstPos).Y);
         }
     }
 }

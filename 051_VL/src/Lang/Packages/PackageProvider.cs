@@ -573,8 +573,7 @@ namespace VL.Lang.Packages
 
             // The root package-set project is the only one added to the restore list, so the first
             // result is its result.
-            var restoreResult = results.First().Result;
-            return restoreResult;
+            return results.First().Result;
         }
 
         string GetPackagePathInGlobalPackagesFolder(string id, string version)
@@ -672,8 +671,7 @@ namespace VL.Lang.Packages
                 }
                 using (var stream = new MemoryStream(Encoding.Default.GetBytes(sb.ToString())))
                 {
-                    var uniqueName = rootProjectName + CryptoHashUtility.ComputeHashAsBase64(sha256, stream);
-                    return uniqueName;
+                    return rootProjectName + CryptoHashUtility.ComputeHashAsBase64(sha256, stream);
                 }
             }
         }

@@ -17,8 +17,7 @@ namespace VL.Lang.Serialization
                 return null;
 
             value = value.Replace("(", "").Replace(")", "");
-            var values = value.Split(new[] { ',' });
-            return values;
+            return value.Split(new[] { ',' });
         }
 
         /// <summary>

@@ -113,8 +113,7 @@ namespace VL.Lang.Serialization
             var valueElement = x.Element("VALUE");
             if (valueElement != null)
             {
-                var text = valueElement.Value;
-                return text;
+                return valueElement.Value;
             }
 
             return null;

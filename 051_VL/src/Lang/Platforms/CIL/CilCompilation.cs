@@ -1294,8 +1294,7 @@ namespace VL.Lang.Platforms.CIL
 
                 default:
                     var results = outputTypes.Select(t => GetCciType(t, ParameterMap));
-                    var tupleType = CciHost.GetTupleType(results.ToArray());
-                    return tupleType;
+                    return CciHost.GetTupleType(results.ToArray());
             }
         }
 

@@ -416,8 +416,7 @@ namespace VL.Lang.Platforms.CIL
                 if (method != null)
                 {
                     var reflectionMapper = new ReflectionMapper(Host.InternFactory);
-                    var methodBase = reflectionMapper.GetMethod(method);
-                    return methodBase;
+                    return reflectionMapper.GetMethod(method);
                 }
             }
 

@@ -27,16 +27,14 @@ namespace VL.Lang.Platforms.GLSL
         /// </summary>
         public LocalDefinition DefineLocal(string name, Type type)
         {
-            var local = new LocalDefinition(name, type);
-            return local;
+            return new LocalDefinition(name, type);
         }
 
         public LocalDefinition DefineLocal(Type type)
         {
             // The counter is never reset and is per builder, so generated names are var_0, var_1,
             // ... unique within this builder only.
-            var local = DefineLocal(string.Format("var_{0}", FLocalCount++), type);
-            return local;
+            return DefineLocal(string.Format("var_{0}", FLocalCount++), type);
         }
 
         public void BindLocal(object symbol, Expression local)
@@ -91,8 +89,7 @@ namespace VL.Lang.Platforms.GLSL
             // Discards every binding made inside the block, so symbols bound there cannot be
             // resolved after it ends.
             FBoundLocals.Pop();
-            var block = FBlockStack.Pop();
-            return block;
+            return FBlockStack.Pop();
         }
     }
 }

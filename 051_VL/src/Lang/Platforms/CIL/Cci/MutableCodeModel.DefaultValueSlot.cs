@@ -44,8 +44,7 @@ namespace VL.Lang.Platforms.CIL.Cci
         public override AddressableExpression GetAddress(Scope scope)
         {
             // The address wraps the read value expression rather than a stored location.
-            var value = new AddressableExpression { Definition = Read(scope), Type = this.Type };
-            return value;
+            return new AddressableExpression { Definition = Read(scope), Type = this.Type };
         }
 
         public override TargetExpression IndirectWrite(Scope scope)

@@ -85,8 +85,7 @@ namespace VL.Lang.Platforms.CIL.Cci
         public static TypeBuilder Create(Type type, Compiler compiler, CciCompilation compilation, IUnitNamespace @namespace, bool withRuntimeSupport, NameProvider typeNameProvider)
         {
             var factory = new Factory(compiler, compilation, @namespace, withRuntimeSupport, typeNameProvider);
-            var builder = type.Dispatch(factory);
-            return builder;
+            return type.Dispatch(factory);
         }
 
         public static TypeBuilder Create(Type type, TypeBuilder typeBuilder)
@@ -94,8 +93,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             // Nested helper types reuse the parent's compiler, compilation, runtime-support flag
             // and type name provider, with the parent's type definition as their container.
             var factory = new Factory(typeBuilder.Compiler, typeBuilder.Compilation, typeBuilder.TypeDefinition, typeBuilder.Debug, typeBuilder.TypeNameProvider);
-            var builder = type.Dispatch(factory);
-            return builder;
+            return type.Dispatch(factory);
         }
 
         public static IEnumerable<TypeBuilder> CreateNested(TypeBuilder typeBuilder)
