@@ -119,7 +119,7 @@ namespace VL.Lang.Platforms.Roslyn
                     if (supportType != null)
                     {
 #pragma warning disable RS1035 // Do not use APIs banned for analyzers
-                        supportTypeSymbol = symbolSourceProvider.GetTypeSymbol(supportType) as IConcreteTypeSymbol;
+                        supportTypeSymbol = symbolSourceProvider.GetTypeSymbol(supportType);
 #pragma warning restore RS1035 // Do not use APIs banned for analyzers
                     }
 

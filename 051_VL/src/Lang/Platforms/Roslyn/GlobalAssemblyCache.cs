@@ -48,7 +48,7 @@ namespace VL.Lang.Platforms.Roslyn
                     LoadFusion();
                     // A negative HRESULT means the enumerator could not be created. The result is
                     // then an empty dictionary that stays cached.
-                    if (CreateAssemblyEnum(out var assemblyEnum, null, null, (uint)ASM_CACHE.GAC, 0) >= 0 && assemblyEnum != null)
+                    if (CreateAssemblyEnum(out var assemblyEnum, null, null, ASM_CACHE.GAC, 0) >= 0 && assemblyEnum != null)
                     { 
                         // S_OK (0) means another assembly was returned; any other value ends the
                         // loop.
