@@ -686,12 +686,12 @@ namespace VL.Lang.PublicAPI
 
             // When an attribute exists, it is replaced in place so its position in the list is
             // kept. Otherwise the new attribute is appended.
-            var exisitingAttr = FindAttribute<T>();
+            var existingAttr = FindAttribute<T>();
 
             var attributes = slot.Attributes;
-            if (exisitingAttr != null)
+            if (existingAttr != null)
             {
-                attributes = attributes.Replace(exisitingAttr, attr);
+                attributes = attributes.Replace(existingAttr, attr);
             }
             else
             {

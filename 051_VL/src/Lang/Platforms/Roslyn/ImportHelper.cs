@@ -268,10 +268,10 @@ namespace VL.Lang.Platforms.Roslyn
             }
             else if (parameter.RefKind == RefKind.In)
             {
-                var painName = ParamNameToPinName(parameter);
+                var pinName = ParamNameToPinName(parameter);
                 // An "in" parameter that would read "Input" gets the numbered main input name
                 // instead, to avoid clashing with the instance input.
-                return painName == "Input" ? Names.GetMainInputName(parameter.Ordinal) : painName;
+                return pinName == "Input" ? Names.GetMainInputName(parameter.Ordinal) : pinName;
             }
 
             return ParamNameToPinName(parameter);
@@ -331,10 +331,10 @@ namespace VL.Lang.Platforms.Roslyn
                 // Outputs after the first are named "Output 2", "Output 3", and so on. Only the
                 // first is marked as the return value.
                 var name = i == 0 ? resultName : $"{"Output"} {i + 1}";
-                var outoutPin = new PinDefinitionSymbol(op, ElementKind.OutputPin, name, types[i]);
+                var outputPin = new PinDefinitionSymbol(op, ElementKind.OutputPin, name, types[i]);
                 if (i == 0)
-                    outoutPin.Modifier = ParameterModifier.@return;
-                op.AddPin(outoutPin);
+                    outputPin.Modifier = ParameterModifier.@return;
+                op.AddPin(outputPin);
             }
             return op;
         }

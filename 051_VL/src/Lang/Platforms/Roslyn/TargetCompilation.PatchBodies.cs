@@ -260,11 +260,11 @@ namespace VL.Lang.Platforms.Roslyn
                             // This assumes the operation has a return-modified output whenever
                             // ReturnType is set; otherwise returnOutput is null here.
                             var returnPin = bo.Patch?.Outputs.FirstOrDefault(p => p.Name == returnOutput.Name);
-                            var expressiom = returnPin != null ? bo.BoundExpressions.ValueOrDefault(returnPin) : null;
-                            if (expressiom == null)
-                                expressiom = nameGenerator.GetDefaultExpression(returnOutput.Type, bo.Witness, builder).Expression;
+                            var expression = returnPin != null ? bo.BoundExpressions.ValueOrDefault(returnPin) : null;
+                            if (expression == null)
+                                expression = nameGenerator.GetDefaultExpression(returnOutput.Type, bo.Witness, builder).Expression;
 
-                            builder.AppendReturnStatement(expressiom);
+                            builder.AppendReturnStatement(expression);
                         }
                         else
                         {
