@@ -25,7 +25,7 @@ namespace VL.Lang.Platforms
             // elements pay only a map lookup. EnterCount below 2 lets one nested trace run inside
             // an observer's handling, but a third level is skipped. For example, outer trace gives
             // 1, a nested trace gives 2, and any deeper call sees 2 and returns.
-            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Incremented before the try so the finally below always has a matching decrement,
                 // even when notification or write-back throws.
@@ -130,7 +130,7 @@ namespace VL.Lang.Platforms
 
             // Same guard as the smaller overloads: lookup, live observers, and at most one nested
             // level. A call at depth 2 returns without notifying.
-            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Raised outside the try so the finally always undoes exactly this increment.
                 EnterCount++;
@@ -233,7 +233,7 @@ namespace VL.Lang.Platforms
 
             // Same guard as the other overloads: at most one nested trace runs inside an
             // observer's handling.
-            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Raised before the try so the finally always matches it.
                 EnterCount++;
@@ -336,7 +336,7 @@ namespace VL.Lang.Platforms
 
             // Same guard as the other overloads: lookup, live observers, and a nesting depth below
             // 2.
-            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Incremented outside the try; the finally undoes it on every path.
                 EnterCount++;
@@ -438,7 +438,7 @@ namespace VL.Lang.Platforms
             Subject<PatchNotification> observers;
 
             // Same guard as the other overloads; a third nesting level is skipped.
-            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out observers) && observers.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Paired with the decrement in the finally.
                 EnterCount++;

@@ -44,7 +44,7 @@ namespace VL.Lang.Platforms
                 // outer call raises it from 0 to 1, and a Trace reached from inside an observer
                 // raises it from 1 to 2. A third nested call sees 2 and returns without publishing
                 // or writing back.
-                if (subject.HasObservers && EnterCount < 2)
+                if (subject.HasObservers && EnterCount < MaxEnterCount)
                 {
                     // Limit on
                     //  - total number of patches published per UI frame (EnterCount smallest)
@@ -261,7 +261,7 @@ namespace VL.Lang.Platforms
             {
                 // As in the other overloads, this allows at most two Trace calls active at once on
                 // this tracer. A third nested call returns without publishing anything.
-                if (subject.HasObservers && EnterCount < 2)
+                if (subject.HasObservers && EnterCount < MaxEnterCount)
                 {
                     // Limit on
                     //  - total number of patches published per UI frame (EnterCount smallest)
@@ -463,7 +463,7 @@ namespace VL.Lang.Platforms
             {
                 // This allows at most two nested Trace calls on this tracer. Deeper calls return
                 // without publishing.
-                if (subject.HasObservers && EnterCount < 2)
+                if (subject.HasObservers && EnterCount < MaxEnterCount)
                 {
                     // Limit on
                     //  - total number of patches published per UI frame (EnterCount smallest)
@@ -673,7 +673,7 @@ namespace VL.Lang.Platforms
             {
                 // As above, at most two Trace calls may be active at once on this tracer. A deeper
                 // call publishes nothing.
-                if (subject.HasObservers && EnterCount < 2)
+                if (subject.HasObservers && EnterCount < MaxEnterCount)
                 {
                     // Limit on
                     //  - total number of patches published per UI frame (EnterCount smallest)

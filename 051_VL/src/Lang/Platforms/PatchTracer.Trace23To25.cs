@@ -47,7 +47,7 @@ namespace VL.Lang.Platforms
             // a dictionary lookup and allocates no notification. The limit of 2 allows one nested
             // trace, for example when a subscriber runs code that traces again. Any deeper call is
             // skipped with no notification and no log entry.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // The count goes up before the try block, and the finally block always brings it
                 // down again. A subscriber that throws therefore cannot leave the count raised,
@@ -160,7 +160,7 @@ namespace VL.Lang.Platforms
         {
             // The checks run in order, so nothing is allocated without an observer. A third nested
             // trace is silently skipped.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // The count is balanced by the decrement in the finally block, even when a
                 // subscriber throws.
@@ -258,7 +258,7 @@ namespace VL.Lang.Platforms
         {
             // The checks short-circuit, so an unobserved element costs only a lookup. Nesting
             // deeper than one level is skipped with no notification.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // The matching decrement sits in the finally block, so the count stays balanced
                 // when a subscriber throws.

@@ -26,7 +26,7 @@ namespace VL.Lang.Platforms
             // elements cost only a dictionary lookup. EnterCount below 2 lets a trace run while
             // one other trace is already in progress, for example when an observer runs traced
             // code, but a third level is skipped so tracing cannot recurse without bound.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Incremented before the try so the finally always undoes exactly this increment,
                 // even when an observer throws.
@@ -146,7 +146,7 @@ namespace VL.Lang.Platforms
         {
             // Same guard: skipped when nobody observes this element or one trace is already nested
             // inside another.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Incremented outside the try so the finally undoes exactly this increment.
                 EnterCount++;
@@ -256,7 +256,7 @@ namespace VL.Lang.Platforms
         {
             // Same guard: skipped when nobody observes this element or one trace is already nested
             // inside another.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Incremented outside the try so the finally undoes exactly this increment.
                 EnterCount++;

@@ -60,7 +60,7 @@ namespace VL.Lang.Platforms
             // subscribed, and fewer than two traces are active. That allows one nested trace; a
             // third level is skipped. When any check fails, the ref values are left exactly as
             // passed in and nothing is sent.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Incremented before the try so the decrement in finally always balances it, even
                 // when building or sending the notification throws.
@@ -225,7 +225,7 @@ namespace VL.Lang.Platforms
         {
             // As in the 29-value overload, at most one nested trace runs at a time, and skipped
             // calls leave every ref value unchanged.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 EnterCount++;
                 try
@@ -373,7 +373,7 @@ namespace VL.Lang.Platforms
         {
             // Skipped when nothing is registered or subscribed for the element, or when two traces
             // are already active. All ref values are then left unchanged.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 EnterCount++;
                 try

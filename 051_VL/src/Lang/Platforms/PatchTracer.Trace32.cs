@@ -27,9 +27,9 @@ namespace VL.Lang.Platforms
             uint id25, ref T25 v25, uint id26, ref T26 v26, uint id27, ref T27 v27, uint id28, ref T28 v28,
             uint id29, ref T29 v29, uint id30, ref T30 v30, uint id31, ref T31 v31, uint id32, ref T32 v32)
         {
-            // EnterCount < 2 caps nesting at two levels. An observer that itself runs traced code
+            // EnterCount < MaxEnterCount caps nesting at two levels. An observer that itself runs traced code
             // can trace once more, but never a third time, which stops runaway recursion.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 EnterCount++;
                 try

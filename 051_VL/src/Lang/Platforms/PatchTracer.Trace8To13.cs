@@ -25,7 +25,7 @@ namespace VL.Lang.Platforms
             // Tracing runs only when the editor watches this element, and only up to two nested
             // levels. A third Trace call reached from inside an observer's handler returns at
             // once, so feedback between observers and traced code cannot recurse without bound.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // The counter is raised before the try block so that the finally block always
                 // lowers it by exactly one. Moving it inside the try would let a failed increment
@@ -107,7 +107,7 @@ namespace VL.Lang.Platforms
         {
             // Only elements with a registered, observed subject are traced, and the nesting depth
             // is capped at two.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // This increment is paired with the decrement in the finally block, so the depth
                 // count stays balanced whatever the observers do.
@@ -187,7 +187,7 @@ namespace VL.Lang.Platforms
         {
             // The guard is the same as in the other overloads: an existing, observed subject and a
             // nesting depth below two.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 EnterCount++;
                 try
@@ -265,7 +265,7 @@ namespace VL.Lang.Platforms
         {
             // Nothing is traced for unobserved elements, or when two traces are already on the
             // stack.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 EnterCount++;
                 try
@@ -347,7 +347,7 @@ namespace VL.Lang.Platforms
         {
             // Tracing is skipped unless this element is observed and the nesting depth is below
             // two.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 EnterCount++;
                 try
@@ -433,7 +433,7 @@ namespace VL.Lang.Platforms
         {
             // This is the widest overload, with thirteen values, and it uses the same guard: an
             // observed subject and a depth below two.
-            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < 2)
+            if (FSubjects.TryGetValue(elementId, out var subject) && subject.HasObservers && EnterCount < MaxEnterCount)
             {
                 // Nesting depth is counted here and is restored in the finally block.
                 EnterCount++;
