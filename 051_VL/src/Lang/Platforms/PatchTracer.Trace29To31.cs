@@ -74,7 +74,7 @@ namespace VL.Lang.Platforms
                     // Every value is boxed to object in parameter order. For value types the box
                     // is a copy, so an observer can reach the ref locals only through the
                     // write-back below, never through the box itself.
-                    var value = new PatchNotification(enter, elementId, fragmentName, instance, new KeyValuePair<uint, object>[] { 
+                    var notification = new PatchNotification(enter, elementId, fragmentName, instance, new KeyValuePair<uint, object>[] { 
                         new KeyValuePair<uint, object>(id1, v1), 
                         new KeyValuePair<uint, object>(id2, v2), 
                         new KeyValuePair<uint, object>(id3, v3), 
@@ -112,10 +112,10 @@ namespace VL.Lang.Platforms
                     {
                         // Sent synchronously, so every subscriber has run, and may have modified
                         // the notification, before WasModified is read.
-                        subject.OnNext(value);
+                        subject.OnNext(notification);
                         // The write-back is skipped entirely when no observer changed anything, so
                         // unchanged traces cost no lookups or casts.
-                        if (value.WasModified)
+                        if (notification.WasModified)
                         {
                             // A slot is overwritten only when its id is still present and the new
                             // value is null or of type T1. A value of another type leaves the
@@ -123,42 +123,42 @@ namespace VL.Lang.Platforms
                             // is null, the cast throws. The catch below then logs it, the later
                             // slots are not written back, and the earlier ones keep their new
                             // values.
-                            if (value.Values.TryGetValue(id1, out var e1) && (e1 == null || e1 is T1)) v1 = (T1)e1;
-                            if (value.Values.TryGetValue(id2, out var e2) && (e2 == null || e2 is T2)) v2 = (T2)e2;
-                            if (value.Values.TryGetValue(id3, out var e3) && (e3 == null || e3 is T3)) v3 = (T3)e3;
-                            if (value.Values.TryGetValue(id4, out var e4) && (e4 == null || e4 is T4)) v4 = (T4)e4;
-                            if (value.Values.TryGetValue(id5, out var e5) && (e5 == null || e5 is T5)) v5 = (T5)e5;
-                            if (value.Values.TryGetValue(id6, out var e6) && (e6 == null || e6 is T6)) v6 = (T6)e6;
-                            if (value.Values.TryGetValue(id7, out var e7) && (e7 == null || e7 is T7)) v7 = (T7)e7;
-                            if (value.Values.TryGetValue(id8, out var e8) && (e8 == null || e8 is T8)) v8 = (T8)e8;
-                            if (value.Values.TryGetValue(id9, out var e9) && (e9 == null || e9 is T9)) v9 = (T9)e9;
-                            if (value.Values.TryGetValue(id10, out var e10) && (e10 == null || e10 is T10)) v10 = (T10)e10;
-                            if (value.Values.TryGetValue(id11, out var e11) && (e11 == null || e11 is T11)) v11 = (T11)e11;
-                            if (value.Values.TryGetValue(id12, out var e12) && (e12 == null || e12 is T12)) v12 = (T12)e12;
-                            if (value.Values.TryGetValue(id13, out var e13) && (e13 == null || e13 is T13)) v13 = (T13)e13;
-                            if (value.Values.TryGetValue(id14, out var e14) && (e14 == null || e14 is T14)) v14 = (T14)e14;
-                            if (value.Values.TryGetValue(id15, out var e15) && (e15 == null || e15 is T15)) v15 = (T15)e15;
-                            if (value.Values.TryGetValue(id16, out var e16) && (e16 == null || e16 is T16)) v16 = (T16)e16;
-                            if (value.Values.TryGetValue(id17, out var e17) && (e17 == null || e17 is T17)) v17 = (T17)e17;
-                            if (value.Values.TryGetValue(id18, out var e18) && (e18 == null || e18 is T18)) v18 = (T18)e18;
-                            if (value.Values.TryGetValue(id19, out var e19) && (e19 == null || e19 is T19)) v19 = (T19)e19;
-                            if (value.Values.TryGetValue(id20, out var e20) && (e20 == null || e20 is T20)) v20 = (T20)e20;
-                            if (value.Values.TryGetValue(id21, out var e21) && (e21 == null || e21 is T21)) v21 = (T21)e21;
-                            if (value.Values.TryGetValue(id22, out var e22) && (e22 == null || e22 is T22)) v22 = (T22)e22;
-                            if (value.Values.TryGetValue(id23, out var e23) && (e23 == null || e23 is T23)) v23 = (T23)e23;
-                            if (value.Values.TryGetValue(id24, out var e24) && (e24 == null || e24 is T24)) v24 = (T24)e24;
-                            if (value.Values.TryGetValue(id25, out var e25) && (e25 == null || e25 is T25)) v25 = (T25)e25;
-                            if (value.Values.TryGetValue(id26, out var e26) && (e26 == null || e26 is T26)) v26 = (T26)e26;
-                            if (value.Values.TryGetValue(id27, out var e27) && (e27 == null || e27 is T27)) v27 = (T27)e27;
-                            if (value.Values.TryGetValue(id28, out var e28) && (e28 == null || e28 is T28)) v28 = (T28)e28;
-                            if (value.Values.TryGetValue(id29, out var e29) && (e29 == null || e29 is T29)) v29 = (T29)e29;
+                            if (notification.Values.TryGetValue(id1, out var e1) && (e1 == null || e1 is T1)) v1 = (T1)e1;
+                            if (notification.Values.TryGetValue(id2, out var e2) && (e2 == null || e2 is T2)) v2 = (T2)e2;
+                            if (notification.Values.TryGetValue(id3, out var e3) && (e3 == null || e3 is T3)) v3 = (T3)e3;
+                            if (notification.Values.TryGetValue(id4, out var e4) && (e4 == null || e4 is T4)) v4 = (T4)e4;
+                            if (notification.Values.TryGetValue(id5, out var e5) && (e5 == null || e5 is T5)) v5 = (T5)e5;
+                            if (notification.Values.TryGetValue(id6, out var e6) && (e6 == null || e6 is T6)) v6 = (T6)e6;
+                            if (notification.Values.TryGetValue(id7, out var e7) && (e7 == null || e7 is T7)) v7 = (T7)e7;
+                            if (notification.Values.TryGetValue(id8, out var e8) && (e8 == null || e8 is T8)) v8 = (T8)e8;
+                            if (notification.Values.TryGetValue(id9, out var e9) && (e9 == null || e9 is T9)) v9 = (T9)e9;
+                            if (notification.Values.TryGetValue(id10, out var e10) && (e10 == null || e10 is T10)) v10 = (T10)e10;
+                            if (notification.Values.TryGetValue(id11, out var e11) && (e11 == null || e11 is T11)) v11 = (T11)e11;
+                            if (notification.Values.TryGetValue(id12, out var e12) && (e12 == null || e12 is T12)) v12 = (T12)e12;
+                            if (notification.Values.TryGetValue(id13, out var e13) && (e13 == null || e13 is T13)) v13 = (T13)e13;
+                            if (notification.Values.TryGetValue(id14, out var e14) && (e14 == null || e14 is T14)) v14 = (T14)e14;
+                            if (notification.Values.TryGetValue(id15, out var e15) && (e15 == null || e15 is T15)) v15 = (T15)e15;
+                            if (notification.Values.TryGetValue(id16, out var e16) && (e16 == null || e16 is T16)) v16 = (T16)e16;
+                            if (notification.Values.TryGetValue(id17, out var e17) && (e17 == null || e17 is T17)) v17 = (T17)e17;
+                            if (notification.Values.TryGetValue(id18, out var e18) && (e18 == null || e18 is T18)) v18 = (T18)e18;
+                            if (notification.Values.TryGetValue(id19, out var e19) && (e19 == null || e19 is T19)) v19 = (T19)e19;
+                            if (notification.Values.TryGetValue(id20, out var e20) && (e20 == null || e20 is T20)) v20 = (T20)e20;
+                            if (notification.Values.TryGetValue(id21, out var e21) && (e21 == null || e21 is T21)) v21 = (T21)e21;
+                            if (notification.Values.TryGetValue(id22, out var e22) && (e22 == null || e22 is T22)) v22 = (T22)e22;
+                            if (notification.Values.TryGetValue(id23, out var e23) && (e23 == null || e23 is T23)) v23 = (T23)e23;
+                            if (notification.Values.TryGetValue(id24, out var e24) && (e24 == null || e24 is T24)) v24 = (T24)e24;
+                            if (notification.Values.TryGetValue(id25, out var e25) && (e25 == null || e25 is T25)) v25 = (T25)e25;
+                            if (notification.Values.TryGetValue(id26, out var e26) && (e26 == null || e26 is T26)) v26 = (T26)e26;
+                            if (notification.Values.TryGetValue(id27, out var e27) && (e27 == null || e27 is T27)) v27 = (T27)e27;
+                            if (notification.Values.TryGetValue(id28, out var e28) && (e28 == null || e28 is T28)) v28 = (T28)e28;
+                            if (notification.Values.TryGetValue(id29, out var e29) && (e29 == null || e29 is T29)) v29 = (T29)e29;
                         }
                     }
                     // Sent on both entry and exit. On entry it follows the write-back, so
                     // subscribers get two notifications per entry call, the second after any
                     // changes were applied. If an observer or a cast throws, this final
                     // notification is not sent.
-                    subject.OnNext(value.ToFinal());
+                    subject.OnNext(notification.ToFinal());
 
                 }
                 catch (Exception ex)
@@ -234,7 +234,7 @@ namespace VL.Lang.Platforms
 
                     // Entries are added in parameter order, id1 through id30. Value types are
                     // boxed copies.
-                    var value = new PatchNotification(enter, elementId, fragmentName, instance, new KeyValuePair<uint, object>[] { 
+                    var notification = new PatchNotification(enter, elementId, fragmentName, instance, new KeyValuePair<uint, object>[] { 
                         new KeyValuePair<uint, object>(id1, v1), 
                         new KeyValuePair<uint, object>(id2, v2), 
                         new KeyValuePair<uint, object>(id3, v3), 
@@ -271,47 +271,47 @@ namespace VL.Lang.Platforms
                     // them.
                     if (enter)
                     {
-                        subject.OnNext(value);
-                        if (value.WasModified)
+                        subject.OnNext(notification);
+                        if (notification.WasModified)
                         {
                             // Each slot is written back only if its id is present and the value is
                             // null or matches the slot's type. A null for a non-nullable value
                             // type throws, is logged, and stops the remaining write-backs.
-                            if (value.Values.TryGetValue(id1, out var e1) && (e1 == null || e1 is T1)) v1 = (T1)e1;
-                            if (value.Values.TryGetValue(id2, out var e2) && (e2 == null || e2 is T2)) v2 = (T2)e2;
-                            if (value.Values.TryGetValue(id3, out var e3) && (e3 == null || e3 is T3)) v3 = (T3)e3;
-                            if (value.Values.TryGetValue(id4, out var e4) && (e4 == null || e4 is T4)) v4 = (T4)e4;
-                            if (value.Values.TryGetValue(id5, out var e5) && (e5 == null || e5 is T5)) v5 = (T5)e5;
-                            if (value.Values.TryGetValue(id6, out var e6) && (e6 == null || e6 is T6)) v6 = (T6)e6;
-                            if (value.Values.TryGetValue(id7, out var e7) && (e7 == null || e7 is T7)) v7 = (T7)e7;
-                            if (value.Values.TryGetValue(id8, out var e8) && (e8 == null || e8 is T8)) v8 = (T8)e8;
-                            if (value.Values.TryGetValue(id9, out var e9) && (e9 == null || e9 is T9)) v9 = (T9)e9;
-                            if (value.Values.TryGetValue(id10, out var e10) && (e10 == null || e10 is T10)) v10 = (T10)e10;
-                            if (value.Values.TryGetValue(id11, out var e11) && (e11 == null || e11 is T11)) v11 = (T11)e11;
-                            if (value.Values.TryGetValue(id12, out var e12) && (e12 == null || e12 is T12)) v12 = (T12)e12;
-                            if (value.Values.TryGetValue(id13, out var e13) && (e13 == null || e13 is T13)) v13 = (T13)e13;
-                            if (value.Values.TryGetValue(id14, out var e14) && (e14 == null || e14 is T14)) v14 = (T14)e14;
-                            if (value.Values.TryGetValue(id15, out var e15) && (e15 == null || e15 is T15)) v15 = (T15)e15;
-                            if (value.Values.TryGetValue(id16, out var e16) && (e16 == null || e16 is T16)) v16 = (T16)e16;
-                            if (value.Values.TryGetValue(id17, out var e17) && (e17 == null || e17 is T17)) v17 = (T17)e17;
-                            if (value.Values.TryGetValue(id18, out var e18) && (e18 == null || e18 is T18)) v18 = (T18)e18;
-                            if (value.Values.TryGetValue(id19, out var e19) && (e19 == null || e19 is T19)) v19 = (T19)e19;
-                            if (value.Values.TryGetValue(id20, out var e20) && (e20 == null || e20 is T20)) v20 = (T20)e20;
-                            if (value.Values.TryGetValue(id21, out var e21) && (e21 == null || e21 is T21)) v21 = (T21)e21;
-                            if (value.Values.TryGetValue(id22, out var e22) && (e22 == null || e22 is T22)) v22 = (T22)e22;
-                            if (value.Values.TryGetValue(id23, out var e23) && (e23 == null || e23 is T23)) v23 = (T23)e23;
-                            if (value.Values.TryGetValue(id24, out var e24) && (e24 == null || e24 is T24)) v24 = (T24)e24;
-                            if (value.Values.TryGetValue(id25, out var e25) && (e25 == null || e25 is T25)) v25 = (T25)e25;
-                            if (value.Values.TryGetValue(id26, out var e26) && (e26 == null || e26 is T26)) v26 = (T26)e26;
-                            if (value.Values.TryGetValue(id27, out var e27) && (e27 == null || e27 is T27)) v27 = (T27)e27;
-                            if (value.Values.TryGetValue(id28, out var e28) && (e28 == null || e28 is T28)) v28 = (T28)e28;
-                            if (value.Values.TryGetValue(id29, out var e29) && (e29 == null || e29 is T29)) v29 = (T29)e29;
-                            if (value.Values.TryGetValue(id30, out var e30) && (e30 == null || e30 is T30)) v30 = (T30)e30;
+                            if (notification.Values.TryGetValue(id1, out var e1) && (e1 == null || e1 is T1)) v1 = (T1)e1;
+                            if (notification.Values.TryGetValue(id2, out var e2) && (e2 == null || e2 is T2)) v2 = (T2)e2;
+                            if (notification.Values.TryGetValue(id3, out var e3) && (e3 == null || e3 is T3)) v3 = (T3)e3;
+                            if (notification.Values.TryGetValue(id4, out var e4) && (e4 == null || e4 is T4)) v4 = (T4)e4;
+                            if (notification.Values.TryGetValue(id5, out var e5) && (e5 == null || e5 is T5)) v5 = (T5)e5;
+                            if (notification.Values.TryGetValue(id6, out var e6) && (e6 == null || e6 is T6)) v6 = (T6)e6;
+                            if (notification.Values.TryGetValue(id7, out var e7) && (e7 == null || e7 is T7)) v7 = (T7)e7;
+                            if (notification.Values.TryGetValue(id8, out var e8) && (e8 == null || e8 is T8)) v8 = (T8)e8;
+                            if (notification.Values.TryGetValue(id9, out var e9) && (e9 == null || e9 is T9)) v9 = (T9)e9;
+                            if (notification.Values.TryGetValue(id10, out var e10) && (e10 == null || e10 is T10)) v10 = (T10)e10;
+                            if (notification.Values.TryGetValue(id11, out var e11) && (e11 == null || e11 is T11)) v11 = (T11)e11;
+                            if (notification.Values.TryGetValue(id12, out var e12) && (e12 == null || e12 is T12)) v12 = (T12)e12;
+                            if (notification.Values.TryGetValue(id13, out var e13) && (e13 == null || e13 is T13)) v13 = (T13)e13;
+                            if (notification.Values.TryGetValue(id14, out var e14) && (e14 == null || e14 is T14)) v14 = (T14)e14;
+                            if (notification.Values.TryGetValue(id15, out var e15) && (e15 == null || e15 is T15)) v15 = (T15)e15;
+                            if (notification.Values.TryGetValue(id16, out var e16) && (e16 == null || e16 is T16)) v16 = (T16)e16;
+                            if (notification.Values.TryGetValue(id17, out var e17) && (e17 == null || e17 is T17)) v17 = (T17)e17;
+                            if (notification.Values.TryGetValue(id18, out var e18) && (e18 == null || e18 is T18)) v18 = (T18)e18;
+                            if (notification.Values.TryGetValue(id19, out var e19) && (e19 == null || e19 is T19)) v19 = (T19)e19;
+                            if (notification.Values.TryGetValue(id20, out var e20) && (e20 == null || e20 is T20)) v20 = (T20)e20;
+                            if (notification.Values.TryGetValue(id21, out var e21) && (e21 == null || e21 is T21)) v21 = (T21)e21;
+                            if (notification.Values.TryGetValue(id22, out var e22) && (e22 == null || e22 is T22)) v22 = (T22)e22;
+                            if (notification.Values.TryGetValue(id23, out var e23) && (e23 == null || e23 is T23)) v23 = (T23)e23;
+                            if (notification.Values.TryGetValue(id24, out var e24) && (e24 == null || e24 is T24)) v24 = (T24)e24;
+                            if (notification.Values.TryGetValue(id25, out var e25) && (e25 == null || e25 is T25)) v25 = (T25)e25;
+                            if (notification.Values.TryGetValue(id26, out var e26) && (e26 == null || e26 is T26)) v26 = (T26)e26;
+                            if (notification.Values.TryGetValue(id27, out var e27) && (e27 == null || e27 is T27)) v27 = (T27)e27;
+                            if (notification.Values.TryGetValue(id28, out var e28) && (e28 == null || e28 is T28)) v28 = (T28)e28;
+                            if (notification.Values.TryGetValue(id29, out var e29) && (e29 == null || e29 is T29)) v29 = (T29)e29;
+                            if (notification.Values.TryGetValue(id30, out var e30) && (e30 == null || e30 is T30)) v30 = (T30)e30;
                         }
                     }
                     // Sent after the write-back on entry and alone on exit. It is not sent when an
                     // earlier step threw.
-                    subject.OnNext(value.ToFinal());
+                    subject.OnNext(notification.ToFinal());
                 }
                 catch (Exception ex)
                 {
@@ -382,7 +382,7 @@ namespace VL.Lang.Platforms
 
                     // The array holds one boxed entry per slot, id1 through id31, in parameter
                     // order.
-                    var value = new PatchNotification(enter, elementId, fragmentName, instance, new KeyValuePair<uint, object>[] { 
+                    var notification = new PatchNotification(enter, elementId, fragmentName, instance, new KeyValuePair<uint, object>[] { 
                         new KeyValuePair<uint, object>(id1, v1), 
                         new KeyValuePair<uint, object>(id2, v2), 
                         new KeyValuePair<uint, object>(id3, v3), 
@@ -419,49 +419,49 @@ namespace VL.Lang.Platforms
                     // Write-back is offered only on entry.
                     if (enter)
                     {
-                        subject.OnNext(value);
-                        if (value.WasModified)
+                        subject.OnNext(notification);
+                        if (notification.WasModified)
                         {
                             // A replacement is accepted only if its id is present and the value is
                             // null or of type T1. Otherwise the original stays. A null for a
                             // non-nullable value type throws and cancels the later write-backs,
                             // while the earlier ones stay applied.
-                            if (value.Values.TryGetValue(id1, out var e1) && (e1 == null || e1 is T1)) v1 = (T1)e1;
-                            if (value.Values.TryGetValue(id2, out var e2) && (e2 == null || e2 is T2)) v2 = (T2)e2;
-                            if (value.Values.TryGetValue(id3, out var e3) && (e3 == null || e3 is T3)) v3 = (T3)e3;
-                            if (value.Values.TryGetValue(id4, out var e4) && (e4 == null || e4 is T4)) v4 = (T4)e4;
-                            if (value.Values.TryGetValue(id5, out var e5) && (e5 == null || e5 is T5)) v5 = (T5)e5;
-                            if (value.Values.TryGetValue(id6, out var e6) && (e6 == null || e6 is T6)) v6 = (T6)e6;
-                            if (value.Values.TryGetValue(id7, out var e7) && (e7 == null || e7 is T7)) v7 = (T7)e7;
-                            if (value.Values.TryGetValue(id8, out var e8) && (e8 == null || e8 is T8)) v8 = (T8)e8;
-                            if (value.Values.TryGetValue(id9, out var e9) && (e9 == null || e9 is T9)) v9 = (T9)e9;
-                            if (value.Values.TryGetValue(id10, out var e10) && (e10 == null || e10 is T10)) v10 = (T10)e10;
-                            if (value.Values.TryGetValue(id11, out var e11) && (e11 == null || e11 is T11)) v11 = (T11)e11;
-                            if (value.Values.TryGetValue(id12, out var e12) && (e12 == null || e12 is T12)) v12 = (T12)e12;
-                            if (value.Values.TryGetValue(id13, out var e13) && (e13 == null || e13 is T13)) v13 = (T13)e13;
-                            if (value.Values.TryGetValue(id14, out var e14) && (e14 == null || e14 is T14)) v14 = (T14)e14;
-                            if (value.Values.TryGetValue(id15, out var e15) && (e15 == null || e15 is T15)) v15 = (T15)e15;
-                            if (value.Values.TryGetValue(id16, out var e16) && (e16 == null || e16 is T16)) v16 = (T16)e16;
-                            if (value.Values.TryGetValue(id17, out var e17) && (e17 == null || e17 is T17)) v17 = (T17)e17;
-                            if (value.Values.TryGetValue(id18, out var e18) && (e18 == null || e18 is T18)) v18 = (T18)e18;
-                            if (value.Values.TryGetValue(id19, out var e19) && (e19 == null || e19 is T19)) v19 = (T19)e19;
-                            if (value.Values.TryGetValue(id20, out var e20) && (e20 == null || e20 is T20)) v20 = (T20)e20;
-                            if (value.Values.TryGetValue(id21, out var e21) && (e21 == null || e21 is T21)) v21 = (T21)e21;
-                            if (value.Values.TryGetValue(id22, out var e22) && (e22 == null || e22 is T22)) v22 = (T22)e22;
-                            if (value.Values.TryGetValue(id23, out var e23) && (e23 == null || e23 is T23)) v23 = (T23)e23;
-                            if (value.Values.TryGetValue(id24, out var e24) && (e24 == null || e24 is T24)) v24 = (T24)e24;
-                            if (value.Values.TryGetValue(id25, out var e25) && (e25 == null || e25 is T25)) v25 = (T25)e25;
-                            if (value.Values.TryGetValue(id26, out var e26) && (e26 == null || e26 is T26)) v26 = (T26)e26;
-                            if (value.Values.TryGetValue(id27, out var e27) && (e27 == null || e27 is T27)) v27 = (T27)e27;
-                            if (value.Values.TryGetValue(id28, out var e28) && (e28 == null || e28 is T28)) v28 = (T28)e28;
-                            if (value.Values.TryGetValue(id29, out var e29) && (e29 == null || e29 is T29)) v29 = (T29)e29;
-                            if (value.Values.TryGetValue(id30, out var e30) && (e30 == null || e30 is T30)) v30 = (T30)e30;
-                            if (value.Values.TryGetValue(id31, out var e31) && (e31 == null || e31 is T31)) v31 = (T31)e31;
+                            if (notification.Values.TryGetValue(id1, out var e1) && (e1 == null || e1 is T1)) v1 = (T1)e1;
+                            if (notification.Values.TryGetValue(id2, out var e2) && (e2 == null || e2 is T2)) v2 = (T2)e2;
+                            if (notification.Values.TryGetValue(id3, out var e3) && (e3 == null || e3 is T3)) v3 = (T3)e3;
+                            if (notification.Values.TryGetValue(id4, out var e4) && (e4 == null || e4 is T4)) v4 = (T4)e4;
+                            if (notification.Values.TryGetValue(id5, out var e5) && (e5 == null || e5 is T5)) v5 = (T5)e5;
+                            if (notification.Values.TryGetValue(id6, out var e6) && (e6 == null || e6 is T6)) v6 = (T6)e6;
+                            if (notification.Values.TryGetValue(id7, out var e7) && (e7 == null || e7 is T7)) v7 = (T7)e7;
+                            if (notification.Values.TryGetValue(id8, out var e8) && (e8 == null || e8 is T8)) v8 = (T8)e8;
+                            if (notification.Values.TryGetValue(id9, out var e9) && (e9 == null || e9 is T9)) v9 = (T9)e9;
+                            if (notification.Values.TryGetValue(id10, out var e10) && (e10 == null || e10 is T10)) v10 = (T10)e10;
+                            if (notification.Values.TryGetValue(id11, out var e11) && (e11 == null || e11 is T11)) v11 = (T11)e11;
+                            if (notification.Values.TryGetValue(id12, out var e12) && (e12 == null || e12 is T12)) v12 = (T12)e12;
+                            if (notification.Values.TryGetValue(id13, out var e13) && (e13 == null || e13 is T13)) v13 = (T13)e13;
+                            if (notification.Values.TryGetValue(id14, out var e14) && (e14 == null || e14 is T14)) v14 = (T14)e14;
+                            if (notification.Values.TryGetValue(id15, out var e15) && (e15 == null || e15 is T15)) v15 = (T15)e15;
+                            if (notification.Values.TryGetValue(id16, out var e16) && (e16 == null || e16 is T16)) v16 = (T16)e16;
+                            if (notification.Values.TryGetValue(id17, out var e17) && (e17 == null || e17 is T17)) v17 = (T17)e17;
+                            if (notification.Values.TryGetValue(id18, out var e18) && (e18 == null || e18 is T18)) v18 = (T18)e18;
+                            if (notification.Values.TryGetValue(id19, out var e19) && (e19 == null || e19 is T19)) v19 = (T19)e19;
+                            if (notification.Values.TryGetValue(id20, out var e20) && (e20 == null || e20 is T20)) v20 = (T20)e20;
+                            if (notification.Values.TryGetValue(id21, out var e21) && (e21 == null || e21 is T21)) v21 = (T21)e21;
+                            if (notification.Values.TryGetValue(id22, out var e22) && (e22 == null || e22 is T22)) v22 = (T22)e22;
+                            if (notification.Values.TryGetValue(id23, out var e23) && (e23 == null || e23 is T23)) v23 = (T23)e23;
+                            if (notification.Values.TryGetValue(id24, out var e24) && (e24 == null || e24 is T24)) v24 = (T24)e24;
+                            if (notification.Values.TryGetValue(id25, out var e25) && (e25 == null || e25 is T25)) v25 = (T25)e25;
+                            if (notification.Values.TryGetValue(id26, out var e26) && (e26 == null || e26 is T26)) v26 = (T26)e26;
+                            if (notification.Values.TryGetValue(id27, out var e27) && (e27 == null || e27 is T27)) v27 = (T27)e27;
+                            if (notification.Values.TryGetValue(id28, out var e28) && (e28 == null || e28 is T28)) v28 = (T28)e28;
+                            if (notification.Values.TryGetValue(id29, out var e29) && (e29 == null || e29 is T29)) v29 = (T29)e29;
+                            if (notification.Values.TryGetValue(id30, out var e30) && (e30 == null || e30 is T30)) v30 = (T30)e30;
+                            if (notification.Values.TryGetValue(id31, out var e31) && (e31 == null || e31 is T31)) v31 = (T31)e31;
                         }
                     }
                     // This final notification follows any write-back. It is not sent if an
                     // observer or a cast threw.
-                    subject.OnNext(value.ToFinal());
+                    subject.OnNext(notification.ToFinal());
                 }
                 catch (Exception ex)
                 {
