@@ -8,7 +8,7 @@ namespace VL.Lang.Platforms.Roslyn
 {
     /// <summary>
     /// Reads the C# sources the target compilation embeds into the portable PDB of each emitted assembly
-    /// (EmitOptions with DebugInformationFormat.Embedded and embeddedTexts, TargetCompilation.7).
+    /// (EmitOptions with DebugInformationFormat.Embedded and embeddedTexts, TargetCompilation.Compile).
     /// </summary>
     static class EmbeddedSourceHelper
     {

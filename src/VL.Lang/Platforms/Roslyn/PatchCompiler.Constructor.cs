@@ -3,7 +3,7 @@ using VL.Lang.Symbols;
 
 namespace VL.Lang.Platforms.Roslyn
 {
-    // The constructor PatchCompiler's callers use (TargetCompilation.6 CompilePatchOrNodeBody, PatchInlayCodeGenerator,
+    // The constructor PatchCompiler's callers use (TargetCompilation.PatchBodies CompilePatchOrNodeBody, PatchInlayCodeGenerator,
     // ThreadNameSyntaxGenerator.AppendAdaptiveMethod), written from them and the fields it sets.
     partial class PatchCompiler
     {

@@ -7,7 +7,8 @@ using ITypeSymbol = VL.Lang.Symbols.ITypeSymbol;
 namespace VL.Lang.Platforms.Roslyn
 {
     // The state that the split partials of the code emitter share (written from their callers in
-    // TargetCompilation.2-.6 and TargetCompilation_Code.cs).
+    // TargetCompilation.SourceBaking, .InitializerAndInterfaces, .EmitTypes, .Declarations,
+    // .PatchBodies and TargetCompilation_Code.cs).
     partial class TargetCompilation
     {
         /// <summary>
