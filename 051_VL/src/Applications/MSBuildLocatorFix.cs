@@ -61,8 +61,7 @@ namespace VL.Applications
                 // failure instead of the handler's exception.
                 try
                 {
-                    var assembly = handler(context, assemblyName);
-                    return assembly;
+                    return handler(context, assemblyName);
 
                 }
                 catch (Exception)

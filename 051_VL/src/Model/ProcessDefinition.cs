@@ -176,8 +176,7 @@ namespace VL.Model
                     ToggleEnabledState(newFrags, createFrag, true);
                 }
             }
-            var newElement = this.WithGreen(Green.WithChildren(newFrags));
-            return newElement;
+            return this.WithGreen(Green.WithChildren(newFrags));
         }
 
         /// <summary>

@@ -106,8 +106,7 @@ namespace VL.Lang.Symbols
                             // they are shared unchanged.
                             if (!t.IsBoundToType)
                                 return t;
-                            var nested = t.Specialize(this);
-                            return nested;
+                            return t.Specialize(this);
                         }));
                 }
                 return FNestedTypes;
