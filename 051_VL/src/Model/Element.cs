@@ -411,7 +411,7 @@ namespace VL.Model
                 // can be null, for example when a change adds or removes an element.
                 var oldNode = element.Root.GetDescendent((ElementId)change.Before.Identity);
                 var newNode = this.Root.GetDescendent((ElementId)change.After.Identity);
-                builder.Add(new DiffGram(oldNode, newNode, change.Kind, (ElementChangedProperties)change.Changes));
+                builder.Add(new DiffGram(oldNode, newNode, change.Kind, change.Changes));
             }
             return builder.MoveToImmutable();
         }
@@ -631,7 +631,7 @@ namespace VL.Model
         /// Use this for constructing new nodes (use identity of that node in subsequent spawnings).
         /// </summary>
         /// <returns>a new unique identity</returns>
-        public static ElementId ProduceNewIdentity() => (ElementId)VL.Model.Internal.Element.ProduceNewIdentity();
+        public static ElementId ProduceNewIdentity() => VL.Model.Internal.Element.ProduceNewIdentity();
 
         public struct DiffGram
         {

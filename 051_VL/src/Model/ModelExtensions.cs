@@ -543,7 +543,7 @@ namespace VL.Model
         {
             // The descendent is resolved in this container's tree first. When it is not found
             // there, the container is returned unchanged.
-            var element = (Element)container.GetNewElement(descendent);
+            var element = container.GetNewElement(descendent);
             return element == null ? container : RemoveChild(element.Parent, descendent).GetNewElement<TContainer>(container);
         }
 

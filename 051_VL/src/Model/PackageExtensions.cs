@@ -22,7 +22,7 @@ namespace VL.Model
             return ImmutableInterlocked.GetOrAdd(ref FPackageForDocument, filePath, a =>
             {
                 if (VLSession.Instance.PackageProvider.TryGetPackageWithFile(a, out var package))
-                    return package as PackageInfo;
+                    return package;
 
                 return null;
             });

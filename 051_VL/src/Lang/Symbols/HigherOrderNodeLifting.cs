@@ -76,7 +76,7 @@ namespace VL.Lang.Symbols
                     // chosen after the loop.
                     IsDefault = ((INamedSymbol)inputPin).Name == "Update"
                 };
-                patch.Identity = (uint)(inputPin.Element?.Identity ?? 0);
+                patch.Identity = inputPin.Element?.Identity ?? 0;
                 patch.AlignPinsByIndex = alignPins;
                 patch.FragmentId = inputPin.FragmentId;
                 hasDefault |= patch.IsDefault;

@@ -19,7 +19,7 @@ namespace VL.Lang.Symbols
         {
         }
 
-        public new PatchedSymbol Parent => (PatchedSymbol)FParent!;
+        public new PatchedSymbol Parent => FParent!;
 
         public sealed override ElementKind Kind => ElementKind.IndependentPatchFlag;
 

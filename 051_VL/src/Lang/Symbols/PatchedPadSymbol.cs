@@ -239,7 +239,7 @@ namespace VL.Lang.Symbols
             FSlot = new PatchedAnonymousSlotSymbol(containingPatch, this);
         }
 
-        public new PatchSymbol Parent => base.Parent as PatchSymbol;
+        public new PatchSymbol Parent => base.Parent;
 
         public override PatchSymbol ContainingPatch => Parent;
 

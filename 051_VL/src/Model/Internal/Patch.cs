@@ -174,7 +174,7 @@ namespace VL.Model.Internal
                 
                 // Syncs through the red tree, then takes the resulting green parent patch, so
                 // every change Sync made is in the returned patch.
-                result = ((result.CreateRed(null) as VL.Model.Patch).ProcessDefinition.Sync(false)).ParentPatch.Green as Patch;
+                result = ((result.CreateRed(null) as VL.Model.Patch).ProcessDefinition.Sync(false)).ParentPatch.Green;
             }
 
             return result;

@@ -165,7 +165,7 @@ namespace VL.Lang.Symbols.Mutable
             Name = name;
             Type = type;
             UniqueId = id;
-            TracingId = (uint)id.VolatileId;
+            TracingId = id.VolatileId;
         }
 
         public new IPatchSymbol Parent => base.Parent as IPatchSymbol;
