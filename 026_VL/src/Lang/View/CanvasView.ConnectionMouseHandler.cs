@@ -20,7 +20,7 @@ namespace VL.Lang.View
     partial class CanvasView
     {
         /// <summary>
-        /// while linking from SourcePad (issue #7126)
+        /// while linking from SourcePad
         /// </summary>
         public partial class ConnectionMouseHandler : MouseHandlerBase<CanvasView>
         {
@@ -400,7 +400,6 @@ namespace VL.Lang.View
                 return result;
 
             }
-            //Fix bug #6786
             private Node FixLinkToRegionBar(RegionBarView regionBar, bool commitToCurrentLinkDirection)
             {
                 Node borderControlPointParent = regionBar.ParentAsRegionView.Region;

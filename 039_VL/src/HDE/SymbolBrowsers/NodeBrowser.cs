@@ -370,7 +370,7 @@ namespace VL.HDE.SymbolBrowsers
         protected override void ChoiceAdded(ChoiceBasedReference r, IChoice choice)
         {
             // Add the choice that lead into the primitive category, since the primitive category
-            // is implizit for most primitive nodes. Fixes #33645.
+            // is implizit for most primitive nodes.
 
             if (choice.IsPrimitive && choice.Kind.HasFlag(ElementKind.Node))
             {
@@ -637,7 +637,7 @@ namespace VL.HDE.SymbolBrowsers
                         .Candidates.SelectSymbols().ToArray();
                     if (matchingNodes.Many())
                     {
-                        // For nodes with the same name, but different adaptive dimensions, display versions that are currently not matched by the library #5392 
+                        // For nodes with the same name, but different adaptive dimensions, display versions that are currently not matched by the library
                         var mostSpecificCategories = matchingNodes.Select(s => s.ParentCategory.Category).Distinct().ToArray();
                         var categories = new List<CategoryReference>();
 
@@ -724,7 +724,7 @@ namespace VL.HDE.SymbolBrowsers
                         .Concat<IChoice>(
                             nodes.Select(s =>
                             {
-                                // Dirty fix for #15629: Needed for NodeBrowser version results list
+                                // Dirty fix: Needed for NodeBrowser version results list
                                 var n = s.Symbol;
                                 return new Choice(KindForNewNodeChoice(n), n.Name) { IsPrimitive = n.ParentCategory.Category == Lang.Symbols.Category.Primitive };
                             }))
@@ -958,7 +958,7 @@ namespace VL.HDE.SymbolBrowsers
         {
             // Symbols without a parent category never match.
             if (s.ParentCategory.Category is null)
-                return false; // System category - doesn't match query - should not exist - #3058
+                return false; // System category - doesn't match query - should not exist
 
             return IsVisibleInHere(s.Smell);
         }
