@@ -436,8 +436,7 @@ namespace VL.Lang.View
             {
                 if (localFirstPick is NodeView nodeView)
                 {
-                    var nodeView1 = nodeView;
-                    Node node = nodeView1.Node;
+                    Node node = nodeView.Node;
                     patch = node.ParentPatch;
                     canvas = node.ParentCanvas;
                     // The node's reference is normalized before it is copied into the browser, so
@@ -477,8 +476,7 @@ namespace VL.Lang.View
                 }
                 else if (localFirstPick is RegionView regionView)
                 {
-                    var regionView1 = regionView;
-                    Node region = regionView1.Region;
+                    Node region = regionView.Region;
                     patch = region.ParentPatch;
                     // A region without a reference starts from an empty one. The true argument
                     // normalizes it as a region reference.

@@ -471,8 +471,7 @@ namespace VL.Lang.View
             var localPosition = Position.Minus(VC.PadOffset);
             // Position is stored without the pad offset, and the second argument is true when the
             // borders have not been checked yet.
-            var result = (e as ControlPoint).WithPosition(localPosition, !CanvasView.Canvas.Green.BordersChecked);
-            return result;
+            return (e as ControlPoint).WithPosition(localPosition, !CanvasView.Canvas.Green.BordersChecked);
         }
 
         public ControlPointView(CanvasView canvasView, CompoundView parentView, VL.Model.ControlPoint controlPoint) : base(canvasView, parentView, controlPoint)

@@ -1396,8 +1396,7 @@ namespace VL.Lang.View
                 .Select(p => p.PinGroupName == null ? p.Pin : GetReindexedPin(p))
                 .ToList();
 
-            var newNode = node.WithPins(inputPins.Concat(outputPins));
-            return newNode;
+            return node.WithPins(inputPins.Concat(outputPins));
 
             PinAndOrderInfo GetPinAndPositionInfo(Pin pin, int i)
             {

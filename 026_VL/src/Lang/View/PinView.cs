@@ -504,8 +504,7 @@ namespace VL.Lang.View
         internal override Element StoreSettings(Element e)
         {
             // Saving the position is passed whether borders were checked on the canvas.
-            var result = (e as VL.Model.Pin).WithPosition(Position, !CanvasView.Canvas.Green.BordersChecked);
-            return result;
+            return (e as VL.Model.Pin).WithPosition(Position, !CanvasView.Canvas.Green.BordersChecked);
         }
     }
 }

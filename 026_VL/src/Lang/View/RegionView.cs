@@ -750,8 +750,7 @@ namespace VL.Lang.View
                         return explicitBounds is null ? null : explicitBounds.Value;
                     }
 
-                    var cb = ImplicitBounds;
-                    return cb;
+                    return ImplicitBounds;
                 }
             }
         }

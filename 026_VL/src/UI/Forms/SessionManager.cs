@@ -800,8 +800,7 @@ namespace VL.UI.Forms
             // Services created within this runtime should be shared with the session and not that runtime
             var services = new ServiceRegistry(session, session.Services);
 
-            var runtime = new EditorRuntime(session, services);
-            return runtime;
+            return new EditorRuntime(session, services);
         }
 
         async Task<UserRuntime> CreateUserRuntimeAsync(VLSession session, bool singleThreaded)
@@ -966,8 +965,7 @@ namespace VL.UI.Forms
 
         object IDevSession.CloseDocumentOfNode(UniqueId nodeID, bool showDialogIfChanged)
         {
-            var solution = Session.CloseDocumentOfNode(nodeID, showDialogIfChanged);
-            return solution;
+            return Session.CloseDocumentOfNode(nodeID, showDialogIfChanged);
         }
 
         void IDevSession.OpenDocument(Lib.IO.Path filePath)

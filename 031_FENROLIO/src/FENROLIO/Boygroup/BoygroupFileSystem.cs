@@ -114,8 +114,7 @@ internal class BoygroupFileSystem : IFileSystem
         // stream is returned.
         using var streamingResult = await fileSystemService.GetFileAsync(filePath);
 
-        var stream = await FileSystemService.ReadAllBytesAsync(streamingResult);
-        return stream;
+        return await FileSystemService.ReadAllBytesAsync(streamingResult);
     }
 
     public async ValueTask<System.IO.Stream> OpenWriteAsync(string filePath) =>
@@ -129,8 +128,7 @@ internal class BoygroupFileSystem : IFileSystem
         var key = new WatchRequest(normalizedDirectory, filter, includeSubdirectories);
 
         // Repeated calls with an equal key return the same subject; subjects are never removed.
-        var subject = watchSubjects.GetOrAdd(key, _ => new Subject<string>());
-        return subject;
+        return watchSubjects.GetOrAdd(key, _ => new Subject<string>());
     }
 
     private record struct WatchRequest(string Directory, string Filter, bool IncludeSubdirectories)
