@@ -153,7 +153,7 @@ namespace VL.Lang.View
         {
             base.SetModel(oldValue, value);
             // A null comment is shown as an empty string.
-            FComment.Value = (string)Pad.Comment ?? "";
+            FComment.Value = Pad.Comment ?? "";
 
 
             // The view stores the model position shifted by the pad offset; StoreSettings

@@ -167,10 +167,10 @@ namespace VL.HDE.PatchEditor.Editors
             {
                 // Accepts a leading "#", "x" or "0x"-style prefix before the hex digits.
                 x = x.TrimStart('x', 'X', '#');
-                byte r = (byte)0;
-                byte g = (byte)0;
-                byte b = (byte)0;
-                byte a = (byte)255;
+                byte r = 0;
+                byte g = 0;
+                byte b = 0;
+                byte a = 255;
                 // Short form doubles each digit, e.g. "f80" becomes ff, 88, 00 with alpha 255.
                 if (x.Length == 3)
                 {
