@@ -1,4 +1,3 @@
-using doubleVec3 = Stride.Core.Mathematics.Vector3;
 using System;
 using System.Collections.Immutable;
 using System.Drawing;
