@@ -61,10 +61,10 @@ internal sealed class Program
                 if (!IPAddress.TryParse(d.BindingAddress, out var ipAddress))
                     throw new ArgumentException("Invalid binding address: " + d.BindingAddress);
 
-                endPoint = new IPEndPoint(ipAddress, 5000);
+                endPoint = new IPEndPoint(ipAddress, BoygroupUtils.DefaultPort);
             }
             if (endPoint.Port <= 0)
-                endPoint = new IPEndPoint(endPoint.Address, 5000);
+                endPoint = new IPEndPoint(endPoint.Address, BoygroupUtils.DefaultPort);
              
             var documentManager = new DocumentManager(sessionManager, workingDirectory, isServer: true);
 
