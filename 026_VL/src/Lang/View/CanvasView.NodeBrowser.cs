@@ -216,7 +216,7 @@ namespace VL.Lang.View
         internal override VL.Model.Element StoreSettings(VL.Model.Element e)
         {
             var canvas = e as VL.Model.Canvas;
-            return e = canvas.WithBordersCheckecked();
+            return canvas.WithBordersCheckecked();
         }
 
         public T ResizePick<T>(PointF p) where T : class
