@@ -1,6 +1,8 @@
 using System.Linq;
 using VL.Lib.Collections;
 using Xunit;
+using _CoreLibBasics_.Math.Adaptive;
+using _CoreLibBasics_.Primitive.Advanced.Adaptive;
 using SpreadOps = _VL_Collections_.Collections.Spread._Operations_;
 
 namespace CoreLib.Tests
@@ -28,6 +30,22 @@ namespace CoreLib.Tests
         {
             var result = SpreadOps.Integral<IntWitness, Spread<int>, int>(Spread.Create(1, 2, 3));
             Assert.Equal(new[] { 0, 1, 3, 6 }, result);
+        }
+
+        [Fact]
+        public void Factorial_IsTheRunningProductAfterOne()
+        {
+            var result = SpreadOps.Factorial<ProductWitness, Spread<int>, int>(Spread.Create(1, 2, 3, 4));
+            Assert.Equal(new[] { 1, 1, 2, 6, 24 }, result);
+        }
+
+        struct ProductWitness : IAdaptiveCreateDefault<int>, IAdaptiveOperatorMulitply<int>, IAdaptiveOne<int>
+        {
+            public void CreateDefault(out int Output) => Output = 0;
+
+            public int OperatorMulitply(int Input, int Input_2) => Input * Input_2;
+
+            public void One(out int One_Out) => One_Out = 1;
         }
 
         [Fact]

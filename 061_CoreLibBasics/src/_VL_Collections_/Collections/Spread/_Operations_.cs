@@ -53,9 +53,9 @@ namespace _VL_Collections_.Collections.Spread
         }
 
         /// <summary>
-        /// Running product with one extra leading item. The seed of the product is the type's One,
-        /// while the prepended first item comes from CreateDefault. Example for ints: input 2, 3, 4
-        /// gives 0, 2, 6, 24, so the output is always one item longer than the input. The item is
+        /// Running product with one extra leading item. The seed of the product and the prepended
+        /// first item are the type's One. Example for ints: input 2, 3, 4
+        /// gives 1, 2, 6, 24, so the output is always one item longer than the input. The item is
         /// the left operand of multiply, which matters for non-commutative types.
         /// </summary>
         public static VL.Lib.Collections.Spread<
@@ -71,7 +71,7 @@ namespace _VL_Collections_.Collections.Spread
             T1 identity;
             witness.One(out identity);
             T1 one;
-            witness.CreateDefault(out one);
+            witness.One(out one);
             
             
             // Starting from One makes the first product equal the first item.
