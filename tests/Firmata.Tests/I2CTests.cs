@@ -33,5 +33,18 @@ namespace Firmata.Tests
                 Assert.Equal(new[] { "", "Address does not match" }, debug.ToArray());
             }
         }
+
+        [Fact]
+        public void WriteToRegisterZeroSendsTheRegister()
+        {
+            using (var host = new FirmataHost())
+            using (host.MakeCurrent())
+            {
+                var encoder = I2CWriteEncoder_P.Create(host.Node("Write"));
+                // Value 5 to register 0 of address 0x48, 7-bit addressing; the register goes out with auto-increment (0x80).
+                encoder.Update(new byte[] { 5 }.ToSpread(), 0x48, 0, 0, false, true, out var request);
+                Assert.Equal(new byte[] { 0xF0, 0x76, 0x48, 0x00, 0x00, 0x01, 0x05, 0x00, 0xF7 }, request.ToArray());
+            }
+        }
     }
 }

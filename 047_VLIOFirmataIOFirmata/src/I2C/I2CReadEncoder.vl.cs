@@ -136,8 +136,7 @@ namespace _VL_IO_Firmata_.IO.Firmata.I2C
                 _CoreLibBasics_.Primitive.Byte._Operations_.NE(__local3__, __local10__, out __local11__);
                 int __local12__ = 0;
                 bool __local13__;
-                // A register of 0 or below is treated as absent, so register 0 itself can never be
-                // encoded here.
+                // A negative register is treated as absent; register 0 is encoded.
                 _CoreLibBasics_.Primitive.Integer32._Operations_.OperatorGreaterThan(__input8__, __local12__, out __local13__);
                 bool __local14__;
                 _CoreLibBasics_.Primitive.Boolean._Operations_.AND(__local11__, __local13__, out __local14__);

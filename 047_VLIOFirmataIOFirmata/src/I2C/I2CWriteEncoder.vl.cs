@@ -114,9 +114,8 @@ namespace _VL_IO_Firmata_.IO.Firmata.I2C
                 _VL_IO_Firmata_.IO.Firmata._Operations_.EncodeAddressAndMode(__local8__, __input3__, __input4__, __local9__, __input5__, out __local10__);
                 int __local11__ = 0;
                 bool __local12__;
-                // A register of 0 or below is omitted, so register 0 cannot be written as an
-                // explicit register.
-                _CoreLibBasics_.Primitive.Integer32._Operations_.OperatorGreater(__input6__, __local11__, out __local12__);
+                // A negative register is omitted; register 0 is a register like any other.
+                _CoreLibBasics_.Primitive.Integer32._Operations_.OperatorGreaterThan(__input6__, __local11__, out __local12__);
                 // Auto-increment is always on for writes, unlike the reader where it is a pin.
                 bool __local13__ = true;
                 SpreadBuilder<byte> __local14__ = __local10__;

@@ -88,8 +88,9 @@ namespace _VL_IO_Firmata_.IO.Firmata.I2C
             _CoreLibBasics_.Control._Operations_.Switch_Boolean<string>(addressMismatches, dataMessage, addressMismatch, out string msg);
             var none = 0;
             _CoreLibBasics_.Primitive.Integer32._Operations_.OperatorGreaterThan(remaining, none, out bool hasData);
-            // Decoding needs both a matching address and a positive remainder. A remainder of 1
-            // still passes, and the register decode then runs on a one-byte payload.
+            // Decoding needs both a matching address and a remainder of zero or more (zero gives
+            // no data and register 0). A remainder of 1 still passes, and the register decode
+            // then runs on a one-byte payload.
             _CoreLibBasics_.Primitive.Boolean._Operations_.AND(addressMatches, hasData, out bool isValid);
 
             // Only this branch decodes, so rejected replies always leave with an empty data spread

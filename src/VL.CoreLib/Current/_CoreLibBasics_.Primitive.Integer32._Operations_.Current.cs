@@ -7,7 +7,7 @@ namespace _CoreLibBasics_.Primitive.Integer32
 
         public static void OperatorGreater(int Input, int Input_2, out bool Result) => Result = Input > Input_2;
 
-        public static void OperatorGreaterThan(int Input, int Input_2, out bool Result) => Result = Input > Input_2;
+        public static void OperatorGreaterThan(int Input, int Input_2, out bool Result) => Result = Input >= Input_2;
 
         public static void OperatorLess(int Input, int Input_2, out bool Result) => Result = Input < Input_2;
 
