@@ -53,6 +53,23 @@ namespace Firmata.Tests
             }
         }
 
+        [Fact]
+        public void SysexCommandIsNotSentAgainForTheSameParameters()
+        {
+            using (var host = new FirmataHost())
+            using (host.MakeCurrent())
+            {
+                var encoder = _VL_IO_Firmata_.IO.Firmata.Sysex.SysexCommandEncoder_P.Create(host.Node("Sysex"));
+                encoder = encoder.Update(0x01, new[] { 1, 2 }, out var first);
+                Assert.Equal(new byte[] { 0xF0, 0x01, 1, 0, 2, 0, 0xF7 }, first.ToArray());
+                // Both parameters change: one frame; the same parameters again: none.
+                encoder = encoder.Update(0x01, new[] { 3, 4 }, out var changed);
+                Assert.Equal(new byte[] { 0xF0, 0x01, 3, 0, 4, 0, 0xF7 }, changed.ToArray());
+                encoder.Update(0x01, new[] { 3, 4 }, out var again);
+                Assert.Empty(again);
+            }
+        }
+
         /// <summary>Whether the bytes hold the run of bytes.</summary>
         static bool ContainsRun(List<byte> bytes, params int[] run)
             => Enumerable.Range(0, System.Math.Max(0, bytes.Count - run.Length + 1)).Any(i => run.Select((b, j) => bytes[i + j] == b).All(x => x));

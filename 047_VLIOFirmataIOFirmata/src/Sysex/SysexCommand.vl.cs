@@ -150,9 +150,8 @@ namespace _VL_IO_Firmata_.IO.Firmata.Sysex
             try
             {
                 var byteSpan = global::VL.Core.CompilerServices.CollectionExtensions.AsSpan<byte>(bytesToCheck);
-                // The scan stops at the first changed byte, so later positions are not updated on
-                // that call. If the tail of the list also changed, that change can be reported on
-                // a following call instead.
+                // Every position is updated on each call, so each detector holds this call's byte
+                // and an unchanged repeat reports no change.
                 for (int index = 0; index < byteSpan.Length; index++)
                 {
                     var currentByte = byteSpan[index];
@@ -186,7 +185,6 @@ namespace _VL_IO_Firmata_.IO.Firmata.Sysex
                     if (byteChanged)
                     {
                         parametersChanged = byteChanged;
-                        break;
                     }
                 }
             }

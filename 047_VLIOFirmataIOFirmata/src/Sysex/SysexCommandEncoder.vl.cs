@@ -248,14 +248,11 @@ namespace _VL_IO_Firmata_.IO.Firmata.Sysex
                     }
                     
                     changedIterator.Update(elem);
-                    // The loop stops at the first changed byte because one change is enough to
-                    // send a frame. Change trackers for bytes after that position are not updated
-                    // in this call, so they still compare against their older values on the next
-                    // call.
+                    // One change is enough to send a frame, but every tracker is still updated,
+                    // so each compares against this call's byte on the next call.
                     if (byteHasChanged)
                     {
                         anyByteChanged = byteHasChanged;
-                        break;
                     }
                 }
             }
