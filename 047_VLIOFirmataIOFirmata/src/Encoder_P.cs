@@ -127,8 +127,9 @@ namespace _VL_IO_Firmata_.IO.Firmata
             // never triggers a reset on its own.
             BooleanOps.AND(pinCountHasChanged, configValid, out bool configChanged);
             BooleanOps.OR(configChanged, Reset_In, out bool reset);
-            // A reset rebuilds the default pin table for the current pin count before anything is
-            // encoded, so the mode and value messages below describe the fresh table.
+            // A reset rebuilds the default pin table for the current pin count for the next
+            // frames; the mode and value messages below are encoded from this frame's pin infos,
+            // which carry the current settings the reset board needs again.
             if (reset)
                 pinManager = pinManager.CreateDefaultPins(pinCount);
 
