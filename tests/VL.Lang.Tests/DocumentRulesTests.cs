@@ -205,6 +205,17 @@ namespace VL.Lang.Tests
             Assert.Equal(HelpPriority.Custom, merged.GetNewElement(application).HelpFocus);
         });
 
+        // File names
+
+        [Fact]
+        public void AFileNameWithASlashAnAsteriskOrAnAngleBracketIsNotValid()
+        {
+            Assert.True(UserInputParsing.IsValidFileName("My_Patch-2"));
+            Assert.False(UserInputParsing.IsValidFileName("Sub/Patch"));
+            Assert.False(UserInputParsing.IsValidFileName("Patch*"));
+            Assert.False(UserInputParsing.IsValidFileName("<Patch>"));
+        }
+
         // Document ids
 
         [Fact]

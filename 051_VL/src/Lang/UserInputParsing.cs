@@ -8,11 +8,12 @@ namespace VL.Lang
     public static class UserInputParsing
     {
         /// <summary>
-        /// These three sets are identical.
+        /// The first two sets are identical. File names leave out * / &lt; &gt;, which are path
+        /// separators or not allowed in file names.
         /// </summary>
         static string IdentifierCharacters = @"[a-zA-Z0-9\+\-\*/=~<>!_]";
         static string CategoryCharacters = @"[a-zA-Z0-9\+\-\*/=~<>!_]";
-        static string FileNameCharacters = @"[a-zA-Z0-9\+\-\*/=~<>!_]";
+        static string FileNameCharacters = @"[a-zA-Z0-9\+\-=~!_]";
         /// <summary>
         /// The leading ^ is part of these strings, so the regexes built from them at lines 299–301
         /// are anchored at both ends without adding their own ^.
