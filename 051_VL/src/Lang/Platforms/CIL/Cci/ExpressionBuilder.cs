@@ -82,9 +82,18 @@ namespace VL.Lang.Platforms.CIL.Cci
                         }
                     }
 
+                    // Map result targets the same way: an outer output's pin in the patch is fed
+                    // by the inner output pin that gets its target.
+                    var newResults = new Dictionary<IPinDefinitionSymbol, IExpression>();
+                    foreach (var result in results)
+                    {
+                        if (result.Key.PinInPatch.GetUpstreamDataHubs(stopAtBoxes: false).LastOrDefault() is IPinSymbol upstreamPin && node.Outputs.Contains(upstreamPin))
+                            newResults.Add(upstreamPin.Definition, result.Value);
+                    }
+
                     // Recurses, so an inlined node that can itself be inlined is unwrapped again
                     // before a member is looked up.
-                    return GetCallOperationExpression((IOperationDefinitionSymbol)node.NodeDefinition, newArgs);
+                    return GetCallOperationExpression((IOperationDefinitionSymbol)node.NodeDefinition, newArgs, newResults);
                 }
             }
 
