@@ -403,10 +403,9 @@ namespace _VL_Devices_TICMStepperMDriver_.Main
                 var __this__ = this;
                 var commands = this.commands;
                 var output = this.output;
-                // When the target did not change, running stays false and is still written back
-                // below. So a Position call with an unchanged target clears IsRunning until the
-                // next poll.
-                var running = false;
+                // When the target did not change, running keeps the stored IsRunning, which is
+                // written back unchanged below.
+                var running = this.IsRunning;
                 
                 // The Changed node lets the move command through only when the target differs from
                 // the last value it saw. Sending the same position every frame therefore issues
