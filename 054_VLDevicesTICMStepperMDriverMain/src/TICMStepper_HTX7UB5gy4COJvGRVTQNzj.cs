@@ -757,8 +757,8 @@ namespace _VL_Devices_TICMStepperMDriver_.Main
                 var error = this.error;
                 var IsRunning = this.IsRunning;
                 
-                // This chain calls commands.Reset followed by Status, the same calls Reset makes.
-                commands.Reset().Call(false, out var output2, out var error2, out var count, out var IsRunning2, out var queue).Status().Call(false, out output2, out error2, out count, out IsRunning2, out var queue2).CleanArguments();
+                // This chain calls commands.HaltAndHold followed by Status.
+                commands.HaltAndHold().Call(false, out var output2, out var error2, out var count, out var IsRunning2, out var queue).Status().Call(false, out output2, out error2, out count, out IsRunning2, out var queue2).CleanArguments();
                 var __result__ = this;
                 if (@__this__.__GetContext__().IsImmutable)
                 {
