@@ -47,6 +47,7 @@ namespace VL.Lang.Model
                 case ChoiceKind.AnyPin: return "Pin";
                 case ChoiceKind.InputPin: return "Input";
                 case ChoiceKind.OutputPin: return "Output";
+                case ChoiceKind.Pad: return "Pad";
                 case ChoiceKind.InputPad: return "Inlet";
                 case ChoiceKind.OutputPad: return "Outlet";
                 case ChoiceKind.GetField: return "Getter";
