@@ -89,7 +89,7 @@ namespace VL.Lang.Symbols
                         // A hidden template pin with no backing pin in the patch is an optional
                         // pin the user could still add, so it is reported as a hint.
                         if (((IPinSymbol)pin).Visibility == PinVisibility.Hidden && pin.Element == null)
-                            yield return new Message<ElementId>(Patch, MessageSeverity.Warning, $"The patch \"{this.Name}\" has an additional pin \"{pin.Name}\" available.");
+                            yield return new Message<ElementId>(Patch, MessageSeverity.Hint, $"The patch \"{this.Name}\" has an additional pin \"{pin.Name}\" available.");
                     }
 
                 }
