@@ -205,6 +205,23 @@ namespace VL.Lang.Tests
             Assert.Equal(HelpPriority.Custom, merged.GetNewElement(application).HelpFocus);
         });
 
+        [Fact]
+        public void AMergedChangeOfAPinsGroupAndHiddenFlagIsKept() => PumpContext.Run(async () =>
+        {
+            using var host = SessionHost.Start();
+            var path = host.CopyDocument(DocumentFile);
+            var document = await host.Session.LoadDocumentAsync(path);
+            var application = document.Patch.Children.OfType<Node>().Single();
+            var pin = application.InnerCanvas.Children.OfType<Node>().SelectMany(n => n.Children.OfType<Pin>()).Single(p => p.SerializedId == FloatAddInput);
+            var @base = host.Session.CurrentSolution;
+            var remote = pin.WithIsPinGroup(true).WithIsHidden(true).Solution;
+
+            var merged = @base.WithGreen(host.Session.ApplyDiff(@base.Green, @base.Green, remote.Green));
+
+            Assert.True(merged.GetNewElement(pin).IsPinGroup);
+            Assert.True(merged.GetNewElement(pin).IsHidden);
+        });
+
         // File names
 
         [Fact]

@@ -120,9 +120,6 @@ namespace VL.Model.Internal
             //check per field if it changed and then return the replaced dh
             if (changes.HasFlag(ElementChangedProperties.Name))
                 updated = updated.WithName(dh.Name);
-            // Only Name, PinKind, Bounds, DefaultValue and Visibility are replayed here.
-            // DiffProperties folds eight other fields into the Exposition flag, which this method
-            // does not read.
             if (changes.HasFlag(ElementChangedProperties.PinKind))
                 updated = updated.WithPinKind(dh.PinKind);
             if (changes.HasFlag(ElementChangedProperties.Bounds))
@@ -131,6 +128,19 @@ namespace VL.Model.Internal
                 updated = updated.WithDefaultValue(dh.DefaultValue);
             if (changes.HasFlag(ElementChangedProperties.Visibility))
                 updated = updated.WithVisibility(dh.Visibility);
+            if (changes.HasFlag(ElementChangedProperties.ExplicitBounds))
+                updated = updated.WithExplicitBounds(dh.ExplicitBounds);
+            // DiffProperties folds eight fields into the Exposition flag, so all eight are
+            // replayed for it.
+            if (changes.HasFlag(ElementChangedProperties.Exposition))
+                updated = updated.With(exposition: dh.Exposition, isPinGroup: dh.IsPinGroup, pinGroupName: dh.PinGroupName, pinGroupDefaultCount: dh.PinGroupDefaultCount, pinGroupEditMode: dh.PinGroupEditMode,
+                    nodeOrRegionChoice: dh.NodeOrRegionChoice, supportedBorderControlPoints: dh.SupportedBorderControlPoints, borderControlPointConstraint: dh.BorderControlPointConstraint);
+            if (changes.HasFlag(ElementChangedProperties.IsHidden))
+                updated = updated.WithIsHidden(dh.IsHidden);
+            if (changes.HasFlag(ElementChangedProperties.Summary))
+                updated = updated.WithSummary(dh.Summary);
+            if (changes.HasFlag(ElementChangedProperties.Remarks))
+                updated = updated.WithRemarks(dh.Remarks);
 
             return updated;
         }

@@ -886,8 +886,7 @@ namespace VL.Model.Internal
                 if (this.NodeOrRegionChoice != otherTemp.NodeOrRegionChoice) { result |= ElementChangedProperties.Exposition; }
                 if (this.SupportedBorderControlPoints != otherTemp.SupportedBorderControlPoints) { result |= ElementChangedProperties.Exposition; }
                 if (this.BorderControlPointConstraint != otherTemp.BorderControlPointConstraint) { result |= ElementChangedProperties.Exposition; }
-                // IsHidden, Summary and Remarks have their own flags, but ApplyInternal does not
-                // replay them.
+                // IsHidden, Summary and Remarks have their own flags.
                 if (this.IsHidden != otherTemp.IsHidden) { result |= ElementChangedProperties.IsHidden; }
                 if (this.Summary != otherTemp.Summary) { result |= ElementChangedProperties.Summary; }
                 if (this.Remarks != otherTemp.Remarks) { result |= ElementChangedProperties.Remarks; }
