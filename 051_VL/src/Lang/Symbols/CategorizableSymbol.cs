@@ -39,6 +39,8 @@ namespace VL.Lang.Symbols
                 // let's default to the category of their parent
                 if (FDefaultCategoryForNodes == null && ParentCategory != null)
                     FDefaultCategoryForNodes = Category.GetCategory(ParentCategory, (string)Name, true);
+                else if (FDefaultCategoryForNodes == null && Parent is CategorizableSymbol parent)
+                    FDefaultCategoryForNodes = parent.DefaultCategoryForNodes;
 
                 return FDefaultCategoryForNodes;
             }
