@@ -21,6 +21,26 @@ namespace EditorJobs.Tests
         static IMenuEntry Item(IMenuEntry menu, string name) => menu.Entries.First(e => e.Name == name);
 
         /// <summary>
+        /// A window's model set while a channel of it (GetWindowModelChannel) is subscribed: the channel, the model and the
+        /// window's description (what the layout saves) all hold the new model.
+        /// </summary>
+        [Fact]
+        public void WindowModelSetWhileItsChannelIsSubscribedIsTheOneItsDescriptionHolds()
+        {
+            editor.Run(async e =>
+            {
+                var context = new VL.HDE.WindowContext(e.SessionManager.WindowManager, new VL.HDE.WindowDescription("Model channel job"));
+                var channel = context.GetWindowModelChannel<string>();
+                context.WindowModel = "first model";
+                context.WindowModel = "second model";
+                Assert.Equal("second model", context.WindowModel);
+                Assert.Equal("second model", channel.Value);
+                Assert.Contains("second model", context.WindowDescription.Model);
+                await Task.CompletedTask;
+            });
+        }
+
+        /// <summary>
         /// The editor's windows: a reported error shows the console window with the error, quad menu → Windows → Console shows
         /// it again; quad menu → Windows →
         /// Documentation opens the documentation window on the active patch and it follows the selection to the clicked

@@ -50,8 +50,8 @@ namespace VL.HDE
             get => model ??= WindowModelReader();
             set
             {
-                WindowDescription = WindowDescription with { Model = Serialization.Serialize(NodeContext.CurrentRoot, value, lazyParse: true)?.ToString() };
                 model = value;
+                WindowDescription = WindowDescription with { Model = Serialization.Serialize(NodeContext.CurrentRoot, value, lazyParse: true)?.ToString() };
             }
         }
 
