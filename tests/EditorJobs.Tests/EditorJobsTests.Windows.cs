@@ -41,6 +41,22 @@ namespace EditorJobs.Tests
         }
 
         /// <summary>
+        /// An explorer window's tree level (Canvases, Definitions, Imports) refreshed with new items before the end of its
+        /// kept nodes: each new node lands at its item's place, so the level keeps the items' order.
+        /// </summary>
+        [Fact]
+        public void RefreshedTreeLevelKeepsTheOrderOfItsItems()
+        {
+            var children = new System.Collections.ObjectModel.ObservableCollection<VL.ExplorerTree.ViewModel.TreeNodeViewModel>();
+            VL.HDE.General.LoadLevel(children, () => new[] { "A", "D" }, t => t, t => false, (t, n) => { });
+            // Kept nodes that are open are refreshed (Mono's WPF dispatcher lacks the Invoke that resets closed ones).
+            foreach (var node in children)
+                node.IsExpanded = true;
+            VL.HDE.General.LoadLevel(children, () => new[] { "A", "B", "C", "D" }, t => t, t => false, (t, n) => { });
+            Assert.Equal(new[] { "A", "B", "C", "D" }, children.Select(n => n.Text));
+        }
+
+        /// <summary>
         /// The editor's windows: a reported error shows the console window with the error, quad menu → Windows → Console shows
         /// it again; quad menu → Windows →
         /// Documentation opens the documentation window on the active patch and it follows the selection to the clicked

@@ -71,9 +71,6 @@ namespace VL.HDE
                     if (i < children.Count)
                     {
                         children.Insert(i, newNode);
-                        // This is an extra increment on top of the one below, so after an insert
-                        // the position moves ahead by two.
-                        i++;
                     }
                     else
                     {
