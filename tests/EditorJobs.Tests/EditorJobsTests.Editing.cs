@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using VL.Lang.Menu;
 using VL.Lang.View;
+using VL.Model;
 using Xunit;
 using static EditorJobs.Tests.EditorHost;
 
@@ -64,6 +65,38 @@ namespace EditorJobs.Tests
                 Assert.Single(added.Inputs);
                 ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "added node not undone");
+            });
+        }
+
+        /// <summary>
+        /// A node added with a long name is as wide as its name from its first layout on: far wider than the "+" nodes. The
+        /// node is taken out again at the end.
+        /// </summary>
+        [Fact]
+        public void AddedNodeWithALongNameIsAsWideAsItsName()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "patch not settled " + e.Output);
+                var nodes = view.Canvas.Nodes.Count();
+                var plus = view.Canvas.Nodes.First(n => n.Name == "+");
+                var reference = new ChoiceBasedNodeReference(plus.NodeReference) { Name = new NameAndVersion("ANodeNameLongerThanItsPinBars") };
+                var canvas = view.Canvas;
+                var node = canvas.ParentPatch.AddNode(new System.Drawing.PointF(500, 300), reference, canvas: canvas);
+                node.Solution.MakeCurrent();
+                NodeView View(Node n) => view.ModelToViewMap.Values.OfType<NodeView>().FirstOrDefault(v => v.Node?.Identity == n.Identity);
+                Assert.True(await Until(() => View(node) != null), "no view of the node");
+                var width = View(node).Size.Width;
+                var plusWidth = View(plus).Size.Width;
+                Assert.True(width > 3 * plusWidth, $"the node is {width} wide, a \"+\" {plusWidth}");
+
+                for (var i = 0; i < 6 && view.Canvas.Nodes.Count() > nodes; i++)
+                {
+                    ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                    await Until(() => view.Canvas.Nodes.Count() == nodes, 5);
+                }
+                Assert.Equal(nodes, view.Canvas.Nodes.Count());
             });
         }
 

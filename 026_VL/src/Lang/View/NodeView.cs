@@ -251,6 +251,7 @@ namespace VL.Lang.View
             var hasSubLabel = !string.IsNullOrWhiteSpace(FSubText.Caption);
             var height = hasSubLabel ? NodeDoubleHeight : NodeHeight;
 
+            FMainText.Caption = UpdateMainLabel();
             // Never allow for node to be smaller than the minimum width
             var nodeWidth = Math.Max(FNewBounds.Width, ComputeNodeWidth());
 
@@ -269,7 +270,6 @@ namespace VL.Lang.View
             FIcon.Visible = ElementView.NodeShowImplementationIcon 
                             && this.Node.HasPatchedDefinition()
                             && this.Node.ImplementationIsInReferencedDocument();
-            FMainText.Caption = UpdateMainLabel();
 
             PinBarIn.Position = new PointF(0, 0);
             PinBarIn.Width = nodeWidth;
