@@ -86,8 +86,8 @@ internal class BoygroupClient : IBoygroupClient, IBoygroupClientStatusProvider, 
 
     public void OnStep()
     {
-        session.UserRuntime.SwitchMode(RunMode.Stepping);
-        session.UserRuntime.ExternalStepAsync();
+        session.UserRuntime?.SwitchMode(RunMode.Stepping);
+        session.UserRuntime?.ExternalStepAsync();
     }
 
     public void OnStop()
