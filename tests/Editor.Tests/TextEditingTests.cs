@@ -62,6 +62,37 @@ namespace Editor.Tests
             editor.Dispose();
         }
 
+        static void Pump(int milliseconds)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (DateTime.UtcNow < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void CommittedTextStopsTheCaretBlink()
+        {
+            var (editor, text) = NewText("abc");
+            using var form = new Form { ClientSize = editor.Size };
+            form.Controls.Add(editor);
+            form.Show();
+            Pump(200);
+
+            text.Edit = true;
+            editor.Press(Keys.Enter);
+            Assert.False(text.Edit);
+
+            // The caret blinks every 500 ms, each time redrawing the canvas: more than two periods pass without it.
+            var redraws = 0;
+            editor.Invalidated += (s, e) => redraws++;
+            Pump(1300);
+            Assert.Equal(0, redraws);
+            editor.Dispose();
+        }
+
         [Fact]
         public void UndoBackspaceAndEscape()
         {

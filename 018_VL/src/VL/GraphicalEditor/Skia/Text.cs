@@ -156,7 +156,7 @@ namespace VL.GraphicalEditor.Skia
             set
             {
                 // Entering edit mode loads the committed caption and selects it all. Leaving it
-                // stops the blink and clears the selection.
+                // clears the selection and then stops the blink the selection restarted.
                 if (value != FEdit)
                 {
                     if (value)
@@ -172,11 +172,11 @@ namespace VL.GraphicalEditor.Skia
                     }
                     else
                     {
-                        FCursorTimer?.Dispose();
-                        FCursorTimer = null;
-
                         FEditor.FocusedElements.Remove(this);
                         Selection = null;
+
+                        FCursorTimer?.Dispose();
+                        FCursorTimer = null;
 
                         // Hide auto-completion when exiting edit mode
                         _autoCompletion.Hide();
