@@ -64,6 +64,37 @@ namespace EditorJobs.Tests
             });
         }
 
+        /// <summary>
+        /// A double IOBox (063's RealEditor) right-dragged upwards: its value goes up in steps of 0.01 and stays on them, as a
+        /// double. The IOBox is taken out again at the end.
+        /// </summary>
+        [Fact]
+        public void DoubleIOBoxRightDraggedUpwardsKeepsToItsSteps()
+        {
+            editor.Run(async e =>
+            {
+                var view = e.TheCanvasView();
+                var pads = view.Canvas.Pads.Count();
+                var canvas = view.Canvas;
+                var doubleBox = canvas.ParentPatch.AddPad(new Point2(150, 350), canvas, new VL.Model.TypeReference(new NameAndVersion("Double"), new FullNameCategoryReference("System"), ElementKind.ImmutableTypeFlag), new CompileTimeValue("1234.56"), showValueBox: true);
+                doubleBox.Solution.MakeCurrent();
+                IValueEditor Editor() => view.ModelToViewMap.Values.OfType<PadView>().FirstOrDefault(p => p.Pad.Identity == doubleBox.Identity)?.Editor;
+                Assert.True(await Until(() => Editor() is DoubleEditor && Editor().Value is 1234.56), "no double editor: " + Editor());
+
+                await RightDragUp(view, Editor().GlobalBounds);
+                double value = 0;
+                Assert.True(await Until(() => Editor()?.Value is double v && (value = v) > 1234.56 && Math.Abs(v * 100 - Math.Round(v * 100)) < 1e-6),
+                    "the IOBox holds " + value.ToString("R"));
+
+                for (var i = 0; i < 6 && view.Canvas.Pads.Count() > pads; i++)
+                {
+                    ((MenuEntry)Entry(view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList(), "Undo")).Click();
+                    await Until(() => view.Canvas.Pads.Count() == pads, 5);
+                }
+                Assert.Equal(pads, view.Canvas.Pads.Count());
+            });
+        }
+
         /// <summary>Right drag 20 pixels upwards on the editor (one step per 4 pixels, one move per frame).</summary>
         static async Task RightDragUp(CanvasView view, RectangleF bounds)
         {

@@ -67,12 +67,12 @@ namespace VL.HDE.PatchEditor.Editors
             
             // The step is a hundredth of the factor, and the result is snapped to multiples of it.
             // A factor of 1 with delta 3 adds 0.03 and rounds to the nearest 0.01.
-            stepFactor /= 100;
+            var step = stepFactor / 100d;
             
-            newValue += delta * stepFactor;
-            newValue = Math.Round(newValue / stepFactor) * stepFactor;
+            newValue += delta * step;
+            newValue = Math.Round(newValue / step) * step;
             // Clamped only to Minimum and Maximum, with no type range as in IntEditor.
-            newValue = (float)VLMath.Clamp(newValue, Minimum, Maximum);
+            newValue = VLMath.Clamp(newValue, Minimum, Maximum);
 
             return FromDouble(newValue);
         }
