@@ -47,13 +47,19 @@ namespace EditorJobs.Tests
         [Fact]
         public void RefreshedTreeLevelKeepsTheOrderOfItsItems()
         {
-            var children = new System.Collections.ObjectModel.ObservableCollection<VL.ExplorerTree.ViewModel.TreeNodeViewModel>();
-            VL.HDE.General.LoadLevel(children, () => new[] { "A", "D" }, t => t, t => false, (t, n) => { });
-            // Kept nodes that are open are refreshed (Mono's WPF dispatcher lacks the Invoke that resets closed ones).
-            foreach (var node in children)
-                node.IsExpanded = true;
-            VL.HDE.General.LoadLevel(children, () => new[] { "A", "B", "C", "D" }, t => t, t => false, (t, n) => { });
-            Assert.Equal(new[] { "A", "B", "C", "D" }, children.Select(n => n.Text));
+            // On the editor's thread, as its explorer windows load their levels: a tree node takes the dispatcher of the thread
+            // that makes it.
+            editor.Run(async e =>
+            {
+                var children = new System.Collections.ObjectModel.ObservableCollection<VL.ExplorerTree.ViewModel.TreeNodeViewModel>();
+                VL.HDE.General.LoadLevel(children, () => new[] { "A", "D" }, t => t, t => false, (t, n) => { });
+                // Kept nodes that are open are refreshed (Mono's WPF dispatcher lacks the Invoke that resets closed ones).
+                foreach (var node in children)
+                    node.IsExpanded = true;
+                VL.HDE.General.LoadLevel(children, () => new[] { "A", "B", "C", "D" }, t => t, t => false, (t, n) => { });
+                Assert.Equal(new[] { "A", "B", "C", "D" }, children.Select(n => n.Text));
+                await Task.CompletedTask;
+            });
         }
 
         /// <summary>
