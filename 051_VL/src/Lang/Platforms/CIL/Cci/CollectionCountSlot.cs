@@ -58,7 +58,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             return expression;
         }
 
-        protected override IStatement Write(Scope scope, IExpression value) => throw new NotSupportedException(NOT_SUPPORTED_MSG);
+        public override IStatement Write(Scope scope, IExpression value) => throw new NotSupportedException(NOT_SUPPORTED_MSG);
 
         public override TargetExpression IndirectWrite(Scope scope) => throw new NotSupportedException(NOT_SUPPORTED_MSG);
     }

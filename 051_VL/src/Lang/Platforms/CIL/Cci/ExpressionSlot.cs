@@ -45,6 +45,6 @@ namespace VL.Lang.Platforms.CIL.Cci
 
         public override TargetExpression IndirectWrite(Scope scope) => throw new NotSupportedException();
 
-        protected override IStatement Write(Scope scope, IExpression value) => throw new NotSupportedException();
+        public override IStatement Write(Scope scope, IExpression value) => throw new NotSupportedException();
     }
 }

@@ -59,7 +59,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             return scope.ExpressionBuilder.GetValueOrDefaultExpression(FHub, TypeSymbol);
         }
 
-        protected override IStatement Write(Scope scope, IExpression value)
+        public override IStatement Write(Scope scope, IExpression value)
         {
             throw new NotSupportedException();
         }

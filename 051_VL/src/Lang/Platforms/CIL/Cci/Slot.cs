@@ -106,7 +106,7 @@ namespace VL.Lang.Platforms.CIL.Cci
         /// </summary>
         public abstract TargetExpression IndirectWrite(Scope scope);
 
-        protected abstract IStatement Write(Scope scope, IExpression value);
+        public abstract IStatement Write(Scope scope, IExpression value);
     }
 
     class LocalSlot : Slot
@@ -145,7 +145,7 @@ namespace VL.Lang.Platforms.CIL.Cci
         /// The first write to a local becomes its declaration with an initial value; later writes
         /// are plain assignments.
         /// </summary>
-        protected override IStatement Write(Scope scope, IExpression value)
+        public override IStatement Write(Scope scope, IExpression value)
         {
             if (!IsInitialized)
                 return Initialize(scope, value);
@@ -231,7 +231,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             };
         }
 
-        protected override IStatement Write(Scope scope, IExpression value)
+        public override IStatement Write(Scope scope, IExpression value)
         {
             return new ExpressionStatement
             {
@@ -330,7 +330,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             };
         }
 
-        protected override IStatement Write(Scope scope, IExpression value)
+        public override IStatement Write(Scope scope, IExpression value)
         {
             IsInitialized = true;
 
@@ -398,7 +398,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             };
         }
 
-        protected override IStatement Write(Scope scope, IExpression value)
+        public override IStatement Write(Scope scope, IExpression value)
         {
             IsInitialized = true;
 

@@ -35,7 +35,7 @@ namespace VL.Lang.Platforms.CIL.Cci
             return new ThisReference { Type = t };
         }
 
-        protected override IStatement Write(Scope scope, IExpression value) => throw new NotSupportedException("this is read-only");
+        public override IStatement Write(Scope scope, IExpression value) => throw new NotSupportedException("this is read-only");
 
         public override TargetExpression IndirectWrite(Scope scope) => throw new NotSupportedException("this is read-only");
     }
