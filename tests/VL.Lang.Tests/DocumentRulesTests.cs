@@ -233,6 +233,14 @@ namespace VL.Lang.Tests
             Assert.False(UserInputParsing.IsValidFileName("<Patch>"));
         }
 
+        // Symbol names
+
+        [Fact]
+        public void ASymbolsSmellsReadAsTheirOwnNames()
+        {
+            Assert.Equal(" - Obsolete - Foreign", (VL.Core.SymbolSmell.Obsolete | VL.Core.SymbolSmell.Foreign).ToVerboseString());
+        }
+
         // Document ids
 
         [Fact]

@@ -29,26 +29,26 @@ namespace VL.Lang.Symbols
             r = r ?? SymbolRendering.DefaultRendering;
 
             if (smell.IsAdvanced())
-                yield return SymbolSmell.Advanced.ToString();
+                yield return nameof(SymbolSmell.Advanced);
 
             if (smell.IsExperimental())
-                yield return SymbolSmell.Experimental.ToString();
+                yield return nameof(SymbolSmell.Experimental);
 
             // IsLegacy checks the Obsolete flag, so the label reads "Obsolete".
             if (smell.IsLegacy())
-                yield return SymbolSmell.Obsolete.ToString();
+                yield return nameof(SymbolSmell.Obsolete);
 
             if (smell.IsInternal())
-                yield return SymbolSmell.Internal.ToString();
+                yield return nameof(SymbolSmell.Internal);
 
             if (smell.IsForeign())
-                yield return SymbolSmell.Foreign.ToString();
+                yield return nameof(SymbolSmell.Foreign);
 
             if (smell.IsAdaptive())
-                yield return SymbolSmell.Adaptive.ToString();
+                yield return nameof(SymbolSmell.Adaptive);
 
             if (smell.IsHidden() && !r.ExcludeHiddenSmell)
-                yield return SymbolSmell.Hidden.ToString();
+                yield return nameof(SymbolSmell.Hidden);
         }
 
         /// <summary>
