@@ -115,6 +115,9 @@ namespace EditorJobs.Tests
         /// <summary>What the editor wrote to the console (reported errors) and the session's compile state, for failure messages.</summary>
         internal string Output => console.ToString() + " " + State();
 
+        /// <summary>No compilation runs or waits: every update the last edits started has been handed on to the views.</summary>
+        internal bool Settled => State().StartsWith("[cur=none next=False ");
+
         /// <summary>The running compilation's task state, whether another one is queued, whether the session is idle.</summary>
         string State()
         {

@@ -128,6 +128,8 @@ namespace EditorJobs.Tests
                 var edit = view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList();
                 ((MenuEntry)Entry(edit, "Undo")).Click();
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 2), "not undone");
+                // Redone once the undone patch is compiled, as a user's next step comes.
+                Assert.True(await Until(() => e.Settled), "not settled " + e.Output);
                 edit = view.CanvasWindow.MenuFactory.GetEditMenu(view.Canvas).ToList();
                 ((MenuEntry)Entry(edit, "Redo")).Click();
                 Assert.True(await Until(() => view.Canvas.Nodes.Count() == 1), "not redone " + e.Output);
