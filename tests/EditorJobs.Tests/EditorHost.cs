@@ -116,16 +116,36 @@ namespace EditorJobs.Tests
         internal string Output => console.ToString() + " " + State();
 
         /// <summary>No compilation runs or waits: every update the last edits started has been handed on to the views.</summary>
-        internal bool Settled => State().StartsWith("[cur=none next=False ");
+        internal bool Settled => CompilationTask() == null && Member(Session, "FNextCompilationTask") == null;
 
         /// <summary>The running compilation's task state, whether another one is queued, whether the session is idle.</summary>
         string State()
         {
+            var task = CompilationTask();
+            return $"[cur={(task == null ? "none" : task.Status.ToString())} next={Member(Session, "FNextCompilationTask") != null} idle={Member(Session, "IsIdle")} sem={Member(Member(Session, "workonRuntimesSemaphore"), "CurrentCount")} ]";
+        }
+
+        /// <summary>The session's running compilation, null when none runs.</summary>
+        Task CompilationTask()
+        {
+            var cur = Member(Session, "FCurrentCompilationTask");
+            return cur?.GetType().GetField("Item3")?.GetValue(cur) as Task;
+        }
+
+        /// <summary>A field or property of the object or its bases, public or not ("?" when there is none).</summary>
+        static object Member(object o, string name)
+        {
             var bf = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-            object F(object o, string n) { for (var t = o?.GetType(); t != null; t = t.BaseType) { var f = t.GetField(n, bf); if (f != null) return f.GetValue(o); var p = t.GetProperty(n, bf); if (p != null) return p.GetValue(o); } return "?"; }
-            var cur = F(Session, "FCurrentCompilationTask");
-            var task = cur?.GetType().GetField("Item3")?.GetValue(cur) as Task;
-            return $"[cur={(task == null ? "none" : task.Status.ToString())} next={F(Session, "FNextCompilationTask") != null} idle={F(Session, "IsIdle")} sem={F(F(Session, "workonRuntimesSemaphore"), "CurrentCount")} ]";
+            for (var t = o?.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, bf);
+                if (f != null)
+                    return f.GetValue(o);
+                var p = t.GetProperty(name, bf);
+                if (p != null)
+                    return p.GetValue(o);
+            }
+            return "?";
         }
 
         internal CanvasView TheCanvasView() => SessionManager.EditorControl.CanvasViews.Single();
