@@ -215,6 +215,8 @@ namespace EditorJobs.Tests
                 {
                     Do(entry);
                     Assert.True(await Until(() => view.Canvas.Nodes.Count() == count), entry + ": " + view.Canvas.Nodes.Count() + " nodes " + e.Output);
+                    // The next step comes once this one is compiled, as a user's does.
+                    Assert.True(await Until(() => e.Settled), entry + ": not settled " + e.Output);
                 }
                 // A click on the Single "+" node (Bounds 300,150,25,19 in AddAndCount.vl), not so soon after the last one that it
                 // makes a double click; a paste selects what it adds.
